@@ -1,0 +1,388 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using System.Collections;
+
+[Serializable]
+public class Ability_CoinToss : Ability
+{
+	private int _tuDecrease;
+	public UnityEngine.GameObject p_curse;
+	public UnityEngine.GameObject p_coin;
+	private float _dmgShoot;
+	private int _counter;
+	private bool coinTossPos;
+	private string _noCoinsErrorText;
+	private int unluckiestNumber;
+	private Character firstTarget;
+
+	public Ability_CoinToss()
+	{
+		// The default threshold is 7 Bad Luck stacks, which is used both by the description and by
+		// ApplyDebuff.
+		_noCoinsErrorText = "Insufficient Credits";
+		unluckiestNumber = 7;
+	}
+
+	public override void Init()
+	{
+		_name = "Coin Toss";
+		_cooldown = 0;
+		_dmgMod = 0;
+		_tuMod = 1f;
+		_duration = 0;
+		_useCasterWeapon = true;
+		_useReqMetText = "Requires 1 Credit";
+		int num = PointsInvested();
+		SetLeveledStats(num);
+	}
+
+	public override void SetLeveledStats(int points)
+	{
+		// Ranks 0 and 1 share the same stats. Any other value leaves the previous stats unchanged.
+		int num = points;
+		if (num == 0 || num == 1)
+		{
+			_dmgMod = 1f;
+			_dmgShoot = 0.8f;
+			_tuDecrease = 20;
+		}
+		else if (num == 2)
+		{
+			_dmgMod = 1.25f;
+			_dmgShoot = 0.9f;
+			_tuDecrease = 30;
+		}
+		else if (num == 3)
+		{
+			_dmgMod = 1.5f;
+			_dmgShoot = 1f;
+			_tuDecrease = 40;
+		}
+	}
+
+	public override string GetDescriptiveText()
+	{
+		string newVar = string.Empty;
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Pay 1 ", credWord), " to toss a coin in the air and attack the target for "), lC), (object)Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage."));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\n", hiC), "Heads : "), lCe), " Deal "), lC), (object)Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduce the Time Unit cost of Coin Toss by ", lC), (object)_tuDecrease), lCe), ". "));
+		// At rank 3 and above, tails draws from enemies only; this matches the GetRandomMob branch
+		// in DoCoinToss.
+		if (PointsInvested() >= 3)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", hiC), "Tails : "), lCe), " A random enemy is struck with Bad Luck. "));
+		}
+		else
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", hiC), "Tails : "), lCe), " A random combatant is struck with Bad Luck. "));
+		}
+		// The kill at unluckiestNumber stacks only becomes possible from rank 2, because lower
+		// ranks cap stacks at one.
+		if (PointsInvested() >= 2)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nAt ", lC), (object)unluckiestNumber), lCe), " Bad Luck stacks, something dire occurs..."));
+		}
+		// These preview lines describe ranks not yet reached, so each one disappears once its rank
+		// is invested.
+		if (PointsInvested() < 1)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoTextPreview), lG), "Bad Luck stacks to "), (object)unluckiestNumber), ". Then something dire may occur..."), lCe));
+		}
+		if (PointsInvested() < 2)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeTextPreview), lG), "Bad Luck strikes enemies only."), lCe));
+		}
+		return newVar;
+	}
+
+	public override string GetMenuText()
+	{
+		return GetDescriptiveText();
+	}
+
+	public override string GetMenuText_NextLevel()
+	{
+		string newVar = string.Empty;
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Shoot for ", lC), (object)Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage.\n"));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(hiC, "Heads "), lCe), "deals "), lC), (object)Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduces the Time Unit cost of Coin Toss by ", lC), (object)_tuDecrease), lCe), ". "));
+		// The next level text adds only the single unlock for the following rank, so exactly one
+		// of these branches applies.
+		if (PointsInvested() == 1)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "Bad Luck stacks to "), (object)unluckiestNumber), ". Then something dire may occur..."), lCe));
+		}
+		if (PointsInvested() == 2)
+		{
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeText), lC), "Bad Luck strikes enemies only."), lCe));
+		}
+		return newVar;
+	}
+
+	public override int GetTuCost()
+	{
+		// The cost is rounded to a multiple of 5 before the caster modifier is added. Each prior
+		// heads lowers it by _tuDecrease, with a floor of 5. For example, a base of 60, with
+		// _counter 2 and _tuDecrease 20, gives 60 - 40 = 20; with _counter 3 it would be 0, which
+		// is clamped to 5.
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (_counter != 0)
+		{
+			num -= _counter * _tuDecrease;
+		}
+		if (num < 5)
+		{
+			num = 5;
+		}
+		return num;
+	}
+
+	public override void SM_CombatOver()
+	{
+		base.SM_CombatOver();
+		// Heads discounts never carry over into the next combat.
+		_counter = 0;
+	}
+
+	public override int GetTooltip(FloatingTooltipController tooltip)
+	{
+		int num = -1;
+		num = GetTuCost();
+		CalculateDamageRange(_dmgMod);
+		string newVar = GetHitString(50f);
+		tooltip.text_TU.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(num.ToString(), " "), "Time Units");
+		tooltip.text_title.text = _name;
+		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
+		tooltip.text_hit.text = newVar;
+		tooltip.text_special.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", hiC), "Heads :</color>"), " Bonus damage and reduce Time Unit cost.");
+		tooltip.ShowCoinCost(1);
+		if (PointsInvested() >= 3)
+		{
+			tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", hiC), "Tails :</color>"), " Strike a random enemy with Bad Luck."));
+		}
+		else
+		{
+			tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", hiC), "Tails :</color>"), " Strike a random combatant with Bad Luck."));
+		}
+		tooltipCreated = tooltip;
+		// The tooltip is still built when credits are short; AbilityFail only shows the
+		// requirement text.
+		int num2 = Storyteller.GetPlayerCredits();
+		if (num2 < 1)
+		{
+			AbilityFail(_useReqMetText);
+		}
+		CombatTargetingScript.CreateElipse(_target, false);
+		return num;
+	}
+
+	public override bool RequirementsAreMet(Character caster, Character target)
+	{
+		int num = Storyteller.GetPlayerCredits();
+		bool result;
+		if (num >= 1)
+		{
+			result = true;
+		}
+		else
+		{
+			result = false;
+		}
+		return result;
+	}
+
+	public override IEnumerator Execute()
+	{
+		// The attack resolves before the credit is taken, so the payment is made only once this
+		// coroutine resumes after the delay.
+		_completeDelay = 0;
+		DoWeaponAttack(_dmgShoot, true);
+		yield return new WaitForSeconds(_completeDelay);
+		// Exactly one credit is spent per use, which matches the single credit checked in
+		// RequirementsAreMet and shown by ShowCoinCost.
+		Storyteller.AlterPlayerCredits(-1);
+		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();
+		if ((bool)(UnityEngine.Object)component)
+		{
+			component.AnteUp(1);
+		}
+		// This is set after the attack, so the tails branch adds its 2 seconds on top of this 0.1.
+		_completeDelay = 0.1f;
+		DoParticle();
+	}
+
+	private void DoParticle()
+	{
+		PlaySound("event:/abilities/smuggler/coin_toss");
+		// The coin object gets a reference back to this ability, and the rest of the toss
+		// continues from that object rather than from Execute.
+		var coin = UnityEngine.Object.Instantiate(p_coin, new Vector3(0, 0, 0), Quaternion.identity);
+		var component = coin.GetComponent<CoinTossController>();
+		component.reference = this;
+		coin.transform.parent = CombatManagerScript.BattleBox.transform;
+	}
+
+	public override void DoCoinToss(bool heads)
+	{
+		Ability_CoinToss ability_CoinToss = this;
+		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();
+		if ((bool)(UnityEngine.Object)component)
+		{
+			component.DoublingDown(heads);
+		}
+		if (!heads)
+		{
+			PlaySound("event:/abilities/smuggler/roulette_skull");
+			Character character = null;
+			if (PointsInvested() >= 3)
+			{
+				character = CombatManagerScript.GetRandomMob();
+			}
+			else
+			{
+				character = CombatManagerScript.GetRandomCharacter(_caster);
+			}
+			// If no combatant is found, the curse falls back onto the caster.
+			if (!(bool)(UnityEngine.Object)character)
+			{
+				character = _caster;
+			}
+			CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(character.GetName(), " is struck by Bad Luck!"), 2f);
+			// This holds completion long enough for the 2 second message to be read.
+			_completeDelay += 2;
+			ability_CoinToss.ApplyDebuff(character);
+			// Tails throws away the whole heads discount streak.
+			_counter = 0;
+			Complete(_completeDelay);
+		}
+		else
+		{
+			DoChromaEffect();
+			PlaySound("event:/abilities/smuggler/roulette_win");
+			// Each heads in a row deepens the discount in GetTuCost.
+			_counter++;
+			dmgMin = _casterWeapon.DamageMin;
+			dmgMax = _casterWeapon.DamageMax;
+			float num = UnityEngine.Random.Range(dmgMin, dmgMax);
+			float num2 = 0;
+			num2 = num;
+			// This is the bonus hit, separate from the Execute shot. For example, a roll of 10
+			// with _dmgMod 1.25 gives 12.5, and with _casterDmgMod 0.2 the total is 12.5 + 2.5 =
+			// 15.
+			num2 *= _dmgMod;
+			float num3 = 0;
+			num3 = num2;
+			num3 += num2 * _casterDmgMod;
+			InflictDamage(_target, _caster, num3, true, true, true);
+			Complete(0);
+		}
+	}
+
+	/// <summary>
+	/// This counts the target's existing Bad Luck stacks. Below rank 2 a target holding one stack
+	/// gets nothing more, so it never has more than one. At unluckiestNumber stacks the debuffs are
+	/// consumed for a possible kill.
+	/// </summary>
+	private void ApplyDebuff(Character target)
+	{
+		Effect[] system_Array = target.gameObject.GetComponents<Effect>();
+		bool flag = false;
+		int num = 0;
+		for (int i = 0; i < system_Array.Length; i++)
+		{
+			Effect effect = system_Array[i];
+			// Stacks are identified by internal_name, which is set on every effect this ability
+			// adds. The effect type itself does not identify a stack.
+			if ((bool)(UnityEngine.Object)effect && effect.internal_name == "SMUGGLER_BADLUCK")
+			{
+				flag = true;
+				num++;
+				if (num >= unluckiestNumber)
+				{
+					break;
+				}
+				// Below rank 2 the first stack found ends the call, so no second stack is ever
+				// added.
+				if (PointsInvested() < 2)
+				{
+					return;
+				}
+			}
+		}
+		// Every Effect component on the target is removed, not only the Bad Luck ones.
+		if (num >= unluckiestNumber)
+		{
+			for (int i = 0; i < system_Array.Length; i++)
+			{
+				Effect effect2 = system_Array[i];
+				if ((bool)(UnityEngine.Object)effect2)
+				{
+					effect2.RemoveEffect();
+				}
+			}
+			if ((bool)(UnityEngine.Object)target)
+			{
+				if (target.GetIsAlive())
+				{
+					if (DeathBlowCheck(target, 100))
+					{
+						target.SetDamageSource("Baddest Luck");
+						target.lastAttacker = _caster;
+						target.DoDeath();
+					}
+					// A living target that survives DeathBlowCheck gets no new stack this toss. A
+					// dead or missing target falls through to the roll below.
+					return;
+				}
+			}
+		}
+		// The integer overload excludes the upper bound, so this yields 1 to 5 and every case is
+		// covered.
+		int num2 = UnityEngine.Random.Range(1, 6);
+		Effect effect3 = null;
+		if ((bool)(UnityEngine.Object)target)
+		{
+			switch (num2)
+			{
+			case 1:
+				effect3 = target.gameObject.AddComponent<EFFECT_ModTuCosts>();
+				effect3.Init(target, _caster, 15, 10);
+				break;
+			case 2:
+				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+				effect3.Init(target, _caster, -0.05f, 10);
+				break;
+			case 3:
+				effect3 = target.gameObject.AddComponent<EFFECT_ModCrit>();
+				effect3.Init(target, _caster, -0.05f, 10);
+				break;
+			case 4:
+				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+				effect3.Init(target, _caster, 0.05f, 10);
+				break;
+			case 5:
+				effect3 = target.gameObject.AddComponent<EFFECT_Stun>();
+				effect3.Init(target, _caster, 150);
+				break;
+			default:
+				UnityEngine.MonoBehaviour.print("ERROR rolled outside of range");
+				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+				effect3.Init(target, _caster, -0.05f, 10);
+				break;
+			}
+			if ((bool)(UnityEngine.Object)effect3)
+			{
+				effect3.display_name = "Bad Luck";
+				effect3.internal_name = "SMUGGLER_BADLUCK";
+				effect3.isDebuff = true;
+				// The curse particle is spawned only for the first stack on a target, so it is not
+				// repeated for later stacks.
+				if (!flag)
+				{
+					StartCoroutine(effect3.SpawnParticle(p_curse, target.GetBattleIcon()));
+				}
+			}
+		}
+	}
+}

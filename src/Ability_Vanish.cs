@@ -1,0 +1,400 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class Ability_Vanish : Ability
+{
+	private int _stalkExtension = 1;
+
+	private int _cpAdd = 1;
+
+	private string _nameVanish = "Vanish";
+
+	private string _nameStalk = "Stalk";
+
+	private int _stealthCooldown = 4;
+
+	/// <summary>
+	/// Stalk uses this multiplier in place of _tuMod. At 1, the Stalk cost equals the weapon's
+	/// cost, whereas Vanish pays half.
+	/// </summary>
+	private float _stalkTuMod = 1f;
+
+	/// <summary>
+	/// IsStalking caches its result here. GetTooltip and Execute read this cache rather than
+	/// recomputing, so IsStalking must run first for the current target.
+	/// </summary>
+	private bool isStalking;
+
+	private int cp;
+
+	private bool direc;
+
+	public float _dmgBoost = 0.1f;
+
+	public GameObject vanishMale;
+
+	public GameObject vanishFemale;
+
+	/// <summary>
+	/// This is in Time Units. It is only copied onto the Stalked effect at 3 or more points.
+	/// </summary>
+	private int stun = 200;
+
+	public override void Init()
+	{
+		_name = "Vanish";
+		_dmgMod = 1f;
+		_tuMod = 0.5f;
+		_cooldown = 0;
+		_useReqMetText = "Requires Non-Heavy Weapon";
+		_useCasterWeapon = true;
+		_abilityCanCrit = false;
+		// SetLeveledStats replaces _dmgMod here, so the 1f set above never reaches play.
+		SetLeveledStats(base.PointsInvested());
+	}
+
+	public override void RefreshDisplay()
+	{
+		if (!isStalking)
+		{
+			_iconSprite = _defaultSprite;
+		}
+		else
+		{
+			_iconSprite = _iconSpriteAlt;
+		}
+	}
+
+	public override void SetLeveledStats(int points)
+	{
+		// Only points 0 to 3 are handled. Any other value leaves the current fields unchanged.
+		switch (points)
+		{
+		case 0:
+			_cpAdd = 1;
+			_dmgMod = 0.2f;
+			_dmgBoost = 0.3f;
+			break;
+		case 1:
+			_cpAdd = 1;
+			_dmgMod = 0.2f;
+			_dmgBoost = 0.3f;
+			break;
+		case 2:
+			_cpAdd = 2;
+			_dmgMod = 0.35f;
+			_dmgBoost = 0.6f;
+			break;
+		case 3:
+			_cpAdd = 3;
+			_dmgMod = 0.5f;
+			_dmgBoost = 1f;
+			break;
+		}
+	}
+
+	public override string GetDescriptiveText()
+	{
+		string text = string.Empty;
+		text = text + "Slip into the shadows to gain <color=#72caee>Stealth</color> for 1 turn, \nadd " + lC + _cpAdd + lCe + " Combo Point";
+		if (_cpAdd > 1)
+		{
+			text += "s";
+		}
+		text += " to the target, ";
+		text = text + "and boost damage of your next attack " + lC + Mathf.Round(_dmgBoost * 100f) + "%" + lCe + ". ";
+		if (base.PointsInvested() >= 2)
+		{
+			text = text + "\n" + inStealthText + "Consumes all Combo Points to Stalk the target, moving in front of them in the timeline, ";
+		}
+		else
+		{
+			text = text + "\n" + inStealthText + "Consumes all Combo Points to Stalk the target, ";
+		}
+		text = text + "boost damage of your next attack on them " + lC + Mathf.Round(_dmgMod * 100f) + "%" + lCe + " per Combo Point, and refresh <color=#72caee>Stealth</color>. ";
+		if (base.PointsInvested() >= 3)
+		{
+			text = text + "When you damage a stalked target, " + stunWord + " for " + lC + stun + lCe + " Time Units.";
+		}
+        return text;
+	}
+
+	public override string GetMenuText()
+	{
+		string text = GetDescriptiveText();
+		text += "\n";
+		text += comboText;
+		if (base.PointsInvested() < 1)
+		{
+			text = text + "\n" + _rankTwoTextPreview + lG + "Stalking places you before the target in the timeline." + lCe;
+		}
+		if (base.PointsInvested() < 2)
+		{
+			text = text + "\n" + _rankThreeTextPreview + lG + "Stalked targets are Stunned for " + stun + " Time Units." + lCe;
+		}
+		return text;
+	}
+
+	public override string GetMenuText_NextLevel()
+	{
+		string text = string.Empty;
+		text = text + "Vanish adds " + lC + _cpAdd + lCe + " Combo Point";
+		if (_cpAdd > 1)
+		{
+			text += "s";
+		}
+		text = text + " and boosts damage of next attack " + lC + Mathf.Round(_dmgBoost * 100f) + "%" + lCe + ". ";
+		text = text + "Stalk boosts damage of your next attack on the target " + lC + Mathf.Round(_dmgMod * 100f) + "%" + lCe + " per Combo Point.";
+		if (base.PointsInvested() == 1)
+		{
+			text = text + "\n" + _rankTwoText + lC + "Stalking places you before the target in the timeline." + lCe;
+		}
+		if (base.PointsInvested() == 2)
+		{
+			text = text + "\n" + _rankThreeText + lC + "Stalked targets are Stunned for " + stun + " Time Units." + lCe;
+		}
+        return text;
+	}
+
+	/// <summary>
+	/// Stalking requires both Combo Points on the target and the caster already being in Vanish.
+	/// Calling this updates the cached isStalking and cp fields as a side effect.
+	/// </summary>
+	private bool IsStalking(Character t)
+	{
+		if ((bool)t)
+		{
+			isStalking = false;
+			cp = 0;
+			cp = GetComboPointsOnTarget(t, _caster);
+			if (cp > 0)
+			{
+				isStalking = true;
+			}
+			else
+			{
+				isStalking = false;
+			}
+			if (!_caster.GetIsVanish())
+			{
+				isStalking = false;
+			}
+			return isStalking;
+		}
+		return false;
+	}
+
+	public override int GetTuCost()
+	{
+		int num = 5;
+		float num2 = _tuMod;
+		int num3 = 0;
+		// IsStalking runs here on every cost query, which refreshes the cache that GetTooltip
+		// reads next.
+		if ((bool)_target && IsStalking(_target))
+		{
+			if (base.PointsInvested() >= 3)
+			{
+				// At 3 or more points, Stalk costs no more than the target's TU minus 5, floored
+				// at 0, so the caster lands before the target. Example: target at 12 TU and weapon
+				// cost 20 gives 7.
+				num3 = _target.GetTu();
+				num3 -= 5;
+				if (num3 < 0)
+				{
+					num3 = 0;
+				}
+				num2 = _stalkTuMod;
+				// The weapon cost is integer-divided by 5 before scaling, so the result is a
+				// multiple of 5 plus the caster's modifier. Example: 23 TU gives 4, times 0.5 is
+				// 2, giving 10.
+				num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * num2) * 5f + (float)_casterTuMod);
+				if (num < 0)
+				{
+					num = 0;
+				}
+				return (num3 >= num) ? num : num3;
+			}
+			num2 = _stalkTuMod;
+		}
+		else
+		{
+			num2 = _tuMod;
+		}
+		num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * num2) * 5f + (float)_casterTuMod);
+		// Outside the rank-3 Stalk path the cost never drops below 5. That path only floors at 0.
+		if (num < 5)
+		{
+			num = 5;
+		}
+		return num;
+	}
+
+	public override int GetTooltip(FloatingTooltipController tooltip)
+	{
+		bool flag = true;
+		int num = 5;
+		int num2 = GetComboPointsOnTarget(_target, _caster);
+         num = GetTuCost();
+		tooltip.text_TU.text = num + " Time Units";
+		if (isStalking)
+		{
+			tooltip.text_title.text = _nameStalk;
+			tooltip.text_special.text = "Stalk the target, boosting damage of your next attack to them by ";
+			tooltip.text_special.text = tooltip.text_special.text + Mathf.Round((float)cp * _dmgMod * 100f) + "%. ";
+			if (cp > 0)
+			{
+				if (cp > 1)
+				{
+					tooltip.text_special.text = tooltip.text_special.text + "(" + cp + " COMBO POINTS) ";
+				}
+				else
+				{
+					tooltip.text_special.text = tooltip.text_special.text + "(" + cp + " COMBO POINT) ";
+				}
+			}
+			tooltip.text_special.text += "Consumes all Combo Points on target";
+			if (base.PointsInvested() >= 3)
+			{
+				tooltip.text_special.text += " and Stuns when you deal damage.";
+			}
+			else
+			{
+				tooltip.text_special.text += ".";
+			}
+		}
+		else
+		{
+			tooltip.text_title.text = _name;
+            tooltip.text_special.text = "Gain Stealth for 1 turn to boost damage of your next attack and add ";
+			tooltip.text_special.text += _cpAdd + " Combo Point";
+			if (_cpAdd > 1)
+			{
+				tooltip.text_special.text += "s";
+			}
+			tooltip.text_special.text += " to this target. ";
+		}
+		tooltipCreated = tooltip;
+		if (HeavyWeaponCheck(_casterWeapon) == flag)
+		{
+			AbilityFail(_useReqMetText);
+		}
+		// Vanish cannot be recast while in Stealth unless the target qualifies for Stalk.
+		if (!isStalking && _caster.GetIsVanish() == flag)
+		{
+			AbilityFail("Already in Stealth");
+		}
+		CombatTargetingScript.CreateElipse(_target, true);
+		return num;
+	}
+
+	public override bool RequirementsAreMet(Character caster, Character target)
+	{
+		bool flag = true;
+		_caster = caster;
+		// Called for its side effect. It sets isStalking and cp, which the check below and Execute
+		// rely on.
+		IsStalking(target);
+		if (!isStalking && _caster.GetIsVanish() == flag)
+		{
+			return false;
+		}
+		if (HeavyWeaponCheck(caster.Inventory.GetWeapon()))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public override IEnumerator Execute()
+	{
+		DoChromaEffect();
+		EFFECT_Stealth sTEALTH = null;
+		Game.PlayBattleCamAnim("BattleCam_Ninja_Vanish");
+		if (!isStalking)
+		{
+			PlaySound("event:/abilities/cyber_ninja/vanish");
+			sTEALTH = _caster.gameObject.AddComponent<EFFECT_Stealth>();
+			// A duration of 2 is what gives the advertised Stealth "for 1 turn".
+			sTEALTH.duration = 2;
+			sTEALTH.caster = _caster;
+			sTEALTH.target = _target;
+			sTEALTH._dmgBoost = _dmgBoost;
+			sTEALTH.reference = this;
+			sTEALTH.Init();
+			sTEALTH.AddListener(this);
+			for (int i = 0; i < _cpAdd; i++)
+			{
+				AddComboPoint();
+			}
+			// Vanish itself has no cooldown here. The cooldown is applied later by BrokeStealth
+			// when Stealth ends.
+			Override_IgnoreCooldown = true;
+		}
+		else
+		{
+			PlaySound("event:/abilities/cyber_ninja/stealth");
+			PlaySound("event:/abilities/cyber_ninja/stalk");
+			GameObject gameObject = null;
+			if (_caster.Gender == "Male")
+			{
+				gameObject = UnityEngine.Object.Instantiate(vanishMale);
+            }
+            else
+			{
+				gameObject = UnityEngine.Object.Instantiate(vanishFemale);
+			}
+			if (!gameObject)
+			{
+				// Falls back to the male prefab when the gendered one could not be instantiated.
+				gameObject = UnityEngine.Object.Instantiate(vanishMale);
+			}
+			if ((bool)gameObject && UnityEngine.Random.Range(0, 100) <= 50)
+			{
+				Vector3 localScale = gameObject.transform.localScale;
+				localScale.x = -1f;
+				gameObject.transform.localScale = localScale;
+			}
+			// Points are re-read just before they are consumed, so the bonus matches the current
+			// count. Example: 3 points at a 0.5 modifier gives a 1.5 damage boost.
+			cp = GetComboPointsOnTarget(_target, _caster);
+			EFFECT_ModDamageTaken_Stalked eFFECT_ModDamageTaken_Stalked = _target.gameObject.AddComponent<EFFECT_ModDamageTaken_Stalked>();
+			eFFECT_ModDamageTaken_Stalked.display_name = "Stalked";
+			eFFECT_ModDamageTaken_Stalked.target = _target;
+			eFFECT_ModDamageTaken_Stalked.caster = _caster;
+			eFFECT_ModDamageTaken_Stalked.display_description = _caster.GetName() + " is stalking this target... ";
+			eFFECT_ModDamageTaken_Stalked.internal_name = "Stalked_" + _caster.GetName();
+			eFFECT_ModDamageTaken_Stalked.showAsDebuff = true;
+			eFFECT_ModDamageTaken_Stalked.amount = _dmgMod * (float)cp;
+			if (base.PointsInvested() >= 3)
+			{
+				eFFECT_ModDamageTaken_Stalked.stun = stun;
+				eFFECT_ModDamageTaken_Stalked.reference = this;
+			}
+			// This second effect sits on the caster and references the target's Stalked effect
+			// through removeThisEffect.
+			EFFECT_ModDamageTaken_Stalked eFFECT_ModDamageTaken_Stalked2 = _caster.gameObject.AddComponent<EFFECT_ModDamageTaken_Stalked>();
+			eFFECT_ModDamageTaken_Stalked2.caster = _caster;
+			eFFECT_ModDamageTaken_Stalked2.target = _caster;
+			eFFECT_ModDamageTaken_Stalked2.removeThisEffect = eFFECT_ModDamageTaken_Stalked;
+			sTEALTH = _caster.gameObject.GetComponent<EFFECT_Stealth>();
+			// Extending the existing Stealth is what "refresh Stealth" means. This assumes an
+			// EFFECT_Stealth is present, which IsStalking guarantees through GetIsVanish.
+			sTEALTH.duration++;
+			// Consumes the points only after they have been read into the Stalked effect above.
+			ConsumeComboPoint(_target, _caster, 5);
+			Override_IgnoreCooldown = true;
+		}
+		Complete(0.1f);
+		return UnityRuntimeServices.EmptyEnumerator;
+	}
+
+	public override void BrokeStealth()
+	{
+		SetCooldownRemaining(_stealthCooldown);
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CreateImpactParticle : MonoBehaviour {
+	public GameObject particleToCreate;
+	public void SM_Activate ()
+	{
+		GameObject obj = Instantiate (particleToCreate, gameObject.transform.position, Quaternion.identity) as GameObject; 
+		// Parenting under the battle box ties the particle's lifetime and transform to the combat
+		// area instead of leaving it at the scene root.
+		obj.transform.SetParent (CombatManager.GetInstance ().BattleBox.transform);
+	}
+	public void Main () {}
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityScript.Lang;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class EFFECT_SafetyOnSelfStun : EFFECT_Stun
+{
+	public bool safetyOn;
+
+	public EFFECT_SafetyOnSelfStun()
+	{
+		safetyOn = true;
+	}
+
+	/// <summary>
+	/// Stun resistance is the sum of Mod_StunResist on equipped gear plus whatever each active
+	/// effect returns from IncomingStun.
+	/// </summary>
+	public override void Init(Character tar, Character cas, int amo)
+	{
+		base.amount = amo;
+		base.target = tar;
+		base.caster = cas;
+		internal_name = "PROTO_SELFSTUN";
+		int num = 0;
+		if ((bool)base.target)
+		{
+			StartCoroutine(this.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Other/Generic_StunEffectParticle_BattleIcon"), base.target._battleIconScript));
+			InventoryItem inventoryItem = default(InventoryItem);
+			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(base.target.Inventory.GetEquippedGear());
+			while (enumerator.MoveNext())
+			{
+				object current = enumerator.Current;
+				if (!(current is InventoryItem))
+				{
+					current = RuntimeServices.Coerce(current, typeof(InventoryItem));
+				}
+				inventoryItem = (InventoryItem)current;
+				if ((bool)inventoryItem)
+				{
+					num += inventoryItem.Mod_StunResist;
+					try
+					{
+					}
+					finally
+					{
+						UnityRuntimeServices.Update(enumerator, inventoryItem);
+					}
+				}
+			}
+			List<Effect> effects = base.target.GetEffects();
+			Effect effect = default(Effect);
+			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(effects);
+			while (enumerator2.MoveNext())
+			{
+				object current2 = enumerator2.Current;
+				if (!(current2 is Effect))
+				{
+					current2 = RuntimeServices.Coerce(current2, typeof(Effect));
+				}
+				effect = (Effect)current2;
+				if ((bool)effect)
+				{
+					num += effect.IncomingStun(this);
+					try
+					{
+					}
+					finally
+					{
+						UnityRuntimeServices.Update(enumerator2, effect);
+					}
+				}
+			}
+		}
+		// Random.Range with ints excludes the upper bound, so the roll is 1 to 99; a total of 99
+		// or more always resists.
+		if (num > 0 && UnityEngine.Random.Range(1, 100) <= num)
+		{
+			CombatManager.GetInstance().CreatePopUpMessageFloating(base.target, "RESIST!");
+			RemoveEffect();
+		}
+		// This still runs after a resist, and RemoveEffect has already subtracted amount, so the
+		// two calls offset each other on the stun counter.
+		base.target.SetIsStunned((int)base.amount);
+	}
+
+	public override void Start()
+	{
+		showAsDebuff = true;
+		isDebuff = false;
+		display_name = "Malfunction Shutdown";
+		display_description = "The Prototype has shutdown to reboot and clear malfunctions. Please stand by...\n";
+		display_description = display_description + "Stunned for " + Mathf.Abs(amount) + " Time Units. ";
+		base.Start();
+	}
+
+	public override float EffectUpdate()
+	{
+		float result = 0f;
+		return result;
+	}
+
+	/// <summary>
+	/// safetyOn skips the first late update so the stun survives the turn it was applied in and
+	/// ends on the second.
+	/// </summary>
+	public override void SM_EffectLateUpdate()
+	{
+		bool flag = true;
+		if (safetyOn == flag)
+		{
+			safetyOn = false;
+		}
+		else
+		{
+			RemoveEffect();
+		}
+	}
+
+	public override void RemoveEffect()
+	{
+		// Reverses the stun count added in Init; must mirror the same amount or the target stays
+		// stunned.
+		base.target.SetIsStunned((int)(0f - base.amount));
+		UnityEngine.Object.Destroy(this);
+	}
+}

@@ -1,0 +1,96 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+using System;
+using Random = UnityEngine.Random;
+
+[Serializable]
+public class EventEffect_DamageMob : EventEffect
+{
+    public float DamageMin;
+    public float DamageMax;
+    public int ShieldDamageMin;
+    public int ShieldDamageMax;
+    public bool IsCritical;
+    public bool[] TargetSlots;
+    public bool UsePlayerWeapon;
+    Item_Weapon w;
+    public CharacterClass.ClassName Player;
+    public int AttacksMin;
+    public int AttacksMax;
+    public bool killTargetMobs;
+    public EventEffect_DamageMob()
+    {
+        DamageMin = 50f;
+        DamageMax = 50f;
+        TargetSlots = new bool[5];
+        AttacksMin = 1;
+        AttacksMax = 1;
+    }
+
+    /// <summary>
+    /// With UsePlayerWeapon, the weapon's damage overwrites the DamageMin and DamageMax fields, so
+    /// those values persist into later triggers even without a weapon.
+    /// </summary>
+    public override void TriggerEffect(EventClass caller)
+    {
+        bool flag = caller;
+        if (flag)
+        {
+            bool usePlayerWeapon = UsePlayerWeapon;
+            if (usePlayerWeapon)
+            {
+                PlayerCharacter playerCharacter = null;
+                w = null;
+                bool flag2 = Player != CharacterClass.ClassName.Null;
+                if (flag2)
+                {
+                    playerCharacter = Game.GetPlayerInfo().Party.GetPartyMember_ByClass_Living(Player);
+                }
+                else
+                {
+                    playerCharacter = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
+                }
+                bool flag3 = playerCharacter;
+                if (flag3)
+                {
+                    w = playerCharacter.Inventory.GetWeapon();
+                    bool flag4 = w;
+                    if (flag4)
+                    {
+                        DamageMin = w.DamageMin;
+                        DamageMax = w.DamageMax;
+                    }
+                }
+            }
+            Enemy_AI_Explore encounterAI = caller.GetEncounterAI();
+            bool flag5 = encounterAI != null;
+            if (flag5)
+            {
+                ExploreEffect_Damage exploreEffect_Damage = encounterAI.gameObject.AddComponent<ExploreEffect_Damage>();
+                float num = 0f;
+                // The integer Range excludes AttacksMax, so min 1 and max 3 gives 1 or 2 attacks.
+                // When the two are equal, it gives exactly that many.
+                for (int i = Random.Range(AttacksMin, AttacksMax); i > 0; i--)
+                {
+                    // The float Range includes its max, so the +1 lets a hit exceed DamageMax by
+                    // up to 1. For example, 50 to 50 can roll up to 51.
+                    num += Random.Range(DamageMin, DamageMax + 1);
+                }
+                exploreEffect_Damage.Damage = num;
+                exploreEffect_Damage.instaKill = killTargetMobs;
+                int shieldDamage = Random.Range(ShieldDamageMin, ShieldDamageMax + 1);
+                exploreEffect_Damage.ShieldDamage = shieldDamage;
+                exploreEffect_Damage.TargetSlots = TargetSlots;
+                // The damage is always credited to character script 1, whichever party member's
+                // weapon was used.
+                exploreEffect_Damage.SetCaster(PlayerMain.GetInstance().GetCharacterScript(1));
+                encounterAI.GetCharacter().AddExploreModeEffect(exploreEffect_Damage);
+            }
+        }
+        else
+        {
+            Debug.Log(RuntimeServices.op_Addition("Event Effect triggered but caller was null: ", this));
+        }
+    }
+
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+using System;
+
+[Serializable]
+public class EventEffect_DestroyObject : EventEffect
+{
+    public float delay;
+    public MonoBehaviour destroyBehaviour;
+    /// <summary>
+    /// Registers with the map so the map can log when this effect fires.
+    /// </summary>
+    public EventEffect_DestroyObject()
+    {
+        bool flag = Game.GetMapFoo();
+        if (flag)
+        {
+            Game.GetMapFoo().RegisterComponent(this, "EventEffect");
+        }
+    }
+
+    public override void LogTrigger()
+    {
+        bool flag = Game.GetMap();
+        if (flag)
+        {
+            Game.GetMap().LogEventEffectTrigger(this);
+        }
+    }
+
+    public override void TriggerEffect(EventClass caller)
+    {
+        EventEffect_DestroyObject eventEffect_DestroyObject = this;
+        bool flag = target != null;
+        if (flag)
+        {
+            eventEffect_DestroyObject.DestroyTarget();
+        }
+        bool flag2 = destroyBehaviour != null;
+        if (flag2)
+        {
+            Destroy(destroyBehaviour);
+        }
+    }
+
+    /// <summary>
+    /// Destroy messages reuse the trigger path with no caller. That path does not read the caller,
+    /// so the effect still runs.
+    /// </summary>
+    public override void SM_Destroy()
+    {
+        TriggerEffect(null);
+    }
+
+    public override void SM_DestroyProp(InteractiveProp p)
+    {
+        TriggerEffect(null);
+    }
+
+    void DestroyTarget()
+    {
+        // The destroy is scheduled after delay seconds rather than done at once.
+        Destroy(target, delay);
+    }
+
+}

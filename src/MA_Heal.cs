@@ -1,0 +1,208 @@
+using System;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Heals the ally that has lost the most HP among those at or below healThreshold, never the caster
+/// itself.
+/// </summary>
+[System.Serializable]
+public class MA_Heal : MobAbility_Combat
+{
+	public float castingDelay;
+	public float healPercentage;
+	public bool healOverTime = false;
+	public bool hotHealsImmediately = false;
+	public string hotDisplayName = string.Empty;
+	public string hotDescription = string.Empty;
+	public int hotDuration = 1;
+	public List<string> validTargets_InternalNames = new List<string>();
+	public float healThreshold = 0.7f;
+	public bool doCastMessage = true;
+	public string castMessage = string.Empty;
+	private int healAmount = 0;
+	private int hpLost = 0;
+	public GameObject healParticle;
+	public GameObject castParticle;
+	public Transform castBone;
+
+	public override bool CheckAvailability()
+	{
+		bool flag1 = false;
+		Character[] mobArray = this.CombatManagerScript.GetMobArray();
+		bool flag2 = false;
+		// The caster may be unset when availability is checked before execution, so it is looked
+		// up on this GameObject.
+		if (!(bool)this._caster)
+		{
+			this._caster = this.gameObject.GetComponent<Character>();
+		}
+		foreach (Character character in mobArray)
+		{
+			if ((UnityEngine.Object)character != (UnityEngine.Object)this._caster)
+			{
+				// Ratio of current to max HP; a max of 0 yields NaN or infinity, which fails the
+				// threshold test.
+				float num = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
+				if ((double)num <= (double)this.healThreshold)
+				{
+					flag2 = true;
+				}
+			}
+		}
+		if (!flag2)
+		{
+			flag1 = false;
+		}
+		else
+		{
+			// An empty name list means any injured ally qualifies; otherwise at least one ally
+			// must carry a listed InternalName.
+			if (this.validTargets_InternalNames.Count > 0)
+			{
+				bool flag3 = false;
+				foreach (Character character in mobArray)
+				{
+					// Only checks that a named ally exists, not that it is the injured one.
+					if ((bool)(UnityEngine.Object)character && this.validTargets_InternalNames.Contains(character.InternalName))
+					{
+						flag3 = true;
+						break;
+					}
+				}
+				if (!flag3)
+				{
+					Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition((object)this, " no valid ally names found to heal"));
+					return false;
+				}
+			}
+			flag1 = true;
+		}
+		return flag1;
+	}
+
+	public override IEnumerator Execute()
+	{
+		// Reset each cast so the previous cast's choice does not bias the search.
+		this.hpLost = 0;
+		Character[] allies = this.CombatManagerScript.GetMobArray();
+		foreach (Character character in allies)
+		{
+			if ((UnityEngine.Object)character != (UnityEngine.Object)this._caster)
+			{
+				float num1 = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
+				float num2 = (float)character.GetMaxHealth() - (float)character.GetCurrentHp();
+				if ((double)num1 <= (double)this.healThreshold)
+				{
+					// Uses <=, so on equal HP lost the later ally in the mob array wins.
+					if ((float)this.hpLost <= num2)
+					{
+						this.target = character;
+						this.hpLost = (int)num2;
+						// Heal is a share of max HP, e.g. max 200 with healPercentage 0.25 gives
+						// 50.
+						this.healAmount = (int)((float)character.GetMaxHealth() * this.healPercentage);
+					}
+				}
+			}
+		}
+		if (this.doCastMessage)
+		{
+			if (this.castMessage == string.Empty)
+			{
+				this.CreateMobAbilityMessage(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(this._caster.GetName(), " uses "), this._abilityName), " on "), this.target.GetName()), 1f);
+			}
+			else
+			{
+				this.CreateMobAbilityMessage(Boo.Lang.Runtime.RuntimeServices.op_Addition(this._caster.GetName(), this.castMessage), 1f);
+			}
+			yield return (object)new WaitForSeconds(1f);
+		}
+		this.PlayCastSound();
+		this.DoAbilityAnimation();
+		yield return (object)new WaitForSeconds(this.castingDelay);
+		// A heal-over-time skips the instant heal unless hotHealsImmediately, in which case the
+		// first tick lands now as well.
+		if (this.healOverTime)
+		{
+			if (this.hotHealsImmediately)
+			{
+				this.target.RestoreHealth(this.healAmount, this._abilityName);
+			}
+		}
+		else
+		{
+			this.target.RestoreHealth(this.healAmount, this._abilityName);
+		}
+		this.target.UpdateTab();
+		if (this.healOverTime)
+		{
+			EFFECT_Heal effectHeal = this.target.gameObject.AddComponent<EFFECT_Heal>();
+			effectHeal.isBuff = true;
+			effectHeal.target = this.target;
+			effectHeal.caster = this._caster;
+			// The effect name is built from the caster object, so two casters give distinct effect
+			// names.
+			effectHeal.internal_name = Boo.Lang.Runtime.RuntimeServices.op_Addition((object)this._caster, "_HOT");
+			if (this.hotDisplayName != string.Empty)
+			{
+				effectHeal.display_name = this.hotDisplayName;
+			}
+			if (!string.IsNullOrEmpty(this.hotDescription))
+			{
+				effectHeal.display_description = this.hotDescription;
+			}
+			effectHeal.duration = this.hotDuration;
+			effectHeal.heal = this.healAmount;
+			if ((bool)(UnityEngine.Object)this.healParticle)
+			{
+				effectHeal.SpawnParticle(this.healParticle);
+			}
+		}
+		else if ((bool)(UnityEngine.Object)this.healParticle)
+		{
+			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.healParticle);
+			gameObject.transform.parent = this.target.myHitFx.transform;
+			gameObject.transform.localPosition = Vector3.zero;
+			gameObject.transform.localScale = Vector3.one;
+		}
+		this.target.UpdateTab();
+		yield return (object)new WaitForSeconds(0.1f);
+		this.StartCoroutine(this.Complete(0.1f));
+		yield break;
+	}
+
+	private void DoCastParticle()
+	{
+		if ((bool)(UnityEngine.Object)this.castParticle)
+		{
+			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.castParticle);
+			gameObject.transform.parent = this.CombatManagerScript.BattleBox.transform;
+			if ((bool)(UnityEngine.Object)this.castBone)
+			{
+				FollowTransform followTransform = gameObject.GetComponent<FollowTransform>();
+				if ((bool)(UnityEngine.Object)followTransform)
+				{
+					followTransform.targetTransform = this.castBone;
+					// When the particle follows the cast bone it needs no fixed position, so the
+					// method ends here.
+					return;
+				}
+				gameObject.transform.position = this._caster.myHitFx.transform.position;
+			}
+			else
+			{
+				gameObject.transform.position = this._caster.myHitFx.transform.position;
+			}
+		}
+	}
+
+	public override void CastEvent()
+	{
+		// Animation events can fire while the ability is not running; those are ignored.
+		if (!this.IsActive)
+		  return;
+		this.DoCastParticle();
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using CnControls;
+
+
+[System.Serializable]
+public class MissionMod : MonoBehaviour {
+
+protected Mission mission;
+
+
+public MissionMod() {}
+
+public virtual void ApplyMissionMod(Mission mis)
+{
+    mission = mis;
+}
+}

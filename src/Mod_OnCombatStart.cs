@@ -1,0 +1,28 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Mod_OnCombatStart : Mod {
+	
+	public int Chance;
+	public string OnEventMod_ToAttach;
+	public string display_name;
+	
+	
+    public Mod_OnCombatStart(){
+	}
+	
+	
+	public override void Activate (InventoryItem ite) {
+		base.Activate (ite);
+		OnEventMod oem = AddModComponent (_item.gameObject, OnEventMod_ToAttach);
+		oem.Reference = this;
+		oem.Item = _item;
+	}
+	
+	public override void OnLoad (InventoryItem ite) {
+		Activate(ite);
+	}
+	
+    public override void Event_OnCombatStart(InventoryItem item, Character target){
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnCombatKickoff : OnEventMod
+{
+    public override void Event_OnCombatKickoff(InventoryItem item, Character target)
+    {
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+            return;
+        this.Reference.Event_OnCombatKickoff(item, target);
+    }
+}

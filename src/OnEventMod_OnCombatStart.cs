@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnCombatStart : OnEventMod
+{
+    public override void Event_OnCombatStart(InventoryItem item, Character target)
+    {
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+            return;
+        this.Reference.Event_OnCombatStart(item, target);
+    }
+}

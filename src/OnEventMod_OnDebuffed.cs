@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnDebuffed : OnEventMod
+{
+    public bool onSlow;
+    public bool onBlind;
+    public bool onBurn;
+
+    /// <summary>
+    /// Forwards only debuffs that match an enabled filter: a slow (positive TU cost), a blind
+    /// hit-chance effect, or a burn. Passes this.Item.
+    /// </summary>
+    public override void Event_OnDebuffed(InventoryItem i, Character target, Effect effect)
+    {
+        bool flag = true;
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null) || !((UnityEngine.Object)effect != (UnityEngine.Object)null))
+            return;
+        if (!effect.isDebuff)
+            return;
+        bool condition = false;
+        // Only a positive TU cost change counts as a slow.
+        if (this.onSlow == flag && (UnityEngine.Object)(effect as EFFECT_ModTuCosts) != (UnityEngine.Object)null && (double)(effect as EFFECT_ModTuCosts).amount > 0.0)
+            condition = true;
+        if (this.onBlind == flag && (UnityEngine.Object)(effect as EFFECT_ModHitChance) != (UnityEngine.Object)null && (effect as EFFECT_ModHitChance).effectType == EffectType.Blind)
+            condition = true;
+        if (this.onBurn == flag && effect.effectType == EffectType.Burn)
+        {
+            Debug.Log((object)"Incoming burn!");
+            condition = true;
+        }
+        if (!condition)
+            return;
+        this.Reference.Event_OnDebuffed(this.Item, target, effect);
+    }
+}

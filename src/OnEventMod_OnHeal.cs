@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnHeal : OnEventMod
+{
+    public override void Event_OnHeal(InventoryItem item, Character target, float heal)
+    {
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+            return;
+        this.Reference.Event_OnHeal(item, target, heal);
+    }
+}

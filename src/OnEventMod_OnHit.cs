@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnHit : OnEventMod
+{
+    public override void Event_OnHit(Character target, float damage)
+    {
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+            return;
+        // Passes this.Item, since this event signature has no item.
+        this.Reference.Event_OnHit(this.Item, target, damage);
+    }
+}

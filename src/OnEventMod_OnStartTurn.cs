@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class OnEventMod_OnStartTurn : OnEventMod
+{
+    public override void Event_StartTurn(InventoryItem item, Character target)
+    {
+        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+            return;
+        this.Reference.Event_StartTurn(item, target);
+    }
+}

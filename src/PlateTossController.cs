@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityScript;
+using Boo;
+
+[System.Serializable]
+public class PlateTossController : MonoBehaviour {
+	public bool isTossed = false;
+	public float rotSpeed = 10f;
+	public Vector3 tossDirection = new Vector3(-1, 0, 1);
+	public float dropSpeed = 0.1f;
+	public float tossSpeed = 1;
+	void  Start () {
+	}
+	void  Update () {
+		if (isTossed == true)
+		{
+			transform.Rotate(0, 0, (Time.deltaTime * rotSpeed));
+			transform.Translate(tossDirection * tossSpeed, Space.World);
+			tossDirection.y -= dropSpeed;
+		}
+	}
+	void  Pull (){
+		isTossed = true;
+		gameObject.transform.parent = null;
+	}
+}

@@ -1,0 +1,332 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class Program_Buff : Program_Generic
+{
+	public bool BUFF_ReduceSecurityCooldowns;
+
+	public bool BUFF_ReduceDeceptionCooldowns;
+
+	public bool BUFF_Barrier;
+
+	public bool BUFF_Damage;
+
+	public bool BUFF_Cleanse;
+
+	public bool BUFF_Beguile;
+
+	public bool BUFF_Amp;
+
+	public bool BUFF_Setup;
+
+	public bool BUFF_Ambush;
+
+	private int ambushCounter;
+
+	public string AMBUSH_AttackSound;
+
+	public string AMBUSH_ImpactSound;
+
+	public GameObject AMBUSH_AttackParticle;
+
+	public Program_Buff()
+	{
+		AMBUSH_AttackSound = string.Empty;
+		AMBUSH_ImpactSound = string.Empty;
+	}
+
+	/// <summary>
+	/// Damage is the player's HACK_AP scaled by mod, or HACK_HP_MAX when BUFF_Barrier is set,
+	/// truncated and clamped to at least 1. Example: AP 7 with mod 0.1 gives 0.7, which truncates
+	/// to 0 and is raised to 1.
+	/// </summary>
+	public override int GetProgramDamage(float mod)
+	{
+		bool flag = true;
+		// PI is fetched lazily on first use, so this works before anything else has set it.
+		if (!(bool)PI)
+		{
+			PI = Game.GetPlayerInfo();
+		}
+		int num = (int)(PI.Progression.GetKey("HACK_AP") * mod);
+		if (BUFF_Barrier == flag)
+		{
+			num = (int)(PI.Progression.GetKey("HACK_HP_MAX") * mod);
+		}
+		if (num < 1)
+		{
+			num = 1;
+		}
+		return num;
+	}
+
+	/// <summary>
+	/// Runs the stored ambush hits when counter is positive. The return value is how long the
+	/// volley takes, one delay per hit plus half a second. Example: 3 hits with a 0.4 delay return
+	/// 1.7.
+	/// </summary>
+	public override float ShadowfallTurnCheck(int counter, EFFECT_Shadowfall refer)
+	{
+		float result;
+		// A zero or negative counter fires nothing and returns no wait.
+		if (counter <= 0)
+		{
+			result = 0f;
+		}
+		else
+		{
+			// Store the count before starting the coroutine, because DoShadowfallAttacks reads
+			// ambushCounter when it begins.
+			ambushCounter = counter;
+			StartCoroutine(DoShadowfallAttacks());
+			if ((UnityEngine.Object)refer != (UnityEngine.Object)null)
+			{
+				// Resetting the evade count on the effect ties it to a volley that has now fired.
+				refer.hackEvadeCount = 0;
+			}
+			result = PROG_atkDelay * (float)ambushCounter + 0.5f;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Fires one strike at a random mob per stored hit, spaced by PROG_atkDelay. It stops early
+	/// once no mob is left.
+	/// </summary>
+	private IEnumerator DoShadowfallAttacks()
+	{
+		int i = ambushCounter;
+		while (i > 0)
+		{
+			i--;
+			// _target is overwritten on every hit, so it holds the last mob that was picked.
+			_target = base.CombatManagerScript.GetRandomMob();
+			if (!(_target == null))
+			{
+				StartCoroutine(ShadowfallOn(_target));
+				yield return new WaitForSeconds(PROG_atkDelay);
+				continue;
+			}
+			break;
+		}
+	}
+
+	private IEnumerator ShadowfallOn(Character t)
+	{
+		bool hFlag = true;
+		if (t != null)
+		{
+			// The hit roll and the damage are fixed when the bolt launches, not when it lands.
+			bool hitResult = CombatManagerScript.HitCheck(_caster, t, _hitMod);
+			int dmg = GetProgramDamage(_dmgMod);
+			GameObject particle = UnityEngine.Object.Instantiate(AMBUSH_AttackParticle);
+			particle.transform.SetParent(CombatManagerScript.BattleBox.transform);
+			particle.transform.localPosition = new Vector3(0f, 0f, 0f);
+			BoltControl boltControl = particle.GetComponent<BoltControl>();
+			if ((bool)boltControl)
+			{
+				boltControl.startPos = new Vector3(0f, 0.1f, 0f);
+				boltControl.targetPos = t.myHitFx.transform.position + new Vector3(UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0f);
+				boltControl.go = true;
+			}
+			if (AMBUSH_AttackSound != string.Empty)
+			{
+				PlayPositionalFMODEvent(AMBUSH_AttackSound, t, "hit", 1f);
+			}
+			// The hit or miss resolves only after the particle delay, so the impact lines up with
+			// the bolt visual.
+			yield return new WaitForSeconds(PROG_attackParticleDelay);
+			if (hitResult == hFlag)
+			{
+				if (AMBUSH_ImpactSound != string.Empty)
+				{
+					PlayPositionalFMODEvent(AMBUSH_ImpactSound, t);
+				}
+				InflictDamage(t, _caster, dmg, forceHitFX: true, doesReaction: true, playSound: true);
+			}
+			else
+			{
+				DoAbility_Miss(t, dmg);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Checks only the first set flag, in this order: Ambush, Deception cooldowns, Beguile, Amp,
+	/// Setup, Security cooldowns, Barrier, Damage, Cleanse.
+	/// </summary>
+	protected override void DoBuff()
+	{
+		bool flag = true;
+		if (BUFF_Ambush == flag)
+		{
+			// Recasting Ambush on an existing Shadowfall only refreshes its duration. It does not
+			// create a second component.
+			ambushCounter = 0;
+			EFFECT_Shadowfall eFFECT_Shadowfall = _caster.gameObject.GetComponent<EFFECT_Shadowfall>();
+			if (eFFECT_Shadowfall != null)
+			{
+				eFFECT_Shadowfall.duration = _duration;
+				return;
+			}
+			eFFECT_Shadowfall = _caster.gameObject.AddComponent<EFFECT_Shadowfall>();
+			eFFECT_Shadowfall.elementType = ElementType.Deception;
+			eFFECT_Shadowfall.display_name = GetName();
+			eFFECT_Shadowfall.referenceHack = this;
+			eFFECT_Shadowfall.duration = _duration;
+			eFFECT_Shadowfall.internal_name = "AMBUSH";
+			eFFECT_Shadowfall.Init();
+		}
+		else if (BUFF_ReduceDeceptionCooldowns == flag)
+		{
+			int num = 0;
+			Ability[] equippedAbilities = _caster.Abilities.EquippedAbilities;
+			int length = equippedAbilities.Length;
+			while (num < length)
+			{
+				// Skips empty slots and this program itself, so it never shortens its own
+				// cooldown.
+				if (!equippedAbilities[num] || equippedAbilities[num] == this || equippedAbilities[num].DamageType != ElementType.Deception)
+				{
+					num++;
+					continue;
+				}
+				// The reduction uses _dmgModAlt, while the Security variant below uses _dmgMod.
+				// The result is clamped at 0. Example: cooldown 2 minus 3 gives 0.
+				int num2 = (int)((float)equippedAbilities[num].CooldownRemaining() - _dmgModAlt);
+				if (num2 < 0)
+				{
+					num2 = 0;
+				}
+				equippedAbilities[num].SetCooldownRemaining(num2);
+				num++;
+			}
+		}
+		else if (BUFF_Beguile == flag)
+		{
+			EFFECT_ModDodge eFFECT_ModDodge = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
+			// Dodge is passed as a whole percentage. Example: _dmgModAlt 0.15 gives 15. The
+			// duration is one turn longer, here and in the other self-buffs.
+			eFFECT_ModDodge.Init(_caster, _caster, Mathf.Round(_dmgModAlt * 100f), _duration + 1);
+			eFFECT_ModDodge.isBuff = true;
+			eFFECT_ModDodge.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round(_dmgModAlt * 100f)) + "%.";
+			eFFECT_ModDodge.elementType = ElementType.Deception;
+			eFFECT_ModDodge.display_name = GetName();
+			eFFECT_ModDodge.internal_name = "BEGUILE";
+			_caster.UpdateTab();
+		}
+		else if (BUFF_Amp == flag)
+		{
+			EFFECT_ModCrit eFFECT_ModCrit = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
+			// Crit is passed as the raw fraction, unlike dodge, which is multiplied by 100.
+			eFFECT_ModCrit.Init(_caster, _caster, _dmgModAlt, _duration + 1);
+			eFFECT_ModCrit.isBuff = true;
+			eFFECT_ModCrit.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round(_dmgModAlt * 100f)) + "%.";
+			eFFECT_ModCrit.elementType = ElementType.Deception;
+			eFFECT_ModCrit.display_name = GetName();
+			eFFECT_ModCrit.internal_name = "AMP";
+			_caster.UpdateTab();
+		}
+		else if (BUFF_Setup == flag)
+		{
+			// Counts the buffs the caster has now, before this cast adds any. Example: 2 buffs
+			// with _dmgMod 0.05 give crit 0.1, shown as 10%.
+			List<Effect> effects = _caster.GetEffects();
+			int num3 = 0;
+			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(effects);
+			while (enumerator.MoveNext())
+			{
+				object current = enumerator.Current;
+				if (!(current is Effect))
+				{
+					current = RuntimeServices.Coerce(current, typeof(Effect));
+				}
+				Effect effect = (Effect)current;
+				if ((bool)effect && effect.isBuff == flag)
+				{
+					num3++;
+				}
+			}
+			// With no existing buffs, Setup adds nothing.
+			if (num3 > 0)
+			{
+				EFFECT_ModCrit eFFECT_ModCrit2 = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
+				eFFECT_ModCrit2.Init(_caster, _caster, (float)num3 * _dmgMod, _duration + 1);
+				eFFECT_ModCrit2.isBuff = true;
+				eFFECT_ModCrit2.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round((float)num3 * _dmgMod * 100f)) + "%.";
+				eFFECT_ModCrit2.elementType = ElementType.Deception;
+				eFFECT_ModCrit2.display_name = GetName() + " Crit";
+				EFFECT_ModDodge eFFECT_ModDodge2 = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
+				eFFECT_ModDodge2.Init(_caster, _caster, Mathf.Round((float)num3 * _dmgModAlt * 100f), _duration + 1);
+				eFFECT_ModDodge2.isBuff = true;
+				eFFECT_ModDodge2.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round((float)num3 * _dmgModAlt * 100f)) + "%.";
+				eFFECT_ModDodge2.elementType = ElementType.Deception;
+				eFFECT_ModDodge2.display_name = GetName() + " Evade";
+				_caster.UpdateTab();
+			}
+		}
+		else if (BUFF_ReduceSecurityCooldowns == flag)
+		{
+			int num4 = 0;
+			Ability[] equippedAbilities2 = _caster.Abilities.EquippedAbilities;
+			int length2 = equippedAbilities2.Length;
+			while (num4 < length2)
+			{
+				if ((bool)equippedAbilities2[num4] && equippedAbilities2[num4] != this && equippedAbilities2[num4].DamageType == ElementType.Security)
+				{
+					int num5 = (int)((float)equippedAbilities2[num4].CooldownRemaining() - _dmgMod);
+					if (num5 < 0)
+					{
+						num5 = 0;
+					}
+					UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Reduced cooldown of ", equippedAbilities2[num4].GetName()), " to "), num5));
+					equippedAbilities2[num4].SetCooldownRemaining(num5);
+				}
+				num4++;
+			}
+		}
+		else if (BUFF_Barrier == flag)
+		{
+			// The barrier strength comes from GetProgramDamage, which uses HACK_HP_MAX because
+			// BUFF_Barrier is set.
+			CreateBarrierOn(_caster, _caster, GetProgramDamage(_dmgMod), false);
+			EFFECT_Barrier component = _caster.gameObject.GetComponent<EFFECT_Barrier>();
+			if (component != null)
+			{
+				component.isHacking = true;
+				component.barrierFade = 0;
+				component.elementType = ElementType.Security;
+				component.barrierDuration = _duration;
+			}
+		}
+		else if (BUFF_Damage == flag)
+		{
+			EFFECT_ModDamageCaused eFFECT_ModDamageCaused = _caster.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+			eFFECT_ModDamageCaused.Init(_caster, _caster, _dmgMod, _duration + 1);
+			eFFECT_ModDamageCaused.isBuff = true;
+			eFFECT_ModDamageCaused.display_name = GetName();
+			eFFECT_ModDamageCaused.elementType = ElementType.Security;
+			_caster.UpdateTab();
+		}
+		else
+		{
+			if (BUFF_Cleanse != flag)
+			{
+				return;
+			}
+			// Removes one debuff per point of _dmgMod, truncated. Example: 2.9 clears 2, and
+			// values below 1 clear none.
+			for (int num6 = (int)_dmgMod; num6 > 0; num6--)
+			{
+				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Clear #", num6));
+				_caster.CleanseDebuff();
+				_caster.UpdateTab();
+			}
+		}
+	}
+}

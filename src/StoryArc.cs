@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class StoryArc : MonoBehaviour
+{
+	public string Title;
+
+	public StoryArcEvent FirstEvent;
+
+	public bool IsRepeatable;
+
+	public List<MapTheme> Themes = new List<MapTheme>();
+
+	/// <summary>
+	/// Each entry of results picks a branch index from the current event.
+	/// </summary>
+	public virtual void SpawnNextEvent (int[] results, Map map)
+	{
+		List<int> results2 = new List<int>(results);
+		NextEvent(results2).Spawn(map, Title);
+	}
+
+	public virtual StoryArcEvent NextEvent (List<int> results)
+	{
+		StoryArc current = this;
+		return current.NextEvent(FirstEvent, results);
+	}
+
+	/// <summary>
+	/// Consumes results from the front, so the list passed in is emptied; empty means the current
+	/// event is the answer.
+	/// </summary>
+	private StoryArcEvent NextEvent (StoryArcEvent @event, List<int> results)
+	{
+		StoryArc current = this;
+		StoryArcEvent result = null;
+		var flag = results.Count < 1;
+		if (flag)
+		{
+			result = @event;
+		}
+		else
+		{
+			// A choice past a leaf returns null, as does an out-of-range index after logging;
+			// SpawnNextEvent then fails on the null.
+			var flag2 = RuntimeServices.op_Equality(@event.NextEvents, null) || ((Array)@event.NextEvents).Length < 1;
+			if (flag2)
+			{
+				result = null;
+			}
+			else
+			{
+				var flag3 = results[0] < 0 || results[0] > ((Array)@event.NextEvents).Length - 1;
+				if (flag3)
+				{
+					UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Story Arc choice out of bounds for event [", @event), "].  Chose "), results[0]), " out of 0 through "), ((Array)@event.NextEvents).Length - 1), "."));
+				}
+				else
+				{
+					int num = results[0];
+					results.RemoveAt(0);
+					result = current.NextEvent(@event.NextEvents[num], results);
+				}
+			}
+		}
+		return result;
+	}
+}

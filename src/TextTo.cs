@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum TextTo{
+	ShipName = 0,
+	OwnerFactionName,
+	OwnerCEOTitle
+   
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class UI_Button_SellItem : MonoBehaviour
+{
+
+    public UIView_PlayerInventory ParentUI;
+
+
+    public virtual void OnClick()
+    {
+        
+    }
+
+    public virtual void Disable()
+    {
+        
+    }
+	
+	public virtual void Enable()
+    {
+
+    }
+}

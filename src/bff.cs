@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class bff : MonoBehaviour
+{
+    public bool doAutoSave;
+
+    public bff()
+    {
+    }
+
+    /// <summary>
+    /// The autosave runs before quitting, so it is done before the new game flow starts.
+    /// </summary>
+    public virtual void QuitGame()
+    {
+        if (doAutoSave)
+        {
+            Game.DoAutoSave();
+        }
+        Game.Quit_NewGame();
+    }
+
+    public virtual void Main()
+    {
+    }
+}

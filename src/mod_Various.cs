@@ -1,0 +1,573 @@
+using Boo.Lang.Runtime;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Item-attached mod that, on the enabled combat events, rolls Chance and grants stacking buffs to
+/// the item's owner, either every configured buff or one picked at random.
+/// </summary>
+[Serializable]
+public class Mod_Various : Mod
+{
+    /// <summary>
+    /// Passed to RollCheck as a float each time Check runs; every enabled event rolls separately.
+    /// </summary>
+    public int Chance;
+    public bool On_CombatStart;
+    public bool On_NewTurn;
+    public bool On_DeathBlow;
+    public bool On_TakeCrit;
+    public bool On_TakeDamage;
+    public bool On_TakeShieldDamage;
+    public bool On_CauseCrit;
+    public bool On_CauseDamage;
+    public bool On_Miss;
+    public bool On_Dodge;
+    public bool On_CombatEnd;
+    public bool ChooseRandomBuff;
+    public float expMod;
+    public string effect_display_name_xp;
+    public int accuracyBoost;
+    public int accuracyDuration;
+    public string effect_display_name_accuracy;
+    public float healAmount;
+    public float healDuration;
+    public GameObject healParticle;
+    public string effect_display_name_heal;
+    public float dmgBoost;
+    public int dmgBoostDuration;
+    public GameObject dmgBoostParticle;
+    public string effect_display_name_dmgBoost;
+    public float dmgTaken;
+    public int dmgTakenDuration;
+    public GameObject dmgTakenParticle;
+    public string effect_display_name_dmgTaken;
+    public float dodgeMod;
+    public int dodgeDuration;
+    public GameObject dodgeParticle;
+    public string effect_display_name_dodge;
+    public int tuMod;
+    public int tuModDuration;
+    public GameObject tuModParticle;
+    public string effect_display_name_tuMod;
+    public float critMod;
+    public float critDmgMod;
+    public int critModDuration;
+    public GameObject critModParticle;
+    public string effect_display_name_critMod;
+    public float threatMod;
+    public int threatDuration;
+    public GameObject threatParticle;
+    public string effect_display_name_threat;
+    /// <summary>
+    /// Per-trigger state that Check overwrites on every successful roll; the Do* helpers read it
+    /// instead of taking parameters.
+    /// </summary>
+    private float damage;
+    private bool isCritical;
+    private Character victim;
+    private Character attacker;
+    /// <summary>
+    /// Rebuilt empty on every trigger so that an aggregate only wraps the effects made by that
+    /// trigger.
+    /// </summary>
+    private List<Effect> triggeredEffects;
+    /// <summary>
+    /// When set, every effect made by one trigger is also grouped under a single EFFECT_Aggregate
+    /// on the attacker.
+    /// </summary>
+    public bool useAggregateEffect;
+    public int aggDuration;
+    public bool agg_isBuff;
+    public bool agg_isDebuff;
+    public string effect_display_name_aggregate;
+    public string effect_display_description_aggregate;
+
+    public Mod_Various()
+    {
+        this.effect_display_name_xp = string.Empty;
+        this.effect_display_name_accuracy = string.Empty;
+        this.effect_display_name_heal = string.Empty;
+        this.effect_display_name_dmgBoost = string.Empty;
+        this.effect_display_name_dmgTaken = string.Empty;
+        this.effect_display_name_dodge = string.Empty;
+        this.effect_display_name_tuMod = string.Empty;
+        this.effect_display_name_critMod = string.Empty;
+        this.effect_display_name_threat = string.Empty;
+        this.triggeredEffects = new List<Effect>();
+        this.effect_display_name_aggregate = string.Empty;
+        this.effect_display_description_aggregate = string.Empty;
+    }
+
+    public override void Event_OnMiss(InventoryItem ite, object target)
+    {
+        if (!this.On_Miss)
+            return;
+        this.Check(ite, (Character)RuntimeServices.Coerce(target, typeof(Character)), (Character)null, 0.0f, false);
+    }
+
+    public override void Event_OnCrit(InventoryItem ite, Character target, float damage)
+    {
+        if (!this.On_CauseCrit)
+            return;
+        this.Check(ite, target, (Character)null, damage, true);
+    }
+
+    public override void Event_OnDodge(InventoryItem ite, Character target)
+    {
+        if (!this.On_Dodge)
+            return;
+        this.Check(ite, target, (Character)null, 0.0f, false);
+    }
+
+    public override void Event_OnTakeDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit, ElementType type)
+    {
+        if (!this.On_TakeDamage)
+            return;
+        this.Check(ite, target, (Character)null, damage, isCrit);
+    }
+
+    public override void Event_OnTakeShieldDamage(InventoryItem ite, Character target, float damage, bool isCrit)
+    {
+        if (!this.On_TakeShieldDamage)
+            return;
+        this.Check(ite, target, (Character)null, damage, isCrit);
+    }
+
+    /// <summary>
+    /// The item's experience bonus is reset to zero at the start of every combat, even when
+    /// On_CombatStart is off, so a bonus from DoExpMod lasts one combat.
+    /// </summary>
+    public override void Event_OnCombatStart(InventoryItem ite, Character target)
+    {
+        InventoryItem component = this.gameObject.GetComponent<InventoryItem>();
+        if ((UnityEngine.Object)component)
+            component.Mod_Exp = 0;
+        if (!this.On_CombatStart)
+            return;
+        // No item or target is passed here, so Check falls back to this object's InventoryItem and
+        // its owner.
+        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+    }
+
+    public override void Event_NewTurn()
+    {
+        if (!this.On_NewTurn)
+            return;
+        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+    }
+
+    public override void Event_DeathBlow(InventoryItem ite, Character vic, Character att)
+    {
+        if (!this.On_DeathBlow)
+            return;
+        this.Check(ite, vic, att, 0.0f, false);
+    }
+
+    /// <summary>
+    /// Does nothing when no InventoryItem is found or the roll fails. A null att falls back to the
+    /// item's owner, who then receives every buff.
+    /// </summary>
+    public override void Check(InventoryItem ite, Character vic, Character att, float dmg, bool isCrit)
+    {
+        if ((UnityEngine.Object)ite == (UnityEngine.Object)null)
+            ite = this.gameObject.GetComponent<InventoryItem>();
+        if (!((UnityEngine.Object)ite != (UnityEngine.Object)null) || !this.RollCheck(ite, (float)this.Chance))
+            return;
+        this._item = ite;
+        this.victim = vic;
+        if ((UnityEngine.Object)att == (UnityEngine.Object)null)
+            att = this._item.GetOwner();
+        this.attacker = att;
+        this.damage = dmg;
+        this.isCritical = isCrit;
+        // Replaced rather than cleared, so a list already handed to an earlier aggregate is left
+        // alone.
+        this.triggeredEffects = new List<Effect>();
+        if (!this.ChooseRandomBuff)
+        {
+            if ((double)this.healAmount > 0.0)
+                this.DoHealing();
+            if (this.accuracyBoost > 0)
+                this.DoAccBoost();
+            if ((double)this.dmgBoost > 0.0)
+                this.DoDmgBoost();
+            // dmgTaken, tuMod, expMod and threatMod fire on any nonzero value, so negatives are
+            // allowed; the other buffs need a positive value.
+            if ((double)this.dmgTaken != 0.0)
+                this.DoDmgTaken();
+            if ((double)this.dodgeMod > 0.0)
+                this.DoDodge();
+            if (this.tuMod != 0)
+                this.DoTuMod();
+            if ((double)this.expMod != 0.0)
+                this.DoExpMod(ite);
+            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+                this.DoCritMod();
+            if ((double)this.threatMod != 0.0)
+                this.DoThreat();
+        }
+        else
+        {
+            // Builds the pool of configured buffs and applies exactly one of them, chosen
+            // uniformly. Example: with ACC, HEAL and DMG set, each has a one-in-three chance.
+            List<string> stringList = new List<string>();
+            if (this.accuracyBoost > 0)
+                stringList.Add("ACC");
+            if ((double)this.healAmount > 0.0)
+                stringList.Add("HEAL");
+            if ((double)this.dmgBoost > 0.0)
+                stringList.Add("DMG");
+            if ((double)this.dmgTaken != 0.0)
+                stringList.Add("DMGRES");
+            if ((double)this.dodgeMod > 0.0)
+                stringList.Add("DODGE");
+            if (this.tuMod != 0)
+                stringList.Add("TUMOD");
+            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+                stringList.Add("CRIT");
+            // Unlike the branch above, a negative expMod is never picked here.
+            if ((double)this.expMod > 0.0)
+                stringList.Add("EXP");
+            if ((double)this.threatMod != 0.0)
+                stringList.Add("THREAT");
+            // With no buffs configured, nothing happens and no aggregate is made.
+            if (stringList.Count > 0)
+            {
+                string str = stringList[UnityEngine.Random.Range(0, stringList.Count)];
+                if (str == "ACC")
+                    this.DoAccBoost();
+                else if (str == "HEAL")
+                    this.DoHealing();
+                else if (str == "DMG")
+                    this.DoDmgBoost();
+                else if (str == "DMGRES")
+                    this.DoDmgTaken();
+                else if (str == "DODGE")
+                    this.DoDodge();
+                else if (str == "TUMOD")
+                    this.DoTuMod();
+                else if (str == "CRIT")
+                    this.DoCritMod();
+                else if (str == "EXP")
+                    this.DoExpMod(ite);
+                else if (str == "THREAT")
+                    this.DoThreat();
+            }
+        }
+        // The aggregate is made only when this trigger produced at least one listed effect.
+        // Instant heals and the exp effect are never listed.
+        if (!this.useAggregateEffect || this.triggeredEffects.Count <= 0)
+            return;
+        EFFECT_Aggregate efectAggregate = this.attacker.gameObject.AddComponent<EFFECT_Aggregate>();
+        efectAggregate.display_name = this.effect_display_name_aggregate;
+        efectAggregate.display_description = this.effect_display_description_aggregate;
+        efectAggregate.showAsBuff = this.agg_isBuff;
+        efectAggregate.showAsDebuff = this.agg_isDebuff;
+        // A duration of zero or less makes the aggregate last for the whole combat.
+        if (this.aggDuration <= 0)
+            efectAggregate.isPersistent = true;
+        IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)this.triggeredEffects);
+        while (enumerator.MoveNext())
+        {
+            object current = enumerator.Current;
+            Effect effect = (Effect)RuntimeServices.Coerce(current, typeof(Effect));
+            if ((UnityEngine.Object)effect != (UnityEngine.Object)null)
+            {
+                efectAggregate.AddEffect(effect);
+                UnityRuntimeServices.Update(enumerator, (object)effect);
+            }
+        }
+        // Init runs after all children are added, with the attacker as both source and target.
+        efectAggregate.Init(this.attacker, this.attacker, this.aggDuration);
+    }
+
+    /// <summary>
+    /// Sets the item's exp multiplier outright instead of adding to it, so repeated triggers do not
+    /// stack. The display effect is persistent and is not added to the aggregate.
+    /// </summary>
+    private void DoExpMod(InventoryItem i)
+    {
+        Effect effect = this.attacker.gameObject.AddComponent<Effect>();
+        if (this.effect_display_name_xp != string.Empty)
+            effect.display_name = this.effect_display_name_xp;
+        else
+            effect.display_name = "Wisdom";
+        // Example: an expMod of 0.25 is shown as "increased 25%".
+        effect.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Experience gained from combat increased ", (object)Mathf.Round(this.expMod * 100f)), "%.");
+        effect.isPersistent = true;
+        effect.showAsBuff = true;
+        i.Mod_Exp = this.expMod;
+    }
+
+    /// <summary>
+    /// The stacking pattern shared by the Do* helpers: sum the amounts of existing effects tagged
+    /// with this object's name, remove them, then add one effect carrying the old total plus this
+    /// mod's amount.
+    /// </summary>
+    private void DoThreat()
+    {
+        EFFECT_ThreatBoost[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
+        float num = 0.0f;
+        foreach (EFFECT_ThreatBoost effectThreatBoost in components1)
+        {
+            if (effectThreatBoost.internal_name == this.gameObject.name)
+            {
+                num += effectThreatBoost.threatMod;
+                effectThreatBoost.RemoveEffect();
+            }
+        }
+        // Example: two earlier stacks of 0.1 plus a threatMod of 0.1 give one effect of 0.3.
+        float threatMod = num + this.threatMod;
+        EFFECT_ThreatBoost component2 = this.attacker.gameObject.AddComponent<EFFECT_ThreatBoost>();
+        component2.internal_name = this.gameObject.name;
+        // A duration of zero or less is persistent, and only persistent effects get a generated
+        // description.
+        if (this.threatDuration <= 0)
+        {
+            component2.isPersistent = true;
+            if ((double)threatMod > 0.0)
+                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+            else
+                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_threat;
+        component2.threatMod = threatMod;
+        component2.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
+        if ((UnityEngine.Object)this.threatParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    private void DoDodge()
+    {
+        EFFECT_ModDodge[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDodge>();
+        float num = 0.0f;
+        foreach (EFFECT_ModDodge efectModDodge in components1)
+        {
+            if (efectModDodge.internal_name == this.gameObject.name)
+            {
+                num += efectModDodge.amount;
+                efectModDodge.RemoveEffect();
+            }
+        }
+        float amount = num + this.dodgeMod;
+        EFFECT_ModDodge component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDodge>();
+        component2.internal_name = this.gameObject.name;
+        if (this.dodgeDuration <= 0)
+        {
+            component2.isPersistent = true;
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", (object)amount), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_dodge;
+        component2.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
+        if ((UnityEngine.Object)this.dodgeParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    /// <summary>
+    /// Stacks accuracy the same way, but without a particle.
+    /// </summary>
+    private void DoAccBoost()
+    {
+        EFFECT_ModHitChance[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModHitChance>();
+        int amount = 0;
+        foreach (EFFECT_ModHitChance modHitChance in components1)
+        {
+            if (modHitChance.internal_name == this.gameObject.name)
+            {
+                // Stored amounts are truncated to int while they are summed.
+                amount = (int)(amount + modHitChance.amount);
+                modHitChance.RemoveEffect();
+            }
+        }
+        int num = amount + this.accuracyBoost;
+        EFFECT_ModHitChance component2 = this.attacker.gameObject.AddComponent<EFFECT_ModHitChance>();
+        component2.internal_name = this.gameObject.name;
+        if (this.accuracyDuration <= 0)
+        {
+            component2.isPersistent = true;
+            // This text shows the single boost, not the stacked total in num.
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", (object)Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_accuracy;
+        component2.Init(this.attacker, this.attacker, num, this.accuracyDuration);
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    /// <summary>
+    /// Positive and negative amounts both use the "decreased" wording, because the absolute value
+    /// is shown.
+    /// </summary>
+    private void DoDmgTaken()
+    {
+        EFFECT_ModDamageTaken[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageTaken>();
+        float num = 0.0f;
+        foreach (EFFECT_ModDamageTaken modDamageTaken in components1)
+        {
+            if (modDamageTaken.internal_name == this.gameObject.name)
+            {
+                num += modDamageTaken.amount;
+                modDamageTaken.RemoveEffect();
+            }
+        }
+        float amount = num + this.dmgTaken;
+        EFFECT_ModDamageTaken component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+        component2.internal_name = this.gameObject.name;
+        if (this.dmgTakenDuration <= 0)
+        {
+            component2.isPersistent = true;
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_dmgTaken;
+        component2.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
+        if ((UnityEngine.Object)this.dmgTakenParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    private void DoDmgBoost()
+    {
+        EFFECT_ModDamageCaused[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageCaused>();
+        float num = 0.0f;
+        foreach (EFFECT_ModDamageCaused modDamageCaused in components1)
+        {
+            if (modDamageCaused.internal_name == this.gameObject.name)
+            {
+                num += modDamageCaused.amount;
+                modDamageCaused.RemoveEffect();
+            }
+        }
+        float amount = num + this.dmgBoost;
+        EFFECT_ModDamageCaused component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+        component2.internal_name = this.gameObject.name;
+        if (this.dmgBoostDuration <= 0)
+        {
+            component2.isPersistent = true;
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", (object)Mathf.Round(amount * 100f)), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_dmgBoost;
+        component2.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
+        if ((UnityEngine.Object)this.dmgBoostParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    /// <summary>
+    /// Hit chance and crit damage are summed separately and carried forward together in one stacked
+    /// effect.
+    /// </summary>
+    private void DoCritMod()
+    {
+        EFFECT_ModCrit[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModCrit>();
+        float num1 = 0.0f;
+        float num2 = 0.0f;
+        foreach (EFFECT_ModCrit efectModCrit in components1)
+        {
+            if (efectModCrit.internal_name == this.gameObject.name)
+            {
+                num1 += efectModCrit.amount;
+                num2 += efectModCrit.critDmgBoost;
+                efectModCrit.RemoveEffect();
+            }
+        }
+        float amount = num1 + this.critMod;
+        float critDmgBoost = num2 + this.critDmgMod;
+        EFFECT_ModCrit component2 = this.attacker.gameObject.AddComponent<EFFECT_ModCrit>();
+        component2.internal_name = this.gameObject.name;
+        if (this.critModDuration <= 0)
+        {
+            component2.isPersistent = true;
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_critMod;
+        component2.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
+        if ((UnityEngine.Object)this.critModParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    /// <summary>
+    /// The text shows the absolute total and always uses the word "decreased".
+    /// </summary>
+    private void DoTuMod()
+    {
+        EFFECT_ModTuCosts[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModTuCosts>();
+        int num1 = 0;
+        foreach (EFFECT_ModTuCosts modTuCosts in components1)
+        {
+            if (modTuCosts.internal_name == this.gameObject.name)
+            {
+                num1 = (int)(num1 + modTuCosts.amount);
+                modTuCosts.RemoveEffect();
+            }
+        }
+        int num2 = num1 + this.tuMod;
+        EFFECT_ModTuCosts component2 = this.attacker.gameObject.AddComponent<EFFECT_ModTuCosts>();
+        component2.internal_name = this.gameObject.name;
+        if (this.tuModDuration <= 0)
+        {
+            component2.isPersistent = true;
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", (object)Mathf.Abs(num2)), " for the duration of combat. ");
+        }
+        component2.display_name = this.effect_display_name_tuMod;
+        component2.Init(this.attacker, this.attacker, num2, this.tuModDuration);
+        if ((UnityEngine.Object)this.tuModParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component2.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add((Effect)component2);
+    }
+
+    /// <summary>
+    /// When healDuration is positive, the total heal is split per turn. Example: 100 max HP times
+    /// 0.3 over 3 turns gives 10 per turn. A result of 1 or less is dropped.
+    /// </summary>
+    private void DoHealing()
+    {
+        int heal = 0;
+        heal = (double)this.healDuration <= 0.0 ? (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount) : (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount / this.healDuration);
+        if (heal <= 1)
+            return;
+        EFFECT_Heal[] components1 = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
+        EFFECT_Heal efectHeal1 = (EFFECT_Heal)null;
+        foreach (EFFECT_Heal efectHeal2 in components1)
+        {
+            // Only a heal with the same tag and the same duration is merged into; then its amount
+            // grows and Start is run again.
+            if ((UnityEngine.Object)efectHeal2 != (UnityEngine.Object)null && efectHeal2.internal_name == this.gameObject.name && efectHeal2.duration == this.healDuration)
+            {
+                efectHeal2.heal += heal;
+                efectHeal1 = efectHeal2;
+                efectHeal1.Start();
+                break;
+            }
+        }
+        if ((UnityEngine.Object)efectHeal1 != (UnityEngine.Object)null)
+            return;
+        EFFECT_Heal component = this.attacker.gameObject.AddComponent<EFFECT_Heal>();
+        component.target = this.attacker;
+        bool flag = component.internal_name == this.gameObject.name;
+        component.heal = heal;
+        component.isBuff = true;
+        component.display_name = this.effect_display_name_heal;
+        if ((UnityEngine.Object)this.healParticle != (UnityEngine.Object)null)
+            this.StartCoroutine(component.SpawnParticle(this.healParticle, this.attacker.GetBattleIcon()));
+        else
+            this.StartCoroutine(component.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Bolty/BoltyHeal_BattleIcon_Particle"), this.attacker.GetBattleIcon()));
+        // A duration of zero or less heals at once and stays out of the aggregate; otherwise it
+        // becomes a timed effect that is listed.
+        if ((double)this.healDuration <= 0.0)
+        {
+            this.attacker.RestoreHealth(heal);
+            this.StartCoroutine(component.IsTemporary());
+        }
+        else
+        {
+            component.duration = (int)this.healDuration;
+            this.triggeredEffects.Add((Effect)component);
+        }
+    }
+}
