@@ -61,7 +61,7 @@ public class AI_Battle : MonoBehaviour
         }
     }
 
-    public void ChaosAttack()
+    public virtual void ChaosAttack()
     {
 
     }
@@ -99,7 +99,7 @@ public class AI_Battle : MonoBehaviour
         }
     }
 
-    public Character ChooseTarget()
+    public virtual Character ChooseTarget()
     {
         return null;
     }
@@ -109,4 +109,16 @@ public class AI_Battle : MonoBehaviour
         if (Game.IsQuitting) return;
         if (battleParticle) { Destroy(battleParticle); }
     }
+
+    public virtual void Die() {}
+    public virtual void EndTurn() {}
+    public virtual MobAbility_Combat PickRandomAbility() { return null; }
+    public virtual void SM_CombatOver() {}
+    public virtual void SM_Init_AI() {}
+    public virtual System.Collections.IEnumerator SM_TakeTurn() { yield break; }
+    public virtual void SelectTarget() {}
+    public virtual void Start() {}
+    public virtual System.Collections.IEnumerator TakeAction_Routine() { yield break; }
+    public virtual void Update() {}
+    public virtual void UpdateArrays() {}
 }

@@ -43,7 +43,7 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 		 Character bolty;
 		 CombatTargeting ct;
 		
-		public override  void SetAutoroboto (bool flag)
+		public virtual  void SetAutoroboto (bool flag)
 		{
 			Autoroboto = flag;
 			 // The shoot component is cached here; PriorityCheck and DealDamage use SH, so auto

@@ -43,12 +43,12 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 				expireOnMasterDeath = true;
 			}
 
-		public override Character GetMaster ()
+		public virtual Character GetMaster ()
 		{
 			return master;
 		}
 
-		public override bool MasterCheck ()
+		public virtual bool MasterCheck ()
 		{
 			return GetMaster() != null && GetMaster().GetIsAlive();
 		}
@@ -57,7 +57,7 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 		/// Death goes through NotifySummonAbility, so the creating ability hears of it even if the
 		/// lifetime never ran out.
 		/// </summary>
-		public override  void SM_Died ()
+		public virtual  void SM_Died ()
 		{
 			NotifySummonAbility();
 		}
@@ -78,7 +78,7 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			}
 		}
 
-		public override  Character GetCharacter ()
+		public virtual  Character GetCharacter ()
 		{
 			return this.gameObject.GetComponent<Character>();
 		}
@@ -162,7 +162,7 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			 yield break;
 		}
 
-		public override  IEnumerator SM_AbilityComplete ()
+		public virtual  IEnumerator SM_AbilityComplete ()
 		{
 			 // The flag is cleared first so repeated completion callbacks deconstruct only once.
 			 if (isDesconstructing)
@@ -175,7 +175,7 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			return UnityRuntimeServices.EmptyEnumerator;
 		}
 
-		public override  void NotifySummonAbility ()
+		public virtual  void NotifySummonAbility ()
 		{
 			 // Guard makes notification happen at most once, whether it comes from death or from
 			 // deconstructing.
@@ -287,7 +287,7 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			 yield break;
 		}
 
-		public override  void SetAutoMode (bool flag)
+		public virtual  void SetAutoMode (bool flag)
 		{
 			 bool yes = true;
 			

@@ -50,7 +50,7 @@ public class AI_Smuggler_TimedMine : AI_Prism_Mirror
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override IEnumerator SM_SlerpControlComplete(SlerpControl s)
+    public virtual IEnumerator SM_SlerpControlComplete(SlerpControl s)
     {
         // Only the mine's own flight triggers the explosion; other completed slerps are ignored.
         if (!(s.tagPhrase != "TimedMine"))

@@ -98,7 +98,7 @@ public class Ability : MonoBehaviour
     public float _casterCritDmgMod;
     public Item_Weapon.WeaponCategory _casterWeaponType;
     public bool _useCasterWeapon;
-    public override bool GetIsWeaponAbility() { return _useCasterWeapon; }
+    public virtual bool GetIsWeaponAbility() { return _useCasterWeapon; }
     public string casterGender = "Female";
     public bool _isGunslingerAbility = false;
     public OnEventMod[] _casterWeaponMods;
@@ -497,7 +497,7 @@ public class Ability : MonoBehaviour
 
     #region BOOLEAN Shenanigans
 
-    public override float GetBarrierBoost()
+    public virtual float GetBarrierBoost()
     {
         return barrierBoost;
     }
@@ -510,14 +510,14 @@ public class Ability : MonoBehaviour
 
     #region LABEL FUNCTION OVERRIDES
 
-    protected override GameObject EmpoweredIcon()
+    protected virtual GameObject EmpoweredIcon()
     {
         if (!empoweredIcon)
             empoweredIcon = (GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Prototype/ArmCannon/ArmCannon_Icon_Particle");
         return empoweredIcon;
     }
 
-    protected override string GetBombletsText(bool preview)
+    protected virtual string GetBombletsText(bool preview)
     {
         if (!preview)
             return "<color=#feaf35>Bomblets</color> : Scatter bombs that explode after " + bombMin + " to " + bombMax + " turns, dealing " + lC + Mathf.Round(GetBombletDamage() * 100) + "%" + lCe + " weapon damage to nearby foes.";
@@ -535,12 +535,12 @@ public class Ability : MonoBehaviour
 
     #region SHOCK
 
-    public override float GetShockAmount()
+    public virtual float GetShockAmount()
     {
         return shockAmount;
     }
 
-    public override int GetShockDuration()
+    public virtual int GetShockDuration()
     {
         return shockDuration;
     }
@@ -559,17 +559,17 @@ public class Ability : MonoBehaviour
 
     #region CHROMA EFFECT OVERRIDES
 
-    public override void DoChromaEffect()
+    public virtual void DoChromaEffect()
     {
 
     }
 
-    public override void DoChromaEffect(int i)
+    public virtual void DoChromaEffect(int i)
     {
 
     }
 
-    public override void DoChromaEffect(string s)
+    public virtual void DoChromaEffect(string s)
     {
 
     }
@@ -578,12 +578,12 @@ public class Ability : MonoBehaviour
 
     #region SHOUT OVERRIDES
 
-    protected override void DoShout()
+    protected virtual void DoShout()
     {
         DoShout(-1);
     }
 
-    protected override void DoShout(int i)
+    protected virtual void DoShout(int i)
     {
         if (shouts.Count > 0)
         {
@@ -615,7 +615,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void DoShout(string message)
+    protected virtual void DoShout(string message)
     {
         Sprite s = null;
 
@@ -634,34 +634,34 @@ public class Ability : MonoBehaviour
     #endregion
 
     // Event handling
-    public override FMOD.Studio.EventInstance PlaySound(string @event)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event)
     {
         return PlayPositionalFMODEvent(@event, null);
     }
 
-    public override FMOD.Studio.EventInstance PlaySound(string @event, string param, float val)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val)
     {
         return PlayPositionalFMODEvent(@event, null, param, val);
     }
 
-    public override FMOD.Studio.EventInstance PlaySound(string @event, string param, float val, Character eventTarget)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val, Character eventTarget)
     {
         return PlayPositionalFMODEvent(@event, eventTarget, param, val);
     }
 
-    public override FMOD.Studio.EventInstance PlaySound(string @event, Character eventTarget)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, Character eventTarget)
     {
         return PlayPositionalFMODEvent(@event, eventTarget);
     }
 
     #region TURN / TURNS (turn count text) OVERRIDES
 
-    protected override string DurationTurns(int t)
+    protected virtual string DurationTurns(int t)
     {
         return t + Turns(t);
     }
 
-    protected override string Turns(int t)
+    protected virtual string Turns(int t)
     {
         string s = " turn";
         if (t > 1)
@@ -672,12 +672,12 @@ public class Ability : MonoBehaviour
 
     #endregion    
 
-    protected override FMOD.Studio.EventInstance GetLastFMODevent()
+    protected virtual FMOD.Studio.EventInstance GetLastFMODevent()
     {
         return lastFMODevent;
     }
 
-    public override FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget)
+    public virtual FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget)
     {
         FMOD.Studio.EventInstance result;
         if (@event == string.Empty)
@@ -742,7 +742,7 @@ public class Ability : MonoBehaviour
         return result;
     }
 
-    public override void AddGenericThreat(Character c, int a)
+    public virtual void AddGenericThreat(Character c, int a)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -757,7 +757,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void RedirectThreat(Character c, Character t, int a, Character m)
+    public virtual void RedirectThreat(Character c, Character t, int a, Character m)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -770,7 +770,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override FMOD.Studio.EventInstance PlayPositionalFMODEvent_BySlot(string @event, CombatMobSlot mobslot)
+    protected virtual FMOD.Studio.EventInstance PlayPositionalFMODEvent_BySlot(string @event, CombatMobSlot mobslot)
     {
         FMOD.Studio.EventInstance instance = FMODUnity.RuntimeManager.CreateInstance(@event);
         FMOD.Studio.ParameterInstance fMODParameter = null;
@@ -828,7 +828,7 @@ public class Ability : MonoBehaviour
         return eventInstance;
     }
 
-    protected override FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget, string param, float setting)
+    protected virtual FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget, string param, float setting)
     {
         FMOD.Studio.EventInstance instance = FMODUnity.RuntimeManager.CreateInstance(@event);
         FMOD.Studio.ParameterInstance fMODParameter = null;
@@ -893,7 +893,7 @@ public class Ability : MonoBehaviour
         return eventInstance;
     }
 
-    protected override FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget, string param, float setting, string param2, float setting2)
+    protected virtual FMOD.Studio.EventInstance PlayPositionalFMODEvent(string @event, Character eventTarget, string param, float setting, string param2, float setting2)
     {
         FMOD.Studio.EventInstance instance = FMODUnity.RuntimeManager.CreateInstance(@event);
         FMOD.Studio.ParameterInstance fMODParameter = null;
@@ -979,7 +979,7 @@ public class Ability : MonoBehaviour
     /// </summary>
     /// <param name="w">The weapon to be tested for Heavy classification - either Category==Heavy, OR Category==Melee && SubType==Heavy</param>
     /// <returns>True if the provided weapon is a Heavy Weapon.</returns>
-    protected override bool HeavyWeaponCheck(Item_Weapon w)
+    protected virtual bool HeavyWeaponCheck(Item_Weapon w)
     {
         return (w.Category == Item_Weapon.WeaponCategory.Heavy || (w.Category == Item_Weapon.WeaponCategory.Melee && w.SubType == Item_Weapon.SubTypeCategory.Heavy));
     }
@@ -989,7 +989,7 @@ public class Ability : MonoBehaviour
         _defaultSprite = _iconSprite;
     }
 
-    protected override void SetWeaponRapidfire(int s)
+    protected virtual void SetWeaponRapidfire(int s)
     {
         if (lastWeaponSound != null)
         {
@@ -999,7 +999,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void PlayWeaponSoundEvent(int rapidfire)
+    protected virtual void PlayWeaponSoundEvent(int rapidfire)
     {
         if (_caster)
         {
@@ -1022,7 +1022,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void KillLastWeaponSound()
+    protected virtual void KillLastWeaponSound()
     {
         if (lastWeaponSound != null)
         {
@@ -1031,19 +1031,19 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void RefreshDisplay()
+    public virtual void RefreshDisplay()
     {
 
     }
 
 
-    public override void SM_CombatOver()
+    public virtual void SM_CombatOver()
     {
     }
 
     #region GET TOOLTIP TEXT
 
-    public override string GetElementMenuText()
+    public virtual string GetElementMenuText()
     {
         string o = string.Empty;
 
@@ -1062,12 +1062,12 @@ public class Ability : MonoBehaviour
         return o;
     }
 
-    public override ElementType GetElement()
+    public virtual ElementType GetElement()
     {
         return DamageType == ElementType.Weapon ? GetOwner().Inventory.GetWeapon().GetElementType() : DamageType;
     }
 
-    public override string GetDescriptiveText()
+    public virtual string GetDescriptiveText()
     {
         string s = string.Empty;
         s += "\n";
@@ -1075,7 +1075,7 @@ public class Ability : MonoBehaviour
         return s;
     }
 
-    public override Character GetOwner()
+    public virtual Character GetOwner()
     {
         if (!_owner)
             _owner = this.gameObject.GetComponentInParent<Character>();
@@ -1083,7 +1083,7 @@ public class Ability : MonoBehaviour
         return _owner;
     }
 
-    public override void SetMenuText(UIAbilityMenu_Tooltip tooltip)
+    public virtual void SetMenuText(UIAbilityMenu_Tooltip tooltip)
     {
         if (!_owner)
             GetOwner();
@@ -1211,7 +1211,7 @@ public class Ability : MonoBehaviour
         SetLeveledStats(PointsInvested());
     }
 
-    protected override string GetAttackString()
+    protected virtual string GetAttackString()
     {
         bool b = true;
 
@@ -1228,7 +1228,7 @@ public class Ability : MonoBehaviour
         return output;
     }
 
-    public override bool SummonedCheck(Character tar)
+    public virtual bool SummonedCheck(Character tar)
     {
         bool value = false;
         if (tar.gameObject.GetComponent<EFFECT_Summoned>() != null)
@@ -1237,7 +1237,7 @@ public class Ability : MonoBehaviour
         return value;
     }
 
-    public override void SetLeveledStats(int points)
+    public virtual void SetLeveledStats(int points)
     {
 
     }
@@ -1246,23 +1246,23 @@ public class Ability : MonoBehaviour
     /// Parent method to be overridden. If OVERRIDEN, DO NOT call this parent method before return, or the text within the parent method will be used. 
     /// </summary>
     /// <returns>AbilityTooltip text</returns>
-    public override string GetMenuText()
+    public virtual string GetMenuText()
     {
         return null;
     }
 
-    public override string GetSimpleText()
+    public virtual string GetSimpleText()
     {
         return string.Empty;
     }
 
-    public override string GetMenuText_NextLevel()
+    public virtual string GetMenuText_NextLevel()
     {
         return null;
     }
 
 
-    public override string GetMenuTuText()
+    public virtual string GetMenuTuText()
     {
         return string.Empty;
     }
@@ -1275,7 +1275,7 @@ public class Ability : MonoBehaviour
     /// Gets the Time Unit cost for this Ability, for the current Caster Weapon
     /// </summary>
     /// <returns>TU cost of Ability for current Caster Weapon</returns>
-    public override int GetTuCost()
+    public virtual int GetTuCost()
     {
         int returnVal = (int)(Mathf.Round((_casterWeapon.TUCost / 5) * _tuMod) * 5 + _casterTuMod);
         if (returnVal < 5)
@@ -1284,20 +1284,22 @@ public class Ability : MonoBehaviour
         return returnVal;
     }
 
+    public virtual int GetTuCost(float mod) { return 0; }
+
     /// <summary>
     /// Determine what AbilityTree this Ability belongs to
     /// </summary>
-    public override void SetTree(AbilityTree tree)
+    public virtual void SetTree(AbilityTree tree)
     {
         _tree = tree;
     }
 
-    public override AbilityTree GetTree()
+    public virtual AbilityTree GetTree()
     {
         return _tree;
     }
 
-    public override void SetCasterAndTarget(Character caster, Character target)
+    public virtual void SetCasterAndTarget(Character caster, Character target)
     {
         FindLinks();
 
@@ -1342,37 +1344,37 @@ public class Ability : MonoBehaviour
     /// An override method to be used by those Abilities that perform different Miss animations
     /// </summary>
     /// <param name="tar"> The target of the MISSED attack</param>
-    public override void DoAbility_Miss(Character tar, int dam)
+    public virtual void DoAbility_Miss(Character tar, int dam)
     {
         CombatManagerScript.CreatePopUpMessageFloating(tar, "MISS");
         if(_useCasterWeapon)
             UseWeapon_OnMiss(tar, dam, this);
     }
 
-    public override void Unused()
+    public virtual void Unused()
     { }
 
 
-    public override void CombatStart()
+    public virtual void CombatStart()
     {
         bombDebugCount = 0;
     }
 
-    public override void CombatInit()
+    public virtual void CombatInit()
     {
 
     }
 
-    public override void CombatOver()
+    public virtual void CombatOver()
     {
 
     }
 
-    public override void MissionStart()
+    public virtual void MissionStart()
     {
     }
     
-    protected override void DestroyArmor(Character t, float amount)
+    protected virtual void DestroyArmor(Character t, float amount)
     {
         if (!t)
             return;
@@ -1409,7 +1411,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void UseWeapon_OnHit(Character target, float damage)
+    public virtual void UseWeapon_OnHit(Character target, float damage)
     {
         if (_casterWeaponMods == null)
             _casterWeaponMods = _caster.Inventory.GetWeapon().gameObject.GetComponents<OnEventMod>();
@@ -1419,7 +1421,7 @@ public class Ability : MonoBehaviour
                 o.Event_OnHit(target, damage);
     }
 
-    public override void UseWeapon_OnMiss(Character target, float damage, Ability a)
+    public virtual void UseWeapon_OnMiss(Character target, float damage, Ability a)
     {
         if (_casterWeaponMods == null)
             _casterWeaponMods = _caster.Inventory.GetWeapon().gameObject.GetComponents<OnEventMod>();
@@ -1429,7 +1431,7 @@ public class Ability : MonoBehaviour
                 o.Event_OnMiss(target, damage, a);
     }
 
-    public override void UseWeapon_OnCrit(Character target, float damage)
+    public virtual void UseWeapon_OnCrit(Character target, float damage)
     {
         if (_casterWeaponMods == null)
             _casterWeaponMods = _caster.Inventory.GetWeapon().gameObject.GetComponents<OnEventMod>();
@@ -1451,16 +1453,16 @@ public class Ability : MonoBehaviour
             ParticleManagerScript = ParticleManager.GetInstance();
     }
 
-    public override void Init()
+    public virtual void Init()
     {
     }
 
-    public override void SetOwner(Character owner)
+    public virtual void SetOwner(Character owner)
     {
         _owner = owner;
     }
 
-    public override int GetTooltip(Character caster, Character target, FloatingTooltipController tooltipObject)
+    public virtual int GetTooltip(Character caster, Character target, FloatingTooltipController tooltipObject)
     {
         FindLinks();
 
@@ -1584,7 +1586,7 @@ public class Ability : MonoBehaviour
         return costMod;
     }
 
-    public override int GetTooltip(FloatingTooltipController tooltipObject)
+    public virtual int GetTooltip(FloatingTooltipController tooltipObject)
     {
         return 0;
     }
@@ -1592,29 +1594,29 @@ public class Ability : MonoBehaviour
     /// <summary>
     /// Toggle tooltip elements based on whether the Ability is cooling down
     /// </summary>
-    public override void CooldownActive(FloatingTooltipController tooltipObject)
+    public virtual void CooldownActive(FloatingTooltipController tooltipObject)
     {
         tooltipObject.CooldownActive(_cooldownRemaining);
     }
 
-    public override IEnumerator Execute()
+    public virtual IEnumerator Execute()
     {
         yield break;
     }
 
-    public override float ResetCompleteDelay()
+    public virtual float ResetCompleteDelay()
     {
         _completeDelay = 0;
 
         return _completeDelay;
     }
 
-    public override float GetCompleteDelay()
+    public virtual float GetCompleteDelay()
     {
         return _completeDelay;
     }
 
-    protected override float CalculateCompleteDelay()
+    protected virtual float CalculateCompleteDelay()
     {
         float delay = 0;
 
@@ -1644,7 +1646,7 @@ public class Ability : MonoBehaviour
     /// Calculate min and max damage for this ability from the caster weapon, caching those values in this ability. <br/>
     /// Takes the provided mod and the caster damage mod into account.
     /// </summary>
-    public override void CalculateDamageRange(float mod)
+    public virtual void CalculateDamageRange(float mod)
     {
         dmgMin = _casterWeapon.DamageMin;
         dmgMax = _casterWeapon.DamageMax;
@@ -1656,12 +1658,12 @@ public class Ability : MonoBehaviour
         dmgMax += dmgMax * _casterDmgMod;
     }
 
-    public override void DoWeaponAttack(float dmgMod, bool damageShield)
+    public virtual void DoWeaponAttack(float dmgMod, bool damageShield)
     {
         StartCoroutine(DoWeaponAttack(dmgMod, damageShield, true));
     }
 
-    public override IEnumerator DoWeaponAttack(float dmgMod, bool damageShield, bool doParticle)
+    public virtual IEnumerator DoWeaponAttack(float dmgMod, bool damageShield, bool doParticle)
     {
         bool truth = true;
         if (!doParticle)
@@ -1784,7 +1786,9 @@ public class Ability : MonoBehaviour
         ignoreWeaponSound = false;
     }
 
-    public override float GetHitChance()
+    public virtual IEnumerator DoWeaponAttack(float dmgMod) { yield break; }
+
+    public virtual float GetHitChance()
     {
         int targetDodge = (int)(_targetDodge);
         if (_caster && _useCasterWeapon)
@@ -1812,7 +1816,7 @@ public class Ability : MonoBehaviour
         return hitChance;
     }
 
-    public override string GetHitString(float chance)
+    public virtual string GetHitString(float chance)
     {
         if (chance > 100)
             chance = 100;
@@ -1822,7 +1826,7 @@ public class Ability : MonoBehaviour
         return TintHitChance(chance) + chance + "%</color>";
     }
 
-    public override string TintHitChance(float chance)
+    public virtual string TintHitChance(float chance)
     {
         if (chance <= 40)
             chance = 0;
@@ -1840,7 +1844,7 @@ public class Ability : MonoBehaviour
     }
 
 
-    public override string RGBToHex(Color color)
+    public virtual string RGBToHex(Color color)
     {
         float r = color.r * 255;
         float g = color.g * 255;
@@ -1858,7 +1862,7 @@ public class Ability : MonoBehaviour
         return "<color=#" + rFirst + rSecond + gFirst + gSecond + bFirst + bSecond + ">";
     }
 
-    public override string GetHex(int @decimal)
+    public virtual string GetHex(int @decimal)
     {
         string hex = "0123456789ABCDEF";
         if (@decimal >= hex.Length)
@@ -1869,7 +1873,7 @@ public class Ability : MonoBehaviour
         return string.Empty + hex[@decimal];
     }
 
-    public override void Execute(Character caster, Character target)
+    public virtual void Execute(Character caster, Character target)
     {
         ResetCompleteDelay();
 
@@ -1886,12 +1890,12 @@ public class Ability : MonoBehaviour
         StartCoroutine(Execute());
     }
 
-    public override void CalculateSecondaryTargets(Character target)
+    public virtual void CalculateSecondaryTargets(Character target)
     {
 
     }
 
-    public override void UpdateMobSlots()
+    public virtual void UpdateMobSlots()
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -1903,27 +1907,27 @@ public class Ability : MonoBehaviour
         m4 = CombatManagerScript.GetMobInSlot(4);
     }
 
-    public override int GetId()
+    public virtual int GetId()
     {
         return _id;
     }
 
-    public override string GetIcon()
+    public virtual string GetIcon()
     {
         return _icon;
     }
 
-    public override string GetName()
+    public virtual string GetName()
     {
         return _name;
     }
 
-    public override string GetSourceName()
+    public virtual string GetSourceName()
     {
         return (sourceName == string.Empty) ? GetName() : sourceName;
     }
 
-    public override string GetInternalName()
+    public virtual string GetInternalName()
     {
         if(string.IsNullOrEmpty(_internalName))
             _internalName = GetName();
@@ -1933,22 +1937,22 @@ public class Ability : MonoBehaviour
         return _internalName;
     }
 
-    public override int GetCooldown()
+    public virtual int GetCooldown()
     {
         return _cooldown;
     }
 
-    public override bool InflictDamage(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth)
+    public virtual bool InflictDamage(Character target, Character caster, float damage, bool hitsShields = true, bool hitsArmor = true, bool hitsHealth = true)
     {
         return InflictDamage(target, caster, damage, hitsShields, hitsArmor, hitsHealth, DamageType);
     }
 
-    public override bool InflictDamageOverTime(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth)
+    public virtual bool InflictDamageOverTime(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth)
     {
         return InflictDamageOverTime(target, caster, damage, hitsShields, hitsArmor, hitsHealth, DamageType);
     }
 
-    public override bool InflictDamageOverTime(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
+    public virtual bool InflictDamageOverTime(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
     {
         if (!caster)
             return InflictDamage(target, null, damage, hitsShields, hitsArmor, hitsHealth, type);
@@ -1958,7 +1962,7 @@ public class Ability : MonoBehaviour
             return InflictDamage(target, caster, damage, hitsShields, hitsArmor, hitsHealth, type);
     }
 
-    public override bool InflictDamage(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
+    public virtual bool InflictDamage(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
     {
         bool isCrit = true;
         if (!target)
@@ -2031,7 +2035,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override void InflictDamage_AlwaysCritical(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
+    public virtual void InflictDamage_AlwaysCritical(Character target, Character caster, float damage, bool hitsShields, bool hitsArmor, bool hitsHealth, ElementType type)
     {
         bool isCrit = true;
         damage += damage * (0.5f + (_casterCritDmgMod + _critDmgMod));
@@ -2049,7 +2053,7 @@ public class Ability : MonoBehaviour
         StartCoroutine(target.TakeDamage(caster, damage, true, hitsShields, hitsArmor, hitsHealth, type));
     }
 
-    public override bool CheckForCrit(Character target, Character caster)
+    public virtual bool CheckForCrit(Character target, Character caster)
     {
         bool isCrit = true;
         if (!_abilityCanCrit)
@@ -2108,7 +2112,7 @@ public class Ability : MonoBehaviour
         return isCrit;
     }
 
-    public override void Complete(float timer)
+    public virtual void Complete(float timer)
     {
         bool truth = true;
 
@@ -2126,12 +2130,12 @@ public class Ability : MonoBehaviour
             CombatManagerScript.AbilityComplete(timer);
     }
 
-    protected override void ApplyShieldDamage(Character target)
+    protected virtual void ApplyShieldDamage(Character target)
     {
         ApplyShieldDamage(target, 1);
     }
 
-    protected override void ApplyShieldDamage(Character target, int shieldDmg)
+    protected virtual void ApplyShieldDamage(Character target, int shieldDmg)
     {
         if (target)
         {
@@ -2142,12 +2146,12 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void TuChange(Character target, int amount)
+    protected virtual void TuChange(Character target, int amount)
     {
         CombatManagerScript.BI_Move(target, amount);
     }
 
-    public override void TuPush(Character t, int amount)
+    public virtual void TuPush(Character t, int amount)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -2156,7 +2160,7 @@ public class Ability : MonoBehaviour
         DoDazeParticle(t, false);
     }
 
-    public override void TuPushFast(Character t, int amount)
+    public virtual void TuPushFast(Character t, int amount)
     {
         if (!t)
             return;
@@ -2167,7 +2171,7 @@ public class Ability : MonoBehaviour
         TuPushFast(t, amount, false);
     }
 
-    public override void TuPushFast(Character t, int amount, bool isSilent)
+    public virtual void TuPushFast(Character t, int amount, bool isSilent)
     {
         if (!t)
             return;
@@ -2213,12 +2217,12 @@ public class Ability : MonoBehaviour
             PlaySound("event:/combat/general/timeline_pushback", t);
     }
 
-    protected override void TuSet(Character target, int amount)
+    protected virtual void TuSet(Character target, int amount)
     {
         CombatManagerScript.BI_Set(target, amount);
     }
 
-    protected override void AbilityFail(string reason)
+    protected virtual void AbilityFail(string reason)
     {
         _useReqMet = false;
         tooltipCreated.SetAbilityFailText(oC + reason + lCe);
@@ -2230,7 +2234,7 @@ public class Ability : MonoBehaviour
     /// </summary>
     /// <param name="boneName">The name of the bone we desire the GameObject for</param>
     /// <returns></returns>
-    public override GameObject FindBoneByName(Character target, string boneName)
+    public virtual GameObject FindBoneByName(Character target, string boneName)
     {
         Component[] components = null;
 
@@ -2252,7 +2256,7 @@ public class Ability : MonoBehaviour
     /// <param name="part"></param>
     /// <param name="target"></param>
     /// <returns></returns>
-    public override IEnumerator CreateParticleOnTab(GameObject part, Character target)
+    public virtual IEnumerator CreateParticleOnTab(GameObject part, Character target)
     {
         CharacterTab tab = target.GetTab();
         if (tab)
@@ -2276,7 +2280,7 @@ public class Ability : MonoBehaviour
     /// <param name="part"></param>
     /// <param name="target"></param>
     /// <returns></returns>
-    public override IEnumerator CreateParticleOnBattleIcon(GameObject part, Character target)
+    public virtual IEnumerator CreateParticleOnBattleIcon(GameObject part, Character target)
     {
         BattleIcon bi = target.GetBattleIcon();
         if (bi)
@@ -2294,7 +2298,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override bool HeadExplodeCheck(Character psyker)
+    protected virtual bool HeadExplodeCheck(Character psyker)
     {
         bool success = true;
         bool isOverload = false;
@@ -2338,7 +2342,7 @@ public class Ability : MonoBehaviour
         return isOverload;
     }
 
-    protected override PASSIVE_VoidEnergy GetVoidEnergy(Character character)
+    protected virtual PASSIVE_VoidEnergy GetVoidEnergy(Character character)
     {
         if (!character)
             character = this.gameObject.GetComponent<Character>();
@@ -2356,7 +2360,7 @@ public class Ability : MonoBehaviour
         return VoidEnergy;
     }
 
-    public override float AddVoidEnergy(int amount, Character source, bool safe)
+    public virtual float AddVoidEnergy(int amount, Character source, bool safe)
     {
         bool successful = true;
 
@@ -2407,7 +2411,7 @@ public class Ability : MonoBehaviour
         return energyAdded;
     }
 
-    protected override PASSIVE_ForceEnergy GetForceEnergy(Character character)
+    protected virtual PASSIVE_ForceEnergy GetForceEnergy(Character character)
     {
         PASSIVE_ForceEnergy FE = null;
 
@@ -2423,7 +2427,7 @@ public class Ability : MonoBehaviour
         return FE;
     }
 
-    public override IEnumerator DoOverload(Character psyker, bool isFatal)
+    public virtual IEnumerator DoOverload(Character psyker, bool isFatal)
     {
         bool success = true;
         PASSIVE_VoidEnergy VoidEnergy = GetVoidEnergy(psyker);
@@ -2583,7 +2587,7 @@ public class Ability : MonoBehaviour
         Complete(0);
     }
 
-    public override void DoScreenShake(float intensity, float duration)
+    public virtual void DoScreenShake(float intensity, float duration)
     {
         if (!ShakerScript)
             ShakerScript = GameObject.Find("BattleBgCamera").GetComponent<BattleCamShaker>();
@@ -2635,7 +2639,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void CreateMessage(string message, float timeDelay)
+    public virtual void CreateMessage(string message, float timeDelay)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -2662,7 +2666,7 @@ public class Ability : MonoBehaviour
         return cP;
     }
 
-    public override int GetComboPointsOnTarget(Character target, Character caster)
+    public virtual int GetComboPointsOnTarget(Character target, Character caster)
     {
         EFFECT_ComboPoint cP = ComboCheck(target, caster);
         int total = 0;
@@ -2678,25 +2682,25 @@ public class Ability : MonoBehaviour
         return total;
     }
 
-    public override void AddComboPoint()
+    public virtual void AddComboPoint()
     {
         if (_target && _caster)
             AddComboPoint(_target, _caster, 1);
     }
 
-    public override void AddComboPoint(Character target)
+    public virtual void AddComboPoint(Character target)
     {
         if (target && _caster)
             AddComboPoint(target, _caster, 1);
     }
 
-    public override void AddComboPoints(Character target, int amount)
+    public virtual void AddComboPoints(Character target, int amount)
     {
         if (target && _caster)
             AddComboPoint(target, _caster, amount);
     }
 
-    public override void AddComboPoint(Character target, Character caster, int amount)
+    public virtual void AddComboPoint(Character target, Character caster, int amount)
     {
         EFFECT_ComboPoint cP = ComboCheck(target, caster);
 
@@ -2704,7 +2708,7 @@ public class Ability : MonoBehaviour
             cP.AddComboPoint(amount);
     }
 
-    public override void ConsumeComboPoint(Character target, Character caster, int amount)
+    public virtual void ConsumeComboPoint(Character target, Character caster, int amount)
     {
         bool alive = true;
         if (target && target.GetIsAlive() == alive)
@@ -2716,7 +2720,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override bool RequirementsAreMet(Character caster, Character target)
+    public virtual bool RequirementsAreMet(Character caster, Character target)
     {
         if (!_caster)
             _caster = caster;
@@ -2728,7 +2732,7 @@ public class Ability : MonoBehaviour
     /// Gets Ability Unlock Status, accounting for PointsInvested
     /// </summary>
     /// <returns>True, if the Tree this ability belongs to has enough points invested for this ability to be unlocked</returns>
-    public override bool IsUnlocked()
+    public virtual bool IsUnlocked()
     {
         if (_tree != null && _tree.PointsRequiredFor(this) <= (_tree.PointsInvested() - _pointsInvested))
             return true;
@@ -2740,7 +2744,7 @@ public class Ability : MonoBehaviour
     /// Gets the total number of points invested in this ability
     /// </summary>
     /// <returns></returns>
-    public override int PointsInvested()
+    public virtual int PointsInvested()
     {
         return _pointsInvested;
     }
@@ -2749,7 +2753,7 @@ public class Ability : MonoBehaviour
     /// Adds a point to PointsInvested, if MAX_POINTS has not been met.<br />
     /// Will update local stats accordingly
     /// </summary>
-    public override bool AddPoint(bool playSound)
+    public virtual bool AddPoint(bool playSound)
     {
         int result;
         if (_pointsInvested < MAX_POINTS)
@@ -2771,7 +2775,7 @@ public class Ability : MonoBehaviour
     /// Removes a point to PointsInvested, if PointsInvested is above 0.<br />
     /// Will update local stats accordingly
     /// </summary>
-    public override bool RemovePoint()
+    public virtual bool RemovePoint()
     {
         return RemovePoint(false);
     }
@@ -2780,7 +2784,7 @@ public class Ability : MonoBehaviour
     /// Removes a point to PointsInvested, if PointsInvested is above 0.<br />
     /// Will update local stats accordingly
     /// </summary>
-    public override bool RemovePoint(bool isSilent)
+    public virtual bool RemovePoint(bool isSilent)
     {
         int result;
         if (_pointsInvested > 0)
@@ -2803,7 +2807,7 @@ public class Ability : MonoBehaviour
     /// 0 <= points <= MAX_POINTS
     /// </summary>
     /// <param name="points"></param>
-    public override bool SetPointsInvested(int points)
+    public virtual bool SetPointsInvested(int points)
     {
         int result;
         if (points >= 0 && points <= MAX_POINTS)
@@ -2824,12 +2828,12 @@ public class Ability : MonoBehaviour
     /// Inheriters need to override this
     /// </summary>
     /// <param name="level"></param>
-    protected override void SetStats(int level)
+    protected virtual void SetStats(int level)
     {
         Init();
     }
 
-    public override bool IsCooled()
+    public virtual bool IsCooled()
     {
         if (_cooldownRemaining > 0)
             return false;
@@ -2837,12 +2841,12 @@ public class Ability : MonoBehaviour
         return true;
     }
 
-    public override int CooldownRemaining()
+    public virtual int CooldownRemaining()
     {
         return _cooldownRemaining;
     }
 
-    public override void DEBUG_OverrideCooldownRemaining()
+    public virtual void DEBUG_OverrideCooldownRemaining()
     {
         _cooldown = 0;
         _cooldownRemaining = 0;
@@ -2854,39 +2858,39 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void SetCooldownRemaining(int amount)
+    public virtual void SetCooldownRemaining(int amount)
     {
         _cooldownRemaining = amount;
     }
 
-    public override void StartCooldown()
+    public virtual void StartCooldown()
     {
         SetCooldownRemaining(_cooldown);
     }
 
-    public override void AbilityIcon_Exit(AbilityIcon aI)
+    public virtual void AbilityIcon_Exit(AbilityIcon aI)
     {
 
     }
 
-    public override void AbilityIcon_Enter(AbilityIcon aI)
+    public virtual void AbilityIcon_Enter(AbilityIcon aI)
     {
 
     }
 
-    public override void AbilityIcon_Enable(AbilityIcon aI)
+    public virtual void AbilityIcon_Enable(AbilityIcon aI)
     {
 
     }
 
-    protected override void ResetMalfunctionChance()
+    protected virtual void ResetMalfunctionChance()
     {
         Proto();
         if (proto)
             proto.ResetMalMeter();
     }
 
-    protected override PASSIVE_Prototype Proto()
+    protected virtual PASSIVE_Prototype Proto()
     {
         if (!proto && _caster)
             proto = _caster.gameObject.GetComponent<PASSIVE_Prototype>();
@@ -2894,7 +2898,7 @@ public class Ability : MonoBehaviour
         return proto;
     }
 
-    protected override int MalfunctionCount()
+    protected virtual int MalfunctionCount()
     {
         int c = 0;
 
@@ -2910,7 +2914,7 @@ public class Ability : MonoBehaviour
         return c;
     }
 
-    public override EFFECT_ProtoBerserk GetProtoBerserk()
+    public virtual EFFECT_ProtoBerserk GetProtoBerserk()
     {
         if (_caster)
         {
@@ -2922,7 +2926,7 @@ public class Ability : MonoBehaviour
         return null;
     }
 
-    protected override bool IsMalProof()
+    protected virtual bool IsMalProof()
     {
         if (GetProtoBerserk() && GetProtoBerserk().GetMalProof())
             return true;
@@ -2930,17 +2934,17 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    protected override bool IsArmEnhanced()
+    protected virtual bool IsArmEnhanced()
     {
         return GetProtoBerserk() && GetProtoBerserk().GetArmEnhanced();
     }
 
-    protected override bool IsThunderEnhanced()
+    protected virtual bool IsThunderEnhanced()
     {
         return GetProtoBerserk() && GetProtoBerserk().GetThunderEnhanced();
     }
 
-    public override float GetErrorResolveTime()
+    public virtual float GetErrorResolveTime()
     {
         if (CombatManagerScript && CombatManagerScript.GetProtoMal())
         {
@@ -2954,7 +2958,7 @@ public class Ability : MonoBehaviour
             return _errorResolveTime;
     }
 
-    protected override bool MalfunctionCheck(int amount)
+    protected virtual bool MalfunctionCheck(int amount)
     {
         Proto();
 
@@ -2982,7 +2986,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    protected override bool MalfunctionResolution(Ability ability)
+    protected virtual bool MalfunctionResolution(Ability ability)
     {
         Proto();
         if (proto)
@@ -2991,17 +2995,17 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override void MalfunctionConfirmed()
+    public virtual void MalfunctionConfirmed()
     {
 
     }
 
-    public override void CreateProtoErrorEvent(string @string, bool isError)
+    public virtual void CreateProtoErrorEvent(string @string, bool isError)
     {
         CreateProtoErrorEvent(@string, isError, false);
     }
 
-    public override void CreateProtoErrorEvent(string @string, bool isError, bool bypass)
+    public virtual void CreateProtoErrorEvent(string @string, bool isError, bool bypass)
     {
         if (isError)
             PlaySound("event:/abilities/prototype/malfunction");
@@ -3009,7 +3013,7 @@ public class Ability : MonoBehaviour
         CombatManager.GetInstance().DoProtoCine(@string, bypass);
     }
 
-    public override void PrototypeMalfunctionShutdown()
+    public virtual void PrototypeMalfunctionShutdown()
     {
         int rng = Random.Range(1, 5);
         switch (rng)
@@ -3029,7 +3033,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void HackerOptimization()
+    public virtual void HackerOptimization()
     {
         if (_caster)
             _caster.gameObject.SendMessage("SM_OptimizationApplied", SendMessageOptions.DontRequireReceiver);
@@ -3052,7 +3056,7 @@ public class Ability : MonoBehaviour
             }
     }
 
-    public override void SetHackerDurationRefresh(Effect e)
+    public virtual void SetHackerDurationRefresh(Effect e)
     {
         if (!_owner)
             _owner = this.gameObject.transform.parent.gameObject.GetComponent<Character>();
@@ -3065,7 +3069,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override int GetHackerBuffDuration()
+    public virtual int GetHackerBuffDuration()
     {
         if (!_owner)
             _owner = this.gameObject.transform.parent.gameObject.GetComponent<Character>();
@@ -3080,7 +3084,7 @@ public class Ability : MonoBehaviour
         return 0;
     }
 
-    public override int GetHackerDebuffDuration()
+    public virtual int GetHackerDebuffDuration()
     {
         if (!_owner)
             _owner = this.gameObject.transform.parent.gameObject.GetComponent<Character>();
@@ -3095,7 +3099,7 @@ public class Ability : MonoBehaviour
         return 0;
     }
 
-    public override int GetTuModAmount(float mod)
+    public virtual int GetTuModAmount(float mod)
     {
         int tuCost = (int)(Mathf.Round((_casterWeapon.TUCost / 5) * mod) * 5);
 
@@ -3105,7 +3109,7 @@ public class Ability : MonoBehaviour
         return tuCost;
     }
 
-    public override void ApplyTaunt(Character t, Character c, int d)
+    public virtual void ApplyTaunt(Character t, Character c, int d)
     {
         if (!t)
             return;
@@ -3128,12 +3132,12 @@ public class Ability : MonoBehaviour
         tau.Init();
     }
 
-    public override void ApplyRegen(Character t, Character c)
+    public virtual void ApplyRegen(Character t, Character c)
     {
         ApplyRegen(t, c, 0.05f);
     }
 
-    public override void ApplyRegen(Character t, Character c, float regenHealing)
+    public virtual void ApplyRegen(Character t, Character c, float regenHealing)
     {
         if (!t)
             return;
@@ -3160,7 +3164,7 @@ public class Ability : MonoBehaviour
         effect.heal = Mathf.Ceil(t.GetMaxHealth() * regenHealing);
     }
 
-    public override EFFECT_ModTuCosts ApplyHaste(Character t, Character c, int amount, int duration)
+    public virtual EFFECT_ModTuCosts ApplyHaste(Character t, Character c, int amount, int duration)
     {
         if (!t)
             return null;
@@ -3197,7 +3201,7 @@ public class Ability : MonoBehaviour
         return effect;
     }
 
-    public override void ApplyDeathNote(Character t, Character c, Ability refAbility)
+    public virtual void ApplyDeathNote(Character t, Character c, Ability refAbility)
     {
         if (!c)
             return;
@@ -3250,7 +3254,7 @@ public class Ability : MonoBehaviour
             dn.bossMode = true;
     }
 
-    public override bool DeathBlowCheck(Character t, int chance)
+    public virtual bool DeathBlowCheck(Character t, int chance)
     {
         if (!t)
             return false;
@@ -3277,7 +3281,7 @@ public class Ability : MonoBehaviour
         return true;
     }
 
-    public override void ApplyBlind(Character t, Character c)
+    public virtual void ApplyBlind(Character t, Character c)
     {
         if (!t)
             return;
@@ -3324,7 +3328,7 @@ public class Ability : MonoBehaviour
             mhc.SpawnParticle(Resources.Load("Prefabs/EFX/Effects/Other/Generic_BlindEffectParticle") as GameObject, mhc.FindBone("Eye").transform);
     }
 
-    public override bool HasBlind(Character t)
+    public virtual bool HasBlind(Character t)
     {
         if (!t)
             return false;
@@ -3340,7 +3344,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override void ApplyCorrupt(Character t, Character c)
+    public virtual void ApplyCorrupt(Character t, Character c)
     {
         if (!corruptParticle)
             corruptParticle = Resources.Load("Prefabs/EFX/Effects/Other/Generic_Corruption_Particle") as GameObject;
@@ -3348,7 +3352,7 @@ public class Ability : MonoBehaviour
         ApplyCorrupt(t, c, corruptParticle);
     }
 
-    public override void ApplyCorrupt(Character t, Character c, GameObject useThisParticle)
+    public virtual void ApplyCorrupt(Character t, Character c, GameObject useThisParticle)
     {
         if (!t)
             return;
@@ -3374,7 +3378,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override bool HasCorrupt(Character t)
+    public virtual bool HasCorrupt(Character t)
     {
         if (!t)
             return false;
@@ -3390,7 +3394,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override EFFECT_Soaked ApplySoaked(Character t, Character c)
+    public virtual EFFECT_Soaked ApplySoaked(Character t, Character c)
     {
         if (!t)
             return null;
@@ -3422,7 +3426,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override EFFECT_Stun ApplyStun(Character t, Character c, int amount)
+    public virtual EFFECT_Stun ApplyStun(Character t, Character c, int amount)
     {
         if (!t)
             return null;
@@ -3439,7 +3443,9 @@ public class Ability : MonoBehaviour
         return s;
     }
 
-    public override void ApplyVulnerable(Character t, Character c, float amount)
+    public virtual void ApplyStun(Character target, int amount) {}
+
+    public virtual void ApplyVulnerable(Character t, Character c, float amount)
     {
         if (amount == 0)
             return;
@@ -3476,7 +3482,7 @@ public class Ability : MonoBehaviour
         vulnerable.Init(t, c, amount, 1);
     }
 
-    public override bool HasVulnerable(Character t)
+    public virtual bool HasVulnerable(Character t)
     {
         if (!t)
             return false;
@@ -3492,7 +3498,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override bool HasBurn(Character t)
+    public virtual bool HasBurn(Character t)
     {
         if (!t)
             return false;
@@ -3508,12 +3514,12 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    public override EFFECT_Burn ApplyBurn(Character t, Character c, float dmg, int d)
+    public virtual EFFECT_Burn ApplyBurn(Character t, Character c, float dmg, int d)
     {
         return ApplyBurn(t, c, dmg, d, null);
     }
 
-    public override EFFECT_Burn ApplyBurn(Character t, Character c, float dmg, int d, GameObject particleOverride)
+    public virtual EFFECT_Burn ApplyBurn(Character t, Character c, float dmg, int d, GameObject particleOverride)
     {
         if (!t)
             return null;
@@ -3561,7 +3567,7 @@ public class Ability : MonoBehaviour
         return b;
     }
 
-    public override void ApplyPoison(Character t, Character c, float dmg, int d)
+    public virtual void ApplyPoison(Character t, Character c, float dmg, int d)
     {
         if (!t)
             return;
@@ -3583,7 +3589,7 @@ public class Ability : MonoBehaviour
         p.Init(t, c, dmg, d);
     }
 
-    public override void ApplyAOEDamage(Character c, float amount, ElementType type)
+    public virtual void ApplyAOEDamage(Character c, float amount, ElementType type)
     {
         if (!c)
             return;
@@ -3611,7 +3617,7 @@ public class Ability : MonoBehaviour
             }
     }
 
-    public override void ApplyConfusion(Character t, Character c, int chance, int duration)
+    public virtual void ApplyConfusion(Character t, Character c, int chance, int duration)
     {
         if (!t)
             return;
@@ -3664,7 +3670,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void ApplyCharm(Character t, Character c, int chance, int duration)
+    public virtual void ApplyCharm(Character t, Character c, int chance, int duration)
     {
         if (!t)
             return;
@@ -3715,7 +3721,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    public override void ShowCombatLog(Character t, string message)
+    public virtual void ShowCombatLog(Character t, string message)
     {
         if (!t)
             return;
@@ -3730,7 +3736,7 @@ public class Ability : MonoBehaviour
         CombatLog.Log(name + " " + message, CombatLogType.Misc);
     }
 
-    public override void ApplyShock(Character t, Character c)
+    public virtual void ApplyShock(Character t, Character c)
     {
         if (!t)
             return;
@@ -3784,7 +3790,7 @@ public class Ability : MonoBehaviour
         t.gameObject.SendMessage("SM_ShockApplied", c, SendMessageOptions.DontRequireReceiver);
     }
 
-    protected override void ApplyShockParticle(Character t, Effect e)
+    protected virtual void ApplyShockParticle(Character t, Effect e)
     {
         if (t == null)
             return;
@@ -3803,7 +3809,7 @@ public class Ability : MonoBehaviour
         PlaySound("event:/combat/general/dot_energy", t);
     }
 
-    public override bool HasShock(Character t)
+    public virtual bool HasShock(Character t)
     {
         if (!t)
             return false;
@@ -3819,7 +3825,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    protected override void AdjacentShock(Character t, float shockDmg)
+    protected virtual void AdjacentShock(Character t, float shockDmg)
     {
         bool truth = true;
 
@@ -3907,7 +3913,7 @@ public class Ability : MonoBehaviour
                 CombatManagerScript.CreatePopUpMessageFloating(n, "MISS");
     }
 
-    public override void SoldierBomblets()
+    public virtual void SoldierBomblets()
     {
         // Boom King Mod
         SoldierBomblets(null);
@@ -3961,7 +3967,7 @@ public class Ability : MonoBehaviour
     /// Base bomblet damage for Soldier, plus the BoomKing damage bonus
     /// </summary>
     /// <returns></returns>
-    protected override float GetBombletDamage()
+    protected virtual float GetBombletDamage()
     {
         float i = bombDmg;
 
@@ -3975,7 +3981,7 @@ public class Ability : MonoBehaviour
     /// Base bomblet crit bonus for soldier, plus the BoomKing crit bonus
     /// </summary>
     /// <returns></returns>
-    protected override float GetBombletCrit()
+    protected virtual float GetBombletCrit()
     {
         float f = 0;
 
@@ -3989,7 +3995,7 @@ public class Ability : MonoBehaviour
     /// Determines the bomblet-boosting status of the BoomKing Ability on the parent character.
     /// </summary>
     /// <returns>The BoomKing Ability if present and above level 0 so buffs are applied, otherwise null.</returns>
-    protected override Ability_BoomKing IsBoomKing()
+    protected virtual Ability_BoomKing IsBoomKing()
     {
         if (!_owner)
             _owner = this.gameObject.transform.parent.gameObject.GetComponent<Character>();
@@ -4010,7 +4016,7 @@ public class Ability : MonoBehaviour
     /// Base explodine damage for Trapper - boosted by Trap Card
     /// </summary>
     /// <returns></returns>
-    protected override float GetTrapCardDamage()
+    protected virtual float GetTrapCardDamage()
     {
         float damageValue = 0;
         if (IsTrapCard() != null) damageValue = IsTrapCard().GetDmgMod(); 
@@ -4021,7 +4027,7 @@ public class Ability : MonoBehaviour
     /// Base explodine crit bonus for Trapper - boosted by Trap Card
     /// </summary>
     /// <returns></returns>
-    protected override float GetTrapCardCrit()
+    protected virtual float GetTrapCardCrit()
     {float damageValue = 0;
         if (IsTrapCard() != null) damageValue = IsTrapCard().GetDmgBoost();
         return damageValue;
@@ -4030,7 +4036,7 @@ public class Ability : MonoBehaviour
     /// <summary>
     /// Notifies the Trap Card Ability on the parent character that a trap was deployed.
     /// </summary>
-    protected override void DeployedTrap()
+    protected virtual void DeployedTrap()
     {
 
         if (IsTrapCard()) IsTrapCard().DeployTrap();
@@ -4040,7 +4046,7 @@ public class Ability : MonoBehaviour
     /// Determines the damage-boosting status of the Trap Card Ability on the parent character.
     /// </summary>
     /// <returns>The Trap Card Ability if present and above level 0 so buffs are applied, otherwise null.</returns>
-    protected override Ability_TrapCard IsTrapCard()
+    protected virtual Ability_TrapCard IsTrapCard()
     {
         if (!_owner)
             _owner = this.gameObject.transform.parent.gameObject.GetComponent<Character>();
@@ -4060,7 +4066,7 @@ public class Ability : MonoBehaviour
     /// <summary>
     /// Captures all valid targets and stores them in _targets, then displays targetting for each enemy target
     /// </summary>
-    protected override void TargetAllMobs()
+    protected virtual void TargetAllMobs()
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -4084,12 +4090,12 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void ShowRandomTargeting()
+    protected virtual void ShowRandomTargeting()
     {
         ShowRandomTargeting(true);
     }
 
-    protected override void ShowRandomTargeting(bool useSlots)
+    protected virtual void ShowRandomTargeting(bool useSlots)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -4104,7 +4110,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void ShuffleTargets()
+    protected virtual void ShuffleTargets()
     {
         for (int i = 0; i < _targets.Count; i++)
         {
@@ -4115,7 +4121,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override void TargetAllMobs(bool noRings)
+    protected virtual void TargetAllMobs(bool noRings)
     {
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
@@ -4134,7 +4140,7 @@ public class Ability : MonoBehaviour
     /// Performs inflict damage from bomblets - called from the Bomblet script
     /// </summary>
     /// <returns>True if the attack criticals</returns>
-    public override bool DoBombletAttack(float d, Character c, Character t, Bomblet b)
+    public virtual bool DoBombletAttack(float d, Character c, Character t, Bomblet b)
     {
         bool truth = true;
 
@@ -4179,7 +4185,7 @@ public class Ability : MonoBehaviour
         return false;
     }
 
-    protected override BombletControl Bomba()
+    protected virtual BombletControl Bomba()
     {
         if (!SoldierBomba)
         {
@@ -4206,7 +4212,7 @@ public class Ability : MonoBehaviour
         return BombletControl.GetInstance();
     }
 
-    public override void NinjaSetup(Character c)
+    public virtual void NinjaSetup(Character c)
     {
         bool alive = true;
         if (c && c.GetIsAlive() == alive)
@@ -4222,7 +4228,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override float[] ComboPointDamage(float mod, float modB)
+    protected virtual float[] ComboPointDamage(float mod, float modB)
     {
         float[] d = new float[5];
 
@@ -4251,7 +4257,7 @@ public class Ability : MonoBehaviour
     /// <param name="modB">A second multiplier on the base values of the cp dmg values.</param>
     /// <param name="cp">The number of combo points</param>
     /// <returns>The % damage mod for that cp == cp_value * mod * modB</returns>
-    protected override float ComboPointDamageFor(float mod, float modB, int cp)
+    protected virtual float ComboPointDamageFor(float mod, float modB, int cp)
     {
         float f;
 
@@ -4271,7 +4277,7 @@ public class Ability : MonoBehaviour
     /// <param name="mod">A multiplier on the base values of the cp dmg values. When mod is 1, cp dmg display values match in-battle values. </param>
     /// <param name="modB">A second multiplier on the base values of the cp dmg values.</param>
     /// <returns>A string containing Cp Damage for all 5 values in "Noob / Entry / Prime / Epic / Legend" format</returns>
-    protected override string ComboPointDamageDisplay(float mod, float modB)
+    protected virtual string ComboPointDamageDisplay(float mod, float modB)
     {
         float[] d = ComboPointDamage(mod, modB);
         return Mathf.Ceil(d[0] * 100).ToString() + "/" + Mathf.Ceil(d[1] * 100).ToString() + "/" + Mathf.Ceil(d[2] * 100).ToString() + "/" + Mathf.Ceil(d[3] * 100).ToString() + "/" + Mathf.Ceil(d[4] * 100).ToString() + "%";
@@ -4282,7 +4288,7 @@ public class Ability : MonoBehaviour
     /// </summary>
     /// <param name="p">The number of combo points</param>
     /// <returns>returns a string of the combo point amount</returns>
-    protected override string ComboPointDamageText(int p)
+    protected virtual string ComboPointDamageText(int p)
     {
         if (p <= 1)
             return "(" + p + " COMBO POINT" + ")";
@@ -4290,27 +4296,27 @@ public class Ability : MonoBehaviour
             return "(" + p + " COMBO POINTS" + ")";
     }
 
-    public override void BrokeStealth()
+    public virtual void BrokeStealth()
     {
 
     }
 
-    public override void DeathBlow()
+    public virtual void DeathBlow()
     {
 
     }
 
-    public override void ConstructEnded()
+    public virtual void ConstructEnded()
     {
 
     }
 
-    public override void CreateBarrierOn(Character t, Character c, int a)
+    public virtual void CreateBarrierOn(Character t, Character c, int a)
     {
         CreateBarrierOn(t, c, a, true);
     }
 
-    public override void CreateBarrierOn(Character t, Character c, int a, bool addToWW)
+    public virtual void CreateBarrierOn(Character t, Character c, int a, bool addToWW)
     {
         if (!t)
             Debug.LogError("Could not create barrier - target is null");
@@ -4363,7 +4369,7 @@ public class Ability : MonoBehaviour
         }
     }
 
-    protected override int VoidCost()
+    protected virtual int VoidCost()
     {
         EFFECT_PowerOverwhelming power;
         if (_caster)
@@ -4378,15 +4384,51 @@ public class Ability : MonoBehaviour
         return voidCost;
     }
 
-    public override void TrackDamageSpecial(Character master, float damage, bool isCritical, Character victim)
+    public virtual void TrackDamageSpecial(Character master, float damage, bool isCritical, Character victim)
     {
 
     }
 
-    public override void MobAdded(Character m)
+    public virtual void MobAdded(Character m)
     {
 
     }
+
+    public virtual void AddCharge(int i) {}
+    public virtual IEnumerator ApplyCharmEffect(Character t) { yield break; }
+    public virtual void ApplyEffect(Character target) {}
+    public virtual void ApplyVirus(Character target) {}
+    public virtual void BerserkEnded() {}
+    public virtual bool BoltyCheck() { return false; }
+    public virtual void BoltyDied() {}
+    public virtual void CreateParticle(bool isHit) {}
+    public virtual void DoAttackParticle(Character victim, Vector3 spawnPoint, Vector3 targetLoc, bool isHit, bool isBounce) {}
+    public virtual IEnumerator DoAttackParticle(Vector3 startPos) { yield break; }
+    public virtual void DoAttackParticle(bool isHit) {}
+    public virtual IEnumerator DoAttackParticle(bool isHit, Vector3 startPos, bool isInitial) { yield break; }
+    public virtual void DoAttackParticle() {}
+    public virtual void DoHitShake() {}
+    public virtual void DoImpactParticle(Vector3 impactPosition) {}
+    public virtual void DoMissShake() {}
+    public virtual void EffectEnded() {}
+    public virtual int GetDazeAmount() { return 0; }
+    public virtual int GetSummonCost() { return 0; }
+    public virtual int GetSummonTuCost() { return 0; }
+    public virtual int GetTuBoost(float mod) { return 0; }
+    public virtual int GetTuDaze() { return 0; }
+    public virtual int GetTuPenalty(float tuPenalty) { return 0; }
+    public virtual void GotJunk(int amount) {}
+    public virtual void HotLinkTriggered(Character target) {}
+    public virtual void PrototypeMalfunctionOverload() {}
+    public virtual void SM_AbilityUse(Ability ability) {}
+    public virtual void SM_CombatStart() {}
+    public virtual void SM_SlerpControlComplete(SlerpControl slerp) {}
+    public virtual void SM_StunInflicted() {}
+    public virtual void SetAutoroboto(bool flag) {}
+    public virtual void TrapNotTripped(int chance) {}
+    public virtual void TriggerTrapCard(Character c) {}
+    public virtual void TripTheTrap(Character target) {}
+    public virtual void UpdatePassive() {}
 
     #endregion
 }

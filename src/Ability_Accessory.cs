@@ -17,7 +17,7 @@ public class Ability_Accessory : Ability
 		useCountLife = -1;
 	}
 
-	override public void ItemEvent_OnMissionStart(Character t)
+	virtual public void ItemEvent_OnMissionStart(Character t)
 	{
 		// Looks up the InventoryItem on this same GameObject once, and only when none was assigned
 		// beforehand.
@@ -25,11 +25,11 @@ public class Ability_Accessory : Ability
 			item = this.gameObject.GetComponent<InventoryItem>();
 	}
 	
-	override public void ItemEvent_OnCombatStart(Character t)
+	virtual public void ItemEvent_OnCombatStart(Character t)
 	{
 	}
 
-	override public void ItemEvent_DeathBlow(Character victim, Character attacker)
+	virtual public void ItemEvent_DeathBlow(Character victim, Character attacker)
 	{
 	}
 }

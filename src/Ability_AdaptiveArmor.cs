@@ -161,7 +161,7 @@ public class Ability_AdaptiveArmor : Ability {
 		return tuCost;
 	}
 
-	public override int GetTooltip (GameObject tooltipObject) {
+	public override int GetTooltip (FloatingTooltipController tooltipObject) {
 
 		return 5;
 	}

@@ -131,7 +131,7 @@ public class Ability_Ambush : Ability
 		return val;
 	}
 
-	public override IEnumerator Retaliate(Character caster, Character target)
+	public virtual IEnumerator Retaliate(Character caster, Character target)
 	{
 		if(!caster)
 			yield break;

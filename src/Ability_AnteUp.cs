@@ -125,7 +125,7 @@ public class Ability_AnteUp : Ability
 	}
 	
 
-	public override void AnteUp(int c, int ante) {
+	public virtual void AnteUp(int c, int ante) {
 		if (!_caster) 
 			return;
 			
@@ -149,10 +149,10 @@ public class Ability_AnteUp : Ability
 		effect = _caster.gameObject.AddComponent<EFFECT_AnteUp>();
 		critMod = Mathf.Clamp(critMod, 0, 1.0f);
 		effect._dmgMod = critMod;
-		((effect as EFFECT)).duration = 2;
-		((effect as EFFECT)).target = _caster;
-		((effect as EFFECT)).caster = _caster;
-		((effect as EFFECT)).Init();
+		effect.duration = 2;
+		effect.target = _caster;
+		effect.caster = _caster;
+		effect.Init();
 		
 		if(PointsInvested() >= 2)
 		{
@@ -199,10 +199,10 @@ public class Ability_AnteUp : Ability
 					effect = vic.gameObject.AddComponent<EFFECT_AnteUp>();
 					critMod = Mathf.Clamp(critMod, 0, 1.0f);
 					effect._dmgMod = critMod;
-					((effect as EFFECT)).duration = allyDuration;
-					((effect as EFFECT)).target = vic;
-					((effect as EFFECT)).caster = _caster;
-					((effect as EFFECT)).Init();
+					effect.duration = allyDuration;
+					effect.target = vic;
+					effect.caster = _caster;
+					effect.Init();
 				}
 			}
 		}

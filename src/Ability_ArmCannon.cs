@@ -237,7 +237,7 @@ public class Ability_ArmCannon : Ability {
 		Use_ArmCannon();
 	}
 
-	public override IEnumerator Charge_ArmCannon (){
+	public virtual IEnumerator Charge_ArmCannon (){
 		// Phase flips before the charge delay so that the tooltip and display show the fire phase
 		// right away.
 		phase = 2;
@@ -252,7 +252,7 @@ public class Ability_ArmCannon : Ability {
 		Complete (0.1f);
 	}
 
-	public override void Use_ArmCannon (){
+	public virtual void Use_ArmCannon (){
 		PlaySound("event:/abilities/prototype/arm_cannon_atk");
 		CalculateDamageRange(_dmgMod);
 		float rand = Random.Range(dmgMin, dmgMax);

@@ -5,6 +5,9 @@ using Boo.Lang;
 [System.Serializable]
 public class Ability_AsOne : Ability
 {
+    private string uC = "<color=#76DC0F>";
+    private string eC = "</color>";
+    private string cG = "<color=grey>";
     private float heal;
     private float critBoost;
     private float hitBoost;

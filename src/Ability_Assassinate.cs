@@ -60,7 +60,7 @@ public class Ability_Assassinate : Ability {
     /// into the damage calculations in this class, which read Death Note stacks from the target
     /// instead.
     /// </summary>
-    public override void DeathNoteAdded(Character t) {
+    public virtual void DeathNoteAdded(Character t) {
         if (PointsInvested() <= 0)
             return;
 

@@ -6,6 +6,9 @@ using Debug = UnityEngine.Debug;
 
 [System.Serializable]
 public class Ability_Autoroboto : Ability {
+	private string _st = "<color=#76DC0F>";
+	private string _endTxt = "</color>";
+	private string _lockStartTxt = "<color=grey>";
 
 	private int junkRez;
 	private float rezHealth;

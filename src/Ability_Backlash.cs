@@ -186,7 +186,7 @@ public class Ability_Backlash : Ability
 		Complete(0.1f);
 	}
 
-	public override void BacklashSound(Character t)
+	public virtual void BacklashSound(Character t)
 	{
 		if (!t)
 			return;
@@ -197,7 +197,7 @@ public class Ability_Backlash : Ability
 	/// <summary>
 	/// Called when Overload goes through the link. Starts the cooldown and tears down both halves.
 	/// </summary>
-	public override void Backlash(Character v)
+	public virtual void Backlash(Character v)
 	{
 		if (v)
 		{

@@ -273,7 +273,7 @@ public class Ability_BagOfWonders : Ability
 		return state;
 	}
 
-	public override int GetTuDaze(float mod)
+	public virtual int GetTuDaze(float mod)
 	{
 		// This is the same rounding as GetTuCost, but without _casterTuMod. With a TUCost of 40
 		// and mod 1.0 it gives 40, and the floor is 5.
@@ -361,7 +361,7 @@ public class Ability_BagOfWonders : Ability
 	/// The artifact NPC died before activating. Clear the flag and restart the cooldown so the
 	/// ability can be used again.
 	/// </summary>
-	public override void ArtifactDestroyed()
+	public virtual void ArtifactDestroyed()
 	{
 		artifactActive = false;
 		SetCooldownRemaining(_cooldown);
@@ -369,7 +369,7 @@ public class Ability_BagOfWonders : Ability
 		ArtifactCleanup();
 	}
 
-	public override IEnumerator ArtifactActivated()
+	public virtual IEnumerator ArtifactActivated()
 	{
 		// The list is rebuilt on each activation, so every class effect has an equal chance.
 		effects = new List<string>();

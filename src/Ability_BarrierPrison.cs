@@ -246,7 +246,7 @@ public class Ability_BarrierPrison : Ability
     /// Runs each turn for a prisoner. It deals a weapon hit, then tries to stun the prisoner if it
     /// is still alive.
     /// </summary>
-    public override void StunPrisoner(Character t, EFFECT_BarrierPrison e)
+    public virtual void StunPrisoner(Character t, EFFECT_BarrierPrison e)
     {
         if (t && t.GetIsAlive())
         {
@@ -298,7 +298,7 @@ public class Ability_BarrierPrison : Ability
         UnityEngine.Object.Instantiate((UnityEngine.Object)p_impact, position, Quaternion.identity);
     }
 
-    public override void BarrierShattered(Character t)
+    public virtual void BarrierShattered(Character t)
     {
         PlaySound("event:/abilities/force_psyker/barrier_prison_shatter");
         // Only rank 3 spreads shatter damage to other enemies. Below that, the shatter only plays
@@ -333,17 +333,17 @@ public class Ability_BarrierPrison : Ability
         ((Component)_caster).gameObject.SendMessage("SM_LoseForceEnergy", amount, SendMessageOptions.DontRequireReceiver);
     }
 
-    public override void PrisonEnded()
+    public virtual void PrisonEnded()
     {
         _prisonIsActive = false;
     }
 
-    public override void PrisonDied()
+    public virtual void PrisonDied()
     {
         _prisonIsActive = false;
     }
 
-    public override void TargetDied()
+    public virtual void TargetDied()
     {
         // Only a set prison character is given a death coroutine. The prison flag is cleared in
         // every case.

@@ -57,12 +57,12 @@ public class Ability_BoomKing : Ability
 		UpdatePassive();
 	}
 	
-	public override void BurnCritOn(Character c)
+	public virtual void BurnCritOn(Character c)
 	{		
 		SoldierBomblets();
 	}
 	
-	public override float GetBombletBonusDamage()
+	public virtual float GetBombletBonusDamage()
 	{
 		float bonus;
 		
@@ -81,7 +81,7 @@ public class Ability_BoomKing : Ability
 		return bonus;
 	}
 	
-	public override float GetBombletCrit()
+	protected override float GetBombletCrit()
 	{
 		float crit;
 		
@@ -98,7 +98,7 @@ public class Ability_BoomKing : Ability
 		return crit;
 	}
 	
-	public override bool DropXtraBomb()
+	public virtual bool DropXtraBomb()
 	{
 		if(PointsInvested() <=0)
 			return false;
@@ -111,7 +111,7 @@ public class Ability_BoomKing : Ability
 			return false;
 	}
 
-	public override void BoomKingBomblet(Character t)
+	public virtual void BoomKingBomblet(Character t)
 	{
 		// Only rank 3 and above apply the scorch debuff.
 		if(PointsInvested() <=2)

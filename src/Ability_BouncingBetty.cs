@@ -219,14 +219,14 @@ public class Ability_BouncingBetty : Ability
 		Complete(0.1f);
 	}
 	
-	public override void BettyDestroyed()
+	public virtual void BettyDestroyed()
 	{
 		isDeployed = false;
 		if(attackEffect)
 			GameObject.Destroy(attackEffect);
 	}
 	
-	public override void TargetAction(Character target, EFFECT_BouncingBetty effect)
+	public virtual void TargetAction(Character target, EFFECT_BouncingBetty effect)
 	{
 		const bool tooltipOn = true;
 		Ability_BouncingBetty self = this;
@@ -318,7 +318,7 @@ public class Ability_BouncingBetty : Ability
 			GameObject.Destroy(attackEffect);
 	}
 	
-	public override void BettyArrived (Character target, EFFECT_BouncingBetty effect)
+	public virtual void BettyArrived (Character target, EFFECT_BouncingBetty effect)
 	{
 		Ability_BouncingBetty self = this;
 		

@@ -317,7 +317,7 @@ public class Ability_Bounty : Ability
 	/// Called with the cost stored on the mark. At rank 3 it heals the living, hurt ally with the
 	/// least absolute health, then always refunds credits.
 	/// </summary>
-	public override void TargetDied(Character t, int cost)
+	public virtual void TargetDied(Character t, int cost)
 	{
 		if (PointsInvested() >= 3)
 		{

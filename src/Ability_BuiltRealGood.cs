@@ -2,6 +2,9 @@ using UnityEngine;
 
 [System.Serializable]
 public class Ability_BuiltRealGood : Ability {
+	private string _st = "<color=#76DC0F>";
+	private string _endTxt = "</color>";
+	private string _lockStartTxt = "<color=grey>";
 
 	private PASSIVE_BuiltRealGood _passiveEffect;
 

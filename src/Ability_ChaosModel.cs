@@ -176,7 +176,7 @@ public class Ability_ChaosModel : Ability
 	
 	//EXECUTE
 	
-	public override void ShutdownAttack (Character t, Character c)
+	public virtual void ShutdownAttack (Character t, Character c)
 	{
 		bool check = true;
 		

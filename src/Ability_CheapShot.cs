@@ -103,7 +103,7 @@ public class Ability_CheapShot : Ability {
         return tu;
     }
 
-    public override int GetStunBoost(int stun) {
+    public virtual int GetStunBoost(int stun) {
         // stun / 5 is integer division, so the boost is taken from whole 5-TU steps. A stun of 27
         // at a 0.30 boost gives round(5 * 0.3) = 2 steps, or 10 TU. Any boost below one step still
         // grants 5.

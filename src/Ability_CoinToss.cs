@@ -223,7 +223,7 @@ public class Ability_CoinToss : Ability
 		coin.transform.parent = CombatManagerScript.BattleBox.transform;
 	}
 
-	public override void DoCoinToss(bool heads)
+	public virtual void DoCoinToss(bool heads)
 	{
 		Ability_CoinToss ability_CoinToss = this;
 		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();

@@ -212,7 +212,7 @@ public class Ability_ComboStrike : Ability {
 
 	}
 
-	public override IEnumerator DoComboStrike() {
+	public virtual IEnumerator DoComboStrike() {
 		float damage = 0;
 
 		int counter = _caster.Inventory.GetWeapon().ShotCount;
@@ -301,7 +301,7 @@ public class Ability_ComboStrike : Ability {
 			this.NinjaSetup(_target);
 	}
 
-	public override IEnumerator CriticalComboOn(Character t){
+	public virtual IEnumerator CriticalComboOn(Character t){
 		// Waits out any follow-up strike still running, so a crit's extra attack does not overlap
 		// it.
 		while(isStriking)
@@ -316,7 +316,7 @@ public class Ability_ComboStrike : Ability {
 	/// <summary>
 	/// Follow-up strike made when an ally damages the marked target.
 	/// </summary>
-	public override IEnumerator ComboOn(Character t){
+	public virtual IEnumerator ComboOn(Character t){
 		// Retargets the shared _target to t, which the particle and hit check below rely on.
 		SetCasterAndTarget(_caster, t);
 
@@ -367,7 +367,7 @@ public class Ability_ComboStrike : Ability {
 		isStriking = false;
 	}
 
-	public override void DoComboAttackParticle()
+	public virtual void DoComboAttackParticle()
 	{
 		string gender = (_caster as PlayerCharacter).Gender;
 		GameObject particleEffect = null;

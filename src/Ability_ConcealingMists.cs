@@ -228,7 +228,7 @@ public class Ability_ConcealingMists : Ability
 		this.Complete(0.1f);
 	}
 	
-	public override void  ConcealingMistDodge(Character t)
+	public virtual void  ConcealingMistDodge(Character t)
 	{
 		this.AddComboPoint(t);
 	}
@@ -238,7 +238,7 @@ public class Ability_ConcealingMists : Ability
 	/// is in progress. The one-frame yield lets other dodges in the same frame reach this check and
 	/// be ignored, so the boost drops by dodgeLoss only once.
 	/// </summary>
-	public override IEnumerator  AllyDodged(int amount, int duration)
+	public virtual IEnumerator  AllyDodged(int amount, int duration)
 	{
 		if ((!(this.adjusting)))
 		{
@@ -304,7 +304,7 @@ public class Ability_ConcealingMists : Ability
 		}
 	}
 	
-	public override void  ConcealingMistsTriggered()
+	public virtual void  ConcealingMistsTriggered()
 	{
 		if (this._caster && this._caster.GetIsAlive())
 		{

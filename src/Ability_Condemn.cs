@@ -389,7 +389,7 @@ public class Ability_Condemn : Ability
 	/// Called when a buff lands on a Condemned target. Only mobs are affected: the buff is purged,
 	/// the target flinches, and the caster gains forceGain energy.
 	/// </summary>
-	public override void BuffGained(Effect e)
+	public virtual void BuffGained(Effect e)
 	{
 		Debug.Log(this + " saw " + e);
 
@@ -427,7 +427,7 @@ public class Ability_Condemn : Ability
 
 
 
-	public override void CondemnBroke(Character t)
+	public virtual void CondemnBroke(Character t)
 	{
 		PlaySound("event:/abilities/force_psyker/condemn_break", t);
 	}

@@ -169,7 +169,7 @@ public override IEnumerator Execute() {
     StartCoroutine( Use_CoreDump() );
 }
 
-public override IEnumerator Use_CoreDump() {
+public virtual IEnumerator Use_CoreDump() {
     bool abilityHits = true;
     SetCharges();
     int count = charges;

@@ -212,7 +212,7 @@ public class Ability_Corruption : Ability
         tp.GetComponent<HackerSpell>().isHit = isHit;
     }
 
-    public override IEnumerator CorruptionExplosionOn(Character target, EFFECT_Corruption effect)
+    public virtual IEnumerator CorruptionExplosionOn(Character target, EFFECT_Corruption effect)
     {
         bool targetIsHit = true;
         SetCasterAndTarget(_caster, target);

@@ -107,7 +107,7 @@ public class Ability_CosmicHorror : Ability
 	/// Tributes are only earned once the ability has at least one point. They cap at maxCharge
 	/// (100).
 	/// </summary>
-	public override void AddCharge()
+	public virtual void AddCharge()
 	{
 		if (!(base.PointsInvested() < 1))
 		{

@@ -233,7 +233,7 @@ public class Ability_Counterstrike : Ability {
     // USE COUNTERSTRIKE
     //-------------------------------------------------
     //melee attack
-	public override IEnumerator Use_Counterstrike () {
+	public virtual IEnumerator Use_Counterstrike () {
 		bool hitFlag = true;
 		int counter = _caster.Inventory.GetWeapon().ShotCount;
 		float shotTotal = counter;

@@ -335,7 +335,7 @@ public class Ability_CycloneKick : Ability
 		}
 	}
 
-	public override void ComboOn(Character t)
+	public virtual void ComboOn(Character t)
 	{
 		_target = t;
 		// Two calls match comboGain's default of 2, but they are not tied to it.

@@ -289,7 +289,7 @@ public class Ability_DarkWhispers : Ability
 		return true;
 	}
 
-	public override void CreateParticle(bool isHit, Character t)
+	public virtual void CreateParticle(bool isHit, Character t)
 	{
 		GameObject particle = Instantiate( p_attack, t.myHitFx.transform.position, Quaternion.identity) as GameObject;
 		var childObjects = new Component[]{};
@@ -308,7 +308,7 @@ public class Ability_DarkWhispers : Ability
 		}
 	}
 
-	public override void MadnessOn(Character t)
+	public virtual void MadnessOn(Character t)
 	{
 		if(t)
 		{

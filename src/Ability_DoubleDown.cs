@@ -104,7 +104,7 @@ public class Ability_DoubleDown : Ability
         stack = 0;
     }
 
-    public override void AnteUp(int c)
+    public virtual void AnteUp(int c)
     {
         // Credits only count while a Smuggler caster was found alive at combat start and is still
         // alive.
@@ -113,7 +113,7 @@ public class Ability_DoubleDown : Ability
         creds += c;
     }
 
-    public override void DoublingDown(bool s)
+    public virtual void DoublingDown(bool s)
     {
         // A success always adds a stack; from rank 2 a failure adds one too, matching the "use of"
         // wording in the texts.

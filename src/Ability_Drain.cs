@@ -120,7 +120,7 @@ public class Ability_Drain : Ability
 		return newTU;
 	}
 	
-	override public VPsyker_BeamScript DoAttackParticle(Character t)
+	virtual public VPsyker_BeamScript DoAttackParticle(Character t)
 	{
 		GameObject pG = Instantiate(p_beam , new Vector3(0,0,0), Quaternion.identity) as GameObject;
 		

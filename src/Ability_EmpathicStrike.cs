@@ -167,7 +167,7 @@ using System.Collections;
 		return tuCost;
 	}
 
-	public override void SM_FP_BarrierAbsorbed (int i)
+	public virtual void SM_FP_BarrierAbsorbed (int i)
 	{
 		charges ++;
 		// Each absorb adds the new charge count times the rank's step, so growth is triangular: at

@@ -38,7 +38,7 @@ public class Ability_ExMachina : Ability {
         }
     }
 
-    public override void SM_OptimizationApplied()
+    public virtual void SM_OptimizationApplied()
     {
         // Charging only happens once at least one rank is invested.
         if (PointsInvested() <= 0) return;

@@ -341,7 +341,7 @@ public class Ability_ExplosiveTrap : Ability
 		return isMet;
 	}
 
-    public override void TargetHit(Character target, float damage)
+    public virtual void TargetHit(Character target, float damage)
     {
         bool GOGOGADGET = true;
         

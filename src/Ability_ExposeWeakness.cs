@@ -183,7 +183,7 @@ public class Ability_ExposeWeakness : Ability  {
         targetTransform = attackScript.Init();
 	}
 
-	public override void DoHitParticle(){
+	public virtual void DoHitParticle(){
 
         GameObject newProj = Instantiate(hitParticle, _target.transform.position, Quaternion.identity) as GameObject;
         // Parenting and then setting local position zero moves the hit effect onto the transform

@@ -5,6 +5,9 @@ using System.Collections.Generic;
 [System.Serializable]
 public class Ability_EyeOfTheStorm : Ability
 {
+		private string COLOR_HIGH = "<color=#76DC0F>";
+		private string COLOR_END = "</color>";
+		private string COLOR_GREEN = "<color=#76DC0F>";
 		int dazeAmount = 50;
 		float attackParticleDelay = 0.20f;
 		float _dmgBoost;
@@ -175,8 +178,8 @@ public class Ability_EyeOfTheStorm : Ability
 				}
 
 
-				hitChance = GetHitChance ();
-				string hitStringColor = GetHitString (hitChance);
+				hC = GetHitChance ();
+				string hitStringColor = GetHitString (hC);
 				
 				tooltip.text_TU.text = tuCost + " Time Units";
 				tooltip.text_title.text = _name;

@@ -225,7 +225,7 @@ public class Ability_FlashBang : Ability{
 		mobs = CombatManagerScript.GetMobArray();
 			
 		foreach( Character m in mobs ){
-			CombatTargetingScript.CreateElipse( m );
+			CombatTargetingScript.CreateElipse( m, false );
 		}
 		
 		return (int)kill;

@@ -15,7 +15,7 @@ public class Ability_Flee : Ability
 	/// <summary>
 	/// This also toggles which flee button is shown, so calling it has UI side effects.
 	/// </summary>
-	public override bool GetCanFlee()
+	public virtual bool GetCanFlee()
 	{
 		if (canFlee)
 		{
@@ -30,7 +30,7 @@ public class Ability_Flee : Ability
 		return canFlee;
 	}
 	
-	public override void CheckFlee()
+	public virtual void CheckFlee()
 	{
 		GetCanFlee();
 	}
@@ -57,7 +57,7 @@ public class Ability_Flee : Ability
 	}
 	
 	
-	public override int GetTuCost (int wc)
+	public virtual int GetTuCost (int wc)
 	{
 		// wc is an int, so wc/5 truncates. For example, wc 32 with _tuMod 2 gives 6 * 2 = 12,
 		// times 5 = 60 TU. Any result under 5 becomes 5.
@@ -98,7 +98,7 @@ public class Ability_Flee : Ability
 	/// 5 is added once each for a stun, blind or confusion found on any mob. The calling mob's
 	/// fleeMod is then added and the result is clamped to 0..100.
 	/// </summary>
-	public override int GetFleeChance()
+	public virtual int GetFleeChance()
 	{
 		if (!CombatManagerScript.CanFleeCombat())
 		{

@@ -48,7 +48,7 @@ public class Ability_Flurry : Ability
 		return GetTuCost() + " Time Units per attack (" + Mathf.Round(_tuMod * 100) + "% weapon speed)";
 	}
 	
-	public override int GetFlurryTuCost(int cp) {
+	public virtual int GetFlurryTuCost(int cp) {
 		int TUCost = (int)(Mathf.Round( (_casterWeapon.TUCost / 5) * _tuMod ) * 5);
 		TUCost *= 5;
 		

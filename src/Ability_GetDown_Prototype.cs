@@ -278,7 +278,7 @@ public class Ability_GetDown_Prototype : Ability
 		StartCoroutine(DoGetDown());
 	}
 	
-	public override IEnumerator DoGetDown()
+	public virtual IEnumerator DoGetDown()
 	{
 		PlaySound("event:/abilities/prototype/get_down");
 		DoShout();

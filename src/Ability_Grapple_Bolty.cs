@@ -335,7 +335,7 @@ public class Ability_Grapple_Bolty : Ability
 		Use();
 	}
 	
-	public override IEnumerator Unlock()
+	public virtual IEnumerator Unlock()
 	{
 		// Phase is set before the first wait so that a repeated Execute during the delay takes the
 		// phase 2 path instead of spending junk twice.
@@ -352,7 +352,7 @@ public class Ability_Grapple_Bolty : Ability
 	}
 
 	// Apply effects
-	public override void Use()
+	public virtual void Use()
 	{
 		// Remove old effect
 		BlockEnded();
@@ -409,7 +409,7 @@ public class Ability_Grapple_Bolty : Ability
 	}
 	
 
-	public override IEnumerator BlockTheShot()
+	public virtual IEnumerator BlockTheShot()
 	{
 		yield return new WaitForSeconds(0.25f);
 		// Only one block visual exists at a time; a shot arriving while one is alive is not given
@@ -439,7 +439,7 @@ public class Ability_Grapple_Bolty : Ability
 	}
 	
 	// Clear effects
-	public override void BlockEnded()
+	public virtual void BlockEnded()
 	{
 		// The three stat effects are only removed here, not cleared, so ApplyEffect's checks also
 		// run on them; the markers are destroyed and the list reset.

@@ -307,7 +307,7 @@ public class Ability_GunArm_Bolty : Ability {
         }
     }
     
-    public override System.Collections.IEnumerator Unlock_GunArm() {
+    public virtual System.Collections.IEnumerator Unlock_GunArm() {
         // Phase is set before the cost is taken and before the delay, so a second
         // RequirementsAreMet during the wait already sees phase 2 and skips the junk check.
         this.phase = 2;
@@ -349,7 +349,7 @@ public class Ability_GunArm_Bolty : Ability {
         this.Complete(0.5f);
     }
     
-    public override System.Collections.IEnumerator DoAttackParticle() {
+    public virtual System.Collections.IEnumerator DoAttackParticle() {
         const bool m = true;
         UnityEngine.GameObject bullets = null;
         // Same 51/49 split picks the sweep direction, and the sound pan, the Chroma effect and the

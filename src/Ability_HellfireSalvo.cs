@@ -24,7 +24,7 @@ public class Ability_HellfireSalvo : Ability {
 	
 	private PASSIVE_Hellfire _passiveEffect;
 	
-	public override void SM_Inflict_Burn () {
+	public virtual void SM_Inflict_Burn () {
 		charges++;
 		// Charges are capped at rokkitz, which SetLeveledStats sets per rank (10, 15 or 20), so
 		// chargeMax plays no part here.

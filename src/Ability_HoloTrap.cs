@@ -361,7 +361,7 @@ public class Ability_HoloTrap : Ability {
         trapParticleScript = trapParticle.GetComponent<HoloTrapController>();
     }
 
-    protected override void CalculateDamageRange()
+    protected virtual void CalculateDamageRange()
     {
         dmgMin = _casterWeapon.DamageMin;
         dmgMax = _casterWeapon.DamageMax;

@@ -214,7 +214,7 @@ public class Ability_Horror : Ability
 		Complete(0.1f);
 	}
 
-	public override void DoVoidHorrorAttack(EFFECT_VoidHorror effect)
+	public virtual void DoVoidHorrorAttack(EFFECT_VoidHorror effect)
 	{
 		if ((bool)effect && (bool)effect.target)
 		{
@@ -248,7 +248,7 @@ public class Ability_Horror : Ability
 		}
 	}
 
-	public override void DoVoidHorrorJump(EFFECT_VoidHorror effect)
+	public virtual void DoVoidHorrorJump(EFFECT_VoidHorror effect)
 	{
 		int num = effect.count;
 		num++;

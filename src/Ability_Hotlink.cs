@@ -204,7 +204,7 @@ public class Ability_Hotlink : Ability {
         particle.GetComponent<HackerSpell>().isHit = isHit;
     }
 
-    public override void  HotlinkAttack (Character t , Character c , float dmg , EFFECT_Hotlink e ){
+    public virtual void  HotlinkAttack (Character t , Character c , float dmg , EFFECT_Hotlink e ){
         // This runs on each virus update as well as on first application. Any of the three
         // references may already be destroyed by then, and the Unity bool check also catches
         // destroyed objects.

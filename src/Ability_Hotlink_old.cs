@@ -5,6 +5,9 @@ using ChromaSDK = Corale.Colore.Core;
 [System.Serializable]
 public class Ability_Hotlink_old : Ability
 {
+private string mod = "<color=#76DC0F>";
+private string esc = "</color>";
+private string gry = "<color=grey>";
 /// <summary>
 /// _speedMod is set per level and copied onto each applied virus; speedAmount is not read anywhere
 /// in this class.
@@ -114,8 +117,8 @@ public override int GetTooltip(FloatingTooltipController tooltip){
 	var tu = -1;
 	tu = GetTuCost();
 
-	_hitChance = GetHitChance();
-	string hitString = GetHitString(_hitChance);
+	hC = GetHitChance();
+	string hitString = GetHitString(hC);
 		
 	CalculateDamageRange(_dmgMod);
 	tooltip.text_damage.text = Mathf.Round (dmgMin) + " - " + Mathf.Round (dmgMax);

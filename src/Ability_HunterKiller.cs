@@ -25,7 +25,7 @@ critDmgBoost = 0.5f;
 memoryList = new System.Collections.Generic.List<string>();
 }
 
-public override void AddEnemyType( string s )
+public virtual void AddEnemyType( string s )
 {
 // Guard against a null list, which can occur when the list was never set, for example after
 // deserialization.
@@ -33,7 +33,7 @@ if (memoryList == null) memoryList = new System.Collections.Generic.List<string>
 memoryList.Add(s);
 }
 
-public override void PurgeEnemy()
+public virtual void PurgeEnemy()
 {
 if (memoryList == null) memoryList = new System.Collections.Generic.List<string>();
 if (memoryList.Count > 0)
@@ -44,7 +44,7 @@ memoryList.RemoveAt(UnityEngine.Random.Range(0, memoryList.Count));
 }
 }
 
-public override int InstanceCount( string s )
+public virtual int InstanceCount( string s )
 {
 if (memoryList == null) memoryList = new System.Collections.Generic.List<string>();
 System.Int32 instanceCount = 0;
@@ -62,7 +62,7 @@ instanceCount++;
 return instanceCount;
 }
 
-public override bool MemoryCheck( string s )
+public virtual bool MemoryCheck( string s )
 {
 if (memoryList == null) memoryList = new System.Collections.Generic.List<string>();
 return memoryList.Contains(s);

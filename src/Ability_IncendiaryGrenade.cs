@@ -260,7 +260,7 @@ public class Ability_IncendiaryGrenade : Ability {
 	/// Any existing burn is removed before adding a new one, so a target holds one burn at a time,
 	/// refreshed rather than stacked.
 	/// </summary>
-	public override void ApplyBurn(Character target, float amount){
+	public virtual void ApplyBurn(Character target, float amount){
 		if(target.GetComponent<EFFECT_Burn>() != null)
 			target.GetComponent<EFFECT_Burn>().RemoveEffect();
 		

@@ -97,7 +97,7 @@ public class Ability_InnerBalance : Ability
 			_passiveEffect.debuffClear = debuffClear;
 	}
 
-	public override void HealthLow(Character t, Character c)
+	public virtual void HealthLow(Character t, Character c)
 	{
 		if(!CombatManagerScript)
 		{
@@ -140,7 +140,7 @@ public class Ability_InnerBalance : Ability
 		}
 	}
 	
-	public override void Balance()
+	public virtual void Balance()
 	{
 		PlaySound("event:/abilities/force_psyker/inner_balance");
 		Instantiate(p_balance, new Vector3(0f, 0.5f, 2f), Quaternion.identity);

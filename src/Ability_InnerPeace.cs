@@ -105,7 +105,7 @@ public class Ability_InnerPeace : Ability
 		}
 	}
 
-	public override void Peace ()
+	public virtual void Peace ()
 	{
 		PlaySound("event:/abilities/force_psyker/inner_peace");
 
@@ -167,7 +167,7 @@ public class Ability_InnerPeace : Ability
 	/// <summary>
 	/// Plays the full Peace activation first, then the extra effect and the camera animation.
 	/// </summary>
-	public override void Lifesave(Character c)
+	public virtual void Lifesave(Character c)
 	{
 		Peace();
 

@@ -93,7 +93,7 @@ public class Ability_InnerTurmoil : Ability
 
 	}
 	
-	public override void Turmoil ()
+	public virtual void Turmoil ()
 	{
 		PlaySound("event:/abilities/force_psyker/inner_turmoil");
 

@@ -262,7 +262,7 @@ public class Ability_Juggernaut : Ability
 	#endregion
 	
 	
-	public override IEnumerator DoJuggernautAttacks(List<Character> attackers)
+	public virtual IEnumerator DoJuggernautAttacks(List<Character> attackers)
 	{
 		foreach (Character target in attackers)
 		{
@@ -275,7 +275,7 @@ public class Ability_Juggernaut : Ability
 		}
 	}
 	
-	public override float JuggernautEnded(List<Character> attackers)
+	public virtual float JuggernautEnded(List<Character> attackers)
 	{
 		
 		float delay = 0.1f;

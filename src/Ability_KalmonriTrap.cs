@@ -283,7 +283,7 @@ public class Ability_KalmonriTrap : Ability {
 
 
 	//Custom functions
-	public override void DecoyAttacked (Character t) {
+	public virtual void DecoyAttacked (Character t) {
 		bool isAlive = true;
 
 		if (t && t.GetIsMob () && t.GetIsAlive () == isAlive) {
@@ -307,12 +307,12 @@ public class Ability_KalmonriTrap : Ability {
 	}
 
 
-	public override void DecoyExpired () {
+	public virtual void DecoyExpired () {
 		SetCooldownRemaining (_cooldown);
 		trapActive = false;
 	}
 
-	public override void DecoyDestroyed () {
+	public virtual void DecoyDestroyed () {
 		bool isAlive = true;
 
 		if (PointsInvested () >= 3) {

@@ -280,7 +280,7 @@ public class Ability_KillSwitch : Ability
 		GameObject tempParticle = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Hacker/KillSwitch/Hacker_KillSwitch_Explode"), t.myHitFx.transform.position, Quaternion.identity);
 	}
 
-	public override void CreateParticle()
+	public virtual void CreateParticle()
 	{
 		Game.PlayBattleCamAnim("BattleCam_Hacker_KillSwitch");
 		myParticle = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Hacker/KillSwitch/Hacker_KillSwitch_Spell"));

@@ -186,7 +186,7 @@ public class Ability_LogicBomb : Ability
 	}
 
 	//could be called multiple times -- this does the damage neccessary for the explosions
-	public override void DoExplosionAttackOn(Character target, bool isInfected, EFFECT_HackerLogicBomb e)
+	public virtual void DoExplosionAttackOn(Character target, bool isInfected, EFFECT_HackerLogicBomb e)
 	{
 		bool hit = true;
 
@@ -219,7 +219,7 @@ public class Ability_LogicBomb : Ability
 		}
 	}
 
-	public override void ApplyBomb(Character target, float damage)
+	public virtual void ApplyBomb(Character target, float damage)
 	{
 		EFFECT_HackerLogicBomb b = target.gameObject.GetComponent<EFFECT_HackerLogicBomb>();
 		// Any existing bomb is removed first, so the new one starts with full duration and fresh

@@ -67,7 +67,7 @@ public class Ability_ManifestDestiny : Ability
 	/// With no points invested, barriers never build charges. The clamp keeps charges at or below
 	/// the current rank's cap.
 	/// </summary>
-	public override void BarrierCreated()
+	public virtual void BarrierCreated()
 	{
 		if (PointsInvested() > 0)
 		{

@@ -103,7 +103,7 @@ public class Ability_ManifestRage : Ability
 		}
 	}
 
-	public override void CritScored()
+	public virtual void CritScored()
 	{
 		if(PointsInvested() <= 0)
 			return;
@@ -318,7 +318,7 @@ public class Ability_ManifestRage : Ability
 		charges = 0;
 	}
 
-	public override void Rage()
+	public virtual void Rage()
 	{
 		Ability_ManifestRage Ability_ManifestRage_this = this;
 

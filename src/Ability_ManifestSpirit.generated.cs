@@ -107,7 +107,7 @@ public class Ability_ManifestSpirit : Ability {
             forceEnergyEffect.AddListener(gameObject);
         }
     }
-    public override void SM_GainedForceEnergy(int amount)
+    public virtual void SM_GainedForceEnergy(int amount)
     {
         // Energy gained while the spirit is active is dropped rather than banked toward the next
         // cast.
@@ -346,7 +346,7 @@ public class Ability_ManifestSpirit : Ability {
         forceGen = 0;
         Complete(0.4f);
     }
-    public override void GuardianSpirit()
+    public virtual void GuardianSpirit()
     {
         if (spirit)
         {

@@ -242,7 +242,7 @@ public class Ability_MarkedForDeath : Ability
 		Complete(0.1f);
 	}
 	
-	public override void Teleport(Character t, EFFECT_MarkedForDeath e)
+	public virtual void Teleport(Character t, EFFECT_MarkedForDeath e)
 	{
 		bool alive = true;
 		if(_caster.GetIsAlive() == alive && t.GetIsAlive() == alive)

@@ -185,7 +185,7 @@ public class Ability_MeatShieldImproved : Ability
 		this.Complete(0.1f);
 	}
 
-	public override void MeatRegen(EFFECT_MeatShield e)
+	public virtual void MeatRegen(EFFECT_MeatShield e)
 	{
 		// Unity's bool conversion also treats a destroyed effect component as false.
 		if (!e)
@@ -265,34 +265,34 @@ public class Ability_MeatShieldImproved : Ability
 		int num2 = num;
 		if (num2 == 0)
 		{
-			CombatTargetingScript.CreateElipse(Ability.m1, false);
-			this.target_right = Ability.m1;
-			CombatTargetingScript.CreateElipse(Ability.m2, false);
-			this.target_left = Ability.m2;
+			CombatTargetingScript.CreateElipse(this.m1, false);
+			this.target_right = this.m1;
+			CombatTargetingScript.CreateElipse(this.m2, false);
+			this.target_left = this.m2;
 		}
 		else if (num2 == 1)
 		{
-			CombatTargetingScript.CreateElipse(Ability.m3, false);
-			this.target_right = Ability.m3;
-			CombatTargetingScript.CreateElipse(Ability.m0, false);
-			this.target_left = Ability.m0;
+			CombatTargetingScript.CreateElipse(this.m3, false);
+			this.target_right = this.m3;
+			CombatTargetingScript.CreateElipse(this.m0, false);
+			this.target_left = this.m0;
 		}
 		else if (num2 == 2)
 		{
-			CombatTargetingScript.CreateElipse(Ability.m0, false);
-			this.target_right = Ability.m0;
-			CombatTargetingScript.CreateElipse(Ability.m4, false);
-			this.target_left = Ability.m4;
+			CombatTargetingScript.CreateElipse(this.m0, false);
+			this.target_right = this.m0;
+			CombatTargetingScript.CreateElipse(this.m4, false);
+			this.target_left = this.m4;
 		}
 		else if (num2 == 3)
 		{
-			CombatTargetingScript.CreateElipse(Ability.m1, false);
-			this.target_left = Ability.m1;
+			CombatTargetingScript.CreateElipse(this.m1, false);
+			this.target_left = this.m1;
 		}
 		else if (num2 == 4)
 		{
-			CombatTargetingScript.CreateElipse(Ability.m2, false);
-			this.target_right = Ability.m2;
+			CombatTargetingScript.CreateElipse(this.m2, false);
+			this.target_right = this.m2;
 		}
 
 		// The centre is highlighted last and is the only call passing true.

@@ -308,7 +308,7 @@ public class Ability_Miasma : Ability
 		CombatManagerScript.AddToBattleBox(miasmaObject);
 	}
 
-	public override void MiasmaEnded()
+	public virtual void MiasmaEnded()
 	{
 		FX_ParticleFader_C[] componentsInChildren;
 		FX_ParticleFader_C particleFader;
@@ -358,7 +358,7 @@ public class Ability_Miasma : Ability
 	/// Called per turn by the lingering effect; amount is the weapon damage multiplier, blind is a
 	/// percent chance from 1 to 100.
 	/// </summary>
-	public override void DoMiasmaDamage(float amount, int blind)
+	public virtual void DoMiasmaDamage(float amount, int blind)
 	{
 		CalculateDamageRange(amount);
 		Character[] mobArray = CombatManagerScript.GetMobArray();

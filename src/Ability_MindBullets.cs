@@ -268,7 +268,7 @@ public class Ability_MindBullets : Ability
 		Complete(1);
 	}
 
-	public override void DoAttackParticle(Vector3 spawn, bool isHit, Character target, bool isDeflect)
+	public virtual void DoAttackParticle(Vector3 spawn, bool isHit, Character target, bool isDeflect)
 	{
 		PlaySound("event:/abilities/force_psyker/mind_bullets_atk");
 
@@ -337,7 +337,7 @@ public class Ability_MindBullets : Ability
 		particleScript.SetBounce();
 	}
 
-	public override IEnumerator SM_SlerpControlComplete(SlerpControl script)
+	public virtual IEnumerator SM_SlerpControlComplete(SlerpControl script)
 	{
 		bool boolWTF = true;
 

@@ -288,7 +288,7 @@ public class Ability_Mindmelt : Ability
 		particle.GetComponent<HackerSpell>().isHit = isHit;
 	}
 
-	public override void ApplyBurner(Character target)
+	public virtual void ApplyBurner(Character target)
 	{
 		if (!target) return;
 		if (!target.GetIsAlive()) return;

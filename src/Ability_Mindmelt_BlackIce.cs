@@ -41,7 +41,7 @@ public class Ability_Mindmelt_BlackIce : MobAbility_Combat
 	/// Unlike the player ability, duration here is the serialized field, set per summon; _duration
 	/// is only the length of the infection it applies.
 	/// </summary>
-	public override void Init()
+	public virtual void Init()
 	{
 		_dmgMod = 0;
 		_duration = 3;
@@ -126,7 +126,7 @@ public class Ability_Mindmelt_BlackIce : MobAbility_Combat
 			{
 				// Direct damage uses the weapon range scaled by the dmgMod field. _dmgMod only
 				// sets the range passed to the infection.
-				var dmg = Random.Range(_casterWeapon.DamageMin, _casterWeapon.DamageMax);
+				float dmg = Random.Range(_casterWeapon.DamageMin, _casterWeapon.DamageMax);
 				dmg = dmg * dmgMod;
 				var isCrit = InflictDamage(t, _caster, dmg, 0, false, false);
 				if (reference)
@@ -198,7 +198,7 @@ public class Ability_Mindmelt_BlackIce : MobAbility_Combat
 		if (iceParticle) Destroy(iceParticle);
 	}
 
-	public override void CreateParticle(bool isHit)
+	public virtual void CreateParticle(bool isHit)
 	{
 		if (!ParticleManagerScript) ParticleManagerScript = ParticleManager.GetInstance();
 		var particle = ParticleManagerScript.CreateParticleByPath("Prefabs/EFX/Effects/Abilities/Hacker/Mindmelt/Hacker_MindMelt_Spell", _target, false);
@@ -219,7 +219,7 @@ public class Ability_Mindmelt_BlackIce : MobAbility_Combat
 		particle.GetComponent<HackerSpell>().isHit = isHit;
 	}
 
-	public override void ApplyBurner(Character target)
+	public virtual void ApplyBurner(Character target)
 	{
 		if (!target) return;
 		if (!target.GetIsAlive()) return;

@@ -135,7 +135,7 @@ public class Ability_Misery : Ability
 	/// t is the victim and c the caster; the argument order is swapped when passed to
 	/// SetCasterAndTarget.
 	/// </summary>
-	public override void SM_MiseryCrit(Character t, Character c)
+	public virtual void SM_MiseryCrit(Character t, Character c)
 	{
 		if (!t || !c)
 		{
@@ -320,7 +320,7 @@ public class Ability_Misery : Ability
 		return result != 0;
 	}
 
-	public override void DoAttackParticle(Character victim, Vector3 spawnPoint, Vector3 targetLoc, bool isHit)
+	public virtual void DoAttackParticle(Character victim, Vector3 spawnPoint, Vector3 targetLoc, bool isHit)
 	{
 		// One particle object is reused across calls and destroyed on completion, so the next
 		// spread spawns a fresh one.

@@ -187,7 +187,7 @@ public class Ability_NaniteToxin : Ability
 		this.Complete(0.1f);
 	}
 
-	public override void  ToxinDamage(Character t, Character c, float d, bool a, bool b, bool e)
+	public virtual void  ToxinDamage(Character t, Character c, float d, bool a, bool b, bool e)
 	{
 		this.InflictDamageOverTime(t, c, d, a, b, e);
 		this.PlaySound("event:/abilities/cyber_ninja/nanite_toxin_dot", t);
@@ -215,7 +215,7 @@ public class Ability_NaniteToxin : Ability
 		}
 	}
 
-	public override IEnumerator SpreadPoints(int p)
+	public virtual IEnumerator SpreadPoints(int p)
 	{
 		Character[] mobs;
 		int i;
@@ -235,7 +235,7 @@ public class Ability_NaniteToxin : Ability
 		}
 	}
 
-	public override void  ToxinApplied(Character t)
+	public virtual void  ToxinApplied(Character t)
 	{
 		// The death mark comes before the combo point on each poisoned turn.
 		if (this.PointsInvested() >= 3)
@@ -246,7 +246,7 @@ public class Ability_NaniteToxin : Ability
 		this.AddComboPoint(t);
 	}
 
-	public override void  Apply(Character target)
+	public virtual void  Apply(Character target)
 	{
 		// Each hit adds a separate effect component, so repeated hits stack on the target.
 		EFFECT_NaniteToxin eFFECT_NaniteToxin = target.gameObject.AddComponent<EFFECT_NaniteToxin>();

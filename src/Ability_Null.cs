@@ -36,7 +36,7 @@ public class Ability_Null : Ability
 		return _baseTuCost;
 	}
 	
-	public override int GetTooltip(GameObject tooltipObject)
+	public override int GetTooltip(FloatingTooltipController tooltipObject)
 	{
 		return GetTuCost();
 	}

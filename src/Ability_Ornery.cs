@@ -84,7 +84,7 @@ public class Ability_Ornery : Ability
 		rezCurrent = rez;
 	}
 	
-	override public void RezTriggered(PASSIVE_Ornery e) {
+	virtual public void RezTriggered(PASSIVE_Ornery e) {
 		// Each revive lowers the chance by rezNerf and clamps at zero: 90, 60, 30, 0.
 		rezCurrent -= rezNerf;
 		if(rezCurrent < 0) rezCurrent = 0;

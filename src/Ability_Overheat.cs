@@ -230,7 +230,7 @@ public class Ability_Overheat : Ability
 	}
 
 
-	public override void TriggerOverheatOn(Character target)
+	public virtual void TriggerOverheatOn(Character target)
 	{
 		CalculateDamageRange(_dmgMod);
 		// Range(int, int) excludes the upper bound, so r runs from 1 to 99; with stunChance 100

@@ -346,7 +346,7 @@ public class Ability_Overwatch : Ability
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
 
-	public override void EndOverwatch()
+	public virtual void EndOverwatch()
 	{
 		this.EffectRemoved();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(this.targets);
@@ -376,11 +376,11 @@ public class Ability_Overwatch : Ability
 		}
 	}
 
-	public override void EffectRemoved()
+	public virtual void EffectRemoved()
 	{
 	}
 
-	public override void DoOverwatchShoot(Character tar)
+	public virtual void DoOverwatchShoot(Character tar)
 	{
 		Ability_Overwatch ability_Overwatch = this;
 		// Counted before the attack, so every attempt uses up the cap whether it hits or misses.

@@ -70,7 +70,7 @@ public class Ability_OverwatchShoot : Ability
 		return 0;
 	}
 
-	public override int GetTooltip(GameObject tooltipObject)
+	public override int GetTooltip(FloatingTooltipController tooltipObject)
 	{
 		return 0;
 	}

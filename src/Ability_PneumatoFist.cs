@@ -438,7 +438,7 @@ public class Ability_PneumatoFist : Ability
 	/// gives a stack of 3 and -0.15. Once the stack reaches the cap, a hit only refreshes the
 	/// duration and adds no more penalty.
 	/// </summary>
-	public override void ApplyCrit(Character target)
+	public virtual void ApplyCrit(Character target)
 	{
 		EFFECT_ModCritResistance[] components = target.GetComponents<EFFECT_ModCritResistance>();
 		float num = crit;

@@ -333,7 +333,7 @@ public class Ability_PowerDrain_Bolty : Ability {
 		yield break;
 	}
 	
-	public override IEnumerator Unlock_PowerDrain ()
+	public virtual IEnumerator Unlock_PowerDrain ()
 	{
 		phase = 2;
 		
@@ -347,12 +347,12 @@ public class Ability_PowerDrain_Bolty : Ability {
 		yield break;
 	}
 	
-	public override void Use_PowerDrain () {
+	public virtual void Use_PowerDrain () {
 		StartCoroutine(DoPowerDrain (_target));
 	}
 
 	
-	public override IEnumerator DoPowerDrain (Character tar)
+	public virtual IEnumerator DoPowerDrain (Character tar)
 	{
         _target = tar;
 

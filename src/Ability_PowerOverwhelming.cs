@@ -223,7 +223,7 @@ public class Ability_PowerOverwhelming : Ability
 		isDeployed = true;
 	}
 
-	public override void Consumed()
+	public virtual void Consumed()
 	{
 		bool flag = true;
 		TargetAllMobs(true);

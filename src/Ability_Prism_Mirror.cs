@@ -375,12 +375,12 @@ public class Ability_Prism_Mirror : Ability
 	/// <summary>
 	/// A normal end only frees the ability for another cast. Only MirrorDied triggers the shatter.
 	/// </summary>
-	public override void MirrorEnded()
+	public virtual void MirrorEnded()
 	{
 		_mirrorIsActive = false;
 	}
 	
-	public override void MirrorDied()
+	public virtual void MirrorDied()
 	{
 		// The shatter runs as a coroutine, so the flag is cleared right away, before its delayed
 		// damage lands.

@@ -266,7 +266,7 @@ public class Ability_Prism_Steadfast : Ability
 		_caster.gameObject.SendMessage("SM_LoseForceEnergy", amount, SendMessageOptions.DontRequireReceiver);
 	}
 
-	public override void SteadfastEnded()
+	public virtual void SteadfastEnded()
 	{
 		_steadfastIsActive = false;
 	}
@@ -275,7 +275,7 @@ public class Ability_Prism_Steadfast : Ability
 	/// Refunds the whole cost over time: e.g. cost 50 at 5 per tick gives 10 ticks; integer
 	/// division drops any remainder.
 	/// </summary>
-	public override void SteadfastDied()
+	public virtual void SteadfastDied()
 	{
 		_steadfastIsActive = false;
 		EFFECT_ForceEnergy_Regen energy = _caster.gameObject.AddComponent<EFFECT_ForceEnergy_Regen>();

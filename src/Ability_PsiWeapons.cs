@@ -136,7 +136,7 @@ public class Ability_PsiWeapons : Ability
         return returnString;
     }
 
-    public override void Impact(Character t, Character c)
+    public virtual void Impact(Character t, Character c)
     {
         // Both characters must be set before any effect runs; if either is missing the whole
         // impact is skipped, so no partial drain or blind happens.

@@ -48,7 +48,7 @@ public class Ability_PsychicWeapon : Ability
 	/// <summary>
 	/// Always reports 5 TU regardless of weapon.
 	/// </summary>
-	public override int GetTooltip(GameObject tooltipObject)
+	public override int GetTooltip(FloatingTooltipController tooltipObject)
 	{
 		int num = 5;
 		return num;

@@ -312,7 +312,7 @@ public class Ability_PurifyingPrism : Ability
         _caster.gameObject.SendMessage("SM_LoseForceEnergy", amount, SendMessageOptions.DontRequireReceiver);
     }
 
-    public override void PrismDied()
+    public virtual void PrismDied()
     {
         // Clearing the effects here stops allies from absorbing anything after the prism is gone.
         DoShatterParticle();
@@ -346,7 +346,7 @@ public class Ability_PurifyingPrism : Ability
         }
     }
 
-    public override void Purify(Effect e, Character t)
+    public virtual void Purify(Effect e, Character t)
     {
         if (e && t)
         {

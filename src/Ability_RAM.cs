@@ -265,7 +265,7 @@ public class Ability_RAM : Ability
 	}
 
 	// Called from RAM Berserk Effect when it expires
-	public override void RAMEnded()
+	public virtual void RAMEnded()
 	{
 		// Turn off Protoshield
 		Proto().TriggerProtoShutdown();

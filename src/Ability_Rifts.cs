@@ -120,12 +120,12 @@ public class Ability_Rifts : Ability
 		return text;
 	}
 
-	public override   void Rifts( Character c, int a  )
+	public virtual   void Rifts( Character c, int a  )
 	{
 		StartCoroutine(Rifts(c, null, false, a));
 	}
 
-	public override   IEnumerator Rifts( Character c, Character t, bool isHaunting, int a  )
+	public virtual   IEnumerator Rifts( Character c, Character t, bool isHaunting, int a  )
 	{
 		if (!CombatManagerScript) {
 			CombatManagerScript = CombatManager.GetInstance();
@@ -190,7 +190,7 @@ public class Ability_Rifts : Ability
 		return val;
 	}
 
-	public override   IEnumerator DeployTentacle( Character t, int lvl  )
+	public virtual   IEnumerator DeployTentacle( Character t, int lvl  )
 	{
 		if (!MISERY) {
 			MISERY = _caster.gameObject.GetComponent<PASSIVE_Misery>();

@@ -24,7 +24,7 @@ public class Ability_RocketElbow_Bolty : Ability {
 	
 	
 	public override void SetAutoroboto (bool flag) { Autoroboto = flag; }
-	public override int GetStunPenalty () { return _stunPenalty; }
+	public virtual int GetStunPenalty () { return _stunPenalty; }
 
 	public override void Init () {
 		_name = "Rocket Elbow";
@@ -234,7 +234,7 @@ public class Ability_RocketElbow_Bolty : Ability {
 		else Use_RocketElbow();
 	}
 
-	public override IEnumerator Unlock_RocketElbow () {
+	public virtual IEnumerator Unlock_RocketElbow () {
 		PlaySound("event:/abilities/engineer/bolty_rktelbow_unlock");
 		phase = 2;
 		// Phase is set to 2 before the scrap is taken. A second Execute during the wait then goes
@@ -244,11 +244,11 @@ public class Ability_RocketElbow_Bolty : Ability {
 		StartCoroutine(MalfunctionCheck());		
 	}
 
-	public override void Use_RocketElbow () {
+	public virtual void Use_RocketElbow () {
 		StartCoroutine(DoRocketElbow(_target));
 	}
 	
-	public override IEnumerator DoRocketElbow(Character tar) {
+	public virtual IEnumerator DoRocketElbow(Character tar) {
 		const bool TRUE = true;
 		_target = tar;
 		PlaySound("event:/abilities/engineer/bolty_rktelbow_atk");

@@ -107,7 +107,7 @@ public class Ability_RollingThunder : Ability
         }
     }
 
-    public override void ThirdRail(Character t, Character c)
+    public virtual void ThirdRail(Character t, Character c)
     {
         // The caster is filled in lazily from the attacking character on the first trigger, and it
         // is left alone after that.
@@ -132,7 +132,7 @@ public class Ability_RollingThunder : Ability
         }
     }
 
-    public override void Zzzap(Character t, Character c)
+    public virtual void Zzzap(Character t, Character c)
     {
         if (!this.HasShock(t))
         {

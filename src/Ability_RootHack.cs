@@ -4,6 +4,9 @@ using System.Collections;
 
 [System.Serializable]
 public class Ability_RootHack : Ability {
+	private string c_numHighlight = "<color=#76DC0F>";
+	private string c_end = "</color>";
+	private string c_newText = "<color=grey>";
 
 	
 	//The modifier to the enemy's Willpower
@@ -226,7 +229,7 @@ public class Ability_RootHack : Ability {
 		yield break;
 	}
 	
-	public override void RootHackEnded(Character t){
+	public virtual void RootHackEnded(Character t){
 		// Returns early for a missing or dead target, so no confusion, blind or damage is applied
 		// to a corpse.
 		if (!t)
@@ -277,7 +280,7 @@ public class Ability_RootHack : Ability {
 			Destroy(p);
 	}
 	
-	public override IEnumerator ApplyEffect(Character target)
+	public virtual IEnumerator ApplyEffect(Character target)
 	{
 		// The charm count goes up only on a successful charm, so resisted attempts do not raise
 		// later resistance.

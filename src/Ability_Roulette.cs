@@ -330,7 +330,7 @@ public class Ability_Roulette : Ability
 	}
 	
 	//Roulette will randomly decide a numerical outcome - here is where you take that and put game logic on it
-	public override void DoResult(int result)
+	public virtual void DoResult(int result)
 	{
 
 		// The debug overrides only apply inside the editor. When several are ticked, the last one

@@ -477,7 +477,7 @@ public class Ability_RumblePack : Ability
 		effCaster.Init (t, _caster, slowBase + slowStack, 1);
 	}
 	
-	public override void ApplyDaze(Character t)
+	public virtual void ApplyDaze(Character t)
 	{
 		bool hit = true;
    

@@ -205,7 +205,7 @@ public class Ability_SafetyProtocols : Ability
         // Can't be used again while already engaged.
         return engaged == false;
     }
-    public override IEnumerator SafetyProtocols_Off()
+    public virtual IEnumerator SafetyProtocols_Off()
     {
         yield return new WaitForSeconds(0.1f);
         CreateMessage(_caster.GetName() + " disengages Safety Protocols... ", 1);
@@ -241,7 +241,7 @@ public class Ability_SafetyProtocols : Ability
         Override_IgnoreCooldown = true;
         Complete(0.1f);
     }
-    public override void PrototypeStunned()
+    public virtual void PrototypeStunned()
     {
         // The cooldown starts when the prototype is stunned, and engaged is cleared so the ability
         // can be used again.

@@ -263,7 +263,7 @@ public class Ability_Shadowfall : Ability
 			Destroy(theShadowDo);
 	}
 	
-	public override void ShadowfallEnded()
+	public virtual void ShadowfallEnded()
 	{
 		Ability_Shadowfall s = this;
 		
@@ -278,7 +278,7 @@ public class Ability_Shadowfall : Ability
 		s.ResetShadows();
 	}
 	
-	public override void ShadowfallMiss(Character t)
+	public virtual void ShadowfallMiss(Character t)
 	{
 		bool v = true;
 		

@@ -55,7 +55,7 @@ public class Ability_Shareware : Ability
 	/// <summary>
 	/// Calls with a missing or dead target or caster are ignored.
 	/// </summary>
-	public override void MemoryLeak(Character t, Character c, int p)
+	public virtual void MemoryLeak(Character t, Character c, int p)
 	{
 		if(!t || !c)
 			return;
@@ -90,13 +90,13 @@ public class Ability_Shareware : Ability
 		t.DoFlinch();
 	}
 	
-	public override void DoMemoryLeakOn(Character t, int d)
+	public virtual void DoMemoryLeakOn(Character t, int d)
 	{
 		PlaySound("event:/abilities/hacker/shareware");
 		InflictDamageOverTime(t, _caster, d, false, false, true);
 	}
 	
-	public override void VirusSpread()
+	public virtual void VirusSpread()
 	{
 		PlaySound("event:/abilities/hacker/shareware");
 	}

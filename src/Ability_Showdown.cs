@@ -203,7 +203,7 @@ public class Ability_Showdown : Ability
     /// <summary>
     /// Each crit adds one charge, never above the current maxCharges.
     /// </summary>
-    public override void Crit()
+    public virtual void Crit()
     {
         charges++;
         if (charges > maxCharges)

@@ -248,7 +248,7 @@ public class Ability_SiphonLife : Ability {
 	/// Spreading begins at rank 2; the dead target's per-turn damage passes unchanged to its
 	/// neighbours rather than being recalculated.
 	/// </summary>
-	public override void VictimDied (Character t, int damage) {
+	public virtual void VictimDied (Character t, int damage) {
 		if (PointsInvested () < 2)
 			return;
 
@@ -309,7 +309,7 @@ public class Ability_SiphonLife : Ability {
 	/// At rank 3 every character from GetPlayerAndNpcArray receives regeneration, with no alive
 	/// check; below that only a living caster does.
 	/// </summary>
-	public override void ApplyRegen () {
+	public virtual void ApplyRegen () {
 		if (PointsInvested () >= 3) {
 			Character[] chars = CombatManagerScript.GetPlayerAndNpcArray ();
 			for (var i = 0; i < chars.Length; i++) {

@@ -61,7 +61,7 @@ public class Ability_SlotMachine
 		dmgType = ElementType.Physical;
 		credCost = 2;
 	}
-	public override  void CombatEnd()
+	public virtual  void CombatEnd()
 	{
 		dmgType = ElementType.Physical;
 		credCost = 2;

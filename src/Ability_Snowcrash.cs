@@ -31,7 +31,7 @@ public class Ability_Snowcrash : Ability
 		return charges >= chargesNeeded;
 	}
 	
-	public override void SM_StunApplied ( Character c )
+	public virtual void SM_StunApplied ( Character c )
 	{
 		// Without points invested, stuns never build charges.
 		if ( PointsInvested() <= 0 )
@@ -298,7 +298,7 @@ public class Ability_Snowcrash : Ability
 		charges = 0;
 	}
 	
-	public override void SnowcrashOn ( Character t )
+	public virtual void SnowcrashOn ( Character t )
 	{
 		Ability_Snowcrash self = this;
 		if ( (bool) t )
@@ -392,7 +392,7 @@ public class Ability_Snowcrash : Ability
 		}
 	}
 	
-	public override void CreateCharmParticle ( Character t , bool isHit )
+	public virtual void CreateCharmParticle ( Character t , bool isHit )
 	{
 		GameObject spawned = ParticleManagerScript.CreateParticleByPath( "Prefabs/EFX/Effects/Abilities/Hacker/RootHack/Hacker_RootHack" , t , false );
 		Component[] bones = null;
@@ -491,7 +491,7 @@ public class Ability_Snowcrash : Ability
 		}
 	}
 	
-	public override void CreateConfuseParticle ( Character t , bool isHit )
+	public virtual void CreateConfuseParticle ( Character t , bool isHit )
 	{
 		GameObject spawned = ParticleManagerScript.CreateParticleByPath( "Prefabs/EFX/Effects/Abilities/Hacker/Scramble/Hacker_Scramble" , t , false );
 		Component[] bones = null;
@@ -513,7 +513,7 @@ public class Ability_Snowcrash : Ability
 		spawned.GetComponent<HackerSpell>().isHit = isHit;
 	}
 	
-	public override void ApplyConfuseEffect ( Character t )
+	public virtual void ApplyConfuseEffect ( Character t )
 	{
 		EFFECT_Confusion chd = t.gameObject.AddComponent<EFFECT_Confusion>();
 		chd.display_name = "Snowcrash Confusion";

@@ -138,7 +138,6 @@ public class Ability_SpecialDelivery : Ability
         {
             empty = RuntimeServices.op_Addition(
                 empty,
-                RuntimeServices.op_Addition(
                     RuntimeServices.op_Addition(
                         RuntimeServices.op_Addition(
                             RuntimeServices.op_Addition(
@@ -170,7 +169,6 @@ public class Ability_SpecialDelivery : Ability
                         ),
                         "."
                     )
-                )
             );
         }
 
@@ -470,7 +468,7 @@ public class Ability_SpecialDelivery : Ability
     /// <summary>
     /// Returns the scrap spent at cast by adding _junkCost back to the pool.
     /// </summary>
-    public override void SpecialDeliveryApplied()
+    public virtual void SpecialDeliveryApplied()
     {
         junkScript.RegenJunk(_junkCost);
     }
@@ -479,7 +477,7 @@ public class Ability_SpecialDelivery : Ability
     /// Runs when the primed construct detonates. The cooldown starts only here, not at cast, so the
     /// ability stays off cooldown while the charge waits.
     /// </summary>
-    public override void SpecialDeliveryActivated()
+    public virtual void SpecialDeliveryActivated()
     {
         bool flag = true;
         // Every enemy is targeted, and each one rolls to hit on its own. A miss shows a popup and

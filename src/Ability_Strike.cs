@@ -46,7 +46,7 @@ public class Ability_Strike : Ability
         TargetsSingleEnemy = true;
     }
 
-    public override void RefreshDisplayName()
+    public virtual void RefreshDisplayName()
     {
         Ability_Strike ability_Strike = this;
         if (!ability_Strike.NinjaStrikeCheck())

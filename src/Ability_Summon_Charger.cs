@@ -344,7 +344,7 @@ public class Ability_Summon_Charger : Ability
 		}
 	}
 
-	public override void Drained(Character t)
+	public virtual void Drained(Character t)
 	{
 		if (PointsInvested()>=2)
 			ApplyShock(t, _caster);
@@ -353,7 +353,7 @@ public class Ability_Summon_Charger : Ability
 	/// <summary>
 	/// Places the cloned summon.
 	/// </summary>
-	public override IEnumerator DeploySapper_Clone (EFFECT_Twofer x)
+	public virtual IEnumerator DeploySapper_Clone (EFFECT_Twofer x)
 	{		
 		PlaySound ("event:/abilities/engineer/charger_deploy");
 
@@ -440,7 +440,7 @@ public class Ability_Summon_Charger : Ability
 		sapper_clone.UpdateTab ();
 	}
 
-	public override IEnumerator DeploySapper () 
+	public virtual IEnumerator DeploySapper () 
 	{	
 		// Scrap is spent as soon as deployment starts, before the construct exists; ConstructEnded
 		// refunds the same amount through RegenJunk.
@@ -511,7 +511,7 @@ public class Ability_Summon_Charger : Ability
 		RefreshDisplay ();
 	}
 
-	public override void Trigger()
+	public virtual void Trigger()
 	{			
 		// The cooldown starts at detonation, using the phase-2 value set by RefreshDisplay.
 		StartCooldown ();

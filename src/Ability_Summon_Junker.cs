@@ -312,7 +312,7 @@ public class Ability_Summon_Junker : Ability
 
 
 	
-	public override IEnumerator DeployJunker() {
+	public virtual IEnumerator DeployJunker() {
 
 		PlaySound("event:/abilities/engineer/junker_deploy");
 
@@ -368,7 +368,7 @@ public class Ability_Summon_Junker : Ability
 		
 	}
 
-	public override IEnumerator DeployJunker_Clone(EFFECT_Twofer x) {
+	public virtual IEnumerator DeployJunker_Clone(EFFECT_Twofer x) {
 		
 		PlaySound("event:/abilities/engineer/junker_deploy");
 
@@ -464,7 +464,7 @@ public class Ability_Summon_Junker : Ability
 		RefreshDisplay();
 	}
 
-	public override void BoomOn(Character c) {
+	public virtual void BoomOn(Character c) {
 
 		if (!c) return;
 		SetCasterAndTarget(_caster,c);
@@ -489,7 +489,7 @@ public class Ability_Summon_Junker : Ability
 
 	}
 
-	public override IEnumerator ExplodeMode() {
+	public virtual IEnumerator ExplodeMode() {
 
 		// The explosion starts the taunt cooldown, so the ability cannot be used again at once.
 		_cooldown = _tauntCooldown;
@@ -513,7 +513,7 @@ public class Ability_Summon_Junker : Ability
 		junkScript.RegenJunk(_junkCost);
 	}
 
-	public override void JunkerDied() {
+	public virtual void JunkerDied() {
 		ConstructEnded();
 	}
 	

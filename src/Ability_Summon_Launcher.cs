@@ -364,7 +364,7 @@ public class Ability_Summon_Launcher : Ability
 	}
 
 
-	public override IEnumerator DeployThumper()
+	public virtual IEnumerator DeployThumper()
 	{
 		// Junk is spent when the construct is deployed. ConstructEnded regenerates the same
 		// _junkCost, so the cost must stay unchanged while the construct lives.
@@ -432,7 +432,7 @@ public class Ability_Summon_Launcher : Ability
 
 
 
-	public override IEnumerator DeployThumper_Clone(EFFECT_Twofer x)
+	public virtual IEnumerator DeployThumper_Clone(EFFECT_Twofer x)
 	{
 		PlaySound("event:/abilities/engineer/thumper_deploy");
 		
@@ -524,7 +524,7 @@ public class Ability_Summon_Launcher : Ability
 		construct.UpdateTab();
 	}
 
-	public override void DoBarrage()
+	public virtual void DoBarrage()
 	{
 		// Cooldown is reapplied here because RefreshDisplay and Init may have changed _cooldown
 		// since the last barrage.
@@ -535,7 +535,7 @@ public class Ability_Summon_Launcher : Ability
 		StartCoroutine(launcherShoot.Execute_Barrage());
 	}
 
-	public override void SelfDestruct()
+	public virtual void SelfDestruct()
 	{
 
 	}
@@ -560,7 +560,7 @@ public class Ability_Summon_Launcher : Ability
 		RefreshDisplay();
 	}
 
-	public override void BarrageDamage(Character t, float amount)
+	public virtual void BarrageDamage(Character t, float amount)
 	{
 
 		if(PointsInvested() >= 2) //Burn
@@ -575,7 +575,7 @@ public class Ability_Summon_Launcher : Ability
 		}
 	}
 
-	public override void StandardAttack(Character t)
+	public virtual void StandardAttack(Character t)
 	{
 		if(PointsInvested() >= 3) //Bonus
 			if(UnityEngine.Random.Range(1,101) <= stunChance) //Stun

@@ -276,7 +276,7 @@ public class Ability_Summon_Tentacle : Ability
 	}
 
 
-	public override IEnumerator DeployTentacle()
+	public virtual IEnumerator DeployTentacle()
 	{
 		PlaySound("event:/abilities/void_psyker/cosmic_tent_in");
 		// Void energy is spent here, after Execute's one-second wait, and not when the ability is
@@ -395,7 +395,7 @@ public class Ability_Summon_Tentacle : Ability
 	/// <summary>
 	/// t can be null if the target is already gone. The exit sound plays either way.
 	/// </summary>
-	public override void TentacleEnded(Character t)
+	public virtual void TentacleEnded(Character t)
 	{
 		if (t)
 		{

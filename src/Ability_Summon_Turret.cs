@@ -312,7 +312,7 @@ public class Ability_Summon_Turret : Ability {
 		} // End switch
 	} // End execute
 
-	public override IEnumerator DeployTurret()
+	public virtual IEnumerator DeployTurret()
 	{
 		PlaySound("event:/abilities/engineer/blasto_deploy");
 
@@ -371,7 +371,7 @@ public class Ability_Summon_Turret : Ability {
 		
 	}// End Deploy Turret
 
-	public override IEnumerator DeployTurret_Clone(EFFECT_Twofer x)
+	public virtual IEnumerator DeployTurret_Clone(EFFECT_Twofer x)
 	{
 		PlaySound("event:/abilities/engineer/blasto_deploy");
 
@@ -456,7 +456,7 @@ public class Ability_Summon_Turret : Ability {
 		construct.UpdateTab();
 	}
 
-	public override void BarrageMode()
+	public virtual void BarrageMode()
 	{
 		// The cooldown starts even when no turret is present to barrage.
 		StartCooldown();

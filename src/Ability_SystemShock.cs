@@ -148,7 +148,7 @@ public class Ability_SystemShock : Ability
 		return info;
 	}
 	
-	public override void SystemShockOn( Character target , Character caster , PASSIVE_SystemShock passive )
+	public virtual void SystemShockOn( Character target , Character caster , PASSIVE_SystemShock passive )
 	{
 		if( target == null ) return;
 		if( caster == null ) return;

@@ -161,7 +161,7 @@ public class Ability_TarPit : Ability{
 	
 	
 	
-	public override void ApplySlow(){
+	public virtual void ApplySlow(){
 		// The penalty is fixed here at cast time, so later changes to the caster's weapon do not
 		// change an effect that is already applied.
 		int _amountMod = (int)GetTUTarPenalty();

@@ -199,7 +199,7 @@ public class Ability_TargetAcquired : Ability
 		}
 		return true;
 	}
-	public override IEnumerator DoTargetAcquired()
+	public virtual IEnumerator DoTargetAcquired()
 	{
 		DoChromaEffect();
 		PlaySound("event:/abilities/prototype/target_lock");
@@ -274,7 +274,7 @@ public class Ability_TargetAcquired : Ability
 			isInstant = false;
 		Complete(.1f);
 	}
-	public override void KilledByProto()
+	public virtual void KilledByProto()
 	{
 		// Clearing these stops EffectExpired from renewing a lock on a mob that has been killed.
 		_targetEffect = null;
@@ -291,7 +291,7 @@ public class Ability_TargetAcquired : Ability
 		base.SM_CombatOver();
 	}
 
-	public override void EffectExpired()
+	public virtual void EffectExpired()
 	{
 		EFFECT_TargetAcquired effect = null;
 		// This walks the targets array filled at cast time; a character destroyed since then is

@@ -7,6 +7,9 @@ using UnityEngine.UI;
 [Serializable]
 public class Ability_Thunderclap : Ability
 {
+	private string colorOrange = "<color=#feaf35>";
+	private string colorEnd = "</color>";
+	private string colorGrey = "<color=grey>";
 	public bool isChanneling = false;
 	public bool isUnitNine = false;
 	public Ability_ArmCannon unitNineArmCannon;
@@ -320,7 +323,7 @@ public class Ability_Thunderclap : Ability
 		StartCoroutine(Use_Thunderclap());
 	}
 	
-	public override IEnumerator Charge_Thunderclap ()
+	public virtual IEnumerator Charge_Thunderclap ()
 	{
 		// Set before the delay so a second use in the same turn chain already sees the charged
 		// state.
@@ -348,7 +351,7 @@ public class Ability_Thunderclap : Ability
 		return true;
 	}
 	
-	public override IEnumerator Use_Thunderclap ()
+	public virtual IEnumerator Use_Thunderclap ()
 	{	
 		var t = this;
 		float damage = 0f;

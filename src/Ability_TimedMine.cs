@@ -305,7 +305,7 @@ public class Ability_TimedMine : Ability
 	}
 	
 	
-	public override void MineExpired()
+	public virtual void MineExpired()
 	{
 		trapActive = false;
 		
@@ -313,7 +313,7 @@ public class Ability_TimedMine : Ability
 	}
 	
 	
-	public override void HitTarget(Character victim)
+	public virtual void HitTarget(Character victim)
 	{
 		PlaySound("event:/abilities/smuggler/timed_trap_hop_xpl");
 		

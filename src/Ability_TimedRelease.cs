@@ -42,7 +42,7 @@ public class Ability_TimedRelease : Ability{
 	/// <summary>
 	/// Boosts count only once a point is invested, even though level 0 sets buffBoost to 1.
 	/// </summary>
-	public override int GetBuffBoost() { return PointsInvested() > 0 ? buffBoost : 0; }
+	public virtual int GetBuffBoost() { return PointsInvested() > 0 ? buffBoost : 0; }
 
 
 
@@ -57,7 +57,7 @@ public class Ability_TimedRelease : Ability{
 	}
 
 
-	public override int GetDebuffBoost() { return PointsInvested() > 0 ? debuffBoost : 0; }
+	public virtual int GetDebuffBoost() { return PointsInvested() > 0 ? debuffBoost : 0; }
 
 	/// <summary>
 	/// Point values above 3 match no case and keep the previous stats, but the passive is still

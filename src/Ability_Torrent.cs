@@ -326,7 +326,7 @@ public class Ability_Torrent : Ability{
 			StartCoroutine(TorrentComplete());
 	}
 	
-	override public bool DoAttackParticle(bool hit, bool isFinal){
+	virtual public bool DoAttackParticle(bool hit, bool isFinal){
 		
 		if (!_target){
 			StartCoroutine(TorrentComplete());

@@ -19,7 +19,7 @@ public class Ability_TrapCard : Ability
 	public int holoTrap = 2;
 	private int trapCount;
 
-	public override float GetDmgBoost()
+	public virtual float GetDmgBoost()
 	{
 		if (PointsInvested() < 3)
 		{
@@ -33,7 +33,7 @@ public class Ability_TrapCard : Ability
 		return dmg;
 	}
 	
-	public override void DeployTrap()
+	public virtual void DeployTrap()
 	{
 		trapCount = trapCount + 1;
 	}
@@ -45,7 +45,7 @@ public class Ability_TrapCard : Ability
 		trapCount = 0;
 	}
 	
-	public override float GetDmgMod()
+	public virtual float GetDmgMod()
 	{
 		// Stats are recomputed on every read so the modifier follows the current rank without
 		// needing Init again.
@@ -109,7 +109,7 @@ public class Ability_TrapCard : Ability
 	/// Only the Smuggler party member's traps are used, whichever character the passive belongs to.
 	/// Inactive children are included so traps not currently shown are still found.
 	/// </summary>
-	public override void Trigger(Character chara, int p)
+	public virtual void Trigger(Character chara, int p)
 	{
 		// Get traps
 		Character c = Game.GetPlayerInfo().Party.GetPartyMember_ByClass(CharacterClass.ClassName.Smuggler);

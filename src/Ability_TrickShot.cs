@@ -248,7 +248,7 @@ public class Ability_TrickShot : Ability
 		return 0;
 	}
 	
-	public override int BBHit (Character t)
+	public virtual int BBHit (Character t)
 	{
 		// At 3 points every bounce adds critBoost before the hit check, so with bbCrit 0.1 the
 		// fifth bounce rolls at 0.1 + 5 × 0.02 = 0.2.
@@ -284,7 +284,7 @@ public class Ability_TrickShot : Ability
 		return 0;
 	}
 
-	public override void BounceComplete ()
+	public virtual void BounceComplete ()
 	{
 		// Guards against Complete running twice if the bullet reports the end more than once.
 		if (isComplete)

@@ -192,7 +192,7 @@ public class Ability_Twofer : Ability
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
 
-	public override void ConstructDeconstructed()
+	public virtual void ConstructDeconstructed()
 	{
 		// From rank two, each deconstructed construct refunds one junk through the cached junk
 		// component.
@@ -202,7 +202,7 @@ public class Ability_Twofer : Ability
 		}
 	}
 
-	public override void ConstructCloned()
+	public virtual void ConstructCloned()
 	{
 		StartCooldown();
 	}

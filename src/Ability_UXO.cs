@@ -179,7 +179,7 @@ public class Ability_UXO : Ability
 		return true;
 	}
 	
-	public override void BombletExplodedOn (Character c, float damage)
+	public virtual void BombletExplodedOn (Character c, float damage)
 	{
 		if (!c) return;
 		if (!c.GetIsAlive()) return;		

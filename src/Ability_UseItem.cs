@@ -26,7 +26,7 @@ public class Ability_UseItem : Ability
     /// <summary>
     /// Init is rerun so the name and cached time cost match the new item.
     /// </summary>
-    public override void SetItem(InventoryItem i)
+    public virtual void SetItem(InventoryItem i)
     {
         item = i;
         Init();

@@ -118,7 +118,7 @@ public class Ability_Vigilance : Ability
         return s;
     }
 
-    public override void DoVigilanceShoot(Character tar)
+    public virtual void DoVigilanceShoot(Character tar)
     {
         _target = tar;
 

@@ -321,14 +321,14 @@ public class Ability_VoidBolt : Ability {
 		scriptHolder.go		= true;
 	}
 	
-	public override void DoTravelShake() {
+	public virtual void DoTravelShake() {
 		// The shake grows linearly with void energy, for example ve 300 gives 0.1. The impact
 		// shake doubles this value.
 		if (ve >= 1)	DoScreenShake(((float)ve/3000), 2);
 		else			DoScreenShake(0, 2);
 	}
 	
-	public override void DoImpactShake() {
+	public virtual void DoImpactShake() {
 		if (ve >= 1)	DoScreenShake(((float)ve/3000)*2, 2);
 		else			DoScreenShake(0, 2);
 	}

@@ -141,7 +141,7 @@ public class Ability_VoidShell : Ability
 
 
 	//        ATTACKS
-	public override void CorruptTarget(Character t, Character c)
+	public virtual void CorruptTarget(Character t, Character c)
 	{
 		// Random.Range with ints excludes the upper bound, so this rolls 1 to 100; with 30 that is
 		// a 30% chance.
@@ -149,7 +149,7 @@ public class Ability_VoidShell : Ability
 			ApplyCorrupt(t, c);
 	}
 
-	public override void ReflectDamage(Character c, Character t, int stack)
+	public virtual void ReflectDamage(Character c, Character t, int stack)
 	{
 		if(!(c && t))
 			return;

@@ -35,7 +35,7 @@ public class Ability_Vortex : Ability
     }
 
     //TOOLTIP
-    public override int GetTooltip(GameObject tooltipObject)
+    public override int GetTooltip(FloatingTooltipController tooltipObject)
     {
         int totalTuCost = -1;
         totalTuCost = GetTuCost();

@@ -227,7 +227,7 @@ public class Ability_WardensWrath : Ability {
 
 	}
 
-	public override void DoAttackParticle(float delay) {
+	public virtual void DoAttackParticle(float delay) {
 
 	}
 

@@ -238,7 +238,7 @@ public class Ability_WeaponSpecialist : Ability
 		return num;
 	}
 
-	public override int GetTuReduction()
+	public virtual int GetTuReduction()
 	{
 		// Always returns 5, because result starts at 0 and is then raised to the floor.
 		int result = 0;
@@ -281,7 +281,7 @@ public class Ability_WeaponSpecialist : Ability
 				dmgMin *= 2;
 				dmgMax *= 2;
 				tooltip.text_special.text = pistolText + " Shoot twice at " + Mathf.Round(pistol_tuMod * 100f) + "% Time Unit cost.";
-				CombatTargetingScript.CreateElipse(_target, highlight_target: true);
+				CombatTargetingScript.CreateElipse(_target, true);
 			}
 			if (_casterWeapon.Category == Item_Weapon.WeaponCategory.SMG)
 			{
@@ -307,7 +307,7 @@ public class Ability_WeaponSpecialist : Ability
 				dmgMax *= 2;
 				_critChanceMod = rifle_crit;
 				tooltip.text_special.text = rifleText + " Shoot twice with " + Mathf.Round(rifle_crit * 100f) + "% crit chance.";
-				CombatTargetingScript.CreateElipse(_target, highlight_target: true);
+				CombatTargetingScript.CreateElipse(_target, true);
 			}
 			if (_casterWeapon.Category == Item_Weapon.WeaponCategory.Heavy)
 			{
@@ -419,7 +419,7 @@ public class Ability_WeaponSpecialist : Ability
 		}
 	}
 
-	public override void SM_CriticalDamage(Character c)
+	public virtual void SM_CriticalDamage(Character c)
 	{
 		if (PointsInvested() <= 0)
 		{
@@ -450,12 +450,12 @@ public class Ability_WeaponSpecialist : Ability
 		if (_casterWeapon.Category == Item_Weapon.WeaponCategory.Pistol)
 		{
 			_completeDelay = CalculateCompleteDelay();
-			DoWeaponAttack(_dmgMod, accurate: true);
+			DoWeaponAttack(_dmgMod, true);
 			// Each follow-up waits for the previous attack's delay plus 0.2s, so the shots don't
 			// overlap.
 			yield return new WaitForSeconds(_completeDelay + 0.2f);
 			_completeDelay = CalculateCompleteDelay();
-			DoWeaponAttack(_dmgMod, accurate: true);
+			DoWeaponAttack(_dmgMod, true);
 			yield return new WaitForSeconds(_completeDelay + 0.2f);
 			Complete(0.3f);
 		}
@@ -483,7 +483,7 @@ public class Ability_WeaponSpecialist : Ability
 					// read _target.
 					UnityRuntimeServices.Update(enumerator2, value2);
 					_completeDelay = CalculateCompleteDelay();
-					DoWeaponAttack(_dmgMod, accurate: false);
+					DoWeaponAttack(_dmgMod, false);
 					yield return new WaitForSeconds(_completeDelay);
 				}
 			}
@@ -492,10 +492,10 @@ public class Ability_WeaponSpecialist : Ability
 		else if (_casterWeapon.Category == Item_Weapon.WeaponCategory.Rifle)
 		{
 			_completeDelay = CalculateCompleteDelay();
-			DoWeaponAttack(_dmgMod, accurate: true);
+			DoWeaponAttack(_dmgMod, true);
 			yield return new WaitForSeconds(_completeDelay + 0.2f);
 			_completeDelay = CalculateCompleteDelay();
-			DoWeaponAttack(_dmgMod, accurate: true);
+			DoWeaponAttack(_dmgMod, true);
 			yield return new WaitForSeconds(_completeDelay + 0.2f);
 			Complete(0.3f);
 		}
@@ -507,7 +507,7 @@ public class Ability_WeaponSpecialist : Ability
 		{
 			// The opening shot hits the current target at full _dmgMod before the sweep, so that
 			// target can be hit twice.
-			DoWeaponAttack(_dmgMod, accurate: true);
+			DoWeaponAttack(_dmgMod, true);
 			yield return new WaitForSeconds(_completeDelay + 0.2f);
 			if (UnityEngine.Random.Range(0, 100) <= 50)
 			{
@@ -527,7 +527,7 @@ public class Ability_WeaponSpecialist : Ability
 					_target = value3;
 					UnityRuntimeServices.Update(enumerator3, value3);
 					_completeDelay = CalculateCompleteDelay();
-					DoWeaponAttack(heavy_dmg, accurate: false);
+					DoWeaponAttack(heavy_dmg, false);
 					yield return new WaitForSeconds(_completeDelay);
 					// A stun is applied only when the per-target attack hit, reading _hitTarget
 					// after the delay.
@@ -624,46 +624,46 @@ public class Ability_WeaponSpecialist : Ability
 		{
             case 0:
             {
-                CombatTargetingScript.CreateElipse(m1, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m1, false);
                 target_right = m1;
-                CombatTargetingScript.CreateElipse(m2, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m2, false);
                 target_left = m2;
                 break;
             }
 
             case 1:
             {
-                CombatTargetingScript.CreateElipse(m3, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m3, false);
                 target_right = m3;
-                CombatTargetingScript.CreateElipse(m0, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m0, false);
                 target_left = m0;
                 break;
             }
 
             case 2:
             {
-                CombatTargetingScript.CreateElipse(m0, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m0, false);
                 target_right = m0;
-                CombatTargetingScript.CreateElipse(m4, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m4, false);
                 target_left = m4;
                 break;
             }
 
             case 3:
             {
-                CombatTargetingScript.CreateElipse(m1, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m1, false);
                 target_left = m1;
                 break;
             }
 
             case 4:
             {
-                CombatTargetingScript.CreateElipse(m2, highlight_target: false);
+                CombatTargetingScript.CreateElipse(m2, false);
                 target_right = m2;
                 break;
             }
 		}
-		CombatTargetingScript.CreateElipse(_target, highlight_target: true);
+		CombatTargetingScript.CreateElipse(_target, true);
 	}
 
 	private void ShotgunAttack()
@@ -683,7 +683,7 @@ public class Ability_WeaponSpecialist : Ability
 		// Attacks the centre stored at targeting time rather than the current _target. The full
 		// _dmgMod applies only to the centre, while neighbours take shotgun_dmg.
 		_target = target_center;
-		DoWeaponAttack(_dmgMod, accurate: true);
+		DoWeaponAttack(_dmgMod, true);
 		if (_hitTarget)
 		{
 			TuPushFast(_target, shotgun_daze);
@@ -691,7 +691,7 @@ public class Ability_WeaponSpecialist : Ability
 		if (target_left != null)
 		{
 			_target = target_left;
-			DoWeaponAttack(shotgun_dmg, accurate: false);
+			DoWeaponAttack(shotgun_dmg, false);
 			if (_hitTarget)
 			{
 				TuPushFast(_target, shotgun_daze);
@@ -700,7 +700,7 @@ public class Ability_WeaponSpecialist : Ability
 		if (target_right != null)
 		{
 			_target = target_right;
-			DoWeaponAttack(shotgun_dmg, accurate: false);
+			DoWeaponAttack(shotgun_dmg, false);
 			if (_hitTarget)
 			{
 				TuPushFast(_target, shotgun_daze);

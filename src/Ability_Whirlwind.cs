@@ -18,7 +18,7 @@ public class Ability_Whirlwind : Ability
 
 	private Character target4;
 
-	private Array validTargets = new Array();
+	private UnityScript.Lang.Array validTargets = new UnityScript.Lang.Array();
 
 	private float _dmgMod_base;
 
@@ -159,7 +159,7 @@ public class Ability_Whirlwind : Ability
 	{
 		CombatTargetingScript.ClearElipseArray();
 		UpdateMobSlots();
-		validTargets = new Array();
+		validTargets = new UnityScript.Lang.Array();
 		Character[] mobArray = null;
 		mobArray = CombatManagerScript.GetMobArray();
 		int i = 0;

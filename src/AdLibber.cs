@@ -141,7 +141,7 @@ public class AdLibber : MonoBehaviour {
         // These checks only log; a null list or theme still throws on the next line.
         if (list.Count == 0)Debug.Log("Filtered list count is 0");
         return list.FindAll(delegate(T qe) {
-            return theme.IsAppropriate(qe.Themes);
+            return theme.IsAppropriate(qe);
         });
     }
     

@@ -17,7 +17,7 @@ public class Alien_Manufacturer : Manufacturer
         return inventoryItem;
     }
 
-    public override Item_Weapon DoWeaponMod(Item_Weapon item)
+    public virtual Item_Weapon DoWeaponMod(Item_Weapon item)
     {
         // alienNames must not be empty. Range with an int upper bound excludes that bound, so any
         // entry may be picked.

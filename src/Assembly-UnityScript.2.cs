@@ -405,13 +405,13 @@ public class UI_BankWidget : SCMenu
 			if (num >= 999999) creditText.text = "999,999+"; else creditText.text = TextFormatter.AddCommas(num);
 		}
 	}
-	public override void Show(int amount)
+	public virtual void Show(int amount)
 	{
 		if (!PM) PM = PopupMessage.GetInstance();
 		if ((Object) PM) PM.ShowMessage_Credits(amount);
 		Refresh();
 	}
-	public override void updateWidget(int amount)
+	public virtual void updateWidget(int amount)
 	{
 		if (!PM) PM = PopupMessage.GetInstance();
 		if ((Object) PM) PM.ShowMessage_Credits(amount);
@@ -427,7 +427,7 @@ public class UI_BankWidget : SCMenu
 			transactionCredits.text = string.Empty;
 		}
 	}
-	public override System.Collections.IEnumerator ResetWidget(float delay)
+	public virtual System.Collections.IEnumerator ResetWidget(float delay)
 	{
 		yield return new WaitForSeconds(delay);
 		contentPanel.SetBool("widgetOn", false);
@@ -462,10 +462,10 @@ public class UI_BattleOutro : SCMenu
 		_profileList = new System.Collections.Generic.List<UICharacter_Debrief>();
 		displayDelay = 0.15f;
 	}
-	public override void FleeCombat()
+	public virtual void FleeCombat()
 	{
 	}
-	public override void Add(PlayerCharacter c, float xp)
+	public virtual void Add(PlayerCharacter c, float xp)
 	{
 		UICharacter_Debrief ui = Object.Instantiate<UICharacter_Debrief>(characterPrefab);
 		ui.SetCharacter(c);
@@ -475,7 +475,7 @@ public class UI_BattleOutro : SCMenu
 		ui.AddCharacter(c, (int) xp);
 		_profileList.Add(ui);
 	}
-	public override System.Collections.IEnumerator Display()
+	public virtual System.Collections.IEnumerator Display()
 	{
 		UnityEngine.Animator anim = null;
 		System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(_profileList);
@@ -506,7 +506,7 @@ public class UI_BattleOutro : SCMenu
 			}
 		}
 	}
-	public override void Summary()
+	public virtual void Summary()
 	{
 		Clear();
 		outroPanel.SetActive(true);

@@ -45,7 +45,7 @@ public class BeamTrap : Trap {
 	/// Picks out the trap's parts by child name. A beam's laser animator is added only when that
 	/// beam has a "LaserTrap_Laser" child, so myLasers can hold fewer items than myBeams.
 	/// </summary>
-	public override void RegisterParts(){
+	public virtual void RegisterParts(){
 		this.myBeams = new List<GameObject>();
 		this.myLasers = new List<Animator>();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(base.transform);
@@ -228,7 +228,7 @@ public class BeamTrap : Trap {
 	/// Flips isActive first, then ignites or resets according to the new value. SM_Ignite does
 	/// nothing outside the Active or Triggered states, while isActive still stays true.
 	/// </summary>
-	public override void Toggle(){
+	public virtual void Toggle(){
 		bool flag1 = true;
 		this.isActive = !isActive;
 		if (this.isActive == flag1) {

@@ -416,6 +416,52 @@ public class CharacterClass : ScriptableObject
 
         return ret;
     }
+
+    /// <summary>
+    /// An item that names another class as required cannot be equipped. Weapons, armor and
+    /// shields must also match one of the class's proficiencies (the weapon sub-type only when
+    /// the proficiency uses it; weapons are not checked while DEBUG_UseWeaponPro is off). Other
+    /// items carry no proficiency and pass.
+    /// </summary>
+    public virtual bool CanEquip(InventoryItem item) {
+        if (!item) {
+            return false;
+        }
+        if (item.RequiredClass != ClassName.Null && item.RequiredClass != InternalName) {
+            return false;
+        }
+        Item_Weapon weapon = item as Item_Weapon;
+        if (weapon) {
+            if (!DEBUG_UseWeaponPro) {
+                return true;
+            }
+            foreach (WeaponPro pro in weaponProficiencies) {
+                if (pro != null && pro.weaponClass == weapon.Category && (!pro.useWeaponSubClass || pro.weaponSubClass == weapon.SubType)) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        Item_Armor armor = item as Item_Armor;
+        if (armor) {
+            foreach (ArmorPro pro in armorProficiencies) {
+                if (pro != null && pro.armorClass == armor.Category) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        Item_Shield shield = item as Item_Shield;
+        if (shield) {
+            foreach (ShieldPro pro in shieldProficiencies) {
+                if (pro != null && pro.shieldClass == shield.Category) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        return true;
+    }
     public virtual Color GetClassColor() {
         return ClassColor;
     }
@@ -511,7 +557,7 @@ public class CharacterClass : ScriptableObject
     static private bool LoadedAllClasses;
 
     public Item_Weapon.WeaponCategory FavoredWeaponClass = Item_Weapon.WeaponCategory.Pistol;
-    public Item_Weapon.SubTypeCategory FavoredWeaponSubClass = Item_Weapon.SubTypeCategory.Burst;
+    public Item_Weapon.SubTypeCategory FavoredWeaponSubClass = Item_Weapon.SubTypeCategory.Multishot;
     public Item_Armor.ArmorCategory FavoredArmorClass = Item_Armor.ArmorCategory.Medium;
     public Item_Shield.ShieldCategory FavoredShieldClass = Item_Shield.ShieldCategory.Medium;
 

@@ -5,14 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Effect = Effects.Effect;
 
 public partial class CombatManager : MonoBehaviour, CameraListener
 {
 	/**
 	 * The following method has been tightly fitted to Combat's execution order.
 	 */
-	public System.Collections.IEnumerator StartCombat()
+	public System.Collections.IEnumerator BeginCombat()
 	{
 		// The flag is cleared in case an earlier combat ended while still inside a delay.
 		isCombatDelay = false;
@@ -233,71 +232,6 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			if (DEBUG_AutoWinCombat)
 				DO_DEBUG_OP();
 		}
-	}
-	
-	/**
-	 * Decides how the mobs should teleport into combat.
-	 *
-	 * Each mob is deployed together with the other mobs that share its internal name,
-	 * with a short pause between each step of the mob list.
-	 */
-	public System.Collections.IEnumerator MobDeployAnims()
-	{
-		// The old path deploys one mob at a time, 0.3 seconds apart.
-		if (!DEBUG_useNewDeploy)
-		{
-			foreach (Mob a_mob in mobArray)
-			{
-				if (!a_mob)
-				{
-					continue;
-				}
-
-				StartCoroutine(a_mob.DoMobDeploy());
-				yield return new WaitForSeconds(0.3f);
-			}
-			yield break;
-		}
-
-		// Generate new queue
-		List<Character> stage1Mobs = new List<Character>();
-		List<Character> stage2Mobs = new List<Character>();
-
-		foreach (var container in mobArray)
-		{
-			if (container)
-			{
-				// The list is rebuilt for every entry in mobArray. Each entry deploys together
-				// with every other mob that has the same internal name.
-				stage2Mobs = new List<Character>();
-				
-				stage2Mobs.Add(container);
-
-				foreach (var testMob in mobArray)
-				{
-					if (testMob
-					    && testMob != container
-					    && testMob.GetInternalName() == container.GetInternalName()
-					    && !stage2Mobs.Contains(testMob))
-					{
-						stage2Mobs.Add(testMob);
-					}
-				}
-
-				foreach (Character a_mob in stage2Mobs)
-				{
-					if (!a_mob)
-						continue;
-
-
-					StartCoroutine(a_mob.DoMobDeploy());
-				}
-			}
-
-			// The pause comes after every entry, including null ones, so the total deploy time
-			// scales with the array length.
-			yield return new WaitForSeconds(0.3f);
-        }
 	}
 	
 	/**

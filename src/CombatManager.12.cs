@@ -32,47 +32,6 @@ public partial class CombatManager
         }
     }
 
-    public IEnumerator DeathUpdate()
-    {
-        bool didUpdate = false;
-        // Each dead icon is destroyed and cleared from this local copy. Its side's array is
-        // rebuilt before the controller is told, so OnCharacterDied gets arrays without it.
-        BattleIcon[] bi = BI_GetBattleIcons();
-        for (int i = 0; i < bi.Length; ++i)
-        {
-            if (bi[i] != null && bi[i].character != null && !(bi[i].character.GetIsAlive()))
-            {
-                if (bi[i].character.isMob)
-                {
-                    mobArray = UpdateMobArray();
-                }
-                else
-                {
-                    if (bi[i].character.isNpc)
-                    {
-                        UpdatePlayerAndNpcArray();
-                        StartCoroutine(DelayCrewStatusUpdate());
-                    }
-                    else
-                    {
-                        playerArray = UpdatePlayerArray();
-                        StartCoroutine(DelayCrewStatusUpdate());
-                    }
-                }
-                _combatController.OnCharacterDied(bi[i].character, playerArray, mobArray, npcArray);
-                didUpdate = true;
-                Destroy(bi[i].gameObject);
-                bi[i] = null;
-                // Removals are spaced one combatSpeed apart so each death plays out before the
-                // next.
-                yield return new WaitForSeconds(combatSpeed);
-            }
-        }
-        // The win/loss check runs only when something died, and only after all removals.
-        if (didUpdate)
-            CheckWinLoss();
-    }
-
     public IEnumerator BI_NewTurnAction()
     {
         //check dead and change character

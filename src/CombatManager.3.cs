@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 
-[Serializable]
 public partial class CombatManager : MonoBehaviour, CameraListener
 {
 	public virtual bool StartFight(Enemy_AI_Explore mob)

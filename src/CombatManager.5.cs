@@ -9,7 +9,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 {
 	public virtual void  DetermineBattleOrder()
 	{
-		List<Character> chars = null;
+		List<PlayerCharacter> chars = null;
 		if (Hacking)
 		{
 			chars = Game.GetPlayerInfo().GetHackPrograms();
@@ -279,10 +279,14 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		}
 	}
 
+	public virtual IEnumerator PlaceMobs()
+	{
+		return new SpawnMobsGenerator(this).GetEnumerator();
+	}
+
 	public virtual IEnumerator PlaceIcons()
 	{
-		PlaceIconsRoutine placeIconsRoutine = new PlaceIconsRoutine(this);
-		return placeIconsRoutine.GetEnumerator();
+		return new SetupIconsGenerator(this).GetEnumerator();
 	}
 
 	public virtual void  SetLayerRecursively(GameObject obj, int newLayer)
@@ -631,7 +635,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return true;
 	}
 
-	public virtual void  AbilityComplete(float timer)
+	public virtual void  AbilityComplete(float timer = 0)
 	{
 		if ((bool)activeCharacter && activeCharacter.GetIsMob() && (bool)activeCharacter.mobBattleAi)
 		{
@@ -676,8 +680,23 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 	public virtual IEnumerator PlayerDeath(PlayerCharacter c)
 	{
-		PlayerDeathRoutine playerDeathRoutine = new PlayerDeathRoutine(c, this);
-		return playerDeathRoutine.GetEnumerator();
+		// Listeners (the final boss) get SM_PlayerCharacterDied for each player death.
+		foreach (GameObject listener in playerDeathListeners)
+		{
+			if ((bool)listener)
+			{
+				listener.SendMessage("SM_PlayerCharacterDied", c, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		// Outside combat PlayerCharacter.Die applies permadeath itself. In combat it is applied here,
+		// with the combat bypass, to the party member that the battle copy stands for.
+		PlayerInfo player = Game.GetPlayerInfo();
+		if (c.isNpc || c.isNPC || c.isMerc || c.isHackProgram || !player || player.Settings == null || !player.Settings.Permadeath)
+		{
+			yield break;
+		}
+		Debug.Log("Permadeath is enabled! " + c.GetName() + " is about to become history...");
+		player.Party.PermadeathOn(player.Party.GetPartyMember_ByClass(c.Class.InternalName), true);
 	}
 
 	public virtual IEnumerator DeathUpdate()
@@ -806,12 +825,6 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		}
 		yield return new WaitForSeconds(combatSpeed);
 		StartCoroutine(ShiftOver(true));
-	}
-
-	public virtual IEnumerator ShiftOver(bool isTurnOrder)
-	{
-		ShiftOverRoutine shiftOverRoutine = new ShiftOverRoutine(isTurnOrder, this);
-		return shiftOverRoutine.GetEnumerator();
 	}
 
 	private void  HideDeadIcon(BattleIcon deadIcon)

@@ -11,7 +11,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     /// in one roll; with it on, a hit must then survive a second 1..100 dodge roll. Returns true
     /// only when the attack lands.
     /// </summary>
-    public override bool HitCheck(Character caster, Character target, float hitMod)
+    public virtual bool HitCheck(Character caster, Character target, float hitMod = 0)
     {
         // Bumping and reseeding before every check makes the roll sequence repeat for the same
         // starting seed.
@@ -195,12 +195,12 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         return didHit;
     }
 
-    public override bool GetIsInCombat()
+    public virtual bool GetIsInCombat()
 	{
 		return inCombatMode;
 	}
 
-	public override CombatTargeting GetCombatTargeting()
+	public virtual CombatTargeting GetCombatTargeting()
 	{
 		return CombatTargetingScript;
 	}
@@ -210,7 +210,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// sets mobCount. Two passes, count then fill, so the array is sized exactly; empty gives a
 	/// zero-length array.
 	/// </summary>
-	public override Character[] UpdateMobArray()
+	public virtual Character[] UpdateMobArray()
 	{
 		bool isAlive = true;
 		Character[] tempArray = BattleBox.GetComponentsInChildren<Character>();
@@ -261,7 +261,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return mobTempArray;
 	}
 
-	public override Character[] GetPlayerAndNpcArray() //returns a combined array containing player party then npcs
+	public virtual Character[] GetPlayerAndNpcArray() //returns a combined array containing player party then npcs
 	{
         return UpdatePlayerAndNpcArray();
     }
@@ -271,7 +271,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     /// npcArray from its isNpc entries. Sets playerCount to that combined size, which
     /// UpdatePlayerArray also writes with a party-only count, so the last call wins.
     /// </summary>
-    public override Character[] UpdatePlayerAndNpcArray() //returns a combined array containing player party then npcs
+    public virtual Character[] UpdatePlayerAndNpcArray() //returns a combined array containing player party then npcs
     {
         bool isAlive = true;
 		Character[] tempArray = BattleBox.GetComponentsInChildren<Character>();
@@ -342,7 +342,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// <summary>
 	/// Rebuilds playerArray from living characters that are neither mobs nor NPCs.
 	/// </summary>
-	public override PlayerCharacter[] UpdatePlayerArray()
+	public virtual PlayerCharacter[] UpdatePlayerArray()
 	{
 		bool isAlive = true;
 		Character[] tempArray = BattleBox.GetComponentsInChildren<Character>();
@@ -400,7 +400,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	// BATTLE ICONS
 	// ============
 
-	public override BattleIcon[] BI_GetBattleIcons()
+	public virtual BattleIcon[] BI_GetBattleIcons()
 	{
         // Passing true includes icons on inactive objects.
         return BattleUIPanel.GetComponentsInChildren<BattleIcon>(true);
@@ -410,7 +410,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// Retrieves all of the Living BattleIcons which are being tracked by the Combat Manager
 	/// </summary>
 	/// <returns>The array of Living Battle Icons</returns>
-	public override BattleIcon[] BI_GetBattleIcons_Living()
+	public virtual BattleIcon[] BI_GetBattleIcons_Living()
 	{
 		bool isAlive = true;
 		BattleIcon[] icons = BI_GetBattleIcons();
@@ -448,7 +448,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	}
 
 	// Returns the closest ally character (not a Mob or NPC) based on the current TU value
-	public override Character BI_GetClosestAlly(Character exclude)
+	public virtual Character BI_GetClosestAlly(Character exclude)
 	{
 		Character closestAlly = null;
 
@@ -484,7 +484,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	}
 
 	// Returns the closest mob character based on the current TU value
-	public override Character BI_GetClosestMob(Character exclude)
+	public virtual Character BI_GetClosestMob(Character exclude)
 	{
 		bool isMob = true;
 		Character closestMob = null;
@@ -523,7 +523,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 
 	// We call this function when we want to sort BI based on their associated TU value
-	public override BattleIcon[] BI_Sort(BattleIcon[] array)
+	public virtual BattleIcon[] BI_Sort(BattleIcon[] array)
     {
         BattleIcon[] orderedArray = new BattleIcon[array.Length];
 
@@ -561,7 +561,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     }
 
 	// Moves the character's battle icon by the given TU amount, never below a TU of 5
-	public override void BI_Move(Character target, int tuAmount)
+	public virtual void BI_Move(Character target, int tuAmount)
 	{
 		BattleIcon targBI = target.GetBattleIconScript();
 		int moveTu = targBI.tu + tuAmount;
@@ -577,7 +577,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	}
 
 	// Main interface for a character to move to right or left, based on the tuAmount being positive or negative.
-    public override IEnumerator BI_Pull(Character p, int tuAmount)
+    public virtual IEnumerator BI_Pull(Character p, int tuAmount)
     {
 		BattleIcon charBI = p.GetBattleIconScript();
 
@@ -597,7 +597,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// <summary>
 	/// Places the icon at an absolute TU, with no floor.
 	/// </summary>
-	public override void BI_Set(Character target, int tuAmount)
+	public virtual void BI_Set(Character target, int tuAmount)
 	{
 		BattleIcon targBI = target.GetBattleIconScript();
 
@@ -610,7 +610,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// </summary>
 	/// <returns>The lowest tu.</returns>
 	/// <param name="array">Array.</param>
-	public override BattleIcon BI_GetLowestTu(BattleIcon[] array)
+	public virtual BattleIcon BI_GetLowestTu(BattleIcon[] array)
     {
 		bool isAlive = true;
 		BattleIcon lowest = null;
@@ -670,7 +670,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 	// This is used to work out which characters battle icon has the highest current TU and so is at the end of the
 	// TU row. We call this when we use effects which 'DELAY' actions to other characters.
-	public override BattleIcon BI_GetHighestTu(BattleIcon[] array)
+	public virtual BattleIcon BI_GetHighestTu(BattleIcon[] array)
     {
 		bool isAlive = true;
 		BattleIcon highest = null;
@@ -719,7 +719,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	}
 
 	// main function to manage the UI moving in combat ...
-	public override IEnumerator BI_Insert(BattleIcon insert, int tuPosition, bool doIntro)
+	public virtual IEnumerator BI_Insert(BattleIcon insert, int tuPosition, bool doIntro)
 	{
 		// Waits one frame so icons spawned this frame are found by the search below.
 		yield return null;
@@ -867,7 +867,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// Returns the living character whose icon is nearest on the left of p's with TU not above p's;
 	/// null for the active character or when none.
 	/// </summary>
-	public override Character BI_GetLeft(Character p)
+	public virtual Character BI_GetLeft(Character p)
 	{
 		Character closestCharacter = null;
         if (p == activeCharacter) return null;
@@ -935,13 +935,13 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     }
 
 	// We can pass a negative to Push backwards
-	public override void BI_Push(Character p, int tuAmount)
+	public virtual void BI_Push(Character p, int tuAmount)
 	{
 		StartCoroutine(BI_Push(p, tuAmount, true));
 	}
 
     // We can pass a negative to Push backwards
-    public override IEnumerator BI_Push(Character p, int tuAmount, bool isFast)
+    public virtual IEnumerator BI_Push(Character p, int tuAmount, bool isFast)
     {
         yield return null;
 
@@ -958,7 +958,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     /// <summary>
     /// Throws on a slotID past the end of _mobSlots, since Occupy is then called on null.
     /// </summary>
-    public override GameObject SynchMobToSlot(Character character, int slotID)
+    public virtual GameObject SynchMobToSlot(Character character, int slotID)
     {
         var targetMobSlot = slotID < _mobSlots.Count ? _mobSlots[slotID] : null;
         targetMobSlot.Occupy(character);
@@ -969,7 +969,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     /// Prefers an empty slot; else takes the first slot with a dead occupant and clears it. Null
     /// when all are full of the living.
     /// </summary>
-    public override CombatMobSlot FindOpenMobSlot()
+    public virtual CombatMobSlot FindOpenMobSlot()
     {
         CombatMobSlot msInstance = null;
         
@@ -1001,7 +1001,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         return msInstance;
     }
 
-    public override Character GetMobInSlot(int slot)
+    public virtual Character GetMobInSlot(int slot)
     {
 		return GetMobInSlot(slot, true);
 	}
@@ -1009,7 +1009,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// <summary>
 	/// Matches by the mob's own slot id, not by the slot list; the first match wins.
 	/// </summary>
-	public override Character GetMobInSlot(int slot, bool doMobUpdate)
+	public virtual Character GetMobInSlot(int slot, bool doMobUpdate)
 	{
         Character mobInSlot = null;
         if (doMobUpdate) UpdateMobArray();
@@ -1025,7 +1025,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return mobInSlot;
 	}
 
-	public override Vector3 GetSlotPositionByID(int id)
+	public virtual Vector3 GetSlotPositionByID(int id)
 	{
 		foreach (CombatMobSlot ms in _mobSlots)
 		{
@@ -1039,7 +1039,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return Vector3.zero;
 	}
 
-	public override CombatMobSlot GetSlotByID(int id)
+	public virtual CombatMobSlot GetSlotByID(int id)
 	{
 		foreach (CombatMobSlot ms in _mobSlots)
 		{
@@ -1052,7 +1052,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return null;
 	}
 
-	public override CombatMobSlot GetMobSlotByOccupant(Character character)
+	public virtual CombatMobSlot GetMobSlotByOccupant(Character character)
 	{
 		foreach (CombatMobSlot ms in _mobSlots)
 		{
@@ -1064,18 +1064,18 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return null;
 	}
 
-	public override List<CombatMobSlot> GetMobSlots()
+	public virtual List<CombatMobSlot> GetMobSlots()
 	{
 		return _mobSlots;
 	}
 
-	public override CombatMobSlot GetRandomMobSlot()
+	public virtual CombatMobSlot GetRandomMobSlot()
 	{
 		// Throws when _mobSlots is empty.
 		return _mobSlots[UnityEngine.Random.Range(0, _mobSlots.Count)];
 	}
 
-	public override Character GetRandomMob()
+	public virtual Character GetRandomMob()
 	{
 		// Reset the mobArry ...
 		Character chr = null;
@@ -1094,7 +1094,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// <summary>
 	/// Returns a random living mob other than exclude, or null when none is left.
 	/// </summary>
-	public override Character GetRandomMob(Character exclude)
+	public virtual Character GetRandomMob(Character exclude)
 	{
 		Character chr = exclude;
         UpdateMobArray();
@@ -1123,7 +1123,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	/// Picks from party, NPCs and NPC targets; falls back to exclude itself when no one else
 	/// qualifies.
 	/// </summary>
-	public override Character GetRandomPlayer(Character exclude)
+	public virtual Character GetRandomPlayer(Character exclude)
 	{
 		Character chr = exclude;
 

@@ -364,6 +364,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		// succeeds on rolls 1 through 40, a 40% chance; 0 never succeeds and 100 or more always
 		// does.
 		int _r = UnityEngine.Random.Range(1,101);
+		ToggleFleeOverlay(false);
 
 		// The success branch tells targeting first, then starts the coroutine; both paths run in
 		// the same frame.
@@ -381,124 +382,16 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	public virtual IEnumerator FleeSuccess ()
 	{
         Debug.Log("Combat Manager: FleeSuccess");
-		GetBattleBgCam().gameObject.SetActive(false);
-		GetUiEffectCam().gameObject.SetActive(false);
-		GetBattleUiCam().gameObject.SetActive(false);
-		
-		if(!IsTutorial())
-			Party.SetAllPlayersToBattleStats();
-		
-		// The song stack is popped twice on success but once on failure, since a successful flee
-		// leaves combat and its music entirely.
-		MP ().PopSong(false);
-		
-		MP ().PopSong(false);
-
-		foreach(Character c in GetAllMobs())
-		{
-			if(c)
-			{
-				c.GetBattleIcon().DestroyIcon();
-				// Mobs are still flagged in combat with a fixed turn value after their icons are
-				// removed; the battle room reset that runs later cleans up combat data.
-				c.SetIsInCombat(true);
-				c.SetCurrentTileTurnValue(14);
-				c.mobBattleAi.DestroyMyElipse();
-			}
-		}
-		
-		if(GetBattleRoom().gameObject.GetComponent<CombatIntroHandler>())
-		{
-            foreach (Component vp in GetBattleRoom().gameObject.GetComponents<VideoPlayer>())
-            {
-                if (vp)
-                {
-                    vp.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
-                }
-
-            }
-			// Combat is only cleared here when the room has no combat intro or it is disabled;
-			// otherwise the flag is left as it is.
-			if(GetBattleRoom().GetComponent<CombatIntroHandler>().NoCombatIntro() || GetBattleRoom().GetComponent<CombatIntroHandler>().CombatIntroIsDisabled())
-				SetInCombat(false);
-		}
-		
-		// Requires a "_SESSION" object with a PlayerSessionTracker in the scene; Find returns null
-		// otherwise and this throws.
-		PlayerSessionTracker battleData = GameObject.Find("_SESSION").GetComponent<PlayerSessionTracker>();
-		battleData.BattleEnds(true);
-		
-		CombatTargetingScript.DisableTargeting();
-		
-		if(!IsTutorial())
-			PlayerScript.GetComponent<BTMinigame03>().UpdateEventLog("Success: Link aborted. Combat disengaged.");
-
-		StartCoroutine(UI_Deactivate());
-		
-		battleIntro.Deactivate();
-		StartCoroutine(battleIntro.DisableCinematicBars(0.1f));
-		
-		foreach(GameObject go in alarmTimerContainer)
-		{
-			ScrapHeap.AddScrap(go);
-		}
-	
-		alarmTimerContainer.Clear();
-	
-		if(Hacking == true)
-		{
-			HC.OnHackComplete();
-			Hacking = false;
-		}
-		
-		canvasGroupElements[0].FadeOut();
-		BattleInventory.canvasGroupAlpha.alpha = 0f;
-		BattleInventory.CloseInventory();
-		
-		// Waiting one frame lets the UI fades and closes above start before loot and reset run.
-		yield return new WaitForEndOfFrame();
-		
-		// do we need to gain loot?
-		if(_combatController != null) 
-		{
-			//GET LOOT
-			if(isBossFight)
-			{
-				DebugConsole.Log("BOSS FIGHT!!!!! TIME TO LOOT!!");
-				BossLoot();
-				
-				if(getScenarioCompleteLoot().UnitCount > 0)
-				{
-					GetGameManager().anthemHandler.StopAnthem();
-					yield return new WaitForSeconds(0.5f);
-				}
-			}
-			else
-			{
-				loot.GetCombatRewards();
-				
-				if(IsTutorial())
-					loot.CreateSupplyDrop();
-			}
-		}
-		// <-- CLEANS UP PREVIOUS COMBAT DATA HERE
-		StartCoroutine(ResetBattleRoom());
-		
-		if(!IsTutorial())
-			Party.TransferOldPlayersToNew();
-    }
+		EndFightFlee();
+		yield break;
+	}
 
 	
 	IEnumerator FleeFail ()
 	{
-		//FAIL.
-		
-		BattleOutroScript.DoFailHack();
-		
-		MP ().PopSong(false);
-		
-		if(!IsTutorial())
-			PlayerScript.GetComponent<BTMinigame03>().UpdateEventLog("Failure: Attempt to disengage... failed.");
+		// A failed attempt still spends the turn: targeting uses the flee ability, which pushes the
+		// allies back.
+		CombatTargetingScript.FleeFail();
 		
 		yield return new WaitForSeconds(0f);
 	}

@@ -24,7 +24,7 @@ public class ConeTossController : MonoBehaviour {
 	/// <summary>
 	/// Unparenting lets the prop fly free of whatever held it.
 	/// </summary>
-	void  Pull (){
+	public void  Pull (){
 		isTossed = true;
 		gameObject.transform.parent = null;
 	}

@@ -20,7 +20,7 @@ public class DEBUG_SpawnEncounterGroup : UnityEngine.MonoBehaviour
 	private GameObject			mob_3	;
 	private GameObject			mob_4	;
 	private EncounterGroup		encounterPrefab	;
-	public bx			spawner	;
+	public NavNode_SpawnMob			spawner	;
 	public InputField			lvlinput	;
 	public Toggle			randomBattleRoom	;
 	public Toggle			autoBattleToggle	;

@@ -39,7 +39,7 @@ public class EFFECT_Aggregate : Effect{
 	/// <summary>
 	/// Counts down here rather than in EffectUpdate, which always returns 0.
 	/// </summary>
-	public virtual void SM_EffectLateUpdate() {
+	public override void SM_EffectLateUpdate() {
 		if( isPersistent )
 			return;
 		if( !isPersistent ) {

@@ -9,7 +9,7 @@ public class EFFECT_Ambush : Effect
 	/// <summary>
 	/// Hidden relay that reports every dodge by its holder to the ninja passive.
 	/// </summary>
-	public override void Init(PASSIVE_Ambush skill)
+	public virtual void Init(PASSIVE_Ambush skill)
 	{
 		isHidden = true;
 		ninjaSkill = skill;

@@ -40,7 +40,7 @@ public class EFFECT_Barrier : Effect
         base.Start();
     }
 
-    public override void GainPower(int a)
+    public virtual void GainPower(int a)
     {
         amount += a;
         UpdateDisplay();
@@ -79,7 +79,7 @@ public class EFFECT_Barrier : Effect
         Destroy(this);
     }
 
-    public override void SetDisplay(bool flag)
+    public virtual void SetDisplay(bool flag)
     {
         if (!showBarrier) return;
 
@@ -89,7 +89,7 @@ public class EFFECT_Barrier : Effect
         if (tab) tab.SetBarrier(flag);
     }
 
-    public override CharacterTab GetTab()
+    public virtual CharacterTab GetTab()
     {
         if (!character) character = gameObject.GetComponent<Character>();
 

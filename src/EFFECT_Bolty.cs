@@ -27,11 +27,11 @@ public class EFFECT_Bolty : Effect {
 		
 	}
 	
-	public override Character GetBolty() {
+	public virtual Character GetBolty() {
 		return bolty;
 	}
 	
-	public override Character GetMaster() {
+	public virtual Character GetMaster() {
 		if (!master) master = Game.GetPlayerInfo().Party.GetPartyMember_ByClass(CharacterClass.ClassName.Engineer);
 		return master;
 	}
@@ -94,7 +94,7 @@ public class EFFECT_Bolty : Effect {
 	/// Berserk only applies from level 3, and not again while an earlier berserk effect still
 	/// exists.
 	/// </summary>
-	public override void SM_WasCrit(float d) {
+	public virtual void SM_WasCrit(float d) {
 		bool live = true;
 		if (BRG_level >= 3 && bolty && bolty.GetIsAlive() == live && !berserkEffect) {
 			berserkEffect = bolty.gameObject.AddComponent<EFFECT_ModDamageCaused>();

@@ -45,12 +45,12 @@ public class EFFECT_BouncingBetty : Effect
 			reference.TargetAction(target, this);
 	}
 
-	public override void EndEffect ()
+	public virtual void EndEffect ()
 	{
 		Destroy(this);
 	}
 
-	public override void DoBounce (Character newTarget)
+	public virtual void DoBounce (Character newTarget)
 	{
 		if (!newTarget)
 			return;
@@ -65,7 +65,7 @@ public class EFFECT_BouncingBetty : Effect
 	/// Without attackEffect the ability is told the mine is gone; arcs are only animated while it
 	/// exists.
 	/// </summary>
-	public virtual void Update ()
+	public override void Update ()
 	{
 		var ok = true;
 		if (!attackEffect)

@@ -49,13 +49,13 @@ public class EFFECT_Bounty : Effect
 	#endregion
 
 	#region removal
-	public override IEnumerator EndEffect ()
+	public virtual IEnumerator EndEffect ()
 	{
 		yield return new WaitForSeconds (0.3f);
 		RemoveEffectImmediate ();
 	}
 	
-	public override void RemoveEffectImmediate ()
+	public virtual void RemoveEffectImmediate ()
 	{
 		if (target) {
 			target.SetArmorMod (-_armor);

@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_Burn : Effect 
 {
+	CombatManager bqx;
 	public Ability reference;
 	public MobAbility_Combat mobReference;
 	public GameObject particleOverride;
@@ -13,7 +14,7 @@ public class EFFECT_Burn : Effect
 	
 	bool initiated = false;
 
-	public override void RefreshDuration ()
+	public virtual void RefreshDuration ()
 	{
 		duration = baseDuration;
 	}

@@ -58,7 +58,7 @@ public class EFFECT_BurningAura : Effect
         amount = a;
         isPersistent = true;
     }
-    public override void Init(Character t, Character c, int a, int d, Ability refer,float dmg,int dmgDur)
+    public virtual void Init(Character t, Character c, int a, int d, Ability refer,float dmg,int dmgDur)
 	{
 		target = t;
 		caster = c;

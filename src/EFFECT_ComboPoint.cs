@@ -23,7 +23,7 @@ public class EFFECT_ComboPoint : Effect
 		comboHolderArray = new UnityScript.Lang.Array();
 	}
 	
-	public override void PlayComboSound(int id)
+	public virtual void PlayComboSound(int id)
 	{
 		if(id > 0)
 		{
@@ -52,7 +52,7 @@ public class EFFECT_ComboPoint : Effect
 		if(comboHolder) comboHolder.SetActive(false);
 	}
 	
-	public override void Init(Character c)
+	public virtual void Init(Character c)
 	{
 		caster = c;
 		Init();
@@ -92,19 +92,19 @@ public class EFFECT_ComboPoint : Effect
 		}
 	}
 	
-	public override int GetComboPointsOnTarget(Character t, Character c)
+	public virtual int GetComboPointsOnTarget(Character t, Character c)
 	{
 		// Points live on the target object itself, so the caster argument does not matter.
 		return GetComboPointsOnTarget(t);
 	}
 	
-	public override int GetComboPointsOnTarget(Character target)
+	public virtual int GetComboPointsOnTarget(Character target)
 	{
 		if(target) return comboPoints;
 		return 0;
 	}
 	
-	public override void AddComboPoint(int amount)
+	public virtual void AddComboPoint(int amount)
 	{
 		comboPoints += amount;
 		if(comboPoints > comboMax) comboPoints = comboMax;
@@ -112,7 +112,7 @@ public class EFFECT_ComboPoint : Effect
 		UpdateComboPoints();
 	}
 	
-	public override void ConsumeComboPoint(int amount)
+	public virtual void ConsumeComboPoint(int amount)
 	{
 		if(DEBUG_DoNotConsume) return;
 		
@@ -122,7 +122,7 @@ public class EFFECT_ComboPoint : Effect
 		UpdateComboPoints();
 	}
 	
-	public override void UpdateComboPoints()
+	public virtual void UpdateComboPoints()
 	{
 		if(this && comboArray != null)
 		{
@@ -179,7 +179,7 @@ public class EFFECT_ComboPoint : Effect
 		}
 	}
 	
-	public override void Reveal()
+	public virtual void Reveal()
 	{
 		foreach(ComboPointController point in comboArray)
 		{
@@ -187,7 +187,7 @@ public class EFFECT_ComboPoint : Effect
 		}
 	}
 	
-	public override void Hide()
+	public virtual void Hide()
 	{
 		foreach(ComboPointController point in comboArray)
 		{

@@ -5,6 +5,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_CommandAura : Effect
 {
+	private CombatManager bqx;
 	public GameObject mobParticle;
 
 	public List<EFFECT_ModDamageCaused> effects;

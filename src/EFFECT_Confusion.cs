@@ -34,7 +34,7 @@ public class EFFECT_Confusion : Effect
 			this.Init(tar, cas, dur, false);
 	}
 
-	public override void Init (Character tar, Character cas, int dur, bool isImp)
+	public virtual void Init (Character tar, Character cas, int dur, bool isImp)
 	{
 		this.target = tar;
 		this.caster = cas;

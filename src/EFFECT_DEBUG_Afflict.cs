@@ -55,7 +55,7 @@ public class EFFECT_DEBUG_Afflict : EFFECT_Stun
 	
 	
 	// fork to handle multiple instances of burn
-	public override void ApplyBurn(Character t, Character c, float dmg, int d, GameObject particleOverride)
+	public virtual void ApplyBurn(Character t, Character c, float dmg, int d, GameObject particleOverride)
 	{
 		if (!t) return;
 		if (!t.GetIsAlive()) return;

@@ -35,7 +35,7 @@ public class EFFECT_DeathNote : Effect
 		}
 	}
 	
-	public override void SM_DeathNote(Character t)
+	public virtual void SM_DeathNote(Character t)
 	{
 		if(target == caster && reference)
 			reference.DeathNoteAdded(t);

@@ -22,7 +22,7 @@ public class EFFECT_Decoy : Effect
 	/// The clone that stands in for the caster is skipped; every other clone is killed with twice
 	/// its max health as damage.
 	/// </summary>
-	public override void DestroyClone()
+	public virtual void DestroyClone()
 	{
 		if (isCaster)
 			return;

@@ -35,7 +35,7 @@ public class EFFECT_Degrade_Hacker : Effect
 		duration = d;
 	}
 
-	public override void SM_VirusApplied(Effect e)
+	public virtual void SM_VirusApplied(Effect e)
 	{
 		if (goViral)
 		{
@@ -68,7 +68,7 @@ public class EFFECT_Degrade_Hacker : Effect
 		Destroy(this);
 	}
 
-	public override void Degrade()
+	public virtual void Degrade()
 	{
 		if (!target)
 		{

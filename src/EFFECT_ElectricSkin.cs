@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_ElectricSkin : Effect
 {
+    private CombatManager cBtl;
 
     public Ability reference;
 

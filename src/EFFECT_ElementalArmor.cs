@@ -48,7 +48,7 @@ public class EFFECT_ElementalArmor : Effect
 		base.Start ();
 	}
 
-	public override void DestroyArmor ()
+	public virtual void DestroyArmor ()
 	{
 		this.RemoveEffect ();
 	}

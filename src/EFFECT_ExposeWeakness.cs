@@ -84,7 +84,7 @@ public class EFFECT_ExposeWeakness : Effect
 		}
 	}
 	
-	public override void FindATransform()
+	public virtual void FindATransform()
 	{
 		Component[] children = GetComponentsInChildren(typeof(Transform));
 		foreach(Component child in children)

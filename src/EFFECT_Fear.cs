@@ -30,17 +30,17 @@ public class EFFECT_Fear : Effect
 		this.fearResist = 10;
 	}
 
-	public override string GetCombatMessageName()
+	public virtual string GetCombatMessageName()
     {
 		return this.combatMessageName;
     }
 
-	public override int GetFearPenalty()
+	public virtual int GetFearPenalty()
     {
 		return (int)this.amount;
     }
 
-	public override void UpdateResistance ()
+	public virtual void UpdateResistance ()
 	{
 		if (this.noStackingResist)
 		{
@@ -78,7 +78,7 @@ public class EFFECT_Fear : Effect
 			this.fearResist = 0;
 	}
 
-	public override bool FearTest ()
+	public virtual bool FearTest ()
 	{
 		if (!this.target)
 		{

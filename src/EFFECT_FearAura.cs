@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_FearAura : Effect
 {
+    private CombatManager cBtl;
     public bool canResist;
     public bool noStackingResist;
     public string combatMessageName;

@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_FearAura1 : Effect
 {
+    private CombatManager cBtl;
     public bool canResist;
     public bool noStackingResist;
     public string combatMessageName;

@@ -96,7 +96,7 @@ public class EFFECT_FinalBoss_Phase01 : Effect
 	/// Boss health mirrors the sum of the living printers' health. Example: printers at 40 and 25
 	/// give the boss 65; it flinches when that falls below its previous health.
 	/// </summary>
-	public override void UpdateHealth()
+	public virtual void UpdateHealth()
 	{
 		if(phaseOneComplete) return;
 		alive = false;

@@ -25,7 +25,7 @@ public class EFFECT_Guard : Effect
 		this._myCharges = new List<Character>();
 	}
 
-	public override void Init(List<Character> chars, Character cas, int dur)
+	public virtual void Init(List<Character> chars, Character cas, int dur)
 	{
 		this._duration = dur;
 		// This value is replaced two lines later. Only non-null entries from chars end up in

@@ -45,7 +45,7 @@ public class EFFECT_Heal : Effect
 		}
 	}
 
-	public override IEnumerator IsTemporary()
+	public virtual IEnumerator IsTemporary()
 	{
 		this.isTemp = true;
 		yield return new WaitForSeconds(this.tempTime);

@@ -88,7 +88,7 @@ public class EFFECT_Invulnerable : Effect {
 	}
 
 	// EFFECT COMBAT START
-	public override void SM_CombatStart()
+	public virtual void SM_CombatStart()
 	{
 		// Guards against a second particle when both Start and the combat-start message call this.
 		if (particleSpawned)

@@ -63,7 +63,7 @@ public class EFFECT_Juggernaut : Effect {
 	/// Another guardian appearing on this character makes it stop guarding whoever it was assigned
 	/// to.
 	/// </summary>
-	public override void SM_NewGuardian(Character c){
+	public virtual void SM_NewGuardian(Character c){
 		if(c)
 			c.EndGuardian(target);
 	}

@@ -16,7 +16,7 @@ public class EFFECT_Lifelink : Effect {
 		FindLink();
 	}
 	
-	public override void FindLink ()
+	public virtual void FindLink ()
 	{
 		// A living link is kept; a search runs only when it is missing or dead.
 		if (target && target.GetIsAlive()) {return;}

@@ -35,12 +35,12 @@ public class EFFECT_Malfunction : Effect
 	/// Base stun plus the ChaosModel modifier; CM() may return null if the caster has no
 	/// PASSIVE_ChaosModel, which this call does not guard.
 	/// </summary>
-	public override int GetStunAmount()
+	public virtual int GetStunAmount()
 	{
 		return stunAmount + CM().GetStunMod();
 	}
 
-	public override int GetMalfunctionCount()
+	public virtual int GetMalfunctionCount()
 	{
 		return errorCount;
 	}
@@ -109,7 +109,7 @@ public class EFFECT_Malfunction : Effect
 	/// True once errorCount reaches errorMax, for example the fifth malfunction with the default
 	/// max of 5.
 	/// </summary>
-	public override bool ShutdownCheck ()
+	public virtual bool ShutdownCheck ()
 	{
 		if (errorCount >= errorMax)
 			return true;
@@ -120,7 +120,7 @@ public class EFFECT_Malfunction : Effect
 	{
 		bool alive = true;
 		// Only a living prototype keeps its malfunctions after combat; a dead one drops them.
-		if (proto && proto.GetCharacter () && proto.GetCharacter ().GetIsAlive () == alive)
+		if (proto && proto.character && proto.character.GetIsAlive () == alive)
 			proto.CopyMalfunctions (this);
 	}
 
@@ -148,7 +148,7 @@ public class EFFECT_Malfunction : Effect
 			proto.malfunctionCount = errorCount;
 	}
 
-	public override void AddMalfunction_Display (string t, string d){
+	public virtual void AddMalfunction_Display (string t, string d){
 		// Count rises before the buffs are applied so Relentless and ChaosModel scale with the new
 		// total.
 		errorCount += 1;
@@ -175,12 +175,12 @@ public class EFFECT_Malfunction : Effect
 		// component.
 		StartCoroutine (WipeEffect ());
 	}
-	public override IEnumerator WipeEffect() {
+	public virtual IEnumerator WipeEffect() {
 		yield return null;
 		Destroy (this);
 	}
 
-	public override void ResetMalfunction ()
+	public virtual void ResetMalfunction ()
 	{
 		bool alive = true;
 		// Mods are only reversed on a living caster; the lists and count are cleared either way.

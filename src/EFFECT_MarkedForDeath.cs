@@ -92,7 +92,7 @@ public class EFFECT_MarkedForDeath : Effect{
     /// <summary>
     /// Without a reference the teleport is skipped, but the display still refreshes.
     /// </summary>
-    public override void Teleport(Character t)
+    public virtual void Teleport(Character t)
     {
         if(reference)
             reference.Teleport(t, this); // teleport character

@@ -24,7 +24,7 @@ public class EFFECT_Miasma : Effect
 		 		base.Start();
 	 	}
 	 	//---------------------------------
-	 	public override void Init(Character c, Character t, float a, int d, ElementType e)
+	 	public virtual void Init(Character c, Character t, float a, int d, ElementType e)
 	 	{
 		  	caster = c;
 		  	target = t;

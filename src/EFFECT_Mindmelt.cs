@@ -6,6 +6,7 @@ using System.Collections;
 /// Nanite resistance further.
 /// </summary>
 public class EFFECT_Mindmelt : Effect {
+	int bqy;
 	int baseDuration;
 	public float dMin;
 	public float dMax;
@@ -176,7 +177,7 @@ public class EFFECT_Mindmelt : Effect {
 	/// Restack resets duration to the original length and adds another resistMod to the reduction,
 	/// using the same undo-then-apply order as a boosted tick.
 	/// </summary>
-	public override void Stack(float rMod){
+	public virtual void Stack(float rMod){
 		EFFECT_Mindmelt that=this;
 		duration = baseDuration;
 		resistMod=rMod;

@@ -26,7 +26,7 @@ public class EFFECT_ModHealth : Effect {
 	}
 
 	// Method: applies the health mod to the target
-	override
+	virtual
 	public void ActivateHealthMod() {
 		isHidden = true;					// IMPORTANT: Hide from UI boxes
 		if (!Target)

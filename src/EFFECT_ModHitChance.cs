@@ -39,7 +39,7 @@ public class EFFECT_ModHitChance : Effect {
 					helper = false;
 					foreach ( EFFECT_ModHitChance t in mods ) 
 					{
-						if ( t &&  t != this && t.effectType == Effect.EffectType.Blind )
+						if ( t &&  t != this && t.effectType == EffectType.Blind )
 						{	
 							helper = true;
 							break;

@@ -83,7 +83,7 @@ public class EFFECT_ModResistance : Effect {
 		base.RefreshDescription();
 	}
 	
-	override
+	virtual
 	public void ModResistanceToAll ( float mod ) {
 		// Only the six elemental types change; Corruption, Security and Deception are left alone.
 		Resist_Energy += mod;
@@ -94,8 +94,8 @@ public class EFFECT_ModResistance : Effect {
 		Resist_Void += mod;
 	}
 
-	override
-	public void ModResistanceTo ( Effect.ElementType type, float mod ) {
+	virtual
+	public void ModResistanceTo ( ElementType type, float mod ) {
 		// Element types not listed fall through with no change.
 		switch ( type ) {
 		case ElementType.Energy:
@@ -129,7 +129,7 @@ public class EFFECT_ModResistance : Effect {
 	}
 	
 	override
-	public float GetResistance ( Effect.ElementType type ) {
+	public float GetResistance ( ElementType type ) {
 		// Always 0, so this effect reports no resistance of its own to callers.
 		return 0;
 	}
@@ -145,7 +145,7 @@ public class EFFECT_ModResistance : Effect {
 		base.Start();
 	}
 	
-	override
+	virtual
 	public void Negate() {
 		if (removed)
 			return;

@@ -26,7 +26,7 @@ public class EFFECT_ModTuCosts_Hotlink : EFFECT_ModTuCosts {
 	}
 	
 	// Code that does the actual stacking
-	override
+	virtual
 	public void	Stack ( int a ) {
 		// Removes the old amount before adding the new total, so the target holds only the current
 		// sum: 3 stacked with 2 moves from 3 to 5.

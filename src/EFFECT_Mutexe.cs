@@ -92,7 +92,7 @@ public class EFFECT_Mutexe : Effect
 			display_description += "\nChance to heal when enemies are killed. ";
 	}
 
-	public override void NegateBuffs ()
+	public virtual void NegateBuffs ()
 	{
 		bool alive = true;
 		// Reversal only happens on a living caster, and each field is zeroed so a second call does

@@ -80,7 +80,7 @@ public class EFFECT_NaniteToxin : Effect
 		return 0.5f;
 	}
 	
-	public override void SpreadPoints(int p)
+	public virtual void SpreadPoints(int p)
 	{
 		if(improved && target && !target.GetIsAlive() && reference)
 			StartCoroutine(reference.SpreadPoints(p));
@@ -91,7 +91,7 @@ public class EFFECT_NaniteToxin : Effect
 	/// the component.
 	/// </summary>
 	public override void RemoveEffect() { StartCoroutine(DelayRemoval()); }
-	public override IEnumerator DelayRemoval()
+	public virtual IEnumerator DelayRemoval()
 	{
 		yield return null;
 		Destroy(this);

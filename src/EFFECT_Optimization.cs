@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class EFFECT_Optimization: Effect {
+	int bqy;
 	
 	int stackMax;
 	public Ability reference;
@@ -25,7 +26,7 @@ public class EFFECT_Optimization: Effect {
       else display_description = "Damage boosted " + Mathf.Round(amount*bqy*100) + "%.\n"+ bqy + " stacks. Loses 1 stack each turn. ";
 	}
 	
-	public override void Init (Character tar, Character cas, float amo) {
+	public virtual void Init (Character tar, Character cas, float amo) {
 		amount = amo;
 		target = tar;
 		caster = cas;

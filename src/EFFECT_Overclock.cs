@@ -11,7 +11,7 @@ public class EFFECT_Overclock : Effect {
 		stackCount=1;
 	}
 
-	public override void Init (Character tar, Character cas, float amo, int dur, int drainPen, int drainDur) {
+	public virtual void Init (Character tar, Character cas, float amo, int dur, int drainPen, int drainDur) {
 		
 		duration = dur;
 		amount = amo;

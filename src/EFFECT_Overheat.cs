@@ -92,7 +92,7 @@ public class EFFECT_Overheat : Effect {
 	}
 
 
-	public override void Termination()
+	public virtual void Termination()
 	{		
 		// A zero stun amount or a dead target means no stun is applied when the effect ends.
 		if(stunAmount > 0 && target && target.GetIsAlive()){

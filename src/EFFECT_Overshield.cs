@@ -35,7 +35,7 @@ public class EFFECT_Overshield : Effect {
 	/// <summary>
 	/// The sphere is removed together with the component.
 	/// </summary>
-	public override void Shatter() {
+	public virtual void Shatter() {
 		if (myParticle) Destroy (myParticle);
 		Destroy (this);
 	}

@@ -24,7 +24,7 @@ public class EFFECT_OvershieldGen : Effect {
 		UpdateMobSlots();
 		SM_OvershieldGenerate();
 	}
-	public override void SM_OvershieldGenerate() {
+	public virtual void SM_OvershieldGenerate() {
 		UpdateShieldedMobs();
 		
 		Character mob = null;
@@ -45,7 +45,7 @@ public class EFFECT_OvershieldGen : Effect {
 		particle.transform.localPosition = new Vector3(0,0,0);
 		particle.GetComponent<ParticleAttractor>().attractObject = effect.gameObject;
 	}
-	public override void UpdateMobSlots() {
+	public virtual void UpdateMobSlots() {
 		mobs = new Array();
 		Character mob = null;
 		// Scans Slot0 to Slot4 inclusive and leaves out the caster. The ally list is built once in
@@ -57,7 +57,7 @@ public class EFFECT_OvershieldGen : Effect {
 			}
 		}
 	}
-	public override void UpdateShieldedMobs() {
+	public virtual void UpdateShieldedMobs() {
 		Character mob = null;
 		shieldMobs = new Array();
 		nonShieldMobs = new Array();

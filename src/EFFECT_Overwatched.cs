@@ -68,7 +68,7 @@ public class EFFECT_Overwatched : Effect {
     /// <summary>
     /// Removal by trigger count skips EndOverwatch, even for the self copy.
     /// </summary>
-    public override void TriggerCountRemove(){
+    public virtual void TriggerCountRemove(){
 		Destroy(this);
 	}
     

@@ -21,7 +21,7 @@ public class EFFECT_Prism_Mirror : Effect {
 	/// The prism guards, with no guardian of its own; each charge not already guarding gets the
 	/// prism as guardian.
 	/// </summary>
-	public override void Init(UnityScript.Lang.Array chars, Character cas, Character pri, int dur, int dmgDur){
+	public virtual void Init(UnityScript.Lang.Array chars, Character cas, Character pri, int dur, int dmgDur){
 		duration = dur;
 		_myCharges = chars;
 		_caster = cas;

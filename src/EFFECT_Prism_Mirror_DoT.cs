@@ -18,7 +18,7 @@ public class EFFECT_Prism_Mirror_DoT : Effect {
 	/// <summary>
 	/// Total damage is spread evenly across turns; 100 over 3 turns deals 33 per turn.
 	/// </summary>
-	public override void Init (Character tar, float dam, int dur) {
+	public virtual void Init (Character tar, float dam, int dur) {
 		duration = dur;
 		damage = Mathf.Round( dam/dur);
 		target = tar;

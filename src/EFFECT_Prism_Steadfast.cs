@@ -11,7 +11,7 @@ public class EFFECT_Prism_Steadfast : Effect {
 	public float _reduction;
 	public UnityScript.Lang.Array _myCharges = new UnityScript.Lang.Array();
 	
-	public override void Init(Character cas, Character pri, UnityScript.Lang.Array allies){
+	public virtual void Init(Character cas, Character pri, UnityScript.Lang.Array allies){
 		_caster = cas;
 		_prism = pri;
 		
@@ -22,7 +22,7 @@ public class EFFECT_Prism_Steadfast : Effect {
 	/// <summary>
 	/// The redirected stun is removed from the ally and its amount banked on the prism.
 	/// </summary>
-	public override void Redirect(EFFECT_Stun effect){
+	public virtual void Redirect(EFFECT_Stun effect){
 		_stunAbsorbed = (int)(_stunAbsorbed + effect.amount);
 		print("absorbed "+effect.amount);
 		effect.RemoveEffect();

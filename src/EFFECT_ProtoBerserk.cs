@@ -19,17 +19,17 @@ public class EFFECT_ProtoBerserk : Effect
 
 	public Ability_RAM reference;
 
-	public override bool GetArmEnhanced()
+	public virtual bool GetArmEnhanced()
 	{
 		return arm;
 	}
 
-	public override bool GetThunderEnhanced()
+	public virtual bool GetThunderEnhanced()
 	{
 		return thunder;
 	}
 
-	public override bool GetMalProof()
+	public virtual bool GetMalProof()
 	{
 		return malProof;
 	}

@@ -24,7 +24,7 @@ public class EFFECT_QuickStrikeStack : Effect{
     }
 
     //remove effect once its used
-    public override void SM_IsQuickStrikeAction(bool flag)
+    public virtual void SM_IsQuickStrikeAction(bool flag)
     {
         bool isQuickStrike = true;
         isQuickStrikeAction = flag;

@@ -3,6 +3,7 @@ using System.Collections;
 
 [System.Serializable]
 public class EFFECT_Setup : Effect{
+    private int stack;
     
     private int stackMax;
 
@@ -35,7 +36,7 @@ public class EFFECT_Setup : Effect{
     }
 
     // set values when the effect is initialized, may be overwritten by a higher skilled variant
-    public override void Init(Character tar, Character cas, float amo)
+    public virtual void Init(Character tar, Character cas, float amo)
     {
         amount = amo;
         target = tar;

@@ -7,7 +7,7 @@ public class EFFECT_Showdown : Effect
 	public Ability_Showdown reference;
 	public int abilityLevel;
 	
-	public void SM_CriticalDamage (Character t)
+	public override void SM_CriticalDamage (Character t)
 	{
 		// A level of zero or less turns the crit reaction off.
 		if (abilityLevel <= 0) return;

@@ -87,9 +87,9 @@ public class EFFECT_SmugglerDecoy : Effect
 	/// <summary>
 	/// Gives a one-second pause before damage lands on the decoy.
 	/// </summary>
-	public override float PreDamageDelay (object attacker) { return 1.0f; }
+	public override float PreDamageDelay (Character attacker) { return 1.0f; }
 
-	public void SM_Attacked (Character attacker)
+	public override void SM_Attacked (Character attacker)
 	{
 		if (attacker && attacker.GetIsMob() && attacker.GetIsAlive() && reference)
 			reference.DecoyAttacked (attacker);	

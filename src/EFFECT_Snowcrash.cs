@@ -16,7 +16,7 @@ public class EFFECT_Snowcrash : Effect {
 	/// The extra duration offsets the tick spent right away, so the full duration is still left
 	/// afterwards.
 	/// </summary>
-	public override void ApplyImmediate(){
+	public virtual void ApplyImmediate(){
 		duration++;
 		EffectUpdate();
 	}

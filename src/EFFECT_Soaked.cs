@@ -37,7 +37,7 @@ public class EFFECT_Soaked : Effect
 		}
 	}
 	
-	public override void SM_ShockApplied(Character c)
+	public virtual void SM_ShockApplied(Character c)
 	{
 		if(reference && target && c)
 		{

@@ -16,7 +16,7 @@ public class EFFECT_Sparkles : Effect {
 		StartCoroutine ( SpawnParticle ( Resources.Load ("Prefabs/Maps/Tutorial/SudsySparklesParticle") as GameObject, target._battleIconScript ));
 	}
 
-	override
+	virtual
 	public void ShowTutorial () {
 		GameObject	tut = Instantiate ( Resources.Load ("Prefabs/Maps/Tutorial/Tutorial_5_Combat_02_Effect") as GameObject ) as GameObject;
 	}

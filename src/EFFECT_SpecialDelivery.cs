@@ -53,7 +53,7 @@ public class EFFECT_SpecialDelivery : Effect
 	/// A listening effect hands its settings to a fresh armed copy on the new construct, replacing
 	/// any existing one, and then removes itself.
 	/// </summary>
-	public override void ArmThis(AI_Engineer_Construct c)
+	public virtual void ArmThis(AI_Engineer_Construct c)
 	{
 		if (listenMode && (bool)c)
 		{
@@ -79,7 +79,7 @@ public class EFFECT_SpecialDelivery : Effect
 		Destroy(this);
 	}
 
-	public override void SM_Deconstructed()
+	public virtual void SM_Deconstructed()
 	{
 		// The triggered flag ensures a construct explodes at most once, even when both
 		// deconstruction and death fire.

@@ -24,7 +24,7 @@ public class EFFECT_Stealth : Effect
         listeners = new List<Ability>();
     }
 
-    public override void AddListener(Ability a)
+    public virtual void AddListener(Ability a)
     {
         listeners.Add(a);
     }

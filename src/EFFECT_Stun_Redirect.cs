@@ -12,7 +12,7 @@ public class EFFECT_Stun_Redirect : Effect {
 	/// <summary>
 	/// Does nothing once Steadfast has disabled it while shattering.
 	/// </summary>
-	public override void SM_Stunned(EFFECT_Stun effect){
+	public virtual void SM_Stunned(EFFECT_Stun effect){
 		if(!isActive){
 			return;
 		}

@@ -34,7 +34,7 @@ public class EFFECT_SystemShock : Effect {
 	/// Each stack raises particle emission by ten per stack, up to 100; at stackMax the shock fires
 	/// once and later stacks are ignored.
 	/// </summary>
-	public override bool ApplyStack(){
+	public virtual bool ApplyStack(){
 		if(!triggered){
 			stack ++;
 			if(stackParticle) if(stack>10) stackParticle.emissionRate = 100;

@@ -64,7 +64,7 @@ public class EFFECT_TankMode : Effect
 		if (duration <= 0) RemoveEffect();
 	}
 
-	public override void SM_Stunned ()
+	public virtual void SM_Stunned ()
 	{
 		print("Stun removed " + this + " on " + target);
 		RemoveEffect();

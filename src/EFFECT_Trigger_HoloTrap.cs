@@ -31,7 +31,7 @@ public class EFFECT_Trigger_HoloTrap : Effect
 		return victim;
 	}
 	
-	public void SM_CombatOver()
+	public override void SM_CombatOver()
 	{
 		Destroy (this);
 	}

@@ -45,7 +45,7 @@ public class EFFECT_Twofer : Effect
 		Destroy(this);
 	}
 
-	public override void ConstructCloned()
+	public virtual void ConstructCloned()
 	{
 		if ((bool)reference)
 		{

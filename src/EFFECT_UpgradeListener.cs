@@ -34,7 +34,7 @@ public class EFFECT_UpgradeListener : Effect
 	/// A crit sets the ignore flag so the late update that follows in the same turn does not clear
 	/// the inspiration straight away.
 	/// </summary>
-	public override void SM_RiggerCrit(Character c)
+	public virtual void SM_RiggerCrit(Character c)
 	{
 		if ((bool)reference)
 		{

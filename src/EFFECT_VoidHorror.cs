@@ -119,7 +119,7 @@ public class EFFECT_VoidHorror : Effect
 		//---------------------------------
 		// handles no-mob jump
 		//---------------------------------
-		public override void RemoveJustEffect()
+		public virtual void RemoveJustEffect()
 		{
 		  Destroy(this);
 			

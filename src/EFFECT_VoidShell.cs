@@ -15,7 +15,7 @@ public class EFFECT_VoidShell : Effect
 		public int abilityLevel = 0;
 	 	
 	 	//---------------------------------
-	 	public override void Init(Character cas, float amo)
+	 	public virtual void Init(Character cas, float amo)
 	 	{
 		  	// Level 0 or below leaves the effect inert, with no damage modifier applied.
 		  	if(abilityLevel <= 0)

@@ -19,7 +19,7 @@ public class EFFECT_WardensWrath : Effect {
 	/// <summary>
 	/// Accumulates created barrier amounts; non-positive values are ignored.
 	/// </summary>
-	public override void BarrierCreated(int a) {
+	public virtual void BarrierCreated(int a) {
 		if (a > 0) {
 			amount = amount+a;
 		}

@@ -449,6 +449,11 @@ public class Effect : MonoBehaviour {
 	
 	}
 	
+	public virtual void Init() {}
+	public virtual void Init(Character t, Character c) {}
+	public virtual void Init(Character t, Character c, int amo, int dur, Ability a) {}
+	public virtual void Init(Character t, int amo) {}
+	
 	/// <summary>
 	/// Syndromes survive this; only ClearSyndrome destroys them. removed is set first so OnDisable
 	/// during destruction leaves the particle active for CleanParticle.
@@ -790,4 +795,45 @@ public class Effect : MonoBehaviour {
 			return;
 		}
 	}
+
+	public virtual void ApplyBuff(int e) {}
+	public virtual void ClearEffect() {}
+	public virtual void Consumed() {}
+	public virtual void CreateParticle() {}
+	public virtual void CreateParticleEffect() {}
+	public virtual void DestroyEffect() {}
+	public virtual void DestroyParticle() {}
+	public virtual void Explode() {}
+	public virtual void LoseStack() {}
+	public virtual void Malfunction_ModAccuracy(float a) {}
+	public virtual void Malfunction_ModCrit(float a) {}
+	public virtual void Malfunction_ModDamage(float a) {}
+	public virtual void Malfunction_ModDamageTaken(float a) {}
+	public virtual void Malfunction_ModDodge(float a) {}
+	public virtual void Malfunction_ModTuCost(int a) {}
+	public virtual void Malfunction_Set_Flag(string s, bool a) {}
+	public virtual void Refresh() {}
+	public virtual void RefreshDuration(int d) {}
+	public virtual void SM_AbilityUse(Ability action) {}
+	public virtual void SM_ApplyBlind(Character t) {}
+	public virtual void SM_ApplyCorrupt(Character t) {}
+	public virtual void SM_ApplyVulnerable(Character t) {}
+	public virtual void SM_Attacked(Character attacker) {}
+	public virtual void SM_CausedDamage(float d) {}
+	public virtual void SM_CausedHealthDamage(int healthDamage) {}
+	public virtual void SM_CombatOver() {}
+	public virtual void SM_CriticalDamage(Character critter) {}
+	public virtual void SM_Dodge(Character attacker) {}
+	public virtual void SM_EffectLateUpdate() {}
+	public virtual void SM_EndTurn() {}
+	public virtual void SM_Inflict_Burn(Character c) {}
+	public virtual void SM_Missed(Character a) {}
+	public virtual void SM_SoldierTaunt() {}
+	public virtual void SM_TookDamage(float d) {}
+	public virtual void SM_TookDamage(int amount) {}
+	public virtual void SM_WasCritBy(Character attacker) {}
+	public virtual void Shutdown() {}
+	public virtual void Stack() {}
+	public virtual void Update() {}
+	public virtual void UpdateMeter() {}
 }

@@ -154,13 +154,13 @@ public class EFFECT_Stun : Effect //stun
 			}
 		}
 	}
-	public override bool StunAmountCheck(int incoming)
+	public virtual bool StunAmountCheck(int incoming)
 	{
 		// This is a strict comparison, so an incoming stun equal to the current amount leaves it
 		// unchanged.
 		return (incoming > amount ? true : false);
 	}
-	public override void StunAlert()
+	public virtual void StunAlert()
 	{
         target.gameObject.SendMessage("SM_Stunned", this, SendMessageOptions.DontRequireReceiver);
 	}
@@ -185,7 +185,7 @@ public class EFFECT_Stun : Effect //stun
 
 		return 0;
 	}
-	override public IEnumerator ReduceStun(int reduction)
+	virtual public IEnumerator ReduceStun(int reduction)
 	{
 		// The two frames let damage and other stun effects settle before amount is read again.
 		yield return null; //wait a frame for damage to settle (if any)
@@ -205,14 +205,14 @@ public class EFFECT_Stun : Effect //stun
 			Start();
 		}
 	}
-	override public void IncreaseStun(int boost)
+	virtual public void IncreaseStun(int boost)
 	{
 		amount += boost;
 		// This passes the new total, not the boost, to SetIsStunned.
 		target.SetIsStunned((int)amount);
 		Start();
 	}
-	override public void SetStun(int amo)
+	virtual public void SetStun(int amo)
 	{
 		amount = amo;
 		target.SetIsStunned((int)amount);

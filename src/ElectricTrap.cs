@@ -120,7 +120,7 @@ public class ElectricTrap : Trap
 		FMODevents = new List<FMOD.Studio.EventInstance>();
 	}
 
-	public override IEnumerator DelayCleanUp(FMOD.Studio.EventInstance e)
+	public virtual IEnumerator DelayCleanUp(FMOD.Studio.EventInstance e)
 	{
 		// One-shot events are stopped and released after 10 seconds whatever their length.
 		yield return new WaitForSeconds(10);
@@ -192,7 +192,7 @@ public class ElectricTrap : Trap
 	/// <summary>
 	/// Deep copies each entry so later edits to the helper do not change this trap.
 	/// </summary>
-	public override void CopyTiming(ElectricTrapHelper from)
+	public virtual void CopyTiming(ElectricTrapHelper from)
 	{
 		timers = new List<ElectricTrapTimer>();
 		
@@ -328,7 +328,7 @@ public class ElectricTrap : Trap
 		}
 	}
 
-	public override IEnumerator DeployPylons()
+	public virtual IEnumerator DeployPylons()
 	{
 		pylonsDeployed = true;
 		foreach(Animator anim in myPylons)
@@ -373,7 +373,7 @@ public class ElectricTrap : Trap
 		}
 	}
 
-	public override void RedeployPylons()
+	public virtual void RedeployPylons()
 	{
 		BeamsOff();
 		pylonsDeployed = false;
@@ -384,7 +384,7 @@ public class ElectricTrap : Trap
 		}
 	}
 
-	public override IEnumerator BeamsOn()
+	public virtual IEnumerator BeamsOn()
 	{
 		beamsOn = true;
 		if(myLight) myLight.gameObject.SetActive(true);
@@ -401,7 +401,7 @@ public class ElectricTrap : Trap
 		myDamageTrigger.enabled = true;
 	}
 
-	public override void OnDisable()
+	public virtual void OnDisable()
 	{
 		if(electricLoop != null)
 		{
@@ -410,7 +410,7 @@ public class ElectricTrap : Trap
 		}
 	}
 	
-	public override void BeamsOff()
+	public virtual void BeamsOff()
 	{
 		// Stops the steady loop and any pending one-shots before the off sound plays.
 		ReleaseFMODEvents();

@@ -100,7 +100,7 @@ public class EnemyThreatTracker : MonoBehaviour
 	/// Always appends, so a caller that does not check first can create duplicate entries for one
 	/// target. Mobs are never tracked.
 	/// </summary>
-	public virtual void AddTarget(Character target, int threat)
+	public virtual void AddTarget(Character target, int threat = 1)
 	{
 		if (!target)
 		{

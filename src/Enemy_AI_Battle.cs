@@ -61,7 +61,7 @@ public class Enemy_AI_Battle : AI_Battle {
     int abortCount;
     
     
-    public override void OnEnable()
+    public virtual void OnEnable()
     {
         UpdatePlayerPrefs();
 
@@ -131,19 +131,19 @@ public class Enemy_AI_Battle : AI_Battle {
             }
         }
     }
-    public override void DebugPrintAbilties()
+    public virtual void DebugPrintAbilties()
     {
         combatManagerScript.DebugTextClear();
         combatManagerScript.DebugText("");
         combatManagerScript.DebugText(myCharacter.GetName());
         for (int i = 0; i < myCombatAbilities.Length; i++) combatManagerScript.DebugText(i + 1 + ". " + myCombatAbilities[i]._abilityName);
     }
-    public override void DebugPlayAnim(string pString)
+    public virtual void DebugPlayAnim(string pString)
     {
         if (!mcac) mcac = myCharacter.gameObject.GetComponent<MobCombatAnimController>();
         if (mcac) mcac.Play(pString);
     }
-    public override void UseDebugAbility(int pID)
+    public virtual void UseDebugAbility(int pID)
     {
         // Debug IDs start at 1, matching the numbered list that DebugPrintAbilties prints.
         pID -= 1;
@@ -157,14 +157,14 @@ public class Enemy_AI_Battle : AI_Battle {
         }
     }
 
-    public override void DoVictoryDance()
+    public virtual void DoVictoryDance()
     {
         isVictorious = true;
         if (!mcac) mcac = myCharacter.gameObject.GetComponent<MobCombatAnimController>();
         if (mcac) mcac.PlayAnim("Deploy");
     }
 
-	public override void Init(Character chara, CombatManager cms){
+	public virtual void Init(Character chara, CombatManager cms){
         isVictorious = false;
         skipTurn = false;
 		myCharacter = chara;
@@ -214,7 +214,7 @@ public class Enemy_AI_Battle : AI_Battle {
         InitThreatTracker();
     }
 
-    public override void CreateDebugElipse()
+    public virtual void CreateDebugElipse()
     {
         myElipse = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/targeterDebug"), transform.localPosition, Quaternion.identity);
         myElipse.transform.parent = gameObject.transform;
@@ -227,12 +227,12 @@ public class Enemy_AI_Battle : AI_Battle {
         myElipse.GetComponent<Targeter>().Init(myCharacter.targeterScalar);
     }
 
-    public override void DestroyMyElipse()
+    public virtual void DestroyMyElipse()
     {
         if (myElipse) myElipse.GetComponent<Targeter>().Remove();
     }
 
-    public override void UpdateArrays(Character[] pla, Character[] mos)
+    public virtual void UpdateArrays(Character[] pla, Character[] mos)
     {
         players = pla;
         mobs = mos;
@@ -244,20 +244,20 @@ public class Enemy_AI_Battle : AI_Battle {
         if (isDead == true) return;
         isDead = true;
     }
-    public override EnemyThreatTracker GetThreatTracker()
+    public virtual EnemyThreatTracker GetThreatTracker()
     {
         if (!ThreatTracker) InitThreatTracker();
         return ThreatTracker;
     }
-    public override int GetThreatForTarget(Character c)
+    public virtual int GetThreatForTarget(Character c)
     {
         return GetThreatTracker().GetThreatForTarget(c);
     }
-    public override void SetThreatFor(Character c, int threat)
+    public virtual void SetThreatFor(Character c, int threat)
     {
         GetThreatTracker().SetThreatFor(c, threat);
     }
-    public override void InitThreatTracker()
+    public virtual void InitThreatTracker()
     {
         // The tracker is created lazily, once. It is seeded with every player and NPC present at
         // that moment, so characters that join later are not added here.
@@ -332,7 +332,7 @@ public class Enemy_AI_Battle : AI_Battle {
         else if (pendingRequest == RequestType.AbilityByName) DoRequestedAbility(false, true);
     }
 
-    public override void DoRequestedAbility(bool isInstant, bool canBeRandom)
+    public virtual void DoRequestedAbility(bool isInstant, bool canBeRandom)
     {
         foreach (MobAbility_Combat m in myCombatAbilities)
         {
@@ -365,7 +365,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
     }
 
-    public override MobAbility_Combat PickAbility()
+    public virtual MobAbility_Combat PickAbility()
     {
         GatherEquippedAbilities();
         // A taunt overrides every other rule, including confusion and cooldowns. The taunt
@@ -446,7 +446,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
         return chosenAbility;
     }
-    public override void CommandUseAbility_Routine(string abilityName)
+    public virtual void CommandUseAbility_Routine(string abilityName)
     {
         if (pendingRequest == RequestType.Channel) print(this + " was commanded to use '" + abilityName+"' (routine) but is channeling: "+ channelAbility);
         else
@@ -456,7 +456,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
     }
 
-    public override void CommandUseAbility_Instant(string abilityName)
+    public virtual void CommandUseAbility_Instant(string abilityName)
     {
         if (pendingRequest == RequestType.Channel) print(this + " was commanded to use '" + abilityName + "' (instant) but is channeling: " + channelAbility);
         else if (abilityName != null)
@@ -473,7 +473,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
     }
 
-    public override void TakeAction_Instant(MobAbility_Combat doThis = null)
+    public virtual void TakeAction_Instant(MobAbility_Combat doThis = null)
     {
         if (doThis == null) chosenAbility = PickAbility();
         else chosenAbility = doThis;
@@ -521,7 +521,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
     }
     
-    public override void TakeAction_Routine(MobAbility_Combat doThis = null)
+    public virtual void TakeAction_Routine(MobAbility_Combat doThis = null)
     {
         isActive = true;
         if (myCombatAbilities.Length <= 0)
@@ -553,7 +553,7 @@ public class Enemy_AI_Battle : AI_Battle {
         {
             // The bonus TU is computed from the tooltip before the ability runs. The same value is
             // passed on to DoMobAbilityUse so that the turn-order position and the ability agree.
-            int bonusTu = chosenAbility.GenerateAbilityTooltip(myCharacter, myTarget);
+            int bonusTu = chosenAbility.GenerateAbilityTooltip(myCharacter, myTarget, null);
             combatManagerScript.CalculateTuPosition(bonusTu);
             combatManagerScript.ResetTuArrow();
             // A channelled ability keeps the mob locked into repeating it through pendingRequest =
@@ -575,7 +575,7 @@ public class Enemy_AI_Battle : AI_Battle {
             StartCoroutine(EndTurn());
         }
     }
-    public override IEnumerator EndTurn()
+    public virtual IEnumerator EndTurn()
     {
         myTurn = false;
         DoTurnTimer = false;
@@ -639,7 +639,7 @@ public class Enemy_AI_Battle : AI_Battle {
         else skipTurn = true;
     }
 
-    public override void DoConfusionCheck()
+    public virtual void DoConfusionCheck()
     {
         // Plain confusion widens the target pool to players, NPCs and mobs, excluding vanished
         // players and NPCs and this mob itself. Very-confused below overrides this pool with mobs
@@ -698,7 +698,7 @@ public class Enemy_AI_Battle : AI_Battle {
             }
         }
     }
-    public override void SetIsStunned(int amount)
+    public virtual void SetIsStunned(int amount)
     {
         // The stun penalty accumulates, and negative amounts reduce it. The mob stays stunned
         // while the total is above 0. Being stunned breaks any channel.
@@ -712,7 +712,7 @@ public class Enemy_AI_Battle : AI_Battle {
             CancelChannel();
         }
     }
-    public override void SetIsConfused(bool flag)
+    public virtual void SetIsConfused(bool flag)
     {
         isConfused = flag;
         if (isConfused == true && pendingRequest == RequestType.Channel)
@@ -721,7 +721,7 @@ public class Enemy_AI_Battle : AI_Battle {
             CancelChannel();
         }
     }
-    public override void SetIsVeryConfused(bool flag)
+    public virtual void SetIsVeryConfused(bool flag)
     {
         isVeryConfused = flag;
         if (isVeryConfused == true && pendingRequest == RequestType.Channel)
@@ -730,7 +730,7 @@ public class Enemy_AI_Battle : AI_Battle {
             CancelChannel();
         }
     }
-    public override void SetIsTempConfused(bool flag)
+    public virtual void SetIsTempConfused(bool flag)
     {
         isTempConfused = flag;
         if (isTempConfused == true && pendingRequest == RequestType.Channel)
@@ -739,14 +739,14 @@ public class Enemy_AI_Battle : AI_Battle {
             CancelChannel();
         }
     }
-    public override void CancelChannel()
+    public virtual void CancelChannel()
     {
         pendingRequest = RequestType.None;
         if (channelAbility) channelAbility.Interrupt();
         chosenAbility = null;
         channelAbility = null;
     }
-    public override bool IsChanneling()
+    public virtual bool IsChanneling()
     {
         // The mob counts as channelling exactly while channelAbility is set. CancelChannel clears
         // it.

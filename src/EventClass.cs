@@ -360,7 +360,7 @@ public class EventClass : MonoBehaviour
 			PlayerControl.SetIsLocked(isLocked: true);
 			PC().ResetContextCursor();
 			PC().UpdateGameState("event");
-			Game.Traps_DoUpdate(PlayerControl.GetCurrentRoom(), updateTriggers: false);
+			Game.Traps_DoUpdate(PlayerControl.GetCurrentRoom(), false);
 		}
 		SetMainText(0, mainText, 0);
 		int optionIndex = 0;
@@ -517,7 +517,7 @@ public class EventClass : MonoBehaviour
 			PlayerCharacter partyMember_ByClass = Game.GetPlayerInfo().Party.GetPartyMember_ByClass(className);
 			if ((bool)partyMember_ByClass)
 			{
-				comImage = ((!(partyMember_ByClass.GetGender() == "Male")) ? partyMember_ByClass.GetSpriteFor("event", flag: true) : partyMember_ByClass.GetSpriteFor("event", flag: false));
+				comImage = ((!(partyMember_ByClass.GetGender() == "Male")) ? partyMember_ByClass.GetSpriteFor("event", true) : partyMember_ByClass.GetSpriteFor("event", false));
 			}
 			popUpScript.SetImage(null);
 		}
@@ -683,7 +683,7 @@ public class EventClass : MonoBehaviour
 		}
 		if ((bool)PlayerControl.GetInstance())
 		{
-			Game.Traps_DoUpdate(PlayerControl.GetCurrentRoom(), updateTriggers: true);
+			Game.Traps_DoUpdate(PlayerControl.GetCurrentRoom(), true);
 		}
 		if ((bool)HubControl.GetInstance())
 		{

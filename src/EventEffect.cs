@@ -43,4 +43,10 @@ public class EventEffect : UnityEngine.MonoBehaviour
 	public virtual void ShareItem( InventoryItem item )
 	{
 	}
+
+	public virtual void Awake() {}
+	public virtual void OnDestroy() {}
+	public virtual void SM_SetLootPackage(LootPackage p) {}
+	public virtual void SetTrigger(EventOption trigger) {}
+	public virtual void Start() {}
 }

@@ -11,7 +11,7 @@ public class EventEffect_AddPlayerClass : EventEffect {
 		characterGender = "Male";
 	}
 	
-	public override void SM_SetName(string s) { this.characterName = s; }
+	public virtual void SM_SetName(string s) { this.characterName = s; }
 	
 	public override void TriggerEffect(EventClass caller) {
 		AddPlayerClass();

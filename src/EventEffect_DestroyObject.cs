@@ -48,12 +48,12 @@ public class EventEffect_DestroyObject : EventEffect
     /// Destroy messages reuse the trigger path with no caller. That path does not read the caller,
     /// so the effect still runs.
     /// </summary>
-    public override void SM_Destroy()
+    public virtual void SM_Destroy()
     {
         TriggerEffect(null);
     }
 
-    public override void SM_DestroyProp(InteractiveProp p)
+    public virtual void SM_DestroyProp(InteractiveProp p)
     {
         TriggerEffect(null);
     }

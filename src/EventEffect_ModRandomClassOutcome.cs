@@ -16,6 +16,9 @@ public partial class EventEffect_ModRandomClassOutcome : EventEffect
     	}
     }
 
+    [SerializeField]
+    private OptionMod[] onSelectModResults;
+
     public EventOption_Random eventOption_Random;
     public EventOption_Class eventOption_Class;
 

@@ -28,7 +28,7 @@ public class EventEffect_ObjectiveComplete : EventEffect
 		}
 	}
 
-	public override void ShareKey(string s) {
+	public virtual void ShareKey(string s) {
 		UseObjectiveKey = s;
 	}
 
@@ -58,7 +58,7 @@ public class EventEffect_ObjectiveComplete : EventEffect
 		}
 	}
 
-	public override void SetObjective(MissionObjective objective) {
+	public virtual void SetObjective(MissionObjective objective) {
 		ObjectiveToComplete = objective;
 	}
 }

@@ -92,7 +92,7 @@ public class EventEffect_OpenVendorMenu : EventEffect
 		}
 	}
 
-	public override void DiscountItems() {
+	public virtual void DiscountItems() {
 		Init();
 
 		foreach (InventoryItem item in lootPackage.Items) {
@@ -124,7 +124,7 @@ public class EventEffect_OpenVendorMenu : EventEffect
     /// <summary>
     /// The price drops to 0, but the markup field keeps its value.
     /// </summary>
-    public override void FreeItems() {
+    public virtual void FreeItems() {
         Init();
 
         foreach (InventoryItem item in lootPackage.Items) {
@@ -134,7 +134,7 @@ public class EventEffect_OpenVendorMenu : EventEffect
         }
     }
 
-    public override void Empty() {
+    public virtual void Empty() {
         // Runs only once. Later calls do not toggle the options or the text again.
         if (!emptied) {
             isEmpty = true;

@@ -83,7 +83,7 @@ public class EventEffect_PlayAnimation : EventEffect
     /// Re-applies every remembered bool using the current boolFlag, not the value in force when it
     /// was first stored.
     /// </summary>
-    public override void OnEnable()
+    public virtual void OnEnable()
     {
         if ((bool)animator)
         {

@@ -23,7 +23,7 @@ public class EventEffect_ST_RemoveFromStringArray : EventEffect {
 	/// <summary>
 	/// Setters for use through SendMessage before the effect fires.
 	/// </summary>
-	public override void SM_SetStringToRemove( string @string ){ stringToRemove = @string; }
-	public override void SM_SetStringToRemove( int index ){ stringByIndex = index;  }
+	public virtual void SM_SetStringToRemove( string @string ){ stringToRemove = @string; }
+	public virtual void SM_SetStringToRemove( int index ){ stringByIndex = index;  }
 	
 }

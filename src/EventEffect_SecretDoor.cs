@@ -62,7 +62,7 @@ public class EventEffect_SecretDoor : EventEffect
         }
     }
 
-    public override void SetDoor(Secret_Door d)
+    public virtual void SetDoor(Secret_Door d)
     {
         secretDoor = d;
     }
@@ -70,7 +70,7 @@ public class EventEffect_SecretDoor : EventEffect
     /// <summary>
     /// A pushed secret button reaches the same one-shot path, so repeated pushes do nothing.
     /// </summary>
-    public override void SecretButton_Pushed()
+    public virtual void SecretButton_Pushed()
     {
         TriggerEffect(null);
     }

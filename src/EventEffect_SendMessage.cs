@@ -99,15 +99,15 @@ public class EventEffect_SendMessage : EventEffect
             // can be chosen.
             code = chooseFromCodes[UnityEngine.Random.Range(0, chooseFromCodes.Count)];
         }
-        // The block codes call each bo component directly and then still go through SendMessage
+        // The block codes call each NavNode_Blocker component directly and then still go through SendMessage
         // below with the same code.
         if (code == "SM_Unblock" || code == "SM_Block")
         {
-            bo[] components = target.GetComponents<bo>();
+            NavNode_Blocker[] components = target.GetComponents<NavNode_Blocker>();
             if (components != null)
             {
                 int i = 0;
-                bo[] array = components;
+                NavNode_Blocker[] array = components;
                 int length = array.Length;
                 while (i < length)
                 {

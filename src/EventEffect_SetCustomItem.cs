@@ -53,7 +53,7 @@ public class EventEffect_SetCustomItem : EventEffect
     /// <summary>
     /// Unknown rarity strings leave FORCE_Quality as it is.
     /// </summary>
-    public override void SM_SetRarity(string r)
+    public virtual void SM_SetRarity(string r)
     {
         switch (r)
         {
@@ -100,7 +100,7 @@ public class EventEffect_SetCustomItem : EventEffect
     /// <summary>
     /// Lets another object supply the forced name at runtime; the name is used on the next trigger.
     /// </summary>
-    public override void SM_ShareInputText(string s)
+    public virtual void SM_ShareInputText(string s)
     {
         FORCE_Name = s;
         UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " force name was remotely set to "), s), gameObject);

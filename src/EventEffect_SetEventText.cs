@@ -75,12 +75,12 @@ public class EventEffect_SetEventText : EventEffect
     /// <summary>
     /// Sets the text for the next trigger only; current text is unchanged.
     /// </summary>
-    public override void SetText(string t)
+    public virtual void SetText(string t)
     {
         SetTo = t;
     }
 
-    public override void SetEvent(EventClass t)
+    public virtual void SetEvent(EventClass t)
     {
         EventToSet = t;
     }

@@ -23,7 +23,7 @@ public class EventEffect_SetEventTrigger : EventEffect {
 	/// A walk-over effect fires once and then destroys its own object, which is why the later
 	/// destruction is logged to the map.
 	/// </summary>
-	public override void OnTriggerEnter( Collider c ){
+	public virtual void OnTriggerEnter( Collider c ){
 		if( TriggerOnWalkOver && c.tag == "PlayerTrapCollider"){
 			TriggerEffect( null );
 			Destroy( gameObject );

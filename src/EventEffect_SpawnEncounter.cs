@@ -53,9 +53,9 @@ public class EventEffect_SpawnEncounter : EventEffect {
 	/// <summary>
 	/// Only effects that have fired are saved.
 	/// </summary>
-	public override bool ValidForSave(){ return triggered; }
+	public virtual bool ValidForSave(){ return triggered; }
 	
-	public override object Serialize(){
+	public virtual object Serialize(){
 		EventEffect_SpawnEncounterData data = new EventEffect_SpawnEncounterData();
 		data.objectName = gameObject.name;
 		data.x = gameObject.transform.position.x;
@@ -74,7 +74,7 @@ public class EventEffect_SpawnEncounter : EventEffect {
 	/// Each saved spawn fires the effect again and then loads its state into the AI that was just
 	/// made. A loaded spawn's recursion also depends on SpawnCount.
 	/// </summary>
-	public override void LoadFrom( EventEffect_SpawnEncounterData data ){
+	public virtual void LoadFrom( EventEffect_SpawnEncounterData data ){
 		if( data.spawns != null )
 		foreach( object spawn in data.spawns ) if( spawn != null ){
 			TriggerEffect( null );

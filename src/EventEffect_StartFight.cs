@@ -13,7 +13,7 @@ public class EventEffect_StartFight : EventEffect {
 	
 	public override void TriggerEffectFromSave(){ }
 	
-	public override void ShareSpawn( Enemy_AI_Explore a ){ ai = a; }
+	public virtual void ShareSpawn( Enemy_AI_Explore a ){ ai = a; }
 	
 	/// <summary>
 	/// A shared AI takes priority; the caller's AI is read only when none is held, and is then

@@ -58,7 +58,7 @@ public class EventEffect_TakeInventoryItem : EventEffect
         foreach (InventoryItem.ItemType match2 in takeItemTypes)
         {
             var item2 = match2;
-            if (item2 != InventoryItem.ItemType.NONE)
+            if (item2 != InventoryItem.ItemType.Null)
             {
                 // Iterates the snapshot taken before removals, so the same item can match a type
                 // twice if it was already removed above.

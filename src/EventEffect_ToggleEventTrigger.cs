@@ -17,7 +17,7 @@ public class EventEffect_ToggleEventTrigger : EventEffect
         }
     }
     
-    public override void SetTrigger (EventTrigger trigger)
+    public virtual void SetTrigger (EventTrigger trigger)
     {
         TriggerToToggle = trigger;
     }

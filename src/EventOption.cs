@@ -244,7 +244,7 @@ public class EventOption : MonoBehaviour
 		}
 	}
 
-	protected virtual void DrawGizmoLine(Vector3 lineStart, Vector3 lineEnd, LineType lineType)
+	protected virtual void DrawGizmoLine(Vector3 lineStart, Vector3 lineEnd, LineType lineType = LineType.Default)
 	{
 		// Each LineType maps to one colour; an unlisted value keeps the current Gizmos colour.
 		if(lineType == LineType.Default)
@@ -378,4 +378,7 @@ public class EventOption : MonoBehaviour
 			Gizmos.color = c;
 		Gizmos.DrawLine(lineStart, lineEnd);
 	}
+
+	public virtual void SM_SetOptionCode(string code) {}
+	public virtual void SM_SetUnlockCode(string code) {}
 }

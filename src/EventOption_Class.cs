@@ -42,13 +42,15 @@ public partial class EventOption_Class : EventOption
 
 	// Additional Possible Results
 	[Serializable]
-	class Option
+	public class Option
 	{
 		public EventClass Result;
 		public int Weight = 1;
 		public int ifNotChosenModWeightBy;
 		public bool BenefitFromBonusPoints;
 	}
+
+	public Option[] outcomes;
 
 	public bool exitOnSelect;									// If true, closes the screen instead of using an event
 

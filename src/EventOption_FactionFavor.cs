@@ -20,7 +20,7 @@ public class EventOption_FactionFavor : EventOption
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
-	override public void SM_SetCredMod(string s)
+	virtual public void SM_SetCredMod(string s)
 	{
 		// Parse throws on text that is not a number.
 		credMod = float.Parse(s);
@@ -28,7 +28,7 @@ public class EventOption_FactionFavor : EventOption
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
-	public override void SM_SetFavorCost (string c)
+	public virtual void SM_SetFavorCost (string c)
 	{
 		favorNeeded = int.Parse(c);
 	}

@@ -71,7 +71,7 @@ public class EventOption_FactionRep : EventOption
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
 	//---------------------------------------------------------------------
-	public override string GetMainText ()
+	public override string GetMainText (EventClass caller)
 	{
 		string ret;
 

@@ -189,6 +189,9 @@ public partial class EventOption_Hero : EventOption_Default
         }
     }
 
+    [SerializeField]
+    private HeroResponse[] heroOptions;
+
     [Serializable]
     private class HeroResponse
     {

@@ -113,7 +113,7 @@ public class EventOption_InputField : EventOption
         }
     }
 
-    public override void InputChanged(string u)
+    public virtual void InputChanged(string u)
     {
         userInput = u;
     }
@@ -211,7 +211,7 @@ public class EventOption_InputField : EventOption
         }
     }
 
-    public override void SM_SetKey(string k)
+    public virtual void SM_SetKey(string k)
     {
         // Keys added at runtime accumulate, and a duplicate is harmless to matching.
         keys.Add(k);

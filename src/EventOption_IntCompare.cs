@@ -89,12 +89,12 @@ public class EventOption_IntCompare : EventOption
     /// <summary>
     /// Both values can be set from story messages before the choice is evaluated.
     /// </summary>
-    public override void SM_SetCompareInt(int amount)
+    public virtual void SM_SetCompareInt(int amount)
     {
         compareInt = amount;
     }
 
-    public override void SM_SetOptionInt(int amount)
+    public virtual void SM_SetOptionInt(int amount)
     {
         optionInt = amount;
     }

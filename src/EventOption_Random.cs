@@ -11,13 +11,15 @@ public partial class EventOption_Random : EventOption {
 	public Boolean onPreRollTriggerObjectives;
 	public EventClass DEBUG_PickThis;
 	[System.Serializable()]
-	private class Option {
+	public class Option {
 		public EventClass Result;
 		public int Weight;
 		public Option () {
 			this.Weight = 10;
 		}
 	}
+
+	public Option[] randomEventResults;
 
 	[System.Serializable()]
 	private class OptionMod {
@@ -27,6 +29,9 @@ public partial class EventOption_Random : EventOption {
 			this.ModBy = 1;
 		}
 	}
+
+	[SerializeField]
+	private OptionMod[] onSelectModResults;
 
 	public override void Start () {
 		base.Start();

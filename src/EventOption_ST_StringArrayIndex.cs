@@ -14,6 +14,9 @@ public partial class EventOption_ST_StringArrayIndex : EventOption {
 		}
 	}
 
+	[SerializeField]
+	private Option[] outcomes;
+
 	/// <summary>
 	/// Keeps the authored text before Validate overwrites mainText.
 	/// </summary>

@@ -22,7 +22,7 @@ public class EventOption_StringCompare : EventOption
 	public override void Start()
 	{
 	}
-	public override void Update()
+	public virtual void Update()
 	{
 	}
 	protected override void DrawChildGizmos()

@@ -20,7 +20,7 @@ public class EventTrigger_HackNode : EventTrigger {
 	/// Builds the terminal readout for this node type; every branch ends with the same prompt line,
 	/// and a type with no branch gets only that prompt.
 	/// </summary>
-	public override string GetEventStatus() {
+	public virtual string GetEventStatus() {
 		bool TRUE = true;
 		string str = string.Empty;
 		bool anyOptions = false;
@@ -245,7 +245,7 @@ public class EventTrigger_HackNode : EventTrigger {
 	/// Arms the disable and door options once, when the node is linked. Only security nodes do
 	/// this, and each option goes on only while its target is still armed.
 	/// </summary>
-	public override void ConnectHackNode(HackNode n) {
+	public virtual void ConnectHackNode(HackNode n) {
 		this.myNode = n;
 		{
 			HackNode.HackNodeType switchTemp430 = myNode.NodeType;

@@ -13,13 +13,13 @@ public class EventTrigger_OnClick : EventTrigger {
 	/// <summary>
 	/// Clicks reach this trigger through InteractiveProp, so one is added when the object has none.
 	/// </summary>
-	public override void Awake() {
+	public virtual void Awake() {
 		if (GetComponent<InteractiveProp>() == null) {
 			gameObject.AddComponent<InteractiveProp>();
 		}
 	}
 	
-	public override void OnInteractWithProp() {
+	public virtual void OnInteractWithProp() {
 		// Clicks are ignored while the player is locked, for example while a tutorial is showing.
 		if (!PlayerControl.IsLocked()) {
 			if (!DoDelay) {

@@ -25,7 +25,7 @@ public class ExitDoor : Door
 	}
 	public override void InstantClose () {
 	}
-	public override void Start()
+	public virtual void Start()
 	{
 		// The minimap marker is spawned here, then moved to exitMarkerLoc and rescaled to one
 		// after reparenting under the tile container.

@@ -439,6 +439,9 @@ public partial class Faction : ScriptableObject { // Files need to match the cla
         public Faction.Industry industry;
         public List<InventoryItem> items = new List<InventoryItem>();
     }
+
+    [SerializeField]
+    private List<FactionItem> FactionItems;
     
     /// <summary>
     /// Uses the first entry matching the industry and drops destroyed or unset items. Returns null

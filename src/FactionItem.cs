@@ -22,7 +22,7 @@ public class FactionItem : UIFactionReputation
 		_repIcons = new List<UIFactionReputation>();
 	}
 	
-	public override void ShowSubFactions()
+	public virtual void ShowSubFactions()
 	{
 		// Only minor factions belonging to bossFaction are listed.
 		bool doShow = true;

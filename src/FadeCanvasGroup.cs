@@ -32,7 +32,7 @@ public class FadeCanvasGroup : MonoBehaviour {
 	/// Sets alpha at once and cancels any fade; clearing lerpSet makes the next fade start from
 	/// fully hidden or fully shown.
 	/// </summary>
-	void SetAlpha( float f) {
+	public void SetAlpha( float f) {
 		if(canvasGroup){
 			canvasAlphaUp = false;
 			canvasAlphaDown = false;
@@ -43,7 +43,7 @@ public class FadeCanvasGroup : MonoBehaviour {
 		}
 	}
 	
-	void  FadeOut (){
+	public void  FadeOut (){
 		doUpdate = true;
 		canvasAlphaDown = true;
 		canvasAlphaUp = false;

@@ -93,7 +93,7 @@ public class FinalBossControl : MonoBehaviour
         ScorchParticle[] array;
         if ((UnityEngine.Object)cm)
         {
-            array = ((UnityEngine.Component)cm.GetBattleBox()).gameObject.GetComponentsInChildren<ScorchParticle>();
+            array = cm.GetBattleBox().GetComponentsInChildren<ScorchParticle>();
             int num = 0;
             ScorchParticle[] array2 = array;
             int length = array2.Length;

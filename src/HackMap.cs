@@ -351,7 +351,7 @@ public class HackMap : MonoBehaviour
       else
       {
         ParticleSystem.MainModule main = this.highlight.main;
-        main.startColor = (ParticleSystem.MinMaxGradient) HackingControl.GetSecurityColor(default (SecurityLevel));
+        main.startColor = (ParticleSystem.MinMaxGradient) HackingControl.GetSecurityColor(default (int));
       }
       // Uses localPosition, so the highlight must share the nodes' parent space.
       this.highlight.transform.localPosition = t.transform.localPosition;

@@ -39,11 +39,11 @@ public class Hazard : Trap
 		}
 	}
 
-	public override void SM_Activate(){
+	public virtual void SM_Activate(){
 		isActive = true;
 	}
 
-	public override void SM_GameObjectOff(){
+	public virtual void SM_GameObjectOff(){
 		this.gameObject.SetActive(false);
 	}
 

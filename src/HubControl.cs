@@ -72,6 +72,9 @@ public partial class HubControl : MonoBehaviour
         public bool isLive = true; // can be disabled when we need safety nets
     }
 
+    [SerializeField]
+    private List<HubConversation> hubConversations;
+
     public GameObject menuHotkeys;
     public GameObject escHotkeys;
 

@@ -8,7 +8,7 @@ public class IU_EFFECT_ModCrit : IU_Effect {
 
 	public IU_EFFECT_ModCrit() {}
 
-	public virtual void Init() 
+	public override void Init() 
 	{
 		// Init and IU_RemoveEffect must use the same Amount values so that unequipping cancels
 		// exactly.

@@ -10,7 +10,7 @@ public class IU_EFFECT_ModCritResist : IU_Effect {
 	/// <summary>
 	/// The resistance change is undone by the negated amount on unequip.
 	/// </summary>
-	public virtual void Init() {Target.UpdateCritResistanceMod(Amount); }
+	public override void Init() {Target.UpdateCritResistanceMod(Amount); }
 	 
 	override public void IU_RemoveEffect ()
 	{

@@ -10,7 +10,7 @@ public class IU_EFFECT_ModDamageInflicted : IU_Effect {
 	/// <summary>
 	/// Removal subtracts the same Amount, so Amount must not change while the item is equipped.
 	/// </summary>
-	public virtual void Init() {Target.UpdateDamageMod(Amount); }
+	public override void Init() {Target.UpdateDamageMod(Amount); }
 	
 	override public void IU_RemoveEffect ()
 	{

@@ -10,7 +10,7 @@ public class IU_EFFECT_ModDamageTaken : IU_Effect {
 	/// <summary>
 	/// Removal applies the negated Amount to undo this.
 	/// </summary>
-	public virtual void Init() {Target.UpdateDamageTakenMod(Amount); }
+	public override void Init() {Target.UpdateDamageTakenMod(Amount); }
 	 
 	override public void IU_RemoveEffect ()
 	{

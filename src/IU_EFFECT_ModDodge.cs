@@ -10,7 +10,7 @@ public class IU_EFFECT_ModDodge : IU_Effect {
 	/// <summary>
 	/// The dodge bonus is an int and is reversed exactly on removal.
 	/// </summary>
-	public virtual void Init() {Target.UpdateDodgeMod(Amount); }
+	public override void Init() {Target.UpdateDodgeMod(Amount); }
 	 
 	override public void IU_RemoveEffect ()
 	{

@@ -7,7 +7,7 @@ public class IU_EFFECT_ModHealth : IU_Effect {
 
 	public IU_EFFECT_ModHealth() {}
 
-	public virtual void Init() 
+	public override void Init() 
 	{
 		// The bonus is a fraction of base HP: with hP_base 200 and Amount 0.1, max and current HP
 		// each rise by 20.

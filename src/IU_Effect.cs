@@ -23,4 +23,6 @@ public class IU_Effect : MonoBehaviour {
 	{
 		
 	}
+
+	public virtual void Init() {}
 }

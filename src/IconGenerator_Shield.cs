@@ -21,7 +21,7 @@ public class SpriteBatch_Shield{
 /// Picks shield icon layers from the batch list for the shield's category, filtered by rarity and,
 /// when given, colour scheme.
 /// </summary>
-public class IconGenerator_Shield : SpriteGenerator {
+public class IconGenerator_Shield : MonoBehaviour {
 	public int							attachChance = 50;
 	
 	public	SpriteBatch_Shield[]				Light_Batches;
@@ -38,13 +38,13 @@ public class IconGenerator_Shield : SpriteGenerator {
 	
 	public Sprite DEBUG_Shield_Sprite;
 	
-	override public Sprite[] GetShieldSprites (InventoryItem item, Item_Shield.ShieldCategory type, InventoryItem.RarityCategory rarity){
+	public virtual Sprite[] GetShieldSprites (InventoryItem item, Item_Shield.ShieldCategory type, InventoryItem.RarityCategory rarity){
 		return GetShieldSprites(item, type, rarity, "");
 	}
 	/// <summary>
 	/// An empty c means any colour scheme is accepted.
 	/// </summary>
-	override public Sprite[] GetShieldSprites (InventoryItem item, Item_Shield.ShieldCategory type, InventoryItem.RarityCategory rarity, string c) {
+	public virtual Sprite[] GetShieldSprites (InventoryItem item, Item_Shield.ShieldCategory type, InventoryItem.RarityCategory rarity, string c) {
 		Sprite[] sprites = null;
 		
 		_type 			= type;
@@ -59,7 +59,7 @@ public class IconGenerator_Shield : SpriteGenerator {
 	/// DEBUG_Shield_Sprite after logging, so a sprite is always returned when the fallback is
 	/// assigned.
 	/// </summary>
-	override public Sprite GetSpriteByName(InventoryItem i, string name){
+	public virtual Sprite GetSpriteByName(InventoryItem i, string name){
 		var item = i as Item_Shield;
 		
 		Sprite sprite = null;

@@ -23,7 +23,7 @@ public class SpriteBatch_Weapon{
 /// Picks weapon icon layers from the batch list chosen by category and, for pistols, SMGs and
 /// melee, by sub-type.
 /// </summary>
-public class IconGenerator_Weapon : SpriteGenerator {
+public class IconGenerator_Weapon : MonoBehaviour {
 	public int							attachChance = 50;
 	
 	public	SpriteBatch_Weapon[]				Pistol_Batches;
@@ -54,7 +54,7 @@ public class IconGenerator_Weapon : SpriteGenerator {
 	/// pistols and SMGs share one list. If that list has no match, it checks UniqueSprites, then
 	/// logs and returns DEBUG_Weapon_Sprite.
 	/// </summary>
-	override public Sprite GetSpriteByName(InventoryItem i, string name){
+	public virtual Sprite GetSpriteByName(InventoryItem i, string name){
 		var item = i as Item_Weapon;
 		
 		Sprite sprite = null;
@@ -152,13 +152,13 @@ public class IconGenerator_Weapon : SpriteGenerator {
 		return null;
 	}
 	
-	override public Sprite[] GetWeaponSprites (InventoryItem item, Item_Weapon.WeaponCategory type, Item_Weapon.SubTypeCategory subType, InventoryItem.RarityCategory rarity){
+	public virtual Sprite[] GetWeaponSprites (InventoryItem item, Item_Weapon.WeaponCategory type, Item_Weapon.SubTypeCategory subType, InventoryItem.RarityCategory rarity){
 		return GetWeaponSprites(item, type, subType, rarity, "");
 	}
 	/// <summary>
 	/// An empty c means any colour scheme is accepted.
 	/// </summary>
-	override public Sprite[] GetWeaponSprites (InventoryItem item, Item_Weapon.WeaponCategory type, Item_Weapon.SubTypeCategory subType, InventoryItem.RarityCategory rarity, string c) {
+	public virtual Sprite[] GetWeaponSprites (InventoryItem item, Item_Weapon.WeaponCategory type, Item_Weapon.SubTypeCategory subType, InventoryItem.RarityCategory rarity, string c) {
 		Sprite[] sprites = null;
 		
 		_type 			= type;

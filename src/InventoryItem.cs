@@ -1043,6 +1043,8 @@ public class InventoryItem : MonoBehaviour
             }
         }
     }
+
+    public virtual void ItemEvent_OnCombatStart() {}
     public virtual void ItemEvent_NewTurn(Character t)
     {
         foreach (Mod m in itemMods)
@@ -1355,7 +1357,7 @@ public class InventoryItem : MonoBehaviour
         {
             // Weapons from an older flag get AttackOnTarget forced on; armor and shield branches
             // change nothing apart from the flag stamp below.
-            if (Type == InventoryItem.ItemType.Weapon && (this as Item_Weapon)) ((this as Item_Weapon).AttackOnTarget = true);
+            if (Type == InventoryItem.ItemType.Weapon && (this as Item_Weapon)) (this as Item_Weapon).AttackOnTarget = true;
             else if (Type == InventoryItem.ItemType.Armor)
             {
 
@@ -1432,6 +1434,11 @@ public class InventoryItem : MonoBehaviour
     public virtual void Main()
     {
     }
+
+    public virtual void Awake() {}
+    public virtual void Init() {}
+    public virtual void SetDamageReduction(float f) {}
+    public virtual void UpdateDamageMod(float a) {}
 
 
 }

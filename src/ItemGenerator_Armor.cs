@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// cleared at the end of each iGenerateArmor run, so they only affect the next item made.
 /// </summary>
 [System.Serializable]
-public class ItemGenerator_Armor : ItemGenerator_Base {
+public class ItemGenerator_Armor : MonoBehaviour {
 
 // VARIABLES
 //=======================================
@@ -178,12 +178,12 @@ public string UniqueItemPath;
 protected Dictionary<int, InventoryItem> UniqueItems = new Dictionary<int, InventoryItem>();
 public InventoryItem[] ArmorItems;
 
-public override void SetFavorCharacterClass(CharacterClass.ClassName p)
+public virtual void SetFavorCharacterClass(CharacterClass.ClassName p)
 {
 	FavorCharacterClass = p;
 }
 
-public override void ResetAllForces()
+public virtual void ResetAllForces()
 {
 	FORCE_Manufacturer = "";
 	FORCE_Type_On = false;
@@ -192,33 +192,33 @@ public override void ResetAllForces()
 	FORCE_Name = "";
 }
 
-public override void Set_FORCE_Name(string s)
+public virtual void Set_FORCE_Name(string s)
 {
 	FORCE_Name = s;
 }
 
-public override void Set_FORCE_Quality(InventoryItem.RarityCategory s)
+public virtual void Set_FORCE_Quality(InventoryItem.RarityCategory s)
 {
 	FORCE_Quality = s;
 }
 
-public override void Set_FORCE_Color(string s)
+public virtual void Set_FORCE_Color(string s)
 {
 	FORCE_Color = s;
 }
 
-public override void Set_FORCE_Type(Item_Armor.ArmorCategory s)
+public virtual void Set_FORCE_Type(Item_Armor.ArmorCategory s)
 {
 	FORCE_Type = s;
 	FORCE_Type_On = true;
 }
 
-public override void Set_FORCE_Manufacturer(string s)
+public virtual void Set_FORCE_Manufacturer(string s)
 {
 	FORCE_Manufacturer = s;
 }
 
-public override void Awake()
+public virtual void Awake()
 {
 	iconGen = gameObject.GetComponent<IconGenerator_Armor>();
 	
@@ -234,7 +234,7 @@ public override void Awake()
     Seed = myDateTime.Millisecond;
 }
 
-public override void ScaleLegacyItem(InventoryItem s)
+public virtual void ScaleLegacyItem(InventoryItem s)
 {
 	Item_Armor a = s as Item_Armor;
 	var pInfo = Game.GetPlayerInfo();
@@ -296,7 +296,7 @@ private Sprite[] GetArmorSprites(Item_Armor i, Item_Armor.ArmorCategory type, In
 	return iconGen.GetArmorSprites(i, type, rarity);
 }
 
-public override void iStoreSeed()
+public virtual void iStoreSeed()
 {
 	Seed += 1;
 	Random.seed = Seed;
@@ -344,7 +344,7 @@ private string GetName(Item_Armor armor)
 	return template.names[ Random.Range(0, template.names.Length)];
 }
 
-public override ItemUpgrade GetUpgradeByName(InventoryItem item, string name)
+public virtual ItemUpgrade GetUpgradeByName(InventoryItem item, string name)
 {
 	
 	ItemUpgrade up = null;
@@ -515,13 +515,13 @@ private InventoryItem iGenerateArmor_Random(int level, InventoryItem.RarityCateg
 	return GetInstance().iGenerateArmor(c, level, rarity);
 }
 
-public override void ForceSeed(int i)
+public virtual void ForceSeed(int i)
 {
 	Seed = i;
 	iStoreSeed();
 }
 
-public override InventoryItem GenerateArmor_Good(int level)
+public virtual InventoryItem GenerateArmor_Good(int level)
 {
 	Item_Armor.ArmorCategory c = Item_Armor.ArmorCategory.Null;
 	
@@ -768,7 +768,7 @@ private Item_Armor GenerateResistances(Item_Armor armor, int lvl)
 		}
 		
 		// first scale item level by 1/10th, or 10%, eg: level 50 = 5% lower resist, 100 = 10% lower resist
-		var scaled = LevelScaling.ScaleResistance(bResist, ResistModCap, Mathf.Clamp(lvl, 1, CharacterLeveling.GetLevelCap()));
+		var scaled = LevelScaling.ScaleResistance(bResist, ResistModCap, Mathf.Clamp(lvl, 1, CharacterLeveling.GetLevelCap()), null, ElementType.Null);
 		
 		// Each type rolls its own 0..100 float against chance*level, capped per type. Example at
 		// level 10: energy 50%, fire 40%, cryo 20%.
@@ -1287,7 +1287,7 @@ private bool CheckForBonusUpgrade()
 	return (chance <= BonusUpgradeChance);
 }
 
-protected override void IndexUniqueItems()
+protected virtual void IndexUniqueItems()
 {
 	if(UniqueItemPath != null)
 	{
@@ -1316,7 +1316,7 @@ protected override void IndexUniqueItems()
 }
 
 // used in iGenerateArmor_FromSeed()
-protected override Item_Armor GetUniqueItem_ById(int id)
+protected virtual Item_Armor GetUniqueItem_ById(int id)
 {
 	Item_Armor item = null;
 	if (UniqueItems.ContainsKey(id))

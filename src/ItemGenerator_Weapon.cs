@@ -953,7 +953,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         var levelmod = level + r;
         // Damage uses the rarity-shifted level (level + r), not the raw level, so rarer drops hit
         // like higher-level weapons. A Legendary at level 10 is scaled as level 16.
-        MeanDmg = (int) LevelScaling.GetMeanPlayerWeaponDamageForLevel((float) levelmod);
+        MeanDmg = (int) LevelScaling.GetMeanPlayerWeaponDamageForLevel(levelmod);
         float wepMod = this.MeanDmg * res.GetWeaponGenMod(w.Category);
         wepMod = Mathf.Round(wepMod);
         // Min and max each take their own random deviation roll from GetDamageDeviation, so the

@@ -172,7 +172,7 @@ public class Item_Consumable_Explore : Item_Consumable
 	//////////////////////////////////////////////////////////////////////////////
 	
 	//Used to notify that the item should change its sprite depending on the event state.
-	public override void SET_ITEM_SPRITE(Sprite s)
+	public virtual void SET_ITEM_SPRITE(Sprite s)
 	{
 		if(s != null)
 		{
@@ -183,19 +183,19 @@ public class Item_Consumable_Explore : Item_Consumable
 	}
 	
 	//Used to notify that the item is no longer "used"
-	public override void UNUSED_ITEM()
+	public virtual void UNUSED_ITEM()
 	{
 		used = false;
 	}
 	
 	//Used to notify that the item is now used.
-	public override void USED_ITEM()
+	public virtual void USED_ITEM()
 	{
 		used = true;
 	}
 	
 	//Used to make the item destroy itself.
-	public override void DESTROY_ITEM()
+	public virtual void DESTROY_ITEM()
 	{
 		// Removes the spawned event together with the item or its spent charge.
 		if(ev) Destroy(ev);

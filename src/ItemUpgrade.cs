@@ -27,6 +27,9 @@ public partial class ItemUpgrade : MonoBehaviour
 			this.shieldTypes = new List<Item_Shield.ShieldCategory>();
 		}
 	}
+
+	[SerializeField]
+	private List<ItemUpgradeAps> CanBeAppliedTo;
 	
 	[System.Serializable]
 	public enum UpgradeCategory

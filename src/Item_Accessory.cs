@@ -44,12 +44,12 @@ public class Item_Accessory : InventoryItem {
 
 	/////////////
 	//  Combat Ability
-	public override bool HasCombatAbility(){
+	public virtual bool HasCombatAbility(){
 		// Unity's overloaded bool conversion on CombatAbility also treats a destroyed ability
 		// object as absent.
 		return CombatAbility ? true : false;
 	}
-	public override Ability GetCombatAbility(){
+	public virtual Ability GetCombatAbility(){
 		return CombatAbility;
 	}
 	public override string GetUtilityTypeText(){

@@ -46,7 +46,7 @@ public class Item_Armor : InventoryItem {
 		DamageReduction = f;
 	}
 	
-	public override void InitDamageReduction (float f) {
+	public virtual void InitDamageReduction (float f) {
 		if (!armorInitiated) {
 			armorInitiated = true;
 			DamageReduction = f;
@@ -60,7 +60,7 @@ public class Item_Armor : InventoryItem {
 		DamageMod = 0;
 	}
 	
-	public override void NegateDamageMod () {
+	public virtual void NegateDamageMod () {
 		DamageMod = 0;
 	}
 	
@@ -92,11 +92,11 @@ public class Item_Armor : InventoryItem {
 		return txt;
 	}
 
-	public override float GetDamageReduction () {
+	public virtual float GetDamageReduction () {
 		return GetDamageReduction(null);
 	}
 	
-	public override float GetDamageReduction (Character c) {
+	public virtual float GetDamageReduction (Character c) {
 		// The result is rounded up, so any positive bonus raises the block by at least one.
 		return Mathf.Ceil(DamageReduction + (DamageReduction * DamageMod));
 	}

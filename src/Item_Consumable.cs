@@ -38,7 +38,7 @@ public class Item_Consumable : InventoryItem {
 	/// <summary>
 	/// Using from the inventory does nothing for a plain consumable.
 	/// </summary>
-	public override void UseFromInventory (PlayerInventory inventory) {}
+	public virtual void UseFromInventory (PlayerInventory inventory) {}
 
 	public override bool ValidForCombatUse () {
 		return CanBeUsedInCombat;

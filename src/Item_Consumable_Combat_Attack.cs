@@ -185,10 +185,10 @@ public class Item_Consumable_Combat_Attack : Item_Consumable
 	}
 	
 	//Returns the ability (if valid for combat use).
-	public override Ability GetAbility(){return ability;}
+	public virtual Ability GetAbility(){return ability;}
 	
 	//Returns tooltip.
-	public override int GetTooltip(FloatingTooltipController tooltip)
+	public virtual int GetTooltip(FloatingTooltipController tooltip)
 	{
 		// Requires ability to exist, which Init, SetStats or deserialization guarantees before
 		// use.
@@ -196,7 +196,7 @@ public class Item_Consumable_Combat_Attack : Item_Consumable
 	}
 	
 	//Returns the TU cost of the item being used (including modifiers). Overriden for attack consumables.
-	public override int GetTuCost(int casterMod)
+	public virtual int GetTuCost(int casterMod)
 	{
 		int cost = TuCost+casterMod;
 		// TU cost never drops below 5 however negative the caster modifier is, e.g. 8 with -6
@@ -206,7 +206,7 @@ public class Item_Consumable_Combat_Attack : Item_Consumable
 	}
 	
 	//Sets stats for the Item Attack component.
-	public override void SetStats()
+	public virtual void SetStats()
 	{
 		Item_Consumable_Combat_Attack a = this;
 		

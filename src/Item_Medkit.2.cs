@@ -164,7 +164,7 @@ public class Item_Medkit : InventoryItem
         }
     }
 
-    public override bool CanBeUsedOn(PlayerCharacter pc)
+    public virtual bool CanBeUsedOn(PlayerCharacter pc)
     {
         return true;
     }
@@ -188,7 +188,7 @@ public class Item_Medkit : InventoryItem
             pi.RemoveItem(this);
     }
 
-    public override void UsedOn(Character c)
+    public virtual void UsedOn(Character c)
     {
         if (MusicPlayer.GetInstance())
         {
@@ -219,7 +219,7 @@ public class Item_Medkit : InventoryItem
     /// <summary>
     /// This reports the category's numeric value, e.g. "30" for Medium, not the charge count.
     /// </summary>
-    public override string GetAmount()
+    public virtual string GetAmount()
     {
         return ((int)Category).ToString();
     }
@@ -229,7 +229,7 @@ public class Item_Medkit : InventoryItem
     /// percentage and must parse as an integer or int.Parse throws. Example: Large gives 40 / 100 =
     /// 0.4.
     /// </summary>
-    public override float GetHealAmount()
+    public virtual float GetHealAmount()
     {
         int num = (int)Category;
         if (GenericString_A != string.Empty)

@@ -103,19 +103,3 @@ public partial class Item_Medkit : Item_Consumable
 }//end cl
 
 
-[Serializable]
-internal class MedkitItemData
-{
-	public Item_Medkit.MedkitCategory Category;
-	public bool protoCanUse;
-	public bool humanCanUse;
-	public string consumeFMODEvent;
-
-	public MedkitItemData()
-	{
-		// Defaults keep data saved without these fields usable by humans and with no consume sound
-		// event.
-		humanCanUse = true;
-		consumeFMODEvent = string.Empty;
-	}
-}

@@ -97,7 +97,7 @@ public class Item_Shield : InventoryItem
     /// Changes the maximum, keeps it at zero or above, and trims the current charges to match. The
     /// break particle plays only when the maximum shrank.
     /// </summary>
-    public override void ModMaxCapacity(int m)
+    public virtual void ModMaxCapacity(int m)
     {
         int maxCapacity = this.MaxCapacity;
         this.MaxCapacity += m;
@@ -120,7 +120,7 @@ public class Item_Shield : InventoryItem
     }
 
 
-    public override int GetCurrentCapacity()
+    public virtual int GetCurrentCapacity()
     {
         return this.CurrentCapacity;
     }
@@ -132,13 +132,13 @@ public class Item_Shield : InventoryItem
     }
 
 
-    public override void SetFull()
+    public virtual void SetFull()
     {
         this.CurrentCapacity = this.MaxCapacity;
     }
 
 
-    public override void RestorePip(int a)
+    public virtual void RestorePip(int a)
     {
         this.CurrentCapacity += a;
         if (this.CurrentCapacity > this.MaxCapacity)
@@ -154,7 +154,7 @@ public class Item_Shield : InventoryItem
     }
 
 
-    public override float GetDamageAbsorb()
+    public virtual float GetDamageAbsorb()
     {
         return this.GetDamageAbsorb(null);
     }
@@ -164,7 +164,7 @@ public class Item_Shield : InventoryItem
     /// DamageMod is a proportional bonus, e.g. a reduction of 10 with a mod of 0.25 absorbs 12.5.
     /// It resets to 0 at the start of each combat.
     /// </summary>
-    public override float GetDamageAbsorb(Character c)
+    public virtual float GetDamageAbsorb(Character c)
     {
         float single = this.DamageReduction + this.DamageReduction * this.DamageMod;
         if (!c)
@@ -381,7 +381,7 @@ public class Item_Shield : InventoryItem
     }
 
 
-    public override IEnumerator TakeDamage()
+    public virtual IEnumerator TakeDamage()
     {
         if (this.CurrentCapacity > 0 && this._owner != null)
         {
@@ -403,7 +403,7 @@ public class Item_Shield : InventoryItem
     /// <summary>
     /// Reading this value resets it to zero, so each attack can be read only once.
     /// </summary>
-    public override int GetDamageThisAttack()
+    public virtual int GetDamageThisAttack()
     {
         int damageThisAttack = this._damageThisAttack;
         this._damageThisAttack = 0;
@@ -415,7 +415,7 @@ public class Item_Shield : InventoryItem
     /// Returns how many pips were actually removed. Example: 2 current and 5 requested gives 5 + (2
     /// − 5) = 2. If the shield is empty or has no owner, it returns 0.
     /// </summary>
-    public override int RemovePips(int pips)
+    public virtual int RemovePips(int pips)
     {
         int num = 0;
         if (this.CurrentCapacity > 0 && this._owner != null)
@@ -474,7 +474,7 @@ public class Item_Shield : InventoryItem
     }
 
 
-    public override void AddPips(int pips)
+    public virtual void AddPips(int pips)
     {
         this.CurrentCapacity += pips;
         this.CurrentCapacity = Mathf.Clamp(this.CurrentCapacity, 0, this.MaxCapacity);
@@ -493,7 +493,7 @@ public class Item_Shield : InventoryItem
     /// and carries the remainder, so 150 used against 100 gives one pip and keeps 50. At most one
     /// pip is restored per call.
     /// </summary>
-    public override void TuUsed(int t, Character p)
+    public virtual void TuUsed(int t, Character p)
     {
         if (this.Mod_ShieldRegen > 0)
         {

@@ -47,7 +47,7 @@ public class Item_SyndromeCure : InventoryItem {
 	/// True when the target has at least one syndrome or debuff this item would cure. The Riggo
 	/// check also reads CanBeUsedOnProto, so one flag unlocks both classes.
 	/// </summary>
-	public override bool CanBeUsedOn(Character c){
+	public virtual bool CanBeUsedOn(Character c){
 		
 		if (c is PlayerCharacter){
 			PlayerCharacter pc = (PlayerCharacter)c;

@@ -100,7 +100,7 @@ public class Item_Weapon : InventoryItem
 		this.workingElement = ElementType.Null;
 	}
 
-	public override GameObject GetAttackParticle()
+	public virtual GameObject GetAttackParticle()
 	{
 		// The prefab is loaded once and cached; Unity's null check also reloads it if the cached
 		// object was destroyed.
@@ -114,7 +114,7 @@ public class Item_Weapon : InventoryItem
 		return this.attackParticleReference;
 	}
 
-	public override bool GetAttackOnTarget()
+	public virtual bool GetAttackOnTarget()
 	{
 		return this.AttackOnTarget;
 	}
@@ -124,18 +124,18 @@ public class Item_Weapon : InventoryItem
 		this.Type = InventoryItem.ItemType.Weapon;
 	}
 
-	public override float GetAverageDamage()
+	public virtual float GetAverageDamage()
 	{
 		// Rounds the midpoint up, e.g. damage 3 to 6 gives 4.5, shown as 5.
 		return Mathf.Ceil(((float)this.DamageMin + (float)this.DamageMax) / 2f);
 	}
 
-	public override void SetElementType(ElementType t)
+	public virtual void SetElementType(ElementType t)
 	{
 		this.elementType = t;
 	}
 
-	public override ElementType GetElementType()
+	public virtual ElementType GetElementType()
 	{
 		return this.elementType;
 	}
@@ -145,14 +145,14 @@ public class Item_Weapon : InventoryItem
 		return this.TUCost;
 	}
 
-	public override bool IsElemental()
+	public virtual bool IsElemental()
 	{
 		ElementType elementType = this.GetElementType();
 		// Physical and Null count as non-elemental; any other element outside this list does too.
 		return elementType == ElementType.Energy || elementType == ElementType.Fire || elementType == ElementType.Cryo || elementType == ElementType.Chemical || elementType == ElementType.Nanite || elementType == ElementType.Void;
 	}
 
-	public override string GetWeaponType()
+	public virtual string GetWeaponType()
 	{
 		// An unmatched category returns an empty string.
 		string result = string.Empty;

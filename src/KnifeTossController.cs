@@ -19,7 +19,7 @@ public class KnifeTossController : MonoBehaviour {
 			tossDirection.y -= dropSpeed;
 		}
 	}
-	void  Pull (){
+	public void  Pull (){
 		isTossed = true;
 		gameObject.transform.parent = null;
 	}

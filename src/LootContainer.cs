@@ -150,7 +150,7 @@ public class LootContainer : MonoBehaviour
 		// Animator may be assigned in the inspector; only a missing one is looked up on this
 		// object.
 		if (((Animator)) == null) this.Animator      = ((GetComponent<LootContainerAnimator>()));
-		if (((GetComponent<InteractiveProp>()) == null)) ((gameObject).AddComponent<InteractiveProp>());
+		if (((GetComponent<InteractiveProp>()) == null)) (gameObject).AddComponent<InteractiveProp>();
 		// Generating here means the package exists before any save data is applied by LoadFrom.
 		if (CreateLootOnAwake) this.GetLootPackage();
 		if (!((MP))) this.MP = MusicPlayer.GetInstance();
@@ -302,7 +302,7 @@ public class LootContainer : MonoBehaviour
 				for (int i = 0, length = this.myLights.Length; i < length; i++) if (this.myLights[i])
 					{
 						this.myLights[i].color = UnityEngine.Color.red;
-						((this.myLights[i]).gameObject.AddComponent<FX_LightFader>());
+						(this.myLights[i]).gameObject.AddComponent<FX_LightFader>();
 					}
 			}
 			if (this.myIndicators != null && this.myIndicators.Length > 0)

@@ -57,7 +57,7 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
 
-	protected override void ApplyAoe()
+	protected virtual void ApplyAoe()
 	{
 		Character[] playerArray;
 		List<Character> eligibleTargets;

@@ -80,7 +80,7 @@ public class MA_BadBreath : MobAbility_Combat {
 		if(!DEBUG_isTest) StartCoroutine(Complete(1));
 	}
 
-	public override void ToggleBarf(int numFlag)
+	public virtual void ToggleBarf(int numFlag)
 	{
 	}
 }

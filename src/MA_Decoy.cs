@@ -232,7 +232,7 @@ public class MA_Decoy : MobAbility_Combat
 		who.mobAnimControllerScript.PlayAnim ("doDeploy");
 	}
 
-	public override void CasterCloneKilled ()
+	public virtual void CasterCloneKilled ()
 	{
 		// Guards against multiple calls, since both IncomingDeath and RemoveEffect can trigger
 		// this.

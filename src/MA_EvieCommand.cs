@@ -43,7 +43,7 @@ public class MA_EvieCommand : MobAbility_Combat {
 		NotSelectable = true;
 	}
 	
-	public override void SM_EvieMax() {
+	public virtual void SM_EvieMax() {
 		NotSelectable = true;
 	}
 

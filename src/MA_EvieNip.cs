@@ -12,7 +12,7 @@ public class MA_EvieNip : MobAbility_Combat
     /// <summary>
     /// Each enrage adds 0.2 to the bite multiplier, so three enrages take 1.0 to 1.6.
     /// </summary>
-    public override void SM_BoostNip()
+    public virtual void SM_BoostNip()
     {
 		_dmgMod += 0.2f;
 	}

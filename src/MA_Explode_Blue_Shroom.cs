@@ -33,7 +33,7 @@ public class MA_Explode_Blue_Shroom : MobAbility_Combat {
 		InflictDamage(shroom, shroom, shroom.hP_current, 0, false, false);
 	}
 
-	public override void SM_SetScientist(Character sci){
+	public virtual void SM_SetScientist(Character sci){
 		scientist = sci;
 	}
 
@@ -55,7 +55,7 @@ public class MA_Explode_Blue_Shroom : MobAbility_Combat {
 
 		yield return new WaitForSeconds(1f);
 
-		PlayerCharacter[] players = CombatManagerScript.GetPlayerArray ();
+		Character[] players = CombatManagerScript.GetPlayerArray ();
 
 		int boost = 0;
 
@@ -97,7 +97,7 @@ public class MA_Explode_Blue_Shroom : MobAbility_Combat {
 	}
 
 
-	public override void DoMeleeSwipeEffect(){
+	public virtual void DoMeleeSwipeEffect(){
 		
 		if (!IsActive){ return; };
 		

@@ -59,7 +59,7 @@ public class MA_Explode_Green_Shroom : MobAbility_Combat {
 		
 		yield return new WaitForSeconds(1f);
 		
-		PlayerCharacter[] players = CombatManagerScript.GetPlayerArray ();
+		Character[] players = CombatManagerScript.GetPlayerArray ();
 		
 	
 		for (int i = 0; i < players.Length; i++) {
@@ -129,7 +129,7 @@ public class MA_Explode_Green_Shroom : MobAbility_Combat {
 	}
 	
 	
-	public override void DoMeleeSwipeEffect(){
+	public virtual void DoMeleeSwipeEffect(){
 		
 		if (!IsActive){ return; };
 		

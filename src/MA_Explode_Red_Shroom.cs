@@ -77,7 +77,7 @@ public class MA_Explode_Red_Shroom : MobAbility_Combat
 		stun.Init(target, this.shroom, this._tuPenalty);
 	}
 
-	public override void DoMeleeSwipeEffect()
+	public virtual void DoMeleeSwipeEffect()
 	{
 	}
 

@@ -51,7 +51,7 @@ public class MA_FinalBoss_Capture : MobAbility_Combat
 		swipeResolveDelay = 2.0f;
 	}
 	
-	public override void SM_TookDamage(float d)
+	public virtual void SM_TookDamage(float d)
 	{
 		if (phase == 2)
 		{
@@ -72,7 +72,7 @@ public class MA_FinalBoss_Capture : MobAbility_Combat
 		}
 	}
 	
-	public override void DropVictim()
+	public virtual void DropVictim()
 	{
 		phase = 1;
 		damageTaken = 0;
@@ -192,7 +192,7 @@ public class MA_FinalBoss_Capture : MobAbility_Combat
 		ai = gameObject.GetComponent<Enemy_AI_Battle>();
 	}
 	
-	public override void ANIM_FlinchOverrideEvent()
+	public virtual void ANIM_FlinchOverrideEvent()
 	{
 		if (((FMOD_flinchOverrideEvent != String.Empty) && (_caster != null)))
 		{

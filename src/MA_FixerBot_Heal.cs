@@ -159,7 +159,7 @@ public class MA_FixerBot_Heal : MobAbility_Combat
 		}
 	}
 
-    public override void MultitoolEvent(int phase)
+    public virtual void MultitoolEvent(int phase)
     {
         // Animation events can fire while the ability is not running; those are ignored.
         if (!IsActive) return;

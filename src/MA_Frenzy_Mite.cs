@@ -104,7 +104,7 @@ public class MA_Frenzy_Mite : MobAbility_Combat
 		StartCoroutine( Complete(0.1f) );
 	}
 	
-	public override void FrenzyAttack()
+	public virtual void FrenzyAttack()
 	{
 		var enemyHit = true;
 		
@@ -128,7 +128,7 @@ public class MA_Frenzy_Mite : MobAbility_Combat
 			CombatManagerScript.CreatePopUpMessageFloating(target, "MISS");
 	}
 	
-	public override void MeleeEvent()
+	public virtual void MeleeEvent()
 	{
 		// Melee Event does not exist for this animation
 	}

@@ -62,13 +62,13 @@ public class MA_Grenade_BountyHunter : MobAbility_Combat {
 		StartCoroutine(Complete(0.100f));
 	}
 	
-	public override void DoGrenadeEffect () {
+	public virtual void DoGrenadeEffect () {
 		if(!IsActive) return;
 		
 		DoGrenade(myShootBone);
 	}
 	
-	public override void DoGrenade (GameObject spawn) {
+	public virtual void DoGrenade (GameObject spawn) {
 		if(!IsActive) return;
 		
 		 GameObject myShot = Instantiate (myShootEffect, spawn.transform.position, Quaternion.identity) as GameObject;

@@ -95,7 +95,7 @@ public class MA_Grow_Shroom : MobAbility_Combat
 		this.isGrowing = true;
 	}
 
-	public override void DoMeleeSwipeEffect()
+	public virtual void DoMeleeSwipeEffect()
 	{
 	}
 }

@@ -172,7 +172,7 @@ public class MA_Hack_Multi : MA_Shoot_Generic
 					frenzyCheck.amount = 1f;
 					frenzyCheck.display_name = "Frenzy";
 					frenzyCheck.internal_name = "CORRUPTION_FRENZY";
-					frenzyCheck.duration = 5f;
+					frenzyCheck.duration = 5;
 					if (_caster.HasTag("TYPE_CORRUPTION"))
 					{
 						frenzyCheck.elementType = ElementType.Corruption;
@@ -234,7 +234,7 @@ public class MA_Hack_Multi : MA_Shoot_Generic
 		ResolveDamage();
 	}
 
-	protected override void ResolveDamage()
+	protected virtual void ResolveDamage()
 	{
 		if (CombatManagerScript.HitCheck(mob, target, _hitMod) == true)
 		{

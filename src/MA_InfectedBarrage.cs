@@ -57,7 +57,7 @@ public class MA_InfectedBarrage : MobAbility_Combat {
 		fx.transform.parent = myPodBoneRight.transform;
 	}
 	
-	public override IEnumerator BarrageShootRight() {
+	public virtual IEnumerator BarrageShootRight() {
 		if(!IsActive) yield break;
 		
 		DoAttackParticle(myPodBoneRight.transform.position,true);
@@ -66,7 +66,7 @@ public class MA_InfectedBarrage : MobAbility_Combat {
 		DamagePlayer(RandomTarget(), true);
 	}
 	
-	public override IEnumerator BarrageShootLeft() {
+	public virtual IEnumerator BarrageShootLeft() {
 		if(!IsActive) yield break;
 		
 		DoAttackParticle(myPodBoneLeft.transform.position,false);

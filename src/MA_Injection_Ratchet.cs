@@ -64,7 +64,7 @@ public partial class MA_Injection_Ratchet : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 
-    public override void ApplyStun(Character target)
+    public virtual void ApplyStun(Character target)
     {
         // Inclusive check on 0 to 99, so stunChance 100 always stuns and 0 still stuns on a roll
         // of 0.

@@ -138,7 +138,7 @@ public class MA_KnifeToss_Chefbot : MobAbility_Combat
 		effect.Init(target, this.mob);
 	}
 
-	public override void AttachKnife()
+	public virtual void AttachKnife()
 	{
 		if (!base.IsActive)
 		{
@@ -154,7 +154,7 @@ public class MA_KnifeToss_Chefbot : MobAbility_Combat
 		}
 	}
 
-	public override void ThrowKnife()
+	public virtual void ThrowKnife()
 	{
 		if (!base.IsActive)
 		{

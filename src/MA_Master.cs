@@ -42,7 +42,7 @@ public class MA_Master : MobAbility_Combat {
 		PetsCheck();
 	}
 	
-	public override void PetsCheck () {
+	public virtual void PetsCheck () {
 		// Only when all four pets are gone does the launcher unlock and the boss shout.
 		if(!evie && !fido && !spot && !zero) {
 			gameObject.SendMessage("SM_ActivateGrenadeLauncher", SendMessageOptions.DontRequireReceiver);

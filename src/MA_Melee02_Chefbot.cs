@@ -53,7 +53,7 @@ public class MA_Melee02_Chefbot : MobAbility_Combat
 		this.StartCoroutine(this.Complete(0.1f));
 	}
 
-	public override void DiceAttack()
+	public virtual void DiceAttack()
 	{
 		// The target is chosen when the attack event fires, not when the cast starts. A null
 		// target means nothing happens.

@@ -144,7 +144,7 @@ public class MA_Melee02_Docbot : MobAbility_Combat
 	}
 	
 	
-	public override void DoMeleeSwipeEffect()
+	public virtual void DoMeleeSwipeEffect()
 	{
 	}
 	

@@ -147,7 +147,7 @@ public class MA_Melee03_Docbot : MobAbility_Combat
 		
 	}
 	
-	public override void DoMeleeSwipeEffect()
+	public virtual void DoMeleeSwipeEffect()
 	{
 	}
 	

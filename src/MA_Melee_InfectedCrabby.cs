@@ -299,7 +299,7 @@ public class MA_Shell_InfectedCrabby : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 
-	public override void SM_Attacked(Character attacker)
+	public virtual void SM_Attacked(Character attacker)
 	{
 		bool value = true;
 		MA_Shell_InfectedCrabby self = this;
@@ -367,7 +367,7 @@ public class MA_Shell_InfectedCrabby : MobAbility_Combat
 		}
 	}
 
-	public override IEnumerator  DoEyeShieldEffect()
+	public virtual IEnumerator  DoEyeShieldEffect()
 	{
 		if  (!IsActive)
 		{

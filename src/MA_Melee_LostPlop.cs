@@ -60,7 +60,7 @@ public class MA_Melee_LostPlop : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 
-	public override IEnumerator MeleeAttack()
+	public virtual IEnumerator MeleeAttack()
 	{
 		if (!IsActive) 
 			yield break; 

@@ -57,7 +57,7 @@ public class MA_Melee_Plop : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 
-	public override IEnumerator MeleeAttack()
+	public virtual IEnumerator MeleeAttack()
 	{
 		// The effect only flashes while the ability is active, so animation events from another
 		// ability do nothing.

@@ -36,7 +36,7 @@ public class MA_Overshield_Shieldbot : MobAbility_Combat {
 		}
 	StartCoroutine(Complete(0.1f));
 	}
-	public override void OvershieldMessage (Character tar) {
+	public virtual void OvershieldMessage (Character tar) {
 		CreateMobAbilityMessage(_caster.GetName()+" creates an Overshield on " + tar.GetName(), 1.0f);
 	}
 }

@@ -101,7 +101,7 @@ public class MA_RiggoBot_VoidBlast : MobAbility_Combat
 		gameObject.transform.localPosition = Vector3.zero;
 	}
 
-	public override void ChargeEvent()
+	public virtual void ChargeEvent()
 	{
 		if (IsActive)
 		{

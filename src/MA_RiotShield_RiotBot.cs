@@ -54,7 +54,7 @@ public class MA_RiotShield_RiotBot : MobAbility_Combat {
 		}
 		effect.Init (myCharges, target, _duration);
 	}
-	public override void DoMeleeSwipeEffect () {
+	public virtual void DoMeleeSwipeEffect () {
 	}
 	public override void ShieldEvent () {
 		// Animation events can fire while the ability is inactive; this check stops particles from

@@ -56,7 +56,7 @@ public class MA_SelfDestruct : MobAbility_Combat
 	/// <summary>
 	/// Adds the effect only once; later calls return while sd still exists.
 	/// </summary>
-	public override void ApplySelfDestruct()
+	public virtual void ApplySelfDestruct()
 	{
 		if ((bool)sd)
 		{

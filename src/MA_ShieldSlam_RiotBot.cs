@@ -33,7 +33,7 @@ using System.Collections;
 		}
 		StartCoroutine (Complete (0.1f));
 	}
-	public override void DoMeleeSwipeEffect () {
+	public virtual void DoMeleeSwipeEffect () {
 	}
 	public override void ShieldEvent () {
 		if (IsActive == false) { return; }

@@ -52,7 +52,7 @@ public class MA_Shoot_Copbot : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 	
-	public override void DoMeleeSwipeEffect()
+	public virtual void DoMeleeSwipeEffect()
 	{
 	}
 }

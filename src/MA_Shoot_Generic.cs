@@ -129,13 +129,13 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		StartCoroutine(Resolve());
 	}
 	
-	protected override IEnumerator DelayedCastSound()
+	protected virtual IEnumerator DelayedCastSound()
 	{
 		yield return new WaitForSeconds(castSoundDelay);
 		PlayCastSound();
 	}
 	
-	protected override IEnumerator Resolve()
+	protected virtual IEnumerator Resolve()
 	{
 		bool hit = true;
 		
@@ -156,9 +156,9 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 	
-	protected override void HitTarget(Character t, Character c) { HitTarget(t, c, _dmgMod);  }
+	protected virtual void HitTarget(Character t, Character c) { HitTarget(t, c, _dmgMod);  }
 	
-	protected override void HitTarget(Character t, Character c, float d)
+	protected virtual void HitTarget(Character t, Character c, float d)
 	{
 		//figure out base damage
 		float damage = Random.Range(dmgMin,dmgMax);
@@ -203,7 +203,7 @@ public class MA_Shoot_Generic : MobAbility_Combat
 	}
 	
 	//called from the DamageControl script on the mob after dealing damage
-	public override void SM_CausedHealthDamage(int healthDamage)
+	public virtual void SM_CausedHealthDamage(int healthDamage)
 	{
 		bool fire = true;
 		
@@ -272,7 +272,7 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		}
 	}
 	
-	protected override void DoCastParticle()
+	protected virtual void DoCastParticle()
 	{
 		//sound
 		if (FMOD_preCastSound != "") PlaySound(FMOD_preCastSound,mob);
@@ -293,7 +293,7 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		}
 	}
 	
-	protected override void DoAttackParticle()
+	protected virtual void DoAttackParticle()
 	{
 		//find the position for the shot
 		Vector3 pos = Vector3.zero;

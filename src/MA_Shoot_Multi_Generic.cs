@@ -277,7 +277,7 @@ public class MA_Shoot_Multi_Generic : MobAbility_Combat
 	}
 
     //override this for actual multi-shot effect
-	public override IEnumerator MultiShoot(int i)
+	public virtual IEnumerator MultiShoot(int i)
 	{
 		yield return new WaitForSeconds(DamageDelay);
 

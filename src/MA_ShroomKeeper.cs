@@ -13,7 +13,7 @@ public class MA_ShroomKeeper : MobAbility_Combat
 	/// On death, tells every mob to run SM_ScientistDied, 0.1 s apart; mobs without a handler
 	/// ignore it.
 	/// </summary>
-	public override IEnumerator SM_Died()
+	public virtual IEnumerator SM_Died()
 	{
 		Character[] mobArray = CombatManagerScript.GetMobArray();
 		Character[] array = mobArray;

@@ -69,7 +69,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 		yield return new WaitForSeconds (1.1f);
 		
 		// Do Damage to Touching Players
-		PlayerCharacter[] players = CombatManagerScript.GetPlayerArray ();
+		Character[] players = CombatManagerScript.GetPlayerArray ();
 		foreach ( Character t in players )
 		{
 			if ( t != null )
@@ -107,7 +107,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 		bool hit = true;
 		
 		// Do Damage to Touching Players
-		PlayerCharacter[] players = CombatManagerScript.GetPlayerArray ();
+		Character[] players = CombatManagerScript.GetPlayerArray ();
 		foreach ( Character t in players )
 		{
 			if ( t != null )
@@ -233,7 +233,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 	/// Spews the position.
 	/// </summary>
 	/// <param name="id">Identifier.</param>
-	public override void SpewPosition ( int id )
+	public virtual void SpewPosition ( int id )
 	{
 		if ( !IsActive ) return;
 		

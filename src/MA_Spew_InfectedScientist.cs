@@ -84,11 +84,11 @@ public class MA_Spew_InfectedScientist : MobAbility_Combat
 		StartCoroutine(Complete(0.1f));
 	}
 
-	public override void BeginSpit()
+	public virtual void BeginSpit()
 	{
 	}
 
-	public override void EndSpit()
+	public virtual void EndSpit()
 	{
 	}
 }

@@ -98,7 +98,7 @@ using Boo.Lang.Runtime;
     return stack < effect_stackMax;
   }
 
-  public override void  SM_TookDamage (int d)
+  public virtual void  SM_TookDamage (int d)
   {
     // The stack hooks do nothing until DoCastParticle has set isStacking, so hits taken before the
     // cast lands add no stacks.
@@ -106,19 +106,19 @@ using Boo.Lang.Runtime;
     if (StackOn_TakeDamage) ApplyStack ();
   }
 
-  public override void  SM_CausedDamage (int d)
+  public virtual void  SM_CausedDamage (int d)
   {
     if (!isStacking) return;
     if (StackOn_DealDamage) ApplyStack ();
   }
 
-  public override void  SM_CriticalDamage (Character c)
+  public virtual void  SM_CriticalDamage (Character c)
   {
     if (!isStacking) return;
     if (StackOn_DealCrit) ApplyStack ();
   }
 
-  public override void SM_WasCrit (int d) {
+  public virtual void SM_WasCrit (int d) {
     if (!isStacking) return;
     if (StackOn_TakeCrit) ApplyStack ();
   }

@@ -100,7 +100,7 @@ public class MA_Stomp_InfectedScientist : MobAbility_Combat
 		// The stun is started with the fixed 250 TU penalty set in the constructor.
 		effect.Init(target, mob, _tuPenalty);
 	}
-    public override IEnumerator DoStompEffect()
+    public virtual IEnumerator DoStompEffect()
     {
 		// Returns early when the ability is inactive, so the effect only plays for the active
 		// ability.

@@ -65,7 +65,7 @@ public class MA_Summon : MobAbility_Combat
 		useLimit = summonLimit;
 	}
 	
-	protected override GameObject ChooseSummonMob()
+	protected virtual GameObject ChooseSummonMob()
 	{
 		// Return a Summon Mob from the weighted box.
 		var weightedBox = new List<GameObject>();
@@ -114,7 +114,7 @@ public class MA_Summon : MobAbility_Combat
 		return false;
 	}
 	
-	public override float CalculateDelay()
+	public virtual float CalculateDelay()
 	{
 		if (!CombatManagerScript) CombatManagerScript = CombatManager.GetInstance();
 		var summonCount = mobCountToSummon;
@@ -290,7 +290,7 @@ public class MA_Summon : MobAbility_Combat
 		executeFromEffect = false;
 	}
 	
-	protected override IEnumerator WarpIn(Character who)
+	protected virtual IEnumerator WarpIn(Character who)
 	{
 		var cm = true;
 		var timer = 0f;

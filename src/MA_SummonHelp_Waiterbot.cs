@@ -33,7 +33,7 @@ public class MA_SummonHelp_Waiterbot : MobAbility_Combat
 	{
 		// Usable only while uses remain and fewer than five mobs are present, e.g. four mobs
 		// leaves 4 - 3 = 1 free slot.
-		return (useLimit > 0 && (4 - (CombatManagerScript.GetMobArray().length - 1)) > 0);
+		return (useLimit > 0 && (4 - (CombatManagerScript.GetMobArray().Length - 1)) > 0);
 	}
 	
 

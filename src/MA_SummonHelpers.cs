@@ -65,14 +65,14 @@ public class MA_SummonHelpers : MobAbility_Combat {
 		efx.Init(target, mob, stunAmount);
 	}
 	
-	public override void PoundLeft()
+	public virtual void PoundLeft()
 	{
 		if(!IsActive) return;
 		StunCheck();
 		DoScreenShake(0.02f, 1);
 	}
 
-	public override void PoundRight()
+	public virtual void PoundRight()
 	{
 		if(!IsActive) return;
 		StunCheck();
@@ -82,7 +82,7 @@ public class MA_SummonHelpers : MobAbility_Combat {
 	/// <summary>
 	/// Same single stun as the one-sided pounds, but with twice the shake.
 	/// </summary>
-	public override void PoundBoth()
+	public virtual void PoundBoth()
 	{
 		if(!IsActive) return;
 		StunCheck();

@@ -141,7 +141,7 @@ public class MA_SummonShrooms: MobAbility_Combat
 		obj.GetComponent<SporeShot>().Land(target.transform.position);
 	}
 
-	public override void Spore(int id)
+	public virtual void Spore(int id)
 	{
 		if (!IsActive) return;	
 		

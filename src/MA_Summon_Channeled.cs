@@ -57,7 +57,7 @@ public class MA_Summon_Channeled : MA_Summon
 		}
 	}
 
-	public override void SM_HealthChanged(float hp) {
+	public virtual void SM_HealthChanged(float hp) {
 		if (bossEffect) bossEffect.UpdateHealth();
 	}
 

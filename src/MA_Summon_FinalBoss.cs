@@ -238,7 +238,7 @@ public class MA_Summon_FinalBoss : MobAbility_Combat
     /// <summary>
     /// True closes hatch A, which belongs to slot 1. False closes hatch B, which belongs to slot 2.
     /// </summary>
-    public override void CloseHatch(bool hatch)
+    public virtual void CloseHatch(bool hatch)
     {
         if (hatch)
         {

@@ -113,7 +113,7 @@ public class MA_TankMode_Skuttler : MobAbility_Combat {
 	/// Resets to phase 1 and turn 0 so the next use starts fresh, then applies the post-use
 	/// cooldown.
 	/// </summary>
-	public override void EffectEnded()
+	public virtual void EffectEnded()
 	{
 		_caster.mobAnimControllerScript.SetTrigger("isTankingEnded");
 		

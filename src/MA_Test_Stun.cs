@@ -54,7 +54,7 @@ public class MA_Test_Stun : MobAbility_Combat
 	/// <summary>
 	/// Overridden to do nothing, so this ability shows no melee swipe or brush effect.
 	/// </summary>
-	public override void DoMeleeSwipeEffect() {
+	public virtual void DoMeleeSwipeEffect() {
 		if(!IsActive)
 			return;
 	}

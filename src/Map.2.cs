@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public partial class Map : MonoBehaviour
 {
 	#region Latest
-	public override void CollectValuableItems()
+	public virtual void CollectValuableItems()
 	{
 		hackValuableItems = new List<InteractiveProp>();
 
@@ -27,7 +27,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void RevealValuableItem()
+	public virtual void RevealValuableItem()
 	{
 		if(hackValuableItems.Count > 0)
 		{
@@ -49,7 +49,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void RevealPotentialLootContainers(float amount)
+	public virtual void RevealPotentialLootContainers(float amount)
 	{
 		List<InteractiveProp> propList = new List<InteractiveProp>();
 
@@ -108,7 +108,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void BoostGlobalThreat(int boner)
+	public virtual void BoostGlobalThreat(int boner)
 	{
 		foreach(Room r in GetRooms())
 		{
@@ -119,7 +119,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void TriggerAllTraps()
+	public virtual void TriggerAllTraps()
 	{
 		foreach(Room r in GetRooms())
 		{
@@ -130,7 +130,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void GatherDoors()
+	public virtual void GatherDoors()
 	{
 		int c = 0;
 
@@ -153,7 +153,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override void CheckDoors()
+	public virtual void CheckDoors()
 	{
 		// Doors are gathered lazily on first use, so a map with no doors at all gathers again on
 		// every call.
@@ -171,7 +171,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override List<Door> GetOpenDoors()
+	public virtual List<Door> GetOpenDoors()
 	{
 		List<Door> l = new List<Door>();
 
@@ -191,7 +191,7 @@ public partial class Map : MonoBehaviour
 		return l;
 	}
 
-	public override void GenerateNemesis()
+	public virtual void GenerateNemesis()
 	{
 		if(FLAG_noMobSpawn)
 			return;
@@ -282,13 +282,13 @@ public partial class Map : MonoBehaviour
 		}
 	}
 
-	public override Enemy_AI_Explore GetNemesis()
+	public virtual Enemy_AI_Explore GetNemesis()
 	{
 		return nemesis;
 	}
 
 	#region HackMap
-	public override void GenerateHackMap()
+	public virtual void GenerateHackMap()
 	{
 		// A hack map is built only when data jacks exist and the jack flag is set; otherwise
 		// hackmap is left as it was.
@@ -334,7 +334,7 @@ public partial class Map : MonoBehaviour
 	
 	
 	#region Ragnarok
-	public override IEnumerator GenerateRagnarokObjective()
+	public virtual IEnumerator GenerateRagnarokObjective()
 	{
 		if(RagnarokItems.Count > 0)
 		{
@@ -408,7 +408,7 @@ public partial class Map : MonoBehaviour
 	}
 	#endregion
 	
-	public override void GenerateSecretDoors()
+	public virtual void GenerateSecretDoors()
 	{
 		UseMapSeed();
 		int doorPlace = UnityEngine.Random.Range(secretDoorMin, secretDoorMax+1);
@@ -561,7 +561,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 	
-	public override void GenerateJammedDoors()
+	public virtual void GenerateJammedDoors()
 	{
 		JammedDoor[] jds = this.gameObject.GetComponentsInChildren<JammedDoor>(true);
 		
@@ -613,7 +613,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 	
-	public override void UnlockAllSecurityDoors()
+	public virtual void UnlockAllSecurityDoors()
 	{
 		foreach(SecurityDoor sd in map_SecurityDoor)
 		{
@@ -624,7 +624,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 	
-	public override void GenerateSecurityDoors()
+	public virtual void GenerateSecurityDoors()
 	{			
 		SecurityDoor[] sds = this.gameObject.GetComponentsInChildren<SecurityDoor>(true);
 		FI_Locs = gameObject.GetComponentsInChildren<FactionItemLocator>(true);
@@ -801,7 +801,7 @@ public partial class Map : MonoBehaviour
 		}
 	}
 	
-	public override void GenerateLoreItem()
+	public virtual void GenerateLoreItem()
 	{
 		if(FI_Min > 0)
 		{
@@ -881,7 +881,7 @@ public partial class Map : MonoBehaviour
 
 	#region PATHOGEN
 
-	public override void BreakAlarms(float i)
+	public virtual void BreakAlarms(float i)
 	{
 		breakAlarms = i;
 	}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public partial class Map : MonoBehaviour {
-	private bool dataJackPresent;
 	
 	public virtual void GenerateMiniEvents_Robots()
 	{

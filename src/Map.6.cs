@@ -5,7 +5,7 @@ using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
-public partial class Map : global::MonoBehaviour
+public partial class Map : MonoBehaviour
 {
 	/// <summary>
 	/// Collects every nav node that reports itself unoccupied, across all rooms in _rooms, in room

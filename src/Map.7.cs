@@ -13,7 +13,7 @@ public partial class Map : MonoBehaviour {
 	/// a scene object by its game object name plus an approximate world position, so two objects
 	/// with the same name at different places stay distinct.
 	/// </summary>
-	public override IEnumerator LoadFrom(object dataObject) {
+	public virtual IEnumerator LoadFrom(object dataObject) {
 		MapData data = dataObject as MapData;
 		
 		SetDestructionLogging(true);
@@ -409,7 +409,7 @@ public partial class Map : MonoBehaviour {
 			loaded = 0;
 			foreach (object att in data.LoggedDestructions) {
 				LoggedObject o = (LoggedObject)att;
-				List<Component> components = null;
+				IEnumerable<Component> components = null;
 				
 				if (o != null) {
 					// The saved component name is reduced to a bare type name by removing the
@@ -429,10 +429,9 @@ public partial class Map : MonoBehaviour {
 					// are skipped without any effect.
 					switch (search) { 
 						case "HousekeeperControl":
-							components = new List<Component>();
 							// The housekeeper is a single instance, so it is wrapped in a
 							// one-element list to go through the same matching loop.
-							components.Add(HousekeeperControl.GetInstance());
+							components = new List<Component> { HousekeeperControl.GetInstance() };
 							break;
 						
 						case "Cutscene":

@@ -55,7 +55,7 @@ public partial class Map : MonoBehaviour
         loggedTriggers.Add(e);
     }
     
-    public virtual void LogOnMouseDownSendMessage(bdp t)
+    public virtual void LogOnMouseDownSendMessage(OnMouseDownSendMessage t)
     {
         LoggedObject e = new LoggedObject();
         e.objectName = t.gameObject.name;
@@ -65,7 +65,7 @@ public partial class Map : MonoBehaviour
         loggedButtons.Add(e);
     }
 
-    public virtual void LogOnMouseUpAsButton_DestroyObjects(bdq t)
+    public virtual void LogOnMouseUpAsButton_DestroyObjects(OnMouseUpAsButton_DestroyObjects t)
     {
         LoggedObject e = new LoggedObject();
         e.objectName = t.gameObject.name;

@@ -62,7 +62,7 @@ public class Menu_CharacterAbilities : SCMenu
 		base.Start();
 	}
 	
-	public virtual void OnDisable()
+	public override void OnDisable()
 	{
 		PointCheck();
 	}
@@ -318,7 +318,7 @@ public class Menu_CharacterAbilities : SCMenu
 		}
 	}
 	
-	public virtual void OnDropAbility(Ability ability, ActiveAbilitySlotIcon slot)
+	public override void OnDropAbility(Ability ability, ActiveAbilitySlotIcon slot)
 	{
 		// A slot not found in ActiveAbilitySlots falls back to index 0.
 		int slotIndex = default(int);

@@ -30,7 +30,7 @@ public class Menu_CharacterInventory : SCMenu
 
 	public HubControl hub;
 	
-	public virtual void OnEnable()
+	public override void OnEnable()
 	{
 	}
 	
@@ -46,7 +46,7 @@ public class Menu_CharacterInventory : SCMenu
 		base.Show();
 	}
 	
-	public virtual void UnequipItem(LoadoutSlotIcon i)
+	public override void UnequipItem(LoadoutSlotIcon i)
 	{
 		// Shift-clicks are left for item inspection, not unequipping.
 		if (Input.GetKey(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift))
@@ -202,7 +202,7 @@ public class Menu_CharacterInventory : SCMenu
 		}
 	}
 	
-	public virtual void OnBeginDragItem(UIItem itemUI)
+	public override void OnBeginDragItem(UIItem itemUI)
 	{
 		InventoryItem i = itemUI.GetItem();
 		if (i != null && i.GetIsCrated() == false)
@@ -224,7 +224,7 @@ public class Menu_CharacterInventory : SCMenu
 			}
 		}
 	}
-	public virtual void OnEndDragItem(UIItem itemUI)
+	public override void OnEndDragItem(UIItem itemUI)
 	{
 		Weapon.Unhighlight();
 		Armor.Unhighlight();
@@ -232,7 +232,7 @@ public class Menu_CharacterInventory : SCMenu
 		Accessory.Unhighlight();
 	}
 	
-	public virtual void OnClickItem(PointerEventData data)
+	public override void OnClickItem(PointerEventData data)
 	{
 		Weapon.Unhighlight();
 		Armor.Unhighlight();
@@ -308,7 +308,7 @@ public class Menu_CharacterInventory : SCMenu
 		}
 	}
 	
-	protected virtual void useError(string message)
+	protected override void useError(string message)
 	{
 		ErrorPanel.ShowError(message);
 	}

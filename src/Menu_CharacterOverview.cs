@@ -54,7 +54,7 @@ public class Menu_CharacterOverview : SCMenu {
 	/// Clears all three image overrides, both the stored paths and the cached sprites, then reloads
 	/// the previews so they show the default sprites again.
 	/// </summary>
-	public override void BTN_ResetCustomImages(){
+	public virtual void BTN_ResetCustomImages(){
 		if(character){
 			img_characterInput.text = string.Empty;
 			img_eventInput.text = string.Empty;
@@ -72,7 +72,7 @@ public class Menu_CharacterOverview : SCMenu {
 		}
 	}
 
-	public override void FireCharacterShow(){
+	public virtual void FireCharacterShow(){
 		// Dismissal is only offered outside a mission and when the dismiss panel is wired up.
 		if(character && fireCharacterPanel && Game.GetMission() == null){
 			fireCharacterText.text = "Dismiss "+character.GetName()+" from the team?\nYou will lose their equipped gear.\n\nThis cannot be undone.";
@@ -80,7 +80,7 @@ public class Menu_CharacterOverview : SCMenu {
 		}
 	}
 
-	public override void BTN_ConfirmFireCharacter(){
+	public virtual void BTN_ConfirmFireCharacter(){
 		if(character){
 			Game.GetPlayerInfo().Party.ConfirmFireCharacter(character);
 			// Cleared before skipping so Refresh picks up the selector's new choice and not the
@@ -93,7 +93,7 @@ public class Menu_CharacterOverview : SCMenu {
 		}
 	}
 
-	public override void BTN_ShowImagePanel(bool b){
+	public virtual void BTN_ShowImagePanel(bool b){
 		imagePanel.SetActive(b);
 		if(b) IMG_RefreshImages();
 	}
@@ -109,7 +109,7 @@ public class Menu_CharacterOverview : SCMenu {
 		}
 	}
 
-	public override void BTN_CheckName(){
+	public virtual void BTN_CheckName(){
 		img_failText.text = string.Empty;
 		if(character){
 			// Rejects an empty name before SetName runs; the old name stays in place and the
@@ -168,7 +168,7 @@ public class Menu_CharacterOverview : SCMenu {
 	/// field must be "character", "combat" or "event"; any other value leaves path empty and hands
 	/// that empty path to SetCustomImage.
 	/// </summary>
-	public override void IMG_Check(string field){
+	public virtual void IMG_Check(string field){
 		string path = string.Empty;
 		img_failText.text = string.Empty;
 		switch(field){
@@ -340,7 +340,7 @@ public class Menu_CharacterOverview : SCMenu {
         AnarchistsReputation.SetReputation(FactionManager.GetInstance().GetFactionReputation(Faction.GetFaction("Anarchists")));
     }
 
-	public override void Button_SyndromeCheck(){
+	public virtual void Button_SyndromeCheck(){
 		// Reads the selection again instead of using the cached character, and assumes one exists.
 		character = CharacterSelector.SelectedCharacter();
 		Syndrome[] s = character.gameObject.GetComponents<Syndrome>();

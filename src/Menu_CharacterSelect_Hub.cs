@@ -119,7 +119,7 @@ public class Menu_CharacterSelect_Hub : Menu_CharacterSelector {
 		base.Show();
 	}
 
-	public override void ClickedTheButton(){
+	public virtual void ClickedTheButton(){
 		PlayerPrefs.SetInt("TIP_CharacterOverview",1);
 		if(TIP_clickMe) TIP_clickMe.SetActive(false);
 	}
@@ -153,7 +153,7 @@ public class Menu_CharacterSelect_Hub : Menu_CharacterSelector {
 		base.refreshGrid(); // refresh our other stuff too.
 	}
 
-	public override void clearGrid() {
+	public virtual void clearGrid() {
 		int childCount = characterGrid.transform.childCount;
 		if (childCount == 0)
 			return;

@@ -25,11 +25,11 @@ public class Menu_CharacterSelector : SCMenu {
 	/// </summary>
 	int lastDirec = -1;
 
-	public override void SkipCharacter(){
+	public virtual void SkipCharacter(){
 		NextCharacter(lastDirec);
 	}
 	
-	public override void NextCharacter(int direc){
+	public virtual void NextCharacter(int direc){
 		lastDirec = direc;
 		index +=direc;
 		// Same wrap as the hub, but over the selected members only.
@@ -38,14 +38,14 @@ public class Menu_CharacterSelector : SCMenu {
 		Select(characters[index]);
 	}
 
-	public override void SetCharacter(PlayerCharacter c){
+	public virtual void SetCharacter(PlayerCharacter c){
 		_selectedCharacter = c;
 		index = characters.IndexOf(c);
 		Game.GetPlayerInfo().Party.SetActiveCharacter(c);
 		UpdateIcons ();
 	}
 
-	public override void Select(PlayerCharacter character)
+	public virtual void Select(PlayerCharacter character)
 	{
 		_selectedCharacter = character;
 		index = characters.IndexOf(_selectedCharacter);
@@ -54,7 +54,7 @@ public class Menu_CharacterSelector : SCMenu {
 		refreshGrid();
 	}
 
-	public override PlayerCharacter SelectedCharacter()
+	public virtual PlayerCharacter SelectedCharacter()
 	{
 		return _selectedCharacter;
 	}
@@ -68,7 +68,7 @@ public class Menu_CharacterSelector : SCMenu {
 	/// <summary>
 	/// Refreshes only the panels that are currently visible.
 	/// </summary>
-	public override void refreshGrid(){
+	public virtual void refreshGrid(){
 		bool status = true;
 		if(loadoutPanel != null && loadoutPanel.gameObject.activeInHierarchy == status)
 		{
@@ -86,7 +86,7 @@ public class Menu_CharacterSelector : SCMenu {
 		}
 	}
 
-	public override void UpdateIcons()
+	public virtual void UpdateIcons()
 	{
 		this.characters = Game.GetPlayerInfo().Party.GetSelectedCharacters(true);
 		existingCharacters = new System.Collections.Generic.List<PlayerCharacter>();
@@ -104,7 +104,7 @@ public class Menu_CharacterSelector : SCMenu {
 			_selectedCharacter = this.characters[0];
 	}
 
-	protected override void NewCharacter(PlayerCharacter character)
+	protected virtual void NewCharacter(PlayerCharacter character)
 	{
 		CharacterSelectorIcon go = GetIconFor(character);
 		if(go != null)
@@ -115,7 +115,7 @@ public class Menu_CharacterSelector : SCMenu {
 		else Debug.LogError("Attempted to add a character to the selector, but couldn't find an icon to use!");
 	}
 
-	protected override CharacterSelectorIcon GetIconFor(PlayerCharacter character)
+	protected virtual CharacterSelectorIcon GetIconFor(PlayerCharacter character)
 	{
 		// The icon index equals the member's position in the selected list, so Icons must be in
 		// party order and at least as long as that list.

@@ -104,7 +104,7 @@ public class Menu_Debrief : SCMenu
 	/// repeated calls while the screen is open do nothing. A null mission is ignored before any
 	/// player state changes.
 	/// </summary>
-	public override void SetMission(Mission mission)
+	public virtual void SetMission(Mission mission)
 	{
 		if (!mission)
 		{

@@ -231,7 +231,7 @@ public class Menu_Deck : SCMenu
 		DisplayPrograms("other");
 	}
 
-	public override	void BTN_SwitchToUtils ()
+	public virtual	void BTN_SwitchToUtils ()
 	{
 		UtilBtn.SetActive(false);
 		ProgBtn.SetActive(true);
@@ -310,7 +310,7 @@ public class Menu_Deck : SCMenu
 		}
 	}
 
-	public override	void HackShow ()
+	public virtual	void HackShow ()
 	{
 		if (!tooltip) tooltip = UIItem_Tooltip.GetInstance();
 
@@ -324,14 +324,14 @@ public class Menu_Deck : SCMenu
 		BTN_SwitchToUtils();
 	}
 	
-	public override	void HackHide ()
+	public virtual	void HackHide ()
 	{
 		if (!tooltip) tooltip = UIItem_Tooltip.GetInstance();
 		if (tooltip) tooltip.hideTooltip();
 		gameObject.SetActive(false);
 	}
 
-	public override void BTN_InHackDeckClose ()
+	public virtual void BTN_InHackDeckClose ()
 	{
 		if (!HC) HC = HackingControl.GetInstance ();
 		HC.InHackDeckClose();

@@ -198,7 +198,7 @@ public class Menu_Hotswap : SCMenu
 
     private List<Program> GetPrograms() //return all Currently Stored Programs In Hard Drive
     {
-        return HC.GetPrograms();
+        return HC.programLibrary;
     }
 
     /// <summary>
@@ -532,7 +532,7 @@ public class Menu_Hotswap : SCMenu
         hotswapProg._tuMod = hotswapperCostCheck * hotswapCost;
     }
 
-    public override void BTN_CancelHotswap()
+    public virtual void BTN_CancelHotswap()
     {
         var i = 0;
         // Restores by snapshot index. The snapshot skipped null slots, and slots past its length
@@ -545,7 +545,7 @@ public class Menu_Hotswap : SCMenu
         CT.BTN_CancelHotswapMenu();
     }
 
-    public override void BTN_ConfirmHotswap()
+    public virtual void BTN_ConfirmHotswap()
     {
         initAbilityList.Clear();
 

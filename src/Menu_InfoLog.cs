@@ -39,7 +39,7 @@ public class Menu_InfoLog : SCMenu
 	 * pic - Pic																			
 	 * o - Lore Object																								
 	 * id - Array Position Of Specific Item To Display */
-    public override void ShowLoreItem(string t, string d, Sprite pic, LoreObject o, int id)
+    public virtual void ShowLoreItem(string t, string d, Sprite pic, LoreObject o, int id)
     {
         if (!PI) PI = Game.GetPlayerInfo();
 
@@ -84,7 +84,7 @@ public class Menu_InfoLog : SCMenu
     }
 
     //Advance to Next  Entry
-    public override void BTN_NextLore()
+    public virtual void BTN_NextLore()
     {
         // Paging only works once an entry has been shown; loreId starts at -1. The index is
         // clamped to 0..4.
@@ -103,7 +103,7 @@ public class Menu_InfoLog : SCMenu
     }
 
     //Go To Previous Entry
-    public override void BTN_PrevLore()
+    public virtual void BTN_PrevLore()
     {
         if (loreObject != null && loreId > -1)
         {
@@ -158,20 +158,20 @@ public class Menu_InfoLog : SCMenu
     }
 
     //Hide Faction Details
-    public override void HideDetails()
+    public virtual void HideDetails()
     {
         factionDetails.gameObject.SetActive(false);
     }
 
     //Show Faction Details
-    public override void ShowDetails(FactionReputation rep)
+    public virtual void ShowDetails(FactionReputation rep)
     {
         if (factionDetails)
             factionDetails.Show(rep);
     }
 
     //Hide Rep Highlights
-    public override void HideHighlights()
+    public virtual void HideHighlights()
     {
         foreach (FactionTab tab in tabs)
             if (tab)

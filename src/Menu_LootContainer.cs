@@ -168,7 +168,7 @@ public class Menu_LootContainer : SCMenu
 		}
 	}
 
-	public override void SetLootContainer(LootContainer lootContainer)
+	public virtual void SetLootContainer(LootContainer lootContainer)
 	{
 		_lootContainer = lootContainer;
 		Refresh();
@@ -271,12 +271,12 @@ public class Menu_LootContainer : SCMenu
 			ItemTooltip.hideTooltip();
 	}
 
-	public override void Select(UIItem icon)
+	public virtual void Select(UIItem icon)
 	{
 		_selectedIcon = icon;
 	}
 
-	public override void TakeItemFromIcon(UIItem icon)
+	public virtual void TakeItemFromIcon(UIItem icon)
 	{
 		if (isDataLoot)
 		{
@@ -301,7 +301,7 @@ public class Menu_LootContainer : SCMenu
 		}
 	}
 
-	public override void TakeSelected()
+	public virtual void TakeSelected()
 	{
 		if (_selectedIcon != null)
 		{
@@ -314,7 +314,7 @@ public class Menu_LootContainer : SCMenu
 		CheckEmpty();
 	}
 
-	public override void AttemptAutoLoot()
+	public virtual void AttemptAutoLoot()
 	{
 		MusicPlayer.GetInstance().PlayUiSound("event:/ui/take_all");
 		GameObject[] array = GameObjectsToDisable;
@@ -382,7 +382,7 @@ public class Menu_LootContainer : SCMenu
 		Hide();
 	}
 
-	public override void TakeAll()
+	public virtual void TakeAll()
 	{
 		MusicPlayer.GetInstance().PlayUiSound("event:/ui/take_all");
 		var iconEnumerator = UnityRuntimeServices.GetEnumerator(_itemIcons);
@@ -451,7 +451,7 @@ public class Menu_LootContainer : SCMenu
 		ErrorPanel.ShowError(message);
 	}
 
-	public override void NoStatCompare()
+	public virtual void NoStatCompare()
 	{
 		var iconEnumerator = UnityRuntimeServices.GetEnumerator(_itemIcons);
 		while (iconEnumerator.MoveNext())

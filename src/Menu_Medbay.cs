@@ -82,7 +82,7 @@ public class Menu_Medbay : Menu_Vendor
     /// Rebuilds the status list for one character. The order is the wound row, then each harmful
     /// syndrome, then a grey NONE row only if neither was added.
     /// </summary>
-    public override void CheckSyndromesOn(Character c) {
+    public virtual void CheckSyndromesOn(Character c) {
         if ((bool)(!(bool)this.syndromeManager)) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
@@ -157,7 +157,7 @@ public class Menu_Medbay : Menu_Vendor
     /// Routes a clicked row. A DEATH syndrome goes to revive, other syndromes charge s.cost, and
     /// the wound row (syndrome null) heals.
     /// </summary>
-    public override void Purge(MedBaySyndromeItem s) {
+    public virtual void Purge(MedBaySyndromeItem s) {
         var self_ = this;
         if ((bool)s) {
             if ((bool)s.syndrome) {
@@ -204,7 +204,7 @@ public class Menu_Medbay : Menu_Vendor
     /// Cost is woundCost per missing point, raised by diffMod. For example 100 missing HP at 0.2
     /// gives 20, and with diffMod 0.4 gives (int)28.0 = 28. The result is clamped to at least 0.
     /// </summary>
-    public override int HealRestoreCost(Character c) {
+    public virtual int HealRestoreCost(Character c) {
         int num = 0;
         num = (int)Mathf.Round(this.woundCost * (c.GetMaxHealth() - c.GetHealth()));
         num = (int)(num + num * this.diffMod);
@@ -217,7 +217,7 @@ public class Menu_Medbay : Menu_Vendor
     /// Counts how many woundCost steps the current credits cover, rounded up. For example 3 credits
     /// at 0.2 gives about 15, and 0 credits gives 0. The result is not capped at missing health.
     /// </summary>
-    public override int PartialRestoreAmount(Character c) {
+    public virtual int PartialRestoreAmount(Character c) {
         var credits = (float)(this._playerInventory.GetCredits());
         var amount = 0;
         while (credits > 0) {
@@ -226,7 +226,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         return amount;
     }
-    public override int GetCleanseCost(Syndrome s, int lvl) {
+    public virtual int GetCleanseCost(Syndrome s, int lvl) {
         // Retail cost for the level times (0.5 + diffMod), then raised by the syndrome's CostMod.
         // Truncation can reach 0, so the result is clamped to at least 1.
         var cost = (int)(ItemGenerator.GetInstance().GetRetailCostForItem(lvl) * (this.syndromeCleanserCostMod + this.diffMod));
@@ -284,13 +284,13 @@ public class Menu_Medbay : Menu_Vendor
     /// <summary>
     /// character must not be null. Setting a character also rebuilds its status list.
     /// </summary>
-    public override void setActiveCharacter(PlayerCharacter character) {
+    public virtual void setActiveCharacter(PlayerCharacter character) {
         this._activeCharacter = character;
         this.activeCharacterPortrait.sprite = character.GetSpriteFor("combat");
         this._activeAbilitySet = character.Abilities;
         this.CheckSyndromesOn(this._activeCharacter);
     }
-    public override void refreshAbilities() {
+    public virtual void refreshAbilities() {
         if ((this._activeCharacter == null)) {
             var characters = Game.GetPlayerInfo().Party.AllCharacters;
             this.setActiveCharacter(characters[0]);
@@ -312,7 +312,7 @@ public class Menu_Medbay : Menu_Vendor
     /// <summary>
     /// A flat baseResetCost per spent point. For example 3 points at 500 gives 1500.
     /// </summary>
-    public override int getResetCost(int pts) {
+    public virtual int getResetCost(int pts) {
         var cost = default(int);
         cost = Mathf.RoundToInt((this.baseResetCost * pts));
         if ((cost < 0)) {
@@ -320,7 +320,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         return Mathf.RoundToInt(cost);
     }
-    public override void resetPoints() {
+    public virtual void resetPoints() {
         var self_ = this;
         if (!this._activeCharacter) {
             return;
@@ -347,7 +347,7 @@ public class Menu_Medbay : Menu_Vendor
     /// Charges 10% of the player's current credits, raised by diffMod. Below rezMinCost the cost
     /// becomes 0. For example 400 credits gives 40, under 50, so the revive is free.
     /// </summary>
-    public override int getReviveCost(Character character, int credits) {
+    public virtual int getReviveCost(Character character, int credits) {
         var cost = default(int);
         cost = (int)(credits * this.reviveMultiplier);
         cost = (int)(cost + cost * this.diffMod);
@@ -356,7 +356,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         return cost;
     }
-    public override void reviveCharacter() {
+    public virtual void reviveCharacter() {
         var self_ = this;
         if ((bool)(!(bool)this.syndromeManager)) {
             this.syndromeManager = SyndromeManager.GetInstance();
@@ -400,7 +400,7 @@ public class Menu_Medbay : Menu_Vendor
     /// or, in a mission, over selected living members. The total is stored in cureAllCost, which
     /// the cure-all methods charge.
     /// </summary>
-    public override int CalculateCureAllCost(bool isMission) {
+    public virtual int CalculateCureAllCost(bool isMission) {
         var permanentSyndromesOnly = true;
         this.cureAllCost = 0;
         if ((bool)(!(bool)this.syndromeManager)) {
@@ -429,7 +429,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         return this.cureAllCost;
     }
-    public override void CureAllStatusEffects() {
+    public virtual void CureAllStatusEffects() {
         var self_ = this;
         if ((bool)(!this._playerInventory)) {
             this._playerInventory = Game.GetPlayerInfo().Inventory;
@@ -452,7 +452,7 @@ public class Menu_Medbay : Menu_Vendor
             this.CalculateCureAllCost(false);
         }
     }
-    public override void CureAllStatusEffects_Mission() {
+    public virtual void CureAllStatusEffects_Mission() {
         if ((!(bool)this._playerInventory)) {
             this._playerInventory = Game.GetPlayerInfo().Inventory;
         }
@@ -529,7 +529,7 @@ public class Menu_Medbay : Menu_Vendor
     /// <summary>
     /// A negative value spends credits. The bank widget is given the same delta for its display.
     /// </summary>
-    public override void updateCredits(int credits) {
+    public virtual void updateCredits(int credits) {
         this._playerInventory.AdjustCredits(credits);
         this.bankWidget.updateWidget(credits);
     }

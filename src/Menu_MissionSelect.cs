@@ -77,7 +77,7 @@ public class Menu_MissionSelect : SCMenu
 		GetInstance();
 	}
 
-	public override void DEMO_LaunchDemo()
+	public virtual void DEMO_LaunchDemo()
 	{
 		if (isDemo && demo_mission != null)
 		{
@@ -86,7 +86,7 @@ public class Menu_MissionSelect : SCMenu
 		}
 	}
 
-	public override void BTN_ClearMission()
+	public virtual void BTN_ClearMission()
 	{
 		Game.SetMission(null);
 	}
@@ -111,7 +111,7 @@ public class Menu_MissionSelect : SCMenu
 		}
 	}
 
-	public override void WipeBoard()
+	public virtual void WipeBoard()
 	{
 		JobBoard.ClearListings();
 		foreach (Mission item in StaticMissions)
@@ -303,7 +303,7 @@ public class Menu_MissionSelect : SCMenu
 		MissionDetails.Refresh();
 	}
 
-	public override void AcceptSelectedMission()
+	public virtual void AcceptSelectedMission()
 	{
 		if (JobBoard.SelectedMission() == null)
 		{

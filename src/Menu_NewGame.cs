@@ -108,7 +108,7 @@ public class Menu_NewGame : Menu_Recruit {
 	/// Sets up the screen for a hero that already exists. The class and name come from that hero
 	/// instead of from player input.
 	/// </summary>
-	public override void DoSafetyHero(PlayerCharacter pc) {
+	public virtual void DoSafetyHero(PlayerCharacter pc) {
 		SafetyMode = true;
 		safety_hero = pc;
 		
@@ -210,7 +210,7 @@ public class Menu_NewGame : Menu_Recruit {
 			recruitButtonText.text = "CREATE BACKSTORY";
 	}
 	
-	public override void updateDifficulty() {
+	public virtual void updateDifficulty() {
 		int i = (int)difficultySlider.value;
 		recruitDescText.text = difficultyDesc[i].Replace("<BRK>", "\n");
 		difficultyText.text = difficultyNames[i];
@@ -225,7 +225,7 @@ public class Menu_NewGame : Menu_Recruit {
 			ironmodeToggle.gameObject.SetActive(true);
 	}
 	
-	public override void UpdateIronmode() {
+	public virtual void UpdateIronmode() {
 		if(ironmodeToggle.isOn)
 		{
 			// The warning only appears when an ironman save already exists.
@@ -246,7 +246,7 @@ public class Menu_NewGame : Menu_Recruit {
 		}
 	}
 	
-	public override void describePermaDeath() {
+	public virtual void describePermaDeath() {
 		recruitDescText.text = permadeathDesc.Replace("<BRK>", "\n");
 		if(skillDescText)
 			skillDescText.gameObject.SetActive(false);
@@ -258,7 +258,7 @@ public class Menu_NewGame : Menu_Recruit {
 			skillDescText.gameObject.SetActive(false);
 	}
 	
-	public override void describeClass(int crawlerIndex) {
+	public virtual void describeClass(int crawlerIndex) {
 		recruitClassText.text = playerClasses[crawlerIndex].DisplayName;
 		
 		recruitDescText.text = playerClasses[crawlerIndex].ClassSelectionText.Replace("<BRK>", "\n");
@@ -268,7 +268,7 @@ public class Menu_NewGame : Menu_Recruit {
 		}
 	}
 	
-	public override void BTN_ClassOriginSelected(ClassOrigin o) {
+	public virtual void BTN_ClassOriginSelected(ClassOrigin o) {
 		classOrigin_A.Minimize();
 		classOrigin_B.Minimize();
 		classOrigin_C.Minimize();
@@ -285,7 +285,7 @@ public class Menu_NewGame : Menu_Recruit {
 		createButton.interactable = true;
 	}
 	
-	public override void BTN_Previous() {
+	public virtual void BTN_Previous() {
 		// Phase 0 calls Show, which resets the backstory choices. Those fields are then refilled
 		// from the values cached in BTN_CreateCharacter.
 		phase--;
@@ -298,7 +298,7 @@ public class Menu_NewGame : Menu_Recruit {
 	/// Each phase maps the selected card to a fixed backstory index and an origin key, then moves
 	/// to the next phase. If no card is selected, the choice keeps its earlier value.
 	/// </summary>
-	public override void BTN_Proceed() {
+	public virtual void BTN_Proceed() {
 		if(phase == 1)
 		{
 			//created child
@@ -787,7 +787,7 @@ public class Menu_NewGame : Menu_Recruit {
         }
 	}
 	
-	public override void BTN_CreateCharacter() {
+	public virtual void BTN_CreateCharacter() {
 		if(SafetyMode && BackBtn)
 			BackBtn.SetActive(false);
 			
@@ -843,7 +843,7 @@ public class Menu_NewGame : Menu_Recruit {
 			createPanel.SetActive(true);
 	}
 	
-	public override void createNewGame() {
+	public virtual void createNewGame() {
 		if(!SafetyMode) {
 			newHero = recruitCharacter(false, false);
 			newHero.origin_child = phaseChoice_A;
@@ -871,7 +871,7 @@ public class Menu_NewGame : Menu_Recruit {
 		}
 	}
  
-	public override void BeginNewGame()
+	public virtual void BeginNewGame()
 	{
 		bool t = true;
 

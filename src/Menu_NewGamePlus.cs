@@ -86,18 +86,18 @@ public class Menu_NewGamePlus : SCMenu {
 		difficultyText.text = ironmodeDesc.Replace("<BRK>", '\n'.ToString());
 	}
 
-	public override void ShowDifficultyTip(int i)
+	public virtual void ShowDifficultyTip(int i)
 	{
 		difficultyText.text = difficultyDesc[i].Replace("<BRK>", '\n'.ToString());
 	}
 
-	public override void ClearDifficultyTip()
+	public virtual void ClearDifficultyTip()
 	{
 		// Same offset as ShowDifficultyTip: setDiff -1 shows difficultyDesc[0].
 		ShowDifficultyTip(setDiff + 1);
 	}
 
-	public override void BTN_ShowDifficultyPanel()
+	public virtual void BTN_ShowDifficultyPanel()
 	{
 		difficultyPanel.SetActive(true);
 		difficultyText.text = "Try increasing the difficulty setting of your New Game for a greater challenge and better loot!\n\n";
@@ -148,7 +148,7 @@ public class Menu_NewGamePlus : SCMenu {
 		setDiff = difficulty;
 	}
 
-	public override void BTN_SetNewDifficulty(int diff)
+	public virtual void BTN_SetNewDifficulty(int diff)
 	{
 		switch (diff)
 		{
@@ -169,7 +169,7 @@ public class Menu_NewGamePlus : SCMenu {
 		setDiff = diff;
 	}
 
-	public override void BTN_IronmodeToggle()
+	public virtual void BTN_IronmodeToggle()
 	{
 		if (ironmodeToggle.isOn)
 		{
@@ -458,7 +458,7 @@ public class Menu_NewGamePlus : SCMenu {
 		}
 	}
 
-	public override void Confirm_DeleteDataNG(SaveData d)
+	public virtual void Confirm_DeleteDataNG(SaveData d)
 	{
 		if (d != null)
 		{

@@ -54,7 +54,7 @@ public class Menu_Recruit : SCMenu
 	public bool isNewGame;
 	public Animator anim;
 	
-	public override void EnteredCustomName(){
+	public virtual void EnteredCustomName(){
 		named = true;
 	}
 	
@@ -101,12 +101,12 @@ public class Menu_Recruit : SCMenu
 
 		Refresh();
 	}
-	public override void BUTTON_GenderPref(string s){
+	public virtual void BUTTON_GenderPref(string s){
 		genderPref = true;
 		genderPrefIs = s;
 		SetGenderImages();
 	}
-	public override void SetGenderImages(){
+	public virtual void SetGenderImages(){
 		int i = 0;
 		// Any preference other than "Male", including none, shows the female images.
 		if(genderPrefIs == "Male"){
@@ -145,7 +145,7 @@ public class Menu_Recruit : SCMenu
 	}
 	
 	//called when selecting a new character class
-	public override void setClass(int classIndex)
+	public virtual void setClass(int classIndex)
 	{
 
 		_activeClass = playerClasses[classIndex];
@@ -339,7 +339,7 @@ public class Menu_Recruit : SCMenu
 		}
 	}
 	
-	public override void randomizeName()
+	public virtual void randomizeName()
 	{
 		if(nameInputPanel){
 	        // Random.Range with ints excludes the upper bound, so every index is valid. Both
@@ -348,7 +348,7 @@ public class Menu_Recruit : SCMenu
 		}
 	}
 	
-	public override void DoPreviewCharacter()
+	public virtual void DoPreviewCharacter()
 	{
 		// The old preview is destroyed first, so only one preview character exists at a time.
 		if(previewCharacter){
@@ -364,12 +364,12 @@ public class Menu_Recruit : SCMenu
 	}
 	
 	//Called by the Hire button, won't reload exisiting characters.
-	public override void RecruitNewTeamMember(){
+	public virtual void RecruitNewTeamMember(){
 		recruitCharacter(true, true);
 	}
 	
 	private PlayerCharacter previewCharacter;
-	public override PlayerCharacter recruitCharacter(bool recruiting, bool nullRefAfterRecruit)
+	public virtual PlayerCharacter recruitCharacter(bool recruiting, bool nullRefAfterRecruit)
 	{
 		// An empty name aborts the hire; no character is made and no credits are taken.
 		if(this.nameInputPanel.text == string.Empty || this.nameInputPanel.text == null){
@@ -486,7 +486,7 @@ public class Menu_Recruit : SCMenu
 		}
 	}
 	
-	protected override void recruitError(string message){
+	protected virtual void recruitError(string message){
 		ErrorPanel.ShowError(message);
 	}
 }

@@ -85,7 +85,7 @@ public class Menu_SaveLoad : SCMenu
 
 	private bool _inSaveMode;
 
-	public override bool SaveDataFound()
+	public virtual bool SaveDataFound()
 	{
 		List<SaveData> saveData = GetSaveData();
 		return ((int)(saveData.Count <= 0 ? 0 : 1)) != 0;
@@ -115,7 +115,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void Show_NewSave()
+	public virtual void Show_NewSave()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		saveInputText.text = string.Empty;
@@ -148,7 +148,7 @@ public class Menu_SaveLoad : SCMenu
 		OverwriteSavePanel.SetActive(false);
 	}
 
-	public override void Set_CustomSaveText()
+	public virtual void Set_CustomSaveText()
 	{
 		if (saveInputText.text != string.Empty)
 		{
@@ -164,7 +164,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void DoWinGameSave(PlayerInfo pi)
+	public virtual void DoWinGameSave(PlayerInfo pi)
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		if (!pi)
@@ -223,7 +223,7 @@ public class Menu_SaveLoad : SCMenu
 		Confirm_NewSave();
 	}
 
-	public override void Confirm_NewSave()
+	public virtual void Confirm_NewSave()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		menuSaveLoad.ShowSaveGameMessage();
@@ -262,7 +262,7 @@ public class Menu_SaveLoad : SCMenu
 		Confirm_NewSave_OnMission();
 	}
 
-	public override void Confirm_NewSave_OnMission()
+	public virtual void Confirm_NewSave_OnMission()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		// ExecutingMissionSave is set before any mission or map state is serialized and cleared
@@ -310,7 +310,7 @@ public class Menu_SaveLoad : SCMenu
 		Serializer.Save(saveData, menuSaveLoad.DataPath(saveNumber));
 	}
 
-	public override void Confirm_NewSave_NG()
+	public virtual void Confirm_NewSave_NG()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		menuSaveLoad.IncrementSaveNumber();
@@ -572,7 +572,7 @@ public class Menu_SaveLoad : SCMenu
 		Refresh();
 	}
 
-	public override void OverwriteSelectedData()
+	public virtual void OverwriteSelectedData()
 	{
 		if ((bool)OverwriteSavePanel)
 		{
@@ -584,7 +584,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void Confirm_OverwriteThisData()
+	public virtual void Confirm_OverwriteThisData()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		string name = default(string);
@@ -721,7 +721,7 @@ public class Menu_SaveLoad : SCMenu
 		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/NGSave"), TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(string.Empty, index), 2)), ".sc");
 	}
 
-	public override void EnterSaveMode()
+	public virtual void EnterSaveMode()
 	{
 		var condition = true;
 		Menu_SaveLoad menuSaveLoad = this;
@@ -760,7 +760,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void EnterLoadMode()
+	public virtual void EnterLoadMode()
 	{
 		var condition = true;
 		Menu_SaveLoad menuSaveLoad = this;
@@ -918,7 +918,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void SaveSelected()
+	public virtual void SaveSelected()
 	{
 		var condition = true;
 		Menu_SaveLoad menuSaveLoad = this;
@@ -950,7 +950,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 	}
 
-	public override void LoadSelected()
+	public virtual void LoadSelected()
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		if ((bool)_selectedData)

@@ -54,7 +54,7 @@ public class Menu_Vendor : SCMenu {
 	/// Deck repair cost scales with missing deck health: retail price at the current hacking level,
 	/// times markup, times the missing fraction, floored at 5 once any repair is due.
 	/// </summary>
-	override public int CalculateRepairCost(){
+	virtual public int CalculateRepairCost(){
 		if(!pi){ pi = Game.GetPlayerInfo(); }
 		
 		hack_repairCost = 0;
@@ -101,7 +101,7 @@ public class Menu_Vendor : SCMenu {
 	/// Uses the hack_repairCost cached by the last CalculateRepairCost call, so that must run first
 	/// or the charge can be stale.
 	/// </summary>
-	override public void DoDeckRepair(){
+	virtual public void DoDeckRepair(){
 		bool doRun = true;
 		if(!pi){ pi = Game.GetPlayerInfo(); }
 		
@@ -145,7 +145,7 @@ public class Menu_Vendor : SCMenu {
 	/// ParsePasscode reports back by setting codeFound, codeUsed and isBackerCode on this menu, so
 	/// they are reset before each call.
 	/// </summary>
-	override public void CheckInput(){
+	virtual public void CheckInput(){
 		if(!pi){ pi = Game.GetPlayerInfo(); }
 		
 		string inputNow = input.text;
@@ -223,11 +223,11 @@ public class Menu_Vendor : SCMenu {
 		}
 	}	
 
-	override public void altText(){
+	virtual public void altText(){
 		if (eventText!=null) eventText.text = alternateText;
 	}
 	
-	override public void updateCharacterGrid(){
+	virtual public void updateCharacterGrid(){
 		List<PlayerCharacter> allCharacters = Game.GetPlayerInfo().Party.AllCharacters;
 		
 		foreach(PlayerCharacter curr in allCharacters){
@@ -246,7 +246,7 @@ public class Menu_Vendor : SCMenu {
 	/// Destroy is deferred to the end of the frame, so the child count and indices stay stable
 	/// while the loop runs.
 	/// </summary>
-	override public void clearCharaterGrid(){
+	virtual public void clearCharaterGrid(){
 		if(characterGrid){
 			int children = characterGrid.transform.childCount;
 			if(children != 0){

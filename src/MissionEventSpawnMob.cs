@@ -26,7 +26,7 @@ public class NavNode_SpawnMobData
 }
 
 [Serializable]
-public class NavNodeSpawnMob : MonoBehaviour
+public class NavNode_SpawnMob : MonoBehaviour
 {
 	public bool isActive;
 
@@ -68,7 +68,7 @@ public class NavNodeSpawnMob : MonoBehaviour
 
 	public List<Enemy_AI_Explore> spawnedEncounters;
 
-	public NavNodeSpawnMob()
+	public NavNode_SpawnMob()
 	{
 		isActive = true;
 		SpawnChance = 100;
@@ -76,6 +76,10 @@ public class NavNodeSpawnMob : MonoBehaviour
 		onSpawn_destroy = new List<GameObject>();
 		NameOverride = string.Empty;
 		spawnedEncounters = new List<Enemy_AI_Explore>();
+		if ((bool)Game.GetMapFoo())
+		{
+			Game.GetMapFoo().RegisterComponent(this, "NavNode_SpawnMob");
+		}
 	}
 
 	/// <summary>
@@ -123,7 +127,7 @@ public class NavNodeSpawnMob : MonoBehaviour
 	/// </summary>
 	public virtual void LoadFrom(NavNode_SpawnMobData data)
 	{
-		NavNodeSpawnMob spawner = this;
+		NavNode_SpawnMob spawner = this;
 		bool flag = false;
 		if (data.spawns != null)
 		{
@@ -157,17 +161,9 @@ public class NavNodeSpawnMob : MonoBehaviour
 		}
 	}
 
-	public virtual void NavNode_SpawnMob()
-	{
-		if ((bool)Game.GetMapFoo())
-		{
-			Game.GetMapFoo().RegisterComponent(this, "NavNode_SpawnMob");
-		}
-	}
-
 	public virtual void Start()
 	{
-		NavNodeSpawnMob spawner = this;
+		NavNode_SpawnMob spawner = this;
 		if ((bool)mapMarker)
 		{
 			UnityEngine.Object.Destroy(mapMarker);
@@ -195,7 +191,7 @@ public class NavNodeSpawnMob : MonoBehaviour
 
 	public virtual void SM_RoomDiscovered()
 	{
-		NavNodeSpawnMob spawner = this;
+		NavNode_SpawnMob spawner = this;
 		if (SpawnOnPlayerEnterRoom)
 		{
 			if (triggered && !IsRepeatable)
@@ -308,7 +304,7 @@ public class NavNodeSpawnMob : MonoBehaviour
 
 	public virtual Enemy_AI_Explore SM_DoSpawn()
 	{
-		NavNodeSpawnMob spawner = this;
+		NavNode_SpawnMob spawner = this;
 		return spawner.DoSpawn();
 	}
 

@@ -750,4 +750,12 @@ public class MissionObjective : MonoBehaviour
 	public virtual void Main()
 	{
 	}
+
+	public virtual void Awake() {}
+	public virtual void OnInteractWithProp(InteractiveProp prop) {}
+	public virtual void SM_ExitCompleteMission() {}
+	public virtual void SM_SpawnHunter() {}
+	public virtual void SM_StartWaveCombat() {}
+	public virtual void SetTargetItemPrefab(InventoryItem newItem) {}
+	protected virtual void SpawnInteractEvent() {}
 }

@@ -56,7 +56,7 @@ public class Objective_Exterminate : MissionObjective
 	public override string ArticleWord(){        return ("some");    }
 	public override string TypeWord(){        return ("extermination");    }
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map){
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m){
 		string desc="";
 		float mod = UnityEngine.Random.value;
 		
@@ -70,7 +70,7 @@ public class Objective_Exterminate : MissionObjective
 	}
 
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed){
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m){
 		string deb="";
 		float mod = UnityEngine.Random.value;
 		

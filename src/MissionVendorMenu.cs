@@ -18,11 +18,11 @@ public class MissionVendorMenu : SCMenu {
 	/// <summary>
 	/// True only between ShowVendor and BTN_ExitVendor.
 	/// </summary>
-	override public bool VendorIsShowing(){
+	virtual public bool VendorIsShowing(){
 		return this.missionVendorIsActive;
 	}
 	
-	override public void VendorIsEmpty(){
+	virtual public void VendorIsEmpty(){
 		if(lastVendor){
 			lastVendor.Empty();
 			Debug.Log(lastVendor +" is now empty of items");
@@ -33,7 +33,7 @@ public class MissionVendorMenu : SCMenu {
 	/// Each opening reconfigures the shared vendor panel from the event effect, so selling and
 	/// buy-back settings never carry over from the previous vendor.
 	/// </summary>
-	override public void ShowVendor (EventEffect_OpenVendorMenu t) {
+	virtual public void ShowVendor (EventEffect_OpenVendorMenu t) {
 		if(@event){ @event.SetPlayerInVendor(true); }
 		vendorImage.sprite = t.vendorSprite;
 		vendorName.text = t.vendorName;
@@ -55,7 +55,7 @@ public class MissionVendorMenu : SCMenu {
 		vendorContent.SetActive(true);
 	}
 	
-	override public void BTN_ExitVendor () {
+	virtual public void BTN_ExitVendor () {
 		missionVendorIsActive = false;
 		vendorContent.SetActive(false);
 		if(@event){ @event.SetPlayerInVendor(false); }

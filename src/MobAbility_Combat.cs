@@ -202,7 +202,7 @@ public class MobAbility_Combat : MonoBehaviour
 		return _weight;
 	}
 
-	protected virtual void DoShout(){
+	public virtual void DoShout(){
 		DoShout(-1);
 	}
 
@@ -717,7 +717,7 @@ public class MobAbility_Combat : MonoBehaviour
 		mob.SetAnimState( state );
 	}
 
-	public virtual void CreateMobAbilityMessage(string message , float timeDelay)
+	public virtual void CreateMobAbilityMessage(string message , float timeDelay = 1f)
 	{
 		if (isTempFree) return;
 
@@ -822,7 +822,12 @@ public class MobAbility_Combat : MonoBehaviour
 		if (sourceName == string.Empty) return _abilityName; else return sourceName;
 	}
 
-	public virtual bool InflictDamage(Character target, Character caster,float damage, int critChance, bool ignoreShields, bool shieldsOnly)
+	public virtual bool InflictDamage(Character target, Character caster, float damage)
+	{
+		return InflictDamage(target, caster, damage, _critChance, false, false);
+	}
+
+	public virtual bool InflictDamage(Character target, Character caster,float damage, int critChance, bool ignoreShields = false, bool shieldsOnly = false)
 	{
 		return InflictDamage(target, caster, damage, critChance, ignoreShields, shieldsOnly, DamageType);
     }
@@ -931,7 +936,7 @@ public class MobAbility_Combat : MonoBehaviour
 		return result;
 	}
 
-    protected virtual IEnumerator Complete(float timer)
+    public virtual IEnumerator Complete(float timer)
     {
         // Free abilities never report completion to the combat manager. A temp-free use clears its
         // flag and also skips completion, once.
@@ -1091,7 +1096,7 @@ public class MobAbility_Combat : MonoBehaviour
 	}
 	
 
-	protected virtual void MobsLeftToRight(bool gaps){
+	public virtual void MobsLeftToRight(bool gaps){
 
 		_targets = new List<Character>();
 
@@ -1114,7 +1119,7 @@ public class MobAbility_Combat : MonoBehaviour
 
 	}
 
-	protected virtual void MobsRightToLeft(bool gaps){
+	public virtual void MobsRightToLeft(bool gaps){
 
 		_targets = new List<Character>();
 
@@ -1544,5 +1549,49 @@ public class MobAbility_Combat : MonoBehaviour
 		return false;
 		
 	}
+
+	public virtual void ApplyEffect(Character target) {}
+	public virtual void AttachCone() {}
+	public virtual void AttachItem() {}
+	public virtual void AttackEvent() {}
+	public virtual void Awake() {}
+	public virtual void BarrageGather() {}
+	public virtual void BarrageShootLeft() {}
+	public virtual void BarrageShootRight() {}
+	public virtual void CastEvent() {}
+	public virtual void DoAttackParticle(bool isHit) {}
+	public virtual void DoBrush() {}
+	public virtual void DoCastEffect() {}
+	public virtual void DoEyeBeamEffect() {}
+	public virtual void DoEyeCharge(int numFlag) {}
+	public virtual void DoEyeShieldEffect() {}
+	public virtual IEnumerator DoMeleeSwipeEffect() { yield break; }
+	public virtual void DoShoot(GameObject spawn) {}
+	public virtual void DoShootEffect() {}
+	public virtual void FinishAttack() {}
+	public virtual void GatherEvent() {}
+	public virtual void LaserShot(GameObject spawn) {}
+	public virtual void MeleeAttack() {}
+	public virtual IEnumerator MeleeEvent() { yield break; }
+	public virtual void MistSpray() {}
+	public virtual void SM_ActivateGrenadeLauncher() {}
+	public virtual void SM_Died() {}
+	public virtual void SM_EvieFaint() {}
+	public virtual void SM_FidoDied() {}
+	public virtual void SM_MasterDied() {}
+	public virtual void SM_ScientistDied() {}
+	public virtual IEnumerator SM_ShoutComplete() { yield break; }
+	public virtual IEnumerator SM_ShroomExplode() { yield break; }
+	public virtual void SM_SlerpControlComplete(SlerpControl s) {}
+	public virtual void SM_SpotDied() {}
+	public virtual void SM_Stunned() {}
+	public virtual void SM_ZeroDied() {}
+	public virtual void ShieldEvent() {}
+	public virtual void ShootEvent() {}
+	public virtual void StartSpew() {}
+	public virtual void StopSpew() {}
+	public virtual void ThrowCone() {}
+	public virtual void ThrowItem() {}
+	public virtual void Update() {}
 
 }

@@ -214,7 +214,7 @@ public class Mod_OnEvent_Buff : Mod
     /// Gives at most one pending free attack. An existing EFFECT_FreeAttack makes this a no-op, so
     /// triggers don't stack.
     /// </summary>
-    public override void BuffFreeAttack(InventoryItem i, Character caster)
+    public virtual void BuffFreeAttack(InventoryItem i, Character caster)
     {
         if (!caster)
             return;
@@ -240,7 +240,7 @@ public class Mod_OnEvent_Buff : Mod
     /// Relies on tempItem, which each event handler sets before triggering. A null target means the
     /// item's owner heals itself.
     /// </summary>
-    public override void ApplyRegen(Character target)
+    public virtual void ApplyRegen(Character target)
     {
         if (target == null)
             target = tempItem.GetOwner();
@@ -298,7 +298,7 @@ public class Mod_OnEvent_Buff : Mod
         modOnEventBuff.TriggerBuff(item.GetOwnerCombatClone());
     }
 
-    public override void Event_OnMiss(InventoryItem item, Character target, float damage)
+    public override void Event_OnMiss(InventoryItem item, Character target, float damage, Ability a)
     {
         Mod_OnEvent_Buff modOnEventBuff = this;
         if (!OnMiss || !ClassCheck(item) || !RollCheck(item, Chance))
@@ -633,7 +633,7 @@ public class Mod_OnEvent_Buff : Mod
     /// Amounts of 0 or less do nothing. An existing barrier grows by the amount and is
     /// re-initialised, and only a new one plays the form sound.
     /// </summary>
-    public override void CreateBarrierOn(Character c, int a)
+    public virtual void CreateBarrierOn(Character c, int a)
     {
         if (a <= 0)
             return;

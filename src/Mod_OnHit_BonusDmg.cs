@@ -79,7 +79,7 @@ public class Mod_OnHit_BonusDmg : Mod_OnHit
 		}
 	}
 
-	public override Character GetRandomTarget(Character target)
+	public virtual Character GetRandomTarget(Character target)
 	{
 		if(!target){return null;}
 

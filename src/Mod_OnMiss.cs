@@ -35,7 +35,7 @@ public class Mod_OnMiss : Mod
 		Activate(ite);
 	}
 
-	public override void Event_OnMiss(InventoryItem item, Character target, float damage)
+	public override void Event_OnMiss(InventoryItem item, Character target, float damage, Ability a)
 	{   
 	} 
 

@@ -19,7 +19,7 @@ public class NPCA_Barrage_Turret : MobAbility_Combat
 	/// Fires up to _shotCount bolts, 0.1 seconds apart, stopping early once the target dies. Hits
 	/// are resolved per bolt when its SlerpControl arrives, not here.
 	/// </summary>
-	public override IEnumerator  Barrage ( Character target  ){
+	public virtual IEnumerator  Barrage ( Character target  ){
 		bool heuristicPassed = true;
 		SM_Init();
 		PlayCastSound();

@@ -25,7 +25,7 @@ public class NPCA_Charger_ShieldCharge : MobAbility_Combat
 	/// Also lazily resolves _myShield and _caster, because Start calls it before any turn. Capacity
 	/// is reset to startCharge on every call.
 	/// </summary>
-	public override void  AddShield ( int amount  ){
+	public virtual void  AddShield ( int amount  ){
 		if( !_myShield ) {
 			_myShield = ((Item_Shield)(gameObject.GetComponent( typeof( Item_Shield ) )));
 		}
@@ -106,7 +106,7 @@ public class NPCA_Charger_ShieldCharge : MobAbility_Combat
 			chargeP.transform.localScale = Vector3.one;
 		}
 	}
-	public override IEnumerator  Trigger (){
+	public virtual IEnumerator  Trigger (){
 		bool heuristicPassed = true;
 		SM_Init();
 		if( !_caster ) {

@@ -77,7 +77,7 @@ public class NPCA_Doombolts : MobAbility_Combat
 	//==========================================
 	// CUSTOM DO ATTACK PARTICLE
 	//==========================================
-	public override void DoAttackParticle(Character victim, Vector3 spawnPoint, Vector3 targetLoc, bool isHit, bool isBounce)
+	public virtual void DoAttackParticle(Character victim, Vector3 spawnPoint, Vector3 targetLoc, bool isHit, bool isBounce)
 	{
 		// One projectile is reused for every jump. It is created on first use and destroyed in
 		// EndEffect.

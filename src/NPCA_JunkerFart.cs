@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Boo.Lang;
+using Boo.Lang.Runtime;
 using UnityScript.Lang;
 using System;
 
@@ -65,7 +66,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 		StartCoroutine(((MobAbility_Combat)this).Complete(0.1f));
 	}
 
-	public override IEnumerator CropDust()
+	public virtual IEnumerator CropDust()
 	{
 		bool trueVal = true;
 		if (!CombatManagerScript)

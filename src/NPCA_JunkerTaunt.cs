@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Boo.Lang;
+using Boo.Lang.Runtime;
 using UnityScript.Lang;
 using System;
 
@@ -97,7 +98,7 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
         Character[] mobs = CombatManager.GetInstance().GetMobArray();
         int i = 0;
         Character[] mobList = mobs;
-        int count = ((Array)mobList).Length;
+        int count = ((System.Array)mobList).Length;
         while (i < count)
         {
             // Without a reference, no mob takes explosion damage, and the junker still dies.

@@ -142,7 +142,7 @@ public class NPCA_MiniBlackHole : MobAbility_Combat {
 		StartCoroutine( Complete(0.1f) );
 	}
 	
-	public override void Attack ()
+	public virtual void Attack ()
 	{
 		bool goodAttack	= true;
 		if (!CombatManagerScript) CombatManagerScript = CombatManager.GetInstance();

@@ -24,7 +24,7 @@ public class NPCA_Shoot_Bolty : MobAbility_Combat {
 		_cooldown		= 0;
 	}
 	
-	public override void SetPriorityTarget (Character t) {
+	public virtual void SetPriorityTarget (Character t) {
 		priorityTarget	= t;
 	}
 	

@@ -69,7 +69,7 @@ public class NPCA_Shoot_Launcher : MobAbility_Combat
         StartCoroutine(Complete(0.1f));
     }
 
-    public override IEnumerator Execute_Barrage()
+    public virtual IEnumerator Execute_Barrage()
     {
         // Set before SM_Init and before any shell is fired, because each impact reads isBarrage to
         // pick sound and damage path.
@@ -293,7 +293,7 @@ public class NPCA_Shoot_Launcher : MobAbility_Combat
         AoeAttack(s.targetCharacter);
     }
 
-    public override void DoAttackParticle()
+    public virtual void DoAttackParticle()
     {
         if(isBarrage) PlaySound("event:/abilities/engineer/thumper_barrage_fire");
         else PlaySound("event:/abilities/engineer/thumper_mortar");

@@ -43,7 +43,7 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
         atkCount = 1;
     }
 
-    public override int GetAttackCount()
+    public virtual int GetAttackCount()
     {
         return atkCount;
     }
@@ -109,7 +109,7 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
     /// Barrage borrows the turret for target t with one extra burst, then Barrage_Complete restores
     /// the previous lock if it is still alive.
     /// </summary>
-    public override void Execute_Barrage(Character t)
+    public virtual void Execute_Barrage(Character t)
     {
         
         bool HIT = true;
@@ -138,7 +138,7 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
     }
 
 
-    public override IEnumerator DoAttackParticle(bool isHit)
+    public virtual IEnumerator DoAttackParticle(bool isHit)
     {
         _didDamage = false;
 

@@ -18,9 +18,9 @@ public class NPCA_Smuggler_TimedMine : MobAbility_Combat
 	
 	public override void Start () { _abilityName = "Detonate"; }
 	
-	public override void PlayAttackSound (Character t) { PlaySound ("event:/abilities/smuggler/timed_trap_hop_xpl", t); }
+	public virtual void PlayAttackSound (Character t) { PlaySound ("event:/abilities/smuggler/timed_trap_hop_xpl", t); }
 	
-	public override Character SetAndGetTarget ()
+	public virtual Character SetAndGetTarget ()
 	{
 		// Targets the first living battle icon after sorting, with the mine's own icon left out.
 		SM_Init ();

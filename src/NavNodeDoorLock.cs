@@ -6,7 +6,7 @@ using UnityScript.Lang;
 using UnityEngine;
 
 [Serializable]
-public class NavNodeDoorLock : MonoBehaviour
+public class NavNode_DoorLock : MonoBehaviour
 {
 	public bool triggerOnStart;
 
@@ -40,7 +40,7 @@ public class NavNodeDoorLock : MonoBehaviour
 
 	public GameObject helper;
 
-	public NavNodeDoorLock()
+	public NavNode_DoorLock()
 	{
 		triggerOnStart = true;
 		setLockTo = true;
@@ -48,10 +48,6 @@ public class NavNodeDoorLock : MonoBehaviour
 		MessageTargets = new List<GameObject>();
 		OnUnlockMessage = string.Empty;
 		OnLockMessage = string.Empty;
-	}
-
-	public virtual void NavNode_DoorLock()
-	{
 		if ((bool)Game.GetMapFoo())
 		{
 			Game.GetMapFoo().RegisterComponent(this, "NavNode_DoorLock");

@@ -3,21 +3,17 @@ using UnityEngine;
 using UnityScript.Lang;
 
 [Serializable]
-public class NavNodeMobBlocker : MonoBehaviour
+public class NavNode_MobBlocker : MonoBehaviour
 {
     private NavNode nodeToBlock;
     public bool blockOnStart;
     public bool unblockOnDestroy;
     public GameObject mapMarker;
 
-    public NavNodeMobBlocker()
+    public NavNode_MobBlocker()
     {
         blockOnStart = true;
         unblockOnDestroy = true;
-    }
-
-    public virtual void NavNode_MobBlocker()
-    {
         if ((bool)Game.GetMapFoo())
         {
             Game.GetMapFoo().RegisterComponent(this, "NavNode_MobBlocker");

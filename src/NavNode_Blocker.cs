@@ -15,7 +15,7 @@ public class NavNode_BlockerData
 /// <summary>
 /// Keeps a map node occupied so units cannot move onto it, and saves that state between loads.
 /// </summary>
-public class NavNodeBlocker : MonoBehaviour
+public class NavNode_Blocker : MonoBehaviour
 {
 	NavNode nodeToBlock;
 
@@ -32,10 +32,9 @@ public class NavNodeBlocker : MonoBehaviour
 	public bool serialize;
 
 	/// <summary>
-	/// Despite its name, this is an ordinary method that registers the component for saving; it
-	/// only runs when called.
+	/// Registers the component for saving while it is constructed, if a map object already exists.
 	/// </summary>
-	public virtual void NavNode_Blocker()
+	public NavNode_Blocker()
 	{
 		if ( Game.GetMapFoo() )
 			Game.GetMapFoo().RegisterComponent( this, "NavNode_Blocker" );

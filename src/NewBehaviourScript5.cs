@@ -15,7 +15,7 @@ public class EFFECT_Backlash : Effect
 	public EFFECT_Backlash casterVersion;
 	public float redirectAmount;
 	
-	public override void Init( Character tar , Character cas , float dM , int dur , int vG )
+	public virtual void Init( Character tar , Character cas , float dM , int dur , int vG )
 	{
 		duration = dur;
 		target = tar;
@@ -73,7 +73,7 @@ public class EFFECT_Backlash : Effect
 		RemoveEffect();
 	}
 	
-	public override void Backlash()
+	public virtual void Backlash()
 	{
 		if ( reference )
 		{
@@ -197,7 +197,7 @@ public class EFFECT_DrainListener : Effect
 		voidConversion = -1;
 	}
 	
-	public override void Init( Character cas , int vC , int vG )
+	public virtual void Init( Character cas , int vC , int vG )
 	{
 		caster = cas;
 		voidConversion = vC;
@@ -227,7 +227,7 @@ public class EFFECT_DrainListener : Effect
 	/// Integer division: damage below voidConversion converts to 0. Example: 25 shield damage at
 	/// conversion 10 and gain 3 gives 25/10 = 2, then 2 * 3 = 6 void energy.
 	/// </summary>
-	public override void SM_DamagedShield( int damage )
+	public virtual void SM_DamagedShield( int damage )
 	{
 		Debug.Log(("drain listener received damage: " + damage));
 		// voidConversion starts at -1 and must be set to a nonzero value through Init before
@@ -238,7 +238,7 @@ public class EFFECT_DrainListener : Effect
 		BoostVoidEnergy(convert_v);
 	}
 	
-	public override void BoostVoidEnergy( int amount )
+	public virtual void BoostVoidEnergy( int amount )
 	{
 		Debug.Log(("psyker void energy boosted by: " + amount));
 		caster.gameObject.SendMessage("SM_AddVoidEnergy", amount, SendMessageOptions.DontRequireReceiver);
@@ -329,7 +329,7 @@ public class EFFECT_PowerOverwhelming : Effect
 		Destroy(this);
 	}
 	
-	public override int Calculate_DmgMin( Character c )
+	public virtual int Calculate_DmgMin( Character c )
 	{
 		int dmgMin = c.Inventory.GetWeapon().DamageMin;
 		// dmg scales the weapon's base damage before the character's damage modifier is added.
@@ -340,7 +340,7 @@ public class EFFECT_PowerOverwhelming : Effect
 		return dmgMin;
 	}
 	
-	public override int Calculate_DmgMax( Character c )
+	public virtual int Calculate_DmgMax( Character c )
 	{
 		int dmgMax = c.Inventory.GetWeapon().DamageMax;
 		dmgMax = (int)(dmgMax * dmg);
@@ -361,7 +361,7 @@ public class EFFECT_SiphonLife : Effect
 	public Ability_SiphonLife reference;
 	public float detonate = 0.0f;
 	
-	public override void Init( Character tar , Character cas , float dM , int dur , int vG , float h )
+	public virtual void Init( Character tar , Character cas , float dM , int dur , int vG , float h )
 	{
 		duration = dur;
 		target = tar;
@@ -555,7 +555,7 @@ public class NPCA_Attack_Tentacle : MobAbility_Combat
 		}
 	}
 	
-	public override void RemoveEffect()
+	public virtual void RemoveEffect()
 	{
 		if ( reference )
 		{

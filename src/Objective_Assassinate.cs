@@ -71,7 +71,7 @@ public class Objective_Assassinate : MissionObjective
 		return "bounty Hunt";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 		description += assigningFaction.Name + " asks that you " + ActionWord() + " " + ArticleWord() + SubjectWord() + ". ";
@@ -79,7 +79,7 @@ public class Objective_Assassinate : MissionObjective
 		return description;
 	}
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		string debrief = string.Empty;
 		float rando = Random.value;

@@ -31,7 +31,7 @@ public class Objective_Avoid : MissionObjective
 		_targets = new List<AvoidEncounter>();
 	}
 	
-	public override void InitReward()
+	public override void InitReward(Mission m)
 	{
 		XpReward = 0.1f;
 		CredReward = 100;
@@ -73,7 +73,7 @@ public class Objective_Avoid : MissionObjective
 		return "avoidance";
 	}
 	
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 
@@ -97,7 +97,7 @@ public class Objective_Avoid : MissionObjective
 		return description;
 	}
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		string debrief = string.Empty;
 

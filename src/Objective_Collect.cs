@@ -222,7 +222,7 @@ public class Objective_Collect : MissionObjective
     {
         return "collection";
     }
-    public override String Description(Faction assigningFaction, Faction targetFaction, Map map)
+    public override String Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
     {
         String text = string.Empty;
         // Not seeded here, so the wording can differ between calls even when nothing else changes.
@@ -244,7 +244,7 @@ public class Objective_Collect : MissionObjective
         }
         return text;
     }
-    public override String Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+    public override String Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
     {
         String text = string.Empty;
         float roll = UnityEngine.Random.value;
@@ -557,7 +557,7 @@ public class Objective_Collect : MissionObjective
         }
         return text;
     }
-    public override IEnumerator SM_StartFight()
+    public virtual IEnumerator SM_StartFight()
     {
         yield return new UnityEngine.WaitForSeconds(0.25f);
         // 18 is passed straight to the fight event.
@@ -572,7 +572,7 @@ public class Objective_Collect : MissionObjective
         OE_SpawnRandomHunter hunter = new OE_SpawnRandomHunter(18, spawnNode, Game.GetMap().Theme);
         hunter.Trigger();
     }
-    public override void SM_ExitKeepItems()
+    public virtual void SM_ExitKeepItems()
     {
         // Leaving with the items counts as failure.
         _isFailed = true;

@@ -20,7 +20,7 @@ public class Objective_CustomEscort : Objective_Escort
 	{
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 

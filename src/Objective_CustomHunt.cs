@@ -24,7 +24,7 @@ public class Objective_CustomHunt : Objective_Hunt
 
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 

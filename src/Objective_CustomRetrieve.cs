@@ -16,7 +16,7 @@ public class Objective_CustomRetrieve : Objective_Retrieve
 	public string TargetItemSubjectWord;
 	public string CustomDescription;
 
-	public override string Description (Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description (Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		return CustomDescription;
 	}

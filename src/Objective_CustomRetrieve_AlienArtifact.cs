@@ -32,7 +32,7 @@ public class Objective_CustomRetrieve_AlienArtifact : Objective_Retrieve
 		return "the ";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		return this.customDescription;
 	}

@@ -39,7 +39,7 @@ public class Objective_DefendLocation : Objective_Interact
 		MAX_WAVES = 4;
 	}
 
-	public override void InitReward ()
+	public override void InitReward (Mission m)
 	{
 		// totalWaves is zero until PrepWaves runs on the first wave combat, so calling this
 		// earlier gives no reward. With 2 terminals and 3 waves each: 6 waves, 0.3 XP, 300
@@ -67,7 +67,7 @@ public class Objective_DefendLocation : Objective_Interact
 		return "defend";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 

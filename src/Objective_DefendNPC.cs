@@ -68,7 +68,7 @@ public class Objective_DefendNPC : Objective_Escort {
 		return "protect";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string description = string.Empty;
 

@@ -102,7 +102,7 @@ public class Objective_Escort : Objective_Interact
 		return "escort";
 	}
 	
-	public override string Description( Faction assigningFaction, Faction targetFaction, Map map )
+	public override string Description( Faction assigningFaction, Faction targetFaction, Map map, Mission m )
 	{
 		string description = string.Empty;
 		
@@ -114,7 +114,7 @@ public class Objective_Escort : Objective_Interact
 		return description;
 	}
 	
-	public override string Debriefing( Faction assigningFaction, Faction targetFaction, Map map, bool passed )
+	public override string Debriefing( Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m )
 	{
 		string debrief = string.Empty;
 		
@@ -334,7 +334,7 @@ public class Objective_Escort : Objective_Interact
 		}
 	}
 	
-	public override void EscortNPCDied()
+	public virtual void EscortNPCDied()
 	{
 		if (_escortNPCisDead == true)
 			return;
@@ -377,7 +377,7 @@ public class Objective_Escort : Objective_Interact
 		}
 	}
 	
-	protected override bool InteractionIsComplete()
+	protected virtual bool InteractionIsComplete()
 	{
 		int numNeeded = _numberToInteractWith;
 		

@@ -154,7 +154,7 @@ public class Objective_EventControlled : MissionObjective
 	/// Priority is complete event, then failed event, then in-progress event; a missing event
 	/// prefab falls through to the in-progress trigger.
 	/// </summary>
-	public override void OnInteractWithProp()
+	public virtual void OnInteractWithProp()
 	{
 		if (IsComplete())
 		{

@@ -53,7 +53,7 @@ public class Objective_Hacking : MissionObjective
 	public override string ArticleWord(){	return ("the ");	}
 	public override string TypeWord(){	return ("bounty Hunt");	}
 	
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map){
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m){
 		string desc="";
 		
 		desc = "You gotta hack it, bro!";
@@ -62,7 +62,7 @@ public class Objective_Hacking : MissionObjective
 	}
 	
 	
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed){
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m){
 		string deb="You hacked it real good";
 		
 		return(deb);

@@ -37,7 +37,7 @@ public class Objective_HackingOnly : MissionObjective
 		Target_BattleName = string.Empty;
 	}
 
-	public override HackNode GetTargetHackNode()
+	public virtual HackNode GetTargetHackNode()
 	{
 		return targetNode;
 	}
@@ -158,7 +158,7 @@ public class Objective_HackingOnly : MissionObjective
 		};
 	}
 
-	public override string ActionPhrase()
+	public virtual string ActionPhrase()
 	{
 		string subtype = ObjectiveSubtype;
 		return subtype switch
@@ -221,7 +221,7 @@ public class Objective_HackingOnly : MissionObjective
 		return text;
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public virtual string Description(Faction assigningFaction, Faction targetFaction, Map map)
 	{
 		string result = string.Empty;
 		result = "You gotta hack it, bro!";

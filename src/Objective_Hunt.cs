@@ -74,7 +74,7 @@ public class Objective_Hunt : MissionObjective
 		return "tracking";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string text = string.Empty;
 		// A single roll picks one of three roughly equal phrasings.
@@ -98,7 +98,7 @@ public class Objective_Hunt : MissionObjective
 		return text;
 	}
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		string text = string.Empty;
 		float num = UnityEngine.Random.value;
@@ -153,7 +153,7 @@ public class Objective_Hunt : MissionObjective
 		SpawnTargetFoundEvent();
 	}
 
-	protected override void SpawnHuntTarget()
+	protected virtual void SpawnHuntTarget()
 	{
 		MiniMap miniMap = (MiniMap)UnityEngine.Object.FindObjectOfType(typeof(MiniMap));
 		// The marker prefab comes from the minimap found in the scene, and the hunt target
@@ -208,7 +208,7 @@ public class Objective_Hunt : MissionObjective
 		}
 	}
 
-	protected override void SpawnTargetFoundEvent()
+	protected virtual void SpawnTargetFoundEvent()
 	{
 		GameObject gameObject = new GameObject("Event_HuntTargetFound");
 		gameObject.transform.parent = base.transform;
@@ -263,7 +263,7 @@ public class Objective_Hunt : MissionObjective
 		}
 	}
 
-	public override void OnPlayerEnterCombat()
+	public override void OnPlayerEnterCombat(Enemy_AI_Explore mob)
 	{
 		if ((bool)_target)
 		{

@@ -80,7 +80,7 @@ public class Objective_Interact : MissionObjective
 	
 	
 	//======================================================AD LIB
-	public override void SetNumberToInteractWith( int number ) 
+	public virtual void SetNumberToInteractWith( int number ) 
 	{ 
 		// Only an unset count of 0 is overwritten, so a count configured beforehand survives
 		// ad-lib generation.
@@ -109,7 +109,7 @@ public class Objective_Interact : MissionObjective
 	public override string ArticleWord()	{ return (_numberToInteractWith == 1 ? base.ArticleWord() : string.Empty); }
 	public override string TypeWord()		{ return "operation"; }
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		string descripiton = string.Empty;
 		float dart = Random.value;
@@ -120,7 +120,7 @@ public class Objective_Interact : MissionObjective
 		return descripiton;
 	}
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		string debriefing = string.Empty;
 		float dart = Random.value;
@@ -442,7 +442,7 @@ public class Objective_Interact : MissionObjective
 		if (DEBUG_TerminalSpam) MonoBehaviour.print("Completed spawning Interact Quest Elements");
 	}
 
-	public override void AttachInteractEvent(GameObject @event)
+	public virtual void AttachInteractEvent(GameObject @event)
 	{
 		// Each call replaces the trigger list, so only the triggers from the latest attach are
 		// kept.
@@ -473,7 +473,7 @@ public class Objective_Interact : MissionObjective
 		}
 	}
 
-	public override void OnDiscoveredProp(InteractiveProp prop)
+	public virtual void OnDiscoveredProp(InteractiveProp prop)
 	{
 		// Only targets that are not yet activated are switched to alerted, so an achieved marker
 		// is never downgraded.
@@ -502,7 +502,7 @@ public class Objective_Interact : MissionObjective
 	/// Calling it twice for one prop adds it twice and inflates the count used by IsComplete. Every
 	/// prop passed in must also have an entry in _targetMarkers, or the indexer throws.
 	/// </summary>
-	public override void TargetInteractionComplete(InteractiveProp prop)
+	public virtual void TargetInteractionComplete(InteractiveProp prop)
 	{
 		
 		_activatedTargetInteractives.Add(prop);

@@ -41,7 +41,7 @@ public class Objective_Retrieve : MissionObjective
 	public override MissionObjectiveData SerializeTypeSpecific(MissionObjectiveData data)
 	{
 		data.MissionObjectiveItemDatas = new List<object>();
-		if (ObjectiveItemData != null && ObjectiveItemData.item)
+		if (ObjectiveItemData != null && Boo.Lang.Runtime.RuntimeServices.ToBool(ObjectiveItemData.item))
 		{
 			var newItem = new MissionObjectiveItemData();
 			newItem.itemTag = ObjectiveItemData.itemTag;
@@ -148,7 +148,7 @@ public class Objective_Retrieve : MissionObjective
 		return "retrieval";
 	}
 
-	public override string Description(Faction assigningFaction, Faction targetFaction, Map map)
+	public override string Description(Faction assigningFaction, Faction targetFaction, Map map, Mission m)
 	{
 		var msg = string.Empty;
 
@@ -177,7 +177,7 @@ public class Objective_Retrieve : MissionObjective
 		return msg;
 	}
 
-	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed)
+	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		var msg = string.Empty;
 
@@ -441,7 +441,7 @@ public class Objective_Retrieve : MissionObjective
 	/// <summary>
 	/// The power level 18 is passed unchanged into encounter selection.
 	/// </summary>
-	public override void SM_StartFight()
+	public virtual void SM_StartFight()
 	{
 		var oe = new OE_RandomFight(Game.GetMap().Theme, 18);
 		oe.Trigger();
@@ -461,7 +461,7 @@ public class Objective_Retrieve : MissionObjective
 	/// <summary>
 	/// Leaving with the item marks the objective failed and keeps the items.
 	/// </summary>
-	public override void SM_ExitKeepItem()
+	public virtual void SM_ExitKeepItem()
 	{
 		_isFailed = true;
 		_keepingItems = true;

@@ -11,7 +11,7 @@ public class OnEventMod : Mod
     public InventoryItem Item;
     public Mod Reference;
 
-    public override void Event_OnStartTurn(InventoryItem item, Character target)
+    public virtual void Event_OnStartTurn(InventoryItem item, Character target)
     {
     }
 
@@ -19,19 +19,19 @@ public class OnEventMod : Mod
     {
     }
 
-    public override void Event_OnHit(Character target, float damage)
+    public virtual void Event_OnHit(Character target, float damage)
     {
     }
 
-    public override void Event_OnMiss(Character target, float damage)
+    public virtual void Event_OnMiss(Character target, float damage)
     {
     }
 
-    public override void Event_OnMiss(Character target, float damage, Ability a)
+    public virtual void Event_OnMiss(Character target, float damage, Ability a)
     {
     }
 
-    public override void Event_OnCrit(Character target, float damage)
+    public virtual void Event_OnCrit(Character target, float damage)
     {
     }
 
@@ -47,7 +47,7 @@ public class OnEventMod : Mod
     {
     }
 
-    public override void Event_OnTakeDamage(Character target, Character c, float damage, bool isCritical, ElementType type)
+    public virtual void Event_OnTakeDamage(Character target, Character c, float damage, bool isCritical, ElementType type)
     {
     }
 

@@ -3,7 +3,7 @@ using Tobii.Gaming;
 using UnityEngine;
 
 [Serializable]
-public class OnMouseDown_SendMessage : MonoBehaviour
+public class OnMouseDownSendMessage : MonoBehaviour
 {
     public GameObject targetObject;
     public string message;
@@ -16,16 +16,9 @@ public class OnMouseDown_SendMessage : MonoBehaviour
     public GazeAware gazeAware;
     private bool isBeingLookedAt;
     public bool ignoreLogging;
-    public OnMouseDown_SendMessage()
+    public OnMouseDownSendMessage()
     {
         argument = string.Empty;
-    }
-
-    /// <summary>
-    /// Registers this component with the map object under this name.
-    /// </summary>
-    public virtual void OnMouseDownSendMessage()
-    {
         if (Game.GetMapFoo()) Game.GetMapFoo().RegisterComponent(this, "OnMouseDownSendMessage");
     }
 

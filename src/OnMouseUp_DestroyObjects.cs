@@ -4,7 +4,7 @@ using Tobii.Gaming;
 using UnityEngine;
 
 [Serializable]
-public class OnMouseUp_DestroyObjects : MonoBehaviour
+public class OnMouseUpAsButton_DestroyObjects : MonoBehaviour
 {
     public float delay;
     public GameObject[] objects;
@@ -15,9 +15,9 @@ public class OnMouseUp_DestroyObjects : MonoBehaviour
     private bool isBeingLookedAt;
     public bool ignoreLogging;
     /// <summary>
-    /// Registers this component with the map object under this name.
+    /// Registers this component with the map object under this name while it is constructed.
     /// </summary>
-    public virtual void OnMouseUpAsButton_DestroyObjects()
+    public OnMouseUpAsButton_DestroyObjects()
     {
         if (Game.GetMapFoo()) Game.GetMapFoo().RegisterComponent(this, "OnMouseUpAsButton_DestroyObjects");
     }

@@ -250,7 +250,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 		return result;
 	}
 
-	public override void SM_WasCrit(int damage)
+	public virtual void SM_WasCrit(int damage)
 	{
 		if (abilityLevel < 2)
 		{
@@ -294,7 +294,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 		}
 	}
 
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 }

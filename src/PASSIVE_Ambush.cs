@@ -91,7 +91,7 @@ public class PASSIVE_Ambush : Effect{
 	/// The checks run in order: trigger cap, living caster, level, melee weapon, then a living mob
 	/// attacker; any failure leaves the counter untouched.
 	/// </summary>
-	public override void AllyDodged (Character attacker)
+	public virtual void AllyDodged (Character attacker)
     {
 
         if(triggered >= triggerCount)
@@ -141,7 +141,7 @@ public class PASSIVE_Ambush : Effect{
     /// Adds one point to the target's combo effect, creating it with this caster if it does not
     /// exist.
     /// </summary>
-    public override void AddComboPoint(Character t)
+    public virtual void AddComboPoint(Character t)
     {
 		if(t == null)
 			return;

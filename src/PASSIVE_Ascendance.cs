@@ -23,17 +23,17 @@ public class PASSIVE_Ascendance : Effect
 	{
 	}
 
-	public override float GetVoidResistance()
+	public virtual float GetVoidResistance()
 	{
 		return this.voidResist;
 	}
 
-	public override int GetVoidGain()
+	public virtual int GetVoidGain()
 	{
 		return this.voidGain;
 	}
 
-	public override float GetTeamResist()
+	public virtual float GetTeamResist()
 	{
 		return this.teamResist;
 	}
@@ -54,7 +54,7 @@ public class PASSIVE_Ascendance : Effect
 	/// first, so the mod is replaced each time. For example, 40 energy with a dmgMod of 0.005 gives
 	/// a 0.2 boost.
 	/// </summary>
-	public override void Ascendance(int a)
+	public virtual void Ascendance(int a)
 	{
 		if (this.abilityLevel < 3)
 		{

@@ -30,7 +30,7 @@ public class PASSIVE_ChaosModel : Effect
 		isHidden = true;
 	}
 
-	public override int GetStunMod()
+	public virtual int GetStunMod()
 	{
 		int result;
 		if (abilityLevel <= 0)

@@ -50,7 +50,7 @@ public class PASSIVE_ChaoticGathering : Effect
 	/// <summary>
 	/// Receives the bonus amount from void energy. Non-positive amounts are ignored.
 	/// </summary>
-	public override void ChaoticGain(int a)
+	public virtual void ChaoticGain(int a)
 	{
 		if (this.abilityLevel == 0)
 		{

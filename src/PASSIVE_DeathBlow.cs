@@ -11,7 +11,7 @@ public class PASSIVE_DeathBlow : Effect {
 	/// <summary>
 	/// Forwards the killing blow to the ability when one is set.
 	/// </summary>
-	public override void SM_DeathBlow(Character v){
+	public virtual void SM_DeathBlow(Character v){
 		if(reference)
 			reference.DeathBlow();
 	}

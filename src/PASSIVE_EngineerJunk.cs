@@ -84,7 +84,7 @@ public class PASSIVE_EngineerJunk : Effect
 		}
 	}
 
-	public override void RegenJunk(int j)
+	public virtual void RegenJunk(int j)
 	{
 		junkRegenStack += j;
 		Start();
@@ -156,7 +156,7 @@ public class PASSIVE_EngineerJunk : Effect
 		}
 	}
 
-	public override IEnumerator SM_StartTurn()
+	public virtual IEnumerator SM_StartTurn()
 	{
 		myMeterScript.Open();
 		// The meter is updated one frame after opening.
@@ -172,7 +172,7 @@ public class PASSIVE_EngineerJunk : Effect
 		}
 	}
 
-	public override int GetJunk()
+	public virtual int GetJunk()
 	{
 		return junk;
 	}
@@ -181,7 +181,7 @@ public class PASSIVE_EngineerJunk : Effect
 	/// The abilities are notified of the full amount before clamping, so they may count junk that
 	/// was lost to the cap of junk_max.
 	/// </summary>
-	public override void SM_AddJunk(int amount)
+	public virtual void SM_AddJunk(int amount)
 	{
 		if ((bool)abil_upgrade)
 		{
@@ -199,7 +199,7 @@ public class PASSIVE_EngineerJunk : Effect
 		UpdateMeter();
 	}
 
-	public override void SM_LoseJunk(int amount)
+	public virtual void SM_LoseJunk(int amount)
 	{
 		// The trinket absorbs exactly one loss of any size, then it is used up until the next
 		// SM_Init.

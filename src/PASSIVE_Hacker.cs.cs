@@ -6,7 +6,7 @@ using UnityEngine;
 /// to targets.
 /// </summary>
 [System.Serializable]
-public class PASSIVE_SystemShock : PassiveAbility
+public class PASSIVE_SystemShock : MonoBehaviour
 {
 	public int abilityLevel;
 	public Ability_SystemShock reference;
@@ -17,17 +17,17 @@ public class PASSIVE_SystemShock : PassiveAbility
 	public int hackuracy;
 	public int duration;
 
-	public override void ResetShots()
+	public virtual void ResetShots()
 	{
 		shotStack = 0;
 	}
 
-	public override void ShotFired()
+	public virtual void ShotFired()
 	{
 		shotStack++;
 	}
 
-	public override void ShotComplete()
+	public virtual void ShotComplete()
 	{
 		// Each shot this attack adds hackuracy percent, e.g. 3 shots at 5 gives 15.
 		float hackChance = shotStack * hackuracy;
@@ -58,14 +58,14 @@ public class PASSIVE_SystemShock : PassiveAbility
 		}
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		if (!caster)
 			caster = gameObject.GetComponent<Character> ();
 	}
 
 	//called on crit
-	public override bool ApplyCritStack(Character target)
+	public virtual bool ApplyCritStack(Character target)
 	{
 		// Crits add stacks only from level 3; level 0 is refused again inside ApplyStack.
 		if (abilityLevel >= 3) {
@@ -74,7 +74,7 @@ public class PASSIVE_SystemShock : PassiveAbility
 			return false;
 	}
 
-	public override bool ApplyStack(Character target)
+	public virtual bool ApplyStack(Character target)
 	{
 		if (abilityLevel == 0)
 			return false;
@@ -101,7 +101,7 @@ public class PASSIVE_SystemShock : PassiveAbility
 		}
 	}
 	
-	public override void Main()
+	public virtual void Main()
 	{
 
 	}

@@ -27,7 +27,7 @@ public class PASSIVE_PsiWeapons : Effect
 	{
 	}
 
-	public override void Impact(Character t)
+	public virtual void Impact(Character t)
 	{
 		if (this.abilityLevel <= 0)
 		{
@@ -110,7 +110,7 @@ public class PASSIVE_PsiWeapons : Effect
 		this.dmgStack = 0f;
 	}
 
-	public override float GetDmgBoost()
+	public virtual float GetDmgBoost()
 	{
 		if (this.abilityLevel == 0)
 		{
@@ -119,7 +119,7 @@ public class PASSIVE_PsiWeapons : Effect
 		return this.dmgStack;
 	}
 
-	public override void Gained(int a)
+	public virtual void Gained(int a)
 	{
 		PASSIVE_PsiWeapons self = this;
 		if (this.abilityLevel == 0)

@@ -15,7 +15,7 @@ using Corale.Colore.Razer;
 /// at random, once per triggering effect.
 /// </summary>
 [System.Serializable]
-public class PASSIVE_Shareware : PassiveAbility
+public class PASSIVE_Shareware : MonoBehaviour
 {
 	private CombatManager CombatManagerScript;
 	private Character[] mobs;
@@ -26,13 +26,13 @@ public class PASSIVE_Shareware : PassiveAbility
 	bool logShareware = false;
 
 	// Use this for initialization
-	public override void SM_Init()
+	public virtual void SM_Init()
 	{
 		CombatManagerScript = CombatManager.GetInstance();
 		_caster = gameObject.GetComponent<Character>();
 	}
 
-	public override void Infect(EFFECT_Hotlink virus)
+	public virtual void Infect(EFFECT_Hotlink virus)
 	{
 		// Infect forwards only from level 3 up, while the SM_Hacker handlers below run from level
 		// 1, so levels 1 and 2 share only through direct SM_Hacker calls.
@@ -42,7 +42,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		SM_HackerHotlink (virus);
 	}
 
-	public override void Infect(EFFECT_Overheat virus)
+	public virtual void Infect(EFFECT_Overheat virus)
 	{
 		if (abilityLevel <= 2)
 			return;
@@ -50,7 +50,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		SM_HackerOverheat (virus);
 	}
 
-	public override void Infect(EFFECT_Mindmelt virus)
+	public virtual void Infect(EFFECT_Mindmelt virus)
 	{
 		if (abilityLevel <= 2)
 			return;
@@ -58,7 +58,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		SM_HackerMindmelt (virus);
 	}
 
-	public override void Infect(EFFECT_HackerLogicBomb virus)
+	public virtual void Infect(EFFECT_HackerLogicBomb virus)
 	{
 		if (abilityLevel <= 2)
 			return;
@@ -66,7 +66,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		SM_HackerLogicBomb (virus);
 	}
 
-	public override void Infect(EFFECT_MemoryLeak virus)
+	public virtual void Infect(EFFECT_MemoryLeak virus)
 	{
 		if (abilityLevel <= 2)
 			return;
@@ -100,7 +100,7 @@ public class PASSIVE_Shareware : PassiveAbility
 			shareware.VirusSpread ();
 	}
 
-	public override void SM_HackerHotlink (EFFECT_Hotlink virus)
+	public virtual void SM_HackerHotlink (EFFECT_Hotlink virus)
 	{
 		if (abilityLevel <= 0)
 			return;
@@ -151,7 +151,7 @@ public class PASSIVE_Shareware : PassiveAbility
 
 	}
 
-	public override void SM_HackerOverheat (EFFECT_Overheat virus)
+	public virtual void SM_HackerOverheat (EFFECT_Overheat virus)
 	{
 		if (abilityLevel <= 0)
 			return;
@@ -196,7 +196,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		}
 	}
 	
-	public override void SM_HackerMindmelt (EFFECT_Mindmelt virus)
+	public virtual void SM_HackerMindmelt (EFFECT_Mindmelt virus)
 	{
 		if (abilityLevel <= 0)
 			return;
@@ -246,7 +246,7 @@ public class PASSIVE_Shareware : PassiveAbility
 		}
 	}
 	
-	public override void SM_HackerLogicBomb (EFFECT_HackerLogicBomb virus)
+	public virtual void SM_HackerLogicBomb (EFFECT_HackerLogicBomb virus)
 	{
 		if (abilityLevel <= 0)
 			return;
@@ -290,11 +290,11 @@ public class PASSIVE_Shareware : PassiveAbility
 		}
 	}
 
-	public override void SM_HackerMemoryLeak(EFFECT_MemoryLeak virus)
+	public virtual void SM_HackerMemoryLeak(EFFECT_MemoryLeak virus)
 	{
 	}
 
-	public override void SM_HackerTarPit (EFFECT_HackerTarPit virus)
+	public virtual void SM_HackerTarPit (EFFECT_HackerTarPit virus)
 	{
 		if (abilityLevel <= 0)
 			return;
@@ -358,17 +358,17 @@ public class PASSIVE_Shareware : PassiveAbility
 		return false;
 	}
 
-	public override void NegateEffect()
+	public virtual void NegateEffect()
 	{
 
 	}
 
-	public override void SM_Died()
+	public virtual void SM_Died()
 	{
 		NegateEffect();
 	}
 
-	public override void Main()
+	public virtual void Main()
 	{
 
 	}

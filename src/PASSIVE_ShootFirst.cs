@@ -86,7 +86,7 @@ public class PASSIVE_ShootFirst : Effect
         return 0;
     }
 
-    public override void HanShotFirst()
+    public virtual void HanShotFirst()
     {
         //first remove all effects
         foreach (EFFECT_ShootFirst e in effects)

@@ -100,7 +100,7 @@ public class PASSIVE_SpiritOnslaught : Effect
         forceTracker = 0;
     }
 
-    public override void LoseForceEnergy(int amount)
+    public virtual void LoseForceEnergy(int amount)
     {
         if (abilityLevel == 0) return;
 

@@ -117,7 +117,7 @@ public class PASSIVE_VoidEnergy : Effect
 		}
 	}
 
-	public override int GetBaseVoidEnergyMax()
+	public virtual int GetBaseVoidEnergyMax()
 	{
 		return this.voidEnergyMaxBase;
 	}
@@ -127,7 +127,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// essence at about 30 in 101 odds, unless the inventory is full or already holds the craft
 	/// item.
 	/// </summary>
-	public override void OverloadDrain()
+	public virtual void OverloadDrain()
 	{
 		int reduction = 0;
 		this.SM_LoseVoidEnergy(this.overloadAmount - reduction);
@@ -231,7 +231,7 @@ public class PASSIVE_VoidEnergy : Effect
 		return this.EffectUpdate();
 	}
 
-	public override void SetCGgain(int c)
+	public virtual void SetCGgain(int c)
 	{
 		this.CGgain = c;
 	}
@@ -277,7 +277,7 @@ public class PASSIVE_VoidEnergy : Effect
 		}
 	}
 
-	public override int GetVoidEnergy()
+	public virtual int GetVoidEnergy()
 	{
 		return this.voidEnergy;
 	}
@@ -287,7 +287,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// max is reachable. Psi weapons see the total including the bonus. Ascendance receives the
 	/// capped energy.
 	/// </summary>
-	public override void SM_AddVoidEnergy(int amount)
+	public virtual void SM_AddVoidEnergy(int amount)
 	{
 		if (amount <= 0)
 		{
@@ -324,7 +324,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// Adds and caps only. It triggers no passives, does not update the meter and does not mark the
 	/// turn as gained.
 	/// </summary>
-	public override void SM_AddVoidEnergy_Silent(int amount)
+	public virtual void SM_AddVoidEnergy_Silent(int amount)
 	{
 		if (amount <= 0)
 		{
@@ -340,7 +340,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// <summary>
 	/// Same as SM_AddVoidEnergy, except it does not set _wasGainedThisTurn.
 	/// </summary>
-	public override void SM_AddVoidEnergy_Safe(int amount)
+	public virtual void SM_AddVoidEnergy_Safe(int amount)
 	{
 		if (amount <= 0)
 		{
@@ -375,7 +375,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// <summary>
 	/// Negative amounts are not rejected, so they raise energy without a cap.
 	/// </summary>
-	public override void SM_LoseVoidEnergy(int amount)
+	public virtual void SM_LoseVoidEnergy(int amount)
 	{
 		this.voidEnergy = this.voidEnergy - amount;
 		if (this.voidEnergy < 0)
@@ -414,7 +414,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// (energy*base)^2 floored. At 100 energy with base 0.045 that is 20.25, floored to 20, so the
 	/// chance is 20%.
 	/// </summary>
-	public override int HeadExplodeCheck()
+	public virtual int HeadExplodeCheck()
 	{
 		bool isSet = true;
 		int result;
@@ -462,7 +462,7 @@ public class PASSIVE_VoidEnergy : Effect
 		return result;
 	}
 
-	public override void SM_MissionStart()
+	public virtual void SM_MissionStart()
 	{
 		this.voidEnergy = 0;
 		this.CGgain = 0;
@@ -474,7 +474,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// The crystal is consumed on first use. It reports true once per mission, until
 	/// SM_MissionStart resets it.
 	/// </summary>
-	public override bool HasAttunedCrystal()
+	public virtual bool HasAttunedCrystal()
 	{
 		int result;
 		if (this.TRINKET_AttunedCrystal)
@@ -500,7 +500,7 @@ public class PASSIVE_VoidEnergy : Effect
 	/// Energy decays every exploreSteps steps. Subtracting twice removes twice the decay rate, so 2
 	/// at the default.
 	/// </summary>
-	public override void ExploreTurnOver()
+	public virtual void ExploreTurnOver()
 	{
 		if (this.voidEnergy <= 0)
 		{

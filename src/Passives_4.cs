@@ -162,7 +162,7 @@ public class PASSIVE_ExMachina : Effect {
 		isHidden = true;
 		base.Start();
 	}
-	public override void SM_OptimizationApplied () {
+	public virtual void SM_OptimizationApplied () {
 		if (reference)
 			reference.SM_OptimizationApplied();
 	}
@@ -208,11 +208,11 @@ public class PASSIVE_HotStreak : Effect {
 		stacks = 0;
 		crits = 0;
 	}
-	public override void StackConsumed () {
+	public virtual void StackConsumed () {
 		// Nothing stops this from going below zero if more stacks are consumed than were gained.
 		stacks--;
 	}
-	public override int GetStacks () { return stacks; }
+	public virtual int GetStacks () { return stacks; }
 	public override void SM_CriticalDamage (Character c){
 		if (abilityLevel <= 0) return;
 		//Critical hits add Stacks.
@@ -310,7 +310,7 @@ public class PASSIVE_Snowcrash : Effect {
 		isHidden = true;	// Hide the effect.
 		base.Start();
 	}
-	public override void SM_StunApplied (Character c){
+	public virtual void SM_StunApplied (Character c){
 		if (reference)
 			reference.SM_StunApplied(c);
 	}

@@ -16,10 +16,10 @@ public class PlayerTab : CharacterTab
         TabShaker.originY = 0;
     }
 
-    public override void TriggerIntro()
+    public virtual void TriggerIntro()
     {
 
     }
 
-    public override void FightOverWin() { SetBarrier(false); }
+    public virtual void FightOverWin() { SetBarrier(false); }
 }

@@ -15,7 +15,7 @@ public class PlayerTabExplore : CharacterTab
     /// </summary>
     public override void Awake() { /* prevents default behavior in base class */ }
     
-    public override void OnEnable()
+    public virtual void OnEnable()
     {
         if (_myCharacter)
         {
@@ -30,7 +30,7 @@ public class PlayerTabExplore : CharacterTab
         UpdateHealthVisualization();
     }
 
-    public override void MuteNextChange() { _muteNextChange = true; }
+    public virtual void MuteNextChange() { _muteNextChange = true; }
 
     // fades out once the display time has run out
     public override void Update()

@@ -63,7 +63,7 @@ public class PressurePlate_Toggle : TrapTrigger_PressurePlate
 	/// <summary>
 	/// Each spawned trap listens for both colours, and it is added again every time this is called.
 	/// </summary>
-	public override void SM_TrapSpawned(Trap t)
+	public virtual void SM_TrapSpawned(Trap t)
 	{
 		orangeListeners.Add(t.gameObject);
 		blueListeners.Add(t.gameObject);
@@ -79,7 +79,7 @@ public class PressurePlate_Toggle : TrapTrigger_PressurePlate
 	/// that colour's flag is set and its message is not empty, so the sound also depends on the
 	/// message.
 	/// </summary>
-	public override void Toggle()
+	public virtual void Toggle()
 	{
 		PressurePlate_Toggle pressurePlate_Toggle = this;
 		mode = !mode;

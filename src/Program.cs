@@ -29,7 +29,7 @@ public class Program : Ability
 		return false;
 	}
 
-	public override int GetProgramDamage(float mod)
+	public virtual int GetProgramDamage(float mod)
 	{
 		if (!PI)
 		{
@@ -58,7 +58,7 @@ public class Program : Ability
 		return (PointsInvested() <= 1) ? RuntimeServices.op_Addition(_name, " 1.0") : RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(_name, " "), PointsInvested()), ".0");
 	}
 
-	public override string GetDamageType()
+	public virtual string GetDamageType()
 	{
 		// Only the three listed types get a colour tag; others show plain text.
 		switch (DamageType)

@@ -70,7 +70,7 @@ public class Program_Buff : Program_Generic
 	/// volley takes, one delay per hit plus half a second. Example: 3 hits with a 0.4 delay return
 	/// 1.7.
 	/// </summary>
-	public override float ShadowfallTurnCheck(int counter, EFFECT_Shadowfall refer)
+	public virtual float ShadowfallTurnCheck(int counter, EFFECT_Shadowfall refer)
 	{
 		float result;
 		// A zero or negative counter fires nothing and returns no wait.
@@ -147,7 +147,7 @@ public class Program_Buff : Program_Generic
 				{
 					PlayPositionalFMODEvent(AMBUSH_ImpactSound, t);
 				}
-				InflictDamage(t, _caster, dmg, forceHitFX: true, doesReaction: true, playSound: true);
+				InflictDamage(t, _caster, dmg, true, true, true);
 			}
 			else
 			{

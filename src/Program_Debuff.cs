@@ -257,7 +257,7 @@ public class Program_Debuff : Program_Generic
 			if (num2 > 0)
 			{
 				UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " deals "), num2 * GetProgramDamage(_dmgMod)), " dmg to "), t.GetName()));
-				InflictDamage(t, _caster, num2 * GetProgramDamage(_dmgMod), forceHitFX: true, doesReaction: true, playSound: true);
+				InflictDamage(t, _caster, num2 * GetProgramDamage(_dmgMod), true, true, true);
 			}
 			return;
 		}

@@ -225,7 +225,7 @@ public class Program_Generic : Program
 		Complete(.1f);
 	}
 
-	public override IEnumerator DoAttack(Character t)
+	public virtual IEnumerator DoAttack(Character t)
 	{
 
 
@@ -358,12 +358,12 @@ public class Program_Generic : Program
 
 
 
-	protected override void DoDebuff(Character t)
+	protected virtual void DoDebuff(Character t)
 	{
 		
 	}
 
-	protected override void DoBuff()
+	protected virtual void DoBuff()
 	{
 	
 	}

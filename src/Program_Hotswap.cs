@@ -35,7 +35,7 @@ public class Program_Hotswap : Program
 	/// <summary>
 	/// Finishing a swap elsewhere also ends this action.
 	/// </summary>
-	public override void HotswapComplete()
+	public virtual void HotswapComplete()
 	{
 		Complete(.1f);
 	}

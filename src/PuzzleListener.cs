@@ -16,12 +16,12 @@ public class PuzzleListener : MonoBehaviour
 	public int E = 1;
 	public Light Elight;
 	
-	public bdp[] buttons;
+	public OnMouseDownSendMessage[] buttons;
 	
 	bool cracked = false;
 	
 	public ParticleSystem steam;
-	public bp locker;
+	public NavNode_DoorLock locker;
 	
 	public Color solvedColor = Color.green;
 	public Color freezingColor = Color.white;
@@ -30,7 +30,7 @@ public class PuzzleListener : MonoBehaviour
 	
 	public Light[] lights;
 	public Light flushLight;
-	public bdp flush;
+	public OnMouseDownSendMessage flush;
 	
 	MusicPlayer mp;
 	
@@ -216,7 +216,7 @@ public class PuzzleListener : MonoBehaviour
 		
 		// Removing the buttons and their cursors stops further input after solving.
 		int b = 0;
-		bdp[] bdpArray = buttons;
+		OnMouseDownSendMessage[] bdpArray = buttons;
 		for (int bn = bdpArray.Length; b < bn; b++)
 		{
 			if (bdpArray[b])

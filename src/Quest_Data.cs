@@ -34,7 +34,7 @@ public class QuestNpc : QuestElement {
 	/// With no statements configured this logs and returns a fixed fallback line, so callers always
 	/// get a string.
 	/// </summary>
-	public override string Get_Statement_BattleSkill ()
+	public virtual string Get_Statement_BattleSkill ()
 	{
 		if(Statement_BattleSkill.Length == 0)
 		{
@@ -45,7 +45,7 @@ public class QuestNpc : QuestElement {
 		return Statement_BattleSkill[Random.Range(0, Statement_BattleSkill.Length)];
 	}
 
-	public override void SM_Died ()
+	public virtual void SM_Died ()
 	{
 		// Only escorts tied to an objective report their death; an unlinked NPC dies silently.
 		if(objective)
@@ -74,7 +74,7 @@ public class QuestProp : QuestElement
 				PropCategories = new List<RandomProp.PropCategory>();
 		}
 
-		public override void Start ()
+		public virtual void Start ()
 		{
 				ContextualCursor ctxCursor = gameObject.GetComponent<ContextualCursor>();
 				if(ctxCursor)
@@ -92,7 +92,7 @@ public class QuestProp : QuestElement
 		/// The prop must be replaceable, allowed as an objective, and of a listed category; an
 		/// empty category list rejects every prop.
 		/// </summary>
-		public override bool CanBePlacedOn(RandomProp prop)
+		public virtual bool CanBePlacedOn(RandomProp prop)
 		{
 				if (!prop.CanBeReplaced)
 						return false;

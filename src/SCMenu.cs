@@ -57,4 +57,36 @@ public class SCMenu : MonoBehaviour
 	{
 		
 	}
+
+	public virtual void Awake() {}
+	public virtual void BTN_AddCore() {}
+	public virtual void BTN_BuyCore() {}
+	public virtual void BTN_CalculateCoreCost() {}
+	public virtual void BTN_ConfirmNewDeckName() {}
+	public virtual void BTN_Corruption() {}
+	public virtual void BTN_Deception() {}
+	public virtual void BTN_Other() {}
+	public virtual void BTN_Security() {}
+	public virtual void BTN_SwitchToProgs() {}
+	public virtual void Clear() {}
+	public virtual void Confirm_DeleteThisData() {}
+	public virtual void DeleteThisData(UISaveData d) {}
+	public virtual void DeselectData() {}
+	public virtual System.Collections.Generic.List<SaveData> GetSaveData() { return null; }
+	public virtual SaveData GetSelectedSaveData() { return null; }
+	public virtual void HideHighlight() {}
+	public virtual void Init() {}
+	public virtual int IntParseFast(string value) { return 0; }
+	public virtual void OnBeginDragItem(UIItem itemUI) {}
+	public virtual void OnClickItem(PointerEventData data) {}
+	public virtual void OnDisable() {}
+	public virtual void OnDropAbility(Ability ability, ActiveAbilitySlotIcon slot) {}
+	public virtual void OnEnable() {}
+	public virtual void OnEndDragItem(UIItem itemUI) {}
+	public virtual void Select(UISaveData data) {}
+	public virtual void UnequipItem(LoadoutSlotIcon i) {}
+	public virtual void Update() {}
+	public virtual void clickUpdate() {}
+	public virtual void describeIronmode() {}
+	protected virtual void useError(string message) {}
 }

@@ -118,7 +118,7 @@ public class SecBot_EmoteController : MonoBehaviour {
 	/// After the delay the face returns to texture_default, which may then be the sleep or sad
 	/// face.
 	/// </summary>
-	IEnumerator SecBot_Emote (string _string, float delay){
+	public IEnumerator SecBot_Emote (string _string, float delay){
 		SM_SetState(_string);
 		yield return new WaitForSeconds(delay);
 		myMat.mainTexture = texture_default;

@@ -8,7 +8,7 @@ public class Secret_Door : MonoBehaviour
 {
 	public Animator anim;
 	public GameObject door;
-	public bo blocker;
+	public NavNode_Blocker blocker;
 	public BoxCollider coll;
 	public Secret_Panel panel;
 	bool triggered;

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityScript.Lang;
 
 [Serializable]
-public class ShoutTrigger : MonoBehaviour
+public class ShoutOut_Trigger : MonoBehaviour
 {
 	public bool triggerOnCollision;
 
@@ -23,15 +23,11 @@ public class ShoutTrigger : MonoBehaviour
 
 	public bool triggerEventEffects;
 
-	public ShoutTrigger() : base()
+	public ShoutOut_Trigger() : base()
 	{
 		triggerOnCollision = true;
 		shouts = new List<Shout>();
 		destroyOnTrigger = new List<GameObject>();
-	}
-
-	public virtual void ShoutOut_Trigger()
-	{
 		// Registers with the map so the trigger can be replayed by name.
 		if ((bool)Game.GetMapFoo())
 		{

@@ -92,7 +92,7 @@ public class Spawner : MonoBehaviour
 				}
 				int num = 0;
 				GameObject[] array = onSpawnDestroy;
-				for (int length = ((Array)array).Length; num < length; num++)
+				for (int length = ((System.Array)array).Length; num < length; num++)
 				{
 					var flag10 = (bool)array[num];
 					if (flag10)

@@ -22,7 +22,7 @@ public class Spawner_JammedDoor : Spawner {
 	}
 	
 	
-	public override void SM_Spawn()
+	public virtual void SM_Spawn()
 	{
 		
 		// spawn the item

@@ -311,7 +311,7 @@ public class TRAP_Gas : Trap
 	}
 
 	
-	public override void SmashNozzle(GameObject nozzle)
+	public virtual void SmashNozzle(GameObject nozzle)
 	{
 		if (nozzle != null && 
 			nozzles.Contains(nozzle))
@@ -418,7 +418,7 @@ public class TRAP_Gas : Trap
 	}
 
 	
-	public override void DestroyGasTrap()
+	public virtual void DestroyGasTrap()
 	{
 		State = Trap.TrapState.Destroyed;
 		isActive = false;

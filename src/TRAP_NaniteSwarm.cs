@@ -147,7 +147,7 @@ public class TRAP_NaniteSwarm : Trap
 		}
 	}
 
-	public override void SM_PissedOffSwarm()
+	public virtual void SM_PissedOffSwarm()
 	{
 		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (tRAPNaniteSwarm.SwarmIsActive())
@@ -157,7 +157,7 @@ public class TRAP_NaniteSwarm : Trap
 		}
 	}
 
-	public override void SM_HackedSwarm()
+	public virtual void SM_HackedSwarm()
 	{
 		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (tRAPNaniteSwarm.SwarmIsActive())
@@ -171,7 +171,7 @@ public class TRAP_NaniteSwarm : Trap
 		}
 	}
 
-	public override void SM_DisperseSwarm()
+	public virtual void SM_DisperseSwarm()
 	{
 		print("swarm told to disperse");
 		this.SM_ShutdownDisperse();
@@ -327,12 +327,12 @@ public class TRAP_NaniteSwarm : Trap
 		this.gameObject.SetActive(false);
 	}
 
-	public override void SM_SlerpControlComplete(SlerpControl control)
+	public virtual void SM_SlerpControlComplete(SlerpControl control)
 	{
 		this.isWandering = false;
 	}
 
-	public override IEnumerator Coalesce()
+	public virtual IEnumerator Coalesce()
 	{
 		// Waits one frame so the object just re-activated has a running Animator before the clip
 		// is played.
@@ -344,7 +344,7 @@ public class TRAP_NaniteSwarm : Trap
 		this.anim.Play("Coalesce");
 	}
 
-	public override void SM_ShutdownDisperse()
+	public virtual void SM_ShutdownDisperse()
 	{
 		if (!this.isDying)
 		{
@@ -358,14 +358,14 @@ public class TRAP_NaniteSwarm : Trap
 		this.anim.Play("Disperse");
 	}
 
-	public override void CoalesceComplete()
+	public virtual void CoalesceComplete()
 	{
 		this.isForming = false;
 		this.isActive = true;
 		base.UpdateCursor();
 	}
 
-	public override void DisperseComplete()
+	public virtual void DisperseComplete()
 	{
 		Destroy(this.gameObject);
 	}
@@ -395,7 +395,7 @@ public class TRAP_NaniteSwarm : Trap
 	/// Called once per turn: the swarm hits when it shares the player's node and otherwise ticks
 	/// anger and may move.
 	/// </summary>
-	public override void DoUpdate()
+	public virtual void DoUpdate()
 	{
 		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (this.State == Trap.TrapState.Inactive)
@@ -517,7 +517,7 @@ public class TRAP_NaniteSwarm : Trap
 		}
 	}
 
-	public override void Nanite_OnMouseUpAsButton()
+	public virtual void Nanite_OnMouseUpAsButton()
 	{
 		bool flag = true;
 		TRAP_NaniteSwarm tRAPNaniteSwarm = this;

@@ -85,7 +85,7 @@ public class TRAP_SpawnMob : Trap
 		}
 	}
 
-	public override IEnumerator SpawnEncounter()
+	public virtual IEnumerator SpawnEncounter()
 	{
 		EncounterGroup fight = null;
 		if (!this.encounter)

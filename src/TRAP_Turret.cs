@@ -31,7 +31,7 @@ public class TRAP_Turret : Trap
 		}
 	}
 
-	public override void SetEncounter(int i)
+	public virtual void SetEncounter(int i)
 	{
 		// i must be a valid index into turrets.
 		this.turretEncounter = this.turrets[i];

@@ -289,5 +289,20 @@ public class TextFormatter {
 		  /// Null or empty input gives an empty string.
 		  /// </summary>
 		  public static string CapitalizeFirst(string @string) => !string.IsNullOrEmpty(@string) ? @string == string.Empty ? string.Empty : @string.Substring(0, 1).ToUpper() + @string.Substring(1, @string.Length - 1) : string.Empty;
+
+		  /// <summary>
+		  /// English plural of the last word: "Watch" gives "Watches", "Battery" gives "Batteries",
+		  /// anything else gets an "s". Null or empty input gives an empty string.
+		  /// </summary>
+		  public static string Pluralize(string word) {
+        if (string.IsNullOrEmpty(word))
+            return string.Empty;
+        string lower = word.ToLower();
+        if (lower.EndsWith("s") || lower.EndsWith("x") || lower.EndsWith("z") || lower.EndsWith("ch") || lower.EndsWith("sh"))
+            return word + "es";
+        if (lower.Length > 1 && lower.EndsWith("y") && "aeiou".IndexOf(lower[lower.Length - 2]) < 0)
+            return word.Substring(0, word.Length - 1) + "ies";
+        return word + "s";
+    }
     
 }

@@ -540,5 +540,12 @@ public class Trap : MonoBehaviour {
 			return true;
 		}
 	}
+
+	public virtual void OnEnable() {}
+	public virtual void OnTriggerEnter(Collider other) {}
+	public virtual void OnTriggerExit(Collider other) {}
+	public virtual void PlayerIsInTrap() {}
+	public virtual void ReleaseFMODEvents() {}
+	public virtual void Update() {}
 	
 }

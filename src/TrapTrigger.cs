@@ -185,7 +185,7 @@ public class TrapTrigger : MonoBehaviour
 			{
 				GameObject playerCharacter = (GameObject) array[i];
 				PlayerCharacter component = playerCharacter.GetComponent<PlayerCharacter>();
-				if (((Character)component).Class.InternalName.ToString() == className && ((Character)component).GetIsAlive() == b) return true;
+				if (component.Class.InternalName.ToString() == className && ((Character)component).GetIsAlive() == b) return true;
 			}
 		}
 		return false;

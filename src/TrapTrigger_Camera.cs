@@ -96,11 +96,11 @@ public class TrapTrigger_Camera : TrapTrigger
 	}
 
     private bool DrawNodes = false;
-    public override void ToggleNodeDraw()
+    public virtual void ToggleNodeDraw()
     {
         DrawNodes = !DrawNodes;
     }
-    public override void OnDrawGizmos()
+    public virtual void OnDrawGizmos()
     {
          // Gizmo drawing and icons only work in the editor.
          if (!Application.isEditor) { return; }
@@ -157,7 +157,7 @@ public class TrapTrigger_Camera : TrapTrigger
     /// <summary>
     /// copies the node pathway data from the passed in cam to this one.
     /// </summary>
-    public override void CopyNodes(TrapTrigger_Camera from)
+    public virtual void CopyNodes(TrapTrigger_Camera from)
     {
         // New ScanNode objects are made so later edits here do not change the source camera's
         // nodes.
@@ -176,7 +176,7 @@ public class TrapTrigger_Camera : TrapTrigger
         LookingAtNode.MyNavNode = Nodes[0].MyNavNode;
     }
 
-    public override void SpawnMaker()
+    public virtual void SpawnMaker()
     {
         GameObject thisScanMarker = (GameObject)Instantiate(Resources.Load("Prefabs/Traps/Cam/TrapPart_Cam_ScanMarker"), this.transform.position, Quaternion.identity);
         myScanMarker = thisScanMarker.GetComponent<Trap_CameraScanMarker>();
@@ -195,7 +195,7 @@ public class TrapTrigger_Camera : TrapTrigger
             myEyeParticle.gameObject.GetComponent<LookAt>().target = thisScanMarker;
     }
 
-    public override void SetTempAlertNode(NavNode nav)
+    public virtual void SetTempAlertNode(NavNode nav)
     {
         // This temporary node is not in Nodes and keeps the default timings of 1 second.
         ScanNode tempNode = new ScanNode();
@@ -203,17 +203,17 @@ public class TrapTrigger_Camera : TrapTrigger
         LookingAtNode = tempNode;
     }
 
-    public override void ToggleContextCursor(bool flag)
+    public virtual void ToggleContextCursor(bool flag)
     {
         if (contextCursor)
             contextCursor.enabled = flag;
     }
 
-    public override void SM_ShutDown()
+    public virtual void SM_ShutDown()
     {
         Die();
     }
-    public override void Die()
+    public virtual void Die()
     {
         // De-Parent the FMOD event.
         if (@event)
@@ -239,17 +239,17 @@ public class TrapTrigger_Camera : TrapTrigger
         Object.Destroy(this.gameObject);
     }
 
-    public override void DestroyThis()
+    public virtual void DestroyThis()
     {
         Object.Destroy(this.gameObject);
     }
 
-    public override void SM_Alert()
+    public virtual void SM_Alert()
     {
         DoHunt();
     }
 	
-	public override void Hacked ()
+	public virtual void Hacked ()
 	{
 		//show lock scrambled
 		hackTimer = 0;
@@ -323,7 +323,7 @@ public class TrapTrigger_Camera : TrapTrigger
     /// <summary>
     /// The main update function for this camera.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         bool temp = true;
 
@@ -574,7 +574,7 @@ public class TrapTrigger_Camera : TrapTrigger
     /// <summary>
     /// The player has been seen: lock on, turn to alert colour, start the alarm and fire the trap.
     /// </summary>
-    public override void DoAlert()
+    public virtual void DoAlert()
     {
         Mode = ScanMode.Locked;
         SetColors(myAlertColor);
@@ -604,7 +604,7 @@ public class TrapTrigger_Camera : TrapTrigger
         lockTimer = 0;
     }
 
-    public override void OnDestroy()
+    public virtual void OnDestroy()
     {
         // Sounds are freed even when quitting, so no FMOD instance outlives the camera.
         ReleaseFMODEvents();
@@ -640,7 +640,7 @@ public class TrapTrigger_Camera : TrapTrigger
 		return temp;
     }
 
-    public override void ReleaseFMODEvents()
+    public virtual void ReleaseFMODEvents()
     {
         foreach(var e in FMODevents)
         {
@@ -756,19 +756,19 @@ public class TrapTrigger_Camera : TrapTrigger
     /// <summary>
     /// A miss aims the camera at the player's current nav node and raises the alarm.
     /// </summary>
-    public override void SM_Missed()
+    public virtual void SM_Missed()
     {
         SetTempAlertNode(PlayerControl.GetCurrentNavNode());
         DoAlert();
     }
-    public override void SM_Destroyed()
+    public virtual void SM_Destroyed()
     {
         Die();
     }
     /// <summary>
     /// The alert node is set just before death, so the camera points at the player as it dies.
     /// </summary>
-    public override void SM_Destroyed_Alarm()
+    public virtual void SM_Destroyed_Alarm()
     {
         SetTempAlertNode(PlayerControl.GetCurrentNavNode());
         Die();
@@ -776,7 +776,7 @@ public class TrapTrigger_Camera : TrapTrigger
     /// <summary>
     /// A hack from this path is always timed, so it wears off after hackTimeMax.
     /// </summary>
-    public override void SM_Hacked()
+    public virtual void SM_Hacked()
     {
         Hacked();
         permHack = false;

@@ -78,7 +78,7 @@ public class Trap_CameraGun : Trap {
 
 		#endregion
 
-	public override void ToggleNodeDraw ()
+	public virtual void ToggleNodeDraw ()
 	{
 	DrawNodes = !DrawNodes;
 	}
@@ -108,7 +108,7 @@ public class Trap_CameraGun : Trap {
 	}
 	}
 
-	public override void OnDrawGizmos () {
+	public virtual void OnDrawGizmos () {
 	if (!Application.isEditor)
 		return;
 	if (DrawNodes) {
@@ -167,7 +167,7 @@ public class Trap_CameraGun : Trap {
 		}
 	}
 
-	public override void CopyNodes (Trap_CameraGun from)
+	public virtual void CopyNodes (Trap_CameraGun from)
 	{
 	// Fresh ScanNode objects are built, so both cameras share NavNodes but not the timing fields.
 	Nodes=new List<ScanNode>();//Clear the node list before copying?
@@ -183,7 +183,7 @@ public class Trap_CameraGun : Trap {
 		this.LookingAtNode.MyNavNode=this.Nodes[0].MyNavNode;
 	}
 
-	public override void SpawnMaker () {
+	public virtual void SpawnMaker () {
 		// The marker lives under this camera's parent and starts on node 0, so Nodes must not be
 		// empty when this runs.
 		GameObject marker = (GameObject)Instantiate (Resources.Load ("Prefabs/Traps/Cam/TrapPart_Cam_ScanMarker"), transform.position, Quaternion.identity);
@@ -196,7 +196,7 @@ public class Trap_CameraGun : Trap {
 			myEyeParticle.gameObject.GetComponent<LookAt>().target = marker;
 	}
 
-	public override void SetTempAlertNode (NavNode nav)
+	public virtual void SetTempAlertNode (NavNode nav)
 	{
 		// A temporary target outside Nodes. nodeCounter is left unchanged, so the next
 		// SelectNextNode carries on from the old position in the list.
@@ -205,7 +205,7 @@ public class Trap_CameraGun : Trap {
 		LookingAtNode = sn;
 	}
 
-	public override void ToggleContextCursor (bool flag)
+	public virtual void ToggleContextCursor (bool flag)
 	{
 		if (contextCursor)
 			contextCursor.enabled = flag;
@@ -218,7 +218,7 @@ public class Trap_CameraGun : Trap {
 	#endregion
 	#region SM
 
-	public override void Die ()
+	public virtual void Die ()
 	{
 		// Detach the sound and particle objects before the camera is disabled, so they can finish
 		// playing on their own.
@@ -239,7 +239,7 @@ public class Trap_CameraGun : Trap {
 		isActive = false;
 		this.gameObject.SetActive (false);
 	}
-	public override void DestroyThis ()
+	public virtual void DestroyThis ()
 	{
 		Destroy (gameObject);
 	}
@@ -249,7 +249,7 @@ public class Trap_CameraGun : Trap {
 		DoHunt ();
 	}
 
-	public override void Hacked ()
+	public virtual void Hacked ()
 	{
 		// The slowed bounce shows the hacked state. The speed is restored from cachedBounceSpeed,
 		// not from the speed it had before.
@@ -265,7 +265,7 @@ public class Trap_CameraGun : Trap {
 	
 	}
 
-	protected override void Hacked_Off ()
+	protected virtual void Hacked_Off ()
 	{
 		mySineWaveBounce.bounceSpeed = cachedBounceSpeed;
 		myScanMarker.gameObject.SetActive (true);
@@ -301,7 +301,7 @@ public class Trap_CameraGun : Trap {
 	}
 
 	//player is damaged
-	public override void Shoot () {
+	public virtual void Shoot () {
 		if (isActive) {
 			PlaySound ("event:/enemies/other/corpseccflyer/ab_shoot");
 			base.DamageRandomPartyMember ();
@@ -320,7 +320,7 @@ public class Trap_CameraGun : Trap {
 		}
 	}
 	
-	protected override IEnumerator DoShootCooldown ()
+	protected virtual IEnumerator DoShootCooldown ()
 	{
 		yield return new WaitForSeconds (0.1f);
 		this.shootBeam_01.SetActive(false);
@@ -465,7 +465,7 @@ public class Trap_CameraGun : Trap {
 				}
 	}
 	
-	protected override void SetColors (Color color)
+	protected virtual void SetColors (Color color)
 	{
 	// Rebuild the eye material if SetColors runs before Start has cached it.
 	if(!myEyeMat){
@@ -507,7 +507,7 @@ public class Trap_CameraGun : Trap {
 
 	}
 
-	protected override void DoHunt ()
+	protected virtual void DoHunt ()
 	{
 		myScanMarker.isTripped = false;
 		lockTimer = 0;
@@ -522,7 +522,7 @@ public class Trap_CameraGun : Trap {
 	
 	}
 
-	public override void DoAlert ()
+	public virtual void DoAlert ()
 	{
 		Mode = ScanMode.Locked;
 		SetColors (myAlertColor);
@@ -581,7 +581,7 @@ public class Trap_CameraGun : Trap {
 	/// Every one-shot sound is kept in FMODevents so it can be stopped and released on destroy,
 	/// since nothing else frees these instances.
 	/// </summary>
-	protected override void PlaySound (string s)
+	protected virtual void PlaySound (string s)
 		{
 		FMOD.Studio.EventInstance ei = FMODUnity.RuntimeManager.CreateInstance (s);
 		if (ei != null) {
@@ -618,14 +618,14 @@ public class Trap_CameraGun : Trap {
 		FMODevents = new List<FMOD.Studio.EventInstance> ();
 		}
 
-	protected override void DoReset ()
+	protected virtual void DoReset ()
 	{
 		myScanMarker.isTripped = false;
 	if(this.coneC)
 	this.coneC.SetActive(false);
 	SetColors (myScanColor);
 	}
-	protected override ScanNode SelectNextNode (ScanNode current)
+	protected virtual ScanNode SelectNextNode (ScanNode current)
 	{
 		ScanNode selected = null;
 		// Record where the marker is heading from, so that Scanning and Hunting can lerp from this
@@ -662,29 +662,29 @@ public class Trap_CameraGun : Trap {
 		return selected;
 	}
 
-	public override void SM_Missed ()
+	public virtual void SM_Missed ()
 	{
 		SetTempAlertNode (PlayerControl.GetCurrentNavNode ());
 		DoAlert ();
 	}
-	public override void SM_Destroyed ()
+	public virtual void SM_Destroyed ()
 	{
 		Die ();
 	}
-	public override void SM_Destroyed_Alarm ()
+	public virtual void SM_Destroyed_Alarm ()
 	{
 
 		SetTempAlertNode (PlayerControl.GetCurrentNavNode ());
 		Die ();
 	}
 
-	public override void SM_Hacked ()
+	public virtual void SM_Hacked ()
 	{
 		this.Hacked ();
 		permHack = true;
 	}
 
-	public override void SM_BeginHack ()
+	public virtual void SM_BeginHack ()
 	{
 		permHack = false;
 	}

@@ -37,7 +37,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Check on deploy construct to give bonuses
     /// </summary>
-    public override void SM_DeployedConstruct(AI_Engineer_Construct ai)
+    public virtual void SM_DeployedConstruct(AI_Engineer_Construct ai)
     {
         if (level <= 0)
         {
@@ -93,7 +93,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Check if can build turrets
     /// </summary>
-    public override int Check_Turret()
+    public virtual int Check_Turret()
     {
         return PointsInvested() < 1 ? 0 : 1;
     }
@@ -101,7 +101,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Check if can build launcher
     /// </summary>
-    public override int Check_Launcher()
+    public virtual int Check_Launcher()
     {
         return PointsInvested() < 2 ? 0 : 1;
     }
@@ -109,7 +109,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Returns HP bonus
     /// </summary>
-    public override float Check_HealthMod()
+    public virtual float Check_HealthMod()
     {
         return PointsInvested() < 3 ? 0 : healthMod;
     }
@@ -117,7 +117,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Returns damage bonus
     /// </summary>
-    public override float Check_DmgMod()
+    public virtual float Check_DmgMod()
     {
         return PointsInvested() < 3 ? 0 : dmgMod;
     }
@@ -125,7 +125,7 @@ public class PASSIVE_MasterBuilder : Effect
     /// <summary>
     /// Returns damage reduction bonus
     /// </summary>
-    public override float Check_DmgShield()
+    public virtual float Check_DmgShield()
     {
         return PointsInvested() < 3 ? 0 : dmgShield;
     }

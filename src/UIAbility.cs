@@ -93,7 +93,7 @@ public class UIAbility : MonoBehaviour
 				elementIconContainer.SetActive(true);
 	}
 	
-	public void DragBegin_Check()
+	public virtual void DragBegin_Check()
 	{
 		// The drag sound plays only for active abilities with at least one point invested.
 		if (_ability != null && (_ability.IsPassive == false && _ability.PointsInvested() >= 1))

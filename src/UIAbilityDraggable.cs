@@ -25,7 +25,7 @@ public class UIAbilityDraggable : UIAbility, IBeginDragHandler, IDragHandler, IE
 		}
 	}
 
-	public override void OnBeginDrag(PointerEventData eventData)
+	public virtual void OnBeginDrag(PointerEventData eventData)
 	{
 		if (IsDraggable && (DraggablePrefab != null) && (_ability != null))
 		{
@@ -45,7 +45,7 @@ public class UIAbilityDraggable : UIAbility, IBeginDragHandler, IDragHandler, IE
 		}
 	}
 
-	public override void OnDrag(PointerEventData eventData)
+	public virtual void OnDrag(PointerEventData eventData)
 	{
 		if (this._dragIcon != null)
 		{
@@ -64,7 +64,7 @@ public class UIAbilityDraggable : UIAbility, IBeginDragHandler, IDragHandler, IE
 		}
 	}
 
-	public override void OnEndDrag(PointerEventData eventData)
+	public virtual void OnEndDrag(PointerEventData eventData)
 	{
 		if (this._dragIcon != null)
 			Destroy(this._dragIcon.gameObject);

@@ -38,7 +38,7 @@ public class UIAbilityMenu_Tooltip : UIAbility
 		contentPadding = 10;
 		yBuffer = 50;
 	}
-	public override void ShowTooltip()
+	public virtual void ShowTooltip()
 	{
 		// The tooltip stays invisible until HeightCheck has run a frame later, which hides the
 		// jump while it repositions.
@@ -47,7 +47,7 @@ public class UIAbilityMenu_Tooltip : UIAbility
 		Align();
 	}
 
-	public override void HideTooltip()
+	public virtual void HideTooltip()
 	{
 		if ( (bool)canvasGroup) canvasGroup.alpha = 0;
 		// move out of canvas
@@ -57,13 +57,13 @@ public class UIAbilityMenu_Tooltip : UIAbility
 		tooltipContent.SetActive(false);
 	}
 
-	public override void ShowAddPointPrompt(bool flag)
+	public virtual void ShowAddPointPrompt(bool flag)
 	{
 		if ( (bool)addPointPrompt )
 			addPointPrompt.SetActive(flag);
 	}
 
-	public override void SetTooltipText(GameObject l)
+	public virtual void SetTooltipText(GameObject l)
 	{
 		// this goes to the backend ability and pulls text from there
 		if ( (bool)_ability ) _ability.SetMenuText(this);
@@ -72,7 +72,7 @@ public class UIAbilityMenu_Tooltip : UIAbility
 	}
 
 	// aligns the menu
-	public override void Align()
+	public virtual void Align()
 	{
 		// minimal height!
 		if (mouse_Pos.y <= yMin) mouse_Pos.y = yMin;
@@ -105,7 +105,7 @@ public class UIAbilityMenu_Tooltip : UIAbility
 	}
 
 
-	public override IEnumerator HeightCheck()
+	public virtual IEnumerator HeightCheck()
 	{
 		//wait for tooltip content to activate
 		yield return null;

@@ -78,7 +78,7 @@ public class UIBlackMarket : UIVendor
         _lootPackage = null;
     }
 
-    public override void DisplayItems()
+    public virtual void DisplayItems()
     {
         if (!ig_w)
             ig_w = ItemGenerator_Weapon.GetInstance();

@@ -36,7 +36,7 @@ public class UICharacter_Debrief : UICharacter
 		// many seconds whatever the amount.
 		updateSpeed = 1f;
 	}
-	public override void SetQuickHeal()
+	public virtual void SetQuickHeal()
 	{
 		if (this.Character)
 		{
@@ -51,7 +51,7 @@ public class UICharacter_Debrief : UICharacter
 			}
 		}
 	}
-	public override void SetQuickRevive()
+	public virtual void SetQuickRevive()
 	{
 		if (this.Character)
 		{
@@ -67,7 +67,7 @@ public class UICharacter_Debrief : UICharacter
 			}
 		}
 	}
-	public override void BTN_PayQuickHeal()
+	public virtual void BTN_PayQuickHeal()
 	{
 		if (Game.GetPlayerInfo().Inventory.GetCredits() >= quickHealCost)
 		{
@@ -88,7 +88,7 @@ public class UICharacter_Debrief : UICharacter
 			ErrorPanel.ShowError("Not Enough Credits");
 		}
 	}
-	public override void BTN_PayRevive()
+	public virtual void BTN_PayRevive()
 	{
 		if (this.Character)
 		{
@@ -150,7 +150,7 @@ public class UICharacter_Debrief : UICharacter
 	{
 		(MusicPlayer.GetInstance() as MusicPlayer).PlayUiSound("event:/ui/victory_popup");
 	}
-	public override void AddCharacter(PlayerCharacter c, int xp)
+	public virtual void AddCharacter(PlayerCharacter c, int xp)
 	{
 		this.Refresh();
 		g_character = c;
@@ -193,7 +193,7 @@ public class UICharacter_Debrief : UICharacter
 			_isUpdating = true;
 		}
 	}
-	public override void Update()
+	public virtual void Update()
 	{
 		if (_isUpdating && g_workingXp <= g_targetXp)
 		{
@@ -230,7 +230,7 @@ public class UICharacter_Debrief : UICharacter
 			g_workingXp = g_targetXp;
 		}
 	}
-	public override void levelPopup()
+	public virtual void levelPopup()
 	{
 		// Unity null check: skips the popup if this component has been destroyed.
 		if (this)
@@ -244,7 +244,7 @@ public class UICharacter_Debrief : UICharacter
 			go.transform.position = temp;
 		}
 	}
-	public override void Complete()
+	public virtual void Complete()
 	{
 		_isComplete = true;
 	}

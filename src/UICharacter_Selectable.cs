@@ -8,7 +8,7 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 	public UIReviveTooltip reviveTooltip;
 	private PlayerCharacter _activeCharacter;
 	private PlayerInventory playerInventory;
-	public override void setActiveCharacter()
+	public virtual void setActiveCharacter()
 	{
 		if (characterPanel != null)
 		{
@@ -19,7 +19,7 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 			}
 		}
 	}
-	public override void makeTooltip()
+	public virtual void makeTooltip()
 	{
 		if (!playerInventory)
 		{
@@ -36,7 +36,7 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 			(reviveTooltip as UnityEngine.Component).gameObject.SetActive(true);
 		}
 	}
-	public override void hideTooltip()
+	public virtual void hideTooltip()
 	{
 		if (reviveTooltip != null)
 		{
@@ -44,7 +44,7 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 			(reviveTooltip as UnityEngine.Component).gameObject.SetActive(false);
 		}
 	}
-	public override void contextAction()
+	public virtual void contextAction()
 	{
 		Boolean active = true;
 		// Abilities refresh only while the reset-points button is visible in the hierarchy.

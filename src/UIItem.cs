@@ -2098,6 +2098,12 @@ public class UIItem : MonoBehaviour
 		_activeCharacter = character;
 	}
 
+	public virtual void OnBeginDrag(PointerEventData eventData) {}
+	public virtual void OnDrag(PointerEventData eventData) {}
+	public virtual void OnEndDrag(PointerEventData eventData) {}
+	public virtual void OnPointerClick(PointerEventData data) {}
+	public virtual void SetTheGoddamTagTextForFucksSake() {}
+
 	//--NEW upgrade description method. Used by both MakeTooltip and CompareStats for inventory items.
 	string BuildUpgradeDescription(InventoryItem item)
 	{

@@ -69,7 +69,7 @@ public class UIItemDraggable : UIItem, IPointerClickHandler, IBeginDragHandler, 
 				itemTooltip.RightMousePrompt.text = "<color=#d03536>" + _activeCharacter.GetName() + " cannot equip this item</color>";
 				itemTooltip.RightMousePrompt.gameObject.SetActive(true);
 
-				if(GetItem().RequiredClass != CharacterClass.ClassName.None && GetItem().RequiredClass != CharacterClass.ClassName.Null && _activeCharacter.Class.InternalName != GetItem().RequiredClass)
+				if(GetItem().RequiredClass != CharacterClass.ClassName.Null && _activeCharacter.Class.InternalName != GetItem().RequiredClass)
 					itemTooltip.RightMousePrompt.text += "\n<color=#d03536>Requires " + GetItem().RequiredClass.ToString() + "</color>";
 				return;
 			}
@@ -123,7 +123,7 @@ public class UIItemDraggable : UIItem, IPointerClickHandler, IBeginDragHandler, 
 	}
 
 
-	public override void setVendorMenu(Menu_Vendor vendor)
+	public virtual void setVendorMenu(Menu_Vendor vendor)
 	{
 		_upgradePanel = vendor.upgradePanel;
 		_sellPanel = vendor.vendorPanel.sellPanel;
@@ -206,14 +206,14 @@ public class UIItemDraggable : UIItem, IPointerClickHandler, IBeginDragHandler, 
 		}
 	}
 
-	public override void DragDestroyed() { dragging = false;}
+	public virtual void DragDestroyed() { dragging = false;}
 
 	/*
 		On drop the item, make the switch happen but cease to play since this is done when it's dropped
 		The item being dragged around (_dragIcon) stays alive as long as OnBeginDrag gets called
 	 */
 	PlayerInfo PI;
-	public override void OnDrop(PointerEventData eventData)
+	public virtual void OnDrop(PointerEventData eventData)
 	{
 		// I am not anticipating this happening but an extra sanity check just seems to make so much sense, you know?
 		if(!PI)

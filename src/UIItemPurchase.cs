@@ -83,7 +83,7 @@ public class UIItemPurchase : UIItem, IPointerClickHandler, IBeginDragHandler, I
 				itemTooltip.RightMousePrompt.text = "<color=#d03536>" + _activeCharacter.GetName() + " cannot equip this item</color>";
 				itemTooltip.RightMousePrompt.gameObject.SetActive(true);
 
-				if(GetItem().RequiredClass != CharacterClass.ClassName.None && GetItem().RequiredClass != CharacterClass.ClassName.Null && _activeCharacter.Class.InternalName != GetItem().RequiredClass)
+				if(GetItem().RequiredClass != CharacterClass.ClassName.Null && _activeCharacter.Class.InternalName != GetItem().RequiredClass)
 					itemTooltip.RightMousePrompt.text += "\n<color=#d03536>Requires " + GetItem().RequiredClass.ToString() + "</color>";
 			}
 		else

@@ -40,7 +40,7 @@ public class UIItem_SubTooltip : UIItem_Tooltip
     /// Matches the slot by the enum's name. Any other type, or having no active character, returns
     /// the hovered item itself, which makes SetItem hide the panel.
     /// </summary>
-    public override InventoryItem getEquippedItem( InventoryItem tooltipItem )
+    public virtual InventoryItem getEquippedItem( InventoryItem tooltipItem )
     {
         InventoryItem.ItemType type = tooltipItem.Type;
         InventoryItem inventoryItem;
@@ -66,7 +66,7 @@ public class UIItem_SubTooltip : UIItem_Tooltip
         return inventoryItem;
     }
 
-    public override void characterEquip()
+    public virtual void characterEquip()
     {
         if( !((UnityEngine.Object) this.equipText != (UnityEngine.Object) null) )
             return;

@@ -40,7 +40,7 @@ public class UIItem_Tooltip : UIItem
     public bool notInstanced;
     public bool clearOnStart = true;
 
-    public override void Start()
+    public virtual void Start()
     {
         // Instances with notInstanced set never fill the shared lookup themselves.
         if( !this.notInstanced )
@@ -50,7 +50,7 @@ public class UIItem_Tooltip : UIItem
         this.Clear();
     }
 
-    public override void showTooltip()
+    public virtual void showTooltip()
     {
         // Kept invisible until Check has finished positioning it over a frame, so the player never
         // sees it jump.
@@ -85,7 +85,7 @@ public class UIItem_Tooltip : UIItem
             this.subTooltip.gameObject.SetActive( false );
     }
 
-    public override void Align()
+    public virtual void Align()
     {
         // icon_Pos is in world space, but the offsets are added in local space. z is set to 0 so
         // the tooltip stays on the canvas plane.

@@ -69,6 +69,8 @@ public partial class UI_AbilityIcon : MonoBehaviour
         Hit
     }
 
+    private Mode _mode;
+
     public virtual void SetAbility(Ability ability)
     {
         _ability = ability;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 [Serializable]
 public class UI_CharacterStats : UICharacter
 {
-    public override void Button_Update()
+    public virtual void Button_Update()
     {
         StartCoroutine(updateStats());
     }
@@ -30,7 +30,7 @@ public class UI_CharacterStats : UICharacter
     public Text resist_nanite;
     public Text resist_void;
     public Text resist_fear;
-    public override IEnumerator updateStats()
+    public virtual IEnumerator updateStats()
     {
         // Waits one frame before reading any stat, so values set during the current frame are
         // already applied when the texts are filled.

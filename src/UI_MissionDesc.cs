@@ -40,7 +40,7 @@ public class UI_MissionDesc : SCMenu
     public UIVendor shop;
     public UIVendor medbay;
 
-    public override void ShowSkipTurn()
+    public virtual void ShowSkipTurn()
     {
         if (!missionItemGen)
             missionItemGen = ItemGenerator.GetInstance();
@@ -92,7 +92,7 @@ public class UI_MissionDesc : SCMenu
     /// Uses pi and cost as ShowSkipTurn stored them, so that method must run first. The cost is
     /// truncated to an int before it is deducted.
     /// </summary>
-    public override void BUTTON_SkipTurn()
+    public virtual void BUTTON_SkipTurn()
     {
         pi.Inventory.AdjustCredits(-(int)cost);
         // A new generation seed and a wiped board give the next turn fresh missions.
@@ -132,13 +132,13 @@ public class UI_MissionDesc : SCMenu
         HubControl.GetInstance().PlayerEnteredHub();
     }
 
-    public override void setMission(Mission mission)
+    public virtual void setMission(Mission mission)
     {
         _activeMission = mission;
         Refresh();
     }
 
-    public override Mission GetMission()
+    public virtual Mission GetMission()
     {
         return _activeMission;
     }

@@ -19,13 +19,13 @@ public class UI_PartyMember : UICharacter
     public bool isDemo;
 
 
-    public override void Roll()
+    public virtual void Roll()
     {
         if (partyPanel)
             partyPanel.Roll(Character);
     }
 
-    public override void Roll_Off()
+    public virtual void Roll_Off()
     {
         if (partyPanel)
             partyPanel.RollClear();
@@ -35,13 +35,13 @@ public class UI_PartyMember : UICharacter
     /// Resets the button to its normal background before selection. Both buttonImage and partyPanel
     /// must be assigned.
     /// </summary>
-    public override void buttonClick()
+    public virtual void buttonClick()
     {
         buttonImage.sprite = buttonBG;
         partyPanel.selectPartyMember(Character);
     }
 
-    public override void UI_SOUND(string s)
+    public virtual void UI_SOUND(string s)
     {
         MusicPlayer.GetInstance().PlayUiPreset(s);
     }

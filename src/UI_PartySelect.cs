@@ -333,7 +333,7 @@ public class UI_PartySelect : SCMenu
     /// Every branch except the early returns ends in Refresh so the boxes and the launch button
     /// match the new selection.
     /// </summary>
-    public override void selectPartyMember(PlayerCharacter character)
+    public virtual void selectPartyMember(PlayerCharacter character)
     {
         UI_PartySelect c = this;
 
@@ -378,7 +378,7 @@ public class UI_PartySelect : SCMenu
     /// When the mission names a required item tag, launch is blocked without that item, and the
     /// item is destroyed before loading only if the mission says to consume it.
     /// </summary>
-    public override void StartMission()
+    public virtual void StartMission()
     {
         UI_PartySelect c = this;
         var BT_booleanToggleObject = true;

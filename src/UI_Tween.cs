@@ -23,6 +23,8 @@ public partial class UI_Tween : MonoBehaviour
 
 	private float _lerp;
 
+	private TweenState _state;
+
 	public UI_Tween() : base()
 	{
 		Duration = 1f;

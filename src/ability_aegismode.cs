@@ -249,7 +249,7 @@ public class Ability_AegisMode : Ability
 		}
 		Complete(0.1f);
 	}
-	public override void EndAegisMode()
+	public virtual void EndAegisMode()
 	{
 		EFFECT_AegisModeTarget_Friendly effect;
 		System.Collections.IEnumerator e = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(effects);
@@ -281,7 +281,7 @@ public class Ability_AegisMode : Ability
 			}
 		}
 	}
-	public override float DoAegisAttack(Character tar)
+	public virtual float DoAegisAttack(Character tar)
 	{
 		_target = tar;
 		// Threat is added before the attack so the threat bonus comes with the counterattack
@@ -293,7 +293,7 @@ public class Ability_AegisMode : Ability
 		// delay.
 		return GetCompleteDelay() + 0.8f;
 	}
-	public override void DoAegisAttackOnCaster()
+	public virtual void DoAegisAttackOnCaster()
 	{
 		if(PointsInvested() >= 3)
 		{

@@ -5,6 +5,9 @@ using ChromaSDK = Corale.Colore.Core;
 	
 [System.Serializable]
 public class Ability_HyperThread : Ability {
+private string mod = "<color=#76DC0F>";
+private string esc = "</color>";
+private string gry = "<color=grey>";
 
 private int _dodgeBoost;
 /// <summary>
@@ -204,7 +207,7 @@ public GameObject p_cast;
 		charges = new List<EFFECT_HyperThread>();
 	}
 	
-	public override void HyperThreadTriggered (EFFECT_HyperThread effect) {
+	public virtual void HyperThreadTriggered (EFFECT_HyperThread effect) {
 		var target = effect.target;
 		// The target may have been destroyed since the buff was applied; Unity's null check covers
 		// that.

@@ -102,7 +102,7 @@ public class Mod_Various : Mod
         this.effect_display_description_aggregate = string.Empty;
     }
 
-    public override void Event_OnMiss(InventoryItem ite, object target)
+    public override void Event_OnMiss(InventoryItem ite, Character target)
     {
         if (!this.On_Miss)
             return;
@@ -130,7 +130,7 @@ public class Mod_Various : Mod
         this.Check(ite, target, (Character)null, damage, isCrit);
     }
 
-    public override void Event_OnTakeShieldDamage(InventoryItem ite, Character target, float damage, bool isCrit)
+    public override void Event_OnTakeShieldDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit)
     {
         if (!this.On_TakeShieldDamage)
             return;
@@ -171,7 +171,7 @@ public class Mod_Various : Mod
     /// Does nothing when no InventoryItem is found or the roll fails. A null att falls back to the
     /// item's owner, who then receives every buff.
     /// </summary>
-    public override void Check(InventoryItem ite, Character vic, Character att, float dmg, bool isCrit)
+    public virtual void Check(InventoryItem ite, Character vic, Character att, float dmg, bool isCrit)
     {
         if ((UnityEngine.Object)ite == (UnityEngine.Object)null)
             ite = this.gameObject.GetComponent<InventoryItem>();

@@ -1,0 +1,5 @@
+[System.Serializable]
+internal class InitiativeObject  {
+	public  Character Char;
+	public  int Weight;
+}

@@ -1,0 +1,41 @@
+// Stand-in for the engine's Vector4 (UnityEngine): mutable 4D vector value (also the form a Color converts to).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector4 : IEquatable<Vector4>
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
+
+		public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Vector4(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+		}
+
+		public static bool operator ==(Vector4 lhs, Vector4 rhs)
+		{
+			float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y, dz = lhs.z - rhs.z, dw = lhs.w - rhs.w;
+			return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f;
+		}
+		public static bool operator !=(Vector4 lhs, Vector4 rhs) { return !(lhs == rhs); }
+
+		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
+		public override bool Equals(object other) { return other is Vector4 v && Equals(v); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+}
