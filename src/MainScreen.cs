@@ -423,7 +423,7 @@ public class MainScreen : MonoBehaviour
 			}
 		}
 		int roomIndex = 0;
-		if (PlayerPrefs.GetString("holidayOverride") != null)
+		if (PlayerPrefs.HasKey("holidayOverride"))
 		{
 			holiday = PlayerPrefs.GetString("holidayOverride");
 		}

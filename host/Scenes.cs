@@ -1,0 +1,132 @@
+// The scenes src loads by name, as builders of the root objects the code looks up, made of the game's own components.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+	public const string Title = "SC_TitleScreen";
+	public const string Hub = "StarCrawlers_Hub";
+	public const string Loading = "SC_Loading";
+	public const string Mission = "StarCrawlers_Mission";
+	public const string First = Title;
+
+	// In build order: the code names the title 0 and the hub 1 (MusicPlayer.OnLevelWasLoaded).
+	public static void Register()
+	{
+		SceneManager.RegisterScene(Title, BuildTitle);
+		SceneManager.RegisterScene(Hub, BuildHub);
+		SceneManager.RegisterScene(Loading, BuildLoading);
+		SceneManager.RegisterScene(Mission, BuildMission);
+	}
+
+	// The title: the title-screen controller, the music player that lives on from here, and the core setup.
+	// MainScreen wakes first: with no Game yet it makes one from its prefab (an earlier Game would differ from
+	// its unset gameInstance and fail its Awake); CoreSetup then finds that Game and only removes itself.
+	static void BuildTitle()
+	{
+		var scene = new Builder();
+		MainScreen main = scene.Root<MainScreen>("MainScreen");
+		main.GamePrefab = Content.GamePrefab.GetComponent<Game>();
+		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
+		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
+		Placeholders.Fill(main);
+
+		MusicPlayer music = scene.Root<MusicPlayer>("MusicPlayer");
+		Placeholders.Fill(music);
+
+		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
+		core.CorePrefab = Content.GamePrefab;
+		scene.Wake();
+	}
+
+	// The hub: the error popup on its canvas, the new-game screen, the hub controller, and a core setup for a
+	// start in the hub.
+	static void BuildHub()
+	{
+		var scene = new Builder();
+		GameObject canvasObject = scene.Root("Canvas");
+		canvasObject.AddComponent<RectTransform>();
+		canvasObject.AddComponent<Canvas>();
+		ErrorPanel error = scene.Child(canvasObject, "ErrorPanel", true).AddComponent<ErrorPanel>();
+		Placeholders.Fill(error);
+
+		Menu_NewGame newGame = scene.Root<Menu_NewGame>("Menu_NewGame");
+		newGame.playerClasses = new List<CharacterClass>(Resources.LoadAll<CharacterClass>("CharacterClasses"));
+		newGame.isNewGame = true;
+		newGame.newCharacter = true;
+		newGame.difficultyNames = new[] { "Difficulty 0", "Difficulty 1", "Difficulty 2", "Difficulty 3" };
+		newGame.difficultyDesc = new[] { "", "", "", "" };
+		newGame.difficultySlider = scene.Child(newGame, "difficultySlider", true).AddComponent<Slider>();
+		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
+		newGame.difficultySlider.wholeNumbers = true;
+		newGame.difficultySlider.value = 1;
+		Placeholders.Fill(newGame);
+
+		HubControl hub = scene.Root<HubControl>("HubControl");
+		hub.NewGame = newGame;
+		Placeholders.Fill(hub);
+
+		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
+		core.CorePrefab = Content.GamePrefab;
+		scene.Wake();
+	}
+
+	// The loading screen shown between scenes.
+	static void BuildLoading()
+	{
+		var scene = new Builder();
+		UI_LoadingScreen loading = scene.Root<UI_LoadingScreen>("LoadingScreen");
+		Placeholders.Fill(loading, 2, "loadingBabble");
+		scene.Wake();
+	}
+
+	// The mission: only the core setup, for a start there. The mission's own objects (map builder, explore and
+	// combat controllers) are not built.
+	static void BuildMission()
+	{
+		var scene = new Builder();
+		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
+		core.CorePrefab = Content.GamePrefab;
+		scene.Wake();
+	}
+
+	// A scene's roots are made inactive, given their fields, then woken together in order, as a loaded scene
+	// is deserialized before any Awake.
+	sealed class Builder
+	{
+		readonly List<GameObject> roots = new List<GameObject>();
+
+		public GameObject Root(string name)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			roots.Add(go);
+			return go;
+		}
+
+		public T Root<T>(string name) where T : Component
+		{
+			return Root(name).AddComponent<T>();
+		}
+
+		public GameObject Child(Component parent, string name, bool active)
+		{
+			return Child(parent.gameObject, name, active);
+		}
+
+		public GameObject Child(GameObject parent, string name, bool active)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.SetActive(active);
+			return go;
+		}
+
+		public void Wake()
+		{
+			foreach (GameObject go in roots) go.SetActive(true);
+		}
+	}
+}
