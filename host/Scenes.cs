@@ -18,7 +18,7 @@ public static class Scenes
 		SceneManager.RegisterScene(Title, BuildTitle);
 		SceneManager.RegisterScene(Hub, BuildHub);
 		SceneManager.RegisterScene(Loading, BuildLoading);
-		SceneManager.RegisterScene(Mission, BuildMission);
+		MissionScene.Register();
 	}
 
 	// The title: the title-screen controller, the music player that lives on from here, and the core setup.
@@ -32,6 +32,9 @@ public static class Scenes
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
 		Placeholders.Fill(main);
+		// The buttons' onClick, as the scene assigns it.
+		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
+		main.continueButton.onClick.AddListener(main.Button_Continue);
 
 		MusicPlayer music = scene.Root<MusicPlayer>("MusicPlayer");
 		Placeholders.Fill(music);
@@ -63,6 +66,9 @@ public static class Scenes
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
 		Placeholders.Fill(newGame);
+		// The controls' change handlers, as the scene assigns them.
+		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
+		newGame.ironmodeToggle.onValueChanged.AddListener(on => newGame.UpdateIronmode());
 
 		HubControl hub = scene.Root<HubControl>("HubControl");
 		hub.NewGame = newGame;
@@ -71,6 +77,7 @@ public static class Scenes
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
 		scene.Wake();
+		MissionScene.AddMissionSelect();
 	}
 
 	// The loading screen shown between scenes.
@@ -79,16 +86,6 @@ public static class Scenes
 		var scene = new Builder();
 		UI_LoadingScreen loading = scene.Root<UI_LoadingScreen>("LoadingScreen");
 		Placeholders.Fill(loading, 2, "loadingBabble");
-		scene.Wake();
-	}
-
-	// The mission: only the core setup, for a start there. The mission's own objects (map builder, explore and
-	// combat controllers) are not built.
-	static void BuildMission()
-	{
-		var scene = new Builder();
-		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
-		core.CorePrefab = Content.GamePrefab;
 		scene.Wake();
 	}
 

@@ -1,0 +1,238 @@
+// The mission scene, the hub's mission board, and the content a first mission needs (a mission, its packed map, a room prefab with nav nodes, the explore player), made of the game's own classes; art stays blank.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class MissionScene
+{
+	// Grid step of the nav nodes (NavNode links neighbours up to 102 apart).
+	const float Step = 100f;
+
+	sealed class Set
+	{
+		public Mission mission;
+		public GameObject room;
+		public GameObject player;
+		public UI_JobListing listing;
+		public GameObject miniMapTile;
+		public GameObject playerTab;
+	}
+
+	// Made once a process, as assets on disk are.
+	static Set s_set;
+
+	static Set Assets()
+	{
+		if (s_set == null) s_set = Build();
+		return s_set;
+	}
+
+	// Registers the mission scene and the Resources the mission path loads; the first mission on the board is
+	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list).
+	public static void Register()
+	{
+		Set set = Assets();
+		SceneManager.RegisterScene(Scenes.Mission, BuildScene);
+		Resources.Register("Prefabs/Player", set.player);
+		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
+		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+	}
+
+	static Set Build()
+	{
+		var set = new Set();
+
+		// The faction that gives and hosts the mission.
+		var faction = new Faction();
+		faction.name = "Station";
+		faction.Name = "Station";
+		faction.NameShort = "Station";
+		faction.Internal = "Station";
+
+		// A room prefab: a 3 x 2 grid of nav nodes that link themselves by distance.
+		set.room = EngineHost.NewPrefab("Room_Start");
+		Room room = set.room.AddComponent<Room>();
+		room.PrefabGroupName = "ROOM_Start";
+		for (int x = 0; x < 3; x++)
+			for (int z = 0; z < 2; z++)
+			{
+				var node = new GameObject("NavNode " + x + "," + z);
+				node.transform.SetParent(set.room.transform, false);
+				node.transform.localPosition = new Vector3(x * Step, 0f, z * Step);
+				node.AddComponent<NavNode>();
+			}
+
+		// The map: one packed room that the map atlas unpacks.
+		GameObject mapObject = EngineHost.NewPrefab("MAP_Station");
+		Map map = mapObject.AddComponent<Map>();
+		map.InternalName = "MAP_Station";
+		map.DisplayName = "Station";
+		map.AssociatedFactions.Add(faction);
+		map.FLAG_noLootLockers = true;
+		map.FLAG_noMobSpawn = true;
+		map.FLAG_noWorldEvents = true;
+		// No faction or lore items, mini events or fillers: a bare map.
+		map.FI_Min = map.FI_Max = 0;
+		map.ME_Item_Min = map.ME_Item_Max = 0;
+		map.ME_Wall_Min = map.ME_Wall_Max = 0;
+		map.wallFillChance = 0;
+		map.secretDoorMin = map.secretDoorMax = 0;
+		map.Theme = new MapTheme();
+		map.Theme.name = "Station";
+		map._packedRooms.Add(new PackedRoom(room.PrefabGroupName, new RoomProperties(), new List<MapTheme>(), Vector3.zero, Quaternion.identity));
+		map.packed = true;
+
+		// The mission: a static story job on that map, finished by an event-controlled objective.
+		GameObject missionObject = EngineHost.NewPrefab("MISSION_First");
+		Mission mission = missionObject.AddComponent<Mission>();
+		mission.Name = "First Job";
+		mission.InternalName = "MISSION_First";
+		mission.StaticMission = true;
+		mission.MapPrefab = map;
+		mission.AssigningFaction = faction;
+		mission.TargetFaction = faction;
+		mission.AllowRandomEvents = false;
+		mission.FLAG_noMobSpawn = true;
+		mission.TrapActivationAmount = 0f;
+		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
+		set.mission = mission;
+
+		// A job on the hub's board: a listing with its texts.
+		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
+		Placeholders.Fill(set.listing);
+
+		// The mini map's tile for a nav node.
+		set.miniMapTile = EngineHost.NewPrefab("MiniMapTile");
+		set.miniMapTile.AddComponent<MiniMapMarker>();
+
+		// A party member's status tab in explore mode.
+		set.playerTab = EngineHost.NewPrefab("PlayerTab");
+		Placeholders.Fill(set.playerTab.AddComponent<PlayerTabExplore>());
+
+		// The explore player: its controller makes its own mover; the camera is blank.
+		set.player = EngineHost.NewPrefab("Player");
+		set.player.AddComponent<PlayerControl>();
+		var cam = new GameObject("ExploreCam");
+		cam.transform.SetParent(set.player.transform, false);
+		cam.AddComponent<Camera>();
+		return set;
+	}
+
+	// The hub's mission board: the job board with its listing, the mission description, the generator of random
+	// jobs and the party select that launches the chosen job.
+	public static void AddMissionSelect()
+	{
+		GameObject go = new GameObject("Menu_MissionSelect");
+		go.SetActive(false);
+		Menu_MissionSelect select = go.AddComponent<Menu_MissionSelect>();
+		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
+		select.Generator = generator;
+		Placeholders.Fill(select, 1);
+		Placeholders.Fill(select.MissionDetails);
+		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		UIJobBoard board = select.JobBoard;
+		board.descPanel = select.MissionDetails;
+		Placeholders.Fill(board, 1, "ListingPrefab", "skipTurnPrefab");
+		board.ListingPrefab = Assets().listing;
+		go.SetActive(true);
+	}
+
+	// The mission: the map builder (Cartographer), the level runner (Main with its mob manager), the party
+	// holder (PlayerMain), the room atlas, the key bindings object, and the explore and combat services the
+	// level start asks for.
+	static void BuildScene()
+	{
+		Set set = Assets();
+		var roots = new List<GameObject>();
+
+		// The scene's key bindings, in plain defaults.
+		Root(roots, "cObject");
+		cInput.SetKey("MoveForward", "W", "UpArrow");
+		cInput.SetKey("MoveBack", "S", "DownArrow");
+		cInput.SetKey("StrafeLeft", "A");
+		cInput.SetKey("StrafeRight", "D");
+		cInput.SetKey("TurnLeft", "Q", "LeftArrow");
+		cInput.SetKey("TurnRight", "E", "RightArrow");
+		cInput.SetKey("Wait", "Space");
+
+		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
+		atlas.roomPrefabs.Add(set.room);
+
+		GameObject mainObject = Root(roots, "Main");
+		Main main = mainObject.AddComponent<Main>();
+		mainObject.AddComponent<MobManager>();
+		Placeholders.Fill(main);
+
+		Root(roots, "Cartographer").AddComponent<Cartographer>();
+
+		PlayerMain playerMain = Root(roots, "PlayerMain").AddComponent<PlayerMain>();
+		playerMain.playerParty = new GameObject[4];
+		playerMain.playerTab = set.playerTab;
+		Placeholders.Fill(playerMain);
+
+		Root(roots, "Mobs");
+
+		// The fight's stage, found by name (the combat manager's fields for it are left for it to find); the fight's
+		// turn state (whose turn, selected mob, debug picks) and its resource meters stay unset.
+		GameObject battleCamera = Root(roots, "BattleBgCamera");
+		battleCamera.AddComponent<Camera>();
+		battleCamera.AddComponent<Animator>();
+		battleCamera.AddComponent<BattleCamShaker>();
+		Root(roots, "BattleBgCamMover");
+		Child(Child(Root(roots, "BattleRig"), "BattleCameras"), "BattleUiCamera").AddComponent<Camera>();
+		Root(roots, "ExploreUICamera").AddComponent<Camera>();
+		Root(roots, "UI_BattleCanvas");
+		Root(roots, "UI_Battle");
+		Root(roots, "BattleBox");
+		Root(roots, "Containers");
+		GameObject battleBits = Root(roots, "BattleBits");
+		Placeholders.Fill(battleBits.AddComponent<FloatingCombatTextManager>());
+		Placeholders.Fill(battleBits.AddComponent<ParticleManager>());
+		BattleInventoryControl battleInventory = Root(roots, "BattleInventoryControl").AddComponent<BattleInventoryControl>();
+		Placeholders.Fill(battleInventory, 1, "battleIconPrefab");
+		GameObject combatObject = Root(roots, "CombatManager");
+		CombatManager combat = combatObject.AddComponent<CombatManager>();
+		Placeholders.Fill(combatObject.AddComponent<CombatTargeting>(), 1);
+		combat.BattleInventory = battleInventory;
+		Placeholders.Fill(combat, 1, "activeCharacter", "lastActiveCharacter", "mobSelected", "DEBUG_HideThisMob", "DEBUG_RevealThisMob",
+			"currentHackNode", "myBattleRoom", "malMeter", "voidMeter", "forceMeter", "junkMeter",
+			"battleCanvas", "BattleBgCam", "BattleUi", "BattleUiGo", "BattleBgCamMover", "ExploreUi", "containers", "ShakerScript");
+		MiniMap miniMap = Service<MiniMap>(roots);
+		miniMap.TilePrefab = set.miniMapTile;
+		Service<MobPlacer>(roots);
+		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
+		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		Service<minimapSize>(roots);
+		Service<CredGenerator>(roots);
+		Service<EventGenerator>(roots);
+		Service<ItemGenerator>(roots);
+		Service<MapOccluder>(roots);
+
+		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
+		core.CorePrefab = Content.GamePrefab;
+		foreach (GameObject r in roots) r.SetActive(true);
+	}
+
+	// A service the level start finds by type, with blank placeholders for what the scene would assign.
+	static T Service<T>(List<GameObject> roots) where T : Component
+	{
+		T c = Root(roots, typeof(T).Name).AddComponent<T>();
+		Placeholders.Fill(c);
+		return c;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static GameObject Root(List<GameObject> roots, string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		roots.Add(go);
+		return go;
+	}
+}
