@@ -1,7 +1,11 @@
-// The start's new-game path, driven the way a user drives the host: start, then commands.
+// The start's new-game and continue paths, driven the way a user drives the host: start, then commands.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Corale.Colore.Core;
+using Corale.Colore.Razer.Keyboard;
+using FMOD.Studio;
+using Tobii.Gaming;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +19,7 @@ public class NewGameTests : IDisposable
 
 	public void Dispose()
 	{
+		TobiiAPI.ClearGazePoint();
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 
@@ -26,9 +31,11 @@ public class NewGameTests : IDisposable
 		return output.ToString();
 	}
 
-	// Starts as the host does and waits out the title's delayed start (MainScreen.DoStart).
+	// Starts as the host does and waits out the title's delayed start (MainScreen.DoStart) and its music
+	// (DelayTitleMusic): the title song plays and the keyboard is lit in the interface blue.
 	void StartTitle()
 	{
+		Chroma.Instance.Keyboard.Clear();
 		GameHost.Start(data);
 		Application.RegisterLogCallback((message, stack, type) =>
 		{
@@ -37,6 +44,11 @@ public class NewGameTests : IDisposable
 		Run("wait 6");
 		Assert.StartsWith("scene: SC_TitleScreen", Run("screen"));
 		Assert.True(Directory.Exists(Path.Combine(data, "SaveGame")), "DoStart makes the SaveGame folder");
+		EventInstance title = MusicPlayer.GetInstance().GetMusicEvent("title");
+		Assert.Equal("event:/music/mus_other_title_alt", title.Path);
+		Assert.True(title.IsPlaying);
+		Assert.Equal(new Corale.Colore.Core.Color(0.447, 0.792, 0.933), Chroma.Instance.Keyboard[Key.Space]);
+		Assert.False(EyeXCheck.UsingEyeTracking(), "no gaze, no eye tracking");
 	}
 
 	// The title comes up; New Game loads the hub with the new-game screen shown.
@@ -45,13 +57,14 @@ public class NewGameTests : IDisposable
 		StartTitle();
 		Assert.False(MainScreen.GetInstance().continueButton.gameObject.activeSelf, "no save, no Continue");
 
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5"));
 		Assert.StartsWith("scene: StarCrawlers_Hub", Run("screen"));
 		Assert.True(Menu_NewGame.GetInstance().panel.activeInHierarchy, "the new-game screen is shown");
 	}
 
+	// A new game makes the hero and autosaves; on the next start Continue loads that save into the hub.
 	[Fact]
-	public void NewGameCreatesTheHeroAndAutosaves()
+	public void NewGameCreatesTheHeroAndContinueLoadsIt()
 	{
 		StartToNewGameScreen();
 		Assert.Equal("", Run(
@@ -60,11 +73,11 @@ public class NewGameTests : IDisposable
 			"send nameInputPanel set_text Ada",
 			"send Menu_NewGame EnteredCustomName",
 			"send difficultySlider set_value 2",
-			"send Menu_NewGame updateDifficulty",
 			"send ironmodeToggle set_isOn true",
-			"send Menu_NewGame UpdateIronmode",
-			"send ironmodeToggle set_isOn false",
-			"send Menu_NewGame UpdateIronmode",
+			"send ironmodeToggle set_isOn false"));
+		Assert.Contains("difficultyText: Difficulty 2", Run("screen"));
+		TobiiAPI.SetGazePoint(new Vector2(100, 100));
+		Assert.Equal("", Run(
 			"send Menu_NewGame BTN_CreateCharacter",
 			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A",
 			"send Menu_NewGame BTN_Proceed",
@@ -88,11 +101,29 @@ public class NewGameTests : IDisposable
 		Assert.False(info.Settings.Ironmode);
 		Assert.Equal(1, info.Progression.GetKey("HERO_HISTORY_CHECK"));
 		Assert.False(Menu_NewGame.GetInstance().gameObject.activeSelf, "BeginNewGame closes the screen");
+		Assert.True(Menu_NewGame.GetInstance().eyeXtriggers.activeSelf, "a gaze, so the eye-tracking controls");
 		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")), "the hub autosaves the new game");
 		Assert.Empty(problems);
+		TobiiAPI.ClearGazePoint();
+		Assert.Equal("", Run("send MusicPlayer Save_EffectVolume 0.5"));
 
+		// The next start finds the save: Continue, the party listed in SCP.txt, the saved effect volume on the
+		// effects bus, and no Load entry for an autosave alone.
 		StartTitle();
-		Assert.True(MainScreen.GetInstance().continueButton.gameObject.activeSelf, "a save, so Continue");
+		MainScreen main = MainScreen.GetInstance();
+		Assert.True(main.continueButton.gameObject.activeSelf, "a save, so Continue");
+		Assert.False(main.loadButton.gameObject.activeSelf, "an autosave is no Load entry");
+		Assert.Equal(new[] { "Hacker:Ada" }, File.ReadAllLines(Path.Combine(data, "SaveGame", "SCP.txt")));
+		Assert.Equal(0.5f, FMODUnity.RuntimeManager.GetBus("bus:/SFX").Volume);
+		EventInstance title = MusicPlayer.GetInstance().GetMusicEvent("title");
+
+		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 5"));
+		Assert.StartsWith("scene: StarCrawlers_Hub", Run("screen"));
+		hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal("Ada", hero.DisplayName);
+		Assert.Equal("Hacker", hero.Class.DisplayName);
+		Assert.False(title.IsPlaying, "the title song ends in the hub");
+		Assert.True(MusicPlayer.GetInstance().GetMusicEvent("hub").IsPlaying);
 		Assert.Empty(problems);
 	}
 
