@@ -35,6 +35,7 @@ public static class Content
 		foreach (CharacterClass c in set.mercClasses) Resources.Register("MercClasses/" + c.name, c);
 		Resources.Register("Prefabs/LoadedPlayerInfo", set.loadedPlayerInfo);
 		Resources.Register("Prefabs/LoadedFactionManager", set.loadedFactionManager);
+		HubContent.Register();
 	}
 
 	static Set Build()

@@ -36,6 +36,8 @@ public static class MissionScene
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		CombatContent.Register();
+		EventContent.Register();
 	}
 
 	static Set Build()
@@ -96,6 +98,7 @@ public static class MissionScene
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
 		set.mission = mission;
+		EventContent.AddTo(set.room, mission);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -147,13 +150,7 @@ public static class MissionScene
 
 		// The scene's key bindings, in plain defaults.
 		Root(roots, "cObject");
-		cInput.SetKey("MoveForward", "W", "UpArrow");
-		cInput.SetKey("MoveBack", "S", "DownArrow");
-		cInput.SetKey("StrafeLeft", "A");
-		cInput.SetKey("StrafeRight", "D");
-		cInput.SetKey("TurnLeft", "Q", "LeftArrow");
-		cInput.SetKey("TurnRight", "E", "RightArrow");
-		cInput.SetKey("Wait", "Space");
+		Bindings.Set();
 
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
@@ -194,8 +191,9 @@ public static class MissionScene
 		CombatManager combat = combatObject.AddComponent<CombatManager>();
 		Placeholders.Fill(combatObject.AddComponent<CombatTargeting>(), 1);
 		combat.BattleInventory = battleInventory;
+		CombatContent.AddToScene(roots, combat);
 		Placeholders.Fill(combat, 1, "activeCharacter", "lastActiveCharacter", "mobSelected", "DEBUG_HideThisMob", "DEBUG_RevealThisMob",
-			"currentHackNode", "myBattleRoom", "malMeter", "voidMeter", "forceMeter", "junkMeter",
+			"currentHackNode", "myBattleRoom", "c1", "c2", "c3", "c4", "m1", "m2", "m3", "m4", "m5", "malMeter", "voidMeter", "forceMeter", "junkMeter",
 			"battleCanvas", "BattleBgCam", "BattleUi", "BattleUiGo", "BattleBgCamMover", "ExploreUi", "containers", "ShakerScript");
 		MiniMap miniMap = Service<MiniMap>(roots);
 		miniMap.TilePrefab = set.miniMapTile;
@@ -207,6 +205,7 @@ public static class MissionScene
 		Service<EventGenerator>(roots);
 		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
+		EventContent.AddToScene(roots);
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

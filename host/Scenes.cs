@@ -21,14 +21,20 @@ public static class Scenes
 		MissionScene.Register();
 	}
 
-	// The title: the title-screen controller, the music player that lives on from here, and the core setup.
-	// MainScreen wakes first: with no Game yet it makes one from its prefab (an earlier Game would differ from
-	// its unset gameInstance and fail its Awake); CoreSetup then finds that Game and only removes itself.
+	// The title: its own core, the key bindings, the title-screen controller with its options and load menus,
+	// the music player that lives on from here, and the core setup (which finds a Game and only removes itself).
 	static void BuildTitle()
 	{
 		var scene = new Builder();
+		// The scene's own core, awake before the title controller that holds it: on a return to the title the
+		// Game living on differs from it, and MainScreen removes this copy.
+		Game game = Object.Instantiate(Content.GamePrefab).GetComponent<Game>();
+		scene.Root("cObject");
+		Bindings.Set();
 		MainScreen main = scene.Root<MainScreen>("MainScreen");
 		main.GamePrefab = Content.GamePrefab.GetComponent<Game>();
+		main.gameInstance = game;
+		OptionsContent.AddTitle(main, scene.Root("TitleCanvas"));
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
 		Placeholders.Fill(main);
@@ -72,7 +78,11 @@ public static class Scenes
 
 		HubControl hub = scene.Root<HubControl>("HubControl");
 		hub.NewGame = newGame;
+		scene.Root("cObject");
+		Bindings.Set();
+		OptionsContent.AddHub(hub, canvasObject);
 		Placeholders.Fill(hub);
+		HubContent.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

@@ -528,7 +528,7 @@ public class MainScreen : MonoBehaviour
 				}
 				// Uses the autosave when the last-save path is missing and rewrites "lastSave" to
 				// point at it.
-				if (!saveFound && Serializer.FileExists(new StringBuilder().Append(dataPath).Append("/SaveGame/Autosave.sc").ToString()))
+				if (!saveFound && Serializer.FileExists("SaveGame/Autosave.sc"))
 				{
 					UnityEngine.Debug.Log("Found an Autosave file - using that in place of continue");
 					dataPath = "SaveGame/Autosave.sc";

@@ -109,8 +109,8 @@ public class PlayerControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Places the player on its start node. The mover enters the node (discovering its room) and
-	/// the interactive props of the map are pointed at this controller.
+	/// Places the player on its start node. The mover enters the node (discovering its room), the
+	/// interactive props of the map and the storyteller are pointed at this controller.
 	/// </summary>
 	public virtual void Init(NavNode node)
 	{
@@ -123,6 +123,8 @@ public class PlayerControl : MonoBehaviour
 		stepsTaken = mission ? mission.GetTotalStepsTaken() : 0;
 
 		if (Game.GetMap()) Game.GetMap().UpdateInteractiveProps(this);
+		// The storyteller started before the player existed; its event locks act on this controller.
+		if (Game.GetMission()) Storyteller.GetInstance().playerScript = this;
 		UpdateGameState("explore");
 	}
 

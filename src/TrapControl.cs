@@ -131,6 +131,7 @@ public class TrapControl : MonoBehaviour
 				if (i != null)
 				{
 					TrapTrigger myTrigger = i.AddComponent<TrapTrigger>();
+					myTrigger.TriggerOn_EnterNode = true; // a trigger node trips the trap when the player enters it (NavNode.EnterNode sends SM_TrapTrigger)
 					if (trapEventTrigger)
 					{
 						myTrigger.eventTrigger = trapEventTrigger;

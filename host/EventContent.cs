@@ -1,0 +1,162 @@
+// The content the mission's exploring needs for events and traps (a walk-over event with its options, a gas trap with its trigger node, the trap trigger prefab) and the event popup and screen effects the mission scene holds, made of the game's own classes; art stays blank.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class EventContent
+{
+	// The nodes of the start room (MissionScene's 3 x 2 grid, 100 apart) that carry the content: the player spawns
+	// on 0,0; D (strafe right) reaches the event node, W then D the trap's trigger node.
+	public const string EventNode = "NavNode 1,0";
+	public const string TrapNode = "NavNode 1,1";
+	// What the event's options say and do.
+	public const string EventText = "A cache of credit chips lies in a corner.";
+	public const string TakeText = "Take the credits.";
+	public const int TakeAmount = 50;
+	public const string PayText = "Buy the dealer's map data.";
+	public const int PayAmount = 1000;
+
+	static GameObject s_pressurePlate;
+	static GameObject s_damageNumber;
+
+	// The trigger a pressure-plate spawner of a trap places (TrapTriggerSpawner loads it by path).
+	public static void Register()
+	{
+		if (s_pressurePlate == null)
+		{
+			s_pressurePlate = EngineHost.NewPrefab("TrapTrigger_Pressure");
+			s_pressurePlate.AddComponent<TrapTrigger_PressurePlate>().isActive = true;
+		}
+		Resources.Register("Prefabs/Traps/Pressure/TrapTrigger_Pressure", s_pressurePlate);
+	}
+
+	// The room prefab gets a walk-over event and a gas trap; the map's only room is the spawn room, which
+	// the cartographer traps only when its properties ask for it; the mission turns trap placement on.
+	public static void AddTo(GameObject room, Mission mission)
+	{
+		AddEvent(room);
+		AddTrap(room);
+		mission.TrapActivationAmount = 1f;
+		mission.MapPrefab._packedRooms[0].Properties.AlwaysEnableTrap = true;
+	}
+
+	// A walk-over trigger at the event node (it links itself to the nearest node when the mission starts its
+	// preplaced events) with its event as a child: the main text and two options, a paid one that needs more
+	// credits than a new game has, and one that gives credits and closes the event.
+	static void AddEvent(GameObject room)
+	{
+		GameObject node = room.transform.Find(EventNode).gameObject;
+		var triggerObject = new GameObject("EVT_CreditCache");
+		triggerObject.transform.SetParent(room.transform, false);
+		triggerObject.transform.localPosition = node.transform.localPosition;
+		EventTrigger_WalkOver trigger = triggerObject.AddComponent<EventTrigger_WalkOver>();
+
+		GameObject eventObject = Child(triggerObject, "Event_CreditCache");
+		EventClass evt = eventObject.AddComponent<EventClass>();
+		evt.mainText = EventText;
+		trigger.TriggeredEvent = evt;
+
+		// Paying leads on to a second event that closes.
+		GameObject paidObject = Child(triggerObject, "Event_Paid");
+		EventClass paid = paidObject.AddComponent<EventClass>();
+		paid.mainText = "The dealer hands over the data.";
+		EventOption_Default leave = Child(paidObject, "Option_Leave").AddComponent<EventOption_Default>();
+		leave.mainText = "Leave.";
+		leave.exitOnSelect = true;
+		paid.options = new EventOption[] { leave };
+
+		EventOption_Creds pay = Child(eventObject, "Option_Pay").AddComponent<EventOption_Creds>();
+		pay.mainText = PayText;
+		pay.credsNeeded = PayAmount;
+		pay.takeCredsOnSelect = true;
+		pay.onSelect = paid;
+
+		GameObject takeObject = Child(eventObject, "Option_Take");
+		EventOption_Default take = takeObject.AddComponent<EventOption_Default>();
+		take.mainText = TakeText;
+		take.exitOnSelect = true;
+		takeObject.AddComponent<EventEffect_AdjustCredits>().amount = TakeAmount;
+
+		evt.options = new EventOption[] { pay, take };
+	}
+
+	// A trap as a room holds it for the cartographer: its control (off until a room activates it) with the trap
+	// node the player trips it on, a gas trap whose volume covers that node, and a trigger control with a
+	// pressure-plate spawner.
+	static void AddTrap(GameObject room)
+	{
+		GameObject node = room.transform.Find(TrapNode).gameObject;
+		GameObject controlObject = Child(room, "TrapControl_Gas");
+		TrapControl control = controlObject.AddComponent<TrapControl>();
+		control.myTrapTriggerNodes = new[] { node };
+
+		GameObject gasObject = Child(controlObject, "Trap_Gas");
+		TRAP_Gas gas = gasObject.AddComponent<TRAP_Gas>();
+		gas.Category = Trap.TrapType.Gas;
+		gas.isActive = true;
+		gas.nozzleCount = 3;
+		GameObject volume = Child(gasObject, "GasVolume");
+		volume.transform.localPosition = node.transform.localPosition;
+		volume.transform.localScale = new Vector3(100f, 200f, 100f);
+		gas.gasVolume = volume.AddComponent<MeshRenderer>();
+
+		GameObject triggerControl = Child(controlObject, "TrapTriggerControl");
+		triggerControl.AddComponent<TrapTriggerControl>();
+		GameObject spawner = Child(triggerControl, "TrapTriggerSpawner");
+		spawner.transform.localPosition = node.transform.localPosition;
+		spawner.AddComponent<TrapTriggerSpawner>().TriggerToSpawn = TrapTriggerSpawner.TrapTriggerType.PressurePlate;
+	}
+
+	// The mission scene's event popup (its five choice texts each on a button the popup shows and hides) and the
+	// explore camera's damage effects that a trap plays.
+	public static void AddToScene(List<GameObject> roots)
+	{
+		GameObject popupObject = Root(roots, "EventPopup");
+		EventPopup popup = popupObject.AddComponent<EventPopup>();
+		popup.choiceText_1 = ChoiceText(popupObject, 1);
+		popup.choiceText_2 = ChoiceText(popupObject, 2);
+		popup.choiceText_3 = ChoiceText(popupObject, 3);
+		popup.choiceText_4 = ChoiceText(popupObject, 4);
+		popup.choiceText_5 = ChoiceText(popupObject, 5);
+		Placeholders.Fill(popup, 1, "tooltip", "autotyper");
+
+		UI_CamEffectsController effects = Root(roots, "UI_CamEffectsController").AddComponent<UI_CamEffectsController>();
+		Placeholders.Fill(effects);
+
+		// The damage number a hurt party member's tab shows, unless the scene has one already.
+		foreach (GameObject root in roots)
+			foreach (FloatingCombatTextManager numbers in root.GetComponentsInChildren<FloatingCombatTextManager>(true))
+				if (numbers.fn == null || numbers.fn.GetComponent<FloatingCombatNumber>() == null)
+					numbers.fn = DamageNumber();
+	}
+
+	static GameObject DamageNumber()
+	{
+		if (s_damageNumber == null)
+		{
+			s_damageNumber = EngineHost.NewPrefab("FloatingCombatNumber");
+			Placeholders.Fill(s_damageNumber.AddComponent<FloatingCombatNumber>(), 1);
+		}
+		return s_damageNumber;
+	}
+
+	static Text ChoiceText(GameObject popup, int i)
+	{
+		return Child(Child(popup, "Choice" + i), "choiceText_" + i).AddComponent<Text>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static GameObject Root(List<GameObject> roots, string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		roots.Add(go);
+		return go;
+	}
+}

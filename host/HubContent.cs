@@ -1,0 +1,249 @@
+// The hub's menus (store, medbay, character inventory, mailbox) and the content they need (shop stock, a consumable, a faction that writes mail, starting credits), made of the game's own classes; art stays blank.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class HubContent
+{
+	sealed class Set
+	{
+		public Item_Weapon rifle;
+		public Item_ApplySyndrome stim;
+		public Faction faction;
+		public LootTable storeStock;
+		public LootTable medbayStock;
+		public UIItemPurchase purchaseIcon;
+		public UIItemDraggable backpackIcon;
+		public MailItem mailItem;
+		public MedBaySyndromeItem syndromeItem;
+	}
+
+	// Made once a process, as assets on disk are.
+	static Set s_set;
+
+	static Set Assets()
+	{
+		if (s_set == null) s_set = Build();
+		return s_set;
+	}
+
+	// The faction the player can deal with, its standing saved and loaded by the faction manager.
+	public static Faction Faction { get { return Assets().faction; } }
+
+	// Hands the content to the prefabs that hold it: the faction to both faction managers, the mail
+	// prefab to both player infos, and starting credits to the backstory choices of each class.
+	public static void Register()
+	{
+		Set set = Assets();
+		var managers = new List<FactionManager>(Content.PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
+		managers.Add(((GameObject)Resources.Load("Prefabs/LoadedFactionManager")).GetComponent<FactionManager>());
+		foreach (FactionManager fm in managers)
+			if (!fm.Factions.Contains(set.faction)) fm.Factions.Add(set.faction);
+		Content.PlayerInfoPrefab.MailItemPrefab = set.mailItem;
+		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().MailItemPrefab = set.mailItem;
+		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
+		{
+			foreach (CharacterClass.ClassOriginItem origin in c.classOrigins) origin.mod_credits = 100;
+			WeaponProficiency(c, set.rifle.Category);
+		}
+	}
+
+	static Set Build()
+	{
+		var set = new Set();
+
+		// A faction the player knows from the start; while its favor is not above zero it sends the
+		// player a notice once.
+		set.faction = new Faction();
+		set.faction.name = "Syndicate";
+		set.faction.Name = "Syndicate";
+		set.faction.NameShort = "Syndicate";
+		set.faction.Internal = "Syndicate";
+		set.faction.Discovered = true;
+		var notice = new Faction.FactionOperation();
+		notice.name = "OP_Notice";
+		notice.mail_subject = "Syndicate Notice";
+		notice.mail_randomMessages.Add("We are watching your crew.");
+		notice.mail_randomSenderNames.Add("Syndicate");
+		set.faction.FactionOperations.Add(notice);
+
+		// The store's stock: a rifle. The medbay's: a stim that wins favour with the faction.
+		set.rifle = EngineHost.NewPrefab("Rifle").AddComponent<Item_Weapon>();
+		set.rifle.Type = InventoryItem.ItemType.Weapon;
+		set.rifle.BaseName = set.rifle.DisplayName = "Rifle";
+		set.rifle.SellValue = 100;
+		set.stim = EngineHost.NewPrefab("Stim").AddComponent<Item_ApplySyndrome>();
+		set.stim.Type = InventoryItem.ItemType.Consumable;
+		set.stim.BaseName = set.stim.DisplayName = "Stim";
+		set.stim.SellValue = 20;
+		set.stim.OnConsume_ModRepWith = set.faction;
+		set.stim.ModRepBy = 10;
+		set.stim.RepBreaksNeutral = true;
+		set.storeStock = Stock("STORE", set.rifle);
+		set.medbayStock = Stock("MEDBAY", set.stim);
+
+		// An item on sale (bought with a right click) and an item in the backpack (dragged or right
+		// clicked).
+		set.purchaseIcon = Icon<UIItemPurchase>("PurchaseIcon");
+		set.backpackIcon = Icon<UIItemDraggable>("BackpackIcon");
+
+		// A row of the medbay's list of a character's ailments.
+		set.syndromeItem = EngineHost.NewPrefab("MedBaySyndromeItem").AddComponent<MedBaySyndromeItem>();
+		Placeholders.Fill(set.syndromeItem, 1, "medbay", "character", "syndrome");
+
+		// A mail in the mailbox list.
+		set.mailItem = EngineHost.NewPrefab("MailItem").AddComponent<MailItem>();
+		Placeholders.Fill(set.mailItem, 1, "mailSystem");
+		return set;
+	}
+
+	// An item's icon: its picture has four layers.
+	static T Icon<T>(string name) where T : UIItem
+	{
+		T icon = WithIcon(EngineHost.NewPrefab(name).AddComponent<T>());
+		// The menus and panels an icon acts on are set by the menu that shows it.
+		Placeholders.Fill(icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
+			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
+		return icon;
+	}
+
+	static T WithIcon<T>(T icon) where T : UIItem
+	{
+		icon.IconImage = Child(icon.gameObject, "IconImage", true).AddComponent<ItemIcon>();
+		icon.IconImage.images = new Image[4];
+		for (int i = 0; i < 4; i++) icon.IconImage.images[i] = Child(icon.IconImage.gameObject, "Layer" + i, true).AddComponent<Image>();
+		return icon;
+	}
+
+	// A class asset's serialized (private) list of the weapon categories it can use gets the category once.
+	static void WeaponProficiency(CharacterClass c, Item_Weapon.WeaponCategory category)
+	{
+		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+		IList list = (IList)typeof(CharacterClass).GetField("weaponProficiencies", Private).GetValue(c);
+		Type proType = typeof(CharacterClass).GetNestedType("WeaponPro", BindingFlags.NonPublic);
+		FieldInfo weaponClass = proType.GetField("weaponClass");
+		foreach (object pro in list)
+			if (pro != null && (Item_Weapon.WeaponCategory)weaponClass.GetValue(pro) == category) return;
+		object entry = Activator.CreateInstance(proType, true);
+		weaponClass.SetValue(entry, category);
+		list.Add(entry);
+	}
+
+	static LootTable Stock(string name, InventoryItem item)
+	{
+		LootTable table = new LootTable();
+		table.name = name;
+		table.Loot.Add(item);
+		return table;
+	}
+
+	// The hub's menus: the store behind the "sto" location, the medbay behind "med" (both closed
+	// until the player travels there), the character inventory the menu hotkeys open, the mailbox,
+	// and the syndrome service consumables apply through.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		Set set = Assets();
+		// The credit counter the shops and the backpacks update.
+		s_bank = Child(hub.gameObject, "BankWidget", true).AddComponent<UI_BankWidget>();
+		Placeholders.Fill(s_bank, 1);
+		// The item tooltip the menus share.
+		Placeholders.Fill(WithIcon(Child(hub.gameObject, "ItemTooltip", true).AddComponent<UIItem_Tooltip>()), 1);
+		hub.stoGroup.SetActive(false);
+		hub.medGroup.SetActive(false);
+
+		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", set.storeStock, "");
+		Menu_Medbay medbay = Vendor<Menu_Medbay>(hub.medGroup, "Menu_Medbay", set.medbayStock, "medbay");
+		medbay.DIFF_Easy_Table = medbay.DIFF_Norm_Table = medbay.DIFF_Hard_Table = medbay.DIFF_Hardcore_Table = set.medbayStock;
+		medbay.DIFF_Easy_Kits_Min = medbay.DIFF_Norm_Kits_Min = medbay.DIFF_Hard_Kits_Min = medbay.DIFF_Hardcore_Kits_Min = 1;
+		medbay.DIFF_Easy_Kits_Max = medbay.DIFF_Norm_Kits_Max = medbay.DIFF_Hard_Kits_Max = medbay.DIFF_Hardcore_Kits_Max = 1;
+
+		// The character menus: the selector and the loadout with its backpack, which hears the
+		// backpack's clicks.
+		GameObject menus = Child(canvas, "CharacterMenus", true);
+		Menu_CharacterSelector selector = Child(menus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
+		Menu_CharacterInventory loadout = Child(menus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
+		selector.loadoutPanel = loadout;
+		Placeholders.Fill(selector, 1);
+		loadout.CharacterSelector = selector;
+		loadout.hub = hub;
+		loadout.BackpackUI = Backpack(loadout.gameObject);
+		loadout.BackpackUI.loadoutPanel = loadout;
+		loadout.BackpackUI.isInLoadout = true;
+		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
+		Placeholders.Fill(loadout, 2);
+		// The hub's character button opens the selector on the party and the loadout beside it.
+		Button characterButton = Child(menus, "characterButton", true).AddComponent<Button>();
+		characterButton.onClick.AddListener(() => { selector.Show(); loadout.Show(); });
+
+		// The mailbox: its list of mails and the mail being read.
+		MailSystem mail = Child(canvas, "MailSystem", true).AddComponent<MailSystem>();
+		mail.MailItemPrefab = set.mailItem;
+		mail.ItemIconPrefab = set.purchaseIcon;
+		Placeholders.Fill(mail, 1);
+		mail.MailBoxObjects.SetActive(false);
+		mail.MailItemObjects.SetActive(false);
+		mail.mailButton.SetActive(false);
+
+		Child(canvas, "SyndromeManager", true).AddComponent<SyndromeManager>();
+	}
+
+	// A shop: the menu, its stock panel (with the sell panel that takes items back) and the player's
+	// backpack beside it.
+	static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType) where T : Menu_Vendor
+	{
+		Set set = Assets();
+		T menu = Child(group, name, true).AddComponent<T>();
+		UIVendor panel = Child(menu.gameObject, "vendorPanel", true).AddComponent<UIVendor>();
+		panel.VendorPanel = panel;
+		panel.LootTable = stock;
+		panel.MinItems = panel.MaxItems = 1;
+		panel.vendorType = vendorType;
+		panel.ItemIconPrefab = set.purchaseIcon;
+		UIBackpack backpack = Backpack(menu.gameObject);
+		backpack.vendorPanel = menu;
+		SellItemIcon sell = Child(panel.gameObject, "sellPanel", true).AddComponent<SellItemIcon>();
+		sell.buybackItems = new List<InventoryItem>();
+		sell.backpackPanel = backpack;
+		sell.vendor = panel;
+		Placeholders.Fill(sell, 1);
+		panel.sellPanel = sell;
+		panel.backpackPanel = backpack;
+		panel.backpackMenu = backpack;
+		Placeholders.Fill(panel, 1);
+		menu.vendorPanel = panel;
+		menu.BackpackUI = backpack;
+		// The medbay sets its stock panel's table by difficulty.
+		Menu_Medbay medbay = menu as Menu_Medbay;
+		if (medbay)
+		{
+			medbay.DIFF_VendorPanel = panel;
+			medbay.syndromeItemPrefab = set.syndromeItem;
+		}
+		Placeholders.Fill(menu, 1, "upgradePanel", "gearPanel", "hack_launch", "characterSelector");
+		return menu;
+	}
+
+	static UIBackpack Backpack(GameObject parent)
+	{
+		UIBackpack backpack = Child(parent, "BackpackUI", true).AddComponent<UIBackpack>();
+		backpack.ItemIconPrefab = Assets().backpackIcon;
+		backpack.BankWidget = s_bank;
+		Placeholders.Fill(backpack, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort", "confirmWindow",
+			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt");
+		return backpack;
+	}
+
+	// The hub being built's credit counter.
+	static UI_BankWidget s_bank;
+
+	static GameObject Child(GameObject parent, string name, bool active)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		go.SetActive(active);
+		return go;
+	}
+}

@@ -1,0 +1,124 @@
+// Exploring the first mission: a walk-over event shows its popup and its option pays out; an option the party can't afford is refused; a gas trap on a node trips and hurts the party.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class EventTests : IDisposable
+{
+	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+	readonly List<string> problems = new List<string>();
+
+	public void Dispose()
+	{
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
+		return output.ToString();
+	}
+
+	// A new game, the first job launched from the board, the player on the spawn node.
+	void StartMission()
+	{
+		GameHost.Start(data);
+		Application.RegisterLogCallback((message, stack, type) =>
+		{
+			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
+		});
+		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
+			"send Menu_NewGame BTN_CreateCharacter",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_Proceed", "wait 1",
+			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10"));
+		start = PlayerControl.GetCurrentNavNode().transform.position;
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	Vector3 start;
+
+	// Where the player stands, from the spawn node.
+	Vector3 Offset()
+	{
+		return PlayerControl.GetCurrentNavNode().transform.position - start;
+	}
+
+	static int Credits()
+	{
+		return Game.GetPlayerInfo().Inventory.GetCredits();
+	}
+
+	[Fact]
+	public void StepOntoAnEventTakeItsOptionAndWalkOn()
+	{
+		StartMission();
+		int credits = Credits();
+
+		// D steps onto the event node: the popup shows the event's text and the option the party can take.
+		string screen = Run("key D", "wait 3", "screen");
+		Assert.Equal(new Vector3(100f, 0f, 0f), Offset());
+		Assert.Contains(EventContent.EventText, screen);
+		Assert.Contains(EventContent.TakeText, screen);
+		Assert.True(PlayerControl.GetInstance().GetInEvent());
+
+		// The popup's first choice button: the option's effect pays out and the event closes.
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + EventContent.TakeAmount, Credits());
+		Assert.Null(GameObject.Find("EventPopup"));
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		Assert.False(PlayerControl.IsLocked());
+		Assert.DoesNotContain(EventContent.EventText, Run("screen"));
+
+		// The player walks on; the one-off event doesn't come back.
+		Assert.Equal("", Run("key A", "wait 3"));
+		Assert.Equal(Vector3.zero, Offset());
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	[Fact]
+	public void AnOptionThePartyCantAffordIsRefused()
+	{
+		StartMission();
+		int credits = Credits();
+		Assert.True(credits < EventContent.PayAmount);
+
+		// The paid option isn't offered: only the free one fills a choice slot, and the key of the empty second slot does nothing.
+		string screen = Run("key D", "wait 3", "screen");
+		Assert.DoesNotContain(EventContent.PayText, screen);
+		Assert.Contains("choiceText_1: " + EventContent.TakeText, screen);
+		Assert.Equal("", Run("key Alpha2", "wait 1"));
+		Assert.True(PlayerControl.GetInstance().GetInEvent());
+		Assert.Equal(credits, Credits());
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	[Fact]
+	public void AGasTrapTripsOnItsNodeAndHurtsTheParty()
+	{
+		StartMission();
+		List<PlayerCharacter> party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
+		var health = new List<float>();
+		foreach (PlayerCharacter pc in party) health.Add(pc.GetHealth());
+
+		// The cartographer armed the room's gas trap; W then D walks onto its trigger node.
+		TRAP_Gas gas = UnityEngine.Object.FindObjectOfType<TRAP_Gas>();
+		Assert.NotNull(gas);
+		Assert.Equal(Trap.TrapState.Active, gas.State);
+		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3"));
+		Assert.Equal(new Vector3(100f, 0f, 100f), Offset());
+		Assert.Equal(Trap.TrapState.Triggered, gas.State);
+		Assert.True(gas.trapOn);
+		for (int i = 0; i < party.Count; i++)
+			Assert.True(party[i].GetHealth() < health[i], party[i].GetName() + " " + party[i].GetHealth() + " of " + health[i]);
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+}
