@@ -42,8 +42,9 @@ public static class Scenes
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
 
-		MusicPlayer music = scene.Root<MusicPlayer>("MusicPlayer");
-		Placeholders.Fill(music);
+		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it.
+		if (!MusicPlayer.GetInstance())
+			Placeholders.Fill(scene.Root<MusicPlayer>("MusicPlayer"));
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

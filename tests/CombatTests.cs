@@ -12,6 +12,8 @@ public class CombatTests : IDisposable
 
 	public void Dispose()
 	{
+		// The fight locks explore input in a static, which a new process would start without; later tests start unlocked.
+		PlayerControl.SetIsLocked(false);
 		if (Directory.Exists(data)) Directory.Delete(data, true);
 	}
 

@@ -136,6 +136,7 @@ public class OptionsTests : IDisposable
 		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")), "quitting to the title autosaves");
 		Assert.Same(core, Game.GetInstance());
 		Assert.Single(Object.FindObjectsOfType<Game>());
+		Assert.Single(Object.FindObjectsOfType<MusicPlayer>());
 		MainScreen main = MainScreen.GetInstance();
 		Assert.Same(core, main.gameInstance);
 		Assert.True(main.continueButton.gameObject.activeSelf, "a save, so Continue");
