@@ -82,7 +82,8 @@ public static class CombatContent
 		return set;
 	}
 
-	// The mission scene's battle stage: the holders the fight's characters go under, found by name.
+	// The mission scene's battle stage: the default battle room, the party tabs and intro banner, the holders the
+	// fight's characters go under and the services the fight start finds by name or type.
 	public static void AddToScene(List<GameObject> roots, CombatManager combat)
 	{
 		combat.DefaultBattleroomPrefab = BattleRoom;
@@ -97,24 +98,15 @@ public static class CombatContent
 		Child(box, "BB_Players");
 		Child(box, "BB_Mobs");
 		combat.battleIconPrefab = Assets().battleIcon;
+		// The shout-out box the fight start silences and the battle outro it finds by name.
+		Service<ShoutOut>(roots);
+		Service<UI_BattleOutro>(roots, 1, "BattleOutro");
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
-		// The combat hotswap menu, only hidden on the path so far: its own fields stay unset.
-		// Hidden until the fight shows it, as a menu the scene keeps closed.
+		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.
 		var hotswap = new GameObject("Menu_Hotswap");
 		hotswap.SetActive(false);
 		combat.GetComponent<CombatTargeting>().hotswapMenu = hotswap.AddComponent<Menu_Hotswap>();
-	}
-
-	// The shout-out box the fight start silences and the battle outro it finds by name. Not yet in the mission scene:
-	// with either there, the event popup path (EventTests) leaves the player locked; until that is looked into, a
-	// fight's test adds them itself.
-	public static void AddFightStartUi()
-	{
-		var roots = new List<GameObject>();
-		Service<ShoutOut>(roots);
-		Service<UI_BattleOutro>(roots, 1, "BattleOutro");
-		foreach (GameObject r in roots) r.SetActive(true);
 	}
 
 	// A service the fight finds by type, with blank placeholders for what the scene would assign.

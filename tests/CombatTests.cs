@@ -51,21 +51,12 @@ public class CombatTests : IDisposable
 		Assert.Equal("", Run("frames 2"));
 		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
 
-		CombatContent.AddFightStartUi();
-		Assert.Equal("", Run("frames 1"));
-
 		// The mob starts its fight, as an event's start-fight effect does.
 		mob.StartFight();
 		Assert.True(CombatManager.GetInstance().InCombat);
-		// The screen fader steps in OnGUI, which the engine stand-in does not send yet: the test sends it once a frame.
 		// Once the screen is black the combat manager stages the fight in the battle room.
 		CombatManager combat = CombatManager.GetInstance();
-		CameraFader fader = CameraFader.GetInstance();
-		for (int i = 0; i < 150 && combat.myBattleRoom == null; i++)
-		{
-			GameHost.Frames(1);
-			if (fader.enabled) fader.OnGUI();
-		}
+		for (int i = 0; i < 150 && combat.myBattleRoom == null; i++) GameHost.Frames(1);
 		BattleRoomScript room = combat.myBattleRoom;
 		Assert.NotNull(room);
 		Assert.Equal("Battleroom", room.name);
@@ -87,11 +78,7 @@ public class CombatTests : IDisposable
 		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
 
 		// The screen fades back in and the fight begins: the mob and the party's fighter are the combatants, each with its battle icon.
-		for (int i = 0; i < 120; i++)
-		{
-			GameHost.Frames(1);
-			if (fader.enabled) fader.OnGUI();
-		}
+		GameHost.Frames(120);
 		Assert.True(combat.InCombat);
 		Assert.Equal(2, combat.combatants.Length);
 		Assert.Contains(placed, combat.combatants);

@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		// ---- the host's side ----
 
-		// Runs one frame: scene loading, Start/Main for new scripts, Update, coroutines, LateUpdate, end-of-frame
+		// Runs one frame: scene loading, Start/Main for new scripts, Update, coroutines, LateUpdate, OnGUI, end-of-frame
 		// coroutines, destroys that are due, then input for the next frame.
 		public static void Frame(float deltaTime)
 		{
@@ -22,6 +22,7 @@ namespace UnityEngine
 			RunMessage("Update");
 			CoroutineRunner.RunFrame();
 			RunMessage("LateUpdate");
+			RunMessage("OnGUI");
 			CoroutineRunner.RunEndOfFrame();
 			Lifecycle.ProcessPendingDestroys();
 			Input.EndFrame();

@@ -81,7 +81,7 @@ namespace UnityEngine
 				object converted;
 				if (!TryConvert(hasArg ? arg : null, ps[0].ParameterType, out converted))
 				{
-					Console.Error.WriteLine("Failed to call function " + m.Name + " of class " + target.GetType().FullName + "\nCalling function " + m.Name + " with the wrong argument type " + arg.GetType().FullName);
+					Console.Error.WriteLine("Failed to call function " + m.Name + " of class " + target.GetType().FullName + "\nCalling function " + m.Name + " with the wrong argument type " + (arg == null ? "null" : arg.GetType().FullName));
 					return false;
 				}
 				args = new object[] { converted };
