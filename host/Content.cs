@@ -102,7 +102,7 @@ public static class Content
 		}
 		Child(set.game, "CharacterLeveling").AddComponent<CharacterLeveling>();
 		Child(set.game, "LevelScaling").AddComponent<LevelScaling>();
-		Child(set.game, "HackingControl").AddComponent<HackingControl>();
+		HackContent.AddTo(Child(set.game, "HackingControl").AddComponent<HackingControl>(), hackClass);
 		ItemGenerator_Accessory accessories = Child(set.game, "ItemGenerator_Accessory").AddComponent<ItemGenerator_Accessory>();
 		accessories.Accessories = new[] { accessory };
 		accessories.FallbackAccessory = accessory;

@@ -99,6 +99,9 @@ public static class MissionScene
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
+		DoorContent.AddTo(set.room, map);
+		HackContent.AddTo(set.room, map);
+		DebriefContent.AddTo(set.room, mission);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -154,6 +157,7 @@ public static class MissionScene
 
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
+		DoorContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();
@@ -192,6 +196,7 @@ public static class MissionScene
 		Placeholders.Fill(combatObject.AddComponent<CombatTargeting>(), 1);
 		combat.BattleInventory = battleInventory;
 		CombatContent.AddToScene(roots, combat);
+		HackContent.AddToScene(roots, combat);
 		Placeholders.Fill(combat, 1, "activeCharacter", "lastActiveCharacter", "mobSelected", "DEBUG_HideThisMob", "DEBUG_RevealThisMob",
 			"currentHackNode", "myBattleRoom", "c1", "c2", "c3", "c4", "m1", "m2", "m3", "m4", "m5", "malMeter", "voidMeter", "forceMeter", "junkMeter",
 			"battleCanvas", "BattleBgCam", "BattleUi", "BattleUiGo", "BattleBgCamMover", "ExploreUi", "containers", "ShakerScript");

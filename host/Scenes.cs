@@ -84,6 +84,8 @@ public static class Scenes
 		OptionsContent.AddHub(hub, canvasObject);
 		Placeholders.Fill(hub);
 		HubContent.AddToHub(hub, canvasObject);
+		RecruitContent.AddToHub(hub);
+		DebriefContent.AddToHub(hub);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

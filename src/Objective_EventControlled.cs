@@ -174,6 +174,9 @@ public class Objective_EventControlled : MissionObjective
 		if (progress) progress.Trigger();
 	}
 
+	// An exit door's prop sends its interaction with itself as the argument.
+	public override void OnInteractWithProp(InteractiveProp prop) { OnInteractWithProp(); }
+
 	public override string GetProgressText()
 	{
 		bool complete=IsComplete();

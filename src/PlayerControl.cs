@@ -480,10 +480,11 @@ public class PlayerControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back from the network: the explore view is shown again.
+	/// Back from the network: the explore view is shown again and the lock of the node fights is released.
 	/// </summary>
 	public virtual void JackOut()
 	{
+		combatLocked = false;
 		if (ExploreCam) ExploreCam.enabled = true;
 		ResetContextCursor();
 	}

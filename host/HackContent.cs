@@ -1,0 +1,244 @@
+// The content the mission's hacking needs (a terminal with a data jack and its jack-in event in the start room, a hack map
+// with its nodes and node events, the hack deck's core gear and program, the hacking interface, the hacking battle room,
+// the mission HUD and message popup the jack-in reads, the explore view a node's approach hides), made of the game's own
+// classes; art stays blank.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class HackContent
+{
+	// The terminal beside the spawn node (within the reach of a click from it) and what its event says.
+	public const string TerminalName = "Terminal_DataJack";
+	public const string TerminalText = "A network terminal glows on the wall; its data jack is live.";
+	public const string JackInText = "Jack into the network.";
+	public const string DeadText = "The deck has no hardening left; the jack refuses it.";
+	// The hack map's nodes as the map names them (HackNode_<index>_<type>, in hierarchy order): the data jack's port,
+	// a data node next to it, a security node next to it, and the core behind the security node.
+	public const string PortNode = "HackNode_0_PORT";
+	public const string DataNode = "HackNode_1_DATA";
+	public const string CoreNode = "HackNode_3_CORE";
+	// What a node's event offers: closing its readout, or on the data node copying paydata.
+	public const string CloseText = "Close the readout.";
+	public const string DataText = "Copy the station's account ledger.";
+	public const int DataAmount = 75;
+	// The deck core's hardening (HACK_HP) and masking (HACK_MP).
+	public const int DeckHardening = 20;
+	public const int DeckMasking = 10;
+
+	static HackMap s_map;
+	static HackingControl.HackMapThemeObject s_chart;
+	static GameObject s_battleRoom;
+
+	// The hacking control of the persistent core: the deck's core gear on the hack program's class, its fallback program,
+	// the hack map it generates, its interface, node events and theme chart.
+	public static void AddTo(HackingControl hc, CharacterClass hackClass)
+	{
+		Item_Armor core = EngineHost.NewPrefab("DeckCore").AddComponent<Item_Armor>();
+		core.Type = InventoryItem.ItemType.Armor;
+		core.BaseName = core.DisplayName = "Deck Core";
+		core.Mod_Health = DeckHardening;
+		core.Mod_Threat = DeckMasking;
+		hackClass.DefaultArmor = core;
+
+		// The game's Program class (the start's own Program hides its name here).
+		Ability jolt = (Ability)Child(hc.gameObject, "PROG_Jolt").AddComponent(typeof(Ability).Assembly.GetType("Program"));
+		jolt._name = "Jolt";
+		jolt._internalName = "JOLT";
+		((System.Collections.IList)hc.PROGRAMS_Security).Add(jolt);
+
+		hc.HACKMAPS = new[] { Map() };
+		hc.hackMapThemes = new[] { Chart() };
+		hc.hackMobCharts = new HackingControl.HackMapThemeObject[0];
+		hc.uniqueHackMobs = new EncounterGroup[0];
+		hc.allHackMobs = new Character[0];
+
+		// The hack view: the scroll view the map is put in, inactive panels until the hack shows them.
+		GameObject view = Child(hc.gameObject, "HackInterface");
+		view.AddComponent<RectTransform>();
+		hc.hackInterface = view;
+		GameObject scroll = Child(view, "NavScroll");
+		hc.navScrollRect = scroll.AddComponent<ScrollRect>();
+		GameObject viewport = Child(scroll, "Viewport");
+		hc.navScrollRect.viewport = viewport.AddComponent<RectTransform>();
+		hc.navigation = Child(view, "Navigation");
+		hc.interaction = Child(view, "Interaction");
+		hc.jackoutWarning = Child(view, "JackoutWarning");
+		hc.HackFail_Death = Child(view, "HackFail_Death");
+		hc.HackFail_Unmasked = Child(view, "HackFail_Unmasked");
+		hc.JackInAnim = Child(view, "JackInAnim");
+		hc.JackOutAnim = Child(view, "JackOutAnim");
+		foreach (GameObject panel in new[] { view, hc.interaction, hc.jackoutWarning, hc.HackFail_Death, hc.HackFail_Unmasked, hc.JackInAnim, hc.JackOutAnim })
+			panel.SetActive(false);
+
+		// The node events a revealed node makes a copy of.
+		hc.HackingEvent_Port = NodeEvent(hc.gameObject, "HackEvent_Port", CloseText, 0);
+		hc.HackingEvent_Data = NodeEvent(hc.gameObject, "HackEvent_Data", DataText, DataAmount);
+		hc.HackingEvent_Security = NodeEvent(hc.gameObject, "HackEvent_Security", CloseText, 0);
+		hc.HackingEvent_Core = NodeEvent(hc.gameObject, "HackEvent_Core", CloseText, 0);
+		hc.HackingEvent_Control = NodeEvent(hc.gameObject, "HackEvent_Control", CloseText, 0);
+		Placeholders.Fill(hc, 1, "callback", "currentNode", "fleeNode", "DEBUG_HackNode", "DEBUG_testAi", "inHackDeckMenu");
+		// The node's readout, the deck's bars and the jack-out button are part of the hack view.
+		foreach (Component c in new Component[] { hc.INFO_nodeIcon, hc.INFO_nodeBase, hc.INFO_nodeTitle, hc.INFO_nodeText, hc.BTN_Deck, hc.BTN_JackOut,
+			hc.DECK_title, hc.DECK_stats, hc.hackHP_bar, hc.hackHP_text, hc.hackMP_bar, hc.hackMP_text, hc.hackHP_critical.transform, hc.hackMP_critical.transform })
+			c.transform.SetParent(hc.navigation.transform, false);
+	}
+
+	// The theme chart: the station's maps get a security-themed network (the room hook adds the map's theme).
+	static HackingControl.HackMapThemeObject Chart()
+	{
+		if (s_chart == null)
+		{
+			s_chart = new HackingControl.HackMapThemeObject();
+			s_chart.title = "Station";
+			s_chart.hackThemes = new[] { HackingControl.HackMapTheme.Security };
+		}
+		return s_chart;
+	}
+
+	// A node's event: the terminal readout and one option that closes it, paying out credits if amount is set.
+	static EventTrigger_HackNode NodeEvent(GameObject parent, string name, string optionText, int amount)
+	{
+		GameObject triggerObject = Child(parent, name);
+		triggerObject.SetActive(false);
+		EventTrigger_HackNode trigger = triggerObject.AddComponent<EventTrigger_HackNode>();
+		trigger.CanRepeat = true;
+		GameObject eventObject = Child(triggerObject, "Event");
+		EventClass evt = eventObject.AddComponent<EventClass>();
+		evt.mainText = "C:\\> ";
+		GameObject optionObject = Child(eventObject, "Option");
+		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
+		option.mainText = optionText;
+		option.exitOnSelect = true;
+		if (amount != 0) optionObject.AddComponent<EventEffect_AdjustCredits>().amount = amount;
+		evt.options = new EventOption[] { option };
+		trigger.TriggeredEvent = evt;
+		return trigger;
+	}
+
+	// The hack map: four nodes, the port linked to the data node and to the security node, the security node to the core.
+	static HackMap Map()
+	{
+		if (s_map != null) return s_map;
+		GameObject mapObject = EngineHost.NewPrefab("HackMap_Station");
+		mapObject.AddComponent<RectTransform>();
+		HackMap map = mapObject.AddComponent<HackMap>();
+		HackNode port = Node(mapObject, "Port", HackNode.HackNodeType.Port, new Vector3(0f, 0f, 0f));
+		HackNode data = Node(mapObject, "Data", HackNode.HackNodeType.Data, new Vector3(200f, 0f, 0f));
+		HackNode security = Node(mapObject, "Security", HackNode.HackNodeType.Security, new Vector3(0f, 200f, 0f));
+		HackNode core = Node(mapObject, "Core", HackNode.HackNodeType.Core, new Vector3(0f, 400f, 0f));
+		Link(port, data);
+		Link(port, security);
+		Link(security, core);
+		map.routePrefab = Child(mapObject, "RoutePrefab").AddComponent<Image>();
+		map.routePrefab.gameObject.SetActive(false);
+		map.clearedPrefab = Child(mapObject, "ClearedPrefab");
+		map.clearedPrefab.SetActive(false);
+		map.highlight = Child(mapObject, "Highlight").AddComponent<ParticleSystem>();
+		Placeholders.Fill(map, 1, "Node_CPU", "MP");
+		s_map = map;
+		return map;
+	}
+
+	static HackNode Node(GameObject map, string name, HackNode.HackNodeType type, Vector3 position)
+	{
+		GameObject go = Child(map, name);
+		go.transform.localPosition = position;
+		HackNode node = go.AddComponent<HackNode>();
+		node.NodeType = type;
+		node.hiddenIcon = Child(go, "Hidden").AddComponent<Image>();
+		node.myBase = Child(go, "Base").AddComponent<Image>();
+		node.myIcon = Child(go, "Icon").AddComponent<Image>();
+		return node;
+	}
+
+	static void Link(HackNode a, HackNode b)
+	{
+		a.ConnectTo(b);
+		b.ConnectTo(a);
+	}
+
+	// The start room gets the terminal: a data jack that the map links to the hack map's port, clicked through its
+	// event trigger, whose event offers the jack-in (or, for a dead deck, a refusal) and leaving; the map's theme gets
+	// the chart's network theme.
+	public static void AddTo(GameObject room, Map map)
+	{
+		if (!Chart().mapThemes.Contains(map.Theme)) Chart().mapThemes.Add(map.Theme);
+		GameObject terminal = Child(room, TerminalName);
+		terminal.transform.localPosition = room.transform.Find("NavNode 0,0").localPosition + new Vector3(-50f, 0f, 0f);
+		DataJack jack = terminal.AddComponent<DataJack>();
+		jack.isStaticStoryDataJack = true;
+		EventTrigger_OnClick trigger = terminal.AddComponent<EventTrigger_OnClick>();
+		trigger.CanRepeat = true;
+
+		GameObject eventObject = Child(terminal, "Event_Terminal");
+		EventClass evt = eventObject.AddComponent<EventClass>();
+		evt.mainText = TerminalText;
+		trigger.TriggeredEvent = evt;
+
+		GameObject deadObject = Child(terminal, "Event_DeckDead");
+		EventClass dead = deadObject.AddComponent<EventClass>();
+		dead.mainText = DeadText;
+		dead.options = new EventOption[] { Leave(deadObject) };
+
+		EventOption_StartHackEvent jackIn = Child(eventObject, "Option_JackIn").AddComponent<EventOption_StartHackEvent>();
+		jackIn.mainText = JackInText;
+		jackIn.myDataJack = jack;
+		jackIn.deadOption = dead;
+		evt.options = new EventOption[] { jackIn, Leave(eventObject) };
+	}
+
+	static EventOption Leave(GameObject eventObject)
+	{
+		EventOption_Default leave = Child(eventObject, "Option_Leave").AddComponent<EventOption_Default>();
+		leave.mainText = "Leave.";
+		leave.exitOnSelect = true;
+		return leave;
+	}
+
+	// The mission scene's hacking parts: the battle room a node is entered through, the mission HUD whose deck
+	// menu the jack-in takes over, and the message popup.
+	public static void AddToScene(List<GameObject> roots, CombatManager combat)
+	{
+		if (s_battleRoom == null)
+		{
+			s_battleRoom = EngineHost.NewPrefab("BR_Hack");
+			BattleRoomScript room = s_battleRoom.AddComponent<BattleRoomScript>();
+			var slots = new List<CombatMobSlot>();
+			for (int i = 0; i < 5; i++)
+			{
+				CombatMobSlot slot = Child(s_battleRoom, "MobSlot" + i).AddComponent<CombatMobSlot>();
+				slot.SlotID = i;
+				slots.Add(slot);
+			}
+			room.mobSlots = slots.ToArray();
+		}
+		combat.hackingBattleRoomPrefab = s_battleRoom;
+		// The explore view the fight hides while a node is entered: the explore HUD leaves the controls to the game.
+		if (combat.ExploreUIView == null)
+		{
+			var exploreView = new GameObject("ExploreUIView");
+			exploreView.SetActive(false);
+			roots.Add(exploreView);
+			combat.ExploreUIView = exploreView.AddComponent<UIView>();
+			combat.ExploreUIView.LockPlayerControls = false;
+		}
+
+		var hud = new GameObject("MissionHud");
+		hud.SetActive(false);
+		roots.Add(hud);
+		Placeholders.Fill(hud.AddComponent<MissionHudControl>(), 1, "deckMenu");
+		// The message popup, which the jack-in raises above the hack view.
+		var messages = new GameObject("PopupMessage");
+		messages.SetActive(false);
+		roots.Add(messages);
+		Placeholders.Fill(messages.AddComponent<PopupMessage>(), 1);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+}

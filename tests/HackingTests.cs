@@ -1,0 +1,159 @@
+// Hacking in the first mission: the room's terminal jacks the deck into the station's network, the hack map comes up on
+// the data jack's port, a node click travels to the data node whose event pays out, and jacking out returns to exploring;
+// a dead deck is refused at the jack.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class HackingTests : IDisposable
+{
+	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+	readonly List<string> problems = new List<string>();
+
+	public void Dispose()
+	{
+		PlayerControl.SetIsLocked(false);
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
+		return output.ToString();
+	}
+
+	void Clean()
+	{
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	// A new game and the first job launched from the board.
+	void StartMission()
+	{
+		GameHost.Start(data);
+		Application.RegisterLogCallback((message, stack, type) =>
+		{
+			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
+		});
+		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
+			"send Menu_NewGame BTN_CreateCharacter",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_Proceed", "wait 1",
+			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10"));
+		Clean();
+	}
+
+	// A new game, the first job launched, then a click on the terminal beside the spawn node and its jack-in option;
+	// the jack-in enters the port node through the combat manager's node approach and the hack map comes up.
+	HackingControl JackIn()
+	{
+		StartMission();
+
+		// The map linked the terminal's data jack to the hack map's port.
+		HackingControl hc = HackingControl.GetInstance();
+		HackMap map = hc.GetHackmap();
+		Assert.NotNull(map);
+		Assert.Equal(HackingControl.HackMapTheme.Security, map.hackTheme);
+		DataJack jack = GameObject.Find(HackContent.TerminalName).GetComponent<DataJack>();
+		Assert.Equal(HackContent.PortNode, jack.myNode.name);
+
+		// A click on the terminal shows its event; its first choice jacks in.
+		string screen = Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1", "screen");
+		Assert.Contains(HackContent.TerminalText, screen);
+		Assert.Contains("choiceText_1: " + HackContent.JackInText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.True(hc.PlayerIsHacking);
+		Assert.True(PlayerControl.IsLocked());
+		Assert.Same(jack.myNode, hc.GetCurrentNode());
+		Clean();
+		return hc;
+	}
+
+	// Runs frames until the condition holds (at most the given seconds).
+	static void WaitFor(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds / GameHost.Step && !condition(); i++) GameHost.Frames(1);
+	}
+
+	[Fact]
+	public void JackInTravelToTheDataNodeAndJackOut()
+	{
+		HackingControl hc = JackIn();
+		HackNode port = hc.GetCurrentNode();
+
+		// The node is entered through the combat manager's approach (no defender, so no fight); then the hack view
+		// shows the map on the port, whose readout pops up.
+		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
+		Assert.Equal("", Run("wait 1"));
+		Assert.True(hc.hackInterface.activeInHierarchy);
+		Assert.True(port.revealed);
+		Assert.True(port.cleared);
+		string screen = Run("screen");
+		Assert.Contains("INFO_nodeTitle: PORT NODE", screen);
+		Assert.Contains("hackHP_text: " + HackContent.DeckHardening, screen);
+		Assert.Contains("choiceText_1: " + HackContent.CloseText, screen);
+		Assert.True(PlayerControl.IsLocked());
+		Clean();
+
+		// The readout closes; the port's neighbours are discovered, the core behind the security node is not.
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		HackNode dataNode = GameObject.Find(HackContent.DataNode).GetComponent<HackNode>();
+		Assert.True(dataNode.discovered);
+		Assert.Null(GameObject.Find(HackContent.CoreNode));
+
+		// A click on the data node travels there: it is entered the same way and its event offers the paydata.
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		Assert.Equal("", Run("send " + HackContent.DataNode + " TravelTo"));
+		Assert.Same(dataNode, hc.GetCurrentNode());
+		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
+		screen = Run("wait 1", "screen");
+		Assert.Contains("INFO_nodeTitle: DATA NODE", screen);
+		Assert.Contains("choiceText_1: " + HackContent.DataText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + HackContent.DataAmount, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.True(dataNode.cleared);
+		Assert.True(hc.PlayerIsHacking);
+		Clean();
+
+		// Jacking out (the hack view's jack-out button) ends the hack: back to exploring, the player unlocked.
+		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
+		Assert.False(hc.PlayerIsHacking);
+		Assert.False(hc.hackInterface.activeInHierarchy);
+		Assert.Null(hc.GetCurrentNode());
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+		Assert.False(PlayerControl.IsLocked());
+		Assert.DoesNotContain("INFO_nodeTitle", Run("screen"));
+		Clean();
+
+		// The player walks on.
+		NavNode start = PlayerControl.GetCurrentNavNode();
+		Assert.Equal("", Run("key W", "wait 2"));
+		Assert.NotSame(start, PlayerControl.GetCurrentNavNode());
+		Clean();
+	}
+
+	[Fact]
+	public void ADeadDeckIsRefusedAtTheJack()
+	{
+		StartMission();
+
+		// The deck's hardening is gone, as a lost hack fight leaves it: the jack-in option diverts to the refusal.
+		HackingControl.CoreDeath();
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 1"));
+		string screen = Run("screen");
+		Assert.Contains(HackContent.DeadText, screen);
+		Assert.DoesNotContain("INFO_nodeTitle", screen);
+		HackingControl hc = HackingControl.GetInstance();
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Null(hc.GetCurrentNode());
+		Assert.False(CombatManager.GetInstance().InCombat);
+		Clean();
+	}
+}

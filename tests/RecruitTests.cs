@@ -1,0 +1,94 @@
+// Recruiting at the hub: the medbay's new-character panel hires a recruit, equipped by the item generators, for credits.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class RecruitTests : IDisposable
+{
+	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+	readonly List<string> problems = new List<string>();
+
+	public void Dispose()
+	{
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
+		return output.ToString();
+	}
+
+	// A new game to the hub (300 credits), then the medbay's new-character panel opened.
+	PlayerInfo NewGameAtRecruiting(int credits)
+	{
+		GameHost.Start(data);
+		Application.RegisterLogCallback((message, stack, type) =>
+		{
+			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
+		});
+		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
+			"send Menu_NewGame BTN_CreateCharacter",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_Proceed", "wait 1"));
+		PlayerInfo info = Game.GetPlayerInfo();
+		info.Inventory.SetCredits(credits);
+		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick"));
+		return info;
+	}
+
+	void NoProblems()
+	{
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	[Fact]
+	public void HiringARecruitCostsCreditsAndEquipsItFromTheGenerators()
+	{
+		PlayerInfo info = NewGameAtRecruiting(300);
+		PlayerCharacter hero = Assert.Single(info.Party.AllCharacters);
+		// A level-1 party: 100 credits base and 50 a level.
+		Assert.Contains("recruitCostText: 150", Run("screen"));
+
+		Assert.Equal("", Run("send Menu_Recruit/recruitButton OnPointerClick"));
+		Assert.Equal(150, info.Inventory.GetCredits());
+		Assert.Equal(2, info.Party.AllCharacters.Count);
+		PlayerCharacter recruit = info.Party.AllCharacters[1];
+		// The first class not yet in the party, at the party's level, and in the selection.
+		Assert.NotSame(hero.Class, recruit.Class);
+		Assert.Equal(1, recruit.GetLevel());
+		Assert.Contains(recruit, info.Party.SelectedCharacters);
+		// The hub tells of the joining.
+		Assert.Contains("has joined your team!", Run("wait 3", "screen"));
+		// Its gear is generated for its class, by the plain maker: on the easiest difficulty (the new game's here) all uncommon.
+		Assert.Equal(0, Game.GetDifficulty());
+		Item_Weapon weapon = (Item_Weapon)recruit.Inventory.GetWeapon();
+		Assert.Equal(recruit.Class.FavoredWeaponClass, weapon.Category);
+		Assert.Equal(recruit.Class.FavoredWeaponSubClass, weapon.SubType);
+		Assert.Equal(InventoryItem.RarityCategory.Uncommon, weapon.Rarity);
+		Assert.Equal("Plain", weapon.Manufacturer);
+		Item_Armor armor = (Item_Armor)recruit.Inventory.GetArmor();
+		Assert.Equal(recruit.Class.FavoredArmorClass, armor.Category);
+		Assert.Equal(InventoryItem.RarityCategory.Uncommon, armor.Rarity);
+		Item_Shield shield = (Item_Shield)recruit.Inventory.GetShield();
+		Assert.Equal(recruit.Class.FavoredShieldClass, shield.Category);
+		Assert.Equal(InventoryItem.RarityCategory.Uncommon, shield.Rarity);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheHireButtonIsOffWithoutTheCredits()
+	{
+		PlayerInfo info = NewGameAtRecruiting(149);
+		Assert.Equal("", Run("send Menu_Recruit/recruitButton OnPointerClick"));
+		Assert.Equal(149, info.Inventory.GetCredits());
+		Assert.Single(info.Party.AllCharacters);
+		Assert.Contains("recruitCostText: <color=#d03536>150</color>", Run("screen"));
+		NoProblems();
+	}
+}
