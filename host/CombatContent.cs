@@ -1,6 +1,7 @@
-// The content a first fight needs (an encounter group, a mob prefab, a battle room prefab) and the battle stage the combat manager finds by name, made of the game's own classes; art stays blank.
+// The content a first fight needs (an encounter group, a mob prefab with its strike and gear, a battle room prefab, the starting pistol's stats) and the battle stage the combat manager finds by name (the turn-order bar, the ability wheel, the flee button, the battle outro), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using static GameObjects;
 
 public static class CombatContent
 {
@@ -12,6 +13,8 @@ public static class CombatContent
 		public GameObject marker;
 		public GameObject battleIcon;
 		public GameObject nemesisMarker;
+		public GameObject targetMark;
+		public UICharacter_Debrief outroCard;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -38,6 +41,17 @@ public static class CombatContent
 		Resources.Register("MiniMap/MiniMap_Mob_Nemesis", set.nemesisMarker);
 	}
 
+	// The starting weapon (a pistol, as its category says): a ranged gun that a shot can hit and hurt with.
+	public static void Arm(Item_Weapon weapon)
+	{
+		weapon.isRanged = true;
+		weapon.DamageMin = 30;
+		weapon.DamageMax = 40;
+		weapon.TUCost = 40;
+		weapon.Accuracy = 100;
+		weapon.ShotCount = 1;
+	}
+
 	static Set Build()
 	{
 		var set = new Set();
@@ -50,9 +64,27 @@ public static class CombatContent
 		mob.hP_max = 10;
 		mob.canFightInExplore = true;
 		mob.Abilities = Child(set.mob, "Abilities").AddComponent<AbilitySet>();
-		set.mob.AddComponent<Enemy_AI_Battle>();
-		// Its figure: an animator holding the states set on it.
+		// Its one attack, a plain melee strike (the fight gives the mob its battle AI, which picks it).
+		MA_Melee_Generic strike = set.mob.AddComponent<MA_Melee_Generic>();
+		strike._abilityName = "Ram";
+		strike._animString = "meleeAttack";
+		strike._tuCost = 50;
+		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
+		Item_Weapon claws = Child(set.mob, "Claws").AddComponent<Item_Weapon>();
+		claws.Type = InventoryItem.ItemType.Weapon;
+		claws.BaseName = claws.DisplayName = "Claws";
+		claws.TUCost = 50;
+		claws.Accuracy = 100;
+		// Its shield and plating: none to speak of, but the hits it takes read them.
+		Item_Shield shield = Child(set.mob, "Shield").AddComponent<Item_Shield>();
+		shield.Type = InventoryItem.ItemType.Shield;
+		shield.BaseName = shield.DisplayName = "Shield";
+		Item_Armor plating = Child(set.mob, "Plating").AddComponent<Item_Armor>();
+		plating.Type = InventoryItem.ItemType.Armor;
+		plating.BaseName = plating.DisplayName = "Plating";
+		// Its figure: an animator holding the states set on it, and the point hits and targeting marks are placed at.
 		Child(set.mob, "Model").AddComponent<Animator>();
+		Child(set.mob, "Hit_FX");
 
 		GameObject encounterObject = EngineHost.NewPrefab("ENC_Drone");
 		set.encounter = encounterObject.AddComponent<EncounterGroup>();
@@ -72,7 +104,19 @@ public static class CombatContent
 		room.mobSlots = slots.ToArray();
 		// A fighter's tile in the battle bar: its bars and texts are blank placeholders; the fighter it shows is set by the fight.
 		set.battleIcon = EngineHost.NewPrefab("BattleIcon");
-		Placeholders.Fill(set.battleIcon.AddComponent<BattleIcon>(), 2, "character", "preCharacter");
+		RectTransform iconRect = set.battleIcon.AddComponent<RectTransform>();
+		BattleIcon icon = set.battleIcon.AddComponent<BattleIcon>();
+		icon.trans = iconRect;
+		Placeholders.Fill(icon, 2, "character", "preCharacter");
+
+		// The mark put on the battle canvas over the targeted fighter, following its hit point.
+		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
+		set.targetMark.AddComponent<RectTransform>();
+		set.targetMark.AddComponent<FollowTransform>();
+
+		// A fighter's card on the battle outro, showing the XP the fight gave: blank texts and bars.
+		set.outroCard = EngineHost.NewPrefab("UICharacter_BattleOutro").AddComponent<UICharacter_Debrief>();
+		Placeholders.Fill(set.outroCard, 1, "medbay");
 
 		// A mob's marker on the mini map, following the mob.
 		set.marker = EngineHost.NewPrefab("MiniMap_Mob");
@@ -98,9 +142,39 @@ public static class CombatContent
 		Child(box, "BB_Players");
 		Child(box, "BB_Mobs");
 		combat.battleIconPrefab = Assets().battleIcon;
+		// The turn-order bar: the rows the fighters' icons go in, under the panel the turn order reads them from.
+		combat.BattleUIPanel = Child(combat.gameObject, "BattleUIPanel");
+		combat.mobIconContainer = Child(combat.BattleUIPanel, "MobIcons");
+		combat.npcIconContainer = Child(combat.BattleUIPanel, "NpcIcons");
+		combat.playerIconContainer = Child(combat.BattleUIPanel, "PlayerIcons");
+		// The ability wheel the targeting opens on a clicked mob: an icon per equipped ability slot.
+		CombatTargeting targeting = combat.GetComponent<CombatTargeting>();
+		var icons = new List<AbilityIcon>();
+		for (int i = 0; i < AbilitySet.NUMBER_OF_EQUIPPED_SLOTS; i++)
+		{
+			AbilityIcon icon = Child(targeting.abilitySelect, "AbilityIcon" + i).AddComponent<AbilityIcon>();
+			icon.slot = i;
+			Placeholders.Fill(icon, 1);
+			icons.Add(icon);
+		}
+		targeting.abilityIconArray = icons.ToArray();
+		targeting.targeterPrefabUi = Assets().targetMark;
+		// The combat options menu's flee button: the flee ability with its can and cannot flee buttons.
+		GameObject flee = Child(targeting.optionMenu, "Flee");
+		targeting.fleeAbility = flee.AddComponent<Ability_Flee>();
+		Placeholders.Fill(targeting.fleeAbility, 1);
+		// The tooltip an ability fills when its icon is pointed at: blank texts.
+		Placeholders.Fill(targeting.tooltipMenu, 1);
+		// The arrow that shows where the acting fighter's icon lands, with its TU text.
+		GameObject arrow = Child(combat.BattleUIPanel, "tuArrow");
+		RectTransform arrowRect = arrow.AddComponent<RectTransform>();
+		combat.tuArrow = arrow.AddComponent<TuArrowControl>();
+		combat.tuArrow.tran = arrowRect;
+		Placeholders.Fill(combat.tuArrow, 1);
 		// The shout-out box the fight start silences and the battle outro it finds by name.
 		Service<ShoutOut>(roots);
-		Service<UI_BattleOutro>(roots, 1, "BattleOutro");
+		UI_BattleOutro outro = Service<UI_BattleOutro>(roots, 1, "BattleOutro");
+		outro.characterPrefab = Assets().outroCard;
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
 		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.
@@ -112,10 +186,7 @@ public static class CombatContent
 	// A service the fight finds by type, with blank placeholders for what the scene would assign.
 	static T Service<T>(List<GameObject> roots, int depth = 2, string name = null) where T : Component
 	{
-		var go = new GameObject(name ?? typeof(T).Name);
-		go.SetActive(false);
-		roots.Add(go);
-		T c = go.AddComponent<T>();
+		T c = Root(roots, name ?? typeof(T).Name).AddComponent<T>();
 		Placeholders.Fill(c, depth);
 		return c;
 	}
@@ -125,12 +196,5 @@ public static class CombatContent
 		GameObject tab = Child(Child(combat.gameObject, "c" + n + "TabPanel"), "c" + n + "Tab");
 		Placeholders.Fill(tab.AddComponent<PlayerTab>(), 1);
 		return tab;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 }

@@ -1,6 +1,7 @@
 // The prefabs and Resources content the start and a new game need, each in its plainest working form made of the game's own classes; art stays blank.
 using System;
 using UnityEngine;
+using static GameObjects;
 
 public static class Content
 {
@@ -44,6 +45,7 @@ public static class Content
 
 		// Starting gear: one plain item a slot. A loaded accessory is looked up by its seed.
 		Item_Weapon weapon = Item<Item_Weapon>("Weapon", InventoryItem.ItemType.Weapon);
+		CombatContent.Arm(weapon);
 		Item_Armor armor = Item<Item_Armor>("Armor", InventoryItem.ItemType.Armor);
 		Item_Shield shield = Item<Item_Shield>("Shield", InventoryItem.ItemType.Shield);
 		Item_Accessory accessory = Item<Item_Accessory>("Accessory", InventoryItem.ItemType.Accessory);
@@ -107,13 +109,6 @@ public static class Content
 		accessories.Accessories = new[] { accessory };
 		accessories.FallbackAccessory = accessory;
 		return set;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 
 	static T Item<T>(string name, InventoryItem.ItemType type) where T : InventoryItem

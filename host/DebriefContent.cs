@@ -1,5 +1,6 @@
 // The first job's end: the event that does the job, the exit door (the airlock the party came in by) with the objective's leave events, the job's pay, and the hub's debrief screen, made of the game's own classes; art stays blank.
 using UnityEngine;
+using static GameObjects;
 
 public static class DebriefContent
 {
@@ -132,12 +133,5 @@ public static class DebriefContent
 		Placeholders.Fill(debrief.hackshop, 1);
 		Placeholders.Fill(debrief, 1, "anim");
 		hub.debrief = debrief;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 }

@@ -1,6 +1,7 @@
 // The mission map's second room, joined to the start room through a door the map's node linking builds, with a door lock the level's messages lock and unlock; made of the game's own classes, art blank.
 using System.Collections.Generic;
 using UnityEngine;
+using static GameObjects;
 
 public static class DoorContent
 {
@@ -58,12 +59,5 @@ public static class DoorContent
 	public static void AddToAtlas(Atlas atlas)
 	{
 		atlas.roomPrefabs.Add(s_room);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 }

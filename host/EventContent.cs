@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static GameObjects;
 
 public static class EventContent
 {
@@ -143,20 +144,5 @@ public static class EventContent
 	static Text ChoiceText(GameObject popup, int i)
 	{
 		return Child(Child(popup, "Choice" + i), "choiceText_" + i).AddComponent<Text>();
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static GameObject Root(List<GameObject> roots, string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		roots.Add(go);
-		return go;
 	}
 }

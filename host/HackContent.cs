@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static GameObjects;
 
 public static class HackContent
 {
@@ -233,12 +234,5 @@ public static class HackContent
 		messages.SetActive(false);
 		roots.Add(messages);
 		Placeholders.Fill(messages.AddComponent<PopupMessage>(), 1);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
 	}
 }

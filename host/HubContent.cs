@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using static GameObjects;
 
 public static class HubContent
 {
@@ -238,12 +239,4 @@ public static class HubContent
 
 	// The hub being built's credit counter.
 	static UI_BankWidget s_bank;
-
-	static GameObject Child(GameObject parent, string name, bool active)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.SetActive(active);
-		return go;
-	}
 }

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static GameObjects;
 
 public static class MissionScene
 {
@@ -191,7 +192,7 @@ public static class MissionScene
 		Placeholders.Fill(battleBits.AddComponent<ParticleManager>());
 		BattleInventoryControl battleInventory = Root(roots, "BattleInventoryControl").AddComponent<BattleInventoryControl>();
 		Placeholders.Fill(battleInventory, 1, "battleIconPrefab");
-		GameObject combatObject = Root(roots, "CombatManager");
+		GameObject combatObject = mainObject; // the code finds the combat manager and targeting on Main
 		CombatManager combat = combatObject.AddComponent<CombatManager>();
 		Placeholders.Fill(combatObject.AddComponent<CombatTargeting>(), 1);
 		combat.BattleInventory = battleInventory;
@@ -223,20 +224,5 @@ public static class MissionScene
 		T c = Root(roots, typeof(T).Name).AddComponent<T>();
 		Placeholders.Fill(c);
 		return c;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static GameObject Root(List<GameObject> roots, string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		roots.Add(go);
-		return go;
 	}
 }

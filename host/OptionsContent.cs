@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static GameObjects;
 
 // The inputs the scenes' cObject defines with their default keys (a binding saved earlier wins), in the order the
 // controls menu lists them: fifteen, then the eye-tracking hotkey at index 15.
@@ -178,13 +179,5 @@ public static class OptionsContent
 		Button button = Child(parent, name, true).AddComponent<Button>();
 		if (onClick != null) button.onClick.AddListener(onClick);
 		return button;
-	}
-
-	static GameObject Child(GameObject parent, string name, bool active)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.SetActive(active);
-		return go;
 	}
 }

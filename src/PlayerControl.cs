@@ -74,6 +74,16 @@ public class PlayerControl : MonoBehaviour
 	[NonSerialized] private static bool _isLocked = false;
 	[NonSerialized] public static Camera PlayerCam;
 
+	/// <summary>
+	/// The explore lock belongs to the player: once the mission's player is gone (back in the hub),
+	/// nothing stays locked.
+	/// </summary>
+	public virtual void OnDestroy()
+	{
+		if (_instance == this || !_instance)
+			_isLocked = false;
+	}
+
 	public virtual void Awake()
 	{
 		// The newest player wins, so a second InitPlayer replaces the one the game talks to.

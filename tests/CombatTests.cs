@@ -1,92 +1,157 @@
-// A fight in the first mission: an encounter is placed next to the player and starts its fight; the combat manager stages it in the battle room and sets up the fighters.
-using System;
-using System.Collections.Generic;
-using System.IO;
+// A fight in the first mission: an encounter is placed next to the player and starts its fight; the combat manager stages it in
+// the battle room, the turn order hands turns to the party's fighter and the mob, and the fight ends in a win or a flight.
 using UnityEngine;
 using Xunit;
 
-public class CombatTests : IDisposable
+public class CombatTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
+	public override void Dispose()
 	{
-		// The fight locks explore input in a static, which a new process would start without; later tests start unlocked.
+		// A fight left unfinished keeps explore input locked in a static, which a new process would start without.
 		PlayerControl.SetIsLocked(false);
-		if (Directory.Exists(data)) Directory.Delete(data, true);
+		base.Dispose();
 	}
 
-	static string Run(params string[] commands)
+	// New game, first job, mission; the encounter is placed on the node ahead of the player, as a spawner does, and
+	// starts its fight, as an event's start-fight effect does.
+	Enemy_AI_Explore StartFight()
 	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
-	[Fact]
-	public void AnEncounterNextToThePlayerStartsAFight()
-	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1",
-			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
 		NavNode start = PlayerControl.GetCurrentNavNode();
 		Assert.NotNull(start);
-
-		// The encounter is placed on the node ahead of the player, as a spawner does.
 		NavNode ahead = Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(0f, 0f, 100f));
 		Assert.NotSame(start, ahead);
 		Enemy_AI_Explore mob = CombatContent.Encounter.SpawnExploreAI(ahead);
 		Assert.NotNull(mob);
 		Assert.Equal("", Run("frames 2"));
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
-
-		// The mob starts its fight, as an event's start-fight effect does.
+		NoProblems();
 		mob.StartFight();
 		Assert.True(CombatManager.GetInstance().InCombat);
-		// Once the screen is black the combat manager stages the fight in the battle room.
+		Assert.True(PlayerControl.IsLocked());
+		return mob;
+	}
+
+	// Runs frames until the party's fighter has the turn and the targeting waits for the player's choice.
+	static Character WaitForPlayerTurn(CombatManager combat)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") return active;
+			GameHost.Frames(1);
+		}
+		Assert.Fail("the party's fighter never got the turn");
+		return null;
+	}
+
+	// A click on the mob opens the ability wheel; pointing at the default attack (the wheel's slot 5: Shoot, with the
+	// pistol) picks it, and the mouse release fires it.
+	static void Shoot(Character mob)
+	{
+		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
+	}
+
+	[Fact]
+	public void TheFighterShootsTheMobDeadAndThePartyExploresOn()
+	{
+		Enemy_AI_Explore mob = StartFight();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetSelectedCharacters_Living()[0] as PlayerCharacter;
+		int xpBefore = hero.GetCurrentXp();
 		CombatManager combat = CombatManager.GetInstance();
+
+		// Once the screen is black the fight is staged in the battle room, the mob in its slot.
 		for (int i = 0; i < 150 && combat.myBattleRoom == null; i++) GameHost.Frames(1);
 		BattleRoomScript room = combat.myBattleRoom;
 		Assert.NotNull(room);
-		Assert.Equal("Battleroom", room.name);
 		Assert.Same(room, BattleRoomScript.GetInstance());
-		Assert.Equal(5, room.mobSlots.Length);
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
-
-		// The mobs go into the room's slots.
-		Character placed = null;
-		for (int i = 0; i < 2 && placed == null; i++)
+		Character drone = null;
+		for (int i = 0; i < 2 && drone == null; i++)
 		{
 			GameHost.Frames(1);
 			foreach (CombatMobSlot slot in room.mobSlots)
-				if (!slot.IsEmpty()) placed = slot.Occupant();
+				if (!slot.IsEmpty()) drone = slot.Occupant();
 		}
-		Assert.NotNull(placed);
-		Assert.Equal("Drone", placed.DisplayName);
-		Assert.True(placed.isMob);
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		Assert.NotNull(drone);
+		Assert.Equal("Drone", drone.DisplayName);
+		NoProblems();
 
-		// The screen fades back in and the fight begins: the mob and the party's fighter are the combatants, each with its battle icon.
-		GameHost.Frames(120);
-		Assert.True(combat.InCombat);
+		// The fight begins; the turn order (the lowest TU on the battle bar, after a roll for initiative) comes to the
+		// party's fighter.
+		Character fighter = WaitForPlayerTurn(combat);
 		Assert.Equal(2, combat.combatants.Length);
-		Assert.Contains(placed, combat.combatants);
-		foreach (Character c in combat.combatants)
+		Assert.Contains(drone, combat.combatants);
+		Assert.Contains(fighter, combat.combatants);
+		Assert.Same(fighter.GetBattleIconScript(), combat.BI_GetLowestTu(null));
+		float droneHealth = drone.GetHealth();
+
+		// The shot hits: the mob is hurt and the fighter's turn is spent.
+		Shoot(drone);
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.True(drone.GetHealth() < droneHealth);
+		NoProblems();
+
+		// By the fighter's next turn the mob has had one (before the shot or after it, as initiative fell): its battle AI
+		// picked its strike, which hit the fighter. The mob is still standing.
+		Assert.Same(fighter, WaitForPlayerTurn(combat));
+		Assert.True(fighter.GetHealth() < fighter.GetMaxHealth());
+		Assert.True(drone.GetIsAlive());
+		NoProblems();
+
+		// The second shot kills the mob: the fight is won and the battle outro shows the fighter's XP.
+		Shoot(drone);
+		Assert.Equal("", Run("wait 5"));
+		Assert.False(drone.GetIsAlive());
+		Assert.False(combat.InCombat);
+		Assert.Contains("xpGainedText: +", Run("screen"));
+		NoProblems();
+
+		// A click on the outro closes it and the party goes back to exploring: the explore mob is gone, input is free,
+		// the fighter's wounds and XP stay with the party member.
+		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+		Assert.False(PlayerControl.IsLocked());
+		Assert.False(combat.GetIsInCombat());
+		Assert.True(mob == null);
+		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
+		Assert.True(hero.GetCurrentXp() > xpBefore);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheFighterFleesAndTheMobStaysOnTheMap()
+	{
+		Enemy_AI_Explore mob = StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		WaitForPlayerTurn(combat);
+		NoProblems();
+
+
+		// A click on the mob opens the ability wheel; pointing at its options entry and releasing the mouse opens the
+		// options menu, whose flee button shows the chance to get away (no boss, no mob that prevents it); the confirm
+		// rolls it. A failed roll spends the turn, so the fighter tries again on its next one.
+		Character drone = combat.GetMobArray()[0];
+		for (int attempt = 0; attempt < 5 && combat.InCombat; attempt++)
 		{
-			Assert.NotNull(c.GetBattleIcon());
-			Assert.Equal("BI_" + c.DisplayName, c.GetBattleIcon().name);
+			WaitForPlayerTurn(combat);
+			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2"));
+			Assert.True(combat.GetCombatTargeting().optionMenu.activeSelf);
+			Assert.Equal("", Run("send Main DisplayFleeOverlay Flee"));
+			Assert.True(combat.fleeConfirmOverlay.activeSelf);
+			Assert.Matches("^[1-9][0-9]*%$", combat.fleeChanceText.text);
+			Assert.Equal("", Run("send Main ConfirmFleeAttempt", "wait 5"));
+			Assert.False(combat.fleeConfirmOverlay.activeSelf);
 		}
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		// The fight ended in a flight, not a win.
+		Assert.False(combat.InCombat);
+		Assert.True(drone.GetIsAlive());
+
+		// The party is back to exploring; the fled mob stays on the map, stunned, with its next flee chance lowered.
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+		Assert.False(PlayerControl.IsLocked());
+		Assert.True(mob != null);
+		Assert.Equal(-20, mob.fleeMod);
+		NoProblems();
 	}
 }

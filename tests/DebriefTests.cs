@@ -1,51 +1,20 @@
 // The first job's whole loop: the job's event completes the objective, the exit door leads back to the hub, the debrief pays out, marks the job done and autosaves; leaving with the job undone is a failure that pays nothing.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class DebriefTests : IDisposable
+public class DebriefTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
-	string Problems()
-	{
-		return string.Join("\n----\n", problems);
-	}
-
 	// A new game, the first job launched from the board, the player on the spawn node.
 	void StartMission()
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1",
-			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
-		Assert.True(problems.Count == 0, Problems());
+		NoProblems();
 	}
 
 	// A click on the exit door, as the mouse gives it: down, then up on the same object.
@@ -108,7 +77,10 @@ public class DebriefTests : IDisposable
 		Assert.Null(Game.GetMission());
 		Assert.Null(GameObject.Find("Menu_Debrief"));
 		Assert.True(File.Exists(autosave), "the debrief autosaves");
-		Assert.True(problems.Count == 0, Problems());
+		// Back in the hub the player has control: Escape opens the escape menu.
+		Assert.Equal("", Run("key Escape", "wait 1"));
+		Assert.NotNull(GameObject.Find("quitToTitleButton"));
+		NoProblems();
 	}
 
 	[Fact]
@@ -138,6 +110,6 @@ public class DebriefTests : IDisposable
 		Assert.Equal(credits, Credits());
 		Assert.Equal(xp, Xp(party));
 		Assert.Null(Game.GetMission());
-		Assert.True(problems.Count == 0, Problems());
+		NoProblems();
 	}
 }

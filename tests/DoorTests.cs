@@ -1,43 +1,15 @@
 // Exploring through a door: the mission map's start room and a second room, linked by a door that opens for the player.
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class DoorTests : IDisposable
+public class DoorTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
 	// A new game, the first job launched, and the player one step forward onto the door's node.
 	Door ToTheDoor()
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1",
-			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
 		Assert.Equal(2, Game.GetMap().GetRooms().Count);
 		Door door = PlayerControl.GetCurrentNavNode().GetLinks()[2].GetDoor();
 		Assert.NotNull(door);
@@ -46,11 +18,6 @@ public class DoorTests : IDisposable
 		Assert.Equal("", Run("key W", "wait 3"));
 		Assert.Same(door, PlayerControl.GetCurrentNavNode().GetDoor());
 		return door;
-	}
-
-	void NoProblems()
-	{
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
 	}
 
 	[Fact]

@@ -1,45 +1,18 @@
 // Exploring the first mission: a walk-over event shows its popup and its option pays out; an option the party can't afford is refused; a gas trap on a node trips and hurts the party.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class EventTests : IDisposable
+public class EventTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
 	// A new game, the first job launched from the board, the player on the spawn node.
 	void StartMission()
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1",
-			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
 		start = PlayerControl.GetCurrentNavNode().transform.position;
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		NoProblems();
 	}
 
 	Vector3 start;
@@ -81,7 +54,7 @@ public class EventTests : IDisposable
 		Assert.Equal(Vector3.zero, Offset());
 		Assert.Equal("", Run("key D", "wait 3"));
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		NoProblems();
 	}
 
 	[Fact]
@@ -98,7 +71,7 @@ public class EventTests : IDisposable
 		Assert.Equal("", Run("key Alpha2", "wait 1"));
 		Assert.True(PlayerControl.GetInstance().GetInEvent());
 		Assert.Equal(credits, Credits());
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		NoProblems();
 	}
 
 	[Fact]
@@ -119,6 +92,6 @@ public class EventTests : IDisposable
 		Assert.True(gas.trapOn);
 		for (int i = 0; i < party.Count; i++)
 			Assert.True(party[i].GetHealth() < health[i], party[i].GetName() + " " + party[i].GetHealth() + " of " + health[i]);
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		NoProblems();
 	}
 }

@@ -2,51 +2,24 @@
 // the data jack's port, a node click travels to the data node whose event pays out, and jacking out returns to exploring;
 // a dead deck is refused at the jack.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class HackingTests : IDisposable
+public class HackingTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		PlayerControl.SetIsLocked(false);
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
-	void Clean()
-	{
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+		base.Dispose();
 	}
 
 	// A new game and the first job launched from the board.
 	void StartMission()
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1",
-			"send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
-		Clean();
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		NoProblems();
 	}
 
 	// A new game, the first job launched, then a click on the terminal beside the spawn node and its jack-in option;
@@ -71,7 +44,7 @@ public class HackingTests : IDisposable
 		Assert.True(hc.PlayerIsHacking);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Same(jack.myNode, hc.GetCurrentNode());
-		Clean();
+		NoProblems();
 		return hc;
 	}
 
@@ -99,7 +72,7 @@ public class HackingTests : IDisposable
 		Assert.Contains("hackHP_text: " + HackContent.DeckHardening, screen);
 		Assert.Contains("choiceText_1: " + HackContent.CloseText, screen);
 		Assert.True(PlayerControl.IsLocked());
-		Clean();
+		NoProblems();
 
 		// The readout closes; the port's neighbours are discovered, the core behind the security node is not.
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
@@ -119,7 +92,7 @@ public class HackingTests : IDisposable
 		Assert.Equal(credits + HackContent.DataAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.True(dataNode.cleared);
 		Assert.True(hc.PlayerIsHacking);
-		Clean();
+		NoProblems();
 
 		// Jacking out (the hack view's jack-out button) ends the hack: back to exploring, the player unlocked.
 		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
@@ -129,13 +102,13 @@ public class HackingTests : IDisposable
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.False(PlayerControl.IsLocked());
 		Assert.DoesNotContain("INFO_nodeTitle", Run("screen"));
-		Clean();
+		NoProblems();
 
 		// The player walks on.
 		NavNode start = PlayerControl.GetCurrentNavNode();
 		Assert.Equal("", Run("key W", "wait 2"));
 		Assert.NotSame(start, PlayerControl.GetCurrentNavNode());
-		Clean();
+		NoProblems();
 	}
 
 	[Fact]
@@ -154,6 +127,6 @@ public class HackingTests : IDisposable
 		Assert.False(hc.PlayerIsHacking);
 		Assert.Null(hc.GetCurrentNode());
 		Assert.False(CombatManager.GetInstance().InCombat);
-		Clean();
+		NoProblems();
 	}
 }

@@ -1,46 +1,14 @@
 // The hub's menus after a new game: the store, the character inventory, the medbay, the mailbox and the standing with a faction.
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class HubMenuTests : IDisposable
+public class HubMenuTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
-	void Start()
-	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-	}
-
 	// A new game to the hub (three backstory choices, each worth 100 credits).
 	PlayerInfo NewGame()
 	{
-		Start();
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1"));
+		StartTitle();
+		NewGameToHub();
 		PlayerInfo info = Game.GetPlayerInfo();
 		Assert.Equal(300, info.Inventory.GetCredits());
 		return info;
@@ -51,11 +19,6 @@ public class HubMenuTests : IDisposable
 	{
 		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
 			"send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
-	}
-
-	void NoProblems()
-	{
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
 	}
 
 	[Fact]

@@ -1,6 +1,4 @@
 // The start's new-game and continue paths, driven the way a user drives the host: start, then commands.
-using System;
-using System.Collections.Generic;
 using System.IO;
 using Corale.Colore.Core;
 using Corale.Colore.Razer.Keyboard;
@@ -11,36 +9,20 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class NewGameTests : IDisposable
+public class NewGameTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	// Errors and exceptions the game logged (an exception in a frame is logged, not thrown).
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		TobiiAPI.ClearGazePoint();
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	// Runs the commands; returns what they wrote (errors included).
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
+		base.Dispose();
 	}
 
 	// Starts as the host does and waits out the title's delayed start (MainScreen.DoStart) and its music
 	// (DelayTitleMusic): the title song plays and the keyboard is lit in the interface blue.
-	void StartTitle()
+	protected override void StartTitle()
 	{
 		Chroma.Instance.Keyboard.Clear();
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message);
-		});
+		Start();
 		Run("wait 6");
 		Assert.StartsWith("scene: SC_TitleScreen", Run("screen"));
 		Assert.True(Directory.Exists(Path.Combine(data, "SaveGame")), "DoStart makes the SaveGame folder");
@@ -77,16 +59,7 @@ public class NewGameTests : IDisposable
 			"send ironmodeToggle set_isOn false"));
 		Assert.Contains("difficultyText: Difficulty 2", Run("screen"));
 		TobiiAPI.SetGazePoint(new Vector2(100, 100));
-		Assert.Equal("", Run(
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A",
-			"send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B",
-			"send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C",
-			"send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed",
-			"wait 1"));
+		CreateHero();
 
 		Assert.NotNull(HubControl.GetInstance());
 		PlayerInfo info = Game.GetPlayerInfo();

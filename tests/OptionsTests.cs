@@ -1,6 +1,4 @@
 // The options menu, the way back to the title, and saving to and loading from a named save, driven the way a user drives the host.
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -8,44 +6,19 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class OptionsTests : IDisposable
+public class OptionsTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
 	// Starts as the host does and waits out the title's delayed start.
-	void StartTitle()
+	protected override void StartTitle()
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message);
-		});
-		Assert.Equal("", Run("wait 6"));
+		base.StartTitle();
 		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
 	}
 
-	// A new game with the default hero, in the hub.
-	void NewGameToHub()
+	// A new game with the default hero (through the title's New Game button), in the hub.
+	void NewGameInHub()
 	{
-		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1"));
+		NewGameToHub("send newgameButton OnPointerClick");
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 	}
 
@@ -127,7 +100,7 @@ public class OptionsTests : IDisposable
 	public void QuitToTitleBringsBackAWorkingTitle()
 	{
 		StartTitle();
-		NewGameToHub();
+		NewGameInHub();
 		Game core = Game.GetInstance();
 		File.Delete(Path.Combine(data, "SaveGame", "Autosave.sc"));
 		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8"));
@@ -153,7 +126,7 @@ public class OptionsTests : IDisposable
 	public void ANamedSaveLoadsFromTheTitle()
 	{
 		StartTitle();
-		NewGameToHub();
+		NewGameInHub();
 		Game.GetPlayerInfo().Progression.SetKey("TEST_MARK", 1);
 		SaveAs("Slot A");
 		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Save01.sc")));
@@ -175,7 +148,7 @@ public class OptionsTests : IDisposable
 	public void ADeletedLastSaveFallsBackToTheAutosave()
 	{
 		StartTitle();
-		NewGameToHub();
+		NewGameInHub();
 		SaveAs("Slot A");
 		Assert.Contains("lastSave\tSaveGame/Save01.sc", Pref(data));
 

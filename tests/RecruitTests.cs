@@ -1,50 +1,18 @@
 // Recruiting at the hub: the medbay's new-character panel hires a recruit, equipped by the item generators, for credits.
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class RecruitTests : IDisposable
+public class RecruitTests : GameTest
 {
-	readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> problems = new List<string>();
-
-	public void Dispose()
-	{
-		if (Directory.Exists(data)) Directory.Delete(data, true);
-	}
-
-	static string Run(params string[] commands)
-	{
-		var output = new StringWriter();
-		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
-		return output.ToString();
-	}
-
 	// A new game to the hub (300 credits), then the medbay's new-character panel opened.
 	PlayerInfo NewGameAtRecruiting(int credits)
 	{
-		GameHost.Start(data);
-		Application.RegisterLogCallback((message, stack, type) =>
-		{
-			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
-		});
-		Assert.Equal("", Run("wait 6", "send MainScreen BTN_NewGame", "wait 5",
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1"));
+		StartTitle();
+		NewGameToHub();
 		PlayerInfo info = Game.GetPlayerInfo();
 		info.Inventory.SetCredits(credits);
 		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick"));
 		return info;
-	}
-
-	void NoProblems()
-	{
-		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
 	}
 
 	[Fact]

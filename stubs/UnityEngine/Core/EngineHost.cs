@@ -22,7 +22,7 @@ namespace UnityEngine
 			RunMessage("Update");
 			CoroutineRunner.RunFrame();
 			RunMessage("LateUpdate");
-			RunMessage("OnGUI");
+			RunMessage("OnGUI"); RunMessage("OnGUI"); // once per GUI event: a layout and a repaint each frame
 			CoroutineRunner.RunEndOfFrame();
 			Lifecycle.ProcessPendingDestroys();
 			Input.EndFrame();

@@ -1,0 +1,73 @@
+// What the host-driven tests share: a data folder of the test's own, the errors the game logs, the command runner and the common ways into the game.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string data = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+	// Errors and exceptions the game logged (an exception in a frame is logged, not thrown).
+	protected readonly List<string> problems = new List<string>();
+
+	public virtual void Dispose()
+	{
+		if (Directory.Exists(data)) Directory.Delete(data, true);
+	}
+
+	// Runs the commands; returns what they wrote (errors included).
+	protected static string Run(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands) Assert.True(GameHost.Execute(c, output), c);
+		return output.ToString();
+	}
+
+	protected void NoProblems()
+	{
+		Assert.True(problems.Count == 0, string.Join("\n----\n", problems));
+	}
+
+	// Starts as the host does, keeping what the game logs as an error or exception.
+	protected void Start()
+	{
+		GameHost.Start(data);
+		Application.RegisterLogCallback((message, stack, type) =>
+		{
+			if (type == LogType.Error || type == LogType.Exception) problems.Add(message + "\n" + stack);
+		});
+	}
+
+	// Starts and waits out the title's delayed start.
+	protected virtual void StartTitle()
+	{
+		Start();
+		Assert.Equal("", Run("wait 6"));
+	}
+
+	// On the new-game screen: the default hero created and its three backstory choices (each worth 100 credits) taken.
+	protected static void CreateHero()
+	{
+		Assert.Equal("", Run(
+			"send Menu_NewGame BTN_CreateCharacter",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
+			"send Menu_NewGame BTN_Proceed", "wait 1"));
+	}
+
+	// From the title: New Game (through the given command) and the default hero, into the hub.
+	protected static void NewGameToHub(string newGame = "send MainScreen BTN_NewGame")
+	{
+		Assert.Equal("", Run(newGame, "wait 5"));
+		CreateHero();
+	}
+
+	// From the hub: the first job on the board picked and launched with the party, into the mission.
+	protected static void StartFirstMission()
+	{
+		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10"));
+	}
+}
