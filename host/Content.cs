@@ -37,6 +37,7 @@ public static class Content
 		Resources.Register("Prefabs/LoadedPlayerInfo", set.loadedPlayerInfo);
 		Resources.Register("Prefabs/LoadedFactionManager", set.loadedFactionManager);
 		HubContent.Register();
+		TooltipContent.Register();
 	}
 
 	static Set Build()

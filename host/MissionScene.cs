@@ -38,6 +38,7 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		CombatContent.Register();
+		BossContent.Register();
 		EventContent.Register();
 	}
 

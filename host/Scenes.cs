@@ -86,6 +86,7 @@ public static class Scenes
 		HubContent.AddToHub(hub, canvasObject);
 		RecruitContent.AddToHub(hub);
 		DebriefContent.AddToHub(hub);
+		TooltipContent.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

@@ -1,0 +1,87 @@
+// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with an ability tree each class's heroes get; made of the game's own classes, art blank.
+using UnityEngine;
+using UnityEngine.UI;
+using static GameObjects;
+
+public static class TooltipContent
+{
+	// Made once a process, as assets on disk are.
+	static AbilityTree s_tree;
+
+	// A tree of one active ability in its first tier (the other four tiers empty).
+	static AbilityTree Tree()
+	{
+		if (s_tree != null) return s_tree;
+		s_tree = EngineHost.NewPrefab("Tree_Tactics").AddComponent<AbilityTree>();
+		s_tree.TreeName = "Tactics";
+		s_tree.TreeDescription = "Plans that win fights.<BRK>Spend points to learn them.";
+		Ability overwatch = Child(s_tree.gameObject, "Overwatch").AddComponent<Ability>();
+		overwatch._name = "Overwatch";
+		for (int i = 0; i < s_tree.Tiers.Length; i++) s_tree.Tiers[i] = new AbilityTreeTier();
+		s_tree.Tiers[0].Abilities.Add(overwatch);
+		return s_tree;
+	}
+
+	// Each hero class's first ability tree.
+	public static void Register()
+	{
+		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
+			c.AbilityTreePrefabs[0] = Tree();
+	}
+
+	// The abilities menu beside the hub's character selector (which refreshes it on a change of
+	// character), the button that opens both, and the simple tooltip on the canvas.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		GameObject menus = canvas.transform.Find("CharacterMenus").gameObject;
+		Menu_CharacterSelector selector = menus.transform.Find("CharacterSelector").GetComponent<Menu_CharacterSelector>();
+		Menu_CharacterAbilities menu = Child(menus, "Menu_CharacterAbilities", false).AddComponent<Menu_CharacterAbilities>();
+		menu.CharacterSelector = selector;
+		menu.hub = hub;
+		selector.abilityPanel = menu;
+
+		// The equipped-ability slots: each shows its ability and takes drops for this menu.
+		for (int i = 0; i < menu.ActiveAbilitySlots.Length; i++)
+		{
+			ActiveAbilitySlotIcon slot = Child(menu.gameObject, "AbilitySlot" + i, true).AddComponent<ActiveAbilitySlotIcon>();
+			slot.CharacterAbilitiesMenu = menu;
+			slot.AbilityUI = AbilityBox(slot.gameObject, menu);
+			Placeholders.Fill(slot, 1, "DeckMenu", "DeckHotswap", "simpleTooltipOverride");
+			menu.ActiveAbilitySlots[i] = slot;
+		}
+
+		// The trees, one ability icon each; without a tip panel of its own a tree shows the simple tooltip.
+		for (int i = 0; i < menu.AbilityTrees.Length; i++)
+		{
+			UIAbilityTree tree = Child(menu.gameObject, "AbilityTree" + i, true).AddComponent<UIAbilityTree>();
+			tree.AbilityMenu = menu;
+			AbilityTreeIcon icon = Child(tree.gameObject, "AbilityIcon0", true).AddComponent<AbilityTreeIcon>();
+			icon.AbilityUI = AbilityBox(icon.gameObject, menu);
+			Placeholders.Fill(icon, 1);
+			tree.AbilityIcons = new[] { icon };
+			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
+			menu.AbilityTrees[i] = tree;
+		}
+		Placeholders.Fill(menu, 1, "CharacterPanel", "abilityTooltip");
+
+		Button abilitiesButton = Child(menus, "abilitiesButton", true).AddComponent<Button>();
+		abilitiesButton.onClick.AddListener(() => { selector.Show(); menu.Show(); });
+
+		// The simple tooltip: a title and a line of text on a panel that starts hidden.
+		SimpleTooltip tip = Child(canvas, "SimpleTooltip", true).AddComponent<SimpleTooltip>();
+		tip.panel = Child(tip.gameObject, "panel", true);
+		tip.titleText = Child(tip.panel, "titleText", true).AddComponent<Text>();
+		tip.bodyText = Child(tip.panel, "bodyText", true).AddComponent<Text>();
+	}
+
+	// An ability's box: its icon, name and level (the level under a badge).
+	static UIAbility AbilityBox(GameObject parent, Menu_CharacterAbilities menu)
+	{
+		UIAbility box = Child(parent, "Ability", true).AddComponent<UIAbility>();
+		box.dammitRocky = menu;
+		box.IconImage = Child(box.gameObject, "IconImage", true).AddComponent<Image>();
+		box.NameText = Child(box.gameObject, "NameText", true).AddComponent<Text>();
+		box.LevelText = Child(Child(box.gameObject, "LevelBadge", true), "LevelText", true).AddComponent<Text>();
+		return box;
+	}
+}

@@ -1,0 +1,32 @@
+// The simple tooltip over the hub's character abilities menu: an equipped ability's icon and an ability tree show their name and text while hovered.
+using UnityEngine;
+using Xunit;
+
+public class TooltipTests : GameTest
+{
+	[Fact]
+	public void HoveringAnAbilityShowsItsNameUntilThePointerLeaves()
+	{
+		StartTitle();
+		NewGameToHub();
+		SimpleTooltip tip = SimpleTooltip.GetInstance();
+		Assert.False(tip.panel.activeSelf);
+
+		// The menu opens on the hero; an empty slot shows no tip.
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilitySlot0 Button_Over"));
+		Assert.False(tip.panel.activeSelf);
+
+		// A point in the tree's ability equips it into the first slot; hovering that slot shows its name.
+		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilitySlot0 Button_Over"));
+		Assert.Equal("Overwatch", Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0].GetName());
+		Assert.Contains("  titleText: Overwatch\n", Run("screen"));
+
+		// Leaving hides it; the tree's own hover shows its name and description.
+		Assert.Equal("", Run("send AbilitySlot0 Button_Out"));
+		Assert.False(tip.panel.activeSelf);
+		Assert.DoesNotContain("titleText", Run("screen"));
+		Assert.Equal("", Run("send AbilityTree0 ShowTip"));
+		Assert.Contains("  titleText: Tactics\n  bodyText: Plans that win fights.\\nSpend points to learn them.\n", Run("screen"));
+		NoProblems();
+	}
+}
