@@ -8,7 +8,9 @@ public static class CombatContent
 	sealed class Set
 	{
 		public EncounterGroup encounter;
+		public EncounterGroup bruteEncounter;
 		public GameObject mob;
+		public GameObject failCanvas;
 		public GameObject battleRoom;
 		public GameObject marker;
 		public GameObject battleIcon;
@@ -28,6 +30,8 @@ public static class CombatContent
 
 	// The encounter a spawner places: one mob in the centre slot.
 	public static EncounterGroup Encounter { get { return Assets().encounter; } }
+	// An encounter with a mob too tough for the starting pistol, whose strikes hit hard.
+	public static EncounterGroup BruteEncounter { get { return Assets().bruteEncounter; } }
 	// The room a fight is staged in when neither the mob, the nav node's room nor the map names one.
 	public static GameObject BattleRoom { get { return Assets().battleRoom; } }
 
@@ -35,6 +39,8 @@ public static class CombatContent
 	{
 		Set set = Assets();
 		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
+		Resources.Register("Prefabs/Encounters/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
+		Resources.Register("Prefabs/UI/UI_FailCanvas", set.failCanvas);
 		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
 		Resources.Register("Prefabs/GUI/BattleIcon", set.battleIcon);
 		Resources.Register("MiniMap/MiniMap_Mob", set.marker);
@@ -56,40 +62,16 @@ public static class CombatContent
 	{
 		var set = new Set();
 
-		// A mob: its character and its battle AI, with its ability set.
-		set.mob = EngineHost.NewPrefab("Mob_Drone");
-		Character mob = set.mob.AddComponent<Character>();
-		mob.DisplayName = "Drone";
-		mob.isMob = true;
-		mob.hP_max = 10;
-		mob.canFightInExplore = true;
-		mob.Abilities = Child(set.mob, "Abilities").AddComponent<AbilitySet>();
-		// Its one attack, a plain melee strike (the fight gives the mob its battle AI, which picks it).
-		MA_Melee_Generic strike = set.mob.AddComponent<MA_Melee_Generic>();
-		strike._abilityName = "Ram";
-		strike._animString = "meleeAttack";
-		strike._tuCost = 50;
-		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
-		Item_Weapon claws = Child(set.mob, "Claws").AddComponent<Item_Weapon>();
-		claws.Type = InventoryItem.ItemType.Weapon;
-		claws.BaseName = claws.DisplayName = "Claws";
-		claws.TUCost = 50;
-		claws.Accuracy = 100;
-		// Its shield and plating: none to speak of, but the hits it takes read them.
-		Item_Shield shield = Child(set.mob, "Shield").AddComponent<Item_Shield>();
-		shield.Type = InventoryItem.ItemType.Shield;
-		shield.BaseName = shield.DisplayName = "Shield";
-		Item_Armor plating = Child(set.mob, "Plating").AddComponent<Item_Armor>();
-		plating.Type = InventoryItem.ItemType.Armor;
-		plating.BaseName = plating.DisplayName = "Plating";
-		// Its figure: an animator holding the states set on it, and the point hits and targeting marks are placed at.
-		Child(set.mob, "Model").AddComponent<Animator>();
-		Child(set.mob, "Hit_FX");
+		set.mob = NewMob("Mob_Drone", "Drone", 10, 0);
+		set.encounter = NewEncounter("ENC_Drone", set.mob);
+		GameObject brute = NewMob("Mob_Brute", "Brute", 1000, 1000);
+		// The brute's health mod, which the fight's level scaling applies on top of the mob's level HP: twenty times more.
+		brute.AddComponent<EFFECT_ModHealth>().healthBoost = 20f;
+		set.bruteEncounter = NewEncounter("ENC_Brute", brute);
 
-		GameObject encounterObject = EngineHost.NewPrefab("ENC_Drone");
-		set.encounter = encounterObject.AddComponent<EncounterGroup>();
-		set.encounter.SetCharacter(mob, EncounterGroup.EncounterSlot.Center);
-		set.encounter.ExploreModeSlot = EncounterGroup.EncounterSlot.Center;
+		// The screen a wiped party gets: its fade, loading view and texts are blank placeholders.
+		set.failCanvas = EngineHost.NewPrefab("UI_FailCanvas");
+		Placeholders.Fill(set.failCanvas.AddComponent<FailScreen>(), 1);
 
 		// The battle room: its root holds the room script, whose mob slots are its slot children, one per encounter slot.
 		set.battleRoom = EngineHost.NewPrefab("BR_Plain");
@@ -124,6 +106,53 @@ public static class CombatContent
 		set.nemesisMarker = EngineHost.NewPrefab("MiniMap_Mob_Nemesis");
 		set.nemesisMarker.AddComponent<FollowTransform>();
 		return set;
+	}
+
+	// A mob prefab: its character and its battle AI, with its ability set; a damage above 0 sets its strike's weapon damage.
+	static GameObject NewMob(string prefabName, string displayName, int hp, int damage)
+	{
+		GameObject prefab = EngineHost.NewPrefab(prefabName);
+		Character mob = prefab.AddComponent<Character>();
+		mob.DisplayName = displayName;
+		mob.isMob = true;
+		mob.hP_max = hp;
+		mob.canFightInExplore = true;
+		// What the mob's explore AI watches the player's look with once it has spotted the player.
+		prefab.AddComponent<PlayerLookMonitor>();
+		mob.Abilities = Child(prefab, "Abilities").AddComponent<AbilitySet>();
+		// Its one attack, a plain melee strike (the fight gives the mob its battle AI, which picks it).
+		MA_Melee_Generic strike = prefab.AddComponent<MA_Melee_Generic>();
+		strike._abilityName = "Ram";
+		strike._animString = "meleeAttack";
+		strike._tuCost = 50;
+		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
+		Item_Weapon claws = Child(prefab, "Claws").AddComponent<Item_Weapon>();
+		claws.Type = InventoryItem.ItemType.Weapon;
+		claws.BaseName = claws.DisplayName = "Claws";
+		claws.TUCost = 50;
+		claws.Accuracy = 100;
+		if (damage > 0) claws.DamageMin = claws.DamageMax = damage;
+		// Its shield and plating: none to speak of, but the hits it takes read them.
+		Item_Shield shield = Child(prefab, "Shield").AddComponent<Item_Shield>();
+		shield.Type = InventoryItem.ItemType.Shield;
+		shield.BaseName = shield.DisplayName = "Shield";
+		Item_Armor plating = Child(prefab, "Plating").AddComponent<Item_Armor>();
+		plating.Type = InventoryItem.ItemType.Armor;
+		plating.BaseName = plating.DisplayName = "Plating";
+		// Its figure: an animator holding the states set on it, and the point hits and targeting marks are placed at.
+		Child(prefab, "Model").AddComponent<Animator>();
+		Child(prefab, "Hit_FX");
+
+		return prefab;
+	}
+
+	// An encounter group a spawner places: the one mob in the centre slot.
+	static EncounterGroup NewEncounter(string name, GameObject mob)
+	{
+		EncounterGroup encounter = EngineHost.NewPrefab(name).AddComponent<EncounterGroup>();
+		encounter.SetCharacter(mob.GetComponent<Character>(), EncounterGroup.EncounterSlot.Center);
+		encounter.ExploreModeSlot = EncounterGroup.EncounterSlot.Center;
+		return encounter;
 	}
 
 	// The mission scene's battle stage: the default battle room, the party tabs and intro banner, the holders the

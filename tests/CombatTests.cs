@@ -154,4 +154,77 @@ public class CombatTests : GameTest
 		Assert.Equal(-20, mob.fleeMod);
 		NoProblems();
 	}
+
+	// New game, first job, mission; the encounter placed on a far node of the room and primed, as an event's spawner does.
+	Enemy_AI_Explore PlaceEncounter(EncounterGroup encounter, Vector3 offset)
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		NavNode start = PlayerControl.GetCurrentNavNode();
+		NavNode node = Game.GetMap().FindNearestNodeTo(start.transform.position + offset);
+		Enemy_AI_Explore mob = encounter.SpawnExploreAI(node);
+		mob.Prime();
+		Assert.Equal("", Run("frames 2"));
+		Assert.Equal(ENEMY_EXPLORE_AI_STATE.Scan, mob.aiState);
+		Assert.DoesNotContain(PlayerControl.GetCurrentNavNode(), node.GetAdjacentNodes());
+		Assert.False(CombatManager.GetInstance().InCombat);
+		NoProblems();
+		return mob;
+	}
+
+	[Fact]
+	public void TheMobSpotsThePlayerStepsUpAndTheFightStarts()
+	{
+		// The mob waits two nodes off, diagonally ahead; the player steps forward.
+		Enemy_AI_Explore mob = PlaceEncounter(CombatContent.Encounter, new Vector3(200f, 0f, 100f));
+		Assert.Equal("", Run("key W", "wait 4"));
+
+		// The step ended the player's turn: the mob saw the player within its sight radius and gave chase, one node
+		// toward the player, which put it next to the player, and when the player's move ended the fight began.
+		Assert.Equal(ENEMY_EXPLORE_AI_STATE.Pursuit, mob.aiState);
+		Assert.Contains(PlayerControl.GetCurrentNavNode(), mob.GetMover().GetCurrentNode().GetAdjacentNodes());
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.True(combat.InCombat);
+		Assert.Equal("combat", PlayerControl.GetInstance().GetGameState());
+		WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		Assert.Equal("Drone", drone.DisplayName);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheBruteFellsTheOnlyFighterAndThePartyWipes()
+	{
+		// The brute waits diagonally ahead; the player steps up next to it and the fight starts.
+		Enemy_AI_Explore mob = PlaceEncounter(CombatContent.BruteEncounter, new Vector3(100f, 0f, 100f));
+		Assert.Equal("", Run("key W", "wait 4"));
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.True(combat.InCombat);
+		Character fighter = null;
+		// The fighter shoots on each of its turns; the brute outlasts the shots and its strikes fell the fighter.
+		for (int i = 0; i < 6000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+			{
+				fighter = active;
+				Shoot(combat.GetMobArray()[0]);
+			}
+			GameHost.Frames(1);
+		}
+		Assert.NotNull(fighter);
+		Assert.False(combat.InCombat);
+		Assert.False(fighter.GetIsAlive());
+		Assert.True(mob != null);
+
+		// The fight was lost: the party wiped and the fail screen is up; its button takes the game back to the title.
+		FailScreen fail = FailScreen.GetInstance();
+		Assert.NotNull(fail);
+		NoProblems();
+		Assert.Equal("", Run("send " + fail.name + " ReturnToTitleScreen", "wait 5"));
+		Assert.Equal(Scenes.Title, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(Game.GetMission() == null);
+		NoProblems();
+	}
 }
