@@ -1,5 +1,6 @@
 // The content the mission's hacking needs (a terminal with a data jack and its jack-in event in the start room, a hack map
-// with its nodes and node events, the hack deck's core gear and program, the hacking interface, the hacking battle room,
+// with its nodes and node events, the hack deck's core gear and program, a hack mob chart with its sentry, the hacking
+// interface, the hacking battle room with the hack program's battle-bar tile,
 // the mission HUD and message popup the jack-in reads, the explore view a node's approach hides), made of the game's own
 // classes; art stays blank.
 using System.Collections.Generic;
@@ -18,6 +19,7 @@ public static class HackContent
 	// a data node next to it, a security node next to it, and the core behind the security node.
 	public const string PortNode = "HackNode_0_PORT";
 	public const string DataNode = "HackNode_1_DATA";
+	public const string SecurityNode = "HackNode_2_SEC";
 	public const string CoreNode = "HackNode_3_CORE";
 	// What a node's event offers: closing its readout, or on the data node copying paydata.
 	public const string CloseText = "Close the readout.";
@@ -26,10 +28,13 @@ public static class HackContent
 	// The deck core's hardening (HACK_HP) and masking (HACK_MP).
 	public const int DeckHardening = 20;
 	public const int DeckMasking = 10;
+	// The deck core's attack power (HACK_AP), which a program's damage is a multiple of.
+	public const int DeckPower = 30;
 
 	static HackMap s_map;
 	static HackingControl.HackMapThemeObject s_chart;
 	static GameObject s_battleRoom;
+	static GameObject s_coreIcon;
 
 	// The hacking control of the persistent core: the deck's core gear on the hack program's class, its fallback program,
 	// the hack map it generates, its interface, node events and theme chart.
@@ -40,19 +45,23 @@ public static class HackContent
 		core.BaseName = core.DisplayName = "Deck Core";
 		core.Mod_Health = DeckHardening;
 		core.Mod_Threat = DeckMasking;
+		core.Mod_Damage = DeckPower;
 		hackClass.DefaultArmor = core;
 
-		// The game's Program class (the start's own Program hides its name here).
-		Ability jolt = (Ability)Child(hc.gameObject, "PROG_Jolt").AddComponent(typeof(Ability).Assembly.GetType("Program"));
+		// The fallback program, equipped in the first slot: a plain single-target hit.
+		Program_Generic jolt = Child(hc.gameObject, "PROG_Jolt").AddComponent<Program_Generic>();
 		jolt._name = "Jolt";
 		jolt._internalName = "JOLT";
+		jolt.PROG_dmgBase = 1f;
+		jolt._tuMod = 50;
+		jolt.PROG_attackParticles = new GameObject[0];
 		((System.Collections.IList)hc.PROGRAMS_Security).Add(jolt);
 
 		hc.HACKMAPS = new[] { Map() };
 		hc.hackMapThemes = new[] { Chart() };
 		hc.hackMobCharts = new HackingControl.HackMapThemeObject[0];
 		hc.uniqueHackMobs = new EncounterGroup[0];
-		hc.allHackMobs = new Character[0];
+		hc.allHackMobs = new[] { Sentry().GetCharacters()[(int)EncounterGroup.EncounterSlot.Center] };
 
 		// The hack view: the scroll view the map is put in, inactive panels until the hack shows them.
 		GameObject view = Child(hc.gameObject, "HackInterface");
@@ -83,6 +92,63 @@ public static class HackContent
 		foreach (Component c in new Component[] { hc.INFO_nodeIcon, hc.INFO_nodeBase, hc.INFO_nodeTitle, hc.INFO_nodeText, hc.BTN_Deck, hc.BTN_JackOut,
 			hc.DECK_title, hc.DECK_stats, hc.hackHP_bar, hc.hackHP_text, hc.hackMP_bar, hc.hackMP_text, hc.hackHP_critical.transform, hc.hackMP_critical.transform })
 			c.transform.SetParent(hc.navigation.transform, false);
+	}
+
+	static EncounterGroup s_sentry;
+	static HackingControl.HackMapThemeObject s_mobChart;
+
+	// The hack mob chart a node's defender is drawn from (any level): one sentry program. Not set on the hacking
+	// control by default, so the map's nodes stay undefended unless a chart is given.
+	public static HackingControl.HackMapThemeObject MobChart
+	{
+		get
+		{
+			if (s_mobChart == null)
+			{
+				s_mobChart = new HackingControl.HackMapThemeObject();
+				s_mobChart.title = "Sentries";
+				s_mobChart.levelMin = int.MinValue;
+				s_mobChart.levelMax = int.MaxValue;
+				s_mobChart.encounters = new[] { Sentry() };
+			}
+			return s_mobChart;
+		}
+	}
+
+	// The sentry encounter: a security-themed hack mob (its name keeps the slot letter and theme the theme swap
+	// reads) with one shot.
+	static EncounterGroup Sentry()
+	{
+		if (s_sentry != null) return s_sentry;
+		GameObject mobObject = EngineHost.NewPrefab("HackMob_A_Security");
+		Character mob = mobObject.AddComponent<Character>();
+		mob.DisplayName = "Sentry";
+		mob.isMob = true;
+		mob.hP_max = 1;
+		mob.Abilities = Child(mobObject, "Abilities").AddComponent<AbilitySet>();
+		// Its one attack, the plain hack shot (the fight gives the mob its battle AI, which picks it).
+		HACK_MA_Shoot shot = mobObject.AddComponent<HACK_MA_Shoot>();
+		shot._abilityName = "Spike";
+		shot._tuCost = 50;
+		shot.HACK_hitChance = 100;
+		shot.DamageDelay = 0.2f;
+		Item_Weapon claws = Child(mobObject, "Claws").AddComponent<Item_Weapon>();
+		claws.Type = InventoryItem.ItemType.Weapon;
+		claws.BaseName = claws.DisplayName = "Spike";
+		claws.TUCost = 50;
+		claws.Accuracy = 100;
+		Item_Shield shield = Child(mobObject, "Shield").AddComponent<Item_Shield>();
+		shield.Type = InventoryItem.ItemType.Shield;
+		shield.BaseName = shield.DisplayName = "Shield";
+		Item_Armor plating = Child(mobObject, "Plating").AddComponent<Item_Armor>();
+		plating.Type = InventoryItem.ItemType.Armor;
+		plating.BaseName = plating.DisplayName = "Plating";
+		Child(mobObject, "Model").AddComponent<Animator>();
+		Child(mobObject, "Hit_FX");
+		s_sentry = EngineHost.NewPrefab("ENC_HackSentry").AddComponent<EncounterGroup>();
+		s_sentry.SetCharacter(mob, EncounterGroup.EncounterSlot.Center);
+		s_sentry.ExploreModeSlot = EncounterGroup.EncounterSlot.Center;
+		return s_sentry;
 	}
 
 	// The theme chart: the station's maps get a security-themed network (the room hook adds the map's theme).
@@ -215,6 +281,16 @@ public static class HackContent
 			room.mobSlots = slots.ToArray();
 		}
 		combat.hackingBattleRoomPrefab = s_battleRoom;
+		// The hack program's tile in the battle bar: blank bars and texts; the program it shows is set by the fight.
+		if (s_coreIcon == null)
+		{
+			s_coreIcon = EngineHost.NewPrefab("BattleIcon_PlayerHackCore");
+			RectTransform iconRect = s_coreIcon.AddComponent<RectTransform>();
+			BattleIcon icon = s_coreIcon.AddComponent<BattleIcon>();
+			icon.trans = iconRect;
+			Placeholders.Fill(icon, 2, "character", "preCharacter");
+		}
+		combat.HackbattleIconPrefab = s_coreIcon;
 		// The explore view the fight hides while a node is entered: the explore HUD leaves the controls to the game.
 		if (combat.ExploreUIView == null)
 		{

@@ -1,6 +1,6 @@
 // Hacking in the first mission: the room's terminal jacks the deck into the station's network, the hack map comes up on
 // the data jack's port, a node click travels to the data node whose event pays out, and jacking out returns to exploring;
-// a dead deck is refused at the jack.
+// a defended node starts a hack fight the deck's program wins; a dead deck is refused at the jack.
 using System;
 using UnityEngine;
 using Xunit;
@@ -127,6 +127,72 @@ public class HackingTests : GameTest
 		Assert.False(hc.PlayerIsHacking);
 		Assert.Null(hc.GetCurrentNode());
 		Assert.False(CombatManager.GetInstance().InCombat);
+		NoProblems();
+	}
+
+	// Runs frames until the hack program has the turn and the targeting waits for the player's choice.
+	static Character WaitForPlayerTurn(CombatManager combat)
+	{
+		WaitFor(() => combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob && combat.GetCombatTargeting().GetState() == "targeting", 20f);
+		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
+		return combat.GetActiveCharacter();
+	}
+
+	[Fact]
+	public void ADefendedNodeStartsAHackFightThatTheProgramWins()
+	{
+		HackingControl hc = JackIn();
+		CombatManager combat = CombatManager.GetInstance();
+		WaitFor(() => hc.hackInterface.activeInHierarchy && !combat.InCombat, 20f);
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+
+		// With the hack mob chart given, the security node (level 2 and up, which never comes up empty) draws its
+		// defender from it, as the map's populate does for each node.
+		HackNode security = GameObject.Find(HackContent.SecurityNode).GetComponent<HackNode>();
+		Assert.True(security.discovered);
+		Assert.False(security.revealed);
+		Assert.True(security.securityLevel >= 2);
+		Assert.Null(security.GetDefender());
+		hc.hackMobCharts = new[] { HackContent.MobChart };
+		hc.SetEncounterForNode(Game.GetMission().GetEffectiveDifficulty(), hc.GetHackmap().hackTheme, security, 0f);
+		Assert.Same(HackContent.MobChart.encounters[0], security.GetDefender());
+
+		// Travelling there starts a hack fight; the sentry is staged in the hacking battle room.
+		Assert.Equal("", Run("send " + HackContent.SecurityNode + " TravelTo"));
+		Assert.True(combat.InCombat);
+		Assert.True(combat.GetIsHacking());
+		Character program = WaitForPlayerTurn(combat);
+		NoProblems();
+		Assert.True(program.isHackProgram);
+		Character sentry = combat.GetMobArray()[0];
+		Assert.Equal("Sentry", sentry.DisplayName);
+
+		// The program's equipped Jolt (the wheel's first slot) hits the sentry, turn by turn, until it is dead; the
+		// sentry's shot hits back at the deck in between.
+		for (int turn = 0; turn < 6 && sentry.GetIsAlive(); turn++)
+		{
+			Assert.Same(program, WaitForPlayerTurn(combat));
+			Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+			Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		}
+		Assert.False(sentry.GetIsAlive());
+		NoProblems();
+
+		// The fight is won and the hack goes on at the cleared node: the hack view shows its readout, and the deck
+		// keeps the hardening it lost.
+		WaitFor(() => !combat.GetIsHacking() && hc.hackInterface.activeInHierarchy, 20f);
+		Assert.False(combat.InCombat);
+		Assert.False(combat.GetIsHacking());
+		Assert.True(hc.PlayerIsHacking);
+		Assert.Same(security, hc.GetCurrentNode());
+		Assert.True(security.revealed);
+		Assert.True(security.cleared);
+		int hardening = Game.GetPlayerInfo().GetKey("HACK_HP");
+		Assert.InRange(hardening, 1, HackContent.DeckHardening - 1);
+		string screen = Run("wait 1", "screen");
+		Assert.Contains("INFO_nodeTitle: SECURITY NODE", screen);
+		Assert.Contains("hackHP_text: " + hardening, screen);
+		Assert.True(PlayerControl.IsLocked());
 		NoProblems();
 	}
 }
