@@ -104,6 +104,7 @@ public static class MissionScene
 		DoorContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
+		LootContent.AddTo(set.room);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -171,6 +172,7 @@ public static class MissionScene
 		PlayerMain playerMain = Root(roots, "PlayerMain").AddComponent<PlayerMain>();
 		playerMain.playerParty = new GameObject[4];
 		playerMain.playerTab = set.playerTab;
+		LootContent.AddToScene(roots, playerMain);
 		Placeholders.Fill(playerMain);
 
 		Root(roots, "Mobs");

@@ -1,0 +1,78 @@
+// The content the mission's looting needs (a supply locker in the start room whose loot table holds one item, and the loot menu and item tooltip the mission scene holds), made of the game's own classes; art stays blank.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using static GameObjects;
+
+public static class LootContent
+{
+	// The start room's free node (MissionScene's grid: W, D, D from the spawn node) the locker stands beside.
+	public const string LootNode = "NavNode 2,1";
+	public const string LockerName = "LootLocker";
+	public const string LockerText = "SUPPLY LOCKER";
+	public const string ItemName = "Pistol";
+
+	// Made once a process, as assets on disk are.
+	static LootTable s_table;
+	static UIItemDraggable s_icon;
+
+	// The room prefab gets the locker half a step behind the loot node; its loot comes from its own table (one item, no
+	// credits) when it is first opened, and a click opens it when the player is in reach.
+	public static void AddTo(GameObject room)
+	{
+		if (s_table == null)
+		{
+			Item_Weapon pistol = EngineHost.NewPrefab(ItemName).AddComponent<Item_Weapon>();
+			pistol.Type = InventoryItem.ItemType.Weapon;
+			pistol.BaseName = pistol.DisplayName = ItemName;
+			pistol.SellValue = 50;
+			s_table = new LootTable();
+			s_table.name = "LOOT_Locker";
+			s_table.Loot.Add(pistol);
+		}
+		GameObject locker = Child(room, LockerName);
+		locker.transform.localPosition = room.transform.Find(LootNode).localPosition + new Vector3(0f, 0f, 50f);
+		LootContainer container = locker.AddComponent<LootContainer>();
+		container.NameOverride = LockerText;
+		container.LootTableOverride = s_table;
+		container.LOOT_UseNewLoot = false;
+		container.MinItems = container.MaxItems = 1;
+	}
+
+	// The mission scene's loot menu (hidden until a container opens it: the container's name, a layout of item icons,
+	// a take-all button) on the party holder, and the item tooltip the menu and its icons use.
+	public static void AddToScene(List<GameObject> roots, PlayerMain playerMain)
+	{
+		GameObject canvas = Root(roots, "UI_LootCanvas");
+		Menu_LootContainer menu = Child(canvas, "Menu_LootContainer", false).AddComponent<Menu_LootContainer>();
+		menu.ContainerName = Child(menu.gameObject, "ContainerName").AddComponent<Text>();
+		menu.ItemLayout = Child(menu.gameObject, "ItemLayout").AddComponent<GridLayoutGroup>();
+		menu.ItemPrefab = Icon();
+		menu.GameObjectsToDisable = new GameObject[0];
+		Placeholders.Fill(menu, 1, "Bank", "blur", "ItemTooltip");
+		playerMain.LootContainerMenu = menu;
+
+		UIItem_Tooltip tooltip = WithIcon(Child(canvas, "ItemTooltip").AddComponent<UIItem_Tooltip>());
+		Placeholders.Fill(tooltip, 1);
+	}
+
+	// An item's icon in the menu (a draggable icon, as the menu needs; its picture has four layers).
+	static UIItemDraggable Icon()
+	{
+		if (s_icon == null)
+		{
+			s_icon = WithIcon(EngineHost.NewPrefab("LootIcon").AddComponent<UIItemDraggable>());
+			Placeholders.Fill(s_icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
+				"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
+		}
+		return s_icon;
+	}
+
+	static T WithIcon<T>(T icon) where T : UIItem
+	{
+		icon.IconImage = Child(icon.gameObject, "IconImage", true).AddComponent<ItemIcon>();
+		icon.IconImage.images = new Image[4];
+		for (int i = 0; i < 4; i++) icon.IconImage.images[i] = Child(icon.IconImage.gameObject, "Layer" + i, true).AddComponent<Image>();
+		return icon;
+	}
+}
