@@ -41,6 +41,7 @@ public static class CombatContent
 		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
 		Resources.Register("Prefabs/Encounters/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
 		Resources.Register("Prefabs/UI/UI_FailCanvas", set.failCanvas);
+		Resources.Register("Prefabs/UI/UI_FailCanvas_Ironmode", set.failCanvas);
 		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
 		Resources.Register("Prefabs/GUI/BattleIcon", set.battleIcon);
 		Resources.Register("MiniMap/MiniMap_Mob", set.marker);

@@ -1,0 +1,71 @@
+// Ironmode: a new game with the ironmode toggle on keeps its one save in SaveGame/Ironmode.sc, and under its permadeath a hero
+// felled in a lost fight is gone for good.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class IronmodeTests : GameTest
+{
+	public override void Dispose()
+	{
+		PlayerControl.SetIsLocked(false);
+		base.Dispose();
+	}
+
+	[Fact]
+	public void AHeroFelledUnderPermadeathIsGoneForGood()
+	{
+		// New game with the ironmode toggle on: ironmode and permadeath set, the new game saved to Ironmode.sc only.
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send ironmodeToggle set_isOn true"));
+		CreateHero();
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.True(info.Settings.Ironmode);
+		Assert.True(info.Settings.Permadeath);
+		PlayerCharacter hero = info.Party.GetHero();
+		string saves = Path.Combine(data, "SaveGame");
+		Assert.True(File.Exists(Path.Combine(saves, "Ironmode.sc")), "the new game is saved to Ironmode.sc");
+		Assert.False(File.Exists(Path.Combine(saves, "Autosave.sc")), "no autosave in ironmode");
+		NoProblems();
+
+		// First mission; the brute waits diagonally ahead, the player steps up next to it and the fight starts.
+		StartFirstMission();
+		NavNode start = PlayerControl.GetCurrentNavNode();
+		Enemy_AI_Explore mob = CombatContent.BruteEncounter.SpawnExploreAI(Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(100f, 0f, 100f)));
+		mob.Prime();
+		Assert.Equal("", Run("frames 2", "key W", "wait 4"));
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.True(combat.InCombat);
+
+		// The fighter shoots on each of its turns; the brute's strikes fell it and the fight is lost.
+		Character fighter = null;
+		for (int i = 0; i < 6000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+			{
+				fighter = active;
+				Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
+			}
+			GameHost.Frames(1);
+		}
+		Assert.NotNull(fighter);
+		Assert.False(combat.InCombat);
+		Assert.False(fighter.GetIsAlive());
+
+		// PlayerDeath made the death permanent for the party member the fighter stood for: its class is recorded as
+		// permadead and the party no longer has it. With no hero left the ironman game is over: its save is deleted.
+		string fallen = hero.Class.InternalName.ToString();
+		Assert.True(info.PermadeathCheck(fallen));
+		Assert.DoesNotContain(hero, info.Party.AllCharacters);
+		Assert.Null(info.Party.GetPartyMember_ByClass(hero.Class.InternalName));
+		Assert.Null(info.Party.GetHero());
+		Assert.False(File.Exists(Path.Combine(saves, "Ironmode.sc")), "the lost ironman game's save is deleted");
+		// The ironman fail screen takes the game back to the title.
+		FailScreen fail = FailScreen.GetInstance();
+		Assert.NotNull(fail);
+		Assert.Equal("", Run("send " + fail.name + " ReturnToTitleScreen", "wait 5"));
+		Assert.Equal(Scenes.Title, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		NoProblems();
+	}
+}
