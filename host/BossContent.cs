@@ -1,5 +1,4 @@
 // The first boss's encounter: the boss mob (its summon with the pounds its animation sends, and the particle controller that answers them) and its own battle room, whose four helpers the pounds set off; made of the game's own classes, art blank.
-using System.Collections.Generic;
 using UnityEngine;
 using static GameObjects;
 
@@ -81,14 +80,7 @@ public static class BossContent
 		// that fires its "Spawn" trigger.
 		set.battleRoom = EngineHost.NewPrefab("BR_Boss01");
 		BattleRoomScript_Boss01 room = set.battleRoom.AddComponent<BattleRoomScript_Boss01>();
-		var slots = new List<CombatMobSlot>();
-		for (int i = 0; i < 5; i++)
-		{
-			CombatMobSlot slot = Child(set.battleRoom, "MobSlot" + i).AddComponent<CombatMobSlot>();
-			slot.SlotID = i;
-			slots.Add(slot);
-		}
-		room.mobSlots = slots.ToArray();
+		CombatContent.AddMobSlots(room);
 		room.helper1 = Helper(set.battleRoom, 1);
 		room.helper2 = Helper(set.battleRoom, 2);
 		room.helper3 = Helper(set.battleRoom, 3);

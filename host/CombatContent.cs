@@ -59,6 +59,30 @@ public static class CombatContent
 		weapon.ShotCount = 1;
 	}
 
+	// A battle room's mob slots: one slot child per encounter slot, listed on the room script.
+	public static void AddMobSlots(BattleRoomScript room)
+	{
+		var slots = new List<CombatMobSlot>();
+		for (int i = 0; i < 5; i++)
+		{
+			CombatMobSlot slot = Child(room.gameObject, "MobSlot" + i).AddComponent<CombatMobSlot>();
+			slot.SlotID = i;
+			slots.Add(slot);
+		}
+		room.mobSlots = slots.ToArray();
+	}
+
+	// A fighter's tile in the battle bar: its bars and texts are blank placeholders; the fighter it shows is set by the fight.
+	public static GameObject NewBattleIcon(string name)
+	{
+		GameObject prefab = EngineHost.NewPrefab(name);
+		RectTransform iconRect = prefab.AddComponent<RectTransform>();
+		BattleIcon icon = prefab.AddComponent<BattleIcon>();
+		icon.trans = iconRect;
+		Placeholders.Fill(icon, 2, "character", "preCharacter");
+		return prefab;
+	}
+
 	static Set Build()
 	{
 		var set = new Set();
@@ -77,20 +101,8 @@ public static class CombatContent
 		// The battle room: its root holds the room script, whose mob slots are its slot children, one per encounter slot.
 		set.battleRoom = EngineHost.NewPrefab("BR_Plain");
 		BattleRoomScript room = set.battleRoom.AddComponent<BattleRoomScript>();
-		var slots = new List<CombatMobSlot>();
-		for (int i = 0; i < 5; i++)
-		{
-			CombatMobSlot slot = Child(set.battleRoom, "MobSlot" + i).AddComponent<CombatMobSlot>();
-			slot.SlotID = i;
-			slots.Add(slot);
-		}
-		room.mobSlots = slots.ToArray();
-		// A fighter's tile in the battle bar: its bars and texts are blank placeholders; the fighter it shows is set by the fight.
-		set.battleIcon = EngineHost.NewPrefab("BattleIcon");
-		RectTransform iconRect = set.battleIcon.AddComponent<RectTransform>();
-		BattleIcon icon = set.battleIcon.AddComponent<BattleIcon>();
-		icon.trans = iconRect;
-		Placeholders.Fill(icon, 2, "character", "preCharacter");
+		AddMobSlots(room);
+		set.battleIcon = NewBattleIcon("BattleIcon");
 
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");

@@ -271,24 +271,13 @@ public static class HackContent
 		{
 			s_battleRoom = EngineHost.NewPrefab("BR_Hack");
 			BattleRoomScript room = s_battleRoom.AddComponent<BattleRoomScript>();
-			var slots = new List<CombatMobSlot>();
-			for (int i = 0; i < 5; i++)
-			{
-				CombatMobSlot slot = Child(s_battleRoom, "MobSlot" + i).AddComponent<CombatMobSlot>();
-				slot.SlotID = i;
-				slots.Add(slot);
-			}
-			room.mobSlots = slots.ToArray();
+			CombatContent.AddMobSlots(room);
 		}
 		combat.hackingBattleRoomPrefab = s_battleRoom;
 		// The hack program's tile in the battle bar: blank bars and texts; the program it shows is set by the fight.
 		if (s_coreIcon == null)
 		{
-			s_coreIcon = EngineHost.NewPrefab("BattleIcon_PlayerHackCore");
-			RectTransform iconRect = s_coreIcon.AddComponent<RectTransform>();
-			BattleIcon icon = s_coreIcon.AddComponent<BattleIcon>();
-			icon.trans = iconRect;
-			Placeholders.Fill(icon, 2, "character", "preCharacter");
+			s_coreIcon = CombatContent.NewBattleIcon("BattleIcon_PlayerHackCore");
 		}
 		combat.HackbattleIconPrefab = s_coreIcon;
 		// The explore view the fight hides while a node is entered: the explore HUD leaves the controls to the game.
