@@ -49,16 +49,8 @@ public static class DebriefContent
 	// objective and closes the event.
 	static void AddTarget(GameObject room)
 	{
-		GameObject node = room.transform.Find(TargetNode).gameObject;
-		var triggerObject = new GameObject("EVT_DataTerminal");
-		triggerObject.transform.SetParent(room.transform, false);
-		triggerObject.transform.localPosition = node.transform.localPosition;
-		EventTrigger_WalkOver trigger = triggerObject.AddComponent<EventTrigger_WalkOver>();
-
-		GameObject eventObject = Child(triggerObject, "Event_DataTerminal");
-		EventClass evt = eventObject.AddComponent<EventClass>();
-		evt.mainText = TargetText;
-		trigger.TriggeredEvent = evt;
+		EventClass evt = EventContent.WalkOverEvent(room, TargetNode, "DataTerminal", TargetText);
+		GameObject eventObject = evt.gameObject;
 
 		GameObject optionObject = Child(eventObject, "Option_Download");
 		EventOption_Default download = optionObject.AddComponent<EventOption_Default>();

@@ -41,21 +41,27 @@ public static class EventContent
 		mission.MapPrefab._packedRooms[0].Properties.AlwaysEnableTrap = true;
 	}
 
+	// A walk-over trigger placed at a room node, with its event (main text only) as a child: EVT_<name>/Event_<name>.
+	public static EventClass WalkOverEvent(GameObject room, string nodeName, string name, string text)
+	{
+		GameObject node = room.transform.Find(nodeName).gameObject;
+		var triggerObject = new GameObject("EVT_" + name);
+		triggerObject.transform.SetParent(room.transform, false);
+		triggerObject.transform.localPosition = node.transform.localPosition;
+		EventTrigger_WalkOver trigger = triggerObject.AddComponent<EventTrigger_WalkOver>();
+		EventClass evt = Child(triggerObject, "Event_" + name).AddComponent<EventClass>();
+		evt.mainText = text;
+		trigger.TriggeredEvent = evt;
+		return evt;
+	}
+
 	// A walk-over trigger at the event node (it links itself to the nearest node when the mission starts its
 	// preplaced events) with its event as a child: the main text and two options, a paid one that needs more
 	// credits than a new game has, and one that gives credits and closes the event.
 	static void AddEvent(GameObject room)
 	{
-		GameObject node = room.transform.Find(EventNode).gameObject;
-		var triggerObject = new GameObject("EVT_CreditCache");
-		triggerObject.transform.SetParent(room.transform, false);
-		triggerObject.transform.localPosition = node.transform.localPosition;
-		EventTrigger_WalkOver trigger = triggerObject.AddComponent<EventTrigger_WalkOver>();
-
-		GameObject eventObject = Child(triggerObject, "Event_CreditCache");
-		EventClass evt = eventObject.AddComponent<EventClass>();
-		evt.mainText = EventText;
-		trigger.TriggeredEvent = evt;
+		EventClass evt = WalkOverEvent(room, EventNode, "CreditCache", EventText);
+		GameObject triggerObject = evt.transform.parent.gameObject, eventObject = evt.gameObject;
 
 		// Paying leads on to a second event that closes.
 		GameObject paidObject = Child(triggerObject, "Event_Paid");
