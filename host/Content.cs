@@ -90,13 +90,13 @@ public static class Content
 		set.loadedFactionManager = EngineHost.NewPrefab("LoadedFactionManager");
 		set.loadedFactionManager.AddComponent<FactionManager>();
 
-		// The persistent core: the game, its scene loaders, the screen fader, and the services that live as long.
+		// The persistent core: the game, its scene loaders, and the services that live as long.
 		set.game = EngineHost.NewPrefab("Game");
 		Game game = set.game.AddComponent<Game>();
 		game.PlayerInfoPrefab = set.playerInfo;
+		game.ChromaObject = DeviceContent.ChromaObject();
 		set.game.AddComponent<MissionLoader>();
 		set.game.AddComponent<HubLoader>();
-		set.game.AddComponent<CameraFader>();
 		DefaultInventory defaults = set.game.AddComponent<DefaultInventory>();
 		foreach (DefaultCharacterEquipment e in new[] { defaults.SoldierItems, defaults.HackerItems, defaults.VoidPsykerItems, defaults.NinjaItems,
 			defaults.EngineerItems, defaults.ForcePsykerItems, defaults.PrototypeItems, defaults.SmugglerItems, defaults.RiggoItems })

@@ -36,15 +36,22 @@ public static class Scenes
 		main.gameInstance = game;
 		OptionsContent.AddTitle(main, scene.Root("TitleCanvas"));
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
+		SeasonContent.AddTitle(main);
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
 		Placeholders.Fill(main);
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
 
-		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it.
+		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The
+		// screen fader, a singleton that must be made once, lives on with it.
 		if (!MusicPlayer.GetInstance())
-			Placeholders.Fill(scene.Root<MusicPlayer>("MusicPlayer"));
+		{
+			MusicPlayer music = scene.Root<MusicPlayer>("MusicPlayer");
+			music.gameObject.AddComponent<CameraFader>();
+			music.Songs = DeviceContent.Songs();
+			Placeholders.Fill(music);
+		}
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
@@ -83,6 +90,7 @@ public static class Scenes
 		Bindings.Set();
 		OptionsContent.AddHub(hub, canvasObject);
 		Placeholders.Fill(hub);
+		SeasonContent.AddToHub(hub);
 		HubContent.AddToHub(hub, canvasObject);
 		RecruitContent.AddToHub(hub);
 		DebriefContent.AddToHub(hub);

@@ -1,5 +1,5 @@
-// The keyboard lighting through a fight: the combat manager clears the keys as the fight starts, lights them in the
-// interface blue when the fight is won, and clears them when the battle outro closes.
+// The keyboard lighting through a fight: the combat manager clears the keys as the fight starts, flashes them with
+// the Game's lighting effect on the hero's turn, lights them in the interface blue when the fight is won and fades them out.
 using Corale.Colore.Core;
 using Corale.Colore.Razer.Keyboard;
 using UnityEngine;
@@ -26,23 +26,23 @@ public class LightingTests : GameTest
 		Assert.Equal("", Run("frames 2"));
 		NoProblems();
 
-		// The keyboard is lit before the fight; by the fighter's first turn the fight has cleared it.
-		Chroma.Instance.Keyboard.SetAll(new Corale.Colore.Core.Color(1.0, 1.0, 1.0));
+		// The keyboard is lit before the fight; the fight's start clears it.
+		Chroma.Instance.Keyboard.SetAll(new Corale.Colore.Core.Color(1.0, 0.0, 0.0));
 		mob.StartFight();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.True(combat.InCombat);
-		bool clearedByFirstTurn = false;
+		bool cleared = false, flashed = false;
 		Character drone = null;
 
-		// The fighter shoots on each of its turns until the mob falls; the win lights every key in the
-		// interface blue (no effect control object in the scene to fade it, so it stays while the outro shows).
+		// The fighter shoots on each of its turns until the mob falls; each of its turns flashes every key
+		// ("AllKeys_Fast"); the win lights every key in the interface blue, held a second and faded out.
 		for (int i = 0; i < 6000 && combat.InCombat; i++)
 		{
+			cleared |= !flashed && Chroma.Instance.Keyboard[Key.W] == Corale.Colore.Core.Color.Black;
+			flashed |= cleared && Chroma.Instance.Keyboard[Key.W] == Corale.Colore.Core.Color.White;
 			Character active = combat.GetActiveCharacter();
 			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
 			{
-				if (!clearedByFirstTurn) Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
-				clearedByFirstTurn = true;
 				drone = combat.GetMobArray()[0];
 				Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
 			}
@@ -51,14 +51,17 @@ public class LightingTests : GameTest
 		Assert.False(combat.InCombat);
 		Assert.NotNull(drone);
 		Assert.False(drone.GetIsAlive());
-		Assert.Equal("", Run("wait 5"));
-		Assert.Contains("xpGainedText: +", Run("screen"));
+		Assert.True(flashed);
 		Corale.Colore.Core.Color blue = new Corale.Colore.Core.Color(0.447, 0.792, 0.933);
+		for (int i = 0; i < 90 && Chroma.Instance.Keyboard[Key.W] != blue; i++) GameHost.Frames(1);
 		Assert.Equal(blue, Chroma.Instance.Keyboard[Key.W]);
 		Assert.Equal(blue, Chroma.Instance.Keyboard[Key.Space]);
+		Assert.Equal("", Run("wait 5"));
+		Assert.Contains("xpGainedText: +", Run("screen"));
+		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();
 
-		// Closing the battle outro ends the fight's lighting: the keys go black again.
+		// Closing the battle outro ends the fight's lighting: the keys stay black.
 		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);

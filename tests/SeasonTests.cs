@@ -1,0 +1,31 @@
+// The title's message of the day from the remote-settings stand-in's file, and the holiday override's title room.
+using System.IO;
+using Xunit;
+
+public class SeasonTests : GameTest
+{
+	public override void Dispose()
+	{
+		// The service's answer lives in the game's statics.
+		Game.REMOTE_MOTD_title = Game.REMOTE_MOTD_message = Game.REMOTE_MOTD_url = Game.REMOTE_Holiday = "none";
+		base.Dispose();
+	}
+
+	[Fact]
+	public void TheTitleShowsTheMessageOfTheDayAndTheHolidayRoom()
+	{
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, RemoteSettings.FileName), "MOTD_title=Patch day\nMOTD_message=New jobs on the board.\nMOTD_url=https://example.org/notes\n");
+		StartTitle();
+		// The message shows once the title's music and lighting have started.
+		string screen = Run("wait 12", "screen");
+		Assert.Contains("MOTD_title_text: Patch day", screen);
+		Assert.Contains("REMOTE_MOTD_message_text: New jobs on the board.", screen);
+		Assert.Contains("REMOTE_MOTD_url_text: https://example.org/notes", screen);
+
+		Assert.Equal("", Run("send MainScreen SetHolidayOverride xmas", "wait 1"));
+		Assert.Equal("TitleRoom_xmas", UnityEngine.GameObject.Find("MainScreen").GetComponent<MainScreen>().activeRoom.name);
+		Assert.Equal("xmas", Game.REMOTE_Holiday);
+		NoProblems();
+	}
+}
