@@ -175,6 +175,7 @@ public static class HubContent
 		loadout.BackpackUI.isInLoadout = true;
 		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
 		Placeholders.Fill(loadout, 2);
+		Wiring.Loadout(loadout);
 		// The hub's character button opens the selector on the party and the loadout beside it.
 		Button characterButton = Child(menus, "characterButton", true).AddComponent<Button>();
 		characterButton.onClick.AddListener(() => { selector.Show(); loadout.Show(); });

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.EventSystems: event data, handler interfaces, UIBehaviour and EventTrigger; no input module or raycasting.
+// Stand-in for the engine's UnityEngine.EventSystems: event data, handler interfaces, UIBehaviour and EventTrigger; no input module or raycasting (the host delivers the events).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -67,11 +67,15 @@ namespace UnityEngine.EventSystems
         PointerExit = 1,
         PointerDown = 2,
         PointerUp = 3,
-        PointerClick = 4
+        PointerClick = 4,
+        Drag = 5,
+        Drop = 6,
+        BeginDrag = 13,
+        EndDrag = 14
     }
 
     // Runs the callbacks of its entries for the event it is handed.
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -112,6 +116,26 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerClick, eventData);
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.BeginDrag, eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Drag, eventData);
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.EndDrag, eventData);
+        }
+
+        public virtual void OnDrop(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Drop, eventData);
         }
     }
 }

@@ -1,0 +1,94 @@
+// The start's own commands that stand in for the mouse, the keyboard and the inspector: drag, NAME#N, key chords and
+// inspector fields set with send.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartCommandTests : GameTest
+{
+	// A rifle bought at the store and in the backpack of the hub's character menu.
+	PlayerInfo RifleInBackpack()
+	{
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
+			"send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
+			"send HubControl TravelTo hub", "send characterButton OnPointerClick"));
+		return Game.GetPlayerInfo();
+	}
+
+	// The rifle dragged onto the armor slot stays in the backpack; onto the weapon slot it is equipped, the old
+	// weapon going back to the backpack.
+	[Fact]
+	public void ABackpackItemDraggedOntoItsSlotIsEquipped()
+	{
+		PlayerInfo info = RifleInBackpack();
+		PlayerCharacter hero = info.Party.GetHero();
+		InventoryItem old = hero.Inventory.GetWeapon(), rifle = Assert.Single(info.Inventory.GetItems());
+		const string icon = "Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone)";
+
+		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Armor"));
+		Assert.Same(old, hero.Inventory.GetWeapon());
+		Assert.Equal(new[] { rifle }, info.Inventory.GetItems());
+
+		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Weapon"));
+		Assert.Same(rifle, hero.Inventory.GetWeapon());
+		Assert.Equal(new[] { old }, info.Inventory.GetItems());
+		NoProblems();
+	}
+
+	// The autosave and two named saves in the title's load menu: the second slot listed is clicked and loaded.
+	[Fact]
+	public void TheSecondSaveInTheLoadMenuLoads()
+	{
+		StartTitle();
+		NewGameToHub();
+		PlayerInfo info = Game.GetPlayerInfo();
+		foreach (int mark in new[] { 1, 2 })
+		{
+			info.Progression.SetKey("TEST_MARK", mark);
+			Assert.Equal("", Run("key Escape", "send saveGameButton OnPointerClick", "send newSaveButton OnPointerClick",
+				"send saveInputText set_text \"Slot " + mark + "\"", "send Menu_SaveLoad Set_CustomSaveText",
+				"send confirmSaveButton OnPointerClick", "send closeButton OnPointerClick"));
+		}
+		// The autosave made on the way out to the title is listed first.
+		info.Progression.SetKey("TEST_MARK", 3);
+		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send loadButton OnPointerClick"));
+		string[] slots = Run("screen").Split('\n').Where(l => l.Contains("Location: ")).ToArray();
+
+		Assert.Equal("", Run("send SaveSlot(Clone)#2 OnPointerClick", "send LoadButton OnPointerClick", "wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Contains("Slot " + Game.GetPlayerInfo().Progression.GetKey("TEST_MARK"), slots[1]);
+		NoProblems();
+	}
+
+	// Ctrl+Shift+Alt held together on the title resets the graphics prefs.
+	[Fact]
+	public void TheTitlesKeyChordResetsTheGraphicsPrefs()
+	{
+		StartTitle();
+		Assert.Equal("", Run("send optionsButton OnPointerClick", "send tog_shadows set_isOn false", "key LeftControl+LeftShift"));
+		Assert.Equal(0, PlayerPrefs.GetInt("PREF_shadows"));
+		Assert.Equal("", Run("key LeftControl+LeftShift+LeftAlt"));
+		Assert.Equal(1, PlayerPrefs.GetInt("PREF_shadows"));
+		NoProblems();
+	}
+
+	// The job board's designer switch, set as the inspector would, rebuilds the board once.
+	[Fact]
+	public void AnInspectorFieldSetWithSendTakesEffect()
+	{
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Menu_MissionSelect board = Menu_MissionSelect.GetInstance();
+		Object first = board.JobBoard.GetComponentInChildren<UI_JobListing>();
+		Assert.Equal("", Run("send Menu_MissionSelect DEBUG_RefreshRandomMissions true"));
+		Assert.False(board.DEBUG_RefreshRandomMissions);
+		Assert.True(first == null);
+		Assert.NotNull(board.JobBoard.GetComponentInChildren<UI_JobListing>());
+		NoProblems();
+	}
+}
