@@ -85,6 +85,7 @@ public static class HackContent
 		hc.HackingEvent_Port = NodeEvent(hc.gameObject, "HackEvent_Port", CloseText, 0);
 		hc.HackingEvent_Data = NodeEvent(hc.gameObject, "HackEvent_Data", DataText, DataAmount);
 		hc.HackingEvent_Security = NodeEvent(hc.gameObject, "HackEvent_Security", CloseText, 0);
+		hc.HackingEvent_Security.TriggeredEvent.options[0].gameObject.AddComponent<EventEffect_DisarmTraps>(); // the security node shuts the map's traps down
 		hc.HackingEvent_Core = NodeEvent(hc.gameObject, "HackEvent_Core", CloseText, 0);
 		hc.HackingEvent_Control = NodeEvent(hc.gameObject, "HackEvent_Control", CloseText, 0);
 		Placeholders.Fill(hc, 1, "callback", "currentNode", "fleeNode", "DEBUG_HackNode", "DEBUG_testAi", "inHackDeckMenu");

@@ -40,6 +40,7 @@ public static class MissionScene
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
+		LevelContent.Register();
 	}
 
 	static Set Build()
@@ -105,6 +106,7 @@ public static class MissionScene
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
+		LevelContent.AddTo(set.room, map, mission);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -215,6 +217,7 @@ public static class MissionScene
 		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
+		LevelContent.AddToScene(roots);
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

@@ -525,6 +525,7 @@ public class Room : MonoBehaviour
 				TrapTriggerControl activatedTrigger = _myTrapTriggers[Random.Range(0, _myTrapTriggers.Length)];
 				// myTrap must be set before SpawnTriggers, which receives it.
 				myTrigger = activatedTrigger; // call activation after setting myTrap and myTrigger
+				myTrigger.isLive = true; // as the trap above: a control not made live hides itself when enabled
 				myTrigger.gameObject.SetActive(true);
 				
 				if (!myTrigger) {

@@ -203,7 +203,8 @@ public class TrapControl : MonoBehaviour
 	
 	//-------------- TRAP  ----------------------------------------------//
 	/********** triggered by TrapTrigger.cs on activation! ***************/
-	public virtual void Triggered() { this.isTripped = true; TriggerTrap(); }
+	// Like TrapTriggerControl.Triggered, a trigger that fires after a disarm is ignored.
+	public virtual void Triggered() { if (isDisarmed) return; this.isTripped = true; TriggerTrap(); }
 	public virtual void TriggerTrap() {
 		foreach (Trap t in myTrapComponents) if (t) t.TriggerTrap();
 	}

@@ -1,0 +1,21 @@
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, ...
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class LevelContent
+{
+	public static void Register()
+	{
+		TrapPanelContent.Register();
+	}
+
+	// The start room and the map get the level's content.
+	public static void AddTo(GameObject room, Map map, Mission mission)
+	{
+		TrapPanelContent.AddTo(room, DebriefContent.SpawnNode);
+	}
+
+	public static void AddToScene(List<GameObject> roots)
+	{
+	}
+}
