@@ -218,6 +218,7 @@ public static class MissionScene
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
+		MissionMenus.AddToScene(roots, combat);
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;
