@@ -81,7 +81,7 @@ public static class DebriefContent
 	}
 
 	// An objective's event that the exit door brings up: leave (back to the hub), or stay.
-	static GameObject LeaveEvent(ref GameObject prefab, string name, string text)
+	public static GameObject LeaveEvent(ref GameObject prefab, string name, string text)
 	{
 		if (prefab != null) return prefab;
 		prefab = EngineHost.NewPrefab(name);

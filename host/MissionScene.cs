@@ -37,6 +37,7 @@ public static class MissionScene
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		StoryContent.Register(set.mission);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();

@@ -1,0 +1,58 @@
+// The job board after the first job: the story's chain of static jobs, their pay and reputation, a hero levelling by play.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StoryTests : GameTest
+{
+	// The story job on the board picked and launched, its terminal's option taken (D takes the credit cache on the
+	// way, D again reaches the terminal), back to the exit door and out: the debrief in the hub.
+	protected static void PlayStoryJob()
+	{
+		StartFirstMission();
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3",
+			"send EventPopup SM_Choice 1", "wait 1", "key A", "wait 3", "key A", "wait 3",
+			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1"));
+	}
+
+	static List<string> Board()
+	{
+		var names = new List<string>();
+		foreach (Mission m in Menu_MissionSelect.GetInstance().StaticMissions) names.Add(m.InternalName);
+		return names;
+	}
+
+	[Fact]
+	public void AfterTheFirstJobTheNextStoryJobAppearsAndItsPayLevelsAHero()
+	{
+		StartTitle();
+		NewGameToHub();
+		PlayerInfo info = Game.GetPlayerInfo();
+		Faction faction = HubContent.Faction;
+		PlayStoryJob();
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
+		Assert.Contains("reputationText: <color=#76ed39>+" + StoryContent.StoryRep + " " + faction.Name, Run("screen"));
+		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal(StoryContent.SecondIndex, info.GetProgressionIndex());
+		Assert.Equal(StoryContent.StoryRep, FactionManager.GetInstance().GetReputation(faction));
+
+		// The board now holds the second story job; done, it pays enough XP for level 2.
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal(new List<string> { StoryContent.SecondJob }, Board());
+		PlayerCharacter hero = info.Party.GetSelectedCharacters()[0];
+		Assert.Equal(1, hero.GetLevel());
+		int points = hero.Abilities.UnspentPoints();
+		PlayStoryJob();
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
+		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Contains(hero.GetName() + " leveled up!", Run("screen"));
+		Assert.Equal(2, hero.GetLevel());
+		Assert.Equal(points + 2, hero.Abilities.UnspentPoints());
+		Assert.Equal(2 * StoryContent.StoryRep, FactionManager.GetInstance().GetReputation(faction));
+		Assert.Equal(StoryContent.JobsIndex, info.GetProgressionIndex());
+		Assert.Contains(StoryContent.LastJob, info.Progression.GetStaticMissions().ConvertAll(m => m.InternalName));
+		NoProblems();
+	}
+}
