@@ -57,6 +57,7 @@ public static class DebriefContent
 		download.mainText = DownloadText;
 		download.exitOnSelect = true;
 		optionObject.AddComponent<EventEffect_ObjectiveComplete>().UsePrimaryObjective = true;
+		HubMenus.AddJobMail(optionObject);
 		evt.options = new EventOption[] { download };
 	}
 

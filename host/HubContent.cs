@@ -33,6 +33,7 @@ public static class HubContent
 
 	// The faction the player can deal with, its standing saved and loaded by the faction manager.
 	public static Faction Faction { get { return Assets().faction; } }
+	public static InventoryItem Stim { get { return Assets().stim; } }
 
 	// Hands the content to the prefabs that hold it: the faction to both faction managers, the mail
 	// prefab to both player infos, and starting credits to the backstory choices of each class.
