@@ -1,5 +1,5 @@
-// The start's own commands that stand in for the mouse, the keyboard and the inspector: drag, NAME#N, key chords and
-// inspector fields set with send.
+// The start's own commands that stand in for the mouse, the keyboard, the eye tracker and the inspector: drag, NAME#N,
+// key chords, gaze and inspector fields set with send.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -89,6 +89,19 @@ public class StartCommandTests : GameTest
 		Assert.False(board.DEBUG_RefreshRandomMissions);
 		Assert.True(first == null);
 		Assert.NotNull(board.JobBoard.GetComponentInChildren<UI_JobListing>());
+		NoProblems();
+	}
+
+	// A gaze on the screen puts the eye tracker in use: the controls options show the eye-tracking hotkey.
+	[Fact]
+	public void AGazeShowsTheEyeTrackingHotkeyInTheOptions()
+	{
+		StartTitle();
+		Assert.False(EyeXCheck.UsingEyeTracking());
+		Assert.Contains("eyeXhotkey_text: LeftControl", Run("gaze 400 300", "send optionsButton OnPointerClick", "screen"));
+		Assert.True(EyeXCheck.UsingEyeTracking());
+		Assert.Equal("", Run("gaze off"));
+		Assert.False(EyeXCheck.UsingEyeTracking());
 		NoProblems();
 	}
 }
