@@ -40,6 +40,7 @@ public static class MissionScene
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
+		TriggerContent.Register();
 	}
 
 	static Set Build()
@@ -124,6 +125,7 @@ public static class MissionScene
 		var cam = new GameObject("ExploreCam");
 		cam.transform.SetParent(set.player.transform, false);
 		cam.AddComponent<Camera>();
+		TriggerContent.AddTo(set.room, set.player);
 		return set;
 	}
 

@@ -12,13 +12,14 @@ namespace UnityEngine
 
 		// ---- the host's side ----
 
-		// Runs one frame: scene loading, Start/Main for new scripts, Update, coroutines, LateUpdate, OnGUI, end-of-frame
+		// Runs one frame: scene loading, Start/Main for new scripts, trigger contacts, Update, coroutines, LateUpdate, OnGUI, end-of-frame
 		// coroutines, destroys that are due, then input for the next frame.
 		public static void Frame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
 			SceneManagement.SceneManager.Tick();
 			RunStarts();
+			Triggers.Step();
 			RunMessage("Update");
 			CoroutineRunner.RunFrame();
 			RunMessage("LateUpdate");
@@ -42,7 +43,7 @@ namespace UnityEngine
 			Lifecycle.ClearPending();
 			CoroutineRunner.Clear();
 			Time.Reset();
-			Input.Reset(); SceneManagement.SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset(); Random.Reset();
+			Triggers.Reset(); Input.Reset(); SceneManagement.SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset(); Random.Reset();
 		}
 
 		// A GameObject that is an asset (a prefab), not in the scene: its components (and those of objects made with
