@@ -42,6 +42,7 @@ public static class MissionScene
 		BossContent.Register();
 		EventContent.Register();
 		LevelContent.Register();
+		TriggerContent.Register();
 	}
 
 	static Set Build()
@@ -127,6 +128,7 @@ public static class MissionScene
 		var cam = new GameObject("ExploreCam");
 		cam.transform.SetParent(set.player.transform, false);
 		cam.AddComponent<Camera>();
+		TriggerContent.AddTo(set.room, set.player);
 		return set;
 	}
 
