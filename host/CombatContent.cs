@@ -38,11 +38,11 @@ public static class CombatContent
 	public static void Register()
 	{
 		Set set = Assets();
-		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
-		Resources.Register("Prefabs/Encounters/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
+		// The encounters the code loads all of (MobPlacer.GetAppropriateEncounter).
+		Resources.Register("EncounterGroups/" + set.encounter.name, set.encounter.gameObject);
+		Resources.Register("EncounterGroups/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
 		Resources.Register("Prefabs/UI/UI_FailCanvas", set.failCanvas);
 		Resources.Register("Prefabs/UI/UI_FailCanvas_Ironmode", set.failCanvas);
-		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
 		Resources.Register("Prefabs/GUI/BattleIcon", set.battleIcon);
 		Resources.Register("MiniMap/MiniMap_Mob", set.marker);
 		Resources.Register("MiniMap/MiniMap_Mob_Nemesis", set.nemesisMarker);

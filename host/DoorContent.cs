@@ -40,9 +40,11 @@ public static class DoorContent
 			s_door.Light1 = Child(door, "Light1").AddComponent<Light>();
 			s_door.Light2 = Child(door, "Light2").AddComponent<Light>();
 
-			// The second room: one door node.
+			// The second room: one door node, a hallway (the mob placer's threat falls on no hallway).
 			s_room = EngineHost.NewPrefab("Room_Second");
-			s_room.AddComponent<Room>().PrefabGroupName = SecondRoomGroup;
+			Room second = s_room.AddComponent<Room>();
+			second.PrefabGroupName = SecondRoomGroup;
+			second.isHallway = true;
 			DoorSide(Child(s_room, "NavNode 0,0").AddComponent<NavNode>(), new Vector3(50f, 0f, 0f));
 		}
 

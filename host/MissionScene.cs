@@ -73,7 +73,6 @@ public static class MissionScene
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
 		map.FLAG_noLootLockers = true;
-		map.FLAG_noMobSpawn = true;
 		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
@@ -96,12 +95,12 @@ public static class MissionScene
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
 		mission.AllowRandomEvents = false;
-		mission.FLAG_noMobSpawn = true;
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
 		DoorContent.AddTo(set.room, map);
+		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
@@ -161,6 +160,7 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		PlacementContent.AddToScene(roots, atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();

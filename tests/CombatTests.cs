@@ -1,58 +1,10 @@
-// A fight in the first mission: an encounter is placed next to the player and starts its fight; the combat manager stages it in
+// A fight in the first mission: the mob the level placed in the lair spots the player and starts its fight; the combat manager stages it in
 // the battle room, the turn order hands turns to the party's fighter and the mob, and the fight ends in a win or a flight.
 using UnityEngine;
 using Xunit;
 
-public class CombatTests : GameTest
+public class CombatTests : FightTest
 {
-	public override void Dispose()
-	{
-		// A fight left unfinished keeps explore input locked in a static, which a new process would start without.
-		PlayerControl.SetIsLocked(false);
-		base.Dispose();
-	}
-
-	// New game, first job, mission; the encounter is placed on the node ahead of the player, as a spawner does, and
-	// starts its fight, as an event's start-fight effect does.
-	Enemy_AI_Explore StartFight()
-	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		Assert.NotNull(start);
-		NavNode ahead = Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(0f, 0f, 100f));
-		Assert.NotSame(start, ahead);
-		Enemy_AI_Explore mob = CombatContent.Encounter.SpawnExploreAI(ahead);
-		Assert.NotNull(mob);
-		Assert.Equal("", Run("frames 2"));
-		NoProblems();
-		mob.StartFight();
-		Assert.True(CombatManager.GetInstance().InCombat);
-		Assert.True(PlayerControl.IsLocked());
-		return mob;
-	}
-
-	// Runs frames until the party's fighter has the turn and the targeting waits for the player's choice.
-	static Character WaitForPlayerTurn(CombatManager combat)
-	{
-		for (int i = 0; i < 600; i++)
-		{
-			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") return active;
-			GameHost.Frames(1);
-		}
-		Assert.Fail("the party's fighter never got the turn");
-		return null;
-	}
-
-	// A click on the mob opens the ability wheel; pointing at the default attack (the wheel's slot 5: Shoot, with the
-	// pistol) picks it, and the mouse release fires it.
-	static void Shoot(Character mob)
-	{
-		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
-	}
-
 	[Fact]
 	public void TheFighterShootsTheMobDeadAndThePartyExploresOn()
 	{
@@ -155,37 +107,15 @@ public class CombatTests : GameTest
 		NoProblems();
 	}
 
-	// New game, first job, mission; the encounter placed on a far node of the room and primed, as an event's spawner does.
-	Enemy_AI_Explore PlaceEncounter(EncounterGroup encounter, Vector3 offset)
-	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		NavNode node = Game.GetMap().FindNearestNodeTo(start.transform.position + offset);
-		Enemy_AI_Explore mob = encounter.SpawnExploreAI(node);
-		mob.Prime();
-		Assert.Equal("", Run("frames 2"));
-		Assert.Equal(ENEMY_EXPLORE_AI_STATE.Scan, mob.aiState);
-		Assert.DoesNotContain(PlayerControl.GetCurrentNavNode(), node.GetAdjacentNodes());
-		Assert.False(CombatManager.GetInstance().InCombat);
-		NoProblems();
-		return mob;
-	}
-
 	[Fact]
-	public void TheMobSpotsThePlayerStepsUpAndTheFightStarts()
+	public void TheLevelsOwnMobSpotsThePlayerAndTheFightStarts()
 	{
-		// The mob waits two nodes off, diagonally ahead; the player steps forward.
-		Enemy_AI_Explore mob = PlaceEncounter(CombatContent.Encounter, new Vector3(200f, 0f, 100f));
-		Assert.Equal("", Run("key W", "wait 4"));
-
-		// The step ended the player's turn: the mob saw the player within its sight radius and gave chase, one node
-		// toward the player, which put it next to the player, and when the player's move ended the fight began.
+		// The level's placer put the drone (the mob chart's pick for the lair's threat) in the lair; the opened door
+		// woke it, it saw the player and gave chase, and the step that put them side by side started the fight.
+		Enemy_AI_Explore mob = StartFight();
 		Assert.Equal(ENEMY_EXPLORE_AI_STATE.Pursuit, mob.aiState);
 		Assert.Contains(PlayerControl.GetCurrentNavNode(), mob.GetMover().GetCurrentNode().GetAdjacentNodes());
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.True(combat.InCombat);
 		Assert.Equal("combat", PlayerControl.GetInstance().GetGameState());
 		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
@@ -196,11 +126,10 @@ public class CombatTests : GameTest
 	[Fact]
 	public void TheBruteFellsTheOnlyFighterAndThePartyWipes()
 	{
-		// The brute waits diagonally ahead; the player steps up next to it and the fight starts.
-		Enemy_AI_Explore mob = PlaceEncounter(CombatContent.BruteEncounter, new Vector3(100f, 0f, 100f));
-		Assert.Equal("", Run("key W", "wait 4"));
+		// On the hardest difficulty the lair's threat is higher and the mob chart puts the brute there.
+		Enemy_AI_Explore mob = StartFight(3);
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.True(combat.InCombat);
+		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
 		Character fighter = null;
 		// The fighter shoots on each of its turns; the brute outlasts the shots and its strikes fell the fighter.
 		for (int i = 0; i < 6000 && combat.InCombat; i++)

@@ -10,7 +10,7 @@ public class DoorTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		Assert.Equal(2, Game.GetMap().GetRooms().Count);
+		Assert.Contains(Game.GetMap().GetRooms(), r => r.PrefabGroupName == DoorContent.SecondRoomGroup);
 		Door door = PlayerControl.GetCurrentNavNode().GetLinks()[2].GetDoor();
 		Assert.NotNull(door);
 		Assert.Equal("closed", door.GetState());

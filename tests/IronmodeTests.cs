@@ -4,20 +4,14 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class IronmodeTests : GameTest
+public class IronmodeTests : FightTest
 {
-	public override void Dispose()
-	{
-		PlayerControl.SetIsLocked(false);
-		base.Dispose();
-	}
-
 	[Fact]
 	public void AHeroFelledUnderPermadeathIsGoneForGood()
 	{
 		// New game with the ironmode toggle on: ironmode and permadeath set, the new game saved to Ironmode.sc only.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send ironmodeToggle set_isOn true"));
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 3", "send ironmodeToggle set_isOn true"));
 		CreateHero();
 		PlayerInfo info = Game.GetPlayerInfo();
 		Assert.True(info.Settings.Ironmode);
@@ -28,14 +22,12 @@ public class IronmodeTests : GameTest
 		Assert.False(File.Exists(Path.Combine(saves, "Autosave.sc")), "no autosave in ironmode");
 		NoProblems();
 
-		// First mission; the brute waits diagonally ahead, the player steps up next to it and the fight starts.
+		// First mission, on the hardest difficulty: the brute the level placed in the lair is met and the fight starts.
 		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		Enemy_AI_Explore mob = CombatContent.BruteEncounter.SpawnExploreAI(Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(100f, 0f, 100f)));
-		mob.Prime();
-		Assert.Equal("", Run("frames 2", "key W", "wait 4"));
+		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.True(combat.InCombat);
+		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
 
 		// The fighter shoots on each of its turns; the brute's strikes fell it and the fight is lost.
 		Character fighter = null;

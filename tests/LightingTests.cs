@@ -5,30 +5,19 @@ using Corale.Colore.Razer.Keyboard;
 using UnityEngine;
 using Xunit;
 
-public class LightingTests : GameTest
+public class LightingTests : FightTest
 {
-	public override void Dispose()
-	{
-		// As in CombatTests: an unfinished fight leaves explore input locked in a static.
-		PlayerControl.SetIsLocked(false);
-		base.Dispose();
-	}
-
 	[Fact]
 	public void TheFightClearsTheKeyboardAndAWinLightsItBlue()
 	{
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		NavNode ahead = Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(0f, 0f, 100f));
-		Enemy_AI_Explore mob = CombatContent.Encounter.SpawnExploreAI(ahead);
-		Assert.Equal("", Run("frames 2"));
 		NoProblems();
 
-		// The keyboard is lit before the fight; by the fighter's first turn the fight has cleared it.
+		// The keyboard is lit before the fight (met in the lair); by the fighter's first turn the fight has cleared it.
 		Chroma.Instance.Keyboard.SetAll(new Corale.Colore.Core.Color(1.0, 1.0, 1.0));
-		mob.StartFight();
+		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.True(combat.InCombat);
 		bool clearedByFirstTurn = false;

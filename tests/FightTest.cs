@@ -1,0 +1,63 @@
+// What the fight tests share: the way from a new game to a fight with a mob the level's own placer put in the lair room
+// beside the start room, the wait for the party's turn and the default attack.
+using UnityEngine;
+using Xunit;
+
+public abstract class FightTest : GameTest
+{
+	public override void Dispose()
+	{
+		// A fight left unfinished keeps explore input locked in a static, which a new process would start without.
+		PlayerControl.SetIsLocked(false);
+		base.Dispose();
+	}
+
+	// From the spawn node, D takes the credit cache, D again the job's data, D on reaches the door of the lairs, which
+	// lie in a row: as a lair's door opens, the mob the placer put in it wakes, spots the player and gives chase; D on
+	// until the fight starts. Returns the mob.
+	protected static Enemy_AI_Explore ToTheLair()
+	{
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Enemy_AI_Explore mob = Assert.Single(MobManager.GetInstance().GetMobList());
+		Assert.False(mob.GetPrimed());
+		Assert.StartsWith(PlacementContent.LairGroup, mob.GetMover().GetCurrentNode().GetRoom().PrefabGroupName);
+		for (int i = 0; i < 8 && !CombatManager.GetInstance().InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+		Assert.True(mob.GetPrimed());
+		return mob;
+	}
+
+	// New game (the difficulty slider at the given step), first job, mission, and on to the fight with the lair's mob.
+	protected Enemy_AI_Explore StartFight(int difficulty = 1)
+	{
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value " + difficulty));
+		CreateHero();
+		StartFirstMission();
+		NoProblems();
+		Enemy_AI_Explore mob = ToTheLair();
+		Assert.True(CombatManager.GetInstance().InCombat);
+		Assert.True(PlayerControl.IsLocked());
+		NoProblems();
+		return mob;
+	}
+
+	// Runs frames until the party's fighter has the turn and the targeting waits for the player's choice.
+	protected static Character WaitForPlayerTurn(CombatManager combat)
+	{
+		for (int i = 0; i < 600; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") return active;
+			GameHost.Frames(1);
+		}
+		Assert.Fail("the party's fighter never got the turn");
+		return null;
+	}
+
+	// A click on the mob opens the ability wheel; pointing at the default attack (the wheel's slot 5: Shoot, with the
+	// pistol) picks it, and the mouse release fires it.
+	protected static void Shoot(Character mob)
+	{
+		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
+	}
+}
