@@ -138,6 +138,14 @@ public static class CombatContent
 		strike._abilityName = "Ram";
 		strike._animString = "meleeAttack";
 		strike._tuCost = 50;
+		// Its second attack, which its battle AI weighs against the strike: a sting that leaves a poison ticking on the
+		// target for three turns (no animation event times it).
+		MA_Apply_DoT sting = prefab.AddComponent<MA_Apply_DoT>();
+		sting._abilityName = "Toxic Sting";
+		sting._tuCost = 50;
+		sting._cooldown = 2;
+		sting.useAnimForTiming = false;
+		sting.DoT_DmgMod = 0.5f;
 		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
 		Item_Weapon claws = Child(prefab, "Claws").AddComponent<Item_Weapon>();
 		claws.Type = InventoryItem.ItemType.Weapon;

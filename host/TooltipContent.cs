@@ -1,32 +1,32 @@
-// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with an ability tree each class's heroes get; made of the game's own classes, art blank.
+// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with the ability tree each class's heroes get (AbilityContent: the class's own ability); made of the game's own classes, art blank.
 using UnityEngine;
 using UnityEngine.UI;
 using static GameObjects;
 
 public static class TooltipContent
 {
-	// Made once a process, as assets on disk are.
-	static AbilityTree s_tree;
+	// Made once a process, as assets on disk are: a tree per class.
+	static readonly System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree> s_trees = new System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree>();
 
-	// A tree of one active ability in its first tier (the other four tiers empty).
-	static AbilityTree Tree()
+	// A tree of the class's own active ability in its first tier (the other four tiers empty).
+	static AbilityTree Tree(CharacterClass c)
 	{
-		if (s_tree != null) return s_tree;
-		s_tree = EngineHost.NewPrefab("Tree_Tactics").AddComponent<AbilityTree>();
-		s_tree.TreeName = "Tactics";
-		s_tree.TreeDescription = "Plans that win fights.<BRK>Spend points to learn them.";
-		Ability overwatch = Child(s_tree.gameObject, "Overwatch").AddComponent<Ability>();
-		overwatch._name = "Overwatch";
-		for (int i = 0; i < s_tree.Tiers.Length; i++) s_tree.Tiers[i] = new AbilityTreeTier();
-		s_tree.Tiers[0].Abilities.Add(overwatch);
-		return s_tree;
+		AbilityTree tree;
+		if (s_trees.TryGetValue(c.InternalName, out tree)) return tree;
+		tree = EngineHost.NewPrefab("Tree_Tactics_" + c.name).AddComponent<AbilityTree>();
+		tree.TreeName = "Tactics";
+		tree.TreeDescription = "Plans that win fights.<BRK>Spend points to learn them.";
+		for (int i = 0; i < tree.Tiers.Length; i++) tree.Tiers[i] = new AbilityTreeTier();
+		tree.Tiers[0].Abilities.Add(AbilityContent.ClassAbility(c.InternalName, tree.gameObject));
+		s_trees[c.InternalName] = tree;
+		return tree;
 	}
 
 	// Each hero class's first ability tree.
 	public static void Register()
 	{
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
-			c.AbilityTreePrefabs[0] = Tree();
+			c.AbilityTreePrefabs[0] = Tree(c);
 	}
 
 	// The abilities menu beside the hub's character selector (which refreshes it on a change of

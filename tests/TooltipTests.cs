@@ -18,8 +18,8 @@ public class TooltipTests : GameTest
 
 		// A point in the tree's ability equips it into the first slot; hovering that slot shows its name.
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilitySlot0 Button_Over"));
-		Assert.Equal("Overwatch", Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0].GetName());
-		Assert.Contains("  titleText: Overwatch\n", Run("screen"));
+		Assert.Equal("Overshield", Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0].GetName());
+		Assert.Contains("  titleText: Overshield\n", Run("screen"));
 
 		// Leaving hides it; the tree's own hover shows its name and description.
 		Assert.Equal("", Run("send AbilitySlot0 Button_Out"));
