@@ -4,6 +4,8 @@ using UnityEngine;
 
 public static class LevelContent
 {
+	public const MusicPlayer.SongName MapTrack = MusicPlayer.SongName.ExploringMystery;
+
 	public static void Register()
 	{
 		TrapPanelContent.Register();
@@ -13,6 +15,8 @@ public static class LevelContent
 	public static void AddTo(GameObject room, Map map, Mission mission)
 	{
 		TrapPanelContent.AddTo(room, DebriefContent.SpawnNode);
+		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
+		map.MapTracks.Add(MapTrack);
 	}
 
 	public static void AddToScene(List<GameObject> roots)

@@ -64,4 +64,14 @@ public class LevelTests : GameTest
 		WalkOverTheDisarmedTrap();
 		NoProblems();
 	}
+
+	[Fact]
+	public void TheMapsMusicPlays()
+	{
+		StartMission();
+		// The music player took the map's track and its ambient hum from the map.
+		Assert.Single(FMODUnity.RuntimeManager.GetPlaying("event:/music/mus_exp_exploringmystery"));
+		Assert.NotEmpty(FMODUnity.RuntimeManager.GetPlaying("event:/env/amb_base/general_ship"));
+		NoProblems();
+	}
 }
