@@ -27,8 +27,8 @@ public static class DoorContent
 		marker.transform.localPosition = towardDoor;
 	}
 
-	// The start room's node gets the door's side and a door lock (starting neither locked nor unlocked; the
-	// level's SM_Lock/SM_Unlock messages set it); the second room is packed beside it.
+	// The start room's node gets the door's side and a door lock (on its defaults: it locks the door when the level
+	// starts); the second room is packed beside it.
 	public static void AddTo(GameObject startRoom, Map map)
 	{
 		if (s_door == null)
@@ -49,8 +49,7 @@ public static class DoorContent
 		DoorSide(startRoom.transform.Find(DoorNode).GetComponent<NavNode>(), new Vector3(-50f, 0f, 0f));
 		GameObject lockObject = Child(startRoom, "NavNode_DoorLock");
 		lockObject.transform.localPosition = DoorNodePosition;
-		NavNode_DoorLock doorLock = lockObject.AddComponent<NavNode_DoorLock>();
-		doorLock.triggerOnStart = false;
+		lockObject.AddComponent<NavNode_DoorLock>();
 
 		map._packedRooms.Add(new PackedRoom(SecondRoomGroup, new RoomProperties(), new List<MapTheme>(), SecondRoomPosition, Quaternion.identity));
 	}

@@ -15,6 +15,7 @@ public static class LevelContent
 	public static void AddTo(GameObject room, Map map, Mission mission)
 	{
 		TrapPanelContent.AddTo(room, DebriefContent.SpawnNode);
+		DoorConsoleContent.AddTo(room, DoorContent.DoorNode, room.transform.Find("NavNode_DoorLock"));
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}

@@ -1,10 +1,11 @@
-// Exploring through a door: the mission map's start room and a second room, linked by a door that opens for the player.
+// Exploring through a door: the mission map's start room and a second room, linked by a door that the level locks at its start; the door's console unlocks it and it opens for the player.
 using UnityEngine;
 using Xunit;
 
 public class DoorTests : GameTest
 {
-	// A new game, the first job launched, and the player one step forward onto the door's node.
+	// A new game, the first job launched, and the player one step forward onto the door's node: the level locked
+	// the door, so it stays shut.
 	Door ToTheDoor()
 	{
 		StartTitle();
@@ -13,19 +14,25 @@ public class DoorTests : GameTest
 		Assert.Equal(2, Game.GetMap().GetRooms().Count);
 		Door door = PlayerControl.GetCurrentNavNode().GetLinks()[2].GetDoor();
 		Assert.NotNull(door);
-		Assert.Equal("closed", door.GetState());
+		Assert.True(door.GetIsLocked());
 
 		Assert.Equal("", Run("key W", "wait 3"));
 		Assert.Same(door, PlayerControl.GetCurrentNavNode().GetDoor());
+		Assert.Equal("closed", door.GetState());
 		return door;
 	}
 
 	[Fact]
-	public void TheDoorOpensForThePlayerWhoStepsIntoTheSecondRoom()
+	public void TheConsoleUnlocksTheDoorAndThePlayerStepsIntoTheSecondRoom()
 	{
 		Door door = ToTheDoor();
 		Room start = PlayerControl.GetCurrentNavNode().GetRoom();
-		// Standing on its node opened it.
+		// The console beside the door: its override unlocks the door, which opens for the player on its node.
+		string screen = Run("send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton", "wait 1", "screen");
+		Assert.Contains(DoorConsoleContent.ConsoleText, screen);
+		Assert.Contains("choiceText_1: " + DoorConsoleContent.OverrideText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.False(door.GetIsLocked());
 		Assert.Equal("open", door.GetState());
 
 		// A (strafe left) goes through it into the second room, which is discovered.
@@ -45,8 +52,8 @@ public class DoorTests : GameTest
 	{
 		Door door = ToTheDoor();
 		NavNode node = PlayerControl.GetCurrentNavNode();
-		// The level's lock on the door's node locks it: the door snaps shut and the step through is refused.
-		Assert.Equal("", Run("send NavNode_DoorLock SM_Lock", "key A", "wait 3"));
+		// The step through the locked door is refused.
+		Assert.Equal("", Run("key A", "wait 3"));
 		Assert.True(door.GetIsLocked());
 		Assert.Equal("closed", door.GetState());
 		Assert.Same(node, PlayerControl.GetCurrentNavNode());
