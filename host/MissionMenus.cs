@@ -1,6 +1,8 @@
-// The mission scene's menus: the objective panel, made of the game's own classes; art stays blank.
+// The mission scene's menus: the objective panel, the mission hotkeys and the menus they open (escape menu with the quicksave and
+// abort, character, abilities, inventory, info log, mini map), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -17,7 +19,8 @@ public static class MissionMenus
 		return s_objectiveItem;
 	}
 
-	// The explore canvas: the objective panel the mission finds at its start and updates as objectives change.
+	// The explore canvas: the objective panel the mission finds at its start and updates as objectives change, the ability-point
+	// notifier, and the menus behind the mission hotkeys.
 	public static void AddToScene(List<GameObject> roots, CombatManager combat)
 	{
 		GameObject canvas = Root(roots, "ExploreCanvas");
@@ -25,5 +28,79 @@ public static class MissionMenus
 		MissionProgressPanel objectives = Child(canvas, "MissionProgressPanel").AddComponent<MissionProgressPanel>();
 		objectives.ObjectiveItemPrefab = ObjectiveItem();
 		Placeholders.Fill(objectives, 1);
+		Placeholders.Fill(Child(canvas, "TpNotifier").AddComponent<TpNotifier>(), 1);
+
+		// The menus open in a view that locks the explore controls while it is up.
+		GameObject menus = Child(canvas, "Menus", false);
+		UIView view = menus.AddComponent<UIView>();
+		var shown = new List<SCMenu>();
+
+		// The hotkeys (on once the mission starts): Menu, CharacterMenu, AbilityMenu (the ability-point shortcut's), InventoryMenu,
+		// InfoMenu and MiniMap, each clicking its button; a second press of the same key clicks the close button.
+		Hub_Hotkeys hotkeys = Child(canvas, "MenuHotkeys").AddComponent<Hub_Hotkeys>();
+		hotkeys.missionMode = true;
+		hotkeys.enabled = false;
+		hotkeys.HotkeyString = new[] { "Menu", "CharacterMenu", "AbilityMenu", "InventoryMenu", "InfoMenu", "MiniMap" };
+		hotkeys.UI_Hotkey = new Button[hotkeys.HotkeyString.Length];
+		UnityAction close = () =>
+		{
+			foreach (SCMenu m in shown) if (m.IsShown()) m.Hide();
+			shown.Clear();
+			if (menus.activeSelf) view.DeactivateUIView();
+			combat.BTN_SetInEscapeMenu(false);
+			hotkeys.Reset();
+		};
+		hotkeys.escButton = Button(hotkeys.gameObject, "closeMenuButton", close);
+		int next = 0;
+		// A hotkey's button: what is open closes, the view comes up with the menus and the hotkey is marked active.
+		System.Action<string, UnityAction> hotkey = (name, open) =>
+		{
+			string key = hotkeys.HotkeyString[next];
+			hotkeys.UI_Hotkey[next++] = Button(hotkeys.gameObject, name, () =>
+			{
+				close();
+				view.ActivateUIView();
+				open();
+				hotkeys.activeHotkey(key);
+			});
+		};
+		System.Action<SCMenu[]> show = list => { foreach (SCMenu m in list) { m.Show(); shown.Add(m); } };
+
+		// The escape menu: save and quit to the title or the desktop (the quicksave), abort, resume.
+		GameObject escape = Child(menus, "EscapeMenu", false);
+		Quicksave quicksave = escape.AddComponent<Quicksave>();
+		quicksave.combatManager = combat;
+		quicksave.saveScreen = Child(escape, "SaveScreen", false);
+		quicksave.saveButton = Button(escape, "saveQuitButton", quicksave.Quicksave_ToTitle);
+		quicksave.saveLoadButton = Button(escape, "saveExitButton", quicksave.Quicksave_ToExit);
+		quicksave.tipText = Child(escape, "saveTipText", false).AddComponent<Text>();
+		EncyclopediaPanelController abort = escape.AddComponent<EncyclopediaPanelController>();
+		abort.combatManager = combat;
+		abort.abortButton = Button(escape, "abortButton", abort.AbortCheck);
+		abort.tipText = Child(escape, "abortTipText", false).AddComponent<Text>();
+		abort.abortScreen = Child(escape, "AbortScreen", false);
+		Button(abort.abortScreen, "confirmAbortButton", abort.AbortMission);
+		Button(abort.abortScreen, "cancelAbortButton", () => abort.abortScreen.SetActive(false));
+		abort.noAbortScreen = Child(escape, "NoAbortScreen", false);
+		Button(abort.noAbortScreen, "closeNoAbortButton", () => abort.noAbortScreen.SetActive(false));
+		Button(escape, "resumeButton", close);
+		hotkey("escapeMenuButton", () => { combat.BTN_SetInEscapeMenu(true); escape.SetActive(true); });
+
+		// The mini map with the map's name and its explored share.
+		Menu_MiniMap miniMap = Child(menus, "Menu_MiniMap", false).AddComponent<Menu_MiniMap>();
+		Placeholders.Fill(miniMap, 1);
+
+		hotkey("characterButton", () => { });
+		hotkey("abilitiesButton", () => { });
+		hotkey("inventoryButton", () => { });
+		hotkey("infoLogButton", () => { });
+		hotkey("miniMapButton", () => show(new SCMenu[] { miniMap }));
+	}
+
+	static Button Button(GameObject parent, string name, UnityAction onClick)
+	{
+		Button button = Child(parent, name).AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
 	}
 }

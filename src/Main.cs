@@ -264,6 +264,7 @@ public class Main : MonoBehaviour
 		Game.ExecutingMissionLoad = false;			
 		
 		Game.IsBuildingMap = false;
+		Game.SetExploreLockEscKey(false); // set by MissionLoader.Load while the mission loads
 		Map.UseMapSeed();		
 		
 		yield return new WaitForEndOfFrame();

@@ -1,5 +1,6 @@
 // The mission scene's menus from the start: the objective panel, the escape menu's quicksave and its resume, abort, the mini map and the
 // character menus.
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -28,6 +29,38 @@ public class MissionMenuTests : GameTest
 		Assert.Contains("objectiveText: <color=#76EE38>Data downloaded. Leave by the airlock.</color>", screen);
 		Assert.Contains("objectiveText: <color=#76EE38>Mission Complete</color>\\nFind an Exit Door", screen);
 		Assert.DoesNotContain("Download the data.", screen);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheQuicksaveResumesTheMissionOnItsNodeWithTheMapsState()
+	{
+		StartMission();
+		// W opens the door, A goes through it into the second room.
+		Assert.Equal("", Run("key W", "wait 3", "key A", "wait 3"));
+		NavNode node = PlayerControl.GetCurrentNavNode();
+		Door door = node.GetDoor();
+		string state = door.GetState();
+		Assert.Equal(door.LightExploredColor, door.Light1.color);
+
+		// Escape opens the menu; save and quit writes the quicksave and returns to the title, which names it.
+		Assert.Equal("", Run("key Escape", "send saveQuitButton OnPointerClick", "wait 3"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Equal("", Run("wait 6", "send MainScreen ShowDataPath"));
+		Assert.Contains("QUICKSAVE</color> : <color=#72caee>Engineer, Level 1 Engineer</color> on mission 'First Job'", Run("screen"));
+
+		// Continue resumes the mission on the same node, the door as it was and the second room discovered.
+		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 12"));
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal("First Job", Game.GetMission().Name);
+		NavNode resumed = PlayerControl.GetCurrentNavNode();
+		Assert.Equal(node.transform.position, resumed.transform.position);
+		Door loaded = resumed.GetDoor();
+		Assert.Equal(state, loaded.GetState());
+		Assert.Equal(loaded.LightExploredColor, loaded.Light1.color);
+		Assert.True(resumed.GetRoom().IsDiscovered());
+		Assert.Contains("objectiveText: Download the data.", Run("screen"));
 		NoProblems();
 	}
 }
