@@ -37,9 +37,11 @@ public static class MissionScene
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		StoryContent.Register(set.mission);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
+		LevelContent.Register();
 	}
 
 	static Set Build()
@@ -106,6 +108,7 @@ public static class MissionScene
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
+		LevelContent.AddTo(set.room, map, mission);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -140,6 +143,7 @@ public static class MissionScene
 		Placeholders.Fill(select, 1);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
 		board.descPanel = select.MissionDetails;
 		Placeholders.Fill(board, 1, "ListingPrefab", "skipTurnPrefab");
@@ -216,6 +220,7 @@ public static class MissionScene
 		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
+		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
