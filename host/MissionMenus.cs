@@ -86,7 +86,8 @@ public static class MissionMenus
 		Button(escape, "resumeButton", close);
 		hotkey("escapeMenuButton", () => { combat.BTN_SetInEscapeMenu(true); escape.SetActive(true); });
 
-		// The mini map with the map's name and its explored share.
+		// The mini map with the map's name and its explored share, and the map's camera it switches on.
+		Child(roots.Find(r => r.name == "MiniMap"), "MiniMapCamera").AddComponent<Camera>();
 		Menu_MiniMap miniMap = Child(menus, "Menu_MiniMap", false).AddComponent<Menu_MiniMap>();
 		Placeholders.Fill(miniMap, 1);
 

@@ -63,4 +63,42 @@ public class MissionMenuTests : GameTest
 		Assert.Contains("objectiveText: Download the data.", Run("screen"));
 		NoProblems();
 	}
+
+	[Fact]
+	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
+	{
+		StartMission();
+		Assert.Contains("PercentExplored: 50% Explored", Run("key M", "screen"));
+		Assert.True(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
+
+		// M again closes it; W and A walk into the second room, which M then counts.
+		Assert.Equal("", Run("key M", "key W", "wait 3", "key A", "wait 3"));
+		Assert.False(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
+		Assert.Contains("PercentExplored: 100% Explored", Run("key M", "screen"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheStoryJobRefusesTheAbort()
+	{
+		StartMission();
+		Assert.Equal("", Run("key Escape"));
+		GameObject escape = GameObject.Find("EscapeMenu");
+		Assert.NotNull(escape);
+		EncyclopediaPanelController abort = escape.GetComponent<EncyclopediaPanelController>();
+		Assert.False(abort.abortButton.interactable);
+		Assert.True(abort.tipText.gameObject.activeSelf);
+
+		// The click on the disabled button does nothing: no abort screen, the job goes on in the mission.
+		Assert.Equal("", Run("send abortButton OnPointerClick", "wait 1"));
+		Assert.False(abort.abortScreen.activeSelf);
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal(Mission.MissionStatus.InProgress, Game.GetMission().Status);
+
+		// Escape again closes the menu and the explore controls are free.
+		Assert.Equal("", Run("key Escape"));
+		Assert.Null(GameObject.Find("EscapeMenu"));
+		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+	}
 }
