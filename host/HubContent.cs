@@ -229,7 +229,7 @@ public static class HubContent
 		return menu;
 	}
 
-	static UIBackpack Backpack(GameObject parent)
+	public static UIBackpack Backpack(GameObject parent)
 	{
 		UIBackpack backpack = Child(parent, "BackpackUI", true).AddComponent<UIBackpack>();
 		backpack.ItemIconPrefab = Assets().backpackIcon;

@@ -101,4 +101,31 @@ public class MissionMenuTests : GameTest
 		Assert.False(PlayerControl.IsLocked());
 		NoProblems();
 	}
+
+	[Fact]
+	public void TheCharacterMenusOpenInTheMissionAndHoldThePartyStill()
+	{
+		StartMission();
+		NavNode start = PlayerControl.GetCurrentNavNode();
+		// C: the selected hero's overview; W doesn't walk while a menu is up.
+		string screen = Run("key C", "screen");
+		Assert.Contains("NameText: Engineer", screen);
+		Assert.Contains("HealthText: 330 / 330", screen);
+		Assert.True(Object.FindObjectOfType<Menu_CharacterOverview>().IsShown());
+		Assert.Equal("", Run("key W", "wait 2"));
+		Assert.Same(start, PlayerControl.GetCurrentNavNode());
+
+		// I: the loadout with the backpack in its place; B: the abilities; J: the info log; J again closes it and W walks.
+		Assert.Contains("CapacityText: 00/40", Run("key I", "screen"));
+		Assert.False(Object.FindObjectOfType<Menu_CharacterOverview>());
+		Assert.True(Object.FindObjectOfType<Menu_CharacterInventory>().IsShown());
+		Assert.Contains("PointsLeft: 03", Run("key B", "screen"));
+		Assert.Equal("", Run("key J"));
+		Assert.True(Object.FindObjectOfType<Menu_InfoLog>().IsShown());
+		Assert.False(Object.FindObjectOfType<Menu_CharacterAbilities>());
+		Assert.Equal("", Run("key J", "key W", "wait 2"));
+		Assert.False(Object.FindObjectOfType<Menu_InfoLog>());
+		Assert.NotSame(start, PlayerControl.GetCurrentNavNode());
+		NoProblems();
+	}
 }
