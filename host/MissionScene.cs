@@ -38,6 +38,7 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		StoryContent.Register(set.mission);
+		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
@@ -139,6 +140,7 @@ public static class MissionScene
 		Menu_MissionSelect select = go.AddComponent<Menu_MissionSelect>();
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
+		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
@@ -165,6 +167,7 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		JobContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();

@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class StoryTests : GameTest
+// Playing the story's jobs from the board, shared by the story's and the generated jobs' tests.
+public abstract class StoryGame : GameTest
 {
 	// The story job on the board picked and launched, its terminal's option taken (D takes the credit cache on the
 	// way, D again reaches the terminal), back to the exit door and out: the debrief in the hub.
@@ -17,13 +18,30 @@ public class StoryTests : GameTest
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1"));
 	}
 
-	static List<string> Board()
+	// A new game played through the first two story jobs, to the index where jobs are made.
+	protected void ToJobsIndex()
+	{
+		StartTitle();
+		NewGameToHub();
+		for (int i = 0; i < 2; i++)
+		{
+			PlayStoryJob();
+			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		}
+		Assert.Equal(StoryContent.JobsIndex, Game.GetPlayerInfo().GetProgressionIndex());
+	}
+
+	protected static List<string> Board()
 	{
 		var names = new List<string>();
 		foreach (Mission m in Menu_MissionSelect.GetInstance().StaticMissions) names.Add(m.InternalName);
 		return names;
 	}
 
+}
+
+public class StoryTests : StoryGame
+{
 	[Fact]
 	public void AfterTheFirstJobTheNextStoryJobAppearsAndItsPayLevelsAHero()
 	{
