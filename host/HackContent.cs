@@ -15,6 +15,9 @@ public static class HackContent
 	public const string TerminalText = "A network terminal glows on the wall; its data jack is live.";
 	public const string JackInText = "Jack into the network.";
 	public const string DeadText = "The deck has no hardening left; the jack refuses it.";
+	// What the notice of a lost hack says.
+	public const string DeathText = "Deck destroyed. Connection lost.";
+	public const string UnmaskedText = "Deck unmasked. Connection traced.";
 	// The hack map's nodes as the map names them (HackNode_<index>_<type>, in hierarchy order): the data jack's port,
 	// a data node next to it, a security node next to it, and the core behind the security node.
 	public const string PortNode = "HackNode_0_PORT";
@@ -30,6 +33,9 @@ public static class HackContent
 	public const int DeckMasking = 10;
 	// The deck core's attack power (HACK_AP), which a program's damage is a multiple of.
 	public const int DeckPower = 30;
+
+	// What a sentry's shot takes off the deck.
+	public const int SentryDamage = 10;
 
 	static HackMap s_map;
 	static HackingControl.HackMapThemeObject s_chart;
@@ -59,7 +65,7 @@ public static class HackContent
 
 		hc.HACKMAPS = new[] { Map() };
 		hc.hackMapThemes = new[] { Chart() };
-		hc.hackMobCharts = new HackingControl.HackMapThemeObject[0];
+		hc.hackMobCharts = new[] { MobChart };
 		hc.uniqueHackMobs = new EncounterGroup[0];
 		hc.allHackMobs = new[] { Sentry().GetCharacters()[(int)EncounterGroup.EncounterSlot.Center] };
 
@@ -74,8 +80,8 @@ public static class HackContent
 		hc.navigation = Child(view, "Navigation");
 		hc.interaction = Child(view, "Interaction");
 		hc.jackoutWarning = Child(view, "JackoutWarning");
-		hc.HackFail_Death = Child(view, "HackFail_Death");
-		hc.HackFail_Unmasked = Child(view, "HackFail_Unmasked");
+		hc.HackFail_Death = FailPanel(hc, "HackFail_Death", DeathText);
+		hc.HackFail_Unmasked = FailPanel(hc, "HackFail_Unmasked", UnmaskedText);
 		hc.JackInAnim = Child(view, "JackInAnim");
 		hc.JackOutAnim = Child(view, "JackOutAnim");
 		foreach (GameObject panel in new[] { view, hc.interaction, hc.jackoutWarning, hc.HackFail_Death, hc.HackFail_Unmasked, hc.JackInAnim, hc.JackOutAnim })
@@ -94,11 +100,20 @@ public static class HackContent
 			c.transform.SetParent(hc.navigation.transform, false);
 	}
 
+	// A lost hack's notice, beside the hack view (which the fight has hidden): its text and a button (wired with the
+	// mission scene).
+	static GameObject FailPanel(HackingControl hc, string name, string text)
+	{
+		GameObject panel = Child(hc.gameObject, name);
+		Child(panel, "Text").AddComponent<Text>().text = text;
+		Child(panel, "Button").AddComponent<Button>();
+		return panel;
+	}
+
 	static EncounterGroup s_sentry;
 	static HackingControl.HackMapThemeObject s_mobChart;
 
-	// The hack mob chart a node's defender is drawn from (any level): one sentry program. Not set on the hacking
-	// control by default, so the map's nodes stay undefended unless a chart is given.
+	// The hack mob chart a node's defender is drawn from (any level): one sentry program.
 	public static HackingControl.HackMapThemeObject MobChart
 	{
 		get
@@ -116,7 +131,8 @@ public static class HackContent
 	}
 
 	// The sentry encounter: a security-themed hack mob (its name keeps the slot letter and theme the theme swap
-	// reads) with one shot.
+	// reads; as a hack program its hardening grows with the node's security level) with one shot, which a core
+	// that has already fought outlasts.
 	static EncounterGroup Sentry()
 	{
 		if (s_sentry != null) return s_sentry;
@@ -124,13 +140,14 @@ public static class HackContent
 		Character mob = mobObject.AddComponent<Character>();
 		mob.DisplayName = "Sentry";
 		mob.isMob = true;
-		mob.hP_max = 1;
+		mob.isHackProgram = true;
 		mob.Abilities = Child(mobObject, "Abilities").AddComponent<AbilitySet>();
 		// Its one attack, the plain hack shot (the fight gives the mob its battle AI, which picks it).
 		HACK_MA_Shoot shot = mobObject.AddComponent<HACK_MA_Shoot>();
 		shot._abilityName = "Spike";
 		shot._tuCost = 50;
 		shot.HACK_hitChance = 100;
+		shot.HACK_dmgMin = shot.HACK_dmgMax = SentryDamage;
 		shot.DamageDelay = 0.2f;
 		Item_Weapon claws = Child(mobObject, "Claws").AddComponent<Item_Weapon>();
 		claws.Type = InventoryItem.ItemType.Weapon;
@@ -226,7 +243,7 @@ public static class HackContent
 	}
 
 	// The start room gets the terminal: a data jack that the map links to the hack map's port, clicked through its
-	// event trigger, whose event offers the jack-in (or, for a dead deck, a refusal) and leaving; the map's theme gets
+	// event trigger, whose event (there each time) offers the jack-in (or, for a dead deck, a refusal) and leaving; the map's theme gets
 	// the chart's network theme.
 	public static void AddTo(GameObject room, Map map)
 	{
@@ -241,11 +258,13 @@ public static class HackContent
 		GameObject eventObject = Child(terminal, "Event_Terminal");
 		EventClass evt = eventObject.AddComponent<EventClass>();
 		evt.mainText = TerminalText;
+		evt.isRepeatable = true;
 		trigger.TriggeredEvent = evt;
 
 		GameObject deadObject = Child(terminal, "Event_DeckDead");
 		EventClass dead = deadObject.AddComponent<EventClass>();
 		dead.mainText = DeadText;
+		dead.isRepeatable = true;
 		dead.options = new EventOption[] { Leave(deadObject) };
 
 		EventOption_StartHackEvent jackIn = Child(eventObject, "Option_JackIn").AddComponent<EventOption_StartHackEvent>();
@@ -288,6 +307,16 @@ public static class HackContent
 			roots.Add(exploreView);
 			combat.ExploreUIView = exploreView.AddComponent<UIView>();
 			combat.ExploreUIView.LockPlayerControls = false;
+		}
+
+		// The live hacking control's loss notices: their button closes the notice and hands control back to exploring.
+		HackingControl hc = HackingControl.GetInstance();
+		foreach (GameObject panel in new[] { hc.HackFail_Death, hc.HackFail_Unmasked })
+		{
+			Button button = panel.transform.Find("Button").GetComponent<Button>();
+			button.onClick.RemoveAllListeners();
+			button.onClick.AddListener(() => panel.SetActive(false));
+			button.onClick.AddListener(hc.BTN_Dismissed);
 		}
 
 		var hud = new GameObject("MissionHud");

@@ -862,6 +862,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         if (ChromaControl.Using())
             ChromaControl.CreateEffect(Color.Red);
         wiped = true;
+        fightOver = true;
         if ((!Hacking))
             MP().BattleFail();
         else

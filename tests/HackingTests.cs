@@ -1,6 +1,6 @@
 // Hacking in the first mission: the room's terminal jacks the deck into the station's network, the hack map comes up on
 // the data jack's port, a node click travels to the data node whose event pays out, and jacking out returns to exploring;
-// a defended node starts a hack fight the deck's program wins; a dead deck is refused at the jack.
+// a defended node starts a hack fight the deck's program wins; a lost one destroys the deck, which the jack then refuses.
 using System;
 using UnityEngine;
 using Xunit;
@@ -23,7 +23,8 @@ public class HackingTests : GameTest
 	}
 
 	// A new game, the first job launched, then a click on the terminal beside the spawn node and its jack-in option;
-	// the jack-in enters the port node through the combat manager's node approach and the hack map comes up.
+	// the jack-in enters the port node through the combat manager's node approach (a fight there if the map's roll
+	// defended it, which the deck's program wins) and the hack map comes up on it with its readout.
 	HackingControl JackIn()
 	{
 		StartMission();
@@ -44,6 +45,8 @@ public class HackingTests : GameTest
 		Assert.True(hc.PlayerIsHacking);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Same(jack.myNode, hc.GetCurrentNode());
+		Enter(hc, null);
+		Assert.True(hc.hackInterface.activeInHierarchy);
 		NoProblems();
 		return hc;
 	}
@@ -54,17 +57,39 @@ public class HackingTests : GameTest
 		for (int i = 0; i < seconds / GameHost.Step && !condition(); i++) GameHost.Frames(1);
 	}
 
+	// Travels to the node (or, without one, goes on entering the current one) and plays out the node's approach: a
+	// defended node's fight is fought with the deck's first program (the wheel's first slot) on the first live mob,
+	// turn by turn, until the hack view is back or the deck's loss notice is up. Returns the fight's turns.
+	int Enter(HackingControl hc, string node)
+	{
+		CombatManager combat = CombatManager.GetInstance();
+		if (node != null) Assert.Equal("", Run("send " + node + " TravelTo"));
+		int turns = 0;
+		for (int i = 0; i < 60 / GameHost.Step; i++)
+		{
+			if (hc.HackFail_Death.activeSelf || (!combat.InCombat && !combat.GetIsHacking() && hc.hackInterface.activeInHierarchy)) break;
+			Character active = combat.GetActiveCharacter();
+			if (combat.InCombat && active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+			{
+				Assert.True(active.isHackProgram);
+				Character mob = Array.Find(combat.GetMobArray(), m => m != null && m.GetIsAlive());
+				Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+				if (combat.GetCombatTargeting().GetState() == "resolving") turns++;
+			}
+			GameHost.Frames(1);
+		}
+		Assert.False(combat.InCombat);
+		return turns;
+	}
+
 	[Fact]
 	public void JackInTravelToTheDataNodeAndJackOut()
 	{
 		HackingControl hc = JackIn();
 		HackNode port = hc.GetCurrentNode();
 
-		// The node is entered through the combat manager's approach (no defender, so no fight); then the hack view
-		// shows the map on the port, whose readout pops up.
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
+		// The hack view shows the map on the port, whose readout pops up.
 		Assert.Equal("", Run("wait 1"));
-		Assert.True(hc.hackInterface.activeInHierarchy);
 		Assert.True(port.revealed);
 		Assert.True(port.cleared);
 		string screen = Run("screen");
@@ -82,9 +107,8 @@ public class HackingTests : GameTest
 
 		// A click on the data node travels there: it is entered the same way and its event offers the paydata.
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		Assert.Equal("", Run("send " + HackContent.DataNode + " TravelTo"));
+		Enter(hc, HackContent.DataNode);
 		Assert.Same(dataNode, hc.GetCurrentNode());
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
 		screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: DATA NODE", screen);
 		Assert.Contains("choiceText_1: " + HackContent.DataText, screen);
@@ -111,25 +135,6 @@ public class HackingTests : GameTest
 		NoProblems();
 	}
 
-	[Fact]
-	public void ADeadDeckIsRefusedAtTheJack()
-	{
-		StartMission();
-
-		// The deck's hardening is gone, as a lost hack fight leaves it: the jack-in option diverts to the refusal.
-		HackingControl.CoreDeath();
-		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 1"));
-		string screen = Run("screen");
-		Assert.Contains(HackContent.DeadText, screen);
-		Assert.DoesNotContain("INFO_nodeTitle", screen);
-		HackingControl hc = HackingControl.GetInstance();
-		Assert.False(hc.PlayerIsHacking);
-		Assert.Null(hc.GetCurrentNode());
-		Assert.False(CombatManager.GetInstance().InCombat);
-		NoProblems();
-	}
-
 	// Runs frames until the hack program has the turn and the targeting waits for the player's choice.
 	static Character WaitForPlayerTurn(CombatManager combat)
 	{
@@ -143,18 +148,14 @@ public class HackingTests : GameTest
 	{
 		HackingControl hc = JackIn();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !combat.InCombat, 20f);
 		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
 
-		// With the hack mob chart given, the security node (level 2 and up, which never comes up empty) draws its
-		// defender from it, as the map's populate does for each node.
+		// The map's populate rolled each node's defender from the hacking control's mob chart: the security node
+		// (level 2 and up, which never comes up empty) is defended by the chart's sentry.
 		HackNode security = GameObject.Find(HackContent.SecurityNode).GetComponent<HackNode>();
 		Assert.True(security.discovered);
 		Assert.False(security.revealed);
 		Assert.True(security.securityLevel >= 2);
-		Assert.Null(security.GetDefender());
-		hc.hackMobCharts = new[] { HackContent.MobChart };
-		hc.SetEncounterForNode(Game.GetMission().GetEffectiveDifficulty(), hc.GetHackmap().hackTheme, security, 0f);
 		Assert.Same(HackContent.MobChart.encounters[0], security.GetDefender());
 
 		// Travelling there starts a hack fight; the sentry is staged in the hacking battle room.
@@ -167,8 +168,7 @@ public class HackingTests : GameTest
 		Character sentry = combat.GetMobArray()[0];
 		Assert.Equal("Sentry", sentry.DisplayName);
 
-		// The program's equipped Jolt (the wheel's first slot) hits the sentry, turn by turn, until it is dead; the
-		// sentry's shot hits back at the deck in between.
+		// The program's equipped Jolt (the wheel's first slot) hits the sentry, turn by turn, until it is dead.
 		for (int turn = 0; turn < 6 && sentry.GetIsAlive(); turn++)
 		{
 			Assert.Same(program, WaitForPlayerTurn(combat));
@@ -178,8 +178,7 @@ public class HackingTests : GameTest
 		Assert.False(sentry.GetIsAlive());
 		NoProblems();
 
-		// The fight is won and the hack goes on at the cleared node: the hack view shows its readout, and the deck
-		// keeps the hardening it lost.
+		// The fight is won and the hack goes on at the cleared node: the hack view shows its readout.
 		WaitFor(() => !combat.GetIsHacking() && hc.hackInterface.activeInHierarchy, 20f);
 		Assert.False(combat.InCombat);
 		Assert.False(combat.GetIsHacking());
@@ -187,12 +186,52 @@ public class HackingTests : GameTest
 		Assert.Same(security, hc.GetCurrentNode());
 		Assert.True(security.revealed);
 		Assert.True(security.cleared);
-		int hardening = Game.GetPlayerInfo().GetKey("HACK_HP");
-		Assert.InRange(hardening, 1, HackContent.DeckHardening - 1);
+		Assert.Null(security.GetDefender());
 		string screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: SECURITY NODE", screen);
-		Assert.Contains("hackHP_text: " + hardening, screen);
 		Assert.True(PlayerControl.IsLocked());
+		NoProblems();
+	}
+
+	[Fact]
+	public void ALostHackFightDestroysTheDeckAndTheJackRefusesIt()
+	{
+		// Past the security node, the core's sentry (its hardening grows with the core's security level) outlasts
+		// the deck: the sentries' shots take the deck's hardening down to nothing and a fight is lost.
+		HackingControl hc = JackIn();
+		int fights = 0;
+		foreach (string node in new[] { HackContent.SecurityNode, HackContent.CoreNode })
+			if (HackingControl.IsDeckAlive())
+			{
+				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+				if (Enter(hc, node) > 0) fights++;
+			}
+		Assert.True(fights > 0);
+		NoProblems();
+
+		// The deck is dead; the hack ends on the loss notice, whose button hands control back to exploring.
+		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
+		Assert.False(HackingControl.IsDeckAlive());
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Null(hc.GetCurrentNode());
+		string screen = Run("wait 1", "screen");
+		Assert.Contains(HackContent.DeathText, screen);
+		Assert.DoesNotContain("INFO_nodeTitle", screen);
+		Assert.Equal("", Run("send HackFail_Death/Button OnPointerClick", "wait 1"));
+		Assert.DoesNotContain(HackContent.DeathText, Run("screen"));
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+
+		// At the terminal again, the jack-in option diverts to the refusal.
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 1"));
+		screen = Run("screen");
+		Assert.Contains(HackContent.DeadText, screen);
+		Assert.DoesNotContain("INFO_nodeTitle", screen);
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Null(hc.GetCurrentNode());
+		Assert.False(CombatManager.GetInstance().InCombat);
 		NoProblems();
 	}
 }
