@@ -57,6 +57,7 @@ public static class DebriefContent
 		download.mainText = DownloadText;
 		download.exitOnSelect = true;
 		optionObject.AddComponent<EventEffect_ObjectiveComplete>().UsePrimaryObjective = true;
+		HubMenus.AddJobMail(optionObject);
 		evt.options = new EventOption[] { download };
 	}
 
@@ -81,7 +82,7 @@ public static class DebriefContent
 	}
 
 	// An objective's event that the exit door brings up: leave (back to the hub), or stay.
-	static GameObject LeaveEvent(ref GameObject prefab, string name, string text)
+	public static GameObject LeaveEvent(ref GameObject prefab, string name, string text)
 	{
 		if (prefab != null) return prefab;
 		prefab = EngineHost.NewPrefab(name);
