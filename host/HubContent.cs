@@ -80,6 +80,7 @@ public static class HubContent
 		set.stim = EngineHost.NewPrefab("Stim").AddComponent<Item_ApplySyndrome>();
 		set.stim.Type = InventoryItem.ItemType.Consumable;
 		set.stim.BaseName = set.stim.DisplayName = "Stim";
+		set.stim.ItemScript = "Item_ApplySyndrome";
 		set.stim.SellValue = 20;
 		set.stim.OnConsume_ModRepWith = set.faction;
 		set.stim.ModRepBy = 10;
@@ -168,7 +169,7 @@ public static class HubContent
 		Menu_CharacterSelector selector = Child(menus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
 		Menu_CharacterInventory loadout = Child(menus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
 		selector.loadoutPanel = loadout;
-		Placeholders.Fill(selector, 1);
+		Placeholders.Fill(selector, 1, "overviewPanel");
 		loadout.CharacterSelector = selector;
 		loadout.hub = hub;
 		loadout.BackpackUI = Backpack(loadout.gameObject);
@@ -228,7 +229,7 @@ public static class HubContent
 		return menu;
 	}
 
-	static UIBackpack Backpack(GameObject parent)
+	public static UIBackpack Backpack(GameObject parent)
 	{
 		UIBackpack backpack = Child(parent, "BackpackUI", true).AddComponent<UIBackpack>();
 		backpack.ItemIconPrefab = Assets().backpackIcon;

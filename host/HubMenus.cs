@@ -1,6 +1,8 @@
-// The hub's further menus and what they need (mail a job sends with credits and an item), made of the game's own classes; art stays blank.
-using System.Collections.Generic;
+// The hub's character menus and places beside the store and medbay: the character overview (rename, portrait, dismiss),
+// the menu hotkeys that open the character menus, the info log with the factions' standing, the stash, and mail a job
+// sends with credits and an item; made of the game's own classes, art blank.
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -19,5 +21,109 @@ public static class HubMenus
 		mail.senderName = "Station";
 		mail.subject = JobMailSubject;
 		mail.preserveOnFail = true;
+	}
+
+	// Beside the selector and its inventory and abilities menus: the overview, the info log and the stash, each
+	// closed until its button opens it; the menu hotkeys press those buttons.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		GameObject menus = canvas.transform.Find("CharacterMenus").gameObject;
+		Menu_CharacterSelector selector = menus.transform.Find("CharacterSelector").GetComponent<Menu_CharacterSelector>();
+		Menu_CharacterOverview overview = Overview(hub, menus, selector);
+		Menu_InfoLog log = InfoLog(hub, canvas);
+		AddStash(canvas);
+
+		// C, I, B and J press the overview's, inventory's, abilities' and info log's buttons; pressed again, or
+		// closeMenusButton, closes the menus. Ability points' notice opens the abilities.
+		Hub_Hotkeys hotkeys = hub.menuHotkeys.AddComponent<Hub_Hotkeys>();
+		hotkeys.charSelect = selector;
+		hotkeys.HotkeyString = new[] { "CharacterMenu", "InventoryMenu", "AbilityMenu", "InfoMenu" };
+		hotkeys.UI_Hotkey = new[] { Button(menus, "overviewButton", () => { selector.Show(); overview.Show(); }),
+			menus.transform.Find("characterButton").GetComponent<Button>(), menus.transform.Find("abilitiesButton").GetComponent<Button>(),
+			Button(canvas, "infoLogButton", log.Show) };
+		for (int i = 0; i < hotkeys.UI_Hotkey.Length; i++)
+		{
+			string key = hotkeys.HotkeyString[i];
+			hotkeys.UI_Hotkey[i].onClick.AddListener(() => hotkeys.activeHotkey(key));
+		}
+		hotkeys.escButton = Button(menus, "closeMenusButton", () =>
+		{
+			selector.Hide(); selector.loadoutPanel.Hide(); selector.abilityPanel.Hide(); overview.Hide(); log.Hide(); hotkeys.Reset();
+		});
+		Placeholders.Fill(Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>(), 1);
+	}
+
+	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities, standing and ailments, the backpack, the
+	// image panel (editCharacterButton opens it; a file name from the data folder's Images/ and imageButton set the
+	// portrait) with the rename field (renameButton), and the dismiss button with its confirmation.
+	static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
+	{
+		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
+		overview.CharacterSelector = selector;
+		overview.hub = hub;
+		overview.Backpack = HubContent.Backpack(overview.gameObject);
+		Placeholders.Fill(overview, 2);
+		selector.overviewPanel = overview;
+		selector.nextBtn.AddComponent<Button>().onClick.AddListener(() => selector.NextCharacter(1));
+		selector.prevBtn.AddComponent<Button>().onClick.AddListener(() => selector.NextCharacter(-1));
+		overview.imagePanel.SetActive(false);
+		overview.fireCharacterPanel.SetActive(false);
+		overview.editCharacterBtn.AddComponent<Button>().onClick.AddListener(() => overview.BTN_ShowImagePanel(true));
+		Button(overview.imagePanel, "renameButton", overview.BTN_CheckName);
+		Button(overview.imagePanel, "imageButton", () => overview.IMG_Check("character"));
+		Button(overview.imagePanel, "imageCloseButton", () => overview.BTN_ShowImagePanel(false));
+		overview.fireCharacterBtn.AddComponent<Button>().onClick.AddListener(overview.FireCharacterShow);
+		Button(overview.fireCharacterPanel, "confirmFireButton", () => { overview.fireCharacterPanel.SetActive(false); overview.BTN_ConfirmFireCharacter(); });
+		Button(overview.fireCharacterPanel, "cancelFireButton", () => overview.fireCharacterPanel.SetActive(false));
+		return overview;
+	}
+
+	// The info log: a tab for the known faction with its standing (its item follows the faction), three tabs no
+	// faction fills (the last one lists minor factions), and the icon a faction's standing is shown by.
+	static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
+	{
+		Menu_InfoLog log = Child(canvas, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
+		log.hub = hub;
+		log.RepIconPrefab = EngineHost.NewPrefab("RepIcon").AddComponent<UIFactionReputation>();
+		Placeholders.Fill(log.RepIconPrefab, 1, "InfoLog", "eventPopup", "ReputationSlider");
+		for (int i = 0; i < 4; i++)
+		{
+			FactionTab tab = Child(log.gameObject, "FactionTab" + i, true).AddComponent<FactionTab>();
+			tab.InfoLog = log;
+			tab.faction = i == 0 ? HubContent.Faction : null;
+			tab.factionItem = Child(tab.gameObject, "FactionItem", false).AddComponent<FactionItem>();
+			tab.factionItem.InfoLog = log;
+			tab.factionItem.bossFaction = tab.factionItem.isBossRep = tab.faction;
+			Placeholders.Fill(tab.factionItem, 1, "eventPopup", "ReputationSlider");
+			Placeholders.Fill(tab, 1);
+			if (tab.faction) tab.factionName.text = tab.faction.Name;
+			Button(tab.gameObject, "tabButton", tab.Button_ShowTab);
+			log.tabs.Add(tab);
+		}
+		Placeholders.Fill(log, 2);
+		Button(log.gameObject, "infoLogCloseButton", log.Hide);
+		return log;
+	}
+
+	// The stash (stashButton opens it): its three tabs beside a backpack of its own; a right click moves an item
+	// across.
+	static void AddStash(GameObject canvas)
+	{
+		GameObject menu = Child(canvas, "StashMenu", false);
+		UIBackpack backpack = HubContent.Backpack(menu);
+		UIBackpackStash stash = Child(menu, "UIBackpackStash", true).AddComponent<UIBackpackStash>();
+		stash.uibackpack = backpack;
+		stash.ItemIconPrefab = backpack.ItemIconPrefab;
+		Placeholders.Fill(stash, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort", "confirmWindow",
+			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt", "inventoryStash", "backpack", "characters");
+		Button(canvas, "stashButton", () => menu.SetActive(true));
+		Button(menu, "stashCloseButton", () => menu.SetActive(false));
+	}
+
+	static Button Button(GameObject parent, string name, UnityAction onClick)
+	{
+		Button button = Child(parent, name, true).AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
 	}
 }

@@ -65,14 +65,15 @@ public static class OptionsContent
 		main.loadMenu.LoadButton.onClick.AddListener(main.Button_Load);
 	}
 
-	// The hub: the escape menu (the Menu input's hotkey or escapeMenuButton opens it) with options, save, load and
+	// The hub: the escape menu (the Menu input's hotkey under escHotkeys or escapeMenuButton opens it) with options, save, load and
 	// quit to title, and the popup that tells of a save.
 	public static void AddHub(HubControl hub, GameObject canvas)
 	{
 		Placeholders.Fill(Child(canvas, "PopupMessage", true).AddComponent<PopupMessage>(), 1);
 		GameObject escape = Child(canvas, "EscapeMenu", false);
 		Button open = Button(canvas, "escapeMenuButton", () => escape.SetActive(true));
-		MenuHotkey hotkey = canvas.AddComponent<MenuHotkey>();
+		hub.escHotkeys = Child(canvas, "escHotkeys", true);
+		MenuHotkey hotkey = hub.escHotkeys.AddComponent<MenuHotkey>();
 		hotkey.HotkeyString = "Menu";
 		hotkey.TargetButton = open;
 		Button(escape, "escapeCloseButton", () => escape.SetActive(false));

@@ -87,6 +87,7 @@ public static class Scenes
 		RecruitContent.AddToHub(hub);
 		DebriefContent.AddToHub(hub);
 		TooltipContent.AddToHub(hub, canvasObject);
+		HubMenus.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

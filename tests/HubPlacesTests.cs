@@ -1,0 +1,137 @@
+// The hub's places and menus: the menu hotkeys, the info log's standing, the character overview (rename, portrait,
+// dismiss), the stash.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class HubPlacesTests : GameTest
+{
+	PlayerInfo NewGame()
+	{
+		StartTitle();
+		NewGameToHub();
+		return Game.GetPlayerInfo();
+	}
+
+	// The medbay's stim bought; it sits in the backpack.
+	static void BuyStim()
+	{
+		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
+			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+	}
+
+	[Fact]
+	public void TheInfoLogShowsTheStandingAStimWon()
+	{
+		NewGame();
+		BuyStim();
+		Assert.Equal("", Run("send characterButton OnPointerClick",
+			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "send closeMenusButton OnPointerClick"));
+		// J opens the info log on the faction's tab; a click on it shows the standing.
+		Assert.Contains("factionName: Syndicate", Run("key J", "wait 1", "screen"));
+		string screen = Run("send FactionTab0/tabButton OnPointerClick", "screen");
+		Assert.Contains("FactionNameText: Syndicate", screen);
+		Assert.Contains("ReputationValueText: 10", screen);
+		NoProblems();
+	}
+
+	// A PNG file's start: its signature and header chunk with the picture's size.
+	static byte[] Png(int width, int height)
+	{
+		var png = new byte[33];
+		new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(png, 0);
+		png[16] = (byte)(width >> 24); png[17] = (byte)(width >> 16); png[18] = (byte)(width >> 8); png[19] = (byte)width;
+		png[20] = (byte)(height >> 24); png[21] = (byte)(height >> 16); png[22] = (byte)(height >> 8); png[23] = (byte)height;
+		return png;
+	}
+
+	[Fact]
+	public void ARecruitIsRenamedGivenAPortraitAndDismissed()
+	{
+		PlayerInfo info = NewGame();
+		Directory.CreateDirectory(Path.Combine(data, "Images"));
+		File.WriteAllBytes(Path.Combine(data, "Images", "ace.png"), Png(1024, 1024));
+		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send HubControl TravelTo hub", "wait 3"));
+		PlayerCharacter recruit = info.Party.AllCharacters[1];
+
+		// The overview on the recruit: its image panel renames it and sets its portrait from the data folder's Images/.
+		Assert.Equal("", Run("key C", "wait 1", "send nextBtn OnPointerClick"));
+		Assert.Same(recruit, info.Party.GetActiveCharacter());
+		Assert.Equal("", Run("send editCharacterBtn OnPointerClick", "send renameInput set_text Ace", "send renameButton OnPointerClick"));
+		Assert.Equal("Ace", recruit.GetName());
+		Assert.Equal("", Run("send img_characterInput set_text ace", "send imageButton OnPointerClick"));
+		Assert.Equal("ace", recruit.override_figureSprite);
+		Assert.Equal(1024f, recruit.o_fig.rect.width);
+
+		// Dismissed with the confirm: gone from the party, the overview on the hero.
+		Assert.Contains("Dismiss Ace from the team?", Run("send fireCharacterBtn OnPointerClick", "screen"));
+		Assert.Equal("", Run("send confirmFireButton OnPointerClick"));
+		Assert.Equal(new[] { info.Party.GetHero() }, info.Party.AllCharacters);
+		Assert.Null(GameObject.Find("fireCharacterPanel"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheOverviewRefusesAnEmptyNameAndAMissingPortrait()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		string name = hero.GetName();
+		Assert.Equal("", Run("key C", "wait 1", "send editCharacterBtn OnPointerClick", "send renameButton OnPointerClick"));
+		Assert.Equal(name, hero.GetName());
+		Assert.Contains("img_failText: Could not rename " + name + " - please enter a valid name.", Run("screen"));
+		Assert.Equal("", Run("send img_characterInput set_text nosuch", "send imageButton OnPointerClick"));
+		Assert.Equal("", hero.override_figureSprite);
+		Assert.Contains("img_failText: No file found at path: " + Application.persistentDataPath + "/Images/nosuch.png", Run("screen"));
+		NoProblems();
+	}
+
+	// In the hub's saves the stash keeps what it holds; Continue loads it back.
+	[Fact]
+	public void AnItemGoesToTheStashIsKeptThroughASaveAndComesBack()
+	{
+		PlayerInfo info = NewGame();
+		BuyStim();
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Empty(info.Inventory.GetItems());
+		Assert.Equal("Stim", Assert.Single(info.Stash.GetAllItems()).BaseName);
+		Assert.Contains("CapacityText: 01/32", Run("screen"));
+
+		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
+		info = Game.GetPlayerInfo();
+		// The save keeps an item's shown name and its class.
+		Assert.Equal("Stim", Assert.IsType<Item_ApplySyndrome>(Assert.Single(info.Stash.GetAllItems())).DisplayName);
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Empty(info.Stash.GetAllItems());
+		Assert.Equal("Stim", Assert.Single(info.Inventory.GetItems()).DisplayName);
+		NoProblems();
+	}
+
+	[Fact]
+	public void CAndIOpenTheCharacterMenusAndTheStoreKeepsEscapeToItself()
+	{
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("key C", "wait 1"));
+		Assert.NotNull(GameObject.Find("Menu_CharacterOverview"));
+		Assert.NotNull(GameObject.Find("CharacterSelector"));
+		Assert.Equal("", Run("key C", "wait 1"));
+		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
+		Assert.Equal("", Run("key I", "wait 1"));
+		Assert.NotNull(GameObject.Find("Menu_CharacterInventory"));
+		Assert.Equal("", Run("key I", "wait 1"));
+		Assert.Null(GameObject.Find("Menu_CharacterInventory"));
+
+		// In the store the hub's keys are off: Escape opens no escape menu, C no overview.
+		Assert.Equal("", Run("send HubControl TravelTo sto", "key Escape", "wait 1", "key C", "wait 1"));
+		Assert.Null(GameObject.Find("quitToTitleButton"));
+		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
+		// Back in the hub they work again.
+		Assert.Equal("", Run("send HubControl TravelTo hub", "key Escape", "wait 1"));
+		Assert.NotNull(GameObject.Find("quitToTitleButton"));
+		NoProblems();
+	}
+}
