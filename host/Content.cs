@@ -49,6 +49,8 @@ public static class Content
 		CombatContent.Arm(weapon);
 		Item_Armor armor = Item<Item_Armor>("Armor", InventoryItem.ItemType.Armor);
 		Item_Shield shield = Item<Item_Shield>("Shield", InventoryItem.ItemType.Shield);
+		armor.Category = Item_Armor.ArmorCategory.Lite;
+		shield.Category = Item_Shield.ShieldCategory.Lite;
 		Item_Accessory accessory = Item<Item_Accessory>("Accessory", InventoryItem.ItemType.Accessory);
 		accessory.Seed = 1;
 

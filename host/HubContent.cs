@@ -11,10 +11,8 @@ public static class HubContent
 {
 	sealed class Set
 	{
-		public Item_Weapon rifle;
 		public Item_ApplySyndrome stim;
 		public Faction faction;
-		public LootTable storeStock;
 		public LootTable medbayStock;
 		public UIItemPurchase purchaseIcon;
 		public UIItemDraggable backpackIcon;
@@ -46,10 +44,8 @@ public static class HubContent
 		Content.PlayerInfoPrefab.MailItemPrefab = set.mailItem;
 		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().MailItemPrefab = set.mailItem;
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
-		{
 			foreach (CharacterClass.ClassOriginItem origin in c.classOrigins) origin.mod_credits = 100;
-			WeaponProficiency(c, set.rifle.Category);
-		}
+		EconomyContent.Register();
 	}
 
 	static Set Build()
@@ -71,11 +67,7 @@ public static class HubContent
 		notice.mail_randomSenderNames.Add("Syndicate");
 		set.faction.FactionOperations.Add(notice);
 
-		// The store's stock: a rifle. The medbay's: a stim that wins favour with the faction.
-		set.rifle = EngineHost.NewPrefab("Rifle").AddComponent<Item_Weapon>();
-		set.rifle.Type = InventoryItem.ItemType.Weapon;
-		set.rifle.BaseName = set.rifle.DisplayName = "Rifle";
-		set.rifle.SellValue = 100;
+		// The medbay's stock: a stim that wins favour with the faction (the store's is generated).
 		set.stim = EngineHost.NewPrefab("Stim").AddComponent<Item_ApplySyndrome>();
 		set.stim.Type = InventoryItem.ItemType.Consumable;
 		set.stim.BaseName = set.stim.DisplayName = "Stim";
@@ -83,7 +75,6 @@ public static class HubContent
 		set.stim.OnConsume_ModRepWith = set.faction;
 		set.stim.ModRepBy = 10;
 		set.stim.RepBreaksNeutral = true;
-		set.storeStock = Stock("STORE", set.rifle);
 		set.medbayStock = Stock("MEDBAY", set.stim);
 
 		// An item on sale (bought with a right click) and an item in the backpack (dragged or right
@@ -119,20 +110,6 @@ public static class HubContent
 		return icon;
 	}
 
-	// A class asset's serialized (private) list of the weapon categories it can use gets the category once.
-	static void WeaponProficiency(CharacterClass c, Item_Weapon.WeaponCategory category)
-	{
-		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-		IList list = (IList)typeof(CharacterClass).GetField("weaponProficiencies", Private).GetValue(c);
-		Type proType = typeof(CharacterClass).GetNestedType("WeaponPro", BindingFlags.NonPublic);
-		FieldInfo weaponClass = proType.GetField("weaponClass");
-		foreach (object pro in list)
-			if (pro != null && (Item_Weapon.WeaponCategory)weaponClass.GetValue(pro) == category) return;
-		object entry = Activator.CreateInstance(proType, true);
-		weaponClass.SetValue(entry, category);
-		list.Add(entry);
-	}
-
 	static LootTable Stock(string name, InventoryItem item)
 	{
 		LootTable table = new LootTable();
@@ -155,7 +132,7 @@ public static class HubContent
 		hub.stoGroup.SetActive(false);
 		hub.medGroup.SetActive(false);
 
-		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", set.storeStock, "");
+		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", null, "talrie");
 		Menu_Medbay medbay = Vendor<Menu_Medbay>(hub.medGroup, "Menu_Medbay", set.medbayStock, "medbay");
 		medbay.DIFF_Easy_Table = medbay.DIFF_Norm_Table = medbay.DIFF_Hard_Table = medbay.DIFF_Hardcore_Table = set.medbayStock;
 		medbay.DIFF_Easy_Kits_Min = medbay.DIFF_Norm_Kits_Min = medbay.DIFF_Hard_Kits_Min = medbay.DIFF_Hardcore_Kits_Min = 1;
@@ -193,11 +170,11 @@ public static class HubContent
 
 	// A shop: the menu, its stock panel (with the sell panel that takes items back) and the player's
 	// backpack beside it.
-	static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType) where T : Menu_Vendor
+	public static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType, Type panelType = null) where T : Menu_Vendor
 	{
 		Set set = Assets();
 		T menu = Child(group, name, true).AddComponent<T>();
-		UIVendor panel = Child(menu.gameObject, "vendorPanel", true).AddComponent<UIVendor>();
+		UIVendor panel = (UIVendor)Child(menu.gameObject, "vendorPanel", true).AddComponent(panelType ?? typeof(UIVendor));
 		panel.VendorPanel = panel;
 		panel.LootTable = stock;
 		panel.MinItems = panel.MaxItems = 1;

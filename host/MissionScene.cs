@@ -137,6 +137,7 @@ public static class MissionScene
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
 		Placeholders.Fill(select, 1);
+		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		UIJobBoard board = select.JobBoard;

@@ -85,6 +85,7 @@ public static class Scenes
 		Placeholders.Fill(hub);
 		HubContent.AddToHub(hub, canvasObject);
 		RecruitContent.AddToHub(hub);
+		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
 		TooltipContent.AddToHub(hub, canvasObject);
 

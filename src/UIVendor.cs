@@ -165,6 +165,10 @@ public class UIVendor : MonoBehaviour
 				buyBackButton.SetActive(false);
 			}
 		}
+
+		// A hub vendor's stock is built as its panel opens (a mission vendor's by ShowVendor), so a
+		// sale made before the list is looked at refreshes a built list.
+		if (!isMissionVendor) displayItems();
 	}
 
 	/// <summary>

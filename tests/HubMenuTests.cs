@@ -14,28 +14,39 @@ public class HubMenuTests : GameTest
 		return info;
 	}
 
-	// At the store the wares are shown and the one on sale is bought with a right click.
-	void BuyRifle()
+	// At the store the first of its wares is bought with a right click; returns it with its price.
+	static InventoryItem BuyFirst(out int price)
 	{
-		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
-			"send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		InventoryItem item = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items[0];
+		price = item.SellValue;
+		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
+		return item;
 	}
 
 	[Fact]
-	public void TheStoreSellsARifleAndBuysItBack()
+	public void TheStoreSellsItsGeneratedStockAndBuysItBack()
 	{
 		PlayerInfo info = NewGame();
-		BuyRifle();
-		// 100 credits' worth with the store's half again on top.
-		Assert.Equal(150, info.Inventory.GetCredits());
-		InventoryItem rifle = Assert.Single(info.Inventory.GetItems());
-		Assert.Equal("Rifle", rifle.BaseName);
+		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		// Four accessories and eight utilities, made by the item generators when the store opens.
+		var stock = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
+		Assert.Equal(12, stock.Count);
+		Assert.All(stock.GetRange(0, 4), i => Assert.IsType<Item_Accessory>(i));
+		Assert.All(stock.GetRange(4, 8), i => Assert.IsType<Item_Medkit>(i));
+
+		int price;
+		InventoryItem item = BuyFirst(out price);
+		// Its worth with the store's half again on top (at least 5).
+		Assert.Equal(300 - price, info.Inventory.GetCredits());
+		Assert.Same(item, Assert.Single(info.Inventory.GetItems()));
+		Assert.Equal(price - Mathf.Max(5, item.SellValue / 2), item.SellValue);
 
 		// A right click on it in the backpack sells it back at its own worth.
 		Assert.Equal("", Run("send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
-		Assert.Equal(250, info.Inventory.GetCredits());
+		Assert.Equal(300 - price + item.SellValue, info.Inventory.GetCredits());
 		Assert.Empty(info.Inventory.GetItems());
-		Assert.Contains(rifle, Menu_Vendor_SellPanel().buybackItems);
+		Assert.Contains(item, Menu_Vendor_SellPanel().buybackItems);
 		NoProblems();
 	}
 
@@ -48,29 +59,31 @@ public class HubMenuTests : GameTest
 	public void TheStoreRefusesASaleThePlayerCannotPay()
 	{
 		PlayerInfo info = NewGame();
-		info.Inventory.SetCredits(149);
-		BuyRifle();
+		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		int price = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items[0].SellValue;
+		info.Inventory.SetCredits(price - 1);
+		BuyFirst(out price);
 
-		Assert.Equal(149, info.Inventory.GetCredits());
+		Assert.Equal(price - 1, info.Inventory.GetCredits());
 		Assert.Empty(info.Inventory.GetItems());
 		Assert.Contains(": Not Enough Credits", Run("screen"));
 		NoProblems();
 	}
 
 	[Fact]
-	public void TheCharacterMenuEquipsTheHeroWithABoughtRifle()
+	public void TheCharacterMenuEquipsTheHeroWithABoughtAccessory()
 	{
 		PlayerInfo info = NewGame();
-		BuyRifle();
+		int price;
+		InventoryItem bought = BuyFirst(out price);
 		PlayerCharacter hero = info.Party.GetHero();
-		InventoryItem old = hero.Inventory.GetWeapon();
-		InventoryItem rifle = Assert.Single(info.Inventory.GetItems());
+		InventoryItem old = hero.Inventory.GetAccessory();
 
-		// Back in the hub, the character menu opens on the hero; a right click on the rifle equips it.
+		// Back in the hub, the character menu opens on the hero; a right click on the accessory equips it.
 		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
-		Assert.Same(rifle, hero.Inventory.GetWeapon());
-		Assert.Same(hero, rifle.GetOwner());
+		Assert.Same(bought, hero.Inventory.GetAccessory());
+		Assert.Same(hero, bought.GetOwner());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
 		NoProblems();
 	}

@@ -1,0 +1,168 @@
+// The hub's economy: the classes' weapon, armor and shield skills, the utilities and upgrade tables the item generators draw
+// from, the store's and the black market's generated stock, and the panels the mission board wipes for a restock; made of the
+// game's own classes, art blank.
+using System;
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using static GameObjects;
+
+public static class EconomyContent
+{
+	sealed class Set
+	{
+		public InventoryItem[] utilities;
+		public UpgradeTable[] weaponTables, armorTables, shieldTables;
+		public GameObject crate;
+		public Item_Accessory chip;
+	}
+
+	// Made once a process, as assets on disk are.
+	static Set s_set;
+
+	static Set Assets()
+	{
+		if (s_set == null) s_set = Build();
+		return s_set;
+	}
+
+	// What each class can equip: its kit (a pistol, light armor and a light shield) and more. The accessories the store draws
+	// from: the kit's and a targeting chip (each loaded back by its seed).
+	public static void Register()
+	{
+		ItemGenerator_Accessory accessories = Content.GamePrefab.GetComponentsInChildren<ItemGenerator_Accessory>(true)[0];
+		accessories.Accessories = new[] { accessories.FallbackAccessory, Assets().chip };
+		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
+			switch (c.InternalName)
+			{
+				case CharacterClass.ClassName.Soldier:
+					Skills(c, new[] { "Pistol", "Rifle", "Shotgun", "Heavy" }, new[] { "Lite", "Medium", "Heavy" }, new[] { "Lite", "Medium" });
+					break;
+				case CharacterClass.ClassName.Hacker:
+					Skills(c, new[] { "Pistol", "SMG" }, new[] { "Lite" }, new[] { "Lite" });
+					break;
+				default:
+					Skills(c, new[] { "Pistol", "SMG", "Shotgun", "Melee" }, new[] { "Lite", "Medium" }, new[] { "Lite", "Medium", "Heavy" });
+					break;
+			}
+	}
+
+	static Set Build()
+	{
+		var set = new Set();
+		set.chip = EngineHost.NewPrefab("TargetingChip").AddComponent<Item_Accessory>();
+		set.chip.Type = InventoryItem.ItemType.Accessory;
+		set.chip.BaseName = set.chip.DisplayName = "Targeting Chip";
+		set.chip.SellValue = 40;
+		set.chip.Seed = 2;
+
+		// The utilities a generator hands out: a field ration that restores health.
+		Item_Medkit ration = EngineHost.NewPrefab("Ration").AddComponent<Item_Medkit>();
+		ration.BaseName = ration.DisplayName = "Ration";
+		ration.SellValue = 15;
+		ration.dropWeight = 1;
+		set.utilities = new InventoryItem[] { ration };
+
+		// Every generated weapon, armor and shield gets an upgrade from its tables, unlocked for credits: more health.
+		ItemUpgrade upgrade = EngineHost.NewPrefab("Upgrade_Reinforced").AddComponent<ItemUpgrade>();
+		upgrade.Description = "Reinforced";
+		upgrade.ExtendedDescription = "+10% health";
+		Mod_Health health = upgrade.gameObject.AddComponent<Mod_Health>();
+		health.Mod_playerHpByPercent = 0.1f;
+		upgrade.myMods = new Mod[] { health };
+		var weapons = new System.Collections.Generic.List<UpgradeTable>();
+		foreach (Item_Weapon.WeaponCategory category in Enum.GetValues(typeof(Item_Weapon.WeaponCategory)))
+			foreach (Item_Weapon.SubTypeCategory sub in Enum.GetValues(typeof(Item_Weapon.SubTypeCategory)))
+			{
+				UpgradeTable t = Table(InventoryItem.ItemType.Weapon, upgrade);
+				t.Weapon_Category = category;
+				t.Weapon_SubType = sub;
+				weapons.Add(t);
+			}
+		set.weaponTables = weapons.ToArray();
+		set.armorTables = new UpgradeTable[3];
+		set.shieldTables = new UpgradeTable[3];
+		for (int i = 0; i < 3; i++)
+		{
+			set.armorTables[i] = Table(InventoryItem.ItemType.Armor, upgrade);
+			set.armorTables[i].Armor_Category = (Item_Armor.ArmorCategory)i;
+			set.shieldTables[i] = Table(InventoryItem.ItemType.Shield, upgrade);
+			set.shieldTables[i].Shield_Category = (Item_Shield.ShieldCategory)i;
+		}
+
+		// The crate a black-market item comes in, opened from the backpack.
+		set.crate = EngineHost.NewPrefab("ItemCrate");
+		set.crate.AddComponent<ParticleCleaner>().enabled = false;
+		Placeholders.Fill(set.crate.AddComponent<UICrate>(), 1, "uiItem", "item");
+		return set;
+	}
+
+	static UpgradeTable Table(InventoryItem.ItemType type, ItemUpgrade upgrade)
+	{
+		UpgradeTable t = EngineHost.NewPrefab("UpgradeTable_" + type).AddComponent<UpgradeTable>();
+		t.Type = type;
+		t.Upgrades_Common = t.Upgrades_Uncommon = t.Upgrades_Rare = t.Upgrades_Epic = t.Upgrades_Legendary = new[] { upgrade };
+		return t;
+	}
+
+	// Hooked into the hub after its generators are made: their utilities and upgrade tables, the vendors' names.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		Set set = Assets();
+		ItemGenerator central = hub.GetComponentsInChildren<ItemGenerator>(true)[0];
+		central.utilityGen = central.gameObject.AddComponent<ItemGenerator_Utility>();
+		central.utilityGen.Utilities = set.utilities;
+		central.weaponGen.Base_UpgradeTables = central.weaponGen.Affix_UpgradeTables = central.weaponGen.Epic_UpgradeTables =
+			central.weaponGen.Legendary_UpgradeTables = set.weaponTables;
+		central.armorGen.Base_UpgradeTables = central.armorGen.Affix_UpgradeTables = central.armorGen.Epic_UpgradeTables =
+			central.armorGen.Legendary_UpgradeTables = set.armorTables;
+		central.shieldGen.Base_UpgradeTables = central.shieldGen.Affix_UpgradeTables = central.shieldGen.Epic_UpgradeTables =
+			central.shieldGen.Legendary_UpgradeTables = set.shieldTables;
+
+		s_store = hub.stoGroup.GetComponentsInChildren<Menu_Vendor>(true)[0];
+		s_store.vendorName = "Store";
+		s_medbay = hub.medGroup.GetComponentsInChildren<Menu_Medbay>(true)[0];
+		s_medbay.vendorName = "Medbay";
+		// Item icons on sale and in the backpack show a crated item in its crate.
+		s_store.vendorPanel.ItemIconPrefab.cratePrefab = s_store.BackpackUI.ItemIconPrefab.cratePrefab = set.crate;
+
+		// The black market behind the "market" location: crates of gear for the party's level.
+		hub.marketGroup.SetActive(false);
+		s_market = HubContent.Vendor<Menu_Vendor>(hub.marketGroup, "Menu_BlackMarket", null, "blackmarket", typeof(UIBlackMarket));
+		s_market.vendorName = "Black Market";
+	}
+
+	// The mission board wipes the hub's stock when a job is taken, so the vendors restock for the next visit.
+	public static void AddToMissionDesc(UI_MissionDesc desc)
+	{
+		desc.shop = s_store.vendorPanel;
+		desc.medbay = s_medbay.vendorPanel;
+		desc.blackmarket = (UIBlackMarket)s_market.vendorPanel;
+	}
+
+	static Menu_Vendor s_store;
+	static Menu_Medbay s_medbay;
+	static Menu_Vendor s_market;
+
+	// A class asset's serialized (private) skill lists get the named categories once each.
+	static void Skills(CharacterClass c, string[] weapons, string[] armors, string[] shields)
+	{
+		foreach (string w in weapons) Skill(c, "weaponProficiencies", "WeaponPro", "weaponClass", Enum.Parse(typeof(Item_Weapon.WeaponCategory), w));
+		foreach (string a in armors) Skill(c, "armorProficiencies", "ArmorPro", "armorClass", Enum.Parse(typeof(Item_Armor.ArmorCategory), a));
+		foreach (string s in shields) Skill(c, "shieldProficiencies", "ShieldPro", "shieldClass", Enum.Parse(typeof(Item_Shield.ShieldCategory), s));
+	}
+
+	static void Skill(CharacterClass c, string listName, string typeName, string fieldName, object category)
+	{
+		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+		IList list = (IList)typeof(CharacterClass).GetField(listName, Private).GetValue(c);
+		Type proType = typeof(CharacterClass).GetNestedType(typeName, BindingFlags.NonPublic);
+		FieldInfo field = proType.GetField(fieldName);
+		foreach (object pro in list)
+			if (pro != null && field.GetValue(pro).Equals(category)) return;
+		object entry = Activator.CreateInstance(proType, true);
+		field.SetValue(entry, category);
+		list.Add(entry);
+	}
+}
