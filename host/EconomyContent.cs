@@ -127,6 +127,19 @@ public static class EconomyContent
 		// Item icons on sale and in the backpack show a crated item in its crate.
 		s_store.vendorPanel.ItemIconPrefab.cratePrefab = s_store.BackpackUI.ItemIconPrefab.cratePrefab = set.crate;
 
+		// The store's upgrade panel, shown in place of the sell panel by the upgrade tab (the sell tab turns it back): a
+		// right-clicked backpack item is put on it and its Upgrade button unlocks the item's next upgrade for credits.
+		UIUpgradeSlot upgrades = Child(s_store.gameObject, "upgradePanel", false).AddComponent<UIUpgradeSlot>();
+		upgrades.bankWidget = s_store.BackpackUI.BankWidget;
+		upgrades.backpackMenu = s_store.BackpackUI;
+		upgrades.tooltipTag = "Right-click to upgrade";
+		Placeholders.Fill(upgrades, 1);
+		upgrades.upgradeButton.onClick.AddListener(upgrades.buyUpgrade);
+		s_store.upgradePanel = upgrades;
+		GameObject sell = s_store.vendorPanel.sellPanel.gameObject;
+		Child(s_store.gameObject, "upgradeTab", true).AddComponent<Button>().onClick.AddListener(() => { sell.SetActive(false); upgrades.gameObject.SetActive(true); });
+		Child(s_store.gameObject, "sellTab", true).AddComponent<Button>().onClick.AddListener(() => { upgrades.gameObject.SetActive(false); sell.SetActive(true); });
+
 		// The black market behind the "market" location: crates of gear for the party's level.
 		hub.marketGroup.SetActive(false);
 		s_market = HubContent.Vendor<Menu_Vendor>(hub.marketGroup, "Menu_BlackMarket", null, "blackmarket", typeof(UIBlackMarket));

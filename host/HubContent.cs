@@ -98,7 +98,7 @@ public static class HubContent
 		T icon = WithIcon(EngineHost.NewPrefab(name).AddComponent<T>());
 		// The menus and panels an icon acts on are set by the menu that shows it.
 		Placeholders.Fill(icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
-			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
+			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab", "crate", "cratePrefab");
 		return icon;
 	}
 

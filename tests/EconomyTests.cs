@@ -26,4 +26,90 @@ public class EconomyTests : GameTest
 		Assert.Same(GameObject.Find("Menu_Vendor/vendorPanel").transform, stim.transform.parent);
 		NoProblems();
 	}
+
+	[Fact]
+	public void ArmorTakenOffIsPutBackOn()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		InventoryItem armor = hero.Inventory.GetArmor();
+
+		// The character menu's armor slot is clicked: the armor goes to the backpack and the class's default stands in.
+		Assert.Equal("", Run("send characterButton OnPointerClick", "send Menu_CharacterInventory UnequipItem Menu_CharacterInventory/Armor"));
+		Assert.Same(armor, Assert.Single(info.Inventory.GetItems()));
+		Assert.True(hero.Inventory.GetArmor().HasTag("FALLBACK_GEAR"));
+
+		// A right click on it in the backpack puts it back on.
+		Assert.Equal("", Run("send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Same(armor, hero.Inventory.GetArmor());
+		Assert.Empty(info.Inventory.GetItems());
+		NoProblems();
+	}
+
+	[Fact]
+	public void ACrateFromTheBlackMarketIsOpenedUpgradedAndWorn()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		// Nine crates of gear for the party's level: a mystery, an uncommon and a rare one of each kind.
+		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
+		Assert.Equal(9, crates.Count);
+		Assert.All(crates, c => Assert.True(c.GetIsCrated()));
+		Assert.All(crates, c => Assert.InRange(c.GenLevel, 1, 2));
+		Item_Armor armor = (Item_Armor)crates.Find(c => c.GenericString_C == "armor_mystery");
+		int cost = armor.uiItem.GetCrate().crateCost;
+
+		// Bought and opened in the backpack.
+		Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/armor_mysteryLoc/PurchaseIcon(Clone) OnPointerClick Right",
+			"send Menu_BlackMarket/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "wait 1"));
+		Assert.Equal(300 - cost, info.Inventory.GetCredits());
+		Assert.Same(armor, Assert.Single(info.Inventory.GetItems()));
+		Assert.False(armor.GetIsCrated());
+
+		// At the store's upgrade tab its first upgrade is unlocked for credits.
+		Assert.True(armor.MaxUpgradeLevel() > 0);
+		int price = armor.NextUpgradeCost();
+		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo sto", "send Menu_Vendor/upgradeTab OnPointerClick",
+			"send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "send Menu_Vendor/upgradePanel/upgradeButton OnPointerClick"));
+		Assert.Equal(1, armor.GetUpgradeLevel());
+		Assert.Equal(300 - cost - price, info.Inventory.GetCredits());
+
+		// The hero puts it on.
+		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
+			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Same(armor, hero.Inventory.GetArmor());
+		NoProblems();
+	}
+
+	[Fact]
+	public void AnItemOutsideTheClassSkillsIsRefused()
+	{
+		// A hacker: light armor and shields, pistols and SMGs only.
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1"));
+		CreateHero();
+		PlayerInfo info = Game.GetPlayerInfo();
+		PlayerCharacter hero = info.Party.GetHero();
+		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
+
+		// The cheapest black-market crate holding gear the hacker lacks the skill for is bought and opened.
+		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
+		InventoryItem gear = crates.FindAll(c => !hero.Class.CanEquip(c)).Find(c => c.uiItem.GetCrate().crateCost <= 300);
+		Assert.NotNull(gear);
+		Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/" + gear.GenericString_C + "Loc/PurchaseIcon(Clone) OnPointerClick Right",
+			"send Menu_BlackMarket/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "wait 1"));
+		Assert.False(gear.GetIsCrated());
+
+		// In the character menu a right click on it is refused and it stays in the backpack.
+		InventoryItem worn = gear.Type == InventoryItem.ItemType.Weapon ? hero.Inventory.GetWeapon()
+			: gear.Type == InventoryItem.ItemType.Armor ? hero.Inventory.GetArmor() : hero.Inventory.GetShield();
+		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
+			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Same(gear, Assert.Single(info.Inventory.GetItems()));
+		Assert.Contains(worn, new InventoryItem[] { hero.Inventory.GetWeapon(), hero.Inventory.GetArmor(), hero.Inventory.GetShield() });
+		Assert.Contains(": " + hero.GetName() + "\\ncannot equip this item", Run("screen"));
+		NoProblems();
+	}
 }
