@@ -31,6 +31,7 @@ public static class HubContent
 
 	// The faction the player can deal with, its standing saved and loaded by the faction manager.
 	public static Faction Faction { get { return Assets().faction; } }
+	public static InventoryItem Stim { get { return Assets().stim; } }
 
 	// Hands the content to the prefabs that hold it: the faction to both faction managers, the mail
 	// prefab to both player infos, and starting credits to the backstory choices of each class.
@@ -152,6 +153,7 @@ public static class HubContent
 		loadout.BackpackUI.isInLoadout = true;
 		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
 		Placeholders.Fill(loadout, 2);
+		Wiring.Loadout(loadout);
 		// The hub's character button opens the selector on the party and the loadout beside it.
 		Button characterButton = Child(menus, "characterButton", true).AddComponent<Button>();
 		characterButton.onClick.AddListener(() => { selector.Show(); loadout.Show(); });
