@@ -144,6 +144,7 @@ public static class MissionScene
 		select.Generator = generator;
 		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
+		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		select.uiParty.mailSystem = MailSystem.GetInstance();
