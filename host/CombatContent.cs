@@ -67,6 +67,8 @@ public static class CombatContent
 		{
 			CombatMobSlot slot = Child(room.gameObject, "MobSlot" + i).AddComponent<CombatMobSlot>();
 			slot.SlotID = i;
+			// In a row in front of the battle camera (which looks along +z from the room's origin).
+			slot.transform.localPosition = new Vector3(3f * i - 6f, 0f, 10f);
 			slots.Add(slot);
 		}
 		room.mobSlots = slots.ToArray();

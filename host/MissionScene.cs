@@ -38,6 +38,7 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		StoryContent.Register(set.mission);
+		DemoContent.Register(set.mission);
 		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
 		BossContent.Register();

@@ -51,7 +51,7 @@ public static class StoryContent
 	}
 
 	// A story job like the first (its map, factions and objective texts) with its own leave events.
-	static Mission Job(Mission first, string internalName, string name)
+	public static Mission Job(Mission first, string internalName, string name)
 	{
 		Mission mission = EngineHost.NewPrefab(internalName).AddComponent<Mission>();
 		mission.Name = name;
