@@ -104,4 +104,22 @@ public class StartCommandTests : GameTest
 		Assert.False(EyeXCheck.UsingEyeTracking());
 		NoProblems();
 	}
+
+	// The screen shows what the devices do: the title lights the keyboard in the interface blue and plays its song;
+	// the reset chord's one-shot sound plays, then ends.
+	[Fact]
+	public void TheScreenShowsTheKeyboardsLightingAndTheSoundsPlaying()
+	{
+		StartTitle();
+		string screen = Run("screen");
+		Assert.Contains("\nlighting: #72CAEE\n", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen.Substring(screen.IndexOf("\nplaying: ")));
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+
+		Assert.Contains("event:/ui/wirecall", Run("key LeftControl+LeftShift+LeftAlt", "screen"));
+		screen = Run("wait 3", "screen");
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen);
+		NoProblems();
+	}
 }

@@ -1,4 +1,7 @@
 // Stand-in for the FMOD Studio event instance (FMOD.Studio.EventInstance): holds the event path and what is set on it (playback state, volume, parameters, 3D position, timeline); plays no sound.
+// The banks that would give each event's length are not here: music and ambience (event:/music/..., a part named amb...)
+// and events named as loops (..loop, .._lp, ..idle) play until stopped; any other event is a one-shot that ends by
+// itself OneShotLength seconds (on the engine's unscaled clock) after its start.
 using System.Collections.Generic;
 
 namespace FMOD.Studio
@@ -11,6 +14,9 @@ namespace FMOD.Studio
 		private int timelinePosition;
 		private ATTRIBUTES_3D attributes;
 		private PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
+		private float startedAt;
+
+		public const float OneShotLength = 2f;
 
 		internal EventInstance(string path)
 		{
@@ -24,12 +30,24 @@ namespace FMOD.Studio
 		/// <summary>Playing after start(), stopped after stop(); a released instance keeps the state it had.</summary>
 		public PLAYBACK_STATE PlaybackState
 		{
-			get { return state; }
+			get
+			{
+				if (state == PLAYBACK_STATE.PLAYING && !Loops(Path) && UnityEngine.Time.unscaledTime - startedAt >= OneShotLength) state = PLAYBACK_STATE.STOPPED;
+				return state;
+			}
+		}
+
+		private static bool Loops(string path)
+		{
+			if (path.StartsWith("event:/music/")) return true;
+			foreach (string part in path.Split('/'))
+				if (part.StartsWith("amb") || part.EndsWith("loop") || part.EndsWith("_lp") || part.EndsWith("idle")) return true;
+			return false;
 		}
 
 		public bool IsPlaying
 		{
-			get { return state == PLAYBACK_STATE.PLAYING; }
+			get { return PlaybackState == PLAYBACK_STATE.PLAYING; }
 		}
 
 		public bool IsReleased { get; private set; }
@@ -69,6 +87,7 @@ namespace FMOD.Studio
 		{
 			if (!valid) return RESULT.ERR_INVALID_HANDLE;
 			state = PLAYBACK_STATE.PLAYING;
+			startedAt = UnityEngine.Time.unscaledTime;
 			return RESULT.OK;
 		}
 
@@ -92,7 +111,7 @@ namespace FMOD.Studio
 
 		public RESULT getPlaybackState(out PLAYBACK_STATE playbackState)
 		{
-			playbackState = state;
+			playbackState = PlaybackState;
 			return valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
 
@@ -154,7 +173,7 @@ namespace FMOD.Studio
 
 		public override string ToString()
 		{
-			return "EventInstance(" + Path + ", " + state + (valid ? "" : ", released") + ")";
+			return "EventInstance(" + Path + ", " + PlaybackState + (valid ? "" : ", released") + ")";
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
 
-		internal static float unscaledTime { get; set; }
+		public static float unscaledTime { get; internal set; }
 
 		internal static float unscaledDeltaTime { get; set; }
 
