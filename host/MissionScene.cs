@@ -43,8 +43,8 @@ public static class MissionScene
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
-		LevelContent.Register();
 		TriggerContent.Register();
+		LevelContent.Register();
 	}
 
 	static Set Build()
