@@ -17,6 +17,8 @@ public static class CombatContent
 		public GameObject nemesisMarker;
 		public GameObject targetMark;
 		public UICharacter_Debrief outroCard;
+		public Item_Medkit medkit;
+		public GameObject inventoryIcon;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -87,7 +89,13 @@ public static class CombatContent
 	{
 		var set = new Set();
 
+		// The medkit: a small one (it heals a fifth of the target's health), used from the battle inventory.
+		set.medkit = EngineHost.NewPrefab("Medkit").AddComponent<Item_Medkit>();
+		set.medkit.BaseName = set.medkit.DisplayName = "Medkit";
+		set.medkit.SellValue = 30;
 		set.mob = NewMob("Mob_Drone", "Drone", 10, 0);
+		// The drone always drops a medkit.
+		set.mob.GetComponent<Character>().MobAlwaysDrops.Add(set.medkit);
 		set.encounter = NewEncounter("ENC_Drone", set.mob);
 		GameObject brute = NewMob("Mob_Brute", "Brute", 1000, 1000);
 		// The brute's health mod, which the fight's level scaling applies on top of the mob's level HP: twenty times more.
@@ -103,6 +111,9 @@ public static class CombatContent
 		BattleRoomScript room = set.battleRoom.AddComponent<BattleRoomScript>();
 		AddMobSlots(room);
 		set.battleIcon = NewBattleIcon("BattleIcon");
+		// A fighter's tile in the battle inventory's target grid, which a right click uses the picked item on.
+		set.inventoryIcon = NewBattleIcon("BattleIcon_Inventory");
+		set.inventoryIcon.GetComponent<BattleIcon>().isBattleInventoryIcon = true;
 
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
@@ -225,6 +236,15 @@ public static class CombatContent
 		Service<ShoutOut>(roots);
 		UI_BattleOutro outro = Service<UI_BattleOutro>(roots, 1, "BattleOutro");
 		outro.characterPrefab = Assets().outroCard;
+		// The battle inventory: its item icons (right-clicked to pick an item), its target grid's tiles, the ability that uses
+		// the item, the button that opens it and the end-turn button; the syndrome service items apply syndromes through.
+		BattleInventoryControl inventory = combat.BattleInventory;
+		inventory.ItemIconPrefab = LootContent.Icon();
+		inventory.battleIconPrefab = Assets().inventoryIcon.GetComponent<BattleIcon>();
+		inventory.ability_UseItem = inventory.gameObject.AddComponent<Ability_UseItem>();
+		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
+		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
+		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
 		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.

@@ -57,7 +57,7 @@ public static class LootContent
 	}
 
 	// An item's icon in the menu (a draggable icon, as the menu needs; its picture has four layers).
-	static UIItemDraggable Icon()
+	public static UIItemDraggable Icon()
 	{
 		if (s_icon == null)
 		{

@@ -47,7 +47,17 @@ public static class PlacementContent
 	public static void AddTo(GameObject startRoom, Map map)
 	{
 		Door door = startRoom.transform.Find(DoorContent.DoorNode).GetComponent<NavNode>().DoorPrefab;
-		if (s_lairs == null) s_lairs = new[] { Lair(LairGroup, door, true), Lair(LairGroup + "_Far", door, false) };
+		if (s_lairs == null)
+		{
+			s_lairs = new[] { Lair(LairGroup, door, true), Lair(LairGroup + "_Far", door, false) };
+			// The far lair's last node spawns a drone when the player discovers the room.
+			GameObject spawnerObject = Child(s_lairs[1], "NavNode_SpawnMob");
+			spawnerObject.transform.localPosition = new Vector3(200f, 0f, 0f);
+			NavNode_SpawnMob spawner = spawnerObject.AddComponent<NavNode_SpawnMob>();
+			spawner.EncounterToFight = CombatContent.Encounter;
+			spawner.SpawnOnPlayerEnterRoom = true;
+			spawner.RandomEncounterToFight = spawner.RandomEncounterToFight_NewGamePlus = spawner.RandomEncounterToFight_NewGamePlusPlus = new EncounterGroup[0];
+		}
 		DoorNodeAt(startRoom, DoorNode, DoorNodePosition, new Vector3(50f, 0f, 0f), door);
 		for (int i = 0; i < s_lairs.Length; i++)
 			map._packedRooms.Add(new PackedRoom(s_lairs[i].name, new RoomProperties(), new List<MapTheme>(), LairPosition + new Vector3(300f * i, 0f, 0f), Quaternion.identity));

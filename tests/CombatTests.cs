@@ -59,15 +59,68 @@ public class CombatTests : FightTest
 		Assert.Contains("xpGainedText: +", Run("screen"));
 		NoProblems();
 
-		// A click on the outro closes it and the party goes back to exploring: the explore mob is gone, input is free,
-		// the fighter's wounds and XP stay with the party member.
-		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
+		// A click on the outro closes it and the loot menu shows what the drone dropped: a medkit, taken into the pack.
+		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2"));
+		Assert.Contains("ContainerName: Loot!\n  NameText: <color=#f1ffea>Medkit</color>", Run("screen").Replace("\r", ""));
+		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("Medkit", Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()).DisplayName);
+
+		// The party goes back to exploring: the explore mob is gone, input is free, the fighter's wounds and XP stay
+		// with the party member.
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.False(PlayerControl.IsLocked());
 		Assert.False(combat.GetIsInCombat());
 		Assert.True(mob == null);
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
 		Assert.True(hero.GetCurrentXp() > xpBefore);
+		NoProblems();
+	}
+
+	// Shoots the mob on each of the fighter's turns until the fight is over.
+	static void ShootUntilTheFightEnds(CombatManager combat)
+	{
+		for (int i = 0; i < 6000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(combat.GetMobArray()[0]);
+			GameHost.Frames(1);
+		}
+	}
+
+	[Fact]
+	public void TheLootedMedkitHealsTheFighterInTheNextFight()
+	{
+		// The first fight won, the drone's medkit taken from the loot menu.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		ShootUntilTheFightEnds(combat);
+		Assert.Equal("", Run("wait 5", "send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		InventoryItem medkit = Assert.Single(Game.GetPlayerInfo().Inventory.GetItems());
+
+		// On into the far lair, whose spawner sets a drone on the player as the room is discovered.
+		for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+		Assert.True(combat.InCombat);
+		Character fighter = WaitForPlayerTurn(combat);
+		while (fighter.GetHealth() >= fighter.GetMaxHealth())
+		{
+			Assert.Equal("", Run("send BattleInventoryControl/_etbutton OnPointerClick", "frames 2"));
+			WaitForPlayerTurn(combat);
+		}
+		float health = fighter.GetHealth();
+		NoProblems();
+
+		// The battle bar's inventory button opens the battle inventory on the pack's usable items; a right click on the
+		// medkit shows the party as its targets, a right click on the fighter uses it: the turn is spent, the fighter
+		// healed and the medkit used up.
+		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2"));
+		Assert.Contains("NameText: <color=#f1ffea>Medkit</color>", Run("screen"));
+		Assert.Equal("", Run("send BattleInventoryControl/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
+			"send BattleInventoryControl/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal("", Run("wait 3"));
+		Assert.True(fighter.GetHealth() > health);
+		Assert.DoesNotContain(medkit, Game.GetPlayerInfo().Inventory.GetItems());
+		Assert.Empty(Game.GetPlayerInfo().Inventory.GetItems());
 		NoProblems();
 	}
 

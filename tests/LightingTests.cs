@@ -50,8 +50,8 @@ public class LightingTests : FightTest
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();
 
-		// Closing the battle outro ends the fight's lighting: the keys stay black.
-		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
+		// Closing the battle outro and taking the loot ends the fight's lighting: the keys stay black.
+		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();
