@@ -1,4 +1,4 @@
-// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, ...
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the map's music.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +9,7 @@ public static class LevelContent
 	public static void Register()
 	{
 		TrapPanelContent.Register();
+		CredstickContent.Register();
 	}
 
 	// The start room and the map get the level's content.
@@ -16,11 +17,13 @@ public static class LevelContent
 	{
 		TrapPanelContent.AddTo(room, DebriefContent.SpawnNode);
 		DoorConsoleContent.AddTo(room, DoorContent.DoorNode, room.transform.Find("NavNode_DoorLock"));
+		CredstickContent.AddTo(room, DebriefContent.SpawnNode, new Vector3(-50f, 0f, 50f), new Vector3(50f, 0f, 50f));
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}
 
 	public static void AddToScene(List<GameObject> roots)
 	{
+		CredstickContent.AddToScene(roots);
 	}
 }

@@ -74,4 +74,25 @@ public class LevelTests : GameTest
 		Assert.NotEmpty(FMODUnity.RuntimeManager.GetPlaying("event:/env/amb_base/general_ship"));
 		NoProblems();
 	}
+
+	[Fact]
+	public void CredsticksArePickedUpAndTheBankWidgetCountsThem()
+	{
+		StartMission();
+		// The credit generator put sticks on the start room's locators, in reach of the spawn node.
+		CredstickControl[] sticks = Object.FindObjectsOfType<CredstickControl>();
+		Assert.Equal(2, sticks.Length);
+		Assert.Empty(Object.FindObjectsOfType<CredLocater>());
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		foreach (CredstickControl stick in sticks)
+		{
+			credits += stick.credAmount;
+			Assert.True(stick.credAmount >= 5);
+			string screen = Click(stick.name);
+			Assert.Equal(credits, Game.GetPlayerInfo().Inventory.GetCredits());
+			Assert.Contains("creditText: " + credits, screen);
+		}
+		Assert.Empty(Object.FindObjectsOfType<CredstickControl>());
+		NoProblems();
+	}
 }
