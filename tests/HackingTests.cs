@@ -234,4 +234,26 @@ public class HackingTests : GameTest
 		Assert.False(CombatManager.GetInstance().InCombat);
 		NoProblems();
 	}
+
+	[Fact]
+	public void TheSecurityNodeShutsTheMapsTrapsDown()
+	{
+		HackingControl hc = JackIn();
+		var health = new System.Collections.Generic.List<float>();
+		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
+
+		// The port's readout closed, the security node entered and its readout's option taken, then jacked out: the room's gas trap is shut down.
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		Enter(hc, HackContent.SecurityNode);
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send HackingControl JackOut_BTN", "wait 2"));
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
+
+		// W then D onto the trap's node: nothing gasses the party.
+		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "wait 2"));
+		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
+		var party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
+		for (int i = 0; i < party.Count; i++) Assert.Equal(health[i], party[i].GetHealth());
+		NoProblems();
+	}
 }

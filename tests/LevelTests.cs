@@ -1,4 +1,4 @@
-// The mission level's own content, met from the start: the trap panel (disarmed at the panel or by a hack), ...
+// The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -44,23 +44,6 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(Trap.TrapState.Destroyed, Object.FindObjectOfType<TRAP_Gas>().State);
 		Assert.Null(GameObject.Find(panel).GetComponent<TrapPanel>());
-		WalkOverTheDisarmedTrap();
-		NoProblems();
-	}
-
-	[Fact]
-	public void TheTrapIsDisarmedByAHackOfTheSecurityNode()
-	{
-		StartMission();
-		HackingControl hc = HackingControl.GetInstance();
-		TRAP_Gas gas = Object.FindObjectOfType<TRAP_Gas>();
-		Click(HackContent.TerminalName);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1"));
-		Assert.Equal("", Run("wait 8", "send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal("", Run("send " + HackContent.SecurityNode + " TravelTo", "wait 8", "send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal(Trap.TrapState.Destroyed, gas.State);
-		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
-		Assert.False(hc.PlayerIsHacking);
 		WalkOverTheDisarmedTrap();
 		NoProblems();
 	}

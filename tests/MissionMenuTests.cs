@@ -36,8 +36,9 @@ public class MissionMenuTests : GameTest
 	public void TheQuicksaveResumesTheMissionOnItsNodeWithTheMapsState()
 	{
 		StartMission();
-		// W opens the door, A goes through it into the second room.
-		Assert.Equal("", Run("key W", "wait 3", "key A", "wait 3"));
+		// W to the door, its console unlocks it and it opens, A goes through it into the second room.
+		Assert.Equal("", Run("key W", "wait 3", "send DoorConsole OnMouseDown", "send DoorConsole OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
+			"key A", "wait 3"));
 		NavNode node = PlayerControl.GetCurrentNavNode();
 		Door door = node.GetDoor();
 		string state = door.GetState();
@@ -68,13 +69,15 @@ public class MissionMenuTests : GameTest
 	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
 	{
 		StartMission();
-		Assert.Contains("PercentExplored: 50% Explored", Run("key M", "screen"));
+		// One of the map's four rooms (start, second, two lairs) is explored.
+		Assert.Contains("PercentExplored: 25% Explored", Run("key M", "screen"));
 		Assert.True(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
 
-		// M again closes it; W and A walk into the second room, which M then counts.
-		Assert.Equal("", Run("key M", "key W", "wait 3", "key A", "wait 3"));
+		// M again closes it; W, the door's console and A walk into the second room, which M then counts.
+		Assert.Equal("", Run("key M", "key W", "wait 3", "send DoorConsole OnMouseDown", "send DoorConsole OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1",
+			"wait 2", "key A", "wait 3"));
 		Assert.False(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
-		Assert.Contains("PercentExplored: 100% Explored", Run("key M", "screen"));
+		Assert.Contains("PercentExplored: 50% Explored", Run("key M", "screen"));
 		NoProblems();
 	}
 
