@@ -72,7 +72,13 @@ public static class MissionMenus
 		quicksave.combatManager = combat;
 		quicksave.saveScreen = Child(escape, "SaveScreen", false);
 		quicksave.saveButton = Button(escape, "saveQuitButton", quicksave.Quicksave_ToTitle);
-		quicksave.saveLoadButton = Button(escape, "saveExitButton", quicksave.Quicksave_ToExit);
+		Button(escape, "saveExitButton", quicksave.Quicksave_ToExit);
+		// Save and load (shown on the lowest difficulty outside ironmode): the save menu, whose new save is a mission save.
+		Menu_SaveLoad saves = OptionsContent.AddSaveLoad(menus);
+		Button confirmSave = saves.newSavePanel.transform.Find("confirmSaveButton").GetComponent<Button>();
+		confirmSave.onClick.RemoveAllListeners();
+		confirmSave.onClick.AddListener(saves.Confirm_NewSave_OnMission);
+		quicksave.saveLoadButton = Button(escape, "saveLoadButton", () => { show(new SCMenu[] { saves }); saves.EnterSaveMode(); });
 		quicksave.tipText = Child(escape, "saveTipText", false).AddComponent<Text>();
 		EncyclopediaPanelController abort = escape.AddComponent<EncyclopediaPanelController>();
 		abort.combatManager = combat;

@@ -140,7 +140,7 @@ public static class OptionsContent
 	// A save/load menu, closed until shown: a grid of save slots, its save and load buttons, the new-save panel
 	// (newSaveButton opens it, saveInputText names the save, confirmSaveButton writes it) and the delete and
 	// overwrite confirmations.
-	static Menu_SaveLoad AddSaveLoad(GameObject parent)
+	public static Menu_SaveLoad AddSaveLoad(GameObject parent)
 	{
 		Menu_SaveLoad menu = Child(parent, "Menu_SaveLoad", false).AddComponent<Menu_SaveLoad>();
 		menu.SaveDataGrid = Child(menu.gameObject, "SaveDataGrid", true).AddComponent<GridLayoutGroup>();

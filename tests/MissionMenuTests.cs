@@ -1,6 +1,7 @@
 // The mission scene's menus from the start: the objective panel, the escape menu's quicksave and its resume, abort, the mini map and the
 // character menus.
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -126,6 +127,35 @@ public class MissionMenuTests : GameTest
 		Assert.Equal("", Run("key J", "key W", "wait 2"));
 		Assert.False(Object.FindObjectOfType<Menu_InfoLog>());
 		Assert.NotSame(start, PlayerControl.GetCurrentNavNode());
+		NoProblems();
+	}
+
+	// Save and load in the mission's menu is kept to the lowest difficulty (the new game's default): there a named save of the mission
+	// loads from the title into the mission on its node.
+	[Fact]
+	public void ANamedMissionSaveOnTheLowestDifficultyLoadsIntoTheMission()
+	{
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 2"));
+		CreateHero();
+		StartFirstMission();
+		Assert.Equal("", Run("key Escape"));
+		Assert.Null(GameObject.Find("saveLoadButton"));
+
+		StartMission();
+		Assert.Equal("", Run("key W", "wait 3", "key Escape", "send saveLoadButton OnPointerClick", "send newSaveButton OnPointerClick",
+			"send saveInputText set_text \"Slot M\"", "send Menu_SaveLoad Set_CustomSaveText", "send confirmSaveButton OnPointerClick",
+			"send closeButton OnPointerClick", "key Escape"));
+		Vector3 saved = PlayerControl.GetCurrentNavNode().transform.position;
+		Assert.Equal("", Run("key S", "wait 3", "key Escape", "send saveQuitButton OnPointerClick", "wait 3"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+
+		Assert.Equal("", Run("wait 6", "send loadButton OnPointerClick"));
+		UISaveData slot = MainScreen.GetInstance().loadMenu.GetComponentsInChildren<UISaveData>().Single(d => d.Location.text.Contains("Slot M"));
+		slot.GetComponent<UISaveDataMenuLink>().OnPointerClick(null);
+		Assert.Equal("", Run("frames 1", "send LoadButton OnPointerClick", "wait 12"));
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal(saved, PlayerControl.GetCurrentNavNode().transform.position);
 		NoProblems();
 	}
 }
