@@ -38,11 +38,11 @@ public static class CombatContent
 	public static void Register()
 	{
 		Set set = Assets();
-		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
-		Resources.Register("Prefabs/Encounters/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
+		// The encounters the code loads all of (MobPlacer.GetAppropriateEncounter).
+		Resources.Register("EncounterGroups/" + set.encounter.name, set.encounter.gameObject);
+		Resources.Register("EncounterGroups/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
 		Resources.Register("Prefabs/UI/UI_FailCanvas", set.failCanvas);
 		Resources.Register("Prefabs/UI/UI_FailCanvas_Ironmode", set.failCanvas);
-		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
 		Resources.Register("Prefabs/GUI/BattleIcon", set.battleIcon);
 		Resources.Register("MiniMap/MiniMap_Mob", set.marker);
 		Resources.Register("MiniMap/MiniMap_Mob_Nemesis", set.nemesisMarker);
@@ -138,6 +138,14 @@ public static class CombatContent
 		strike._abilityName = "Ram";
 		strike._animString = "meleeAttack";
 		strike._tuCost = 50;
+		// Its second attack, which its battle AI weighs against the strike: a sting that leaves a poison ticking on the
+		// target for three turns (no animation event times it).
+		MA_Apply_DoT sting = prefab.AddComponent<MA_Apply_DoT>();
+		sting._abilityName = "Toxic Sting";
+		sting._tuCost = 50;
+		sting._cooldown = 2;
+		sting.useAnimForTiming = false;
+		sting.DoT_DmgMod = 0.5f;
 		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
 		Item_Weapon claws = Child(prefab, "Claws").AddComponent<Item_Weapon>();
 		claws.Type = InventoryItem.ItemType.Weapon;

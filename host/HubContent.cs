@@ -11,10 +11,8 @@ public static class HubContent
 {
 	sealed class Set
 	{
-		public Item_Weapon rifle;
 		public Item_ApplySyndrome stim;
 		public Faction faction;
-		public LootTable storeStock;
 		public LootTable medbayStock;
 		public UIItemPurchase purchaseIcon;
 		public UIItemDraggable backpackIcon;
@@ -47,10 +45,8 @@ public static class HubContent
 		Content.PlayerInfoPrefab.MailItemPrefab = set.mailItem;
 		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().MailItemPrefab = set.mailItem;
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
-		{
 			foreach (CharacterClass.ClassOriginItem origin in c.classOrigins) origin.mod_credits = 100;
-			WeaponProficiency(c, set.rifle.Category);
-		}
+		EconomyContent.Register();
 	}
 
 	static Set Build()
@@ -72,19 +68,15 @@ public static class HubContent
 		notice.mail_randomSenderNames.Add("Syndicate");
 		set.faction.FactionOperations.Add(notice);
 
-		// The store's stock: a rifle. The medbay's: a stim that wins favour with the faction.
-		set.rifle = EngineHost.NewPrefab("Rifle").AddComponent<Item_Weapon>();
-		set.rifle.Type = InventoryItem.ItemType.Weapon;
-		set.rifle.BaseName = set.rifle.DisplayName = "Rifle";
-		set.rifle.SellValue = 100;
+		// The medbay's stock: a stim that wins favour with the faction (the store's is generated).
 		set.stim = EngineHost.NewPrefab("Stim").AddComponent<Item_ApplySyndrome>();
 		set.stim.Type = InventoryItem.ItemType.Consumable;
 		set.stim.BaseName = set.stim.DisplayName = "Stim";
+		set.stim.ItemScript = "Item_ApplySyndrome";
 		set.stim.SellValue = 20;
 		set.stim.OnConsume_ModRepWith = set.faction;
 		set.stim.ModRepBy = 10;
 		set.stim.RepBreaksNeutral = true;
-		set.storeStock = Stock("STORE", set.rifle);
 		set.medbayStock = Stock("MEDBAY", set.stim);
 
 		// An item on sale (bought with a right click) and an item in the backpack (dragged or right
@@ -108,7 +100,7 @@ public static class HubContent
 		T icon = WithIcon(EngineHost.NewPrefab(name).AddComponent<T>());
 		// The menus and panels an icon acts on are set by the menu that shows it.
 		Placeholders.Fill(icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
-			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
+			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab", "crate", "cratePrefab");
 		return icon;
 	}
 
@@ -118,20 +110,6 @@ public static class HubContent
 		icon.IconImage.images = new Image[4];
 		for (int i = 0; i < 4; i++) icon.IconImage.images[i] = Child(icon.IconImage.gameObject, "Layer" + i, true).AddComponent<Image>();
 		return icon;
-	}
-
-	// A class asset's serialized (private) list of the weapon categories it can use gets the category once.
-	static void WeaponProficiency(CharacterClass c, Item_Weapon.WeaponCategory category)
-	{
-		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-		IList list = (IList)typeof(CharacterClass).GetField("weaponProficiencies", Private).GetValue(c);
-		Type proType = typeof(CharacterClass).GetNestedType("WeaponPro", BindingFlags.NonPublic);
-		FieldInfo weaponClass = proType.GetField("weaponClass");
-		foreach (object pro in list)
-			if (pro != null && (Item_Weapon.WeaponCategory)weaponClass.GetValue(pro) == category) return;
-		object entry = Activator.CreateInstance(proType, true);
-		weaponClass.SetValue(entry, category);
-		list.Add(entry);
 	}
 
 	static LootTable Stock(string name, InventoryItem item)
@@ -156,7 +134,7 @@ public static class HubContent
 		hub.stoGroup.SetActive(false);
 		hub.medGroup.SetActive(false);
 
-		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", set.storeStock, "");
+		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", null, "talrie");
 		Menu_Medbay medbay = Vendor<Menu_Medbay>(hub.medGroup, "Menu_Medbay", set.medbayStock, "medbay");
 		medbay.DIFF_Easy_Table = medbay.DIFF_Norm_Table = medbay.DIFF_Hard_Table = medbay.DIFF_Hardcore_Table = set.medbayStock;
 		medbay.DIFF_Easy_Kits_Min = medbay.DIFF_Norm_Kits_Min = medbay.DIFF_Hard_Kits_Min = medbay.DIFF_Hardcore_Kits_Min = 1;
@@ -168,7 +146,7 @@ public static class HubContent
 		Menu_CharacterSelector selector = Child(menus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
 		Menu_CharacterInventory loadout = Child(menus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
 		selector.loadoutPanel = loadout;
-		Placeholders.Fill(selector, 1);
+		Placeholders.Fill(selector, 1, "overviewPanel");
 		loadout.CharacterSelector = selector;
 		loadout.hub = hub;
 		loadout.BackpackUI = Backpack(loadout.gameObject);
@@ -195,11 +173,11 @@ public static class HubContent
 
 	// A shop: the menu, its stock panel (with the sell panel that takes items back) and the player's
 	// backpack beside it.
-	static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType) where T : Menu_Vendor
+	public static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType, Type panelType = null) where T : Menu_Vendor
 	{
 		Set set = Assets();
 		T menu = Child(group, name, true).AddComponent<T>();
-		UIVendor panel = Child(menu.gameObject, "vendorPanel", true).AddComponent<UIVendor>();
+		UIVendor panel = (UIVendor)Child(menu.gameObject, "vendorPanel", true).AddComponent(panelType ?? typeof(UIVendor));
 		panel.VendorPanel = panel;
 		panel.LootTable = stock;
 		panel.MinItems = panel.MaxItems = 1;

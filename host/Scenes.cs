@@ -93,8 +93,10 @@ public static class Scenes
 		SeasonContent.AddToHub(hub);
 		HubContent.AddToHub(hub, canvasObject);
 		RecruitContent.AddToHub(hub);
+		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
 		TooltipContent.AddToHub(hub, canvasObject);
+		HubMenus.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
