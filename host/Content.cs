@@ -94,6 +94,7 @@ public static class Content
 		set.game = EngineHost.NewPrefab("Game");
 		Game game = set.game.AddComponent<Game>();
 		game.PlayerInfoPrefab = set.playerInfo;
+		EndContent.AddToGame(game);
 		game.ChromaObject = DeviceContent.ChromaObject();
 		set.game.AddComponent<MissionLoader>();
 		set.game.AddComponent<HubLoader>();

@@ -215,7 +215,7 @@ public static class MissionScene
 		miniMap.TilePrefab = set.miniMapTile;
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
-		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);

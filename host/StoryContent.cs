@@ -39,7 +39,7 @@ public static class StoryContent
 		EventOption_Default win = winObject.AddComponent<EventOption_Default>();
 		win.mainText = EndOption;
 		win.exitOnSelect = true;
-		winObject.AddComponent<EventEffect_WinGame>();
+		EndContent.AddTo(winObject);
 		evt.options = new EventOption[] { win };
 		((Objective_EventControlled)s_last.PrimaryObjective).CompleteEvent = end;
 

@@ -13,7 +13,9 @@ public abstract class StoryGame : GameTest
 	{
 		StartFirstMission();
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3",
+		// The cache's paid option is listed first once the party can afford it.
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Equal("", Run("send EventPopup SM_Choice " + (Run("screen").Contains(EventContent.PayText) ? 2 : 1), "wait 1", "key D", "wait 3",
 			"send EventPopup SM_Choice 1", "wait 1", "key A", "wait 3", "key A", "wait 3",
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1"));
 	}
