@@ -1,6 +1,6 @@
 // The story's end: the last story job's ending keys, the storyteller's ending screen (title, synopsis, the crew's
-// fates, finale) in the mission scene, and the game's end-game save menu that writes the completion save; made of
-// the game's own classes, art blank.
+// fates, finale) in the mission scene, the game's end-game save menu that writes the completion save, and the title's
+// New Game+ menu that starts a run from it; made of the game's own classes, art blank.
 using UnityEngine;
 using UnityEngine.UI;
 using static GameObjects;
@@ -80,5 +80,22 @@ public static class EndContent
 	public static void AddToGame(Game game)
 	{
 		game.endGame_menu_saveload = Child(game.gameObject, "EndGame_Menu_SaveLoad").AddComponent<Menu_SaveLoad>();
+	}
+
+	// The title's New Game+ menu (New Game opens it once a completion save exists): the completion saves' grid, the
+	// button that starts the run from the one picked, and the difficulties' texts.
+	public static void AddTitle(MainScreen main)
+	{
+		GameObject go = Child(main.loadMenu.transform.parent.gameObject, "Menu_NewGamePlus", false);
+		Menu_NewGamePlus menu = go.AddComponent<Menu_NewGamePlus>();
+		menu.main = main;
+		menu.SaveDataGrid = Child(go, "SaveDataGrid").AddComponent<GridLayoutGroup>();
+		menu.SaveDataPrefab = main.loadMenu.SaveDataPrefab;
+		menu.LoadButton = Child(go, "NGLoadButton", false).AddComponent<Button>();
+		menu.LoadButton.onClick.AddListener(main.Button_NewGamePlus);
+		menu.difficultyNames = new[] { "STORY", "STANDARD", "CHALLENGE", "HARDCORE" };
+		menu.difficultyDesc = new[] { "Story", "Standard", "Challenge", "Hardcore" };
+		Placeholders.Fill(menu, 1);
+		main.loadMenuNG = menu;
 	}
 }

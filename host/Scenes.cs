@@ -35,6 +35,7 @@ public static class Scenes
 		main.GamePrefab = Content.GamePrefab.GetComponent<Game>();
 		main.gameInstance = game;
 		OptionsContent.AddTitle(main, scene.Root("TitleCanvas"));
+		EndContent.AddTitle(main);
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		SeasonContent.AddTitle(main);
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();

@@ -41,4 +41,46 @@ public class EndTests : StoryGame
 		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
 		NoProblems();
 	}
+
+	[Fact]
+	public void NewGamePlusListsTheCompletionSaveAndStartsARunThatCarriesTheCrewOver()
+	{
+		ToTheEnd();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		string name = hero.GetName();
+		Assert.Equal(2, hero.GetLevel());
+		Assert.Equal("", Run("wait 8", "send FateButton OnPointerClick", "wait 20", "send FinaleButton OnPointerClick", "wait 12", "wait 6"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+
+		// New Game opens New Game+ on the completion save; picking it and starting carries the crew into a new run.
+		string screen = Run("send newgameButton OnPointerClick", "wait 1", "screen");
+		Assert.Contains("Name: NEW GAME + 1", screen);
+		Assert.Contains("Location: <color=#feaf35>" + name + ", Level 2", screen);
+		Assert.Equal("", Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "wait 8"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal(2, info.GetPlaythroughIndex());
+		Assert.Equal(0, info.GetProgressionIndex());
+		Assert.Equal(name, info.Party.GetHero().GetName());
+		Assert.Equal(2, info.Party.GetHero().GetLevel());
+		// The story starts again with the first job; the completion save is used up.
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal(new System.Collections.Generic.List<string> { "MISSION_First" }, Board());
+		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void WithoutACompletionSaveNewGameIsAPlainNewGame()
+	{
+		StartTitle();
+		Menu_NewGamePlus menu = MainScreen.GetInstance().loadMenuNG;
+		Assert.Equal("", Run("send newgameButton OnPointerClick"));
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.Equal("", Run("wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.True(Menu_NewGame.GetInstance().gameObject.activeInHierarchy);
+		Assert.Equal(1, Game.GetPlayerInfo().GetPlaythroughIndex());
+		NoProblems();
+	}
 }
