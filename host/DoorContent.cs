@@ -27,8 +27,8 @@ public static class DoorContent
 		marker.transform.localPosition = towardDoor;
 	}
 
-	// The start room's node gets the door's side and a door lock (starting neither locked nor unlocked; the
-	// level's SM_Lock/SM_Unlock messages set it); the second room is packed beside it.
+	// The start room's node gets the door's side and a door lock (on its defaults: it locks the door when the level
+	// starts); the second room is packed beside it.
 	public static void AddTo(GameObject startRoom, Map map)
 	{
 		if (s_door == null)
@@ -40,17 +40,18 @@ public static class DoorContent
 			s_door.Light1 = Child(door, "Light1").AddComponent<Light>();
 			s_door.Light2 = Child(door, "Light2").AddComponent<Light>();
 
-			// The second room: one door node.
+			// The second room: one door node, a hallway (the mob placer's threat falls on no hallway).
 			s_room = EngineHost.NewPrefab("Room_Second");
-			s_room.AddComponent<Room>().PrefabGroupName = SecondRoomGroup;
+			Room second = s_room.AddComponent<Room>();
+			second.PrefabGroupName = SecondRoomGroup;
+			second.isHallway = true;
 			DoorSide(Child(s_room, "NavNode 0,0").AddComponent<NavNode>(), new Vector3(50f, 0f, 0f));
 		}
 
 		DoorSide(startRoom.transform.Find(DoorNode).GetComponent<NavNode>(), new Vector3(-50f, 0f, 0f));
 		GameObject lockObject = Child(startRoom, "NavNode_DoorLock");
 		lockObject.transform.localPosition = DoorNodePosition;
-		NavNode_DoorLock doorLock = lockObject.AddComponent<NavNode_DoorLock>();
-		doorLock.triggerOnStart = false;
+		lockObject.AddComponent<NavNode_DoorLock>();
 
 		map._packedRooms.Add(new PackedRoom(SecondRoomGroup, new RoomProperties(), new List<MapTheme>(), SecondRoomPosition, Quaternion.identity));
 	}

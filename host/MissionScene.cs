@@ -43,6 +43,7 @@ public static class MissionScene
 		BossContent.Register();
 		EventContent.Register();
 		LevelContent.Register();
+		TriggerContent.Register();
 	}
 
 	static Set Build()
@@ -76,7 +77,6 @@ public static class MissionScene
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
 		map.FLAG_noLootLockers = true;
-		map.FLAG_noMobSpawn = true;
 		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
@@ -99,12 +99,13 @@ public static class MissionScene
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
 		mission.AllowRandomEvents = false;
-		mission.FLAG_noMobSpawn = true;
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
+		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
 		DoorContent.AddTo(set.room, map);
+		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
@@ -128,6 +129,7 @@ public static class MissionScene
 		var cam = new GameObject("ExploreCam");
 		cam.transform.SetParent(set.player.transform, false);
 		cam.AddComponent<Camera>();
+		TriggerContent.AddTo(set.room, set.player);
 		return set;
 	}
 
@@ -142,6 +144,7 @@ public static class MissionScene
 		select.Generator = generator;
 		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
+		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		select.uiParty.mailSystem = MailSystem.GetInstance();
@@ -167,6 +170,7 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		PlacementContent.AddToScene(roots, atlas);
 		JobContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");

@@ -1,5 +1,6 @@
 // The mission scene's menus from the start: the objective panel, the escape menu's quicksave and its resume, abort, the mini map and the
 // character menus.
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -28,6 +29,103 @@ public class MissionMenuTests : GameTest
 		Assert.Contains("objectiveText: <color=#76EE38>Data downloaded. Leave by the airlock.</color>", screen);
 		Assert.Contains("objectiveText: <color=#76EE38>Mission Complete</color>\\nFind an Exit Door", screen);
 		Assert.DoesNotContain("Download the data.", screen);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheQuicksaveResumesTheMissionOnItsNodeWithTheMapsState()
+	{
+		StartMission();
+		// W opens the door, A goes through it into the second room.
+		Assert.Equal("", Run("key W", "wait 3", "key A", "wait 3"));
+		NavNode node = PlayerControl.GetCurrentNavNode();
+		Door door = node.GetDoor();
+		string state = door.GetState();
+		Assert.Equal(door.LightExploredColor, door.Light1.color);
+
+		// Escape opens the menu; save and quit writes the quicksave and returns to the title, which names it.
+		Assert.Equal("", Run("key Escape", "send saveQuitButton OnPointerClick", "wait 3"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Equal("", Run("wait 6", "send MainScreen ShowDataPath"));
+		Assert.Contains("QUICKSAVE</color> : <color=#72caee>Engineer, Level 1 Engineer</color> on mission 'First Job'", Run("screen"));
+
+		// Continue resumes the mission on the same node, the door as it was and the second room discovered.
+		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 12"));
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal("First Job", Game.GetMission().Name);
+		NavNode resumed = PlayerControl.GetCurrentNavNode();
+		Assert.Equal(node.transform.position, resumed.transform.position);
+		Door loaded = resumed.GetDoor();
+		Assert.Equal(state, loaded.GetState());
+		Assert.Equal(loaded.LightExploredColor, loaded.Light1.color);
+		Assert.True(resumed.GetRoom().IsDiscovered());
+		Assert.Contains("objectiveText: Download the data.", Run("screen"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
+	{
+		StartMission();
+		Assert.Contains("PercentExplored: 50% Explored", Run("key M", "screen"));
+		Assert.True(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
+
+		// M again closes it; W and A walk into the second room, which M then counts.
+		Assert.Equal("", Run("key M", "key W", "wait 3", "key A", "wait 3"));
+		Assert.False(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
+		Assert.Contains("PercentExplored: 100% Explored", Run("key M", "screen"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheStoryJobRefusesTheAbort()
+	{
+		StartMission();
+		Assert.Equal("", Run("key Escape"));
+		GameObject escape = GameObject.Find("EscapeMenu");
+		Assert.NotNull(escape);
+		EncyclopediaPanelController abort = escape.GetComponent<EncyclopediaPanelController>();
+		Assert.False(abort.abortButton.interactable);
+		Assert.True(abort.tipText.gameObject.activeSelf);
+
+		// The click on the disabled button does nothing: no abort screen, the job goes on in the mission.
+		Assert.Equal("", Run("send abortButton OnPointerClick", "wait 1"));
+		Assert.False(abort.abortScreen.activeSelf);
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.Equal(Mission.MissionStatus.InProgress, Game.GetMission().Status);
+
+		// Escape again closes the menu and the explore controls are free.
+		Assert.Equal("", Run("key Escape"));
+		Assert.Null(GameObject.Find("EscapeMenu"));
+		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheCharacterMenusOpenInTheMissionAndHoldThePartyStill()
+	{
+		StartMission();
+		NavNode start = PlayerControl.GetCurrentNavNode();
+		// C: the selected hero's overview; W doesn't walk while a menu is up.
+		string screen = Run("key C", "screen");
+		Assert.Contains("NameText: Engineer", screen);
+		Assert.Contains("HealthText: 330 / 330", screen);
+		Assert.True(Object.FindObjectOfType<Menu_CharacterOverview>().IsShown());
+		Assert.Equal("", Run("key W", "wait 2"));
+		Assert.Same(start, PlayerControl.GetCurrentNavNode());
+
+		// I: the loadout with the backpack in its place; B: the abilities; J: the info log; J again closes it and W walks.
+		Assert.Contains("CapacityText: 00/40", Run("key I", "screen"));
+		Assert.False(Object.FindObjectOfType<Menu_CharacterOverview>());
+		Assert.True(Object.FindObjectOfType<Menu_CharacterInventory>().IsShown());
+		Assert.Contains("PointsLeft: 03", Run("key B", "screen"));
+		Assert.Equal("", Run("key J"));
+		Assert.True(Object.FindObjectOfType<Menu_InfoLog>().IsShown());
+		Assert.False(Object.FindObjectOfType<Menu_CharacterAbilities>());
+		Assert.Equal("", Run("key J", "key W", "wait 2"));
+		Assert.False(Object.FindObjectOfType<Menu_InfoLog>());
+		Assert.NotSame(start, PlayerControl.GetCurrentNavNode());
 		NoProblems();
 	}
 }
