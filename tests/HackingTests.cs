@@ -45,7 +45,7 @@ public class HackingTests : GameTest
 		Assert.True(hc.PlayerIsHacking);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Same(jack.myNode, hc.GetCurrentNode());
-		Enter(hc, null);
+		HackSteps.Enter(hc, null);
 		Assert.True(hc.hackInterface.activeInHierarchy);
 		NoProblems();
 		return hc;
@@ -55,31 +55,6 @@ public class HackingTests : GameTest
 	static void WaitFor(Func<bool> condition, float seconds)
 	{
 		for (int i = 0; i < seconds / GameHost.Step && !condition(); i++) GameHost.Frames(1);
-	}
-
-	// Travels to the node (or, without one, goes on entering the current one) and plays out the node's approach: a
-	// defended node's fight is fought with the deck's first program (the wheel's first slot) on the first live mob,
-	// turn by turn, until the hack view is back or the deck's loss notice is up. Returns the fight's turns.
-	int Enter(HackingControl hc, string node)
-	{
-		CombatManager combat = CombatManager.GetInstance();
-		if (node != null) Assert.Equal("", Run("send " + node + " TravelTo"));
-		int turns = 0;
-		for (int i = 0; i < 60 / GameHost.Step; i++)
-		{
-			if (hc.HackFail_Death.activeSelf || (!combat.InCombat && !combat.GetIsHacking() && hc.hackInterface.activeInHierarchy)) break;
-			Character active = combat.GetActiveCharacter();
-			if (combat.InCombat && active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
-			{
-				Assert.True(active.isHackProgram);
-				Character mob = Array.Find(combat.GetMobArray(), m => m != null && m.GetIsAlive());
-				Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
-				if (combat.GetCombatTargeting().GetState() == "resolving") turns++;
-			}
-			GameHost.Frames(1);
-		}
-		Assert.False(combat.InCombat);
-		return turns;
 	}
 
 	[Fact]
@@ -107,7 +82,7 @@ public class HackingTests : GameTest
 
 		// A click on the data node travels there: it is entered the same way and its event offers the paydata.
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		Enter(hc, HackContent.DataNode);
+		HackSteps.Enter(hc, HackContent.DataNode);
 		Assert.Same(dataNode, hc.GetCurrentNode());
 		screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: DATA NODE", screen);
@@ -204,7 +179,7 @@ public class HackingTests : GameTest
 			if (HackingControl.IsDeckAlive())
 			{
 				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
-				if (Enter(hc, node) > 0) fights++;
+				if (HackSteps.Enter(hc, node) > 0) fights++;
 			}
 		Assert.True(fights > 0);
 		NoProblems();

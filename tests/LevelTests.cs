@@ -56,8 +56,10 @@ public class LevelTests : GameTest
 		TRAP_Gas gas = Object.FindObjectOfType<TRAP_Gas>();
 		Click(HackContent.TerminalName);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1"));
-		Assert.Equal("", Run("wait 8", "send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal("", Run("send " + HackContent.SecurityNode + " TravelTo", "wait 8", "send EventPopup SM_Choice 1", "wait 1"));
+		HackSteps.Enter(hc, null);
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		HackSteps.Enter(hc, HackContent.SecurityNode);
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(Trap.TrapState.Destroyed, gas.State);
 		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
 		Assert.False(hc.PlayerIsHacking);
