@@ -120,10 +120,7 @@ public static class DebriefContent
 		Menu_Debrief debrief = menuObject.AddComponent<Menu_Debrief>();
 		debrief.characterPrefab = s_characterCard;
 		debrief.medbay = hub.medGroup.GetComponentsInChildren<Menu_Medbay>(true)[0];
-		GameObject hackshop = Child(hub.hackshopGroup, "Menu_Hackshop");
-		hackshop.SetActive(false);
-		debrief.hackshop = hackshop.AddComponent<Menu_Vendor>();
-		Placeholders.Fill(debrief.hackshop, 1);
+		debrief.hackshop = DeckContent.Hackshop(hub);
 		Placeholders.Fill(debrief, 1, "anim");
 		hub.debrief = debrief;
 	}

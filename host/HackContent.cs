@@ -62,6 +62,7 @@ public static class HackContent
 		jolt._tuMod = 50;
 		jolt.PROG_attackParticles = new GameObject[0];
 		((System.Collections.IList)hc.PROGRAMS_Security).Add(jolt);
+		DeckContent.AddPrograms(hc);
 
 		hc.HACKMAPS = new[] { Map() };
 		hc.hackMapThemes = new[] { Chart() };
@@ -323,7 +324,9 @@ public static class HackContent
 		var hud = new GameObject("MissionHud");
 		hud.SetActive(false);
 		roots.Add(hud);
-		Placeholders.Fill(hud.AddComponent<MissionHudControl>(), 1, "deckMenu");
+		MissionHudControl hudControl = hud.AddComponent<MissionHudControl>();
+		DeckContent.AddToScene(roots, hudControl);
+		Placeholders.Fill(hudControl, 1);
 		// The message popup, which the jack-in raises above the hack view.
 		var messages = new GameObject("PopupMessage");
 		messages.SetActive(false);

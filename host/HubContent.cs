@@ -195,7 +195,7 @@ public static class HubContent
 
 	// A shop: the menu, its stock panel (with the sell panel that takes items back) and the player's
 	// backpack beside it.
-	static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType) where T : Menu_Vendor
+	internal static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType) where T : Menu_Vendor
 	{
 		Set set = Assets();
 		T menu = Child(group, name, true).AddComponent<T>();
@@ -229,7 +229,7 @@ public static class HubContent
 		return menu;
 	}
 
-	static UIBackpack Backpack(GameObject parent)
+	internal static UIBackpack Backpack(GameObject parent)
 	{
 		UIBackpack backpack = Child(parent, "BackpackUI", true).AddComponent<UIBackpack>();
 		backpack.ItemIconPrefab = Assets().backpackIcon;

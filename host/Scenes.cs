@@ -94,6 +94,7 @@ public static class Scenes
 		HubContent.AddToHub(hub, canvasObject);
 		RecruitContent.AddToHub(hub);
 		DebriefContent.AddToHub(hub);
+		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");

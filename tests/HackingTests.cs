@@ -110,6 +110,25 @@ public class HackingTests : GameTest
 		NoProblems();
 	}
 
+	[Fact]
+	public void TheHackViewOpensTheDeck()
+	{
+		// In the hack view, the deck button opens the deck menu over it: the deck's stats and, on the program tab, the
+		// deck's programs; its close button puts it away.
+		HackingControl hc = JackIn();
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		string screen = Run("send BTN_Deck OnPointerClick", "screen");
+		Assert.Contains("coreTitle: Solo-core Deck", screen);
+		Assert.Contains("Stat_HP: " + HackContent.DeckHardening + " / " + HackContent.DeckHardening, screen);
+		Assert.Contains("title: Jolt 1.0", Run("send ProgBtn OnPointerClick", "screen"));
+		Assert.True(hc.hackInterface.activeInHierarchy);
+		NoProblems();
+		Assert.Equal("", Run("send InHackDeckBtn OnPointerClick"));
+		Assert.DoesNotContain("coreTitle", Run("screen"));
+		Assert.True(hc.PlayerIsHacking);
+		NoProblems();
+	}
+
 	// Runs frames until the hack program has the turn and the targeting waits for the player's choice.
 	static Character WaitForPlayerTurn(CombatManager combat)
 	{

@@ -1,0 +1,170 @@
+// The deck's content: the programs the hacking control knows (sold as installers at the hackshop), the deck menu (its texts,
+// core images, utility and program tabs, loadout slots, backpack, program grid and the five program slots) in the hub and
+// in the mission's hack view, and the hackshop with its generated stock and its deck repair; made of the game's own
+// classes, art blank.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static GameObjects;
+
+public static class DeckContent
+{
+	// What the hackshop's owner says of a repair: done, not needed, not paid for.
+	public const string RepairText = "Good as new. Try not to fry it again.";
+	public const string RepairNoneText = "Your deck is fine. Come back when it isn't.";
+	public const string RepairPoorText = "No credits, no repair.";
+	// The repair's price over the retail price of an item at the hacking level (at level 1: 60 credits for a dead deck).
+	public const float RepairMarkup = 10f;
+
+	// The programs of each family besides Jolt (the code draws a shop's installers from them, four a shop, each once).
+	static readonly string[][] Programs =
+	{
+		new[] { "Spike", "Flood", "Trace" },
+		new[] { "Rot", "Worm", "Decay", "Glitch" },
+		new[] { "Mirage", "Ghost", "Veil", "Echo" },
+	};
+
+	// The hacking control's program families, a plain single-target hit of its family's element each; the hotswapper.
+	public static void AddPrograms(HackingControl hc)
+	{
+		var lists = new[] { hc.PROGRAMS_Security, hc.PROGRAMS_Corruption, hc.PROGRAMS_Deception };
+		var elements = new[] { ElementType.Security, ElementType.Corruption, ElementType.Deception };
+		for (int i = 0; i < lists.Length; i++)
+			foreach (string name in Programs[i])
+			{
+				Program_Generic p = Child(hc.gameObject, "PROG_" + name).AddComponent<Program_Generic>();
+				p._name = name;
+				p._internalName = name.ToUpperInvariant();
+				p.DamageType = elements[i];
+				p.PROG_dmgBase = 1f;
+				p._tuMod = 50;
+				p.PROG_attackParticles = new GameObject[0];
+				lists[i].Add(p);
+			}
+	}
+
+	static UIItem_Prog s_progPrefab;
+
+	// A program in the deck menu's grid: its icon, name, text, TU and cooldown, dragged as an ability box.
+	static UIItem_Prog ProgPrefab()
+	{
+		if (s_progPrefab != null) return s_progPrefab;
+		s_progPrefab = EngineHost.NewPrefab("UIItem_Prog").AddComponent<UIItem_Prog>();
+		s_progPrefab.DraggablePrefab = EngineHost.NewPrefab("UIAbility_Drag").AddComponent<UIAbility>();
+		s_progPrefab.icon = Child(s_progPrefab.gameObject, "icon").AddComponent<Image>();
+		s_progPrefab.title = Child(s_progPrefab.gameObject, "title").AddComponent<Text>();
+		s_progPrefab.descrip = Child(s_progPrefab.gameObject, "descrip").AddComponent<Text>();
+		Placeholders.Fill(s_progPrefab, 1, "dragContainer", "dragIcon", "dammitRocky", "abilityTooltip", "DraggablePrefab");
+		return s_progPrefab;
+	}
+
+	// The deck menu (closed) under the canvas: the backpack (the deck's storage) is the given one.
+	public static Menu_Deck Menu(GameObject canvas, UIBackpack backpack)
+	{
+		Menu_Deck menu = Child(canvas, "Menu_Deck", false).AddComponent<Menu_Deck>();
+		menu.CoreImages = new GameObject[4];
+		menu.CoreImagesX = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			menu.CoreImages[i] = Child(menu.gameObject, "CoreImage" + i);
+			menu.CoreImagesX[i] = Child(menu.gameObject, "CoreImageX" + i);
+		}
+		menu.UtilityMenu = Child(menu.gameObject, "UtilityMenu", false);
+		menu.ProgramMenu = Child(menu.gameObject, "ProgramMenu", false);
+		backpack.transform.SetParent(menu.UtilityMenu.transform, false);
+		backpack.deckPanel = menu;
+		backpack.isDeckInventory = true;
+		backpack.Listeners = new[] { menu.gameObject };
+		menu.BackpackUI = backpack;
+
+		// The program tab: a button a family, the grid of the shown family's programs, the five slots that take a
+		// dropped program.
+		menu.SecurityBtn = Child(menu.ProgramMenu, "SecurityBtn").AddComponent<Button>();
+		menu.CorruptionBtn = Child(menu.ProgramMenu, "CorruptionBtn").AddComponent<Button>();
+		menu.DeceptionBtn = Child(menu.ProgramMenu, "DeceptionBtn").AddComponent<Button>();
+		menu.OtherBtn = Child(menu.ProgramMenu, "OtherBtn").AddComponent<Button>();
+		menu.AllBtns = new[] { menu.SecurityBtn, menu.CorruptionBtn, menu.DeceptionBtn, menu.OtherBtn };
+		menu.progGrid = Child(menu.ProgramMenu, "progGrid").transform;
+		menu.progPrefab = ProgPrefab();
+		for (int i = 0; i < menu.ActiveAbilitySlots.Length; i++)
+		{
+			ActiveAbilitySlotIcon slot = Child(menu.ProgramMenu, "ProgramSlot" + i).AddComponent<ActiveAbilitySlotIcon>();
+			slot.DeckMenu = menu;
+			slot.AbilityUI = Child(slot.gameObject, "Ability").AddComponent<UIAbility>();
+			slot.AbilityUI.NameText = Child(slot.AbilityUI.gameObject, "NameText").AddComponent<Text>();
+			Placeholders.Fill(slot, 1, "CharacterAbilitiesMenu", "DeckHotswap", "simpleTooltipOverride", "AbilityUI");
+			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
+			menu.ActiveAbilitySlots[i] = slot;
+		}
+		Placeholders.Fill(menu, 2, "PC", "_playerInventory");
+		// The tab buttons, as the scene wires them.
+		menu.UtilBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToUtils);
+		menu.ProgBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToProgs);
+		menu.SecurityBtn.onClick.AddListener(menu.BTN_Security);
+		menu.CorruptionBtn.onClick.AddListener(menu.BTN_Corruption);
+		menu.DeceptionBtn.onClick.AddListener(menu.BTN_Deception);
+		menu.OtherBtn.onClick.AddListener(menu.BTN_Other);
+		return menu;
+	}
+
+	// The hub: the deck menu on the canvas, opened by the hub's deck button; the hackshop's stock generator.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		Menu_Deck menu = Menu(canvas, HubContent.Backpack(canvas));
+		hub.deckMenuBtn.AddComponent<Button>().onClick.AddListener(menu.Show);
+		Generator(hub.GetComponentsInChildren<ItemGenerator>(true)[0]);
+	}
+
+	// The mission: the player menu canvas with the deck menu the hack view opens, and the button that closes it.
+	public static void AddToScene(System.Collections.Generic.List<GameObject> roots, MissionHudControl hud)
+	{
+		GameObject canvas = Root(roots, "PlayerMenuCanvas");
+		canvas.AddComponent<RectTransform>();
+		hud.playerMenuCanvas = canvas.AddComponent<Canvas>();
+		GameObject backpackHolder = Child(canvas, "DeckStorage");
+		hud.deckMenu = Menu(canvas, HubContent.Backpack(backpackHolder));
+		hud.inHackDeckBtn = Child(canvas, "InHackDeckBtn", false);
+		hud.inHackDeckBtn.AddComponent<Button>().onClick.AddListener(hud.deckMenu.BTN_InHackDeckClose);
+		// The hack view's deck button on the live hacking control.
+		HackingControl hc = HackingControl.GetInstance();
+		hc.BTN_Deck.onClick.RemoveAllListeners();
+		hc.BTN_Deck.onClick.AddListener(hc.BTN_OpenDeck);
+	}
+
+	// What the hackshop's generated stock reads off the item generator: the program and utility icons and the
+	// utilities' name parts.
+	static void Generator(ItemGenerator generator)
+	{
+		IconGenerator icons = generator.gameObject.AddComponent<IconGenerator>();
+		icons.Sprites_Hack_Progs = new Sprite[4];
+		foreach (string path in new[] { "HackIconsRed", "HackIconsGreen", "HackIconsOrange", "HackIconsBlue", "HackIconsB", "HackIconsC", "HackIconsOther" })
+		{
+			string sprite = "Inventory/Items/Hack/" + path + "/" + path;
+			if (Resources.LoadAll<Sprite>("Inventory/Items/Hack/" + path).Length == 0) Resources.Register(sprite, Resources.Load<Sprite>(sprite));
+		}
+		generator.iconGen = icons;
+		generator.UtilityNames_Weapon = new[] { "Breaker" };
+		generator.UtilityNames_Armor = new[] { "Firewall" };
+		generator.UtilityNames_Shield = new[] { "Buffer" };
+		generator.UtilityNames_Accessory = new[] { "Booster" };
+		generator.UtilityNames_Other = new[] { "Chip" };
+		generator.UtilityNames_Common = generator.UtilityNames_Uncommon = generator.UtilityNames_Rare = new[] { "" };
+		generator.UtilityNames_Epic = generator.UtilityNames_Legendary = new[] { "" };
+	}
+
+	// The hackshop behind the hub's "hackshop" location: its vendor (generated hackshop stock, the deck's storage as its
+	// backpack) with the repair option and what the owner says.
+	public static Menu_Vendor Hackshop(HubControl hub)
+	{
+		hub.hackshopGroup.SetActive(false);
+		Menu_Vendor shop = HubContent.Vendor<Menu_Vendor>(hub.hackshopGroup, "Menu_Hackshop", null, "hackshop");
+		shop.isHackshop = true;
+		shop.BackpackUI.isDeckInventory = true;
+		shop.hack_repairStrings = new[] { RepairText };
+		shop.hack_repairStringNone = RepairNoneText;
+		shop.hack_repairNotEnough = RepairPoorText;
+		shop.hack_repairMarkup = RepairMarkup;
+		shop.vendorPanel.MinItems = shop.vendorPanel.MaxItems = 12;
+		return shop;
+	}
+}
