@@ -96,6 +96,7 @@ public static class Scenes
 		RecruitContent.AddToHub(hub);
 		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
+		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
 
