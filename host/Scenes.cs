@@ -96,6 +96,7 @@ public static class Scenes
 		DebriefContent.AddToHub(hub);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
+		HubPlaces.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

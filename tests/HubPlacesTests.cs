@@ -134,4 +134,29 @@ public class HubPlacesTests : GameTest
 		Assert.NotNull(GameObject.Find("quitToTitleButton"));
 		NoProblems();
 	}
+
+	// The first visit to the bar plays the crew's talk; once it closes, the barkeeper is there. The talk is heard once.
+	[Fact]
+	public void AConversationPlaysOnEnteringTheBarThenTheBarkeeperServes()
+	{
+		PlayerInfo info = NewGame();
+		string screen = Run("send HubControl TravelTo sam", "wait 1", "screen");
+		Assert.Contains(HubPlaces.BarText, screen);
+		Assert.Contains(HubPlaces.SpaText, screen);
+		Assert.Contains(HubPlaces.BarTalkText + "\\n" + info.Party.GetHero().GetName() + " : " + HubPlaces.BarTalkLine, screen);
+		Assert.DoesNotContain(HubPlaces.BarkeeperLine, screen);
+
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		screen = Run("screen");
+		Assert.Contains(HubPlaces.BarkeeperLine, screen);
+		Assert.DoesNotContain(HubPlaces.BarTalkLine, screen);
+		Assert.Equal(1, info.Progression.GetKey(HubPlaces.BarTalkKey));
+
+		// Back to the hub the bar closes; the next visit goes straight to the barkeeper.
+		Assert.DoesNotContain(HubPlaces.BarText, Run("send HubControl TravelTo hub", "screen"));
+		screen = Run("send HubControl TravelTo sam", "wait 1", "screen");
+		Assert.Contains(HubPlaces.BarkeeperLine, screen);
+		Assert.DoesNotContain(HubPlaces.BarTalkText, screen);
+		NoProblems();
+	}
 }
