@@ -8,14 +8,28 @@ using static GameObjects;
 
 public static class HubMenus
 {
-	// The job's mail: the client's thanks, with credits and a stim attached, sent when the data is downloaded.
+	// The job's mail: the client's thanks, with credits, a stim and stolen goods (a data core that can be auctioned)
+	// attached, sent when the data is downloaded.
 	public const string JobMailSubject = "Job Bonus";
 	public const int JobMailCredits = 200;
+	public const string DataCoreName = "Stolen Data Core";
+
+	// Made once a process, as assets on disk are.
+	static InventoryItem s_dataCore;
 
 	public static void AddJobMail(GameObject option)
 	{
+		if (s_dataCore == null)
+		{
+			s_dataCore = EngineHost.NewPrefab("DataCore").AddComponent<InventoryItem>();
+			s_dataCore.Type = InventoryItem.ItemType.Junk;
+			s_dataCore.BaseName = s_dataCore.DisplayName = DataCoreName;
+			s_dataCore.ItemLevel = 1;
+			s_dataCore.canBeAuctioned = true;
+		}
 		EventEffect_CreateMail mail = option.AddComponent<EventEffect_CreateMail>();
 		mail.items.Add(HubContent.Stim);
+		mail.items.Add(s_dataCore);
 		mail.credits = JobMailCredits;
 		mail.message = "Nice work, {nameHero}. A little extra for you.";
 		mail.senderName = "Station";
@@ -32,6 +46,7 @@ public static class HubMenus
 		Menu_CharacterOverview overview = Overview(hub, menus, selector);
 		Menu_InfoLog log = InfoLog(hub, canvas);
 		AddStash(canvas);
+		AddAuction(canvas, overview.Backpack.ItemIconPrefab);
 
 		// C, I, B and J press the overview's, inventory's, abilities' and info log's buttons; pressed again, or
 		// closeMenusButton, closes the menus. Ability points' notice opens the abilities.
@@ -118,6 +133,40 @@ public static class HubMenus
 			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt", "inventoryStash", "backpack", "characters");
 		Button(canvas, "stashButton", () => menu.SetActive(true));
 		Button(menu, "stashCloseButton", () => menu.SetActive(false));
+	}
+
+	// The auction (auctionButton opens it): the auctionable items of the backpack (a right click puts one up), the item
+	// up for auction with the factions' offers (a click on one picks it, confirmOfferBtn takes it) and the fence's own
+	// offer (auction_draalOfferBtn), and the cancel.
+	static void AddAuction(GameObject canvas, UIItem iconPrefab)
+	{
+		Menu_Auction auction = Child(canvas, "Menu_Auction", false).AddComponent<Menu_Auction>();
+		auction.inventoryAuctionItemPrefab = iconPrefab;
+		auction.itemsContainer = Child(Child(auction.gameObject, "itemsList", false), "itemsContainer", true).transform;
+		auction.auction_object = Child(auction.gameObject, "auction_object", false);
+		auction.auction_icon = Icon(iconPrefab, auction.auction_object, "auction_icon");
+		auction.offersContainers = Child(auction.auction_object, "offersContainers", true).transform;
+		AuctionOfferItem offer = EngineHost.NewPrefab("AuctionOfferItem").AddComponent<AuctionOfferItem>();
+		offer.gameObject.AddComponent<Animator>().enabled = false;
+		offer.offerItemIcon = Icon(iconPrefab, offer.gameObject, "offerItemIcon");
+		Placeholders.Fill(offer, 1, "auctionMenu");
+		offer.gameObject.AddComponent<Button>().onClick.AddListener(offer.BTN_OfferSelected);
+		auction.AuctionOfferItemPrefab = offer;
+		Placeholders.Fill(auction, 1);
+		auction.auction_draalOfferBtn.AddComponent<Button>().onClick.AddListener(auction.BTN_AcceptDraalsOffer);
+		auction.auction_cancel.AddComponent<Button>().onClick.AddListener(auction.BTN_CancelAuction);
+		auction.confirmOfferBtn.AddComponent<Button>().onClick.AddListener(auction.OfferConfirmed);
+		Button(auction.gameObject, "declineOfferButton", auction.OfferDeclined);
+		Button(canvas, "auctionButton", auction.Show);
+		Button(auction.gameObject, "auctionCloseButton", auction.Hide);
+	}
+
+	static UIItem Icon(UIItem prefab, GameObject parent, string name)
+	{
+		UIItem icon = Object.Instantiate(prefab);
+		icon.name = name;
+		icon.transform.SetParent(parent.transform, false);
+		return icon;
 	}
 
 	static Button Button(GameObject parent, string name, UnityAction onClick)

@@ -1,4 +1,5 @@
-// Mail across a mission: the faction's notice is kept through the job, and the job's mail brings credits and an item that are taken.
+// Mail across a mission: the faction's notice is kept through the job, and the job's mail brings credits and items that are taken;
+// stolen goods from it are auctioned.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,26 +12,53 @@ public class MailTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		Assert.Equal("Syndicate Notice", Assert.Single(MailSystem.GetInstance().MailItems).subject);
-		StartFirstMission();
-
-		// The job done (past the credit cache, the terminal's download) and back to the hub by the exit door.
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
-			"key A", "wait 3", "key A", "wait 3",
-			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
-		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		DoTheFirstJob();
 		MailSystem mail = MailSystem.GetInstance();
 		Assert.Equal(new[] { "Syndicate Notice", HubMenus.JobMailSubject }, mail.MailItems.ConvertAll(m => m.subject));
 
-		// The job's mail opened, its credits and its stim taken: the mail is gone, the notice stays.
+		// The job's mail opened, its credits and its items taken: the mail is gone, the notice stays.
 		PlayerInfo info = Game.GetPlayerInfo();
 		int credits = info.Inventory.GetCredits();
 		Assert.Equal("", Run("send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed"));
 		Assert.Contains("Collect " + HubMenus.JobMailCredits + " Credits", Run("screen"));
 		Assert.Equal("", Run("send MailSystem Button_TakeItems", "wait 1"));
 		Assert.Equal(credits + HubMenus.JobMailCredits, info.Inventory.GetCredits());
-		Assert.Contains(info.Inventory.GetItems(), i => i.BaseName == "Stim");
+		Assert.Equal(new[] { "Stim", HubMenus.DataCoreName }, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
 		Assert.Equal("Syndicate Notice", Assert.Single(mail.MailItems, m => m).subject);
+		NoProblems();
+	}
+
+	// From the hub: the first job done (past the credit cache, the terminal's download) and back by the exit door.
+	static void DoTheFirstJob()
+	{
+		StartFirstMission();
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
+			"key A", "wait 3", "key A", "wait 3",
+			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void StolenGoodsAreAuctioned()
+	{
+		StartTitle();
+		NewGameToHub();
+		DoTheFirstJob();
+		PlayerInfo info = Game.GetPlayerInfo();
+		// While the goods are still in the mail, the fence sees nothing to auction.
+		Assert.Contains("I don't see anything worth auctioning.", Run("send auctionButton OnPointerClick", "screen"));
+		Assert.Equal("", Run("send auctionCloseButton OnPointerClick",
+			"send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed", "send MailSystem Button_TakeItems", "wait 1"));
+
+		// Put up for auction, no faction bids on it; the fence's own offer sells it.
+		int credits = info.Inventory.GetCredits();
+		string screen = Run("send auctionButton OnPointerClick", "send Menu_Auction/itemsList/itemsContainer/BackpackIcon(Clone) OnPointerClick Right", "wait 3", "screen");
+		Assert.Contains("auction_title: " + HubMenus.DataCoreName, screen);
+		Assert.Contains("auction_draalOffer: Have Draal sell the item anonymously for 7 credits.", screen);
+		Assert.Equal("", Run("send auction_draalOfferBtn OnPointerClick"));
+		Assert.Equal(credits + 7, info.Inventory.GetCredits());
+		Assert.DoesNotContain(info.Inventory.GetItems(), i => i.DisplayName == HubMenus.DataCoreName);
 		NoProblems();
 	}
 }
