@@ -99,6 +99,7 @@ public static class Scenes
 		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
+		HubPlaces.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
