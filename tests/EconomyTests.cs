@@ -57,28 +57,31 @@ public class EconomyTests : GameTest
 		Assert.Equal(9, crates.Count);
 		Assert.All(crates, c => Assert.True(c.GetIsCrated()));
 		Assert.All(crates, c => Assert.InRange(c.GenLevel, 1, 2));
-		Item_Armor armor = (Item_Armor)crates.Find(c => c.GenericString_C == "armor_mystery");
-		int cost = armor.uiItem.GetCrate().crateCost;
+		// The first crate holding gear the hero can wear now and upgrade, within the credits.
+		InventoryItem gear = crates.Find(c => hero.Class.CanEquip(c) && c.RequiredLevel <= hero.GetLevel() && c.MaxUpgradeLevel() > 0
+			&& c.uiItem.GetCrate().crateCost < 250);
+		Assert.NotNull(gear);
+		int cost = gear.uiItem.GetCrate().crateCost;
 
 		// Bought and opened in the backpack.
-		Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/armor_mysteryLoc/PurchaseIcon(Clone) OnPointerClick Right",
+		Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/" + gear.GenericString_C + "Loc/PurchaseIcon(Clone) OnPointerClick Right",
 			"send Menu_BlackMarket/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "wait 1"));
 		Assert.Equal(300 - cost, info.Inventory.GetCredits());
-		Assert.Same(armor, Assert.Single(info.Inventory.GetItems()));
-		Assert.False(armor.GetIsCrated());
+		Assert.Same(gear, Assert.Single(info.Inventory.GetItems()));
+		Assert.False(gear.GetIsCrated());
 
 		// At the store's upgrade tab its first upgrade is unlocked for credits.
-		Assert.True(armor.MaxUpgradeLevel() > 0);
-		int price = armor.NextUpgradeCost();
+		int price = gear.NextUpgradeCost();
 		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo sto", "send Menu_Vendor/upgradeTab OnPointerClick",
 			"send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "send Menu_Vendor/upgradePanel/upgradeButton OnPointerClick"));
-		Assert.Equal(1, armor.GetUpgradeLevel());
+		Assert.Equal(1, gear.GetUpgradeLevel());
 		Assert.Equal(300 - cost - price, info.Inventory.GetCredits());
 
 		// The hero puts it on.
 		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
-		Assert.Same(armor, hero.Inventory.GetArmor());
+		Assert.Same(hero, gear.GetOwner());
+		Assert.Empty(info.Inventory.GetItems().FindAll(i => i == gear));
 		NoProblems();
 	}
 

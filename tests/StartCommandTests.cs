@@ -8,8 +8,8 @@ using Xunit;
 
 public class StartCommandTests : GameTest
 {
-	// A rifle bought at the store and in the backpack of the hub's character menu.
-	PlayerInfo RifleInBackpack()
+	// An accessory bought at the store (its first wares are accessories) and in the backpack of the hub's character menu.
+	PlayerInfo AccessoryInBackpack()
 	{
 		StartTitle();
 		NewGameToHub();
@@ -19,22 +19,22 @@ public class StartCommandTests : GameTest
 		return Game.GetPlayerInfo();
 	}
 
-	// The rifle dragged onto the armor slot stays in the backpack; onto the weapon slot it is equipped, the old
-	// weapon going back to the backpack.
+	// The accessory dragged onto the armor slot stays in the backpack; onto the accessory slot it is equipped, the old
+	// accessory going back to the backpack.
 	[Fact]
 	public void ABackpackItemDraggedOntoItsSlotIsEquipped()
 	{
-		PlayerInfo info = RifleInBackpack();
+		PlayerInfo info = AccessoryInBackpack();
 		PlayerCharacter hero = info.Party.GetHero();
-		InventoryItem old = hero.Inventory.GetWeapon(), rifle = Assert.Single(info.Inventory.GetItems());
+		InventoryItem old = hero.Inventory.GetAccessory(), bought = Assert.Single(info.Inventory.GetItems());
 		const string icon = "Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone)";
 
 		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Armor"));
-		Assert.Same(old, hero.Inventory.GetWeapon());
-		Assert.Equal(new[] { rifle }, info.Inventory.GetItems());
+		Assert.Same(old, hero.Inventory.GetAccessory());
+		Assert.Equal(new[] { bought }, info.Inventory.GetItems());
 
-		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Weapon"));
-		Assert.Same(rifle, hero.Inventory.GetWeapon());
+		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory"));
+		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
 		NoProblems();
 	}
