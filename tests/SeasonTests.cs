@@ -1,4 +1,4 @@
-// The title's message of the day from the remote-settings stand-in's file, and the holiday override's title room.
+// The title's message of the day from the remote-settings stand-in's file, and the holiday override on the title and in the hub.
 using System.IO;
 using Xunit;
 
@@ -12,7 +12,7 @@ public class SeasonTests : GameTest
 	}
 
 	[Fact]
-	public void TheTitleShowsTheMessageOfTheDayAndTheHolidayRoom()
+	public void TheTitleShowsTheMessageOfTheDay()
 	{
 		Directory.CreateDirectory(data);
 		File.WriteAllText(Path.Combine(data, RemoteSettings.FileName), "MOTD_title=Patch day\nMOTD_message=New jobs on the board.\nMOTD_url=https://example.org/notes\n");
@@ -22,10 +22,25 @@ public class SeasonTests : GameTest
 		Assert.Contains("MOTD_title_text: Patch day", screen);
 		Assert.Contains("REMOTE_MOTD_message_text: New jobs on the board.", screen);
 		Assert.Contains("REMOTE_MOTD_url_text: https://example.org/notes", screen);
+		NoProblems();
+	}
 
+	// The override shows the holiday's title room; in the hub its set dressing is up, its event plays once on
+	// arrival and its item is the one missions get.
+	[Fact]
+	public void TheHolidayOverrideDressesTheTitleAndTheHub()
+	{
+		StartTitle();
 		Assert.Equal("", Run("send MainScreen SetHolidayOverride xmas", "wait 1"));
 		Assert.Equal("TitleRoom_xmas", UnityEngine.GameObject.Find("MainScreen").GetComponent<MainScreen>().activeRoom.name);
 		Assert.Equal("xmas", Game.REMOTE_Holiday);
+		NewGameToHub();
+		Assert.Contains("text: Season's greetings: xmas on the station.", Run("screen"));
+		Assert.True(UnityEngine.GameObject.Find("HolidayDressing_xmas").activeSelf);
+		Assert.Equal("HOLIDAY_Item_xmas", Game.GetInstance().seasonalItem.name);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.DoesNotContain("Season's greetings", Run("screen"));
+		Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("holidayEvent"));
 		NoProblems();
 	}
 }
