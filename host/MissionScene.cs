@@ -29,14 +29,15 @@ public static class MissionScene
 	}
 
 	// Registers the mission scene and the Resources the mission path loads; the first mission on the board is
-	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list).
+	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list), whose end opens
+	// the first job.
 	public static void Register()
 	{
 		Set set = Assets();
 		SceneManager.RegisterScene(Scenes.Mission, BuildScene);
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
-		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		Content.PlayerInfoPrefab.tutorialMission = TutorialContent.Register(set.mission);
 		StoryContent.Register(set.mission);
 		DemoContent.Register(set.mission);
 		JobContent.Register(set.room, set.mission.MapPrefab);
@@ -171,6 +172,7 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		TutorialContent.AddToAtlas(atlas);
 		PlacementContent.AddToScene(roots, atlas);
 		JobContent.AddToAtlas(atlas);
 

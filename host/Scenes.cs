@@ -80,6 +80,7 @@ public static class Scenes
 		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
+		TutorialContent.AddIntro(newGame);
 		Placeholders.Fill(newGame);
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());

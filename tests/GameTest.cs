@@ -64,8 +64,21 @@ public abstract class GameTest : IDisposable
 		CreateHero();
 	}
 
-	// From the hub: the first job on the board picked and launched with the party, into the mission.
+	// From the hub: the first job on the board picked and launched with the party, into the mission. A new game's
+	// board holds the tutorial first: it is played through (D into its cutscene, D to its prompt, D to its end) and
+	// its debrief closed.
 	protected static void StartFirstMission()
+	{
+		if (Game.GetPlayerInfo().Progression.GetStaticMissions().Exists(m => m.InternalName == TutorialContent.JobName))
+		{
+			LaunchFirstListing();
+			Assert.Equal("", Run("key D", "wait 5", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send TUT_Walk EventComplete", "wait 1",
+				"key D", "wait 3", "send EventPopup SM_Choice 1", "wait 8", "send Menu_Debrief clickUpdate", "wait 1"));
+		}
+		LaunchFirstListing();
+	}
+
+	static void LaunchFirstListing()
 	{
 		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
 			"send uiParty StartMission", "wait 10"));

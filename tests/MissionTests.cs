@@ -12,11 +12,9 @@ public class MissionTests : GameTest
 		NewGameToHub();
 		Assert.NotNull(HubControl.GetInstance());
 
-		// The job board lists the first job; picking it and launching with the party loads the mission.
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
-		Assert.Contains("First Job", Run("screen"));
-		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		// After the tutorial the job board lists the first job; picking it and launching with the party loads the mission.
+		StartFirstMission();
+		Assert.Equal("First Job", Game.GetMission().Name);
 
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		Assert.False(Game.IsBuildingMap, "the level is built");

@@ -1,0 +1,37 @@
+// The new-game screen opens on its intro, and a new game's first job is the tutorial: its cutscene plays as the party walks into it, its prompt shows on the next
+// node, and its end opens the first story job.
+using System.Collections.Generic;
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+	[Fact]
+	public void TheTutorialIsANewGamesFirstJob()
+	{
+		StartTitle();
+		Assert.Contains("introText: " + TutorialContent.IntroText, Run("send MainScreen BTN_NewGame", "wait 5", "screen"));
+		CreateHero();
+		Assert.Contains("Tutorial", Run("send Menu_MissionSelect Init", "screen"));
+		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
+
+		// D walks into the cutscene: the explore input is locked while its event shows.
+		Assert.Contains("text: " + TutorialContent.CutsceneText, Run("key D", "wait 5", "screen"));
+		Assert.True(PlayerControl.IsLocked());
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.False(PlayerControl.IsLocked());
+
+		// D on: the prompt shows and holds the party until it is closed.
+		Assert.Contains("tutorialText: " + TutorialContent.PromptText, Run("key D", "wait 3", "screen"));
+		NavNode prompt = PlayerControl.GetCurrentNavNode();
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Same(prompt, PlayerControl.GetCurrentNavNode());
+		Assert.DoesNotContain("tutorialText", Run("send TUT_Walk EventComplete", "wait 1", "screen"));
+
+		// D to the end: its option returns to the hub, where the board now holds the first story job.
+		Assert.Contains("choiceText_1: " + TutorialContent.EndOption, Run("key D", "wait 3", "screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 8", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal(new List<string> { "MISSION_First" }, Game.GetPlayerInfo().Progression.GetStaticMissions().ConvertAll(m => m.InternalName));
+		NoProblems();
+	}
+}
