@@ -144,6 +144,7 @@ public static class MissionScene
 		Placeholders.Fill(select, 1);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		Wiring.PartySelect(select.uiParty);
 		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
 		board.descPanel = select.MissionDetails;

@@ -104,6 +104,7 @@ public static class OptionsContent
 			graphics.tog_shadows, graphics.tog_capfps, graphics.tog_ansio, graphics.tog_uiscaling, graphics.tog_beautify })
 			t.onValueChanged.AddListener(on => graphics.CheckToggles());
 		Button(graphics.gameObject, "applyButton", graphics.Button_ApplySetting);
+		Wiring.Graphics(graphics);
 
 		UI_Audio_Control sound = Child(options, "Options_Sound", true).AddComponent<UI_Audio_Control>();
 		sound.musicSlider = Slider(sound, "musicSlider", 0, 1, sound.Set_MusicVolume);

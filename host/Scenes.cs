@@ -42,6 +42,7 @@ public static class Scenes
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
+		Wiring.Title(main);
 
 		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The
 		// screen fader, a singleton that must be made once, lives on with it.

@@ -1,9 +1,10 @@
-// What the scenes wire in the inspector and the host's builders would otherwise leave out: drop targets' EventTrigger
-// entries and buttons' onClick, each calling the handler the scene gives it.
+// What the scenes and prefabs wire in the inspector: buttons' onClick persistent calls and drop targets' EventTrigger
+// entries, each calling the handler the scene gives it.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static GameObjects;
 using UITrigger = UnityEngine.EventSystems.EventTrigger;
 
 public static class Wiring
@@ -22,5 +23,43 @@ public static class Wiring
 	{
 		foreach (LoadoutSlotIcon slot in new[] { menu.Weapon, menu.Armor, menu.Shield, menu.Accessory })
 			On(slot, EventTriggerType.Drop, slot.AcceptDroppedItem);
+	}
+
+	// The button (a new child of the parent with that name, or the one given) calls the handlers, in order.
+	public static Button Click(GameObject parent, string name, params UnityAction[] handlers)
+	{
+		return Click(Child(parent, name, true).AddComponent<Button>(), handlers);
+	}
+
+	public static Button Click(Button button, params UnityAction[] handlers)
+	{
+		foreach (UnityAction handler in handlers) button.onClick.AddPersistentListener(handler);
+		return button;
+	}
+
+	// The title's Quit button.
+	public static void Title(MainScreen main)
+	{
+		Click(main.gameObject, "quitButton", main.Button_Quit);
+	}
+
+	// The party select's launch button, and the button of its party member prefab, which selects that member (the
+	// prefab's copies each call their own).
+	public static void PartySelect(UI_PartySelect select)
+	{
+		Click(select.StartMissionButton, select.StartMission);
+		Click(select.characterPrefab.button, select.characterPrefab.buttonClick);
+	}
+
+	// The graphics options' resolution arrows, the keep and revert buttons of the new resolution's confirmation, and
+	// the back button that drops an unapplied field of view and closes the options.
+	public static void Graphics(UI_Options_Graphics graphics)
+	{
+		Click(graphics.gameObject, "resolutionUpButton", graphics.Button_UpResolution);
+		Click(graphics.gameObject, "resolutionDownButton", graphics.Button_DownResolution);
+		Click(graphics.confirmPanel, "keepButton").onClick.AddBoolPersistentListener(graphics.endTimer, true);
+		Click(graphics.confirmPanel, "revertButton").onClick.AddBoolPersistentListener(graphics.endTimer, false);
+		Click(graphics.gameObject, "graphicsBackButton", graphics.CancelSettings)
+			.onClick.AddBoolPersistentListener(graphics.transform.parent.gameObject.SetActive, false);
 	}
 }
