@@ -38,6 +38,8 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		StoryContent.Register(set.mission);
+		DemoContent.Register(set.mission);
+		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
@@ -76,7 +78,6 @@ public static class MissionScene
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
 		map.FLAG_noLootLockers = true;
-		map.FLAG_noMobSpawn = true;
 		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
@@ -99,12 +100,13 @@ public static class MissionScene
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
 		mission.AllowRandomEvents = false;
-		mission.FLAG_noMobSpawn = true;
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
+		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
 		DoorContent.AddTo(set.room, map);
+		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
@@ -141,7 +143,9 @@ public static class MissionScene
 		Menu_MissionSelect select = go.AddComponent<Menu_MissionSelect>();
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
+		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
+		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		Wiring.PartySelect(select.uiParty);
@@ -168,6 +172,8 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		PlacementContent.AddToScene(roots, atlas);
+		JobContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();
@@ -215,7 +221,7 @@ public static class MissionScene
 		miniMap.TilePrefab = set.miniMapTile;
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
-		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);

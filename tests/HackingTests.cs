@@ -1,6 +1,6 @@
 // Hacking in the first mission: the room's terminal jacks the deck into the station's network, the hack map comes up on
 // the data jack's port, a node click travels to the data node whose event pays out, and jacking out returns to exploring;
-// a defended node starts a hack fight the deck's program wins; a dead deck is refused at the jack.
+// a defended node starts a hack fight the deck's program wins; a lost one destroys the deck, which the jack then refuses.
 using System;
 using UnityEngine;
 using Xunit;
@@ -23,7 +23,8 @@ public class HackingTests : GameTest
 	}
 
 	// A new game, the first job launched, then a click on the terminal beside the spawn node and its jack-in option;
-	// the jack-in enters the port node through the combat manager's node approach and the hack map comes up.
+	// the jack-in enters the port node through the combat manager's node approach (a fight there if the map's roll
+	// defended it, which the deck's program wins) and the hack map comes up on it with its readout.
 	HackingControl JackIn()
 	{
 		StartMission();
@@ -44,6 +45,8 @@ public class HackingTests : GameTest
 		Assert.True(hc.PlayerIsHacking);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Same(jack.myNode, hc.GetCurrentNode());
+		HackSteps.Enter(hc, null);
+		Assert.True(hc.hackInterface.activeInHierarchy);
 		NoProblems();
 		return hc;
 	}
@@ -60,11 +63,8 @@ public class HackingTests : GameTest
 		HackingControl hc = JackIn();
 		HackNode port = hc.GetCurrentNode();
 
-		// The node is entered through the combat manager's approach (no defender, so no fight); then the hack view
-		// shows the map on the port, whose readout pops up.
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
+		// The hack view shows the map on the port, whose readout pops up.
 		Assert.Equal("", Run("wait 1"));
-		Assert.True(hc.hackInterface.activeInHierarchy);
 		Assert.True(port.revealed);
 		Assert.True(port.cleared);
 		string screen = Run("screen");
@@ -82,9 +82,8 @@ public class HackingTests : GameTest
 
 		// A click on the data node travels there: it is entered the same way and its event offers the paydata.
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		Assert.Equal("", Run("send " + HackContent.DataNode + " TravelTo"));
+		HackSteps.Enter(hc, HackContent.DataNode);
 		Assert.Same(dataNode, hc.GetCurrentNode());
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !CombatManager.GetInstance().InCombat, 20f);
 		screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: DATA NODE", screen);
 		Assert.Contains("choiceText_1: " + HackContent.DataText, screen);
@@ -112,21 +111,21 @@ public class HackingTests : GameTest
 	}
 
 	[Fact]
-	public void ADeadDeckIsRefusedAtTheJack()
+	public void TheHackViewOpensTheDeck()
 	{
-		StartMission();
-
-		// The deck's hardening is gone, as a lost hack fight leaves it: the jack-in option diverts to the refusal.
-		HackingControl.CoreDeath();
-		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 1"));
-		string screen = Run("screen");
-		Assert.Contains(HackContent.DeadText, screen);
-		Assert.DoesNotContain("INFO_nodeTitle", screen);
-		HackingControl hc = HackingControl.GetInstance();
-		Assert.False(hc.PlayerIsHacking);
-		Assert.Null(hc.GetCurrentNode());
-		Assert.False(CombatManager.GetInstance().InCombat);
+		// In the hack view, the deck button opens the deck menu over it: the deck's stats and, on the program tab, the
+		// deck's programs; its close button puts it away.
+		HackingControl hc = JackIn();
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		string screen = Run("send BTN_Deck OnPointerClick", "screen");
+		Assert.Contains("coreTitle: Solo-core Deck", screen);
+		Assert.Contains("Stat_HP: " + HackContent.DeckHardening + " / " + HackContent.DeckHardening, screen);
+		Assert.Contains("title: Jolt 1.0", Run("send ProgBtn OnPointerClick", "screen"));
+		Assert.True(hc.hackInterface.activeInHierarchy);
+		NoProblems();
+		Assert.Equal("", Run("send InHackDeckBtn OnPointerClick"));
+		Assert.DoesNotContain("coreTitle", Run("screen"));
+		Assert.True(hc.PlayerIsHacking);
 		NoProblems();
 	}
 
@@ -143,18 +142,14 @@ public class HackingTests : GameTest
 	{
 		HackingControl hc = JackIn();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitFor(() => hc.hackInterface.activeInHierarchy && !combat.InCombat, 20f);
 		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
 
-		// With the hack mob chart given, the security node (level 2 and up, which never comes up empty) draws its
-		// defender from it, as the map's populate does for each node.
+		// The map's populate rolled each node's defender from the hacking control's mob chart: the security node
+		// (level 2 and up, which never comes up empty) is defended by the chart's sentry.
 		HackNode security = GameObject.Find(HackContent.SecurityNode).GetComponent<HackNode>();
 		Assert.True(security.discovered);
 		Assert.False(security.revealed);
 		Assert.True(security.securityLevel >= 2);
-		Assert.Null(security.GetDefender());
-		hc.hackMobCharts = new[] { HackContent.MobChart };
-		hc.SetEncounterForNode(Game.GetMission().GetEffectiveDifficulty(), hc.GetHackmap().hackTheme, security, 0f);
 		Assert.Same(HackContent.MobChart.encounters[0], security.GetDefender());
 
 		// Travelling there starts a hack fight; the sentry is staged in the hacking battle room.
@@ -167,8 +162,7 @@ public class HackingTests : GameTest
 		Character sentry = combat.GetMobArray()[0];
 		Assert.Equal("Sentry", sentry.DisplayName);
 
-		// The program's equipped Jolt (the wheel's first slot) hits the sentry, turn by turn, until it is dead; the
-		// sentry's shot hits back at the deck in between.
+		// The program's equipped Jolt (the wheel's first slot) hits the sentry, turn by turn, until it is dead.
 		for (int turn = 0; turn < 6 && sentry.GetIsAlive(); turn++)
 		{
 			Assert.Same(program, WaitForPlayerTurn(combat));
@@ -178,8 +172,7 @@ public class HackingTests : GameTest
 		Assert.False(sentry.GetIsAlive());
 		NoProblems();
 
-		// The fight is won and the hack goes on at the cleared node: the hack view shows its readout, and the deck
-		// keeps the hardening it lost.
+		// The fight is won and the hack goes on at the cleared node: the hack view shows its readout.
 		WaitFor(() => !combat.GetIsHacking() && hc.hackInterface.activeInHierarchy, 20f);
 		Assert.False(combat.InCombat);
 		Assert.False(combat.GetIsHacking());
@@ -187,12 +180,74 @@ public class HackingTests : GameTest
 		Assert.Same(security, hc.GetCurrentNode());
 		Assert.True(security.revealed);
 		Assert.True(security.cleared);
-		int hardening = Game.GetPlayerInfo().GetKey("HACK_HP");
-		Assert.InRange(hardening, 1, HackContent.DeckHardening - 1);
+		Assert.Null(security.GetDefender());
 		string screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: SECURITY NODE", screen);
-		Assert.Contains("hackHP_text: " + hardening, screen);
 		Assert.True(PlayerControl.IsLocked());
+		NoProblems();
+	}
+
+	[Fact]
+	public void ALostHackFightDestroysTheDeckAndTheJackRefusesIt()
+	{
+		// Past the security node, the core's sentry (its hardening grows with the core's security level) outlasts
+		// the deck: the sentries' shots take the deck's hardening down to nothing and a fight is lost.
+		HackingControl hc = JackIn();
+		int fights = 0;
+		foreach (string node in new[] { HackContent.SecurityNode, HackContent.CoreNode })
+			if (HackingControl.IsDeckAlive())
+			{
+				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+				if (HackSteps.Enter(hc, node) > 0) fights++;
+			}
+		Assert.True(fights > 0);
+		NoProblems();
+
+		// The deck is dead; the hack ends on the loss notice, whose button hands control back to exploring.
+		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
+		Assert.False(HackingControl.IsDeckAlive());
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Null(hc.GetCurrentNode());
+		string screen = Run("wait 1", "screen");
+		Assert.Contains(HackContent.DeathText, screen);
+		Assert.DoesNotContain("INFO_nodeTitle", screen);
+		Assert.Equal("", Run("send HackFail_Death/Button OnPointerClick", "wait 1"));
+		Assert.DoesNotContain(HackContent.DeathText, Run("screen"));
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+
+		// At the terminal again, the jack-in option diverts to the refusal.
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 1"));
+		screen = Run("screen");
+		Assert.Contains(HackContent.DeadText, screen);
+		Assert.DoesNotContain("INFO_nodeTitle", screen);
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Null(hc.GetCurrentNode());
+		Assert.False(CombatManager.GetInstance().InCombat);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheSecurityNodeShutsTheMapsTrapsDown()
+	{
+		HackingControl hc = JackIn();
+		var health = new System.Collections.Generic.List<float>();
+		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
+
+		// The port's readout closed, the security node entered and its readout's option taken, then jacked out: the room's gas trap is shut down.
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		HackSteps.Enter(hc, HackContent.SecurityNode);
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send HackingControl JackOut_BTN", "wait 2"));
+		Assert.False(hc.PlayerIsHacking);
+		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
+
+		// W then D onto the trap's node: nothing gasses the party.
+		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "wait 2"));
+		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
+		var party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
+		for (int i = 0; i < party.Count; i++) Assert.Equal(health[i], party[i].GetHealth());
 		NoProblems();
 	}
 }
