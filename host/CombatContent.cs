@@ -1,6 +1,7 @@
 // The content a first fight needs (an encounter group, a mob prefab with its strike and gear, a battle room prefab, the starting pistol's stats) and the battle stage the combat manager finds by name (the turn-order bar, the ability wheel, the flee button, the battle outro), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using static GameObjects;
 
 public static class CombatContent
@@ -220,10 +221,20 @@ public static class CombatContent
 		}
 		targeting.abilityIconArray = icons.ToArray();
 		targeting.targeterPrefabUi = Assets().targetMark;
-		// The combat options menu's flee button: the flee ability with its can and cannot flee buttons.
+		// The combat options menu, on the battle canvas the fight shows: its close button, and its flee entry (the flee
+		// ability with its can and cannot flee buttons) whose button brings up the flee overlay, with its chance and its
+		// confirm and cancel buttons.
+		GameObject canvas = roots.Find(r => r.name == "UI_BattleCanvas");
+		Button(targeting.optionMenu, "closeButton", () => { targeting.optionMenu.SetActive(false); combat.SetIsInspecting(false); });
 		GameObject flee = Child(targeting.optionMenu, "Flee");
 		targeting.fleeAbility = flee.AddComponent<Ability_Flee>();
 		Placeholders.Fill(targeting.fleeAbility, 1);
+		targeting.optionMenu.transform.SetParent(canvas.transform, false);
+		targeting.fleeAbility.fleeButton.AddComponent<Button>().onClick.AddListener(() => combat.DisplayFleeOverlay(targeting.fleeAbility));
+		combat.fleeConfirmOverlay = Child(canvas, "FleeConfirmOverlay", false);
+		combat.fleeChanceText = Child(combat.fleeConfirmOverlay, "fleeChanceText").AddComponent<Text>();
+		Button(combat.fleeConfirmOverlay, "confirmButton", combat.ConfirmFleeAttempt);
+		Button(combat.fleeConfirmOverlay, "cancelButton", combat.CancelFleeAttempt);
 		// The tooltip an ability fills when its icon is pointed at: blank texts.
 		Placeholders.Fill(targeting.tooltipMenu, 1);
 		// The arrow that shows where the acting fighter's icon lands, with its TU text.
@@ -232,9 +243,10 @@ public static class CombatContent
 		combat.tuArrow = arrow.AddComponent<TuArrowControl>();
 		combat.tuArrow.tran = arrowRect;
 		Placeholders.Fill(combat.tuArrow, 1);
-		// The shout-out box the fight start silences and the battle outro it finds by name.
+		// The shout-out box the fight start silences and the battle outro it finds by name on the battle canvas.
 		Service<ShoutOut>(roots);
-		UI_BattleOutro outro = Service<UI_BattleOutro>(roots, 1, "BattleOutro");
+		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
+		Placeholders.Fill(outro, 1);
 		outro.characterPrefab = Assets().outroCard;
 		// The battle inventory: its item icons (right-clicked to pick an item), its target grid's tiles, the ability that uses
 		// the item, the button that opens it and the end-turn button; the syndrome service items apply syndromes through.
@@ -259,6 +271,11 @@ public static class CombatContent
 		T c = Root(roots, name ?? typeof(T).Name).AddComponent<T>();
 		Placeholders.Fill(c, depth);
 		return c;
+	}
+
+	static void Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+	{
+		Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
 	}
 
 	static GameObject Tab(CombatManager combat, int n)

@@ -889,6 +889,8 @@ public class CombatTargeting : MonoBehaviour {
 		doUpdate = doInit;
 		optionMenu.SetActive(false);
 		((SCMenu)hotswapMenu).Hide();
+		// Both menus set inspecting when shown; with them hidden the new fight starts with it cleared.
+		CombatManagerScript.SetIsInspecting(false);
 		optionsMode = false;
 		isHackingHotswap = false;
 	}

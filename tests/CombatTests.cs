@@ -125,28 +125,34 @@ public class CombatTests : FightTest
 	}
 
 	[Fact]
-	public void TheFighterFleesAndTheMobStaysOnTheMap()
+	public void TheFighterFleesTheMobStaysAndTheNextFightIsFoughtAsUsual()
 	{
-		Enemy_AI_Explore mob = StartFight();
+		// While exploring the battle canvas is hidden: its flee entry can't be reached.
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		Assert.Contains("error: no active object 'fleeButton'", Run("send fleeButton OnPointerClick"));
+		Enemy_AI_Explore mob = ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		WaitForPlayerTurn(combat);
 		NoProblems();
 
-
 		// A click on the mob opens the ability wheel; pointing at its options entry and releasing the mouse opens the
 		// options menu, whose flee button shows the chance to get away (no boss, no mob that prevents it); the confirm
-		// rolls it. A failed roll spends the turn, so the fighter tries again on its next one.
+		// rolls it. A failed roll spends the turn; the menu's close button closes it, and the fighter tries again.
 		Character drone = combat.GetMobArray()[0];
 		for (int attempt = 0; attempt < 5 && combat.InCombat; attempt++)
 		{
 			WaitForPlayerTurn(combat);
 			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2"));
 			Assert.True(combat.GetCombatTargeting().optionMenu.activeSelf);
-			Assert.Equal("", Run("send Main DisplayFleeOverlay Flee"));
+			Assert.True(combat.GetIsInspecting());
+			Assert.Equal("", Run("send fleeButton OnPointerClick"));
 			Assert.True(combat.fleeConfirmOverlay.activeSelf);
 			Assert.Matches("^[1-9][0-9]*%$", combat.fleeChanceText.text);
-			Assert.Equal("", Run("send Main ConfirmFleeAttempt", "wait 5"));
+			Assert.Equal("", Run("send confirmButton OnPointerClick", "wait 5"));
 			Assert.False(combat.fleeConfirmOverlay.activeSelf);
+			if (combat.InCombat) Assert.Equal("", Run("send closeButton OnPointerClick"));
 		}
 		// The fight ended in a flight, not a win.
 		Assert.False(combat.InCombat);
@@ -157,6 +163,20 @@ public class CombatTests : FightTest
 		Assert.False(PlayerControl.IsLocked());
 		Assert.True(mob != null);
 		Assert.Equal(-20, mob.fleeMod);
+		NoProblems();
+
+		// The player steps back and forth until the mob, its stun worn off, is on it again: the next fight starts with
+		// the options menu shut and the wheel answering, and the shot hits.
+		for (int i = 0; i < 16 && !combat.InCombat; i++) Assert.Equal("", Run(i % 2 == 0 ? "key A" : "key D", "wait 3"));
+		Assert.True(combat.InCombat);
+		WaitForPlayerTurn(combat);
+		Assert.False(combat.GetIsInspecting());
+		Assert.False(combat.GetCombatTargeting().optionMenu.activeSelf);
+		Character next = combat.GetMobArray()[0];
+		float health = next.GetHealth();
+		Shoot(next);
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.True(next.GetHealth() < health);
 		NoProblems();
 	}
 
