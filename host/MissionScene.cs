@@ -38,9 +38,12 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		StoryContent.Register(set.mission);
+		DemoContent.Register(set.mission);
+		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
+		TriggerContent.Register();
 		LevelContent.Register();
 	}
 
@@ -99,6 +102,7 @@ public static class MissionScene
 		mission.AllowRandomEvents = false;
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
+		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
 		DoorContent.AddTo(set.room, map);
@@ -126,6 +130,7 @@ public static class MissionScene
 		var cam = new GameObject("ExploreCam");
 		cam.transform.SetParent(set.player.transform, false);
 		cam.AddComponent<Camera>();
+		TriggerContent.AddTo(set.room, set.player);
 		return set;
 	}
 
@@ -138,7 +143,9 @@ public static class MissionScene
 		Menu_MissionSelect select = go.AddComponent<Menu_MissionSelect>();
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
+		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
+		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		select.uiParty.mailSystem = MailSystem.GetInstance();
@@ -165,6 +172,7 @@ public static class MissionScene
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
 		PlacementContent.AddToScene(roots, atlas);
+		JobContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();
@@ -212,7 +220,7 @@ public static class MissionScene
 		miniMap.TilePrefab = set.miniMapTile;
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
-		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);
