@@ -250,6 +250,12 @@ public static class CombatContent
 		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
 		Placeholders.Fill(outro, 1);
 		outro.characterPrefab = Assets().outroCard;
+		// The explore HUD the fight hides and shows again, with the party's explore tabs on it: shown again after a fight,
+		// the tabs show the party's health as the fight left it.
+		GameObject exploreView = Root(roots, "ExploreUIView");
+		combat.ExploreUIView = exploreView.AddComponent<UIView>();
+		combat.ExploreUIView.LockPlayerControls = false;
+		roots.Find(r => r.name == "PlayerMain").GetComponent<PlayerMain>().playerTabGrid.transform.SetParent(exploreView.transform, false);
 		// The battle inventory: its item icons (right-clicked to pick an item), its target grid's tiles, the ability that uses
 		// the item, the button that opens it and the end-turn button; the syndrome service items apply syndromes through.
 		BattleInventoryControl inventory = combat.BattleInventory;
