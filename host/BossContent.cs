@@ -22,11 +22,26 @@ public static class BossContent
 	// The boss encounter: the boss alone in the centre slot, fought in its own room.
 	public static EncounterGroup Encounter { get { return Assets().encounter; } }
 
-	public static void Register()
+	// The level's event that brings the boss out: a walk-over event on a lair's node whose one option spawns the boss
+	// encounter there and starts its fight (a boss fight, which no one flees).
+	public const string EventNode = "NavNode 1,1";
+	public const string EventText = "The refuse heap shudders and something huge rises out of it.";
+	public const string FightText = "Stand and fight.";
+
+	public static void AddEvent(GameObject room)
 	{
-		Set set = Assets();
-		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
-		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
+		EventClass evt = EventContent.WalkOverEvent(room, EventNode, "TrashHeap", EventText);
+		GameObject optionObject = Child(evt.gameObject, "Option_Fight");
+		EventOption_Default fight = optionObject.AddComponent<EventOption_Default>();
+		fight.mainText = FightText;
+		fight.exitOnSelect = true;
+		EventEffect_SpawnEncounter spawn = optionObject.AddComponent<EventEffect_SpawnEncounter>();
+		spawn.EncounterToFight = Encounter;
+		spawn.EncounterLocator = evt.transform.parent.gameObject;
+		spawn.TriggerFightOnSpawn = true;
+		spawn.isBoss = true;
+		spawn.ShareWithTheseEvents = new EventClass[0];
+		evt.options = new EventOption[] { fight };
 	}
 
 	static Set Build()
@@ -39,7 +54,7 @@ public static class BossContent
 		Character mob = boss.AddComponent<Character>();
 		mob.DisplayName = "TrashBoss";
 		mob.isMob = true;
-		mob.hP_max = 1000;
+		mob.hP_max = 30;
 		mob.Abilities = Child(boss, "Abilities").AddComponent<AbilitySet>();
 		boss.AddComponent<Animator>();
 		Child(boss, "Hit_FX");

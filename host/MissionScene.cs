@@ -41,7 +41,6 @@ public static class MissionScene
 		DemoContent.Register(set.mission);
 		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
-		BossContent.Register();
 		EventContent.Register();
 		TriggerContent.Register();
 		LevelContent.Register();

@@ -57,6 +57,8 @@ public static class PlacementContent
 			spawner.EncounterToFight = CombatContent.Encounter;
 			spawner.SpawnOnPlayerEnterRoom = true;
 			spawner.RandomEncounterToFight = spawner.RandomEncounterToFight_NewGamePlus = spawner.RandomEncounterToFight_NewGamePlusPlus = new EncounterGroup[0];
+			// Its side node holds the level's boss event.
+			BossContent.AddEvent(s_lairs[1]);
 		}
 		DoorNodeAt(startRoom, DoorNode, DoorNodePosition, new Vector3(50f, 0f, 0f), door);
 		for (int i = 0; i < s_lairs.Length; i++)

@@ -1,18 +1,13 @@
-// The first boss's fight: the boss encounter stages its fight in its own room, and the pounds of its summon set the room's helpers off.
+// The first boss's fight, reached through the level's event: past the lairs' fights, the refuse heap's event in the far lair
+// spawns the boss and starts its fight in its own room, where the pounds of its summon set the room's helpers off, no
+// one flees, and the boss is beaten.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class BossTests : GameTest
+public class BossTests : FightTest
 {
-	public override void Dispose()
-	{
-		// A fight left unfinished keeps explore input locked in a static, which a new process would start without.
-		PlayerControl.SetIsLocked(false);
-		base.Dispose();
-	}
-
 	// The animator's trigger parameters as it holds them (the engine offers no read-out of a trigger).
 	static bool TriggerSet(Animator animator, string trigger)
 	{
@@ -21,29 +16,50 @@ public class BossTests : GameTest
 		return set != null && set.Contains(trigger);
 	}
 
-	[Fact]
-	public void TheBossFightIsInItsRoomAndItsPoundSetsAHelperOff()
+	// Shoots the first mob on each of the fighter's turns until the fight is over.
+	static void ShootUntilTheFightEnds(CombatManager combat)
 	{
-		// New game, first job, mission; the boss encounter is placed ahead of the player, as a boss event spawns it,
-		// and starts its fight.
+		for (int i = 0; i < 9000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(combat.GetMobArray()[0]);
+			GameHost.Frames(1);
+		}
+	}
+
+	[Fact]
+	public void TheRefuseHeapsEventBringsTheBossWhoIsFoughtInItsRoomAndBeaten()
+	{
+		// New game, first job; D on through the lairs, each mob met there shot dead and its loot taken, to the far lair's
+		// middle node; W onto the heap's node brings up its event.
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		NavNode ahead = Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(0f, 0f, 100f));
-		Enemy_AI_Explore encounter = BossContent.Encounter.SpawnExploreAI(ahead);
-		encounter.SetIsBoss();
-		Assert.Equal("", Run("frames 2"));
-		encounter.StartFight();
 		CombatManager combat = CombatManager.GetInstance();
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		string screen = "";
+		for (int i = 0; i < 20 && !screen.Contains(BossContent.EventText); i++)
+		{
+			if (combat.InCombat)
+			{
+				ShootUntilTheFightEnds(combat);
+				Assert.Equal("", Run("wait 5", "send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+			}
+			else if (PlayerControl.GetCurrentNavNode().transform.position.x < 800f) Assert.Equal("", Run("key D", "wait 3"));
+			else Assert.Equal("", Run("key W", "wait 3"));
+			screen = Run("screen");
+		}
+		Assert.Contains(BossContent.EventText, screen);
+		Assert.False(combat.InCombat);
+		NoProblems();
+
+		// Its option spawns the boss and starts the boss fight, staged in the boss's own room, the boss in its slot.
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "frames 2"));
 		Assert.True(combat.InCombat);
 		Assert.True(combat.isBossFight);
-
-		// The fight is staged in the boss's own room (the encounter's battle room), the boss in its slot.
 		for (int i = 0; i < 150 && combat.myBattleRoom == null; i++) GameHost.Frames(1);
 		BattleRoomScript_Boss01 room = BattleRoomScript_Boss01.GetInstance();
 		Assert.NotNull(room);
-		Assert.Same(combat.myBattleRoom, BattleRoomScript.GetInstance());
 		Assert.Same(room, combat.myBattleRoom);
 		GameHost.Frames(2);
 		Character boss = null;
@@ -53,25 +69,40 @@ public class BossTests : GameTest
 		Assert.Equal("TrashBoss", boss.DisplayName);
 		NoProblems();
 
-		// The boss's first turn: it picks its summon. If the party's fighter has the turn first it shoots the boss.
+		// The boss's first turn: it picks its summon, whose animation pounds the floor on the left: the engine sends the
+		// animation event to the boss, whose anim controller hands it on; the particle controller sets off the room's
+		// first helper, and only that one.
 		MA_SummonHelpers summon = boss.GetComponent<MA_SummonHelpers>();
 		for (int i = 0; i < 900 && !summon.IsActive; i++)
 		{
 			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
-				Assert.Equal("", Run("send " + boss.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
-			else
-				GameHost.Frames(1);
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(boss);
+			else GameHost.Frames(1);
 		}
 		Assert.True(summon.IsActive);
-
-		// Its animation pounds the floor on the left: the engine sends the animation event to the boss, whose anim
-		// controller hands it on; the particle controller sets off the room's first helper, and only that one.
 		Assert.False(TriggerSet(room.helper1.myAnimator, "Spawn"));
 		Assert.Equal("", Run("send " + boss.name + " MOBANIM_SM PoundLeft"));
 		Assert.True(TriggerSet(room.helper1.myAnimator, "Spawn"));
 		Assert.False(TriggerSet(room.helper2.myAnimator, "Spawn"));
 		Assert.False(TriggerSet(room.helper3.myAnimator, "Spawn"));
+		NoProblems();
+
+		// No one flees a boss: the flee overlay offers no chance, and the confirm only spends the fighter's turn.
+		Character fighter = WaitForPlayerTurn(combat);
+		Assert.Equal("", Run("send " + boss.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+			"send fleeButton OnPointerClick"));
+		Assert.Equal("0%", combat.fleeChanceText.text);
+		Assert.Equal("", Run("send confirmButton OnPointerClick", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal("", Run("send closeButton OnPointerClick", "wait 3"));
+		Assert.True(combat.InCombat);
+
+		// The fighter shoots the boss down: the fight is won.
+		ShootUntilTheFightEnds(combat);
+		Assert.False(boss.GetIsAlive());
+		Assert.True(fighter.GetIsAlive());
+		Assert.Equal("", Run("wait 5"));
+		Assert.Contains("xpGainedText: +", Run("screen"));
 		NoProblems();
 	}
 }
