@@ -16,6 +16,7 @@ public static class DoorContent
 	// Made once a process, as assets on disk are.
 	static Door s_door;
 	static GameObject s_room;
+	public static GameObject SecondRoom { get { return s_room; } }
 
 	// A door node: a node that may hold a door, with a marker child on the side the door is (the linking reads
 	// the door's axis from the first child's offset, and the door removes the marker).

@@ -106,11 +106,10 @@ public static class EconomyContent
 		return t;
 	}
 
-	// Hooked into the hub after its generators are made: their utilities and upgrade tables, the vendors' names.
-	public static void AddToHub(HubControl hub, GameObject canvas)
+	// A central item generator's utilities and its gear generators' upgrade tables (the hub's and the mission's).
+	public static void AddTables(ItemGenerator central)
 	{
 		Set set = Assets();
-		ItemGenerator central = hub.GetComponentsInChildren<ItemGenerator>(true)[0];
 		central.utilityGen = central.gameObject.AddComponent<ItemGenerator_Utility>();
 		central.utilityGen.Utilities = set.utilities;
 		central.weaponGen.Base_UpgradeTables = central.weaponGen.Affix_UpgradeTables = central.weaponGen.Epic_UpgradeTables =
@@ -119,6 +118,13 @@ public static class EconomyContent
 			central.armorGen.Legendary_UpgradeTables = set.armorTables;
 		central.shieldGen.Base_UpgradeTables = central.shieldGen.Affix_UpgradeTables = central.shieldGen.Epic_UpgradeTables =
 			central.shieldGen.Legendary_UpgradeTables = set.shieldTables;
+	}
+
+	// Hooked into the hub after its generators are made: their utilities and upgrade tables, the vendors' names.
+	public static void AddToHub(HubControl hub, GameObject canvas)
+	{
+		Set set = Assets();
+		AddTables(hub.GetComponentsInChildren<ItemGenerator>(true)[0]);
 
 		s_store = hub.stoGroup.GetComponentsInChildren<Menu_Vendor>(true)[0];
 		s_store.vendorName = "Store";

@@ -18,6 +18,9 @@ public static class LevelContent
 		TrapPanelContent.AddTo(room, DebriefContent.SpawnNode);
 		DoorConsoleContent.AddTo(room, DoorContent.DoorNode, room.transform.Find("NavNode_DoorLock"));
 		CredstickContent.AddTo(room, DebriefContent.SpawnNode, new Vector3(-50f, 0f, 50f), new Vector3(50f, 0f, 50f));
+		LockerContent.AddTo(room, DebriefContent.SpawnNode, new Vector3(50f, 0f, -50f));
+		LockerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", new Vector3(-50f, 0f, 0f));
+		LockerContent.AddTo(map);
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}
@@ -25,5 +28,6 @@ public static class LevelContent
 	public static void AddToScene(List<GameObject> roots)
 	{
 		CredstickContent.AddToScene(roots);
+		LockerContent.AddToScene(roots);
 	}
 }

@@ -76,7 +76,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		map.FLAG_noLootLockers = true;
 		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
@@ -223,7 +222,6 @@ public static class MissionScene
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);
-		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);

@@ -66,7 +66,7 @@ public static class RecruitContent
 	}
 
 	// The central item generator and the weapon, armor and shield generators with their icon generators.
-	static void AddGenerators(GameObject parent)
+	public static void AddGenerators(GameObject parent)
 	{
 		var go = new GameObject("ItemGenerator");
 		go.transform.SetParent(parent.transform, false);

@@ -78,4 +78,32 @@ public class LevelTests : GameTest
 		Assert.Empty(Object.FindObjectsOfType<CredstickControl>());
 		NoProblems();
 	}
+
+	[Fact]
+	public void ALockerTheCartographerPlacedOpensWithGeneratedLoot()
+	{
+		StartMission();
+		// Of the two rooms' loot props the cartographer's roll kept one and gave it the locker; the other is gone.
+		var props = new List<LootProp>();
+		foreach (Room room in Game.GetMap().GetRooms()) props.AddRange(room.GetLootProps());
+		LootProp used = Assert.Single(props);
+		Assert.True(used.isUsed);
+		LootContainer locker = used.GetComponentsInChildren<LootContainer>(true)[0];
+		Assert.True(locker.IsUnopened());
+		// In the second room it is reached through the locked door (its console unlocks it).
+		if (locker.GetRoom() != PlayerControl.GetCurrentRoom())
+			Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
+				"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+
+		// A click opens the menu on the loot the item generator rolled from the generic and the map theme's tables and its random gear.
+		string screen = Click(LockerContent.LockerName + "(Clone)");
+		Assert.Contains("SUPPLY LOCKER", screen);
+		var items = new List<InventoryItem>(locker.GetLootPackage().Items);
+		Assert.InRange(items.Count, 1, 3);
+		foreach (InventoryItem item in items) Assert.Contains(item.DisplayName, screen);
+		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		foreach (InventoryItem item in items) Assert.True(Game.GetPlayerInfo().Inventory.Contains(item));
+		Assert.True(locker.IsEmpty());
+		NoProblems();
+	}
 }
