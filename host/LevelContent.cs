@@ -10,6 +10,7 @@ public static class LevelContent
 	{
 		TrapPanelContent.Register();
 		CredstickContent.Register();
+		FloorEventContent.Register();
 	}
 
 	// The start room and the map get the level's content.
@@ -19,8 +20,9 @@ public static class LevelContent
 		DoorConsoleContent.AddTo(room, DoorContent.DoorNode, room.transform.Find("NavNode_DoorLock"));
 		CredstickContent.AddTo(room, DebriefContent.SpawnNode, new Vector3(-50f, 0f, 50f), new Vector3(50f, 0f, 50f));
 		LockerContent.AddTo(room, DebriefContent.SpawnNode, new Vector3(50f, 0f, -50f));
-		LockerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", new Vector3(-50f, 0f, 0f));
+		LockerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", new Vector3(0f, 0f, 50f));
 		LockerContent.AddTo(map);
+		FloorEventContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup).LocalPosition, map.Theme);
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}

@@ -76,7 +76,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
 		map.ME_Item_Min = map.ME_Item_Max = 0;

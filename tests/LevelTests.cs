@@ -16,6 +16,13 @@ public class LevelTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 
+	// W to the locked door, its console's override, and A through it into the second room.
+	static void IntoTheSecondRoom()
+	{
+		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
+			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+	}
+
 	static string Click(string name)
 	{
 		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
@@ -91,9 +98,7 @@ public class LevelTests : GameTest
 		LootContainer locker = used.GetComponentsInChildren<LootContainer>(true)[0];
 		Assert.True(locker.IsUnopened());
 		// In the second room it is reached through the locked door (its console unlocks it).
-		if (locker.GetRoom() != PlayerControl.GetCurrentRoom())
-			Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-				"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		if (locker.GetRoom() != PlayerControl.GetCurrentRoom()) IntoTheSecondRoom();
 
 		// A click opens the menu on the loot the item generator rolled from the generic and the map theme's tables and its random gear.
 		string screen = Click(LockerContent.LockerName + "(Clone)");
@@ -104,6 +109,28 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
 		foreach (InventoryItem item in items) Assert.True(Game.GetPlayerInfo().Inventory.Contains(item));
 		Assert.True(locker.IsEmpty());
+		NoProblems();
+	}
+
+	[Fact]
+	public void AFloorEventTheStorytellerPlacedIsMetAndItsFreeOptionTaken()
+	{
+		StartMission();
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		Assert.True(credits < FloorEventContent.BuyAmount);
+		// The storyteller put the theme's floor event on the second room's location; a turn ended inside it meets the event.
+		IntoTheSecondRoom();
+		credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		string screen = Run("key A", "wait 3", "screen");
+		Assert.Contains(FloorEventContent.EventText, screen);
+		// The paid option is beyond the party's credits: it isn't offered, and the empty slot's key does nothing.
+		Assert.DoesNotContain(FloorEventContent.BuyText, screen);
+		Assert.Contains("choiceText_1: " + FloorEventContent.TakeText, screen);
+		Assert.Equal("", Run("key Alpha2", "wait 1"));
+		Assert.True(PlayerControl.GetInstance().GetInEvent());
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + FloorEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();
 	}
 }
