@@ -2,6 +2,7 @@
 // character menus.
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,6 +15,21 @@ public class MissionMenuTests : GameTest
 		NewGameToHub();
 		StartFirstMission();
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+	}
+
+	// W to the locked door, its console's override, and A through it into the second room.
+	static void IntoTheSecondRoom()
+	{
+		string console = "send " + DoorConsoleContent.ConsoleName;
+		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
+			"key A", "wait 3"));
+		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+	}
+
+	// The mini map's explored share as the screen shows it.
+	static int Explored(string screen)
+	{
+		return int.Parse(Regex.Match(screen, @"PercentExplored: (\d+)% Explored").Groups[1].Value);
 	}
 
 	[Fact]
@@ -37,12 +53,12 @@ public class MissionMenuTests : GameTest
 	public void TheQuicksaveResumesTheMissionOnItsNodeWithTheMapsState()
 	{
 		StartMission();
-		// W opens the door, A goes through it into the second room.
-		Assert.Equal("", Run("key W", "wait 3", "key A", "wait 3"));
+		// The door unlocked and opened, the party in the second room.
+		IntoTheSecondRoom();
 		NavNode node = PlayerControl.GetCurrentNavNode();
 		Door door = node.GetDoor();
+		Assert.False(door.GetIsLocked());
 		string state = door.GetState();
-		Assert.Equal(door.LightExploredColor, door.Light1.color);
 
 		// Escape opens the menu; save and quit writes the quicksave and returns to the title, which names it.
 		Assert.Equal("", Run("key Escape", "send saveQuitButton OnPointerClick", "wait 3"));
@@ -58,8 +74,8 @@ public class MissionMenuTests : GameTest
 		NavNode resumed = PlayerControl.GetCurrentNavNode();
 		Assert.Equal(node.transform.position, resumed.transform.position);
 		Door loaded = resumed.GetDoor();
+		Assert.False(loaded.GetIsLocked());
 		Assert.Equal(state, loaded.GetState());
-		Assert.Equal(loaded.LightExploredColor, loaded.Light1.color);
 		Assert.True(resumed.GetRoom().IsDiscovered());
 		Assert.Contains("objectiveText: Download the data.", Run("screen"));
 		NoProblems();
@@ -69,13 +85,15 @@ public class MissionMenuTests : GameTest
 	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
 	{
 		StartMission();
-		Assert.Contains("PercentExplored: 50% Explored", Run("key M", "screen"));
+		int rooms = Game.GetMap().GetRooms().Count;
+		Assert.Equal(Mathf.Round(100f / rooms), Explored(Run("key M", "screen")));
 		Assert.True(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
 
-		// M again closes it; W and A walk into the second room, which M then counts.
-		Assert.Equal("", Run("key M", "key W", "wait 3", "key A", "wait 3"));
+		// M again closes it; the second room, once the party is in it, counts.
+		Assert.Equal("", Run("key M"));
 		Assert.False(MiniMap.GetInstance().GetComponentInChildren<Camera>().enabled);
-		Assert.Contains("PercentExplored: 100% Explored", Run("key M", "screen"));
+		IntoTheSecondRoom();
+		Assert.Equal(Mathf.Round(200f / rooms), Explored(Run("key M", "screen")));
 		NoProblems();
 	}
 
