@@ -38,12 +38,13 @@ public static class MissionScene
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
 		Content.PlayerInfoPrefab.tutorialMission = set.mission;
 		StoryContent.Register(set.mission);
+		DemoContent.Register(set.mission);
 		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
 		BossContent.Register();
 		EventContent.Register();
-		LevelContent.Register();
 		TriggerContent.Register();
+		LevelContent.Register();
 	}
 
 	static Set Build()
@@ -219,7 +220,7 @@ public static class MissionScene
 		miniMap.TilePrefab = set.miniMapTile;
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
-		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);

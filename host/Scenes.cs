@@ -35,6 +35,7 @@ public static class Scenes
 		main.GamePrefab = Content.GamePrefab.GetComponent<Game>();
 		main.gameInstance = game;
 		OptionsContent.AddTitle(main, scene.Root("TitleCanvas"));
+		EndContent.AddTitle(main);
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		SeasonContent.AddTitle(main);
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
@@ -95,8 +96,10 @@ public static class Scenes
 		RecruitContent.AddToHub(hub);
 		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
+		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
+		HubPlaces.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
