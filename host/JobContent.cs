@@ -1,6 +1,6 @@
 // The board's generated jobs: two known factions at odds that give and take jobs, the map list the generator picks
 // from (a job site of two rooms joined by a door: the start room with the exit door and its leave event, the target
-// room with an objective container and an objective terminal), the quest item the ad-libber themes to the map, and
+// room with an objective container and two objective terminals), the quest item the ad-libber themes to the map, and
 // the generator's settings; made of the game's own classes, art blank.
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,8 +55,7 @@ public static class JobContent
 		Rivals(HubContent.Faction, set.rival);
 		Rivals(set.rival, HubContent.Faction);
 
-		var theme = new MapTheme();
-		theme.name = "JobSite";
+		MapTheme theme = stationMap.Theme;
 		set.questItem = EngineHost.NewPrefab("QuestItem").AddComponent<Item_Accessory>();
 		set.questItem.Type = InventoryItem.ItemType.Accessory;
 		set.questItem.BaseName = set.questItem.DisplayName = ItemName;
@@ -68,6 +67,7 @@ public static class JobContent
 		ExitDoor(set.startRoom, stationRoom.GetComponentsInChildren<ExitDoorSpawner>(true)[0].ExitDoorPrefab);
 		Prop(set.targetRoom, ObjectiveProp.ObjectivePropCategories.Container, new Vector3(50f, 0f, 0f));
 		Prop(set.targetRoom, ObjectiveProp.ObjectivePropCategories.Terminal, new Vector3(-50f, 0f, 0f));
+		Prop(set.targetRoom, ObjectiveProp.ObjectivePropCategories.Terminal, new Vector3(0f, 0f, 50f));
 
 		GameObject mapObject = EngineHost.NewPrefab(MapName);
 		set.map = mapObject.AddComponent<Map>();
@@ -76,7 +76,7 @@ public static class JobContent
 		set.map.AssociatedFactions.Add(HubContent.Faction);
 		set.map.AssociatedFactions.Add(set.rival);
 		set.map.Theme = theme;
-		// Furnished as the station's map is (its spawns, events, items, fillers and secret doors).
+		// Furnished as the station's map is (its theme, spawns, events, items, fillers and secret doors).
 		set.map.FLAG_noLootLockers = stationMap.FLAG_noLootLockers;
 		set.map.FLAG_noMobSpawn = stationMap.FLAG_noMobSpawn;
 		set.map.FLAG_noWorldEvents = stationMap.FLAG_noWorldEvents;

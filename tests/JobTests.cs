@@ -1,4 +1,4 @@
-// The board's generated jobs at the progression index where the generator makes them.
+// The board's generated jobs at the progression index where the generator makes them: listed, accepted, played to their objective and paid.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -38,6 +38,70 @@ public class JobTests : StoryGame
 		Assert.Equal("", Run("send Menu_MissionSelect Init", "send Menu_MissionSelect AcceptSelectedMission"));
 		Assert.Null(Game.GetMission());
 		Assert.True(Menu_MissionSelect.GetInstance().missionListPanel.activeSelf);
+		NoProblems();
+	}
+
+	// At the jobs' index, the board's first generated job of the type accepted and launched; W, W reach the job
+	// site's target room through its door.
+	Mission LaunchJob(MissionObjective.PrimaryObjectiveType type)
+	{
+		ToJobsIndex();
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		// The board lists the story job first, then the generated ones.
+		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(m => m.PrimaryObjective.GetObjectiveType() == type) + 2;
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Mission mission = Game.GetMission();
+		Assert.Equal(type, mission.PrimaryObjective.GetObjectiveType());
+		Assert.Equal("", Run("key W", "wait 3", "key W", "wait 3"));
+		Assert.Equal(JobContent.TargetGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+		return mission;
+	}
+
+	// Back to the exit door (S, S) and out through the job site's leave event.
+	static string Leave()
+	{
+		return Run("key S", "wait 3", "key S", "wait 3", "send ExitDoor_0 OnMouseDown", "send ExitDoor_0 OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 5", "screen");
+	}
+
+	[Fact]
+	public void AGeneratedJobIsPlayedToItsObjectiveAndPaysItsCreditsXpAndReputation()
+	{
+		Mission mission = LaunchJob(MissionObjective.PrimaryObjectiveType.Retrieve);
+		// The quest item lies in the objective locker the job placed: taken, the objective is done.
+		Assert.Contains(JobContent.ItemName, Run("send QuestLocker(Clone) OnMouseDown", "send QuestLocker(Clone) OnMouseUpAsButton", "wait 1", "screen"));
+		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal(Mission.MissionStatus.Passed, mission.Status);
+
+		PlayerInfo info = Game.GetPlayerInfo();
+		PlayerCharacter hero = info.Party.GetHero();
+		int credits = info.Inventory.GetCredits(), xp = hero.GetCurrentXp(), pay = mission.PrimaryObjective.CredReward;
+		int gained = mission.GetRewardXpFor(hero, mission.RewardXP) + mission.GetRewardXpFor(hero, mission.GetBonusXp());
+		FactionManager fm = FactionManager.GetInstance();
+		Faction assigner = mission.AssigningFaction, target = mission.TargetFaction;
+		float assignerRep = fm.GetReputation(assigner), targetRep = fm.GetReputation(target);
+		string screen = Leave();
+		Assert.Contains("titleText: MISSION COMPLETE", screen);
+		Assert.Contains("paymentText: " + pay, screen);
+		Assert.Contains("xpGainedText: +" + gained + " XP", screen);
+		Assert.Contains("reputationText: <color=#76ed39>+5 " + assigner.Name + "</color>\\n<color=#d03536>-5 " + target.Name, screen);
+		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal(credits + pay, info.Inventory.GetCredits());
+		Assert.Equal(xp + gained, hero.GetCurrentXp());
+		Assert.Equal(assignerRep + 5, fm.GetReputation(assigner));
+		Assert.Equal(targetRep - 5, fm.GetReputation(target));
+		NoProblems();
+	}
+
+	[Fact]
+	public void AGeneratedHackJobIsDoneAtItsTerminals()
+	{
+		var objective = (Objective_Interact)LaunchJob(MissionObjective.PrimaryObjectiveType.Interact).PrimaryObjective;
+		// Each terminal the job picked is hacked by a click in reach.
+		for (int i = 0; i < objective._numberToInteractWith; i++)
+			Assert.Equal("", Run("send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseDown", "send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseUpAsButton", "wait 1"));
+		Assert.True(objective.IsComplete());
+		Assert.Contains("titleText: MISSION COMPLETE", Leave());
 		NoProblems();
 	}
 }
