@@ -1,7 +1,8 @@
 // The board's generated jobs: two known factions at odds that give and take jobs, the map list the generator picks
 // from (a job site of two rooms joined by a door: the start room with the exit door and its leave event, the target
-// room with an objective container and two objective terminals), the quest item the ad-libber themes to the map, and
-// the generator's settings; made of the game's own classes, art blank.
+// room with an objective locker and two objective terminals), the quest item the ad-libber themes to the map, and the
+// generator's settings and objective customizer with the text formatter it writes with; made of the game's own
+// classes, art blank.
 using System.Collections.Generic;
 using UnityEngine;
 using static GameObjects;
@@ -16,6 +17,10 @@ public static class JobContent
 	public const string TargetGroup = "ROOM_JobTarget";
 	public const string ItemName = "Data Core";
 	public const string LeaveText = "The job site's airlock. Leave?";
+	// The Syndicate's own retrieve jobs, as its customizer writes them, and the reputation they pay with it.
+	public const string CustomTitle = "Lift the Cartel's data core";
+	public const int CustomRep = 10;
+	public const string CustomDebrief = "The Syndicate has its core.";
 	// The target room lies two grid steps ahead of the spawn node (W, W: the door node, then through the door).
 	static readonly Vector3 TargetPosition = new Vector3(0f, 0f, 200f);
 
@@ -27,6 +32,7 @@ public static class JobContent
 		public GameObject startRoom;
 		public GameObject targetRoom;
 		public InventoryItem questItem;
+		public TextAsset description;
 	}
 
 	static Set s_set;
@@ -89,6 +95,8 @@ public static class JobContent
 		set.map._packedRooms.Add(new PackedRoom(TargetGroup, Properties(), new List<MapTheme>(), TargetPosition, Quaternion.identity));
 		set.map.packed = true;
 
+		set.description = new TextAsset("{TITLE}" + CustomTitle + "{/TITLE}{BRIEF}The Syndicate wants the Cartel's data core in its hands."
+			+ "{/BRIEF}{DEBRIEF_WIN}" + CustomDebrief + "{/DEBRIEF_WIN}");
 		set.mapList = EngineHost.NewPrefab("MapList").AddComponent<MapList>();
 		set.mapList.MapPrefabs.Add(set.map);
 		return set;
@@ -163,12 +171,23 @@ public static class JobContent
 		prop.potentialProps = new[] { placed };
 	}
 
-	// The generator's settings as the hub scene gives them (no objective override, the job site as the fallback map),
-	// and the hub's ad-libber with the quest items it themes to the map.
+	// The generator's settings as the hub scene gives them (no objective override, the job site as the fallback map,
+	// the Syndicate's customizer of its retrieve jobs: their texts and a bigger reputation reward), the hub's text
+	// formatter the customizer writes with, and its ad-libber with the quest items it themes to the map.
 	public static void AddToGenerator(MissionGenerator generator)
 	{
 		generator.DEBUG_ObjOverride = MissionObjective.PrimaryObjectiveType.Null;
 		generator.fallbackMap = s_set.map;
+		GameObject custom = Child(generator.gameObject, "CUST_SyndicateRetrieve");
+		ObjectiveCustomizer customizer = custom.AddComponent<ObjectiveCustomizer>();
+		customizer.factions.Add(HubContent.Faction);
+		customizer.objective = MissionObjective.PrimaryObjectiveType.Retrieve;
+		customizer.descriptions.Add(s_set.description);
+		OC_Effect_ModRep rep = custom.AddComponent<OC_Effect_ModRep>();
+		rep.ForResult = OC_Effect_ModRep.MissionResult.Win;
+		rep.ForFaction = OC_Effect_ModRep.WhichFaction.Assigner;
+		rep.RepAmount = CustomRep;
+		new GameObject("MissionTextFormatter").AddComponent<MissionTextFormatter>();
 		new GameObject("AdLibber").AddComponent<AdLibber>().QuestItemsPrefabs.Add(s_set.questItem.GetComponent<QuestElement>());
 	}
 

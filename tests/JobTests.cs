@@ -5,15 +5,22 @@ using Xunit;
 
 public class JobTests : StoryGame
 {
+	// At the jobs' index, the board opened. The board's seed is the clock's millisecond (PlayerInfo.NewGenSeed); the
+	// test gives it a fixed one first, as a save carries it, so the board is the same each run.
+	List<Mission> OpenBoard()
+	{
+		ToJobsIndex();
+		Assert.Equal("", Run("send PlayerInfo_Instance SetMissionGenSeed 2", "send Menu_MissionSelect Init"));
+		return Menu_MissionSelect.GetInstance().GeneratedMissions;
+	}
+
 	[Fact]
 	public void TheBoardListsGeneratedJobsOfSeveralTypesAndFactionsAlongsideTheStoryJob()
 	{
-		ToJobsIndex();
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		List<Mission> jobs = OpenBoard();
 		Assert.Equal(new List<string> { StoryContent.LastJob }, Board());
 		var types = new HashSet<MissionObjective.PrimaryObjectiveType>();
 		var factions = new HashSet<Faction>();
-		List<Mission> jobs = Menu_MissionSelect.GetInstance().GeneratedMissions;
 		foreach (Mission m in jobs)
 		{
 			types.Add(m.PrimaryObjective.GetObjectiveType());
@@ -23,6 +30,10 @@ public class JobTests : StoryGame
 		Assert.True(jobs.Count >= 6, "jobs: " + jobs.Count);
 		Assert.Equal(2, types.Count);
 		Assert.Equal(2, factions.Count);
+		// The Syndicate's retrieve jobs are written by its customizer.
+		Assert.Contains(jobs, m => m.Name == JobContent.CustomTitle);
+		Assert.DoesNotContain(jobs, m => m.Name == JobContent.CustomTitle && (m.AssigningFaction != HubContent.Faction
+			|| m.PrimaryObjective.GetObjectiveType() != MissionObjective.PrimaryObjectiveType.Retrieve));
 		// Each has its listing on the board after the story job's.
 		string screen = Run("screen");
 		Assert.Contains("Name: <color=white>Last Job</color>", screen);
@@ -41,17 +52,15 @@ public class JobTests : StoryGame
 		NoProblems();
 	}
 
-	// At the jobs' index, the board's first generated job of the type accepted and launched; W, W reach the job
-	// site's target room through its door.
-	Mission LaunchJob(MissionObjective.PrimaryObjectiveType type)
+	// The board's first generated job that matches accepted and launched; W, W reach the job site's target room
+	// through its door.
+	Mission LaunchJob(System.Predicate<Mission> match)
 	{
-		ToJobsIndex();
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
 		// The board lists the story job first, then the generated ones.
-		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(m => m.PrimaryObjective.GetObjectiveType() == type) + 2;
+		int n = OpenBoard().FindIndex(match) + 2;
 		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
 		Mission mission = Game.GetMission();
-		Assert.Equal(type, mission.PrimaryObjective.GetObjectiveType());
+		Assert.True(match(mission));
 		Assert.Equal("", Run("key W", "wait 3", "key W", "wait 3"));
 		Assert.Equal(JobContent.TargetGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
 		return mission;
@@ -67,7 +76,8 @@ public class JobTests : StoryGame
 	[Fact]
 	public void AGeneratedJobIsPlayedToItsObjectiveAndPaysItsCreditsXpAndReputation()
 	{
-		Mission mission = LaunchJob(MissionObjective.PrimaryObjectiveType.Retrieve);
+		// The Syndicate's customized retrieve job: its reward package holds the customizer's reputation with it.
+		Mission mission = LaunchJob(m => m.Name == JobContent.CustomTitle);
 		// The quest item lies in the objective locker the job placed: taken, the objective is done.
 		Assert.Contains(JobContent.ItemName, Run("send QuestLocker(Clone) OnMouseDown", "send QuestLocker(Clone) OnMouseUpAsButton", "wait 1", "screen"));
 		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
@@ -82,13 +92,14 @@ public class JobTests : StoryGame
 		float assignerRep = fm.GetReputation(assigner), targetRep = fm.GetReputation(target);
 		string screen = Leave();
 		Assert.Contains("titleText: MISSION COMPLETE", screen);
+		Assert.Contains(JobContent.CustomDebrief, screen);
 		Assert.Contains("paymentText: " + pay, screen);
 		Assert.Contains("xpGainedText: +" + gained + " XP", screen);
-		Assert.Contains("reputationText: <color=#76ed39>+5 " + assigner.Name + "</color>\\n<color=#d03536>-5 " + target.Name, screen);
+		Assert.Contains("reputationText: <color=#d03536>-5 " + target.Name + "</color>\\n<color=#76ed39>+" + JobContent.CustomRep + " " + assigner.Name, screen);
 		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
 		Assert.Equal(credits + pay, info.Inventory.GetCredits());
 		Assert.Equal(xp + gained, hero.GetCurrentXp());
-		Assert.Equal(assignerRep + 5, fm.GetReputation(assigner));
+		Assert.Equal(assignerRep + JobContent.CustomRep, fm.GetReputation(assigner));
 		Assert.Equal(targetRep - 5, fm.GetReputation(target));
 		NoProblems();
 	}
@@ -96,7 +107,7 @@ public class JobTests : StoryGame
 	[Fact]
 	public void AGeneratedHackJobIsDoneAtItsTerminals()
 	{
-		var objective = (Objective_Interact)LaunchJob(MissionObjective.PrimaryObjectiveType.Interact).PrimaryObjective;
+		var objective = (Objective_Interact)LaunchJob(m => m.PrimaryObjective is Objective_Interact).PrimaryObjective;
 		// Each terminal the job picked is hacked by a click in reach.
 		for (int i = 0; i < objective._numberToInteractWith; i++)
 			Assert.Equal("", Run("send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseDown", "send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseUpAsButton", "wait 1"));
