@@ -164,7 +164,8 @@ public static class DeckContent
 		shop.hack_repairStringNone = RepairNoneText;
 		shop.hack_repairNotEnough = RepairPoorText;
 		shop.hack_repairMarkup = RepairMarkup;
-		shop.vendorPanel.MinItems = shop.vendorPanel.MaxItems = 12;
+		// The repair option is a button, as the scene wires it.
+		shop.hack_repairOptionText.gameObject.AddComponent<Button>().onClick.AddListener(shop.DoDeckRepair);
 		return shop;
 	}
 }

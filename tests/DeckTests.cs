@@ -1,5 +1,5 @@
 // The deck in the hub: a program installer bought at the hackshop, installed from the deck menu's storage and dragged into
-// one of the deck's program slots; the deck repaired at the hackshop for credits, or refused without them.
+// one of the deck's program slots; a deck destroyed in a mission repaired at the hackshop for credits, or refused without them.
 using System;
 using UnityEngine;
 using Xunit;
@@ -45,6 +45,67 @@ public class DeckTests : GameTest
 		Assert.Same(installed, hc.GetEquippedPrograms()[1]);
 		Assert.Same(installed, Game.GetPlayerInfo().GetHackProgram().Abilities.EquippedAbilities[1]);
 		Assert.Same(installed, GameObject.Find("Menu_Deck/ProgramMenu/ProgramSlot1").GetComponent<ActiveAbilitySlotIcon>().GetAbility());
+		NoProblems();
+	}
+
+	// The first mission: the terminal's jack-in, the data node's paydata copied, then on through the security node to
+	// the core until a sentry destroys the deck; the loss notice dismissed. Back at the exit door (the player stays on
+	// the spawn node), leaving (with the job done or not) brings the hub's debrief, which is dismissed.
+	void DestroyTheDeckAndLeave(bool doTheJob)
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		HackingControl hc = HackingControl.GetInstance();
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 1"));
+		HackSteps.Enter(hc, null);
+		foreach (string node in new[] { HackContent.DataNode, HackContent.SecurityNode, HackContent.CoreNode })
+			if (HackingControl.IsDeckAlive())
+			{
+				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+				HackSteps.Enter(hc, node);
+			}
+		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
+		Assert.Equal("", Run("send HackFail_Death/Button OnPointerClick", "wait 1"));
+		if (doTheJob) Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
+			"key A", "wait 3", "key A", "wait 3"));
+		Assert.Equal("", Run("send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal(Scenes.Hub, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheDeckIsRepairedAtTheHackshopForCredits()
+	{
+		// With the job's pay, the credits cover the repair the hackshop offers; paid, the deck is whole again.
+		DestroyTheDeckAndLeave(true);
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		string screen = Run("send HubControl TravelTo hackshop", "screen");
+		int cost = (int)(ItemGenerator.GetInstance().GetRetailCostForItem(HackingControl.GetLevel()) * DeckContent.RepairMarkup);
+		Assert.Contains("[ Pay : " + cost + " credits (" + credits + " available) ]", screen);
+		Assert.True(credits >= cost);
+		screen = Run("send hack_repairOptionText OnPointerClick", "screen");
+		Assert.Contains(DeckContent.RepairText, screen);
+		Assert.Equal(credits - cost, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.Equal(HackContent.DeckHardening, Game.GetPlayerInfo().GetKey("HACK_HP"));
+		Assert.True(HackingControl.IsDeckAlive());
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheRepairIsRefusedWithoutTheCredits()
+	{
+		// Without the job's pay the credits fall short: the repair is refused and the deck stays dead.
+		DestroyTheDeckAndLeave(false);
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		string screen = Run("send HubControl TravelTo hackshop", "send hack_repairOptionText OnPointerClick", "screen");
+		Assert.Contains(DeckContent.RepairPoorText, screen);
+		Assert.Contains("Not enough credits", screen);
+		Assert.Equal(credits, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
 		NoProblems();
 	}
 }
