@@ -17,6 +17,8 @@ public static class CombatContent
 		public GameObject nemesisMarker;
 		public GameObject targetMark;
 		public UICharacter_Debrief outroCard;
+		public Item_Medkit medkit;
+		public GameObject inventoryIcon;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -38,11 +40,11 @@ public static class CombatContent
 	public static void Register()
 	{
 		Set set = Assets();
-		Resources.Register("Prefabs/Encounters/" + set.encounter.name, set.encounter.gameObject);
-		Resources.Register("Prefabs/Encounters/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
+		// The encounters the code loads all of (MobPlacer.GetAppropriateEncounter).
+		Resources.Register("EncounterGroups/" + set.encounter.name, set.encounter.gameObject);
+		Resources.Register("EncounterGroups/" + set.bruteEncounter.name, set.bruteEncounter.gameObject);
 		Resources.Register("Prefabs/UI/UI_FailCanvas", set.failCanvas);
 		Resources.Register("Prefabs/UI/UI_FailCanvas_Ironmode", set.failCanvas);
-		Resources.Register("Prefabs/Battlerooms/" + set.battleRoom.name, set.battleRoom);
 		Resources.Register("Prefabs/GUI/BattleIcon", set.battleIcon);
 		Resources.Register("MiniMap/MiniMap_Mob", set.marker);
 		Resources.Register("MiniMap/MiniMap_Mob_Nemesis", set.nemesisMarker);
@@ -67,6 +69,8 @@ public static class CombatContent
 		{
 			CombatMobSlot slot = Child(room.gameObject, "MobSlot" + i).AddComponent<CombatMobSlot>();
 			slot.SlotID = i;
+			// In a row in front of the battle camera (which looks along +z from the room's origin).
+			slot.transform.localPosition = new Vector3(3f * i - 6f, 0f, 10f);
 			slots.Add(slot);
 		}
 		room.mobSlots = slots.ToArray();
@@ -87,7 +91,13 @@ public static class CombatContent
 	{
 		var set = new Set();
 
+		// The medkit: a small one (it heals a fifth of the target's health), used from the battle inventory.
+		set.medkit = EngineHost.NewPrefab("Medkit").AddComponent<Item_Medkit>();
+		set.medkit.BaseName = set.medkit.DisplayName = "Medkit";
+		set.medkit.SellValue = 30;
 		set.mob = NewMob("Mob_Drone", "Drone", 10, 0);
+		// The drone always drops a medkit.
+		set.mob.GetComponent<Character>().MobAlwaysDrops.Add(set.medkit);
 		set.encounter = NewEncounter("ENC_Drone", set.mob);
 		GameObject brute = NewMob("Mob_Brute", "Brute", 1000, 1000);
 		// The brute's health mod, which the fight's level scaling applies on top of the mob's level HP: twenty times more.
@@ -103,6 +113,9 @@ public static class CombatContent
 		BattleRoomScript room = set.battleRoom.AddComponent<BattleRoomScript>();
 		AddMobSlots(room);
 		set.battleIcon = NewBattleIcon("BattleIcon");
+		// A fighter's tile in the battle inventory's target grid, which a right click uses the picked item on.
+		set.inventoryIcon = NewBattleIcon("BattleIcon_Inventory");
+		set.inventoryIcon.GetComponent<BattleIcon>().isBattleInventoryIcon = true;
 
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
@@ -138,6 +151,14 @@ public static class CombatContent
 		strike._abilityName = "Ram";
 		strike._animString = "meleeAttack";
 		strike._tuCost = 50;
+		// Its second attack, which its battle AI weighs against the strike: a sting that leaves a poison ticking on the
+		// target for three turns (no animation event times it).
+		MA_Apply_DoT sting = prefab.AddComponent<MA_Apply_DoT>();
+		sting._abilityName = "Toxic Sting";
+		sting._tuCost = 50;
+		sting._cooldown = 2;
+		sting.useAnimForTiming = false;
+		sting.DoT_DmgMod = 0.5f;
 		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
 		Item_Weapon claws = Child(prefab, "Claws").AddComponent<Item_Weapon>();
 		claws.Type = InventoryItem.ItemType.Weapon;
@@ -217,6 +238,15 @@ public static class CombatContent
 		Service<ShoutOut>(roots);
 		UI_BattleOutro outro = Service<UI_BattleOutro>(roots, 1, "BattleOutro");
 		outro.characterPrefab = Assets().outroCard;
+		// The battle inventory: its item icons (right-clicked to pick an item), its target grid's tiles, the ability that uses
+		// the item, the button that opens it and the end-turn button; the syndrome service items apply syndromes through.
+		BattleInventoryControl inventory = combat.BattleInventory;
+		inventory.ItemIconPrefab = LootContent.Icon();
+		inventory.battleIconPrefab = Assets().inventoryIcon.GetComponent<BattleIcon>();
+		inventory.ability_UseItem = inventory.gameObject.AddComponent<Ability_UseItem>();
+		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
+		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
+		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
 		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.
