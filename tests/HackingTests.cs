@@ -238,7 +238,7 @@ public class HackingTests : GameTest
 
 		// The port's readout closed, the security node entered and its readout's option taken, then jacked out: the room's gas trap is shut down.
 		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
-		Enter(hc, HackContent.SecurityNode);
+		HackSteps.Enter(hc, HackContent.SecurityNode);
 		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send HackingControl JackOut_BTN", "wait 2"));
 		Assert.False(hc.PlayerIsHacking);
 		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
