@@ -249,10 +249,8 @@ public static class CombatContent
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
-		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.
-		var hotswap = new GameObject("Menu_Hotswap");
-		hotswap.SetActive(false);
-		combat.GetComponent<CombatTargeting>().hotswapMenu = hotswap.AddComponent<Menu_Hotswap>();
+		// The combat hotswap menu, kept closed by the scene.
+		DeckContent.AddHotswap(roots, targeting);
 	}
 
 	// A service the fight finds by type, with blank placeholders for what the scene would assign.

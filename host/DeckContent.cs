@@ -24,7 +24,7 @@ public static class DeckContent
 		new[] { "Mirage", "Ghost", "Veil", "Echo" },
 	};
 
-	// The hacking control's program families, a plain single-target hit of its family's element each; the hotswapper.
+	// The hacking control's program families, a plain single-target hit of its family's element each.
 	public static void AddPrograms(HackingControl hc)
 	{
 		var lists = new[] { hc.PROGRAMS_Security, hc.PROGRAMS_Corruption, hc.PROGRAMS_Deception };
@@ -77,34 +77,80 @@ public static class DeckContent
 		backpack.Listeners = new[] { menu.gameObject };
 		menu.BackpackUI = backpack;
 
-		// The program tab: a button a family, the grid of the shown family's programs, the five slots that take a
-		// dropped program.
-		menu.SecurityBtn = Child(menu.ProgramMenu, "SecurityBtn").AddComponent<Button>();
-		menu.CorruptionBtn = Child(menu.ProgramMenu, "CorruptionBtn").AddComponent<Button>();
-		menu.DeceptionBtn = Child(menu.ProgramMenu, "DeceptionBtn").AddComponent<Button>();
-		menu.OtherBtn = Child(menu.ProgramMenu, "OtherBtn").AddComponent<Button>();
-		menu.AllBtns = new[] { menu.SecurityBtn, menu.CorruptionBtn, menu.DeceptionBtn, menu.OtherBtn };
-		menu.progGrid = Child(menu.ProgramMenu, "progGrid").transform;
+		Button[] families = ProgramTab(menu, menu.ProgramMenu, menu.ActiveAbilitySlots, slot => slot.DeckMenu = menu);
+		menu.SecurityBtn = families[0];
+		menu.CorruptionBtn = families[1];
+		menu.DeceptionBtn = families[2];
+		menu.OtherBtn = families[3];
+		menu.AllBtns = families;
+		menu.progGrid = menu.ProgramMenu.transform.Find("progGrid");
 		menu.progPrefab = ProgPrefab();
-		for (int i = 0; i < menu.ActiveAbilitySlots.Length; i++)
-		{
-			ActiveAbilitySlotIcon slot = Child(menu.ProgramMenu, "ProgramSlot" + i).AddComponent<ActiveAbilitySlotIcon>();
-			slot.DeckMenu = menu;
-			slot.AbilityUI = Child(slot.gameObject, "Ability").AddComponent<UIAbility>();
-			slot.AbilityUI.NameText = Child(slot.AbilityUI.gameObject, "NameText").AddComponent<Text>();
-			Placeholders.Fill(slot, 1, "CharacterAbilitiesMenu", "DeckHotswap", "simpleTooltipOverride", "AbilityUI");
-			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
-			menu.ActiveAbilitySlots[i] = slot;
-		}
 		Placeholders.Fill(menu, 2, "PC", "_playerInventory");
 		// The tab buttons, as the scene wires them.
 		menu.UtilBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToUtils);
 		menu.ProgBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToProgs);
-		menu.SecurityBtn.onClick.AddListener(menu.BTN_Security);
-		menu.CorruptionBtn.onClick.AddListener(menu.BTN_Corruption);
-		menu.DeceptionBtn.onClick.AddListener(menu.BTN_Deception);
-		menu.OtherBtn.onClick.AddListener(menu.BTN_Other);
 		return menu;
+	}
+
+	// A menu's program tab: a button a family (security, corruption, deception, other) that shows the family, the grid
+	// of the shown family's programs and the five slots that take a dropped program for the menu.
+	static Button[] ProgramTab(SCMenu menu, GameObject tab, ActiveAbilitySlotIcon[] slots, System.Action<ActiveAbilitySlotIcon> forMenu)
+	{
+		var families = new Button[4];
+		string[] names = { "SecurityBtn", "CorruptionBtn", "DeceptionBtn", "OtherBtn" };
+		UnityEngine.Events.UnityAction[] shows = { menu.BTN_Security, menu.BTN_Corruption, menu.BTN_Deception, menu.BTN_Other };
+		for (int i = 0; i < families.Length; i++)
+		{
+			families[i] = Child(tab, names[i]).AddComponent<Button>();
+			families[i].onClick.AddListener(shows[i]);
+		}
+		Child(tab, "progGrid");
+		for (int i = 0; i < slots.Length; i++)
+		{
+			ActiveAbilitySlotIcon slot = Child(tab, "ProgramSlot" + i).AddComponent<ActiveAbilitySlotIcon>();
+			forMenu(slot);
+			slot.AbilityUI = Child(slot.gameObject, "Ability").AddComponent<UIAbility>();
+			slot.AbilityUI.NameText = Child(slot.AbilityUI.gameObject, "NameText").AddComponent<Text>();
+			Placeholders.Fill(slot, 1, "CharacterAbilitiesMenu", "DeckMenu", "DeckHotswap", "simpleTooltipOverride", "AbilityUI");
+			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
+			slots[i] = slot;
+		}
+		return families;
+	}
+
+	// The hack fight's hotswap menu (closed) on its canvas, opened from the ability wheel's hotswap icon: the deck's
+	// stats, the program tab (its slots hotswap slots, a cooling program's slot taking no drop), the TU cost and the
+	// hotswapper program that charges it, the confirm and cancel buttons.
+	public static void AddHotswap(System.Collections.Generic.List<GameObject> roots, CombatTargeting targeting)
+	{
+		GameObject canvas = Root(roots, "HotswapCanvas");
+		canvas.AddComponent<RectTransform>();
+		canvas.AddComponent<Canvas>();
+		Menu_Hotswap menu = Child(canvas, "Menu_Hotswap", false).AddComponent<Menu_Hotswap>();
+		menu.CoreImages = new GameObject[0];
+		menu.CoreImagesX = new GameObject[0];
+		menu.ProgramMenu = Child(menu.gameObject, "ProgramMenu");
+		Button[] families = ProgramTab(menu, menu.ProgramMenu, menu.ActiveAbilitySlots, slot => { slot.DeckHotswap = menu; slot.isHotswap = true; });
+		menu.SecurityBtn = families[0];
+		menu.CorruptionBtn = families[1];
+		menu.DeceptionBtn = families[2];
+		menu.OtherBtn = families[3];
+		menu.AllBtns = families;
+		menu.progGrid = menu.ProgramMenu.transform.Find("progGrid");
+		menu.progPrefab = ProgPrefab();
+		// The hotswapper runs on after the menu closes, so it is beside the menu, not on it.
+		menu.hotswapProg = Child(canvas, "PROG_Hotswap").AddComponent<Program_Hotswap>();
+		menu.hotswapProg._name = "Hotswap";
+		menu.CT = targeting;
+		Placeholders.Fill(menu, 2, "PC", "_playerInventory", "CM");
+		Child(menu.gameObject, "ConfirmBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_ConfirmHotswap);
+		Child(menu.gameObject, "CancelBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_CancelHotswap);
+		targeting.hotswapMenu = menu;
+		// The wheel's hotswap icon (shown in a hack fight).
+		AbilityIcon icon = targeting.hotswapButton.AddComponent<AbilityIcon>();
+		icon.isHotswapIcon = true;
+		icon.targeter = targeting;
+		Placeholders.Fill(icon, 1);
 	}
 
 	// The hub: the deck menu on the canvas, opened by the hub's deck button; the hackshop's stock generator.

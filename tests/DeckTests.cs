@@ -6,17 +6,17 @@ using Xunit;
 
 public class DeckTests : GameTest
 {
-	[Fact]
-	public void AProgramBoughtAtTheHackshopIsInstalledAndSlottedInTheDeck()
+	// A new game; at the hackshop, the first of the stock (the code's generated installers, then utilities) bought with
+	// a right click into the deck's storage; back in the hub, the deck button opens the deck menu on its utility tab,
+	// the deck's storage beside it, where a right click on the installer installs its program. Returns the program and
+	// its family.
+	Ability BuyAndInstallAProgram(out string family)
 	{
 		StartTitle();
 		NewGameToHub();
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-
-		// The hackshop's stock: the code's generated installers and utilities; the first is an installer, bought with
-		// a right click into the deck's storage.
-		string screen = Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems", "screen");
+		Assert.Equal("", Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems"));
 		NoProblems();
 		var installer = (Item_Installable)GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)").GetComponent<UIItem>().GetItem();
 		int price = installer.SellValue;
@@ -25,26 +25,80 @@ public class DeckTests : GameTest
 		Assert.Contains(installer, Game.GetPlayerInfo().Inventory.DeckGetItems());
 		NoProblems();
 
-		// Back in the hub, the deck button opens the deck menu on its utility tab, the deck's storage beside it; a right
-		// click on the installer installs its program.
 		string program = installer.GenericString_A.Split('_')[0];
-		screen = Run("send HubControl TravelTo hub", "send deckMenuBtn OnPointerClick", "screen");
+		string screen = Run("send HubControl TravelTo hub", "send deckMenuBtn OnPointerClick", "screen");
 		Assert.Contains("Stat_HP: 20 / 20", screen);
 		Assert.Equal("", Run("send Menu_Deck/UtilityMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.True(hc.ProgInstalled(program, 1));
 		NoProblems();
+		family = installer.HasTag("PROG_SECURITY") ? "Security" : installer.HasTag("PROG_CORRUPTION") ? "Corruption" : "Deception";
+		return hc.FindProgram(program);
+	}
+
+	// The Nth (from 1) program of the menu's grid that shows the program, as NAME#N counts them.
+	static string GridItem(string menu, Ability program)
+	{
+		UIItem_Prog[] grid = GameObject.Find(menu + "/ProgramMenu/progGrid").GetComponentsInChildren<UIItem_Prog>();
+		return menu + "/ProgramMenu/progGrid/UIItem_Prog(Clone)#" + (Array.FindIndex(grid, p => p.GetAbility() == program) + 1);
+	}
+
+	[Fact]
+	public void AProgramBoughtAtTheHackshopIsInstalledAndSlottedInTheDeck()
+	{
+		string family;
+		Ability installed = BuyAndInstallAProgram(out family);
+		HackingControl hc = HackingControl.GetInstance();
 
 		// The program tab, on the program's family, lists it; dragged onto the second slot it is equipped there.
-		string family = installer.HasTag("PROG_SECURITY") ? "Security" : installer.HasTag("PROG_CORRUPTION") ? "Corruption" : "Deception";
-		screen = Run("send ProgBtn OnPointerClick", "send " + family + "Btn OnPointerClick", "screen");
-		Ability installed = hc.FindProgram(program);
+		string screen = Run("send ProgBtn OnPointerClick", "send " + family + "Btn OnPointerClick", "screen");
 		Assert.Contains("title: " + installed.GetName(), screen);
-		UIItem_Prog[] grid = GameObject.Find("Menu_Deck/ProgramMenu/progGrid").GetComponentsInChildren<UIItem_Prog>();
-		int n = Array.FindIndex(grid, p => p.GetAbility() == installed) + 1;
-		Assert.Equal("", Run("drag Menu_Deck/ProgramMenu/progGrid/UIItem_Prog(Clone)#" + n + " Menu_Deck/ProgramMenu/ProgramSlot1"));
+		Assert.Equal("", Run("drag " + GridItem("Menu_Deck", installed) + " Menu_Deck/ProgramMenu/ProgramSlot1"));
 		Assert.Same(installed, hc.GetEquippedPrograms()[1]);
 		Assert.Same(installed, Game.GetPlayerInfo().GetHackProgram().Abilities.EquippedAbilities[1]);
 		Assert.Same(installed, GameObject.Find("Menu_Deck/ProgramMenu/ProgramSlot1").GetComponent<ActiveAbilitySlotIcon>().GetAbility());
+		NoProblems();
+	}
+
+	[Fact]
+	public void AHackFightHotswapsAnInstalledProgramIn()
+	{
+		// A program installed in the hub; in the mission, jacked in, the security node's sentry fought.
+		string family;
+		Ability installed = BuyAndInstallAProgram(out family);
+		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		StartFirstMission();
+		HackingControl hc = HackingControl.GetInstance();
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 1"));
+		HackSteps.Enter(hc, null);
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send " + HackContent.SecurityNode + " TravelTo"));
+		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
+			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
+		Character program = combat.GetActiveCharacter();
+		Assert.True(program.isHackProgram);
+		Character sentry = combat.GetMobArray()[0];
+		NoProblems();
+
+		// The wheel's hotswap icon opens the hotswap menu; the installed program, dragged onto the second slot, is
+		// equipped there at the hotswap's TU cost, which the confirmation charges to the program's turn.
+		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send hotswapButton ActiveAbility", "key Mouse0", "frames 2"));
+		string screen = Run("send " + family + "Btn OnPointerClick", "screen");
+		Assert.Contains("title: " + installed.GetName(), screen);
+		Assert.Equal("", Run("drag " + GridItem("Menu_Hotswap", installed) + " Menu_Hotswap/ProgramMenu/ProgramSlot1"));
+		Assert.Same(installed, program.Abilities.EquippedAbilities[1]);
+		Assert.Contains("hotswapCostText: 150", Run("screen"));
+		Assert.Equal("", Run("send ConfirmBtn OnPointerClick", "wait 2"));
+		Assert.Equal(150, program.usedTu);
+		Assert.DoesNotContain("hotswapCostText", Run("screen"));
+		NoProblems();
+
+		// On the program's next turn the wheel's second slot is the swapped-in program, which hits the sentry.
+		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() == program && combat.GetCombatTargeting().GetState() == "targeting"); i++)
+			GameHost.Frames(1);
+		int hp = sentry.hP_current;
+		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "wait 3"));
+		Assert.True(sentry.hP_current < hp);
 		NoProblems();
 	}
 
