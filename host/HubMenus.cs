@@ -9,7 +9,7 @@ using static GameObjects;
 public static class HubMenus
 {
 	// The job's mail: the client's thanks, with credits, a stim and stolen goods (a data core that can be auctioned)
-	// attached, sent when the data is downloaded.
+	// attached, sent when the data is downloaded; the data is also the first file of the codex's dossier.
 	public const string JobMailSubject = "Job Bonus";
 	public const int JobMailCredits = 200;
 	public const string DataCoreName = "Stolen Data Core";
@@ -35,6 +35,10 @@ public static class HubMenus
 		mail.senderName = "Station";
 		mail.subject = JobMailSubject;
 		mail.preserveOnFail = true;
+		// The data holds the first file of the faction's dossier in the codex.
+		EventEffect_SetStoryKey file = option.AddComponent<EventEffect_SetStoryKey>();
+		file.key = "LORE_Syndicate_0";
+		file.setTo = 1;
 	}
 
 	// Beside the selector and its inventory and abilities menus: the overview, the info log and the stash, each
@@ -94,7 +98,7 @@ public static class HubMenus
 	}
 
 	// The info log: a tab for the known faction with its standing (its item follows the faction), three tabs no
-	// faction fills (the last one lists minor factions), and the icon a faction's standing is shown by.
+	// faction fills (the last one lists minor factions), the icon a faction's standing is shown by, and the codex.
 	static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
 	{
 		Menu_InfoLog log = Child(canvas, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
@@ -117,6 +121,33 @@ public static class HubMenus
 		}
 		Placeholders.Fill(log, 2);
 		Button(log.gameObject, "infoLogCloseButton", log.Hide);
+		log.loreInteface.SetActive(false);
+
+		// The codex: the faction's dossier of five entries, each open once its key is found, listed in the log
+		// (BTN_ShowLore shows an entry, BTN_CollectLoreDossier claims the finished dossier).
+		LoreControl lore = Child(hub.gameObject, "LoreControl", true).AddComponent<LoreControl>();
+		var dossier = new LoreObject();
+		dossier.id = "LORE_Syndicate";
+		dossier.corp = HubContent.Faction;
+		dossier.title = "Syndicate Dossier";
+		dossier.loreItems = new LoreItem[5];
+		for (int i = 0; i < 5; i++)
+		{
+			dossier.loreItems[i] = new LoreItem();
+			dossier.loreItems[i].key = "LORE_Syndicate_" + i;
+			dossier.loreItems[i].title = "Syndicate file " + (i + 1);
+			dossier.loreItems[i].description = "What the crew has learned of the Syndicate.";
+		}
+		lore.loreObjects.Add(dossier);
+		LoreItemObject row = EngineHost.NewPrefab("LoreItemObject").AddComponent<LoreItemObject>();
+		row.itemButtons = new Button[6];
+		for (int i = 0; i < 6; i++)
+		{
+			row.itemButtons[i] = Child(row.gameObject, "itemButton" + i, true).AddComponent<Button>();
+			row.itemButtons[i].gameObject.AddComponent<Image>();
+		}
+		Placeholders.Fill(row, 1, "auctionPrefab", "loreInterface", "completeParticle", "getClickParticle");
+		lore.loreItemUIPrefab = row;
 		return log;
 	}
 

@@ -32,6 +32,8 @@ public class HubPlacesTests : GameTest
 		string screen = Run("send FactionTab0/tabButton OnPointerClick", "screen");
 		Assert.Contains("FactionNameText: Syndicate", screen);
 		Assert.Contains("ReputationValueText: 10", screen);
+		// Its codex lists the faction's dossier, its entries not yet found.
+		Assert.Contains("titleText: <color=grey>Undiscovered : ? ? ? ?</color>", screen);
 		NoProblems();
 	}
 

@@ -25,6 +25,12 @@ public class MailTests : GameTest
 		Assert.Equal(credits + HubMenus.JobMailCredits, info.Inventory.GetCredits());
 		Assert.Equal(new[] { "Stim", HubMenus.DataCoreName }, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
 		Assert.Equal("Syndicate Notice", Assert.Single(mail.MailItems, m => m).subject);
+
+		// The job's data was a file of the Syndicate's dossier: the info log's codex shows it.
+		Assert.Contains("titleText: Syndicate Dossier", Run("key J", "wait 1", "screen"));
+		string screen = Run("send LoreItemObject(Clone) BTN_ShowLore 0", "screen");
+		Assert.Contains("loreTitle: Syndicate file 1", screen);
+		Assert.Contains("progressText: 1 / 5", screen);
 		NoProblems();
 	}
 
