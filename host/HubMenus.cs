@@ -1,6 +1,6 @@
-// The hub's character menus and places beside the store and medbay: the character overview (rename, portrait, dismiss),
-// the menu hotkeys that open the character menus, the info log with the factions' standing, the stash, and mail a job
-// sends with credits and an item; made of the game's own classes, art blank.
+// The hub's menus beside the store and medbay: the character overview (rename, portrait, dismiss), the menu hotkeys that
+// open the character menus, the info log with the factions' standing and the codex, the stash, the auction, and the mail
+// a job sends with credits and items; made of the game's own classes, art blank.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -41,8 +41,8 @@ public static class HubMenus
 		file.setTo = 1;
 	}
 
-	// Beside the selector and its inventory and abilities menus: the overview, the info log and the stash, each
-	// closed until its button opens it; the menu hotkeys press those buttons.
+	// Beside the selector and its inventory and abilities menus: the overview, the info log, the stash and the
+	// auction, each closed until its button opens it; the menu hotkeys press the character menus' buttons.
 	public static void AddToHub(HubControl hub, GameObject canvas)
 	{
 		GameObject menus = canvas.transform.Find("CharacterMenus").gameObject;
@@ -72,9 +72,9 @@ public static class HubMenus
 		Placeholders.Fill(Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>(), 1);
 	}
 
-	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities, standing and ailments, the backpack, the
-	// image panel (editCharacterButton opens it; a file name from the data folder's Images/ and imageButton set the
-	// portrait) with the rename field (renameButton), and the dismiss button with its confirmation.
+	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities,
+	// standing and ailments, the backpack, the image panel (editCharacterBtn opens it; a file name from the data folder's
+	// Images/ and imageButton set the portrait; renameButton renames), and the dismiss button with its confirmation.
 	static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
 	{
 		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
