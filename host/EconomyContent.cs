@@ -140,6 +140,19 @@ public static class EconomyContent
 		Child(s_store.gameObject, "upgradeTab", true).AddComponent<Button>().onClick.AddListener(() => { sell.SetActive(false); upgrades.gameObject.SetActive(true); });
 		Child(s_store.gameObject, "sellTab", true).AddComponent<Button>().onClick.AddListener(() => { upgrades.gameObject.SetActive(false); sell.SetActive(true); });
 
+		// The medbay's list of the party: a portrait each, on a button, that selects its member when clicked.
+		if (s_portrait == null)
+		{
+			s_portrait = EngineHost.NewPrefab("MedbayPortrait").AddComponent<UICharacter_Selectable>();
+			s_portrait.characterPanel = s_portrait;
+			s_portrait.gameObject.AddComponent<Button>();
+			Placeholders.Fill(s_portrait, 1, "medbayPanel", "reviveTooltip", "characterPanel");
+		}
+		UnityEngine.Object.DestroyImmediate(s_medbay.portraitPrefab.gameObject);
+		s_medbay.portraitPrefab = s_portrait;
+		// The syndromes members catch and the medbay cures (or revives from).
+		Syndromes(canvas.GetComponentsInChildren<SyndromeManager>(true)[0]);
+
 		// The black market behind the "market" location: crates of gear for the party's level.
 		hub.marketGroup.SetActive(false);
 		s_market = HubContent.Vendor<Menu_Vendor>(hub.marketGroup, "Menu_BlackMarket", null, "blackmarket", typeof(UIBlackMarket));
@@ -157,6 +170,34 @@ public static class EconomyContent
 	static Menu_Vendor s_store;
 	static Menu_Medbay s_medbay;
 	static Menu_Vendor s_market;
+	// Made once a process, as a prefab on disk is.
+	static UICharacter_Selectable s_portrait;
+
+	// A syndrome manager's list (serialized, private): the stim's jitters, a trap's radiation, death and the missing parts a
+	// free revive leaves.
+	public static void Syndromes(SyndromeManager manager)
+	{
+		IList list = (IList)typeof(SyndromeManager).GetField("syndromes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+		list.Clear();
+		list.Add(SyndromeEntry("STIM_JITTERS", "Jitters", "Shaky hands after a stim.", -5));
+		list.Add(SyndromeEntry("TRAP_RADIATION", "Radiation Sickness", "Exposed to a radiation trap.", -10));
+		list.Add(SyndromeEntry("MISSING_PARTS", "Missing Parts", "Revived on the cheap.", -5));
+		list.Add(SyndromeEntry("DEATH", "Dead", "Fortunately you are only mostly dead.", 0));
+	}
+
+	// A harmful syndrome, permanent until cured: a name, a description and an accuracy penalty.
+	static object SyndromeEntry(string internalName, string name, string description, int accuracy)
+	{
+		Type type = typeof(SyndromeManager).GetNestedType("SyndromePrefab", BindingFlags.NonPublic);
+		object entry = Activator.CreateInstance(type, true);
+		type.GetField("internal_name").SetValue(entry, internalName);
+		type.GetField("display_name").SetValue(entry, name);
+		type.GetField("display_nameShort").SetValue(entry, name);
+		type.GetField("display_description").SetValue(entry, description);
+		type.GetField("isPermanent").SetValue(entry, true);
+		type.GetField("Mod_Accuracy").SetValue(entry, accuracy);
+		return entry;
+	}
 
 	// A class asset's serialized (private) skill lists get the named categories once each.
 	static void Skills(CharacterClass c, string[] weapons, string[] armors, string[] shields)

@@ -76,6 +76,7 @@ public static class HubContent
 		set.stim.OnConsume_ModRepWith = set.faction;
 		set.stim.ModRepBy = 10;
 		set.stim.RepBreaksNeutral = true;
+		set.stim.GenericString_A = "STIM_JITTERS";
 		set.medbayStock = Stock("MEDBAY", set.stim);
 
 		// An item on sale (bought with a right click) and an item in the backpack (dragged or right

@@ -7,6 +7,8 @@ using System;
 [Serializable]
 public class SyndromeData
 {
+	// Never set by Serialize; kept out of the save, where a component type cannot go.
+	[NonSerialized]
 	public Character character;
 
 	public string display_name;

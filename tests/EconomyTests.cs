@@ -115,4 +115,62 @@ public class EconomyTests : GameTest
 		Assert.Contains(": " + hero.GetName() + "\\ncannot equip this item", Run("screen"));
 		NoProblems();
 	}
+
+	[Fact]
+	public void ASyndromeIsCuredAtTheMedbay()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		// A stim from the medbay, taken in the character menu, leaves the hero with the jitters.
+		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
+			"send HubControl TravelTo hub", "send characterButton OnPointerClick",
+			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Syndrome jitters = Assert.Single(hero.GetComponents<Syndrome>());
+		Assert.Equal("STIM_JITTERS", jitters.internal_name);
+
+		// The medbay lists it; its row's button cures it for its price and the list updates.
+		Assert.Equal("", Run("send HubControl TravelTo med", "wait 1"));
+		Assert.Contains("Jitters", Run("screen"));
+		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
+		int credits = info.Inventory.GetCredits();
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.Empty(hero.GetComponents<Syndrome>());
+		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
+		// A click on the hero's portrait shows the hero's list again.
+		Assert.Equal("", Run("send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left"));
+		string screen = Run("screen");
+		Assert.DoesNotContain("Jitters", screen);
+		Assert.Contains("NONE", screen);
+		NoProblems();
+	}
+
+	[Fact]
+	public void AWoundedMemberIsHealedAtTheMedbayAndTheListUpdates()
+	{
+		// Above the easiest difficulties the party comes home with the wounds it took.
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 2"));
+		CreateHero();
+		StartFirstMission();
+		PlayerInfo info = Game.GetPlayerInfo();
+		PlayerCharacter hero = info.Party.GetHero();
+		// The room's gas trap hurts the party; back at the spawn node the exit door takes the party home, the job undone.
+		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "key A", "wait 3", "key S", "wait 3",
+			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
+			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
+
+		// The medbay lists the wound; its row's button pays for a full heal and the list shows nothing left.
+		Assert.Equal("", Run("send HubControl TravelTo med", "wait 1"));
+		Assert.Contains("WOUNDED", Run("screen"));
+		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
+		int credits = info.Inventory.GetCredits();
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.Equal(hero.GetMaxHealth(), hero.GetHealth());
+		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
+		string screen = Run("screen");
+		Assert.DoesNotContain("WOUNDED", screen);
+		Assert.Contains("description: <color=grey>NONE</color>", screen);
+		NoProblems();
+	}
 }
