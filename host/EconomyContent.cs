@@ -173,7 +173,7 @@ public static class EconomyContent
 	// Made once a process, as a prefab on disk is.
 	static UICharacter_Selectable s_portrait;
 
-	// A syndrome manager's list (serialized, private): the stim's jitters, a trap's radiation, death and the missing parts a
+	// A syndrome manager's list (serialized, private), in the hub and in the mission: the stim's jitters, a trap's radiation, death and the missing parts a
 	// free revive leaves.
 	public static void Syndromes(SyndromeManager manager)
 	{

@@ -222,6 +222,7 @@ public static class MissionScene
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
+		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;
