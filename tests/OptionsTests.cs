@@ -110,6 +110,7 @@ public class OptionsTests : GameTest
 		Assert.Same(core, Game.GetInstance());
 		Assert.Single(Object.FindObjectsOfType<Game>());
 		Assert.Single(Object.FindObjectsOfType<MusicPlayer>());
+		Assert.Single(Object.FindObjectsOfType<CameraFader>());
 		MainScreen main = MainScreen.GetInstance();
 		Assert.Same(core, main.gameInstance);
 		Assert.True(main.continueButton.gameObject.activeSelf, "a save, so Continue");
