@@ -59,6 +59,26 @@ public class AbilityTests : FightTest
 	}
 
 	[Fact]
+	public void TheEngineersOvershieldIsRefusedWithoutCharges()
+	{
+		// The default hero, an Engineer, learns the Overshield in the hub; in the fight it has junk but no charges built
+		// from junk gathered with the ability learned, so the wheel's first slot is refused and the turn is not spent.
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
+		Assert.IsType<Ability_Overshield>(Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0]);
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		Character fighter = WaitForPlayerTurn(combat);
+		Assert.True(fighter.GetComponent<PASSIVE_EngineerJunk>().GetJunk() > 0);
+		Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
+		Assert.Null(fighter.GetComponent<EFFECT_EngineerOvershield>());
+		NoProblems();
+	}
+
+	[Fact]
 	public void TheMobUsesBothItsStrikeAndItsPoisonSting()
 	{
 		StartFight();
