@@ -249,6 +249,9 @@ public static class CombatContent
 		Service<ShoutOut>(roots);
 		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
 		Placeholders.Fill(outro, 1);
+		// Its summary panel, shown by a won fight, is clicked through with its button.
+		outro.outroPanel.SetActive(false);
+		Button(outro.outroPanel, "outroButton", outro.clickUpdate);
 		outro.characterPrefab = Assets().outroCard;
 		// The explore HUD the fight hides and shows again, with the party's explore tabs on it: shown again after a fight,
 		// the tabs show the party's health as the fight left it.

@@ -51,6 +51,10 @@ public class CombatTests : FightTest
 		Assert.True(drone.GetIsAlive());
 		NoProblems();
 
+		// Mid-fight the battle outro's summary is not up: it can't be clicked through.
+		Assert.Contains("error: no active object 'outroButton'", Run("send outroButton OnPointerClick"));
+		Assert.True(combat.InCombat);
+
 		// The second shot kills the mob: the fight is won and the battle outro shows the fighter's XP.
 		Shoot(drone);
 		Assert.Equal("", Run("wait 5"));
@@ -60,7 +64,7 @@ public class CombatTests : FightTest
 		NoProblems();
 
 		// A click on the outro closes it and the loot menu shows what the drone dropped: a medkit, taken into the pack.
-		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2"));
+		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2"));
 		Assert.Contains("ContainerName: Loot!\n  NameText: <color=#f1ffea>Medkit</color>", Run("screen").Replace("\r", ""));
 		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 2"));
 		Assert.Equal("Medkit", Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()).DisplayName);
@@ -96,7 +100,7 @@ public class CombatTests : FightTest
 		StartFight();
 		CombatManager combat = CombatManager.GetInstance();
 		ShootUntilTheFightEnds(combat);
-		Assert.Equal("", Run("wait 5", "send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
 		InventoryItem medkit = Assert.Single(Game.GetPlayerInfo().Inventory.GetItems());
 
 		// On into the far lair, whose spawner sets a drone on the player as the room is discovered.
