@@ -1,4 +1,4 @@
-// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the map's music.
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the mission vendor, the map's music.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,6 +23,7 @@ public static class LevelContent
 		LockerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", new Vector3(0f, 0f, 50f));
 		LockerContent.AddTo(map);
 		FloorEventContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup).LocalPosition, map.Theme);
+		MissionVendorContent.AddTo(room, DebriefContent.SpawnNode);
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}
@@ -31,5 +32,6 @@ public static class LevelContent
 	{
 		CredstickContent.AddToScene(roots);
 		LockerContent.AddToScene(roots);
+		MissionVendorContent.AddToScene(roots);
 	}
 }

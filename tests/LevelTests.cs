@@ -133,4 +133,29 @@ public class LevelTests : GameTest
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();
 	}
+
+	[Fact]
+	public void TheMissionVendorSellsAnItem()
+	{
+		StartMission();
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		// The kiosk beside the spawn node: its event's option opens the mission vendor on its stock, at its markup.
+		string screen = Click(MissionVendorContent.KioskName);
+		Assert.Contains(MissionVendorContent.KioskText, screen);
+		Assert.Contains("choiceText_1: " + MissionVendorContent.BrowseText, screen);
+		screen = Run("send EventPopup SM_Choice 1", "wait 1", "screen");
+		Assert.True(MissionVendorMenu.GetInstance().VendorIsShowing());
+		Assert.Contains(MissionVendorContent.ItemName, screen);
+		int price = (int)(MissionVendorContent.ItemValue * 1.5f);
+		Assert.Contains("SellValueAmount:  " + price, screen);
+
+		// A right click on its icon buys it: the credits go down by the price and the item is in the backpack.
+		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "wait 1"));
+		Assert.Equal(credits - price, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);
+		Assert.Contains("creditText: " + (credits - price), Run("screen"));
+		Assert.Equal("", Run("send MissionVendorMenu BTN_ExitVendor"));
+		Assert.False(MissionVendorMenu.GetInstance().VendorIsShowing());
+		NoProblems();
+	}
 }
