@@ -1,6 +1,7 @@
 // The content a first fight needs (an encounter group, a mob prefab with its strike and gear, a battle room prefab, the starting pistol's stats) and the battle stage the combat manager finds by name (the turn-order bar, the ability wheel, the flee button, the battle outro), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using static GameObjects;
 
 public static class CombatContent
@@ -17,6 +18,8 @@ public static class CombatContent
 		public GameObject nemesisMarker;
 		public GameObject targetMark;
 		public UICharacter_Debrief outroCard;
+		public Item_Medkit medkit;
+		public GameObject inventoryIcon;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -67,6 +70,8 @@ public static class CombatContent
 		{
 			CombatMobSlot slot = Child(room.gameObject, "MobSlot" + i).AddComponent<CombatMobSlot>();
 			slot.SlotID = i;
+			// In a row in front of the battle camera (which looks along +z from the room's origin).
+			slot.transform.localPosition = new Vector3(3f * i - 6f, 0f, 10f);
 			slots.Add(slot);
 		}
 		room.mobSlots = slots.ToArray();
@@ -87,7 +92,13 @@ public static class CombatContent
 	{
 		var set = new Set();
 
+		// The medkit: a small one (it heals a fifth of the target's health), used from the battle inventory.
+		set.medkit = EngineHost.NewPrefab("Medkit").AddComponent<Item_Medkit>();
+		set.medkit.BaseName = set.medkit.DisplayName = "Medkit";
+		set.medkit.SellValue = 30;
 		set.mob = NewMob("Mob_Drone", "Drone", 10, 0);
+		// The drone always drops a medkit.
+		set.mob.GetComponent<Character>().MobAlwaysDrops.Add(set.medkit);
 		set.encounter = NewEncounter("ENC_Drone", set.mob);
 		GameObject brute = NewMob("Mob_Brute", "Brute", 1000, 1000);
 		// The brute's health mod, which the fight's level scaling applies on top of the mob's level HP: twenty times more.
@@ -103,6 +114,9 @@ public static class CombatContent
 		BattleRoomScript room = set.battleRoom.AddComponent<BattleRoomScript>();
 		AddMobSlots(room);
 		set.battleIcon = NewBattleIcon("BattleIcon");
+		// A fighter's tile in the battle inventory's target grid, which a right click uses the picked item on.
+		set.inventoryIcon = NewBattleIcon("BattleIcon_Inventory");
+		set.inventoryIcon.GetComponent<BattleIcon>().isBattleInventoryIcon = true;
 
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
@@ -209,10 +223,20 @@ public static class CombatContent
 		}
 		targeting.abilityIconArray = icons.ToArray();
 		targeting.targeterPrefabUi = Assets().targetMark;
-		// The combat options menu's flee button: the flee ability with its can and cannot flee buttons.
+		// The combat options menu, on the battle canvas the fight shows: its close button, and its flee entry (the flee
+		// ability with its can and cannot flee buttons) whose button brings up the flee overlay, with its chance and its
+		// confirm and cancel buttons.
+		GameObject canvas = roots.Find(r => r.name == "UI_BattleCanvas");
+		Button(targeting.optionMenu, "closeButton", () => { targeting.optionMenu.SetActive(false); combat.SetIsInspecting(false); });
 		GameObject flee = Child(targeting.optionMenu, "Flee");
 		targeting.fleeAbility = flee.AddComponent<Ability_Flee>();
 		Placeholders.Fill(targeting.fleeAbility, 1);
+		targeting.optionMenu.transform.SetParent(canvas.transform, false);
+		targeting.fleeAbility.fleeButton.AddComponent<Button>().onClick.AddListener(() => combat.DisplayFleeOverlay(targeting.fleeAbility));
+		combat.fleeConfirmOverlay = Child(canvas, "FleeConfirmOverlay", false);
+		combat.fleeChanceText = Child(combat.fleeConfirmOverlay, "fleeChanceText").AddComponent<Text>();
+		Button(combat.fleeConfirmOverlay, "confirmButton", combat.ConfirmFleeAttempt);
+		Button(combat.fleeConfirmOverlay, "cancelButton", combat.CancelFleeAttempt);
 		// The tooltip an ability fills when its icon is pointed at: blank texts.
 		Placeholders.Fill(targeting.tooltipMenu, 1);
 		// The arrow that shows where the acting fighter's icon lands, with its TU text.
@@ -221,16 +245,30 @@ public static class CombatContent
 		combat.tuArrow = arrow.AddComponent<TuArrowControl>();
 		combat.tuArrow.tran = arrowRect;
 		Placeholders.Fill(combat.tuArrow, 1);
-		// The shout-out box the fight start silences and the battle outro it finds by name.
+		// The shout-out box the fight start silences and the battle outro it finds by name on the battle canvas.
 		Service<ShoutOut>(roots);
-		UI_BattleOutro outro = Service<UI_BattleOutro>(roots, 1, "BattleOutro");
+		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
+		Placeholders.Fill(outro, 1);
 		outro.characterPrefab = Assets().outroCard;
+		// The explore HUD the fight hides and shows again, with the party's explore tabs on it: shown again after a fight,
+		// the tabs show the party's health as the fight left it.
+		GameObject exploreView = Root(roots, "ExploreUIView");
+		combat.ExploreUIView = exploreView.AddComponent<UIView>();
+		combat.ExploreUIView.LockPlayerControls = false;
+		roots.Find(r => r.name == "PlayerMain").GetComponent<PlayerMain>().playerTabGrid.transform.SetParent(exploreView.transform, false);
+		// The battle inventory: its item icons (right-clicked to pick an item), its target grid's tiles, the ability that uses
+		// the item, the button that opens it and the end-turn button; the syndrome service items apply syndromes through.
+		BattleInventoryControl inventory = combat.BattleInventory;
+		inventory.ItemIconPrefab = LootContent.Icon();
+		inventory.battleIconPrefab = Assets().inventoryIcon.GetComponent<BattleIcon>();
+		inventory.ability_UseItem = inventory.gameObject.AddComponent<Ability_UseItem>();
+		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
+		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
+		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
-		// The combat hotswap menu, kept closed by the scene; only hidden on the path so far, its own fields stay unset.
-		var hotswap = new GameObject("Menu_Hotswap");
-		hotswap.SetActive(false);
-		combat.GetComponent<CombatTargeting>().hotswapMenu = hotswap.AddComponent<Menu_Hotswap>();
+		// The combat hotswap menu, kept closed by the scene.
+		DeckContent.AddHotswap(roots, targeting);
 	}
 
 	// A service the fight finds by type, with blank placeholders for what the scene would assign.
@@ -239,6 +277,11 @@ public static class CombatContent
 		T c = Root(roots, name ?? typeof(T).Name).AddComponent<T>();
 		Placeholders.Fill(c, depth);
 		return c;
+	}
+
+	static void Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+	{
+		Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
 	}
 
 	static GameObject Tab(CombatManager combat, int n)

@@ -77,6 +77,7 @@ public static class HubContent
 		set.stim.OnConsume_ModRepWith = set.faction;
 		set.stim.ModRepBy = 10;
 		set.stim.RepBreaksNeutral = true;
+		set.stim.GenericString_A = "STIM_JITTERS";
 		set.medbayStock = Stock("MEDBAY", set.stim);
 
 		// An item on sale (bought with a right click) and an item in the backpack (dragged or right
@@ -190,6 +191,7 @@ public static class HubContent
 		sell.backpackPanel = backpack;
 		sell.vendor = panel;
 		Placeholders.Fill(sell, 1);
+		Wiring.On(sell, UnityEngine.EventSystems.EventTriggerType.Drop, sell.AcceptDroppedItem);
 		panel.sellPanel = sell;
 		panel.backpackPanel = backpack;
 		panel.backpackMenu = backpack;

@@ -105,6 +105,7 @@ public static class OptionsContent
 			graphics.tog_shadows, graphics.tog_capfps, graphics.tog_ansio, graphics.tog_uiscaling, graphics.tog_beautify })
 			t.onValueChanged.AddListener(on => graphics.CheckToggles());
 		Button(graphics.gameObject, "applyButton", graphics.Button_ApplySetting);
+		Wiring.Graphics(graphics);
 
 		UI_Audio_Control sound = Child(options, "Options_Sound", true).AddComponent<UI_Audio_Control>();
 		sound.musicSlider = Slider(sound, "musicSlider", 0, 1, sound.Set_MusicVolume);
@@ -141,7 +142,7 @@ public static class OptionsContent
 	// A save/load menu, closed until shown: a grid of save slots, its save and load buttons, the new-save panel
 	// (newSaveButton opens it, saveInputText names the save, confirmSaveButton writes it) and the delete and
 	// overwrite confirmations.
-	static Menu_SaveLoad AddSaveLoad(GameObject parent)
+	public static Menu_SaveLoad AddSaveLoad(GameObject parent)
 	{
 		Menu_SaveLoad menu = Child(parent, "Menu_SaveLoad", false).AddComponent<Menu_SaveLoad>();
 		menu.SaveDataGrid = Child(menu.gameObject, "SaveDataGrid", true).AddComponent<GridLayoutGroup>();

@@ -35,6 +35,7 @@ public static class Scenes
 		main.GamePrefab = Content.GamePrefab.GetComponent<Game>();
 		main.gameInstance = game;
 		OptionsContent.AddTitle(main, scene.Root("TitleCanvas"));
+		EndContent.AddTitle(main);
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		SeasonContent.AddTitle(main);
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
@@ -42,6 +43,7 @@ public static class Scenes
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
+		Wiring.Title(main);
 
 		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The
 		// screen fader, a singleton that must be made once, lives on with it.
@@ -79,6 +81,7 @@ public static class Scenes
 		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
+		TutorialContent.AddIntro(newGame);
 		Placeholders.Fill(newGame);
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
@@ -95,8 +98,10 @@ public static class Scenes
 		RecruitContent.AddToHub(hub);
 		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
+		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
+		HubPlaces.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

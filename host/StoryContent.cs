@@ -25,6 +25,8 @@ public static class StoryContent
 		if (s_second == null) Build(first);
 		Resources.Register("Prefabs/StaticMissions/" + SecondJob, s_second);
 		Resources.Register("Prefabs/StaticMissions/" + LastJob, s_last);
+		// A run that New Game+ starts from a save begins the story again with the first job too.
+		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().tutorialMission = first;
 	}
 
 	static void Build(Mission first)
@@ -39,7 +41,7 @@ public static class StoryContent
 		EventOption_Default win = winObject.AddComponent<EventOption_Default>();
 		win.mainText = EndOption;
 		win.exitOnSelect = true;
-		winObject.AddComponent<EventEffect_WinGame>();
+		EndContent.AddTo(winObject);
 		evt.options = new EventOption[] { win };
 		((Objective_EventControlled)s_last.PrimaryObjective).CompleteEvent = end;
 
@@ -51,7 +53,7 @@ public static class StoryContent
 	}
 
 	// A story job like the first (its map, factions and objective texts) with its own leave events.
-	static Mission Job(Mission first, string internalName, string name)
+	public static Mission Job(Mission first, string internalName, string name)
 	{
 		Mission mission = EngineHost.NewPrefab(internalName).AddComponent<Mission>();
 		mission.Name = name;

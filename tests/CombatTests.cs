@@ -59,41 +59,102 @@ public class CombatTests : FightTest
 		Assert.Contains("xpGainedText: +", Run("screen"));
 		NoProblems();
 
-		// A click on the outro closes it and the party goes back to exploring: the explore mob is gone, input is free,
-		// the fighter's wounds and XP stay with the party member.
-		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
+		// A click on the outro closes it and the loot menu shows what the drone dropped: a medkit, taken into the pack.
+		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2"));
+		Assert.Contains("ContainerName: Loot!\n  NameText: <color=#f1ffea>Medkit</color>", Run("screen").Replace("\r", ""));
+		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("Medkit", Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()).DisplayName);
+
+		// The party goes back to exploring: the explore mob is gone, input is free, the fighter's wounds and XP stay
+		// with the party member.
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.False(PlayerControl.IsLocked());
 		Assert.False(combat.GetIsInCombat());
 		Assert.True(mob == null);
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
 		Assert.True(hero.GetCurrentXp() > xpBefore);
+		// The explore HUD, shown again, has the party tab show the hero's health as the fight left it.
+		Assert.Equal(Mathf.Floor(hero.GetHealth()).ToString(), PlayerMain.GetInstance().tabs[0].health_text.text);
+		NoProblems();
+	}
+
+	// Shoots the mob on each of the fighter's turns until the fight is over.
+	static void ShootUntilTheFightEnds(CombatManager combat)
+	{
+		for (int i = 0; i < 6000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(combat.GetMobArray()[0]);
+			GameHost.Frames(1);
+		}
+	}
+
+	[Fact]
+	public void TheLootedMedkitHealsTheFighterInTheNextFight()
+	{
+		// The first fight won, the drone's medkit taken from the loot menu.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		ShootUntilTheFightEnds(combat);
+		Assert.Equal("", Run("wait 5", "send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		InventoryItem medkit = Assert.Single(Game.GetPlayerInfo().Inventory.GetItems());
+
+		// On into the far lair, whose spawner sets a drone on the player as the room is discovered.
+		for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+		Assert.True(combat.InCombat);
+		Character fighter = WaitForPlayerTurn(combat);
+		while (fighter.GetHealth() >= fighter.GetMaxHealth())
+		{
+			Assert.Equal("", Run("send BattleInventoryControl/_etbutton OnPointerClick", "frames 2"));
+			WaitForPlayerTurn(combat);
+		}
+		float health = fighter.GetHealth();
+		NoProblems();
+
+		// The battle bar's inventory button opens the battle inventory on the pack's usable items; a right click on the
+		// medkit shows the party as its targets, a right click on the fighter uses it: the turn is spent, the fighter
+		// healed and the medkit used up.
+		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2"));
+		Assert.Contains("NameText: <color=#f1ffea>Medkit</color>", Run("screen"));
+		Assert.Equal("", Run("send BattleInventoryControl/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
+			"send BattleInventoryControl/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal("", Run("wait 3"));
+		Assert.True(fighter.GetHealth() > health);
+		Assert.DoesNotContain(medkit, Game.GetPlayerInfo().Inventory.GetItems());
+		Assert.Empty(Game.GetPlayerInfo().Inventory.GetItems());
 		NoProblems();
 	}
 
 	[Fact]
-	public void TheFighterFleesAndTheMobStaysOnTheMap()
+	public void TheFighterFleesTheMobStaysAndTheNextFightIsFoughtAsUsual()
 	{
-		Enemy_AI_Explore mob = StartFight();
+		// While exploring the battle canvas is hidden: its flee entry can't be reached.
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		Assert.Contains("error: no active object 'fleeButton'", Run("send fleeButton OnPointerClick"));
+		Enemy_AI_Explore mob = ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		WaitForPlayerTurn(combat);
 		NoProblems();
 
-
 		// A click on the mob opens the ability wheel; pointing at its options entry and releasing the mouse opens the
 		// options menu, whose flee button shows the chance to get away (no boss, no mob that prevents it); the confirm
-		// rolls it. A failed roll spends the turn, so the fighter tries again on its next one.
+		// rolls it. A failed roll spends the turn; the menu's close button closes it, and the fighter tries again.
 		Character drone = combat.GetMobArray()[0];
 		for (int attempt = 0; attempt < 5 && combat.InCombat; attempt++)
 		{
 			WaitForPlayerTurn(combat);
 			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2"));
 			Assert.True(combat.GetCombatTargeting().optionMenu.activeSelf);
-			Assert.Equal("", Run("send Main DisplayFleeOverlay Flee"));
+			Assert.True(combat.GetIsInspecting());
+			Assert.Equal("", Run("send fleeButton OnPointerClick"));
 			Assert.True(combat.fleeConfirmOverlay.activeSelf);
 			Assert.Matches("^[1-9][0-9]*%$", combat.fleeChanceText.text);
-			Assert.Equal("", Run("send Main ConfirmFleeAttempt", "wait 5"));
+			Assert.Equal("", Run("send confirmButton OnPointerClick", "wait 5"));
 			Assert.False(combat.fleeConfirmOverlay.activeSelf);
+			if (combat.InCombat) Assert.Equal("", Run("send closeButton OnPointerClick"));
 		}
 		// The fight ended in a flight, not a win.
 		Assert.False(combat.InCombat);
@@ -104,6 +165,20 @@ public class CombatTests : FightTest
 		Assert.False(PlayerControl.IsLocked());
 		Assert.True(mob != null);
 		Assert.Equal(-20, mob.fleeMod);
+		NoProblems();
+
+		// The player steps back and forth until the mob, its stun worn off, is on it again: the next fight starts with
+		// the options menu shut and the wheel answering, and the shot hits.
+		for (int i = 0; i < 16 && !combat.InCombat; i++) Assert.Equal("", Run(i % 2 == 0 ? "key A" : "key D", "wait 3"));
+		Assert.True(combat.InCombat);
+		WaitForPlayerTurn(combat);
+		Assert.False(combat.GetIsInspecting());
+		Assert.False(combat.GetCombatTargeting().optionMenu.activeSelf);
+		Character next = combat.GetMobArray()[0];
+		float health = next.GetHealth();
+		Shoot(next);
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.True(next.GetHealth() < health);
 		NoProblems();
 	}
 

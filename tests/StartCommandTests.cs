@@ -8,8 +8,8 @@ using Xunit;
 
 public class StartCommandTests : GameTest
 {
-	// A rifle bought at the store and in the backpack of the hub's character menu.
-	PlayerInfo RifleInBackpack()
+	// An accessory bought at the store (its first wares are accessories) and in the backpack of the hub's character menu.
+	PlayerInfo AccessoryInBackpack()
 	{
 		StartTitle();
 		NewGameToHub();
@@ -19,23 +19,38 @@ public class StartCommandTests : GameTest
 		return Game.GetPlayerInfo();
 	}
 
-	// The rifle dragged onto the armor slot stays in the backpack; onto the weapon slot it is equipped, the old
-	// weapon going back to the backpack.
+	// The accessory dragged onto the armor slot stays in the backpack; onto the accessory slot it is equipped, the old
+	// accessory going back to the backpack.
 	[Fact]
 	public void ABackpackItemDraggedOntoItsSlotIsEquipped()
 	{
-		PlayerInfo info = RifleInBackpack();
+		PlayerInfo info = AccessoryInBackpack();
 		PlayerCharacter hero = info.Party.GetHero();
-		InventoryItem old = hero.Inventory.GetWeapon(), rifle = Assert.Single(info.Inventory.GetItems());
+		InventoryItem old = hero.Inventory.GetAccessory(), bought = Assert.Single(info.Inventory.GetItems());
 		const string icon = "Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone)";
 
 		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Armor"));
-		Assert.Same(old, hero.Inventory.GetWeapon());
-		Assert.Equal(new[] { rifle }, info.Inventory.GetItems());
+		Assert.Same(old, hero.Inventory.GetAccessory());
+		Assert.Equal(new[] { bought }, info.Inventory.GetItems());
 
-		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Weapon"));
-		Assert.Same(rifle, hero.Inventory.GetWeapon());
+		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory"));
+		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
+		NoProblems();
+	}
+
+	// Back at the store, the accessory dragged from the backpack onto the sell panel is sold.
+	[Fact]
+	public void ABackpackItemDraggedOntoTheSellPanelIsSold()
+	{
+		PlayerInfo info = AccessoryInBackpack();
+		int credits = info.Inventory.GetCredits();
+		InventoryItem bought = Assert.Single(info.Inventory.GetItems());
+		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
+			"drag Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) Menu_Vendor/vendorPanel/sellPanel"));
+		Assert.Empty(info.Inventory.GetItems());
+		Assert.Equal(credits + bought.SellValue, info.Inventory.GetCredits());
+		Assert.Contains(bought, GameObject.Find("Menu_Vendor/vendorPanel/sellPanel").GetComponent<SellItemIcon>().buybackItems);
 		NoProblems();
 	}
 
@@ -102,6 +117,24 @@ public class StartCommandTests : GameTest
 		Assert.True(EyeXCheck.UsingEyeTracking());
 		Assert.Equal("", Run("gaze off"));
 		Assert.False(EyeXCheck.UsingEyeTracking());
+		NoProblems();
+	}
+
+	// The screen shows what the devices do: the title lights the keyboard in the interface blue and plays its song;
+	// the reset chord's one-shot sound plays, then ends.
+	[Fact]
+	public void TheScreenShowsTheKeyboardsLightingAndTheSoundsPlaying()
+	{
+		StartTitle();
+		string screen = Run("screen");
+		Assert.Contains("\nlighting: #72CAEE\n", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen.Substring(screen.IndexOf("\nplaying: ")));
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+
+		Assert.Contains("event:/ui/wirecall", Run("key LeftControl+LeftShift+LeftAlt", "screen"));
+		screen = Run("wait 3", "screen");
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen);
 		NoProblems();
 	}
 }
