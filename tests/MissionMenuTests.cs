@@ -177,3 +177,28 @@ public class MissionMenuTests : GameTest
 		NoProblems();
 	}
 }
+
+// Abort from the mission's escape menu, on a generated job.
+public class MissionAbortTests : StoryGame
+{
+	[Fact]
+	public void AGeneratedJobAbortsToTheHubFailed()
+	{
+		ToJobsIndex();
+		// A retrieval job on the board (its listings follow the story job's).
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(m => m.PrimaryObjective.GetObjectiveType() == MissionObjective.PrimaryObjectiveType.Retrieve);
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + (n + 2) + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Mission job = Game.GetMission();
+		Assert.False(job.StaticMission);
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+
+		// Escape, abort: the confirmation, then the hub with the job failed.
+		Assert.Equal("", Run("key Escape", "send abortButton OnPointerClick"));
+		Assert.True(GameObject.Find("AbortScreen").activeSelf);
+		Assert.Equal("", Run("send confirmAbortButton OnPointerClick", "wait 8"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Equal(Mission.MissionStatus.Failed, job.Status);
+		NoProblems();
+	}
+}
