@@ -140,21 +140,9 @@ public static class HubContent
 		medbay.DIFF_Easy_Kits_Min = medbay.DIFF_Norm_Kits_Min = medbay.DIFF_Hard_Kits_Min = medbay.DIFF_Hardcore_Kits_Min = 1;
 		medbay.DIFF_Easy_Kits_Max = medbay.DIFF_Norm_Kits_Max = medbay.DIFF_Hard_Kits_Max = medbay.DIFF_Hardcore_Kits_Max = 1;
 
-		// The character menus: the selector and the loadout with its backpack, which hears the
-		// backpack's clicks.
-		GameObject menus = Child(canvas, "CharacterMenus", true);
-		Menu_CharacterSelector selector = Child(menus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
-		Menu_CharacterInventory loadout = Child(menus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
-		selector.loadoutPanel = loadout;
-		Placeholders.Fill(selector, 1, "overviewPanel");
-		loadout.CharacterSelector = selector;
-		loadout.hub = hub;
-		loadout.BackpackUI = Backpack(loadout.gameObject);
-		loadout.BackpackUI.loadoutPanel = loadout;
-		loadout.BackpackUI.isInLoadout = true;
-		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
-		Placeholders.Fill(loadout, 2);
-		Wiring.Loadout(loadout);
+		Menu_CharacterInventory loadout = CharacterMenus(hub, canvas);
+		GameObject menus = loadout.transform.parent.gameObject;
+		Menu_CharacterSelector selector = loadout.CharacterSelector;
 		// The hub's character button opens the selector on the party and the loadout beside it.
 		Button characterButton = Child(menus, "characterButton", true).AddComponent<Button>();
 		characterButton.onClick.AddListener(() => { selector.Show(); loadout.Show(); });
@@ -205,6 +193,26 @@ public static class HubContent
 		}
 		Placeholders.Fill(menu, 1, "upgradePanel", "gearPanel", "hack_launch", "characterSelector");
 		return menu;
+	}
+
+	// The character menus (the hub's, and the mission's): the selector and the loadout with its backpack, which hears the
+	// backpack's clicks.
+	public static Menu_CharacterInventory CharacterMenus(HubControl hub, GameObject canvas)
+	{
+		GameObject menus = Child(canvas, "CharacterMenus", true);
+		Menu_CharacterSelector selector = Child(menus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
+		Menu_CharacterInventory loadout = Child(menus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
+		selector.loadoutPanel = loadout;
+		Placeholders.Fill(selector, 1, "overviewPanel");
+		loadout.CharacterSelector = selector;
+		loadout.hub = hub;
+		loadout.BackpackUI = Backpack(loadout.gameObject);
+		loadout.BackpackUI.loadoutPanel = loadout;
+		loadout.BackpackUI.isInLoadout = true;
+		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
+		Placeholders.Fill(loadout, 2);
+		Wiring.Loadout(loadout);
+		return loadout;
 	}
 
 	public static UIBackpack Backpack(GameObject parent)

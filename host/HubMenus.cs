@@ -71,7 +71,7 @@ public static class HubMenus
 	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities, standing and ailments, the backpack, the
 	// image panel (editCharacterButton opens it; a file name from the data folder's Images/ and imageButton set the
 	// portrait) with the rename field (renameButton), and the dismiss button with its confirmation.
-	static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
+	public static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
 	{
 		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
 		overview.CharacterSelector = selector;
@@ -95,7 +95,7 @@ public static class HubMenus
 
 	// The info log: a tab for the known faction with its standing (its item follows the faction), three tabs no
 	// faction fills (the last one lists minor factions), and the icon a faction's standing is shown by.
-	static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
+	public static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
 	{
 		Menu_InfoLog log = Child(canvas, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
 		log.hub = hub;

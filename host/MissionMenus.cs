@@ -99,25 +99,12 @@ public static class MissionMenus
 
 		// The character menus, as the hub's: the selector on the party, the overview, the abilities and the loadout with the backpack;
 		// and the info log.
-		GameObject characterMenus = Child(menus, "CharacterMenus");
-		Menu_CharacterSelector selector = Child(characterMenus, "CharacterSelector", false).AddComponent<Menu_CharacterSelector>();
+		Menu_CharacterInventory loadout = HubContent.CharacterMenus(null, menus);
+		Menu_CharacterSelector selector = loadout.CharacterSelector;
 		TooltipContent.AddToHub(null, menus);
-		Menu_CharacterOverview overview = Child(characterMenus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
-		overview.CharacterSelector = selector;
-		overview.Backpack = HubContent.Backpack(overview.gameObject);
-		Placeholders.Fill(overview, 2, "hub");
-		Menu_CharacterInventory loadout = Child(characterMenus, "Menu_CharacterInventory", false).AddComponent<Menu_CharacterInventory>();
-		loadout.CharacterSelector = selector;
-		loadout.BackpackUI = HubContent.Backpack(loadout.gameObject);
-		loadout.BackpackUI.loadoutPanel = loadout;
-		loadout.BackpackUI.isInLoadout = true;
-		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
-		Placeholders.Fill(loadout, 2, "hub");
-		selector.overviewPanel = overview;
-		selector.loadoutPanel = loadout;
-		Placeholders.Fill(selector, 1);
-		Menu_InfoLog infoLog = Child(menus, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
-		Placeholders.Fill(infoLog, 2, "hub");
+		Menu_CharacterOverview overview = HubMenus.Overview(null, selector.transform.parent.gameObject, selector);
+		Menu_InfoLog infoLog = HubMenus.InfoLog(null, menus);
+		infoLog.transform.Find("infoLogCloseButton").GetComponent<Button>().onClick.AddListener(close);
 
 		hotkey("characterButton", () => show(new SCMenu[] { selector, overview }));
 		hotkey("abilityMenuButton", () => show(new SCMenu[] { selector, selector.abilityPanel }));

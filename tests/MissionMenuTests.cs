@@ -134,12 +134,12 @@ public class MissionMenuTests : GameTest
 		Assert.Equal("", Run("key W", "wait 2"));
 		Assert.Same(start, PlayerControl.GetCurrentNavNode());
 
-		// I: the loadout with the backpack in its place; B: the abilities; J: the info log; J again closes it and W walks.
+		// I: the loadout with the backpack in its place; B: the abilities; J: the info log with the known faction; J again closes it and W walks.
 		Assert.Contains("CapacityText: 00/40", Run("key I", "screen"));
 		Assert.False(Object.FindObjectOfType<Menu_CharacterOverview>());
 		Assert.True(Object.FindObjectOfType<Menu_CharacterInventory>().IsShown());
 		Assert.Contains("PointsLeft: 03", Run("key B", "screen"));
-		Assert.Equal("", Run("key J"));
+		Assert.Contains("factionName: " + HubContent.Faction.Name, Run("key J", "screen"));
 		Assert.True(Object.FindObjectOfType<Menu_InfoLog>().IsShown());
 		Assert.False(Object.FindObjectOfType<Menu_CharacterAbilities>());
 		Assert.Equal("", Run("key J", "key W", "wait 2"));
