@@ -96,8 +96,10 @@ public static class Scenes
 		RecruitContent.AddToHub(hub);
 		EconomyContent.AddToHub(hub, canvasObject);
 		DebriefContent.AddToHub(hub);
+		DeckContent.AddToHub(hub, canvasObject);
 		TooltipContent.AddToHub(hub, canvasObject);
 		HubMenus.AddToHub(hub, canvasObject);
+		HubPlaces.AddToHub(hub, canvasObject);
 
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;

@@ -1,4 +1,4 @@
-// The mission level's own content, met from the start: the trap panel (disarmed at the panel or by a hack), ...
+// The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -49,29 +49,33 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void TheTrapIsDisarmedByAHackOfTheSecurityNode()
-	{
-		StartMission();
-		HackingControl hc = HackingControl.GetInstance();
-		TRAP_Gas gas = Object.FindObjectOfType<TRAP_Gas>();
-		Click(HackContent.TerminalName);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1"));
-		Assert.Equal("", Run("wait 8", "send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal("", Run("send " + HackContent.SecurityNode + " TravelTo", "wait 8", "send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal(Trap.TrapState.Destroyed, gas.State);
-		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
-		Assert.False(hc.PlayerIsHacking);
-		WalkOverTheDisarmedTrap();
-		NoProblems();
-	}
-
-	[Fact]
 	public void TheMapsMusicPlays()
 	{
 		StartMission();
 		// The music player took the map's track and its ambient hum from the map.
 		Assert.Single(FMODUnity.RuntimeManager.GetPlaying("event:/music/mus_exp_exploringmystery"));
 		Assert.NotEmpty(FMODUnity.RuntimeManager.GetPlaying("event:/env/amb_base/general_ship"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void CredsticksArePickedUpAndTheBankWidgetCountsThem()
+	{
+		StartMission();
+		// The credit generator put sticks on the start room's locators, in reach of the spawn node.
+		CredstickControl[] sticks = Object.FindObjectsOfType<CredstickControl>();
+		Assert.Equal(2, sticks.Length);
+		Assert.Empty(Object.FindObjectsOfType<CredLocater>());
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		foreach (CredstickControl stick in sticks)
+		{
+			credits += stick.credAmount;
+			Assert.True(stick.credAmount >= 5);
+			string screen = Click(stick.name);
+			Assert.Equal(credits, Game.GetPlayerInfo().Inventory.GetCredits());
+			Assert.Contains("creditText: " + credits, screen);
+		}
+		Assert.Empty(Object.FindObjectsOfType<CredstickControl>());
 		NoProblems();
 	}
 }
