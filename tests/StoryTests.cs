@@ -70,6 +70,10 @@ public class StoryTests : StoryGame
 		Assert.Contains(hero.GetName() + " leveled up!", Run("screen"));
 		Assert.Equal(2, hero.GetLevel());
 		Assert.Equal(points + 2, hero.Abilities.UnspentPoints());
+		// The points reach the ability tree: the abilities menu shows them and a point goes into the tree's ability.
+		Assert.Contains("PointsLeft: " + (points + 2).ToString("00"), Run("send abilitiesButton OnPointerClick", "screen"));
+		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
+		Assert.Equal(points + 1, hero.Abilities.UnspentPoints());
 		Assert.Equal(2 * StoryContent.StoryRep, FactionManager.GetInstance().GetReputation(faction));
 		Assert.Equal(StoryContent.JobsIndex, info.GetProgressionIndex());
 		Assert.Contains(StoryContent.LastJob, info.Progression.GetStaticMissions().ConvertAll(m => m.InternalName));
