@@ -29,19 +29,19 @@ public static class MissionScene
 	}
 
 	// Registers the mission scene and the Resources the mission path loads; the first mission on the board is
-	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list).
+	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list), whose end opens
+	// the first job.
 	public static void Register()
 	{
 		Set set = Assets();
 		SceneManager.RegisterScene(Scenes.Mission, BuildScene);
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
-		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		Content.PlayerInfoPrefab.tutorialMission = TutorialContent.Register(set.mission);
 		StoryContent.Register(set.mission);
 		DemoContent.Register(set.mission);
 		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
-		BossContent.Register();
 		EventContent.Register();
 		TriggerContent.Register();
 		LevelContent.Register();
@@ -77,8 +77,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		map.FLAG_noLootLockers = true;
-		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
 		map.ME_Item_Min = map.ME_Item_Max = 0;
@@ -148,6 +146,7 @@ public static class MissionScene
 		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		Wiring.PartySelect(select.uiParty);
 		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
 		board.descPanel = select.MissionDetails;
@@ -171,6 +170,7 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		TutorialContent.AddToAtlas(atlas);
 		PlacementContent.AddToScene(roots, atlas);
 		JobContent.AddToAtlas(atlas);
 
@@ -224,11 +224,11 @@ public static class MissionScene
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);
-		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
+		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

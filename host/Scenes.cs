@@ -43,6 +43,7 @@ public static class Scenes
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
+		Wiring.Title(main);
 
 		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The
 		// screen fader, a singleton that must be made once, lives on with it.
@@ -80,6 +81,7 @@ public static class Scenes
 		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
+		TutorialContent.AddIntro(newGame);
 		Placeholders.Fill(newGame);
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
