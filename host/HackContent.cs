@@ -35,7 +35,7 @@ public static class HackContent
 	public const int DeckPower = 30;
 
 	// What a sentry's shot takes off the deck.
-	public const int SentryDamage = 10;
+	public const int SentryDamage = 6;
 
 	static HackMap s_map;
 	static HackingControl.HackMapThemeObject s_chart;
@@ -67,6 +67,8 @@ public static class HackContent
 		hc.HACKMAPS = new[] { Map() };
 		hc.hackMapThemes = new[] { Chart() };
 		hc.hackMobCharts = new[] { MobChart };
+		// A node's defender gets this much hardening a security level (times its level).
+		hc.HackMob_HpPerSecLevel = 20;
 		hc.uniqueHackMobs = new EncounterGroup[0];
 		hc.allHackMobs = new[] { Sentry().GetCharacters()[(int)EncounterGroup.EncounterSlot.Center] };
 
