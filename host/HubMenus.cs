@@ -70,6 +70,8 @@ public static class HubMenus
 			selector.Hide(); selector.loadoutPanel.Hide(); selector.abilityPanel.Hide(); overview.Hide(); log.Hide(); hotkeys.Reset();
 		});
 		Placeholders.Fill(Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>(), 1);
+		// The new-game screen turns the hub's keys off until the crew is made.
+		hub.NewGame.GameObjectsToDisable = new[] { hub.menuHotkeys, hub.escHotkeys };
 	}
 
 	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities,

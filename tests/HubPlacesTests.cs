@@ -116,7 +116,11 @@ public class HubPlacesTests : GameTest
 	public void CAndIOpenTheCharacterMenusAndTheStoreKeepsEscapeToItself()
 	{
 		StartTitle();
-		NewGameToHub();
+		// On the new-game screen the hub's keys are off.
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "key C", "wait 1", "key Escape", "wait 1"));
+		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
+		Assert.Null(GameObject.Find("quitToTitleButton"));
+		CreateHero();
 		Assert.Equal("", Run("key C", "wait 1"));
 		Assert.NotNull(GameObject.Find("Menu_CharacterOverview"));
 		Assert.NotNull(GameObject.Find("CharacterSelector"));
