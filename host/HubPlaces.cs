@@ -1,4 +1,4 @@
-// The hub's bar: the bar (samGroup) with its barkeeper (samPic, whose line samTextOverride holds), the spa that stays
+// The hub's bar: the bar (samGroup) with its barkeeper (samPic, whose line samTextOverride holds) and a regular to talk to, the spa that stays
 // open beside it (spaGroup), and the talk the crew has on first entering the bar (a hub conversation), with the event
 // popup and storyteller that the hub's events need; made of the game's own classes, art blank.
 using System;
@@ -19,6 +19,8 @@ public static class HubPlaces
 	public const string BarTalkLine = "First round's on me.";
 	public const string BarTalkKey = "HUB_BarTalk";
 	public const string SitText = "Sit down.";
+	public const string PatronText = "A freighter pilot nurses a drink. The Syndicate pays well for data, she says.";
+	public const string LeaveText = "Leave her to it.";
 
 	// Made once a process, as assets on disk are.
 	static GameObject s_barTalk;
@@ -31,6 +33,7 @@ public static class HubPlaces
 		hub.samPic = Child(hub.samGroup, "samPic", false);
 		hub.samTextOverride = Label(hub.samPic, "samText", BarkeeperLine).gameObject.AddComponent<OnEnable_SetText>();
 		Label(hub.spaGroup, "spaText", SpaText);
+		AddPatron(hub.samGroup);
 		AddConversation(hub, "sam", BarTalk(), BarTalkKey);
 
 		// The event popup and the storyteller, woken with the canvas.
@@ -42,6 +45,23 @@ public static class HubPlaces
 			root.transform.SetParent(canvas.transform, false);
 			root.SetActive(true);
 		}
+	}
+
+	// A regular at the bar: a click on her starts her event, as often as the crew likes.
+	static void AddPatron(GameObject bar)
+	{
+		GameObject patron = Child(bar, "patronButton", true);
+		EventTrigger trigger = patron.AddComponent<EventTrigger>();
+		trigger.CanRepeat = true;
+		EventClass evt = Child(patron, "Event_Patron").AddComponent<EventClass>();
+		evt.mainText = PatronText;
+		evt.isRepeatable = true;
+		trigger.TriggeredEvent = evt;
+		EventOption_Default leave = Child(evt.gameObject, "Option_Leave").AddComponent<EventOption_Default>();
+		leave.mainText = LeaveText;
+		leave.exitOnSelect = true;
+		evt.options = new EventOption[] { leave };
+		patron.AddComponent<Button>().onClick.AddListener(trigger.TriggerInHub);
 	}
 
 	static Text Label(GameObject parent, string name, string text)

@@ -158,6 +158,11 @@ public class HubPlacesTests : GameTest
 		Assert.DoesNotContain(HubPlaces.BarTalkLine, screen);
 		Assert.Equal(1, info.Progression.GetKey(HubPlaces.BarTalkKey));
 
+		// A regular at the bar talks whenever she is clicked.
+		Assert.Contains(HubPlaces.PatronText, Run("send patronButton OnPointerClick", "wait 1", "screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Contains(HubPlaces.BarkeeperLine, Run("screen"));
+
 		// Back to the hub the bar closes; the next visit goes straight to the barkeeper.
 		Assert.DoesNotContain(HubPlaces.BarText, Run("send HubControl TravelTo hub", "screen"));
 		screen = Run("send HubControl TravelTo sam", "wait 1", "screen");
