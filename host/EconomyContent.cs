@@ -16,6 +16,8 @@ public static class EconomyContent
 		public UpgradeTable[] weaponTables, armorTables, shieldTables;
 		public GameObject crate;
 		public Item_Accessory chip;
+		public InventoryItem codeSlip;
+		public TextAsset backerKeys;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -33,6 +35,7 @@ public static class EconomyContent
 	{
 		ItemGenerator_Accessory accessories = Content.GamePrefab.GetComponentsInChildren<ItemGenerator_Accessory>(true)[0];
 		accessories.Accessories = new[] { accessories.FallbackAccessory, Assets().chip };
+		Content.GamePrefab.GetComponent<Game>().keys = Assets().backerKeys;
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
 			switch (c.InternalName)
 			{
@@ -56,6 +59,14 @@ public static class EconomyContent
 		set.chip.BaseName = set.chip.DisplayName = "Targeting Chip";
 		set.chip.SellValue = 40;
 		set.chip.Seed = 2;
+
+		// A slip with a passcode on it, found in play; the black market's dealer takes the code for a package.
+		set.codeSlip = EngineHost.NewPrefab("PasscodeSlip").AddComponent<InventoryItem>();
+		set.codeSlip.Type = InventoryItem.ItemType.Junk;
+		set.codeSlip.BaseName = set.codeSlip.DisplayName = "Passcode Slip";
+		set.codeSlip.ItemMainDescription = "A passcode for the black market: <GEN_A>";
+		// The backers' list is not part of this repository: an empty text, so no backer's code is known.
+		set.backerKeys = new TextAsset(string.Empty);
 
 		// The utilities a generator hands out: a field ration that restores health.
 		Item_Medkit ration = EngineHost.NewPrefab("Ration").AddComponent<Item_Medkit>();
@@ -157,6 +168,20 @@ public static class EconomyContent
 		hub.marketGroup.SetActive(false);
 		s_market = HubContent.Vendor<Menu_Vendor>(hub.marketGroup, "Menu_BlackMarket", null, "blackmarket", typeof(UIBlackMarket));
 		s_market.vendorName = "Black Market";
+		// The dealer's passcode box: the code typed into the input, its button checks it, the dealer answers in the chat text.
+		s_market.inputButton.AddComponent<Button>().onClick.AddListener(s_market.CheckInput);
+	}
+
+	// The mission's credit cache holds a passcode slip with the credits: taking them issues a code, worth a targeting chip
+	// at the black market.
+	public static void AddToRoom(GameObject room)
+	{
+		Set set = Assets();
+		EventEffect_CreatePasscodeItem code = room.transform.Find("EVT_CreditCache/Event_CreditCache/Option_Take").gameObject
+			.AddComponent<EventEffect_CreatePasscodeItem>();
+		code.USE_presetItems.Add(set.chip);
+		code.itemMin = code.itemMax = 1;
+		code.giveReminderItem = set.codeSlip;
 	}
 
 	// The mission board wipes the hub's stock when a job is taken, so the vendors restock for the next visit.

@@ -106,6 +106,7 @@ public static class MissionScene
 		DoorContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
+		EconomyContent.AddToRoom(set.room);
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
 

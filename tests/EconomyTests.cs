@@ -173,4 +173,43 @@ public class EconomyTests : GameTest
 		Assert.Contains("description: <color=grey>NONE</color>", screen);
 		NoProblems();
 	}
+
+	// A code typed into the black-market dealer's box and its button pressed; returns what the dealer says.
+	static string EnterCode(string code)
+	{
+		Assert.Equal("", Run("send Menu_BlackMarket/input set_text " + code, "send Menu_BlackMarket/inputButton OnPointerClick"));
+		Assert.NotNull(GameObject.Find("Menu_BlackMarket/inputButton"));
+		return GameObject.Find("Menu_BlackMarket/chatText").GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	[Fact]
+	public void APasscodeFoundInPlayIsTakenOnceAndAWrongOneRefused()
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		PlayerInfo info = Game.GetPlayerInfo();
+		// The credit cache's take option issues a code: a slip with it goes into the backpack.
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		InventoryItem slip = Assert.Single(info.Inventory.GetItems());
+		string code = slip.GenericString_A;
+		Assert.Matches("^[A-Z]+-[A-Z]+-[A-Z]+$", code);
+		// Home through the exit door, the job undone.
+		Assert.Equal("", Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown",
+			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
+			"send Menu_Debrief clickUpdate", "wait 1", "send HubControl TravelTo market"));
+
+		// The dealer takes the code once: the package (a targeting chip) for the slip.
+		Assert.Contains("Here you go", EnterCode(code));
+		InventoryItem chip = Assert.Single(info.Inventory.GetItems());
+		Assert.Equal("Targeting Chip", chip.BaseName);
+		Assert.False(chip.canBeSold);
+		Assert.Contains("already used <color=#feaf35>" + code, EnterCode(code));
+		Assert.Single(info.Inventory.GetItems());
+
+		// A code nobody issued (nor a backer's, whose list is empty) is refused.
+		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE"));
+		Assert.Single(info.Inventory.GetItems());
+		NoProblems();
+	}
 }
