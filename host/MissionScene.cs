@@ -29,18 +29,21 @@ public static class MissionScene
 	}
 
 	// Registers the mission scene and the Resources the mission path loads; the first mission on the board is
-	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list).
+	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list), whose end opens
+	// the first job.
 	public static void Register()
 	{
 		Set set = Assets();
 		SceneManager.RegisterScene(Scenes.Mission, BuildScene);
 		Resources.Register("Prefabs/Player", set.player);
 		Resources.Register("Prefabs/StaticMissions/" + set.mission.InternalName, set.mission);
-		Content.PlayerInfoPrefab.tutorialMission = set.mission;
+		Content.PlayerInfoPrefab.tutorialMission = TutorialContent.Register(set.mission);
 		StoryContent.Register(set.mission);
+		DemoContent.Register(set.mission);
+		JobContent.Register(set.room, set.mission.MapPrefab);
 		CombatContent.Register();
-		BossContent.Register();
 		EventContent.Register();
+		TriggerContent.Register();
 		LevelContent.Register();
 	}
 
@@ -74,9 +77,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		map.FLAG_noLootLockers = true;
-		map.FLAG_noMobSpawn = true;
-		map.FLAG_noWorldEvents = true;
 		// No faction or lore items, mini events or fillers: a bare map.
 		map.FI_Min = map.FI_Max = 0;
 		map.ME_Item_Min = map.ME_Item_Max = 0;
@@ -98,12 +98,13 @@ public static class MissionScene
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
 		mission.AllowRandomEvents = false;
-		mission.FLAG_noMobSpawn = true;
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
+		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
 		set.mission = mission;
 		EventContent.AddTo(set.room, mission);
 		DoorContent.AddTo(set.room, map);
+		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
 		EconomyContent.AddToRoom(set.room);
@@ -128,6 +129,7 @@ public static class MissionScene
 		var cam = new GameObject("ExploreCam");
 		cam.transform.SetParent(set.player.transform, false);
 		cam.AddComponent<Camera>();
+		TriggerContent.AddTo(set.room, set.player);
 		return set;
 	}
 
@@ -140,10 +142,12 @@ public static class MissionScene
 		Menu_MissionSelect select = go.AddComponent<Menu_MissionSelect>();
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
+		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
 		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		Wiring.PartySelect(select.uiParty);
 		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
 		board.descPanel = select.MissionDetails;
@@ -167,6 +171,9 @@ public static class MissionScene
 		Atlas atlas = Root(roots, "MapAtlas").AddComponent<Atlas>();
 		atlas.roomPrefabs.Add(set.room);
 		DoorContent.AddToAtlas(atlas);
+		TutorialContent.AddToAtlas(atlas);
+		PlacementContent.AddToScene(roots, atlas);
+		JobContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();
@@ -214,11 +221,10 @@ public static class MissionScene
 		miniMap.TilePrefab = set.miniMapTile;
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
-		Root(roots, "Storyteller").AddComponent<Storyteller>();
+		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());
 		Service<minimapSize>(roots);
 		Service<CredGenerator>(roots);
 		Service<EventGenerator>(roots);
-		Service<ItemGenerator>(roots);
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);

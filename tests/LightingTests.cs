@@ -5,30 +5,19 @@ using Corale.Colore.Razer.Keyboard;
 using UnityEngine;
 using Xunit;
 
-public class LightingTests : GameTest
+public class LightingTests : FightTest
 {
-	public override void Dispose()
-	{
-		// As in CombatTests: an unfinished fight leaves explore input locked in a static.
-		PlayerControl.SetIsLocked(false);
-		base.Dispose();
-	}
-
 	[Fact]
 	public void TheFightClearsTheKeyboardAndAWinLightsItBlue()
 	{
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		NavNode start = PlayerControl.GetCurrentNavNode();
-		NavNode ahead = Game.GetMap().FindNearestNodeTo(start.transform.position + new Vector3(0f, 0f, 100f));
-		Enemy_AI_Explore mob = CombatContent.Encounter.SpawnExploreAI(ahead);
-		Assert.Equal("", Run("frames 2"));
 		NoProblems();
 
-		// The keyboard is lit before the fight; the fight's start clears it.
+		// The keyboard is lit before the fight (met in the lair); the fight's start clears it.
 		Chroma.Instance.Keyboard.SetAll(new Corale.Colore.Core.Color(1.0, 0.0, 0.0));
-		mob.StartFight();
+		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.True(combat.InCombat);
 		bool cleared = false, flashed = false;
@@ -61,8 +50,8 @@ public class LightingTests : GameTest
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();
 
-		// Closing the battle outro ends the fight's lighting: the keys stay black.
-		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 3"));
+		// Closing the battle outro and taking the loot ends the fight's lighting: the keys stay black.
+		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();

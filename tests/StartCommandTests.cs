@@ -1,5 +1,5 @@
-// The start's own commands that stand in for the mouse, the keyboard and the inspector: drag, NAME#N, key chords and
-// inspector fields set with send.
+// The start's own commands that stand in for the mouse, the keyboard, the eye tracker and the inspector: drag, NAME#N,
+// key chords, gaze and inspector fields set with send.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -36,6 +36,21 @@ public class StartCommandTests : GameTest
 		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory"));
 		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
+		NoProblems();
+	}
+
+	// Back at the store, the accessory dragged from the backpack onto the sell panel is sold.
+	[Fact]
+	public void ABackpackItemDraggedOntoTheSellPanelIsSold()
+	{
+		PlayerInfo info = AccessoryInBackpack();
+		int credits = info.Inventory.GetCredits();
+		InventoryItem bought = Assert.Single(info.Inventory.GetItems());
+		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
+			"drag Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) Menu_Vendor/vendorPanel/sellPanel"));
+		Assert.Empty(info.Inventory.GetItems());
+		Assert.Equal(credits + bought.SellValue, info.Inventory.GetCredits());
+		Assert.Contains(bought, GameObject.Find("Menu_Vendor/vendorPanel/sellPanel").GetComponent<SellItemIcon>().buybackItems);
 		NoProblems();
 	}
 
@@ -89,6 +104,37 @@ public class StartCommandTests : GameTest
 		Assert.False(board.DEBUG_RefreshRandomMissions);
 		Assert.True(first == null);
 		Assert.NotNull(board.JobBoard.GetComponentInChildren<UI_JobListing>());
+		NoProblems();
+	}
+
+	// A gaze on the screen puts the eye tracker in use: the controls options show the eye-tracking hotkey.
+	[Fact]
+	public void AGazeShowsTheEyeTrackingHotkeyInTheOptions()
+	{
+		StartTitle();
+		Assert.False(EyeXCheck.UsingEyeTracking());
+		Assert.Contains("eyeXhotkey_text: LeftControl", Run("gaze 400 300", "send optionsButton OnPointerClick", "screen"));
+		Assert.True(EyeXCheck.UsingEyeTracking());
+		Assert.Equal("", Run("gaze off"));
+		Assert.False(EyeXCheck.UsingEyeTracking());
+		NoProblems();
+	}
+
+	// The screen shows what the devices do: the title lights the keyboard in the interface blue and plays its song;
+	// the reset chord's one-shot sound plays, then ends.
+	[Fact]
+	public void TheScreenShowsTheKeyboardsLightingAndTheSoundsPlaying()
+	{
+		StartTitle();
+		string screen = Run("screen");
+		Assert.Contains("\nlighting: #72CAEE\n", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen.Substring(screen.IndexOf("\nplaying: ")));
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+
+		Assert.Contains("event:/ui/wirecall", Run("key LeftControl+LeftShift+LeftAlt", "screen"));
+		screen = Run("wait 3", "screen");
+		Assert.DoesNotContain("event:/ui/wirecall", screen);
+		Assert.Contains("event:/music/mus_other_title_alt", screen);
 		NoProblems();
 	}
 }

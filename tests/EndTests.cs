@@ -1,0 +1,86 @@
+// The story's end: the last story job's event wins the game through the ending screen and writes the completion save; New Game+ on the title.
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class EndTests : StoryGame
+{
+	// The game played to the last story job's end: its event's option wins the game and the ending screen comes up.
+	protected string ToTheEnd()
+	{
+		ToJobsIndex();
+		PlayStoryJob();
+		Assert.Contains(StoryContent.EndText, Run("screen"));
+		return Run("send EventPopup SM_Choice 1", "wait 7", "screen");
+	}
+
+	[Fact]
+	public void TheLastStoryJobsEventEndsTheGameAndWritesTheCompletionSave()
+	{
+		PlayerInfo info = null;
+		string screen = ToTheEnd();
+		info = Game.GetPlayerInfo();
+		Assert.Contains("TheEndTitle: " + EndContent.Title, screen);
+		Assert.Contains("Text: " + EndContent.SynopsisText, screen);
+		Assert.Null(Game.GetMission());
+		Assert.Contains(StoryContent.LastJob, info.Progression._completedMissionNames);
+
+		// The completion save: the next playthrough's index, flagged complete.
+		string save = Assert.Single(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
+		var saveData = (SaveData)Serializer.Load("SaveGame/" + Path.GetFileName(save));
+		Assert.Equal(1, saveData.FLAG_Complete);
+		Assert.Equal(2, info.GetPlaythroughIndex());
+
+		// The synopsis told, on to the crew's fates, then the finale and back to the title.
+		Assert.Equal("", Run("wait 8", "send FateButton OnPointerClick", "wait 20"));
+		Assert.Contains("Text: " + info.Party.GetHero().GetName() + " took his share", Run("screen"));
+		Assert.Equal("", Run("send FinaleButton OnPointerClick", "wait 4"));
+		Assert.Contains("TheEndFinale: " + EndContent.FinaleText, Run("screen"));
+		Assert.Equal("", Run("wait 8"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+		NoProblems();
+	}
+
+	[Fact]
+	public void NewGamePlusListsTheCompletionSaveAndStartsARunThatCarriesTheCrewOver()
+	{
+		ToTheEnd();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		string name = hero.GetName();
+		Assert.Equal(2, hero.GetLevel());
+		Assert.Equal("", Run("wait 8", "send FateButton OnPointerClick", "wait 20", "send FinaleButton OnPointerClick", "wait 12", "wait 6"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+
+		// New Game opens New Game+ on the completion save; picking it and starting carries the crew into a new run.
+		string screen = Run("send newgameButton OnPointerClick", "wait 1", "screen");
+		Assert.Contains("Name: NEW GAME + 1", screen);
+		Assert.Contains("Location: <color=#feaf35>" + name + ", Level 2", screen);
+		Assert.Equal("", Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "wait 8"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal(2, info.GetPlaythroughIndex());
+		Assert.Equal(0, info.GetProgressionIndex());
+		Assert.Equal(name, info.Party.GetHero().GetName());
+		Assert.Equal(2, info.Party.GetHero().GetLevel());
+		// The story starts again with the first job; the completion save is used up.
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal(new System.Collections.Generic.List<string> { "MISSION_First" }, Board());
+		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void WithoutACompletionSaveNewGameIsAPlainNewGame()
+	{
+		StartTitle();
+		Menu_NewGamePlus menu = MainScreen.GetInstance().loadMenuNG;
+		Assert.Equal("", Run("send newgameButton OnPointerClick"));
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.Equal("", Run("wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.True(Menu_NewGame.GetInstance().gameObject.activeInHierarchy);
+		Assert.Equal(1, Game.GetPlayerInfo().GetPlaythroughIndex());
+		NoProblems();
+	}
+}
