@@ -1,5 +1,6 @@
 // Mail across a mission: the faction's notice is kept through the job, and the job's mail brings credits and items that are taken;
 // stolen goods from it are auctioned.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -19,11 +20,13 @@ public class MailTests : GameTest
 		// The job's mail opened, its credits and its items taken: the mail is gone, the notice stays.
 		PlayerInfo info = Game.GetPlayerInfo();
 		int credits = info.Inventory.GetCredits();
+		List<string> items = info.Inventory.GetItems().ConvertAll(i => i.DisplayName);
+		items.AddRange(new[] { "Stim", HubMenus.DataCoreName });
 		Assert.Equal("", Run("send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed"));
 		Assert.Contains("Collect " + HubMenus.JobMailCredits + " Credits", Run("screen"));
 		Assert.Equal("", Run("send MailSystem Button_TakeItems", "wait 1"));
 		Assert.Equal(credits + HubMenus.JobMailCredits, info.Inventory.GetCredits());
-		Assert.Equal(new[] { "Stim", HubMenus.DataCoreName }, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
+		Assert.Equal(items, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
 		Assert.Equal("Syndicate Notice", Assert.Single(mail.MailItems, m => m).subject);
 
 		// The job's data was a file of the Syndicate's dossier: the info log's codex shows it.
@@ -59,6 +62,8 @@ public class MailTests : GameTest
 
 		// Put up for auction, no faction bids on it; the fence's own offer sells it.
 		int credits = info.Inventory.GetCredits();
+		List<string> items = info.Inventory.GetItems().ConvertAll(i => i.DisplayName);
+		items.AddRange(new[] { "Stim", HubMenus.DataCoreName });
 		string screen = Run("send auctionButton OnPointerClick", "send Menu_Auction/itemsList/itemsContainer/BackpackIcon(Clone) OnPointerClick Right", "wait 3", "screen");
 		Assert.Contains("auction_title: " + HubMenus.DataCoreName, screen);
 		Assert.Contains("auction_draalOffer: Have Draal sell the item anonymously for 7 credits.", screen);
