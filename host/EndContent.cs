@@ -95,7 +95,7 @@ public static class EndContent
 		menu.LoadButton.onClick.AddListener(main.Button_NewGamePlus);
 		menu.difficultyNames = new[] { "STORY", "STANDARD", "CHALLENGE", "HARDCORE" };
 		menu.difficultyDesc = new[] { "Story", "Standard", "Challenge", "Hardcore" };
-		Placeholders.Fill(menu, 1);
+		Placeholders.Fill(menu, 1, "EmptyDataPrefab", "_selectedData");
 		main.loadMenuNG = menu;
 	}
 }

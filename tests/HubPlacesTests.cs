@@ -116,7 +116,11 @@ public class HubPlacesTests : GameTest
 	public void CAndIOpenTheCharacterMenusAndTheStoreKeepsEscapeToItself()
 	{
 		StartTitle();
-		NewGameToHub();
+		// On the new-game screen the hub's keys are off.
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "key C", "wait 1", "key Escape", "wait 1"));
+		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
+		Assert.Null(GameObject.Find("quitToTitleButton"));
+		CreateHero();
 		Assert.Equal("", Run("key C", "wait 1"));
 		Assert.NotNull(GameObject.Find("Menu_CharacterOverview"));
 		Assert.NotNull(GameObject.Find("CharacterSelector"));
@@ -153,6 +157,11 @@ public class HubPlacesTests : GameTest
 		Assert.Contains(HubPlaces.BarkeeperLine, screen);
 		Assert.DoesNotContain(HubPlaces.BarTalkLine, screen);
 		Assert.Equal(1, info.Progression.GetKey(HubPlaces.BarTalkKey));
+
+		// A regular at the bar talks whenever she is clicked.
+		Assert.Contains(HubPlaces.PatronText, Run("send patronButton OnPointerClick", "wait 1", "screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Contains(HubPlaces.BarkeeperLine, Run("screen"));
 
 		// Back to the hub the bar closes; the next visit goes straight to the barkeeper.
 		Assert.DoesNotContain(HubPlaces.BarText, Run("send HubControl TravelTo hub", "screen"));
