@@ -34,9 +34,9 @@ public class OptionsTests : GameTest
 	static void SelectInLoadMenu(string name)
 	{
 		Assert.Equal("", Run("send loadButton OnPointerClick"));
-		UISaveData slot = MainScreen.GetInstance().loadMenu.GetComponentsInChildren<UISaveData>().Single(d => d.Location.text.Contains(name));
-		slot.GetComponent<UISaveDataMenuLink>().OnPointerClick(null);
-		Assert.Equal("", Run("frames 1"));
+		UISaveData[] slots = MainScreen.GetInstance().loadMenu.GetComponentsInChildren<UISaveData>();
+		UISaveData slot = slots.Single(d => d.Location.text.Contains(name));
+		Assert.Equal("", Run("send SaveSlot(Clone)#" + (System.Array.IndexOf(slots, slot) + 1) + " OnPointerClick"));
 		Assert.Same(slot.GetSaveData(), MainScreen.GetInstance().loadMenu.GetSelectedSaveData());
 	}
 
