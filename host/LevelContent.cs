@@ -1,4 +1,4 @@
-// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the mission vendor, the map's music.
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the faction item, the mission vendor, the map's music.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,6 +24,7 @@ public static class LevelContent
 		LockerContent.AddTo(map);
 		FloorEventContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup).LocalPosition, map.Theme);
 		MissionVendorContent.AddTo(room, DebriefContent.SpawnNode);
+		FactionItemContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}
@@ -33,5 +34,6 @@ public static class LevelContent
 		CredstickContent.AddToScene(roots);
 		LockerContent.AddToScene(roots);
 		MissionVendorContent.AddToScene(roots);
+		FactionItemContent.AddToScene(roots);
 	}
 }

@@ -158,4 +158,22 @@ public class LevelTests : GameTest
 		Assert.False(MissionVendorMenu.GetInstance().VendorIsShowing());
 		NoProblems();
 	}
+
+	[Fact]
+	public void AFactionItemIsFoundAndTaken()
+	{
+		StartMission();
+		// The map placed the faction item on a locator of the second room; a click there shows its popup, whose yes takes it.
+		IntoTheSecondRoom();
+		FactionLootItem item = Object.FindObjectOfType<FactionLootItem>();
+		Assert.NotNull(item);
+		string screen = Click(item.name);
+		Assert.Contains("confirmTitle: Station " + FactionItemContent.ItemName, screen);
+		Assert.True(PlayerControl.IsLocked());
+		Assert.Equal("", Run("send btn_yes OnPointerClick", "wait 1"));
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName == "Station " + FactionItemContent.ItemName);
+		Assert.Null(Object.FindObjectOfType<FactionLootItem>());
+		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+	}
 }
