@@ -1,4 +1,4 @@
-// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the faction item, the mission vendor, the map's music.
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the faction item, the mini event, the mission vendor, the map's music.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,7 @@ public static class LevelContent
 		FloorEventContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup).LocalPosition, map.Theme);
 		MissionVendorContent.AddTo(room, DebriefContent.SpawnNode);
 		FactionItemContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
+		MiniEventContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}
@@ -35,5 +36,6 @@ public static class LevelContent
 		LockerContent.AddToScene(roots);
 		MissionVendorContent.AddToScene(roots);
 		FactionItemContent.AddToScene(roots);
+		MiniEventContent.AddToScene(roots);
 	}
 }

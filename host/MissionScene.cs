@@ -77,8 +77,7 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		// No mini events or fillers.
-		map.ME_Item_Min = map.ME_Item_Max = 0;
+		// No wall mini events or fillers.
 		map.ME_Wall_Min = map.ME_Wall_Max = 0;
 		map.wallFillChance = 0;
 		map.secretDoorMin = map.secretDoorMax = 0;

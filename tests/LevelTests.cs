@@ -1,4 +1,5 @@
-// The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget.
+// The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget,
+// the cartographer's loot locker, the storyteller's floor event, the mission vendor, the map's faction item and mini event.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -174,6 +175,23 @@ public class LevelTests : GameTest
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName == "Station " + FactionItemContent.ItemName);
 		Assert.Null(Object.FindObjectOfType<FactionLootItem>());
 		Assert.False(PlayerControl.IsLocked());
+		NoProblems();
+	}
+
+	[Fact]
+	public void AMiniEventTheMapPlacedRuns()
+	{
+		StartMission();
+		// The map put the theme's mini event on the second room's free locator; a click shows the event it drew, whose option pays out.
+		IntoTheSecondRoom();
+		Assert.NotNull(Object.FindObjectOfType<MiniEvent>());
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		string screen = Click(MiniEventContent.PropName + "(Clone)");
+		Assert.Contains(MiniEventContent.EventText, screen);
+		Assert.Contains("choiceText_1: " + MiniEventContent.TakeText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + MiniEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();
 	}
 }
