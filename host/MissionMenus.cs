@@ -28,7 +28,8 @@ public static class MissionMenus
 		MissionProgressPanel objectives = Child(canvas, "MissionProgressPanel").AddComponent<MissionProgressPanel>();
 		objectives.ObjectiveItemPrefab = ObjectiveItem();
 		Placeholders.Fill(objectives, 1);
-		Placeholders.Fill(Child(canvas, "TpNotifier").AddComponent<TpNotifier>(), 1);
+		TpNotifier points = Child(canvas, "TpNotifier").AddComponent<TpNotifier>();
+		Placeholders.Fill(points, 1);
 
 		// The menus open in a view that locks the explore controls while it is up.
 		GameObject menus = Child(canvas, "Menus", false);
@@ -105,6 +106,10 @@ public static class MissionMenus
 		Menu_CharacterOverview overview = HubMenus.Overview(null, selector.transform.parent.gameObject, selector);
 		Menu_InfoLog infoLog = HubMenus.InfoLog(null, menus);
 		infoLog.transform.Find("infoLogCloseButton").GetComponent<Button>().onClick.AddListener(close);
+
+		// The ability-point notice, clicked, opens the abilities on the character it is for.
+		hotkeys.charSelect = selector;
+		points.notifier.AddComponent<Button>().onClick.AddListener(hotkeys.TPShortcut);
 
 		hotkey("characterButton", () => show(new SCMenu[] { selector, overview }));
 		hotkey("abilityMenuButton", () => show(new SCMenu[] { selector, selector.abilityPanel }));

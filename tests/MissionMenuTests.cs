@@ -126,6 +126,10 @@ public class MissionMenuTests : GameTest
 	{
 		StartMission();
 		NavNode start = PlayerControl.GetCurrentNavNode();
+		// The hero's unspent ability points put up the notice; clicked, it opens the abilities.
+		Assert.Contains("PointsLeft: 03", Run("send TpNotifier/notifier OnPointerClick", "screen"));
+		Assert.Equal("", Run("key B"));
+		Assert.False(Object.FindObjectOfType<Menu_CharacterAbilities>());
 		// C: the selected hero's overview; W doesn't walk while a menu is up.
 		string screen = Run("key C", "screen");
 		Assert.Contains("NameText: Engineer", screen);
