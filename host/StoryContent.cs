@@ -25,8 +25,8 @@ public static class StoryContent
 		if (s_second == null) Build(first);
 		Resources.Register("Prefabs/StaticMissions/" + SecondJob, s_second);
 		Resources.Register("Prefabs/StaticMissions/" + LastJob, s_last);
-		// A run that New Game+ starts from a save begins the story again with the first job too.
-		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().tutorialMission = first;
+		// A run that New Game+ starts from a save begins the story again with a new game's first job too.
+		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().tutorialMission = Content.PlayerInfoPrefab.tutorialMission;
 	}
 
 	static void Build(Mission first)

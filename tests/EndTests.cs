@@ -66,9 +66,9 @@ public class EndTests : StoryGame
 		Assert.Equal(0, info.GetProgressionIndex());
 		Assert.Equal(name, info.Party.GetHero().GetName());
 		Assert.Equal(2, info.Party.GetHero().GetLevel());
-		// The story starts again with the first job; the completion save is used up.
+		// The story starts again with a new game's first job; the completion save is used up.
 		Assert.Equal("", Run("send Menu_MissionSelect Init"));
-		Assert.Equal(new System.Collections.Generic.List<string> { "MISSION_First" }, Board());
+		Assert.Equal(new System.Collections.Generic.List<string> { Content.PlayerInfoPrefab.tutorialMission.InternalName }, Board());
 		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
 		NoProblems();
 	}
