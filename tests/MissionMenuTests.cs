@@ -134,12 +134,12 @@ public class MissionMenuTests : GameTest
 		Assert.Equal("", Run("key W", "wait 2"));
 		Assert.Same(start, PlayerControl.GetCurrentNavNode());
 
-		// I: the loadout with the backpack in its place; B: the abilities; J: the info log; J again closes it and W walks.
+		// I: the loadout with the backpack in its place; B: the abilities; J: the info log with the known faction; J again closes it and W walks.
 		Assert.Contains("CapacityText: 00/40", Run("key I", "screen"));
 		Assert.False(Object.FindObjectOfType<Menu_CharacterOverview>());
 		Assert.True(Object.FindObjectOfType<Menu_CharacterInventory>().IsShown());
 		Assert.Contains("PointsLeft: 03", Run("key B", "screen"));
-		Assert.Equal("", Run("key J"));
+		Assert.Contains("factionName: " + HubContent.Faction.Name, Run("key J", "screen"));
 		Assert.True(Object.FindObjectOfType<Menu_InfoLog>().IsShown());
 		Assert.False(Object.FindObjectOfType<Menu_CharacterAbilities>());
 		Assert.Equal("", Run("key J", "key W", "wait 2"));
@@ -174,6 +174,31 @@ public class MissionMenuTests : GameTest
 		Assert.Equal("", Run("frames 1", "send LoadButton OnPointerClick", "wait 12"));
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		Assert.Equal(saved, PlayerControl.GetCurrentNavNode().transform.position);
+		NoProblems();
+	}
+}
+
+// Abort from the mission's escape menu, on a generated job.
+public class MissionAbortTests : StoryGame
+{
+	[Fact]
+	public void AGeneratedJobAbortsToTheHubFailed()
+	{
+		ToJobsIndex();
+		// A retrieval job on the board (its listings follow the story job's).
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(m => m.PrimaryObjective.GetObjectiveType() == MissionObjective.PrimaryObjectiveType.Retrieve);
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + (n + 2) + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Mission job = Game.GetMission();
+		Assert.False(job.StaticMission);
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+
+		// Escape, abort: the confirmation, then the hub with the job failed.
+		Assert.Equal("", Run("key Escape", "send abortButton OnPointerClick"));
+		Assert.True(GameObject.Find("AbortScreen").activeSelf);
+		Assert.Equal("", Run("send confirmAbortButton OnPointerClick", "wait 8"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Equal(Mission.MissionStatus.Failed, job.Status);
 		NoProblems();
 	}
 }
