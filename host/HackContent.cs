@@ -1,8 +1,8 @@
 // The content the mission's hacking needs (a terminal with a data jack and its jack-in event in the start room, a hack map
-// with its nodes and node events, the hack deck's core gear and program, a hack mob chart with its sentry, the hacking
-// interface, the hacking battle room with the hack program's battle-bar tile,
-// the mission HUD and message popup the jack-in reads, the explore view a node's approach hides), made of the game's own
-// classes; art stays blank.
+// with its nodes and node events, the hack deck's core gear and fallback program (DeckContent adds the others), the hack
+// mob chart with its sentry, the hacking interface and its loss notices, the hacking battle room with the hack program's
+// battle-bar tile, the mission HUD (its deck menu from DeckContent) and message popup the jack-in reads, the explore view a
+// node's approach hides), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
