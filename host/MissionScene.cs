@@ -229,7 +229,7 @@ public static class MissionScene
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
-		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
+		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

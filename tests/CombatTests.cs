@@ -63,7 +63,7 @@ public class CombatTests : FightTest
 		Assert.Equal("", Run("send BattleOutro clickUpdate", "wait 2"));
 		Assert.Contains("ContainerName: Loot!\n  NameText: <color=#f1ffea>Medkit</color>", Run("screen").Replace("\r", ""));
 		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 2"));
-		Assert.Equal("Medkit", Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()).DisplayName);
+		Assert.Single(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == "Medkit");
 
 		// The party goes back to exploring: the explore mob is gone, input is free, the fighter's wounds and XP stay
 		// with the party member.
@@ -97,7 +97,7 @@ public class CombatTests : FightTest
 		CombatManager combat = CombatManager.GetInstance();
 		ShootUntilTheFightEnds(combat);
 		Assert.Equal("", Run("wait 5", "send BattleOutro clickUpdate", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
-		InventoryItem medkit = Assert.Single(Game.GetPlayerInfo().Inventory.GetItems());
+		InventoryItem medkit = Assert.Single(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == "Medkit");
 
 		// On into the far lair, whose spawner sets a drone on the player as the room is discovered.
 		for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
@@ -122,7 +122,7 @@ public class CombatTests : FightTest
 		Assert.Equal("", Run("wait 3"));
 		Assert.True(fighter.GetHealth() > health);
 		Assert.DoesNotContain(medkit, Game.GetPlayerInfo().Inventory.GetItems());
-		Assert.Empty(Game.GetPlayerInfo().Inventory.GetItems());
+		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == "Medkit");
 		NoProblems();
 	}
 

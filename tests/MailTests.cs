@@ -23,7 +23,8 @@ public class MailTests : GameTest
 		Assert.Contains("Collect " + HubMenus.JobMailCredits + " Credits", Run("screen"));
 		Assert.Equal("", Run("send MailSystem Button_TakeItems", "wait 1"));
 		Assert.Equal(credits + HubMenus.JobMailCredits, info.Inventory.GetCredits());
-		Assert.Equal(new[] { "Stim", HubMenus.DataCoreName }, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
+		// (The passcode slip found in the job's credit cache is in the backpack already.)
+		Assert.Equal(new[] { "Passcode Slip", "Stim", HubMenus.DataCoreName }, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
 		Assert.Equal("Syndicate Notice", Assert.Single(mail.MailItems, m => m).subject);
 
 		// The job's data was a file of the Syndicate's dossier: the info log's codex shows it.
