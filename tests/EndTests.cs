@@ -56,6 +56,9 @@ public class EndTests : StoryGame
 		string screen = Run("send newgameButton OnPointerClick", "wait 1", "screen");
 		Assert.Contains("Name: NEW GAME + 1", screen);
 		Assert.Contains("Location: <color=#feaf35>" + name + ", Level 2", screen);
+		// Only the completion save is listed, not the autosave beside it.
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Single(MainScreen.GetInstance().loadMenuNG.GetComponentsInChildren<UISaveData>());
 		Assert.Equal("", Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "wait 8"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 		PlayerInfo info = Game.GetPlayerInfo();
