@@ -62,8 +62,6 @@ public class MailTests : GameTest
 
 		// Put up for auction, no faction bids on it; the fence's own offer sells it.
 		int credits = info.Inventory.GetCredits();
-		List<string> items = info.Inventory.GetItems().ConvertAll(i => i.DisplayName);
-		items.AddRange(new[] { "Stim", HubMenus.DataCoreName });
 		string screen = Run("send auctionButton OnPointerClick", "send Menu_Auction/itemsList/itemsContainer/BackpackIcon(Clone) OnPointerClick Right", "wait 3", "screen");
 		Assert.Contains("auction_title: " + HubMenus.DataCoreName, screen);
 		Assert.Contains("auction_draalOffer: Have Draal sell the item anonymously for 7 credits.", screen);
