@@ -62,14 +62,14 @@ public static class TutorialContent
 		cutscene.playerLookAt = Child(cutsceneObject, "LookAt");
 		cutscene.playerLookAt.transform.localPosition = new Vector3(200f, 0f, 0f);
 
-		// The prompt: walking onto the third node shows the tutorial panel; its button (the scene wires it to the
-		// trigger's EventComplete) closes it.
+		// The prompt: walking onto the third node shows the tutorial panel; its button closes it.
 		GameObject promptObject = Child(s_room, "TUT_Walk");
 		promptObject.transform.localPosition = new Vector3(200f, 0f, 0f);
 		EventTrigger_Tutorial_WalkOver prompt = promptObject.AddComponent<EventTrigger_Tutorial_WalkOver>();
 		GameObject panel = Child(promptObject, "TutorialPanel", false);
 		panel.AddComponent<Tutorial>();
 		Child(panel, "tutorialText").AddComponent<Text>().text = PromptText;
+		Child(panel, "tutorialOkButton").AddComponent<Button>().onClick.AddPersistentListener(prompt.EventComplete);
 		prompt.tutorial = panel;
 
 		// The end: on the far node, the option that finishes the job and opens the first story job.

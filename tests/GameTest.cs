@@ -72,7 +72,7 @@ public abstract class GameTest : IDisposable
 		if (Game.GetPlayerInfo().Progression.GetStaticMissions().Exists(m => m.InternalName == TutorialContent.JobName))
 		{
 			LaunchFirstListing();
-			Assert.Equal("", Run("key D", "wait 5", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send TUT_Walk EventComplete", "wait 1",
+			Assert.Equal("", Run("key D", "wait 5", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send tutorialOkButton OnPointerClick", "wait 1",
 				"key D", "wait 3", "send EventPopup SM_Choice 1", "wait 8", "send Menu_Debrief clickUpdate", "wait 1"));
 		}
 		LaunchFirstListing();

@@ -26,7 +26,7 @@ public class TutorialTests : GameTest
 		NavNode prompt = PlayerControl.GetCurrentNavNode();
 		Assert.Equal("", Run("key D", "wait 3"));
 		Assert.Same(prompt, PlayerControl.GetCurrentNavNode());
-		Assert.DoesNotContain("tutorialText", Run("send TUT_Walk EventComplete", "wait 1", "screen"));
+		Assert.DoesNotContain("tutorialText", Run("send tutorialOkButton OnPointerClick", "wait 1", "screen"));
 
 		// D to the end: its option returns to the hub, where the board now holds the first story job.
 		Assert.Contains("choiceText_1: " + TutorialContent.EndOption, Run("key D", "wait 3", "screen"));
