@@ -64,6 +64,9 @@ public static class PlacementContent
 		for (int i = 0; i < s_lairs.Length; i++)
 			map._packedRooms.Add(new PackedRoom(s_lairs[i].name, new RoomProperties(), new List<MapTheme>(), LairPosition + new Vector3(300f * i, 0f, 0f), Quaternion.identity));
 		s_theme = map.Theme;
+		// The encounters are for the map's theme (what a random event's fight looks them up by).
+		foreach (EncounterGroup e in new[] { CombatContent.Encounter, CombatContent.BruteEncounter })
+			if (!e.Themes.Contains(s_theme)) e.Themes.Add(s_theme);
 	}
 
 	// The scene's room atlas holds the lairs; the mob chart control's one chart (its fallback too) is for the map's
