@@ -7,8 +7,8 @@ using static GameObjects;
 
 public static class PlacementContent
 {
-	// The start room's node the lair's door is on (MissionScene's grid, a step +x of NavNode 2,0: W-less D, D, D from
-	// the spawn node); the lair lies a grid step further +x.
+	// The node added to the start room for the lairs' door (MissionScene's grid, a step +x of NavNode 2,0: D, D, D from
+	// the spawn node); the first lair lies a grid step further +x, the far lair beyond it.
 	public const string DoorNode = "NavNode 3,0";
 	public const string LairGroup = "ROOM_Lair";
 	static readonly Vector3 DoorNodePosition = new Vector3(300f, 0f, 0f);

@@ -131,6 +131,27 @@ public class CombatTests : FightTest
 	}
 
 	[Fact]
+	public void AStimBoughtAtTheMedbayIsTakenInAFight()
+	{
+		// The medbay's stim bought in the hub; in the lair's fight the battle inventory lists it and the fighter takes
+		// it (its use goes through the mission's syndrome service): the stim is used up.
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
+			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_ApplySyndrome);
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		Character fighter = WaitForPlayerTurn(combat);
+		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2",
+			"send BattleInventoryControl/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
+			"send BattleInventoryControl/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "wait 3"));
+		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_ApplySyndrome);
+		NoProblems();
+	}
+
+	[Fact]
 	public void TheFighterFleesTheMobStaysAndTheNextFightIsFoughtAsUsual()
 	{
 		// While exploring the battle canvas is hidden: its flee entry can't be reached.
