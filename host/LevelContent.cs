@@ -1,4 +1,4 @@
-// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the faction item, the mini event, the mission vendor, the map's music.
+// The mission level's own content, hooked into the mission scene in one place: the trap panel of the armed room, the locked door's console, the credsticks and bank widget, the loot lockers, the floor event, the faction item, the mini event and fillers, the mission vendor, the map's music.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The storyteller's mini events: an item locator in the second room (the map places one mini event prop there) and a mini event for the map's theme (a clickable crate whose event is drawn from its list: a MINIEVENT_TRIGGER event whose option pays out); made of the game's own classes, art blank.
+// The storyteller's mini events and the map theme's fillers: item locators in the second room (the map places one mini event prop on one, filler props on a share of those left), a filler crate, and a mini event for the map's theme (a clickable crate whose event is drawn from its list: a MINIEVENT_TRIGGER event whose option pays out); made of the game's own classes, art blank.
 using System.Collections.Generic;
 using UnityEngine;
 using static GameObjects;
@@ -33,14 +33,21 @@ public static class MiniEventContent
 		return s_event;
 	}
 
-	// An item locator beside the room's node; the map places one mini event.
+	public const string FillerName = "Filler_Crate";
+
+	// Item locators beside the room's node; the map places one mini event, and the theme's filler crate on a share
+	// (FI_Fill) of the locators left.
 	public static void AddTo(GameObject room, Map map, string nodeName)
 	{
 		Build(map.Theme);
-		GameObject locator = Child(room, "FactionItemLocator_MiniEvent");
-		locator.transform.localPosition = room.transform.Find(nodeName).localPosition + new Vector3(50f, 0f, -50f);
-		locator.AddComponent<FactionItemLocator>();
+		foreach (Vector3 offset in new[] { new Vector3(50f, 0f, -50f), new Vector3(-50f, 0f, 50f), new Vector3(50f, 0f, 50f), new Vector3(0f, 0f, -60f) })
+		{
+			GameObject locator = Child(room, "FactionItemLocator_MiniEvent");
+			locator.transform.localPosition = room.transform.Find(nodeName).localPosition + offset;
+			locator.AddComponent<FactionItemLocator>();
+		}
 		map.ME_Item_Min = map.ME_Item_Max = 1;
+		if (map.Theme.fillerItems.Count == 0) map.Theme.fillerItems.Add(EngineHost.NewPrefab(FillerName));
 	}
 
 	// The scene's storyteller lists the mini event.

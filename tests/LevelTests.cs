@@ -1,5 +1,5 @@
 // The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget,
-// the cartographer's loot locker, the storyteller's floor event, the mission vendor, the map's faction item and mini event.
+// the cartographer's loot locker, the storyteller's floor event, the mission vendor, the map's faction item, mini event and filler.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -179,12 +179,14 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void AMiniEventTheMapPlacedRuns()
+	public void AMiniEventTheMapPlacedRunsBesideAFiller()
 	{
 		StartMission();
 		// The map put the theme's mini event on the second room's free locator; a click shows the event it drew, whose option pays out.
 		IntoTheSecondRoom();
 		Assert.NotNull(Object.FindObjectOfType<MiniEvent>());
+		// The theme's filler crate stands on a locator left over.
+		Assert.NotNull(GameObject.Find(MiniEventContent.FillerName + "(Clone)"));
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		string screen = Click(MiniEventContent.PropName + "(Clone)");
 		Assert.Contains(MiniEventContent.EventText, screen);
