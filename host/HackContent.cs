@@ -1,8 +1,8 @@
 // The content the mission's hacking needs (a terminal with a data jack and its jack-in event in the start room, a hack map
-// with its nodes and node events, the hack deck's core gear and program, a hack mob chart with its sentry, the hacking
-// interface, the hacking battle room with the hack program's battle-bar tile,
-// the mission HUD and message popup the jack-in reads, the explore view a node's approach hides), made of the game's own
-// classes; art stays blank.
+// with its nodes and node events, the hack deck's core gear and fallback program (DeckContent adds the others), the hack
+// mob chart with its sentry, the hacking interface and its loss notices, the hacking battle room with the hack program's
+// battle-bar tile, the mission HUD (its deck menu from DeckContent) and message popup the jack-in reads, the explore view a
+// node's approach hides), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,7 +35,7 @@ public static class HackContent
 	public const int DeckPower = 30;
 
 	// What a sentry's shot takes off the deck.
-	public const int SentryDamage = 10;
+	public const int SentryDamage = 6;
 
 	static HackMap s_map;
 	static HackingControl.HackMapThemeObject s_chart;
@@ -67,6 +67,8 @@ public static class HackContent
 		hc.HACKMAPS = new[] { Map() };
 		hc.hackMapThemes = new[] { Chart() };
 		hc.hackMobCharts = new[] { MobChart };
+		// A node's defender gets this much hardening a security level (times its level).
+		hc.HackMob_HpPerSecLevel = 20;
 		hc.uniqueHackMobs = new EncounterGroup[0];
 		hc.allHackMobs = new[] { Sentry().GetCharacters()[(int)EncounterGroup.EncounterSlot.Center] };
 

@@ -70,12 +70,14 @@ public static class HubMenus
 			selector.Hide(); selector.loadoutPanel.Hide(); selector.abilityPanel.Hide(); overview.Hide(); log.Hide(); hotkeys.Reset();
 		});
 		Placeholders.Fill(Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>(), 1);
+		// The new-game screen turns the hub's keys off until the crew is made.
+		hub.NewGame.GameObjectsToDisable = new[] { hub.menuHotkeys, hub.escHotkeys };
 	}
 
 	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities,
 	// standing and ailments, the backpack, the image panel (editCharacterBtn opens it; a file name from the data folder's
 	// Images/ and imageButton set the portrait; renameButton renames), and the dismiss button with its confirmation.
-	static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
+	public static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
 	{
 		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
 		overview.CharacterSelector = selector;
@@ -99,7 +101,7 @@ public static class HubMenus
 
 	// The info log: a tab for the known faction with its standing (its item follows the faction), three tabs no
 	// faction fills (the last one lists minor factions), the icon a faction's standing is shown by, and the codex.
-	static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
+	public static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
 	{
 		Menu_InfoLog log = Child(canvas, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
 		log.hub = hub;
@@ -125,7 +127,7 @@ public static class HubMenus
 
 		// The codex: the faction's dossier of five entries, each open once its key is found, listed in the log
 		// (BTN_ShowLore shows an entry, BTN_CollectLoreDossier claims the finished dossier).
-		LoreControl lore = Child(hub.gameObject, "LoreControl", true).AddComponent<LoreControl>();
+		LoreControl lore = Child(canvas, "LoreControl", true).AddComponent<LoreControl>();
 		var dossier = new LoreObject();
 		dossier.id = "LORE_Syndicate";
 		dossier.corp = HubContent.Faction;

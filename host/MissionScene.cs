@@ -105,6 +105,7 @@ public static class MissionScene
 		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
+		EconomyContent.AddToRoom(set.room);
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
 
@@ -226,7 +227,7 @@ public static class MissionScene
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
-		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
+		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

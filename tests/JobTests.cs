@@ -5,19 +5,25 @@ using Xunit;
 
 public class JobTests : StoryGame
 {
-	// At the jobs' index, the board opened. The board's seed is the clock's millisecond (PlayerInfo.NewGenSeed); the
-	// test gives it a fixed one first, as a save carries it, so the board is the same each run.
-	List<Mission> OpenBoard()
+	static List<Mission> Jobs() { return Menu_MissionSelect.GetInstance().GeneratedMissions; }
+
+	// At the jobs' index, the board opened. Its jobs are rolled from the clock (the board's and each job's seed are
+	// the clock's millisecond); a refresh, as skip turn does, rolls it again until it holds what the test looks for.
+	List<Mission> OpenBoard(System.Predicate<List<Mission>> holds)
 	{
 		ToJobsIndex();
-		Assert.Equal("", Run("send PlayerInfo_Instance SetMissionGenSeed 2", "send Menu_MissionSelect Init"));
-		return Menu_MissionSelect.GetInstance().GeneratedMissions;
+		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		for (int roll = 0; roll < 20 && !holds(Jobs()); roll++)
+			Assert.Equal("", Run("send Menu_MissionSelect WipeBoard"));
+		Assert.True(holds(Jobs()));
+		return Jobs();
 	}
 
 	[Fact]
 	public void TheBoardListsGeneratedJobsOfSeveralTypesAndFactionsAlongsideTheStoryJob()
 	{
-		List<Mission> jobs = OpenBoard();
+		List<Mission> jobs = OpenBoard(list => list.Exists(m => m.Name == JobContent.CustomTitle)
+			&& list.Exists(m => m.AssigningFaction == JobContent.Rival) && list.Exists(m => m.PrimaryObjective is Objective_Interact));
 		Assert.Equal(new List<string> { StoryContent.LastJob }, Board());
 		var types = new HashSet<MissionObjective.PrimaryObjectiveType>();
 		var factions = new HashSet<Faction>();
@@ -57,7 +63,7 @@ public class JobTests : StoryGame
 	Mission LaunchJob(System.Predicate<Mission> match)
 	{
 		// The board lists the story job first, then the generated ones.
-		int n = OpenBoard().FindIndex(match) + 2;
+		int n = OpenBoard(list => list.Exists(match)).FindIndex(match) + 2;
 		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
 		Mission mission = Game.GetMission();
 		Assert.True(match(mission));
