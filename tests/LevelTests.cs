@@ -1,5 +1,5 @@
 // The mission level's own content, met from the start: the trap panel that disarms the room's trap, the map's music, the credsticks and the bank widget,
-// the cartographer's loot locker, the storyteller's floor event, the mission vendor, the map's faction item and mini event.
+// the cartographer's loot locker, the storyteller's floor event, the mission vendor, the map's faction item, mini event and filler.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -179,12 +179,14 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void AMiniEventTheMapPlacedRuns()
+	public void AMiniEventTheMapPlacedRunsBesideAFiller()
 	{
 		StartMission();
 		// The map put the theme's mini event on the second room's free locator; a click shows the event it drew, whose option pays out.
 		IntoTheSecondRoom();
 		Assert.NotNull(Object.FindObjectOfType<MiniEvent>());
+		// The theme's filler crate stands on a locator left over.
+		Assert.NotNull(GameObject.Find(MiniEventContent.FillerName + "(Clone)"));
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		string screen = Click(MiniEventContent.PropName + "(Clone)");
 		Assert.Contains(MiniEventContent.EventText, screen);
@@ -192,6 +194,21 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		NoProblems();
+	}
+
+	[Fact]
+	public void ATrappedNodeRaisesTheMapsAlarm()
+	{
+		StartMission();
+		// The map's theme keeps an alarm level; W then D onto the gas trap's node trips it, and each trip raises the alarm.
+		AlarmControl alarm = AlarmControl.GetInstance();
+		Assert.NotNull(alarm);
+		Assert.Equal(0f, alarm.GetAlarmLevelInternal());
+		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3"));
+		Assert.Equal(Trap.TrapState.Triggered, Object.FindObjectOfType<TRAP_Gas>().State);
+		Assert.True(alarm.GetAlarmLevelInternal() > 0f);
+		Assert.Equal(0, alarm.GetAlarmLevelExternal());
 		NoProblems();
 	}
 }
