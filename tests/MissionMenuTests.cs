@@ -81,6 +81,24 @@ public class MissionMenuTests : GameTest
 		NoProblems();
 	}
 
+	// The tutorial (a new game's first job, on its tutorial map) refuses the quicksave: the button is off and its click does nothing.
+	[Fact]
+	public void TheTutorialRefusesTheQuicksave()
+	{
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10", "key Escape"));
+		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
+		Quicksave quicksave = GameObject.Find("EscapeMenu").GetComponent<Quicksave>();
+		Assert.False(quicksave.saveButton.interactable);
+		Assert.True(quicksave.tipText.gameObject.activeSelf);
+		Assert.Equal("", Run("send saveQuitButton OnPointerClick", "wait 3"));
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.False(quicksave.saveScreen.activeSelf);
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
 	{
