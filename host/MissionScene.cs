@@ -77,9 +77,7 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		// No faction or lore items, mini events or fillers: a bare map.
-		map.FI_Min = map.FI_Max = 0;
-		map.ME_Item_Min = map.ME_Item_Max = 0;
+		// No wall mini events or fillers.
 		map.ME_Wall_Min = map.ME_Wall_Max = 0;
 		map.wallFillChance = 0;
 		map.secretDoorMin = map.secretDoorMax = 0;
@@ -107,6 +105,7 @@ public static class MissionScene
 		PlacementContent.AddTo(set.room, map);
 		HackContent.AddTo(set.room, map);
 		DebriefContent.AddTo(set.room, mission);
+		EconomyContent.AddToRoom(set.room);
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
 
@@ -228,7 +227,7 @@ public static class MissionScene
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
-		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
+		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 
 		CoreSetup core = Root(roots, "CoreSetup").AddComponent<CoreSetup>();
 		core.CorePrefab = Content.GamePrefab;

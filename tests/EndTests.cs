@@ -56,6 +56,9 @@ public class EndTests : StoryGame
 		string screen = Run("send newgameButton OnPointerClick", "wait 1", "screen");
 		Assert.Contains("Name: NEW GAME + 1", screen);
 		Assert.Contains("Location: <color=#feaf35>" + name + ", Level 2", screen);
+		// Only the completion save is listed, not the autosave beside it.
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Single(MainScreen.GetInstance().loadMenuNG.GetComponentsInChildren<UISaveData>());
 		Assert.Equal("", Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "wait 8"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 		PlayerInfo info = Game.GetPlayerInfo();
@@ -63,9 +66,9 @@ public class EndTests : StoryGame
 		Assert.Equal(0, info.GetProgressionIndex());
 		Assert.Equal(name, info.Party.GetHero().GetName());
 		Assert.Equal(2, info.Party.GetHero().GetLevel());
-		// The story starts again with the first job; the completion save is used up.
+		// The story starts again with a new game's first job; the completion save is used up.
 		Assert.Equal("", Run("send Menu_MissionSelect Init"));
-		Assert.Equal(new System.Collections.Generic.List<string> { "MISSION_First" }, Board());
+		Assert.Equal(new System.Collections.Generic.List<string> { Content.PlayerInfoPrefab.tutorialMission.InternalName }, Board());
 		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
 		NoProblems();
 	}
