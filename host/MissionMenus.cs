@@ -1,5 +1,5 @@
-// The mission scene's menus: the objective panel, the mission hotkeys and the menus they open (escape menu with the quicksave and
-// abort, character, abilities, inventory, info log, mini map), made of the game's own classes; art stays blank.
+// The mission scene's menus: the objective panel, the mission hotkeys and the menus they open (escape menu with the quicksave, save
+// and load, and abort; character, abilities, inventory, info log, mini map), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -106,6 +106,8 @@ public static class MissionMenus
 		Menu_CharacterOverview overview = HubMenus.Overview(null, selector.transform.parent.gameObject, selector);
 		Menu_InfoLog infoLog = HubMenus.InfoLog(null, menus);
 		infoLog.transform.Find("infoLogCloseButton").GetComponent<Button>().onClick.AddListener(close);
+		// The codex the log lists stays up with the canvas: the level places its lore items from it.
+		menus.transform.Find("LoreControl").SetParent(canvas.transform, false);
 
 		// The ability-point notice, clicked, opens the abilities on the character it is for.
 		hotkeys.charSelect = selector;
