@@ -81,6 +81,19 @@ public class MissionMenuTests : GameTest
 		NoProblems();
 	}
 
+	// Save and quit to the desktop: the quicksave is written and the game ends.
+	[Fact]
+	public void SaveAndExitWritesTheQuicksaveAndQuits()
+	{
+		StartMission();
+		Assert.Equal("", Run("key Escape", "send saveExitButton OnPointerClick", "wait 1"));
+		Assert.True(Application.QuitRequested);
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Equal(1, Game.AutoSave.isMissionSave);
+		Assert.Equal("First Job", Game.AutoSave.MISSION_DisplayName);
+		NoProblems();
+	}
+
 	// The tutorial (a new game's first job, on its tutorial map) refuses the quicksave: the button is off and its click does nothing.
 	[Fact]
 	public void TheTutorialRefusesTheQuicksave()
