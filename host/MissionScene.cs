@@ -109,6 +109,7 @@ public static class MissionScene
 		DebriefContent.AddTo(set.room, mission);
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
+		AlarmContent.AddTo(set.room, DebriefContent.SpawnNode);
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -227,6 +228,7 @@ public static class MissionScene
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
+		AlarmContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
 
