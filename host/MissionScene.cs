@@ -81,7 +81,7 @@ public static class MissionScene
 		map.FI_Min = map.FI_Max = 0;
 		map.ME_Item_Min = map.ME_Item_Max = 0;
 		map.ME_Wall_Min = map.ME_Wall_Max = 0;
-		map.wallFillChance = 0;
+		map.wallFillChance = 99; // a filler on every wall locator (FillerContent)
 		map.secretDoorMin = map.secretDoorMax = 0;
 		map.Theme = new MapTheme();
 		map.Theme.name = "Station";
@@ -111,6 +111,7 @@ public static class MissionScene
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
 		AlarmContent.AddTo(set.room, DebriefContent.SpawnNode);
+		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
