@@ -82,7 +82,7 @@ public static class MissionScene
 		map.ME_Item_Min = map.ME_Item_Max = 0;
 		map.ME_Wall_Min = map.ME_Wall_Max = 0;
 		map.wallFillChance = 99; // a filler on every wall locator (FillerContent)
-		map.secretDoorMin = map.secretDoorMax = 0;
+		map.secretDoorMin = map.secretDoorMax = 1; // the second room's secret door (SecretDoorContent)
 		map.Theme = new MapTheme();
 		map.Theme.name = "Station";
 		map._packedRooms.Add(new PackedRoom(room.PrefabGroupName, new RoomProperties(), new List<MapTheme>(), Vector3.zero, Quaternion.identity));
@@ -111,6 +111,7 @@ public static class MissionScene
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
 		AlarmContent.AddTo(set.room, DebriefContent.SpawnNode);
+		SecretDoorContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0");
 		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
 		// A job on the hub's board: a listing with its texts.
@@ -231,6 +232,7 @@ public static class MissionScene
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
 		AlarmContent.AddToScene(roots);
+		SecretDoorContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 		EconomyContent.Syndromes(Root(roots, "SyndromeManager").AddComponent<SyndromeManager>());
 

@@ -1,5 +1,4 @@
 // The level's wall fillers: the map puts its theme's wall filler on the second room's wall locator.
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +11,8 @@ public class LevelFillerTests : GameTest
 		NewGameToHub();
 		StartFirstMission();
 		Room second = Game.GetMap().GetRooms().Find(r => r.PrefabGroupName == DoorContent.SecondRoomGroup);
-		Transform filler = second.GetComponentsInChildren<Transform>(true).Single(t => t.name == FillerContent.FillerName + "(Clone)");
-		Assert.Same(second.transform, filler.parent);
-		// The used locator is gone.
+		Assert.Contains(second.GetComponentsInChildren<Transform>(true), t => t.name == FillerContent.FillerName + "(Clone)" && t.parent == second.transform);
+		// Every wall locator is used (the secret door's event takes one, fillers the rest) and gone.
 		Assert.DoesNotContain(second.GetComponentsInChildren<FactionItemLocator>(true), l => l.isWall);
 		NoProblems();
 	}
