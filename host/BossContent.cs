@@ -90,6 +90,7 @@ public static class BossContent
 		set.encounter = encounterObject.AddComponent<EncounterGroup>();
 		set.encounter.SetCharacter(mob, EncounterGroup.EncounterSlot.Center);
 		set.encounter.ExploreModeSlot = EncounterGroup.EncounterSlot.Center;
+		set.encounter.BattleMusicOverride = MusicPlayer.SongName.Boss;
 
 		// The boss's room: the Boss01 room script with its mob slots and its four helpers, each an animator listener
 		// that fires its "Spawn" trigger.

@@ -8,6 +8,7 @@ public static class FactionItemContent
 {
 	public const string ItemName = "Ledger";
 	static FactionLootItem s_item;
+	static FactionLootItemEvent s_popup;
 
 	// The faction item prefab: the prop, its popup (confirm and cancel) and the item it hands over.
 	static FactionLootItem Item()
@@ -20,6 +21,14 @@ public static class FactionItemContent
 		InventoryItem ledger = EngineHost.NewPrefab("StolenLedger").AddComponent<InventoryItem>();
 		ledger.Type = InventoryItem.ItemType.Junk;
 		s_item.itemPrefab = ledger;
+		s_item.@event = Popup();
+		return s_item;
+	}
+
+	// The popup a faction loot item asks with (confirm and cancel).
+	public static FactionLootItemEvent Popup()
+	{
+		if (s_popup != null) return s_popup;
 		FactionLootItemEvent popup = EngineHost.NewPrefab("FactionItemPopup").AddComponent<FactionLootItemEvent>();
 		popup.popCanvas = Child(popup.gameObject, "popCanvas").AddComponent<Canvas>();
 		popup.confirmTitle = Child(popup.gameObject, "confirmTitle").AddComponent<Text>();
@@ -29,8 +38,7 @@ public static class FactionItemContent
 		popup.btn_yes = Child(popup.gameObject, "btn_yes").AddComponent<Button>();
 		popup.btn_yes.onClick.AddPersistentListener(popup.Button_ConfirmLoot);
 		Placeholders.Fill(popup, 1, "Caller");
-		s_item.@event = popup;
-		return s_item;
+		return s_popup = popup;
 	}
 
 	// Item locators beside the room's node (in reach from it); the map offers the faction item and places one or two.

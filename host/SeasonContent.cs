@@ -9,6 +9,11 @@ public static class SeasonContent
 
 	static GameObject[] s_events, s_items;
 
+	public static string SeasonalItemName(int holiday)
+	{
+		return "Seasonal treat (" + Holidays[holiday] + ")";
+	}
+
 	// The title's holiday rooms, off until SetHolidayTitle picks one.
 	public static void AddTitle(MainScreen main)
 	{
@@ -36,10 +41,17 @@ public static class SeasonContent
 				evt.options = new EventOption[] { leave };
 				trigger.TriggeredEvent = evt;
 
-				InventoryItem item = EngineHost.NewPrefab("HOLIDAY_Item_" + Holidays[i]).AddComponent<Item_Consumable>();
+				// The seasonal item: a prop the map places on its item locators, taken as a faction item is.
+				FactionLootItem prop = EngineHost.NewPrefab("HOLIDAY_Item_" + Holidays[i]).AddComponent<FactionLootItem>();
+				prop.gameObject.AddComponent<InteractiveProp>();
+				prop.ignoreFaction = true;
+				prop.itemNames.Add(SeasonalItemName(i));
+				InventoryItem item = EngineHost.NewPrefab("HOLIDAY_Treat_" + Holidays[i]).AddComponent<Item_Consumable>();
 				item.Type = InventoryItem.ItemType.Consumable;
-				item.BaseName = item.DisplayName = "Seasonal treat (" + Holidays[i] + ")";
-				s_items[i] = item.gameObject;
+				item.BaseName = item.DisplayName = SeasonalItemName(i);
+				prop.itemPrefab = item;
+				prop.@event = FactionItemContent.Popup();
+				s_items[i] = prop.gameObject;
 			}
 		}
 		hub.HOLIDAY_allEvents = s_events;

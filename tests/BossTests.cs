@@ -67,6 +67,7 @@ public class BossTests : FightTest
 			if (!slot.IsEmpty()) boss = slot.Occupant();
 		Assert.NotNull(boss);
 		Assert.Equal("TrashBoss", boss.DisplayName);
+		Assert.Contains("event:/music/mus_battle_boss", Run("screen"));
 		NoProblems();
 
 		// The boss's first turn: it picks its summon, whose animation pounds the floor on the left: the engine sends the

@@ -26,7 +26,7 @@ public class SeasonTests : GameTest
 	}
 
 	// The override shows the holiday's title room; in the hub its set dressing is up, its event plays once on
-	// arrival and its item is the one missions get.
+	// arrival and its item is the one missions get, placed by the map and taken.
 	[Fact]
 	public void TheHolidayOverrideDressesTheTitleAndTheHub()
 	{
@@ -41,6 +41,16 @@ public class SeasonTests : GameTest
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.DoesNotContain("Season's greetings", Run("screen"));
 		Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("holidayEvent"));
+
+		// In the first job the map puts the seasonal item on the second room's item locators; one is taken as a
+		// faction item is (W, the door's console, A into the room).
+		StartFirstMission();
+		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
+			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		string prop = "HOLIDAY_Item_xmas(Clone)";
+		Assert.NotNull(UnityEngine.GameObject.Find(prop));
+		Assert.Equal("", Run("send " + prop + " OnMouseDown", "send " + prop + " OnMouseUpAsButton", "wait 1", "send btn_yes OnPointerClick", "wait 1"));
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName == SeasonContent.SeasonalItemName(1));
 		NoProblems();
 	}
 }
