@@ -179,7 +179,6 @@ public static class HubContent
 		sell.backpackPanel = backpack;
 		sell.vendor = panel;
 		Placeholders.Fill(sell, 1);
-		Wiring.On(sell, UnityEngine.EventSystems.EventTriggerType.Drop, sell.AcceptDroppedItem);
 		panel.sellPanel = sell;
 		panel.backpackPanel = backpack;
 		panel.backpackMenu = backpack;

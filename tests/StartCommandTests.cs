@@ -39,21 +39,6 @@ public class StartCommandTests : GameTest
 		NoProblems();
 	}
 
-	// Back at the store, the accessory dragged from the backpack onto the sell panel is sold.
-	[Fact]
-	public void ABackpackItemDraggedOntoTheSellPanelIsSold()
-	{
-		PlayerInfo info = AccessoryInBackpack();
-		int credits = info.Inventory.GetCredits();
-		InventoryItem bought = Assert.Single(info.Inventory.GetItems());
-		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
-			"drag Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) Menu_Vendor/vendorPanel/sellPanel"));
-		Assert.Empty(info.Inventory.GetItems());
-		Assert.Equal(credits + bought.SellValue, info.Inventory.GetCredits());
-		Assert.Contains(bought, GameObject.Find("Menu_Vendor/vendorPanel/sellPanel").GetComponent<SellItemIcon>().buybackItems);
-		NoProblems();
-	}
-
 	// The autosave and two named saves in the title's load menu: the second slot listed is clicked and loaded.
 	[Fact]
 	public void TheSecondSaveInTheLoadMenuLoads()
