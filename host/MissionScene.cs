@@ -79,8 +79,8 @@ public static class MissionScene
 		map.AssociatedFactions.Add(faction);
 		// No wall mini events or fillers.
 		map.ME_Wall_Min = map.ME_Wall_Max = 0;
-		map.wallFillChance = 0;
-		map.secretDoorMin = map.secretDoorMax = 0;
+		map.wallFillChance = 99; // a filler on every wall locator (FillerContent)
+		map.secretDoorMin = map.secretDoorMax = 1; // the second room's secret door (SecretDoorContent)
 		map.Theme = new MapTheme();
 		map.Theme.name = "Station";
 		map._packedRooms.Add(new PackedRoom(room.PrefabGroupName, new RoomProperties(), new List<MapTheme>(), Vector3.zero, Quaternion.identity));
@@ -108,6 +108,9 @@ public static class MissionScene
 		EconomyContent.AddToRoom(set.room);
 		LootContent.AddTo(set.room);
 		LevelContent.AddTo(set.room, map, mission);
+		AlarmContent.AddTo(set.room, DebriefContent.SpawnNode);
+		SecretDoorContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0");
+		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
 		// A job on the hub's board: a listing with its texts.
 		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
@@ -226,6 +229,8 @@ public static class MissionScene
 		Service<MapOccluder>(roots);
 		EventContent.AddToScene(roots);
 		LevelContent.AddToScene(roots);
+		AlarmContent.AddToScene(roots);
+		SecretDoorContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 
