@@ -93,8 +93,11 @@ public static class MissionMenus
 		Button(escape, "resumeButton", close);
 		hotkey("escapeMenuButton", () => { combat.BTN_SetInEscapeMenu(true); escape.SetActive(true); });
 
-		// The mini map with the map's name and its explored share, and the map's camera it switches on.
-		Child(roots.Find(r => r.name == "MiniMap"), "MiniMapCamera").AddComponent<Camera>();
+		// The mini map with the map's name and its explored share, the map's camera it switches on and its level buttons.
+		MiniMap map = roots.Find(r => r.name == "MiniMap").GetComponent<MiniMap>();
+		Child(map.gameObject, "MiniMapCamera").AddComponent<Camera>();
+		map.levelUp.onClick.AddListener(map.LEVEL_up);
+		map.levelDown.onClick.AddListener(map.LEVEL_down);
 		Menu_MiniMap miniMap = Child(menus, "Menu_MiniMap", false).AddComponent<Menu_MiniMap>();
 		Placeholders.Fill(miniMap, 1);
 
