@@ -110,6 +110,7 @@ public static class MissionScene
 		LevelContent.AddTo(set.room, map, mission);
 		AlarmContent.AddTo(set.room, DebriefContent.SpawnNode);
 		SecretDoorContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0");
+		LiftContent.AddTo(DoorContent.SecondRoom, SecretDoorContent.HiddenNode);
 		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
 		// A job on the hub's board: a listing with its texts.
