@@ -18,9 +18,13 @@ public class DeckTests : GameTest
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.Equal("", Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems"));
 		NoProblems();
-		var installer = (Item_Installable)GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)").GetComponent<UIItem>().GetItem();
+		// The first installer on the shelf of a program the deck doesn't have yet (the shop may stock an upgrade of Jolt).
+		UIItem[] shelf = GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid").GetComponentsInChildren<UIItem>();
+		int n = Array.FindIndex(shelf, icon => !hc.ProgInstalled(((Item_Installable)icon.GetItem()).GenericString_A.Split('_')[0], 1));
+		Assert.True(n >= 0);
+		var installer = (Item_Installable)shelf[n].GetItem();
 		int price = installer.SellValue;
-		Assert.Equal("", Run("send Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("", Run("send Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)#" + (n + 1) + " OnPointerClick Right"));
 		Assert.Equal(credits - price, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.Contains(installer, Game.GetPlayerInfo().Inventory.DeckGetItems());
 		NoProblems();
