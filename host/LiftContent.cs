@@ -42,4 +42,16 @@ public static class LiftContent
 		evt.options = new EventOption[] { option };
 		trigger.TriggeredEvent = evt;
 	}
+
+	// The mini map's levels: the map's floor and the lift's upper level, each a slab around its height.
+	public static void AddToMiniMap(MiniMap miniMap)
+	{
+		foreach (var level in new[] { ("Lower", 0f), ("Upper", Rise.y) })
+		{
+			MiniMapLevel m = Child(miniMap.gameObject, "MiniMapLevel_" + level.Item1).AddComponent<MiniMapLevel>();
+			m.levelName = level.Item1;
+			m.bounds = new Bounds(new Vector3(0f, level.Item2, 0f), new Vector3(100000f, 200f, 100000f));
+			miniMap.levels.Add(m);
+		}
+	}
 }

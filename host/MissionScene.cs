@@ -221,6 +221,7 @@ public static class MissionScene
 			"battleCanvas", "BattleBgCam", "BattleUi", "BattleUiGo", "BattleBgCamMover", "ExploreUi", "containers", "ShakerScript");
 		MiniMap miniMap = Service<MiniMap>(roots);
 		miniMap.TilePrefab = set.miniMapTile;
+		LiftContent.AddToMiniMap(miniMap);
 		Service<MobPlacer>(roots);
 		// The storyteller's references are prefabs of the game's ending and characters it caches itself.
 		EndContent.AddTo(Root(roots, "Storyteller").AddComponent<Storyteller>());

@@ -62,6 +62,10 @@ public class LevelSecretDoorTests : GameTest
 		Assert.Equal("", Run("key W", "wait 3"));
 		Assert.Equal(LiftContent.Rise.y, PlayerNode().transform.position.y);
 		Assert.NotSame(lift, PlayerNode());
+		// The mini map shows the upper level's tiles only.
+		Assert.Equal("Upper", MiniMap.GetInstance().level);
+		Assert.Contains(MiniMap.GetInstance().tiles, t => t.levelName == "Lower");
+		Assert.DoesNotContain(MiniMap.GetInstance().tiles, t => t.gameObject.activeSelf && t.levelName != "Upper");
 		Assert.Equal("", Run("key S", "wait 3"));
 		Assert.Same(lift, PlayerNode());
 		NoProblems();
