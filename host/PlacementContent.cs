@@ -7,8 +7,8 @@ using static GameObjects;
 
 public static class PlacementContent
 {
-	// The start room's node the lair's door is on (MissionScene's grid, a step +x of NavNode 2,0: W-less D, D, D from
-	// the spawn node); the lair lies a grid step further +x.
+	// The node added to the start room for the lairs' door (MissionScene's grid, a step +x of NavNode 2,0: D, D, D from
+	// the spawn node); the first lair lies a grid step further +x, the far lair beyond it.
 	public const string DoorNode = "NavNode 3,0";
 	public const string LairGroup = "ROOM_Lair";
 	static readonly Vector3 DoorNodePosition = new Vector3(300f, 0f, 0f);
@@ -64,6 +64,9 @@ public static class PlacementContent
 		for (int i = 0; i < s_lairs.Length; i++)
 			map._packedRooms.Add(new PackedRoom(s_lairs[i].name, new RoomProperties(), new List<MapTheme>(), LairPosition + new Vector3(300f * i, 0f, 0f), Quaternion.identity));
 		s_theme = map.Theme;
+		// The encounters are for the map's theme (what a random event's fight looks them up by).
+		foreach (EncounterGroup e in new[] { CombatContent.Encounter, CombatContent.BruteEncounter })
+			if (!e.Themes.Contains(s_theme)) e.Themes.Add(s_theme);
 	}
 
 	// The scene's room atlas holds the lairs; the mob chart control's one chart (its fallback too) is for the map's

@@ -81,6 +81,37 @@ public class MissionMenuTests : GameTest
 		NoProblems();
 	}
 
+	// Save and quit to the desktop: the quicksave is written and the game ends.
+	[Fact]
+	public void SaveAndExitWritesTheQuicksaveAndQuits()
+	{
+		StartMission();
+		Assert.Equal("", Run("key Escape", "send saveExitButton OnPointerClick", "wait 1"));
+		Assert.True(Application.QuitRequested);
+		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		Assert.Equal(1, Game.AutoSave.isMissionSave);
+		Assert.Equal("First Job", Game.AutoSave.MISSION_DisplayName);
+		NoProblems();
+	}
+
+	// The tutorial (a new game's first job, on its tutorial map) refuses the quicksave: the button is off and its click does nothing.
+	[Fact]
+	public void TheTutorialRefusesTheQuicksave()
+	{
+		StartTitle();
+		NewGameToHub();
+		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10", "key Escape"));
+		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
+		Quicksave quicksave = GameObject.Find("EscapeMenu").GetComponent<Quicksave>();
+		Assert.False(quicksave.saveButton.interactable);
+		Assert.True(quicksave.tipText.gameObject.activeSelf);
+		Assert.Equal("", Run("send saveQuitButton OnPointerClick", "wait 3"));
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		Assert.False(quicksave.saveScreen.activeSelf);
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheMiniMapShowsTheExploredShareRisingInTheSecondRoom()
 	{
