@@ -85,6 +85,8 @@ public static class CombatContent
 		BattleIcon icon = prefab.AddComponent<BattleIcon>();
 		icon.trans = iconRect;
 		Placeholders.Fill(icon, 2, "character", "preCharacter");
+		// A shielded fighter's pips, made from the pip prefab.
+		Placeholders.Fill(icon.shieldPipPrefab.AddComponent<ShieldPipIcon>(), 1);
 		return prefab;
 	}
 
@@ -290,7 +292,11 @@ public static class CombatContent
 	static GameObject Tab(CombatManager combat, int n)
 	{
 		GameObject tab = Child(Child(combat.gameObject, "c" + n + "TabPanel"), "c" + n + "Tab");
-		Placeholders.Fill(tab.AddComponent<PlayerTab>(), 1);
+		PlayerTab t = tab.AddComponent<PlayerTab>();
+		Placeholders.Fill(t, 1);
+		// A shielded member's pips, made from the pip prefab into the grid's layout.
+		Placeholders.Fill(t.shieldPipPrefab.AddComponent<ShieldPipIcon>(), 1);
+		t.shieldGrid.gameObject.AddComponent<GridLayoutGroup>();
 		return tab;
 	}
 }

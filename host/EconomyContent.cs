@@ -167,6 +167,8 @@ public static class EconomyContent
 		}
 		UnityEngine.Object.DestroyImmediate(s_medbay.portraitPrefab.gameObject);
 		s_medbay.portraitPrefab = s_portrait;
+		// The medbay's party tab lays out the portraits, the fallen tinted red.
+		Child(s_medbay.gameObject, "partyTab", true).AddComponent<Button>().onClick.AddListener(s_medbay.updateCharacterGrid);
 		// The syndromes members catch and the medbay cures (or revives from).
 		Syndromes(canvas.GetComponentsInChildren<SyndromeManager>(true)[0]);
 

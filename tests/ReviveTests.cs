@@ -1,0 +1,82 @@
+// Revive at the medbay: a member who fell in a fight the party survived comes home dead and is revived for credits.
+using UnityEngine;
+using Xunit;
+
+public class ReviveTests : FightTest
+{
+	// On the hardest difficulty a new hero hires a recruit at the medbay and takes the first job with it; the lair's
+	// brute is fought (a shot each turn) until it fells a member, then the survivor flees, walks back to the exit door
+	// and leaves; the debrief is closed. Returns the fallen member.
+	PlayerCharacter FallInAFightAndComeHome()
+	{
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 3"));
+		CreateHero();
+		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"wait 3", "send HubControl TravelTo hub"));
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
+		for (int i = 0; i < 6000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+			{
+				Character brute = combat.GetMobArray()[0];
+				if (!System.Array.Exists(combat.combatants, c => !c.isMob && !c.GetIsAlive())) Shoot(brute);
+				else
+				{
+					Assert.Equal("", Run("send " + brute.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+						"send fleeButton OnPointerClick", "send confirmButton OnPointerClick", "wait 5"));
+					if (combat.InCombat) Assert.Equal("", Run("send closeButton OnPointerClick"));
+				}
+			}
+			GameHost.Frames(1);
+		}
+		Assert.False(combat.InCombat);
+		PlayerCharacter fallen = Game.GetPlayerInfo().Party.AllCharacters.Find(c => !c.GetIsAlive());
+		Assert.NotNull(fallen);
+		Assert.NotNull(Game.GetPlayerInfo().Party.AllCharacters.Find(c => c.GetIsAlive()));
+		NoProblems();
+
+		string door = "";
+		for (int i = 0; i < 12 && !door.Contains(DebriefContent.LeaveDoneText); i++)
+			door = Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton",
+				"wait 1", "screen");
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		return fallen;
+	}
+
+	[Fact]
+	public void AFallenMemberIsRevivedAtTheMedbayForCredits()
+	{
+		PlayerCharacter fallen = FallInAFightAndComeHome();
+		PlayerInfo info = Game.GetPlayerInfo();
+		// The fall left the game's own DEATH syndrome on the member, which the medbay lists as its row.
+		Assert.Contains(fallen.GetComponents<Syndrome>(), s => s.internal_name == "DEATH");
+		// The medbay's party tab lays out the portraits; the fallen member's shows its list.
+		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
+		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait));
+		Assert.Contains("Status Effects on " + fallen.GetName(), Run("screen"));
+		Assert.Contains("<color=red>Dead</color>", Run("screen"));
+
+		// Its row revives the member at full health for a tenth of the credits, raised a fifth a difficulty step.
+		int credits = info.Inventory.GetCredits();
+		int cost = (int)(credits * 0.1f);
+		cost = (int)(cost + cost * (info.Settings.GetDifficulty() * 0.2f));
+		Assert.True(cost >= 50);
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.True(fallen.GetIsAlive());
+		Assert.Equal(fallen.GetMaxHealth(), fallen.GetHealth());
+		Assert.Equal(credits - cost, info.Inventory.GetCredits());
+		Assert.Empty(fallen.GetComponents<Syndrome>());
+		Assert.Contains("has been revived!", Run("screen"));
+		// A click on the member's portrait shows its list again: nothing left.
+		Assert.Equal("", Run(portrait));
+		string screen = Run("screen");
+		Assert.DoesNotContain("Dead", screen);
+		Assert.Contains("description: <color=grey>NONE</color>", screen);
+		NoProblems();
+	}
+}
