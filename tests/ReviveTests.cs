@@ -79,4 +79,33 @@ public class ReviveTests : FightTest
 		Assert.Contains("description: <color=grey>NONE</color>", screen);
 		NoProblems();
 	}
+
+	[Fact]
+	public void UnderTheLeastPriceTheReviveIsFreeButLeavesMissingParts()
+	{
+		PlayerCharacter fallen = FallInAFightAndComeHome();
+		PlayerInfo info = Game.GetPlayerInfo();
+		// Crates bought at the black market bring the credits down until a tenth of them (raised
+		// for the difficulty) is under the medbay's least price (50).
+		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
+		for (int i = 0; i < 9 && (int)((int)(info.Inventory.GetCredits() * 0.1f) * (1 + info.Settings.GetDifficulty() * 0.2f)) >= 50; i++)
+		{
+			InventoryItem crate = crates.Find(c => c.GetIsCrated() && c.uiItem != null && c.uiItem.GetCrate().crateCost <= info.Inventory.GetCredits());
+			Assert.NotNull(crate);
+			Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/" + crate.GenericString_C + "Loc/PurchaseIcon(Clone) OnPointerClick Right", "wait 1"));
+		}
+		int credits = info.Inventory.GetCredits();
+		Assert.InRange(credits, 1, 359);
+
+		// The revive costs nothing but leaves the member with missing parts.
+		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
+		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait,
+			"send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.True(fallen.GetIsAlive());
+		Assert.Equal(credits, info.Inventory.GetCredits());
+		Assert.Equal("MISSING_PARTS", Assert.Single(fallen.GetComponents<Syndrome>()).internal_name);
+		Assert.Contains("Missing Parts", Run(portrait, "screen"));
+		NoProblems();
+	}
 }
