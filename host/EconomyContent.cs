@@ -178,6 +178,9 @@ public static class EconomyContent
 		s_market.vendorName = "Black Market";
 		// The dealer's passcode box: the code typed into the input, its button checks it, the dealer answers in the chat text.
 		s_market.inputButton.AddComponent<Button>().onClick.AddListener(s_market.CheckInput);
+		// The store's and the medbay's boxes are the same.
+		s_store.inputButton.AddComponent<Button>().onClick.AddListener(s_store.CheckInput);
+		s_medbay.inputButton.AddComponent<Button>().onClick.AddListener(s_medbay.CheckInput);
 	}
 
 	// The mission's credit cache holds a passcode slip with the credits: taking them issues a code, worth a targeting chip

@@ -175,11 +175,22 @@ public class EconomyTests : GameTest
 	}
 
 	// A code typed into the black-market dealer's box and its button pressed; returns what the dealer says.
-	static string EnterCode(string code)
+	static string EnterCode(string code, string menu = "Menu_BlackMarket")
 	{
-		Assert.Equal("", Run("send Menu_BlackMarket/input set_text " + code, "send Menu_BlackMarket/inputButton OnPointerClick"));
-		Assert.NotNull(GameObject.Find("Menu_BlackMarket/inputButton"));
-		return GameObject.Find("Menu_BlackMarket/chatText").GetComponent<UnityEngine.UI.Text>().text;
+		Assert.Equal("", Run("send " + menu + "/input set_text " + code, "send " + menu + "/inputButton OnPointerClick"));
+		Assert.NotNull(GameObject.Find(menu + "/inputButton"));
+		return GameObject.Find(menu + "/chatText").GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	[Fact]
+	public void TheStoreAndTheMedbayTakeCodesInTheirBoxesToo()
+	{
+		NewGame();
+		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE", "Menu_Vendor"));
+		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo med"));
+		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE", "Menu_Medbay"));
+		NoProblems();
 	}
 
 	[Fact]
