@@ -69,17 +69,7 @@ public static class BossContent
 		strike._abilityName = "Slam";
 		strike._animString = "meleeAttack";
 		strike._tuCost = 50;
-		Item_Weapon fists = Child(boss, "Fists").AddComponent<Item_Weapon>();
-		fists.Type = InventoryItem.ItemType.Weapon;
-		fists.BaseName = fists.DisplayName = "Fists";
-		fists.TUCost = 50;
-		fists.Accuracy = 100;
-		Item_Shield shield = Child(boss, "Shield").AddComponent<Item_Shield>();
-		shield.Type = InventoryItem.ItemType.Shield;
-		shield.BaseName = shield.DisplayName = "Shield";
-		Item_Armor plating = Child(boss, "Plating").AddComponent<Item_Armor>();
-		plating.Type = InventoryItem.ItemType.Armor;
-		plating.BaseName = plating.DisplayName = "Plating";
+		CombatContent.MobGear(boss, "Fists");
 		// The particle controller: breath, barf and the camera splat (blank particle systems); no eye, no smoke.
 		TrashBossDemoParticleController particles = boss.AddComponent<TrashBossDemoParticleController>();
 		particles.badBreath = Child(boss, "BadBreath").AddComponent<ParticleSystem>();

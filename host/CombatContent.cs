@@ -137,6 +137,24 @@ public static class CombatContent
 		return set;
 	}
 
+	// A mob's gear as children of the mob: its natural weapon (50 TU, never missing), and a shield and plating, none to
+	// speak of, that the hits it takes read. Returns the weapon.
+	public static Item_Weapon MobGear(GameObject mob, string weaponName)
+	{
+		Item_Weapon weapon = Child(mob, weaponName).AddComponent<Item_Weapon>();
+		weapon.Type = InventoryItem.ItemType.Weapon;
+		weapon.BaseName = weapon.DisplayName = weaponName;
+		weapon.TUCost = 50;
+		weapon.Accuracy = 100;
+		Item_Shield shield = Child(mob, "Shield").AddComponent<Item_Shield>();
+		shield.Type = InventoryItem.ItemType.Shield;
+		shield.BaseName = shield.DisplayName = "Shield";
+		Item_Armor plating = Child(mob, "Plating").AddComponent<Item_Armor>();
+		plating.Type = InventoryItem.ItemType.Armor;
+		plating.BaseName = plating.DisplayName = "Plating";
+		return weapon;
+	}
+
 	// A mob prefab: its character and its battle AI, with its ability set; a damage above 0 sets its strike's weapon damage.
 	static GameObject NewMob(string prefabName, string displayName, int hp, int damage)
 	{
@@ -163,19 +181,8 @@ public static class CombatContent
 		sting.useAnimForTiming = false;
 		sting.DoT_DmgMod = 0.5f;
 		// Its natural weapon, which the strike reads the caster's speed and weapon type from.
-		Item_Weapon claws = Child(prefab, "Claws").AddComponent<Item_Weapon>();
-		claws.Type = InventoryItem.ItemType.Weapon;
-		claws.BaseName = claws.DisplayName = "Claws";
-		claws.TUCost = 50;
-		claws.Accuracy = 100;
+		Item_Weapon claws = MobGear(prefab, "Claws");
 		if (damage > 0) claws.DamageMin = claws.DamageMax = damage;
-		// Its shield and plating: none to speak of, but the hits it takes read them.
-		Item_Shield shield = Child(prefab, "Shield").AddComponent<Item_Shield>();
-		shield.Type = InventoryItem.ItemType.Shield;
-		shield.BaseName = shield.DisplayName = "Shield";
-		Item_Armor plating = Child(prefab, "Plating").AddComponent<Item_Armor>();
-		plating.Type = InventoryItem.ItemType.Armor;
-		plating.BaseName = plating.DisplayName = "Plating";
 		// Its figure: an animator holding the states set on it, and the point hits and targeting marks are placed at.
 		Child(prefab, "Model").AddComponent<Animator>();
 		Child(prefab, "Hit_FX");

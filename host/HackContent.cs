@@ -153,17 +153,7 @@ public static class HackContent
 		shot.HACK_hitChance = 100;
 		shot.HACK_dmgMin = shot.HACK_dmgMax = SentryDamage;
 		shot.DamageDelay = 0.2f;
-		Item_Weapon claws = Child(mobObject, "Claws").AddComponent<Item_Weapon>();
-		claws.Type = InventoryItem.ItemType.Weapon;
-		claws.BaseName = claws.DisplayName = "Spike";
-		claws.TUCost = 50;
-		claws.Accuracy = 100;
-		Item_Shield shield = Child(mobObject, "Shield").AddComponent<Item_Shield>();
-		shield.Type = InventoryItem.ItemType.Shield;
-		shield.BaseName = shield.DisplayName = "Shield";
-		Item_Armor plating = Child(mobObject, "Plating").AddComponent<Item_Armor>();
-		plating.Type = InventoryItem.ItemType.Armor;
-		plating.BaseName = plating.DisplayName = "Plating";
+		CombatContent.MobGear(mobObject, "Spike");
 		Child(mobObject, "Model").AddComponent<Animator>();
 		Child(mobObject, "Hit_FX");
 		s_sentry = EngineHost.NewPrefab("ENC_HackSentry").AddComponent<EncounterGroup>();
