@@ -8,7 +8,7 @@ public static class TooltipContent
 	// Made once a process, as assets on disk are: a tree per class.
 	static readonly System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree> s_trees = new System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree>();
 
-	// A tree of the class's own active ability in its first tier (the other four tiers empty).
+	// A tree of the class's own active abilities in its first tier (the other four tiers empty).
 	static AbilityTree Tree(CharacterClass c)
 	{
 		AbilityTree tree;
@@ -17,7 +17,7 @@ public static class TooltipContent
 		tree.TreeName = "Tactics";
 		tree.TreeDescription = "Plans that win fights.<BRK>Spend points to learn them.";
 		for (int i = 0; i < tree.Tiers.Length; i++) tree.Tiers[i] = new AbilityTreeTier();
-		tree.Tiers[0].Abilities.Add(AbilityContent.ClassAbility(c.InternalName, tree.gameObject));
+		tree.Tiers[0].Abilities.AddRange(AbilityContent.ClassAbilities(c.InternalName, tree.gameObject));
 		s_trees[c.InternalName] = tree;
 		return tree;
 	}
@@ -27,6 +27,7 @@ public static class TooltipContent
 	{
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
 			c.AbilityTreePrefabs[0] = Tree(c);
+		AbilityContent.Register();
 	}
 
 	// The abilities menu beside the hub's character selector (which refreshes it on a change of
@@ -50,15 +51,12 @@ public static class TooltipContent
 			menu.ActiveAbilitySlots[i] = slot;
 		}
 
-		// The trees, one ability icon each; without a tip panel of its own a tree shows the simple tooltip.
+		// The trees, two ability icons each; without a tip panel of its own a tree shows the simple tooltip.
 		for (int i = 0; i < menu.AbilityTrees.Length; i++)
 		{
 			UIAbilityTree tree = Child(menu.gameObject, "AbilityTree" + i, true).AddComponent<UIAbilityTree>();
 			tree.AbilityMenu = menu;
-			AbilityTreeIcon icon = Child(tree.gameObject, "AbilityIcon0", true).AddComponent<AbilityTreeIcon>();
-			icon.AbilityUI = AbilityBox(icon.gameObject, menu);
-			Placeholders.Fill(icon, 1);
-			tree.AbilityIcons = new[] { icon };
+			tree.AbilityIcons = new[] { TreeIcon(tree, menu, 0), TreeIcon(tree, menu, 1) };
 			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
 			menu.AbilityTrees[i] = tree;
 		}
@@ -72,6 +70,15 @@ public static class TooltipContent
 		tip.panel = Child(tip.gameObject, "panel", true);
 		tip.titleText = Child(tip.panel, "titleText", true).AddComponent<Text>();
 		tip.bodyText = Child(tip.panel, "bodyText", true).AddComponent<Text>();
+	}
+
+	// A tree's ability icon.
+	static AbilityTreeIcon TreeIcon(UIAbilityTree tree, Menu_CharacterAbilities menu, int i)
+	{
+		AbilityTreeIcon icon = Child(tree.gameObject, "AbilityIcon" + i, true).AddComponent<AbilityTreeIcon>();
+		icon.AbilityUI = AbilityBox(icon.gameObject, menu);
+		Placeholders.Fill(icon, 1);
+		return icon;
 	}
 
 	// An ability's box: its icon, name and level (the level under a badge).

@@ -1,6 +1,7 @@
 // Abilities in a fight: a point spent in the hub's abilities menu equips the class's own ability on the wheel; used on
-// the lair's mob it applies its effect, which ticks on the mob's turns and expires; the mob's battle AI weighs its
-// strike against its poison sting.
+// the lair's mob it applies its effect, which ticks on the mob's turns and expires (the Soldier's burn, the Hacker's
+// virus); the Engineer's junk, spent and regained, charges its Overshield; the mob's battle AI weighs its strike against
+// its poison sting.
 using UnityEngine;
 using Xunit;
 
@@ -59,22 +60,101 @@ public class AbilityTests : FightTest
 	}
 
 	[Fact]
-	public void TheEngineersOvershieldIsRefusedWithoutCharges()
+	public void TheHackersMindmeltInfectsTheMobUntilTheVirusRunsOut()
 	{
-		// The default hero, an Engineer, learns the Overshield in the hub; in the fight it has junk but no charges built
-		// from junk gathered with the ability learned, so the wheel's first slot is refused and the turn is not spent.
+		// A Hacker (the new-game screen's second class); in the hub its tree's Mindmelt virus gets a point and takes the
+		// wheel's first slot.
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1", "send difficultySlider set_value 2"));
+		CreateHero();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+		Assert.IsType<Ability_Mindmelt>(hero.Abilities.EquippedAbilities[0]);
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		float health = drone.GetHealth();
+
+		// Cast on the mob: the infection hurts it, the virus sits on it and its battle icon shows a debuff.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		WaitForPlayerTurn(combat);
+		EFFECT_Mindmelt virus = drone.GetComponent<EFFECT_Mindmelt>();
+		Assert.NotNull(virus);
+		Assert.True(drone.GetHealth() < health);
+		Assert.True(drone.GetBattleIconScript().debuffIcon.activeSelf);
+		NoProblems();
+
+		// The fighter waits its turns out: each of the mob's turns the virus hurts it and counts down, then it runs out
+		// and the debuff goes from the icon; the mob lives on.
+		for (int turn = 0; turn < 8 && virus != null; turn++)
+		{
+			health = drone.GetHealth();
+			int duration = virus.duration;
+			EndTurn(combat);
+			if (virus == null || virus.duration < duration) Assert.True(drone.GetHealth() < health);
+		}
+		Assert.True(virus == null);
+		Assert.True(drone.GetIsAlive());
+		Assert.False(drone.GetBattleIconScript().debuffIcon.activeSelf);
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheEngineersFistChargesTheOvershieldWhichHoldsUntilItsNextTurn()
+	{
+		// The default hero, an Engineer, learns its tree's Overshield and Pneumato Fist in the hub: the wheel's first and
+		// second slots.
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
-		Assert.IsType<Ability_Overshield>(Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0]);
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+		Assert.IsType<Ability_Overshield>(hero.Abilities.EquippedAbilities[0]);
+		Assert.IsType<Ability_PneumatoFist>(hero.Abilities.EquippedAbilities[1]);
 		StartFirstMission();
 		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
 		Character fighter = WaitForPlayerTurn(combat);
-		Assert.True(fighter.GetComponent<PASSIVE_EngineerJunk>().GetJunk() > 0);
-		Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Character drone = combat.GetMobArray()[0];
+		PASSIVE_EngineerJunk junk = fighter.GetComponent<PASSIVE_EngineerJunk>();
+		Assert.Equal(5, junk.GetJunk());
+
+		// The fight begins with junk but no charges: the Overshield is refused and the turn is not spent.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
 		Assert.Null(fighter.GetComponent<EFFECT_EngineerOvershield>());
+
+		// The fist powers up on two junk and strikes the mob; the next turn waited leaves it unused, so the junk passive
+		// regenerates the junk, one a turn, and each junk regained charges the Overshield.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal(3, junk.GetJunk());
+		WaitForPlayerTurn(combat);
+		EndTurn(combat);
+		Assert.True(junk.GetJunk() > 3);
+		NoProblems();
+
+		// Now the Overshield is cast: three junk spent, the shield on the Engineer, its resistance from the charges.
+		int before = junk.GetJunk();
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal(before - 3, junk.GetJunk());
+		Assert.Equal("", Run("wait 1"));
+		EFFECT_EngineerOvershield shield = fighter.GetComponent<EFFECT_EngineerOvershield>();
+		Assert.NotNull(shield);
+		Assert.True(shield.resist > 0);
+		NoProblems();
+
+		// It holds through the mob's turn and ends as the Engineer's next turn begins, leaving its fury: more damage for a
+		// turn.
+		WaitForPlayerTurn(combat);
+		Assert.True(shield == null);
+		EFFECT_ModDamageCaused fury = fighter.GetComponent<EFFECT_ModDamageCaused>();
+		Assert.NotNull(fury);
+		Assert.Equal("Overshield Fury", fury.display_name);
 		NoProblems();
 	}
 

@@ -1,5 +1,6 @@
 // A fight in the first mission: the mob the level placed in the lair spots the player and starts its fight; the combat manager stages it in
-// the battle room, the turn order hands turns to the party's fighter and the mob, and the fight ends in a win or a flight.
+// the battle room, the turn order hands turns to the party's fighter and the mob, and the fight ends in a win or a flight;
+// a failed flight spends the fighter's turn.
 using UnityEngine;
 using Xunit;
 
@@ -204,6 +205,51 @@ public class CombatTests : FightTest
 		Shoot(next);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.True(next.GetHealth() < health);
+		NoProblems();
+	}
+
+	[Fact]
+	public void AFailedFleeCostsTheTurnAndTheFightGoesOn()
+	{
+		// The fighter flees the lair's mob each time it is on the player again. Pointing at the options menu's flee button
+		// shows the flee's tooltip (the time units a try costs); its click the chance, which each flight from this mob
+		// lowers by 20, down to 0: by the sixth try the game's own roll has failed.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		Character fighter = null, drone = null;
+		int first = 0;
+		bool failed = false;
+		for (int flight = 0; flight < 6 && !failed; flight++)
+		{
+			for (int i = 0; i < 16 && !combat.InCombat; i++) Assert.Equal("", Run(i % 2 == 0 ? "key A" : "key D", "wait 3"));
+			Assert.True(combat.InCombat);
+			fighter = WaitForPlayerTurn(combat);
+			drone = combat.GetMobArray()[0];
+			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+				"send Main SetActiveAbility Flee", "send fleeButton OnPointerClick"));
+			int chance = int.Parse(combat.fleeChanceText.text.TrimEnd('%'));
+			if (flight == 0) first = chance;
+			Assert.Equal(System.Math.Max(first - 20 * flight, 0), chance);
+			Assert.Equal("", Run("send confirmButton OnPointerClick", "frames 2"));
+			failed = combat.InCombat;
+			if (!failed) Assert.Equal("", Run("wait 5"));
+		}
+		Assert.True(failed);
+		NoProblems();
+
+		// The failed roll spent the fighter's turn: the mob acts next, and the fight goes on to the fighter's next turn.
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal("", Run("send closeButton OnPointerClick"));
+		bool mobsTurn = false;
+		for (int i = 0; i < 600 && !mobsTurn; i++)
+		{
+			mobsTurn = combat.GetActiveCharacter() == drone;
+			GameHost.Frames(1);
+		}
+		Assert.True(mobsTurn);
+		Assert.Same(fighter, WaitForPlayerTurn(combat));
+		Assert.True(combat.InCombat);
+		Assert.True(drone.GetIsAlive());
 		NoProblems();
 	}
 
