@@ -31,17 +31,13 @@ public static class BossContent
 	public static void AddEvent(GameObject room)
 	{
 		EventClass evt = EventContent.WalkOverEvent(room, EventNode, "TrashHeap", EventText);
-		GameObject optionObject = Child(evt.gameObject, "Option_Fight");
-		EventOption_Default fight = optionObject.AddComponent<EventOption_Default>();
-		fight.mainText = FightText;
-		fight.exitOnSelect = true;
+		GameObject optionObject = EventContent.ClosingOption(evt, "Option_Fight", FightText);
 		EventEffect_SpawnEncounter spawn = optionObject.AddComponent<EventEffect_SpawnEncounter>();
 		spawn.EncounterToFight = Encounter;
 		spawn.EncounterLocator = evt.transform.parent.gameObject;
 		spawn.TriggerFightOnSpawn = true;
 		spawn.isBoss = true;
 		spawn.ShareWithTheseEvents = new EventClass[0];
-		evt.options = new EventOption[] { fight };
 	}
 
 	static Set Build()

@@ -50,15 +50,9 @@ public static class DebriefContent
 	static void AddTarget(GameObject room)
 	{
 		EventClass evt = EventContent.WalkOverEvent(room, TargetNode, "DataTerminal", TargetText);
-		GameObject eventObject = evt.gameObject;
-
-		GameObject optionObject = Child(eventObject, "Option_Download");
-		EventOption_Default download = optionObject.AddComponent<EventOption_Default>();
-		download.mainText = DownloadText;
-		download.exitOnSelect = true;
+		GameObject optionObject = EventContent.ClosingOption(evt, "Option_Download", DownloadText);
 		optionObject.AddComponent<EventEffect_ObjectiveComplete>().UsePrimaryObjective = true;
 		HubMenus.AddJobMail(optionObject);
-		evt.options = new EventOption[] { download };
 	}
 
 	// The exit door spawner the cartographer calls on: an exit door (its click trigger, its mini map marker and

@@ -15,16 +15,7 @@ public static class DoorConsoleContent
 		console.transform.localPosition = room.transform.Find(doorNode).localPosition + new Vector3(0f, 0f, 50f);
 		EventTrigger_OnClick trigger = console.AddComponent<EventTrigger_OnClick>();
 		trigger.CanRepeat = true;
-		EventClass evt = Child(console, "Event_DoorConsole").AddComponent<EventClass>();
-		evt.mainText = ConsoleText;
-
-		GameObject overrideObject = Child(evt.gameObject, "Option_Override");
-		EventOption_Default unlock = overrideObject.AddComponent<EventOption_Default>();
-		unlock.mainText = OverrideText;
-		unlock.exitOnSelect = true;
+		GameObject overrideObject = EventContent.OneOptionEvent(trigger, "Event_DoorConsole", ConsoleText, "Option_Override", OverrideText);
 		overrideObject.AddComponent<EventEffect_SetDoorLock>().unlockTargetLocations = new[] { doorLock };
-
-		evt.options = new EventOption[] { unlock };
-		trigger.TriggeredEvent = evt;
 	}
 }

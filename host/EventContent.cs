@@ -48,11 +48,34 @@ public static class EventContent
 		var triggerObject = new GameObject("EVT_" + name);
 		triggerObject.transform.SetParent(room.transform, false);
 		triggerObject.transform.localPosition = node.transform.localPosition;
-		EventTrigger_WalkOver trigger = triggerObject.AddComponent<EventTrigger_WalkOver>();
-		EventClass evt = Child(triggerObject, "Event_" + name).AddComponent<EventClass>();
+		return TriggeredEvent(triggerObject.AddComponent<EventTrigger_WalkOver>(), "Event_" + name, text);
+	}
+
+	// The trigger's event (main text only) as a child of the trigger's object.
+	public static EventClass TriggeredEvent(EventTrigger trigger, string name, string text)
+	{
+		EventClass evt = Child(trigger.gameObject, name).AddComponent<EventClass>();
 		evt.mainText = text;
 		trigger.TriggeredEvent = evt;
 		return evt;
+	}
+
+	// The event's one option, which closes it; returns the option's object, which takes the option's effects.
+	public static GameObject ClosingOption(EventClass evt, string name, string text)
+	{
+		GameObject optionObject = Child(evt.gameObject, name);
+		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
+		option.mainText = text;
+		option.exitOnSelect = true;
+		evt.options = new EventOption[] { option };
+		return optionObject;
+	}
+
+	// The shape the click, walk-over and hub triggers share: the trigger's event with one option that closes it;
+	// returns the option's object.
+	public static GameObject OneOptionEvent(EventTrigger trigger, string eventName, string text, string optionName, string optionText)
+	{
+		return ClosingOption(TriggeredEvent(trigger, eventName, text), optionName, optionText);
 	}
 
 	// A walk-over trigger at the event node (it links itself to the nearest node when the mission starts its
@@ -64,13 +87,9 @@ public static class EventContent
 		GameObject triggerObject = evt.transform.parent.gameObject, eventObject = evt.gameObject;
 
 		// Paying leads on to a second event that closes.
-		GameObject paidObject = Child(triggerObject, "Event_Paid");
-		EventClass paid = paidObject.AddComponent<EventClass>();
+		EventClass paid = Child(triggerObject, "Event_Paid").AddComponent<EventClass>();
 		paid.mainText = "The dealer hands over the data.";
-		EventOption_Default leave = Child(paidObject, "Option_Leave").AddComponent<EventOption_Default>();
-		leave.mainText = "Leave.";
-		leave.exitOnSelect = true;
-		paid.options = new EventOption[] { leave };
+		ClosingOption(paid, "Option_Leave", "Leave.");
 
 		EventOption_Creds pay = Child(eventObject, "Option_Pay").AddComponent<EventOption_Creds>();
 		pay.mainText = PayText;

@@ -181,16 +181,8 @@ public static class HackContent
 		triggerObject.SetActive(false);
 		EventTrigger_HackNode trigger = triggerObject.AddComponent<EventTrigger_HackNode>();
 		trigger.CanRepeat = true;
-		GameObject eventObject = Child(triggerObject, "Event");
-		EventClass evt = eventObject.AddComponent<EventClass>();
-		evt.mainText = "C:\\> ";
-		GameObject optionObject = Child(eventObject, "Option");
-		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
-		option.mainText = optionText;
-		option.exitOnSelect = true;
+		GameObject optionObject = EventContent.OneOptionEvent(trigger, "Event", "C:\\> ", "Option", optionText);
 		if (amount != 0) optionObject.AddComponent<EventEffect_AdjustCredits>().amount = amount;
-		evt.options = new EventOption[] { option };
-		trigger.TriggeredEvent = evt;
 		return trigger;
 	}
 

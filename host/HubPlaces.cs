@@ -53,14 +53,8 @@ public static class HubPlaces
 		GameObject patron = Child(bar, "patronButton", true);
 		EventTrigger trigger = patron.AddComponent<EventTrigger>();
 		trigger.CanRepeat = true;
-		EventClass evt = Child(patron, "Event_Patron").AddComponent<EventClass>();
-		evt.mainText = PatronText;
-		evt.isRepeatable = true;
-		trigger.TriggeredEvent = evt;
-		EventOption_Default leave = Child(evt.gameObject, "Option_Leave").AddComponent<EventOption_Default>();
-		leave.mainText = LeaveText;
-		leave.exitOnSelect = true;
-		evt.options = new EventOption[] { leave };
+		EventContent.OneOptionEvent(trigger, "Event_Patron", PatronText, "Option_Leave", LeaveText);
+		trigger.TriggeredEvent.isRepeatable = true;
 		patron.AddComponent<Button>().onClick.AddListener(trigger.TriggerInHub);
 	}
 
@@ -91,9 +85,8 @@ public static class HubPlaces
 		if (s_barTalk != null) return s_barTalk;
 		s_barTalk = EngineHost.NewPrefab("HUB_BarTalk");
 		EventTrigger trigger = s_barTalk.AddComponent<EventTrigger>();
-		EventClass evt = Child(s_barTalk, "Event_BarTalk").AddComponent<EventClass>();
-		evt.mainText = BarTalkText;
-		trigger.TriggeredEvent = evt;
+		EventContent.OneOptionEvent(trigger, "Event_BarTalk", BarTalkText, "Option_Sit", SitText);
+		EventClass evt = trigger.TriggeredEvent;
 		EventEffect_Conversation talk = evt.gameObject.AddComponent<EventEffect_Conversation>();
 		var convo = new EventEffect_Conversation.ClassConversation();
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
@@ -102,10 +95,6 @@ public static class HubPlaces
 		EventEffect_SetStoryKey heard = evt.gameObject.AddComponent<EventEffect_SetStoryKey>();
 		heard.key = BarTalkKey;
 		heard.setTo = 1;
-		EventOption_Default sit = Child(evt.gameObject, "Option_Sit").AddComponent<EventOption_Default>();
-		sit.mainText = SitText;
-		sit.exitOnSelect = true;
-		evt.options = new EventOption[] { sit };
 		return s_barTalk;
 	}
 }

@@ -30,17 +30,10 @@ public static class LiftContent
 		GameObject panel = Child(room, PanelName);
 		panel.transform.localPosition = lift + new Vector3(50f, 0f, 0f);
 		EventTrigger_OnClick trigger = panel.AddComponent<EventTrigger_OnClick>();
-		EventClass evt = Child(panel, "Event_Lift").AddComponent<EventClass>();
-		evt.mainText = PanelText;
-		GameObject optionObject = Child(evt.gameObject, "Option_Ride");
-		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
-		option.mainText = RideText;
-		option.exitOnSelect = true;
+		GameObject optionObject = EventContent.OneOptionEvent(trigger, "Event_Lift", PanelText, "Option_Ride", RideText);
 		EventEffect_SendMessage message = optionObject.AddComponent<EventEffect_SendMessage>();
 		message.target = liftObject;
 		message.message = "StartElevator";
-		evt.options = new EventOption[] { option };
-		trigger.TriggeredEvent = evt;
 	}
 
 	// The mini map's levels: the map's floor and the lift's upper level, each a slab around its height.

@@ -31,20 +31,13 @@ public static class MissionVendorContent
 		kiosk.transform.localPosition = room.transform.Find(nodeName).localPosition + new Vector3(-50f, 0f, -50f);
 		EventTrigger_OnClick trigger = kiosk.AddComponent<EventTrigger_OnClick>();
 		trigger.CanRepeat = true;
-		EventClass evt = Child(kiosk, "Event_Kiosk").AddComponent<EventClass>();
-		evt.mainText = KioskText;
-		evt.isRepeatable = true;
-		GameObject browseObject = Child(evt.gameObject, "Option_Browse");
-		EventOption_Default browse = browseObject.AddComponent<EventOption_Default>();
-		browse.mainText = BrowseText;
-		browse.exitOnSelect = true;
+		GameObject browseObject = EventContent.OneOptionEvent(trigger, "Event_Kiosk", KioskText, "Option_Browse", BrowseText);
+		trigger.TriggeredEvent.isRepeatable = true;
 		EventEffect_OpenVendorMenu open = browseObject.AddComponent<EventEffect_OpenVendorMenu>();
 		open.vendorName = "Kiosk";
 		open.vendorItems = s_stock;
 		open.MinItems = open.MaxItems = 1;
 		open.priceMarkup = 1.5f;
-		evt.options = new EventOption[] { browse };
-		trigger.TriggeredEvent = evt;
 	}
 
 	// The mission vendor menu: its content (hidden until a vendor shows) holds a shop's stock panel and backpack.

@@ -33,13 +33,7 @@ public static class SeasonContent
 			{
 				s_events[i] = EngineHost.NewPrefab("HOLIDAY_Event_" + Holidays[i]);
 				EventTrigger trigger = s_events[i].AddComponent<EventTrigger>();
-				EventClass evt = Child(s_events[i], "Event_" + Holidays[i]).AddComponent<EventClass>();
-				evt.mainText = "Season's greetings: " + Holidays[i] + " on the station.";
-				EventOption_Default leave = Child(evt.gameObject, "Option_Leave").AddComponent<EventOption_Default>();
-				leave.mainText = "Leave.";
-				leave.exitOnSelect = true;
-				evt.options = new EventOption[] { leave };
-				trigger.TriggeredEvent = evt;
+				EventContent.OneOptionEvent(trigger, "Event_" + Holidays[i], "Season's greetings: " + Holidays[i] + " on the station.", "Option_Leave", "Leave.");
 
 				// The seasonal item: a prop the map places on its item locators, taken as a faction item is.
 				FactionLootItem prop = EngineHost.NewPrefab("HOLIDAY_Item_" + Holidays[i]).AddComponent<FactionLootItem>();

@@ -45,15 +45,7 @@ public static class SecretDoorContent
 
 		s_event = EngineHost.NewPrefab(EventName);
 		EventTrigger_OnClick trigger = s_event.AddComponent<EventTrigger_OnClick>();
-		EventClass evt = Child(s_event, "Event_SecretDoor").AddComponent<EventClass>();
-		evt.mainText = EventText;
-		GameObject optionObject = Child(evt.gameObject, "Option_Open");
-		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
-		option.mainText = OpenText;
-		option.exitOnSelect = true;
-		optionObject.AddComponent<EventEffect_SecretDoor>();
-		evt.options = new EventOption[] { option };
-		trigger.TriggeredEvent = evt;
+		EventContent.OneOptionEvent(trigger, "Event_SecretDoor", EventText, "Option_Open", OpenText).AddComponent<EventEffect_SecretDoor>();
 	}
 
 	// The scene's storyteller falls back to that event for a theme with no secret door events of its own.

@@ -20,17 +20,10 @@ public static class TrapPanelContent
 			TrapPanel panel = s_panel.AddComponent<TrapPanel>();
 			EventTrigger_OnClick trigger = s_panel.AddComponent<EventTrigger_OnClick>();
 			trigger.IsActive = false;
-			EventClass evt = Child(s_panel, "Event_TrapPanel").AddComponent<EventClass>();
-			evt.mainText = PanelText;
-			GameObject optionObject = Child(evt.gameObject, "Option_Disarm");
-			EventOption_Default disarm = optionObject.AddComponent<EventOption_Default>();
-			disarm.mainText = DisarmText;
-			disarm.exitOnSelect = true;
+			GameObject optionObject = EventContent.OneOptionEvent(trigger, "Event_TrapPanel", PanelText, "Option_Disarm", DisarmText);
 			EventEffect_SendMessage message = optionObject.AddComponent<EventEffect_SendMessage>();
 			message.target = s_panel;
 			message.message = "SM_Disarmed";
-			evt.options = new EventOption[] { disarm };
-			trigger.TriggeredEvent = evt;
 			panel.myTrigger = trigger;
 			Placeholders.Fill(panel, 1, "gazeAware");
 		}

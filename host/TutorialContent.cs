@@ -58,7 +58,9 @@ public static class TutorialContent
 		volume.isTrigger = true;
 		volume.size = new Vector3(100f, 400f, 100f);
 		Cutscene cutscene = cutsceneObject.AddComponent<Cutscene>();
-		cutscene.cs_event = Event(cutsceneObject, "Event_Intro", CutsceneText, "Go on.");
+		cutscene.cs_event = Child(cutsceneObject, "Event_Intro").AddComponent<EventClass>();
+		cutscene.cs_event.mainText = CutsceneText;
+		EventContent.ClosingOption(cutscene.cs_event, "Option_Close", "Go on.");
 		cutscene.playerLookAt = Child(cutsceneObject, "LookAt");
 		cutscene.playerLookAt.transform.localPosition = new Vector3(200f, 0f, 0f);
 
@@ -74,7 +76,7 @@ public static class TutorialContent
 
 		// The end: on the far node, the option that finishes the job and opens the first story job.
 		EventClass end = EventContent.WalkOverEvent(s_room, "NavNode 3,0", "TutorialEnd", EndText);
-		GameObject option = Option(end, EndOption).gameObject;
+		GameObject option = EventContent.ClosingOption(end, "Option_Close", EndOption);
 		option.AddComponent<EventEffect_ObjectiveComplete>().UsePrimaryObjective = true;
 		option.AddComponent<EventEffect_MissionGate>().TargetMissions = new[] { first };
 		option.AddComponent<EventEffect_ReturnToHub>();
@@ -111,23 +113,5 @@ public static class TutorialContent
 		objective.IncompleteProgressText = "Walk to the end of the room.";
 		objective.CompleteProgressText = "Done.";
 		s_mission.AddPrimaryObjective(objective);
-	}
-
-	// An event with one option that closes it.
-	static EventClass Event(GameObject parent, string name, string text, string optionText)
-	{
-		EventClass evt = Child(parent, name).AddComponent<EventClass>();
-		evt.mainText = text;
-		Option(evt, optionText);
-		return evt;
-	}
-
-	static EventOption Option(EventClass evt, string text)
-	{
-		EventOption_Default option = Child(evt.gameObject, "Option_Close").AddComponent<EventOption_Default>();
-		option.mainText = text;
-		option.exitOnSelect = true;
-		evt.options = new EventOption[] { option };
-		return option;
 	}
 }
