@@ -16,17 +16,6 @@ public class BossTests : FightTest
 		return set != null && set.Contains(trigger);
 	}
 
-	// Shoots the first mob on each of the fighter's turns until the fight is over.
-	static void ShootUntilTheFightEnds(CombatManager combat)
-	{
-		for (int i = 0; i < 9000 && combat.InCombat; i++)
-		{
-			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(combat.GetMobArray()[0]);
-			GameHost.Frames(1);
-		}
-	}
-
 	[Fact]
 	public void TheRefuseHeapsEventBringsTheBossWhoIsFoughtInItsRoomAndBeaten()
 	{

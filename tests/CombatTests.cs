@@ -82,17 +82,6 @@ public class CombatTests : FightTest
 		NoProblems();
 	}
 
-	// Shoots the mob on each of the fighter's turns until the fight is over.
-	static void ShootUntilTheFightEnds(CombatManager combat)
-	{
-		for (int i = 0; i < 6000 && combat.InCombat; i++)
-		{
-			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting") Shoot(combat.GetMobArray()[0]);
-			GameHost.Frames(1);
-		}
-	}
-
 	[Fact]
 	public void TheLootedMedkitHealsTheFighterInTheNextFight()
 	{
@@ -230,18 +219,8 @@ public class CombatTests : FightTest
 		Enemy_AI_Explore mob = StartFight(3);
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
-		Character fighter = null;
 		// The fighter shoots on each of its turns; the brute outlasts the shots and its strikes fell the fighter.
-		for (int i = 0; i < 6000 && combat.InCombat; i++)
-		{
-			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
-			{
-				fighter = active;
-				Shoot(combat.GetMobArray()[0]);
-			}
-			GameHost.Frames(1);
-		}
+		Character fighter = ShootUntilTheFightEnds(combat);
 		Assert.NotNull(fighter);
 		Assert.False(combat.InCombat);
 		Assert.False(fighter.GetIsAlive());

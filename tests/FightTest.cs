@@ -1,5 +1,5 @@
 // What the fight tests share: the way from a new game to a fight with a mob the level's own placer put in the lair room
-// beside the start room, the wait for the party's turn and the default attack.
+// beside the start room, the wait for the party's turn, the default attack and shooting on until the fight ends.
 using UnityEngine;
 using Xunit;
 
@@ -59,5 +59,22 @@ public abstract class FightTest : GameTest
 	protected static void Shoot(Character mob)
 	{
 		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
+	}
+
+	// Shoots the first mob on each of the fighter's turns until the fight is over; returns the last fighter to shoot.
+	protected static Character ShootUntilTheFightEnds(CombatManager combat)
+	{
+		Character fighter = null;
+		for (int i = 0; i < 9000 && combat.InCombat; i++)
+		{
+			Character active = combat.GetActiveCharacter();
+			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+			{
+				fighter = active;
+				Shoot(combat.GetMobArray()[0]);
+			}
+			GameHost.Frames(1);
+		}
+		return fighter;
 	}
 }

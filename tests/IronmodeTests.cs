@@ -30,17 +30,7 @@ public class IronmodeTests : FightTest
 		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
 
 		// The fighter shoots on each of its turns; the brute's strikes fell it and the fight is lost.
-		Character fighter = null;
-		for (int i = 0; i < 6000 && combat.InCombat; i++)
-		{
-			Character active = combat.GetActiveCharacter();
-			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
-			{
-				fighter = active;
-				Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
-			}
-			GameHost.Frames(1);
-		}
+		Character fighter = ShootUntilTheFightEnds(combat);
 		Assert.NotNull(fighter);
 		Assert.False(combat.InCombat);
 		Assert.False(fighter.GetIsAlive());
