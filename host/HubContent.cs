@@ -105,7 +105,8 @@ public static class HubContent
 		return icon;
 	}
 
-	static T WithIcon<T>(T icon) where T : UIItem
+	// The item's picture: four layers.
+	public static T WithIcon<T>(T icon) where T : UIItem
 	{
 		icon.IconImage = Child(icon.gameObject, "IconImage", true).AddComponent<ItemIcon>();
 		icon.IconImage.images = new Image[4];

@@ -52,7 +52,7 @@ public static class LootContent
 		Placeholders.Fill(menu, 1, "Bank", "blur", "ItemTooltip");
 		playerMain.LootContainerMenu = menu;
 
-		UIItem_Tooltip tooltip = WithIcon(Child(canvas, "ItemTooltip").AddComponent<UIItem_Tooltip>());
+		UIItem_Tooltip tooltip = HubContent.WithIcon(Child(canvas, "ItemTooltip").AddComponent<UIItem_Tooltip>());
 		Placeholders.Fill(tooltip, 1);
 	}
 
@@ -61,18 +61,10 @@ public static class LootContent
 	{
 		if (s_icon == null)
 		{
-			s_icon = WithIcon(EngineHost.NewPrefab("LootIcon").AddComponent<UIItemDraggable>());
+			s_icon = HubContent.WithIcon(EngineHost.NewPrefab("LootIcon").AddComponent<UIItemDraggable>());
 			Placeholders.Fill(s_icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
 				"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
 		}
 		return s_icon;
-	}
-
-	static T WithIcon<T>(T icon) where T : UIItem
-	{
-		icon.IconImage = Child(icon.gameObject, "IconImage", true).AddComponent<ItemIcon>();
-		icon.IconImage.images = new Image[4];
-		for (int i = 0; i < 4; i++) icon.IconImage.images[i] = Child(icon.IconImage.gameObject, "Layer" + i, true).AddComponent<Image>();
-		return icon;
 	}
 }
