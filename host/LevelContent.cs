@@ -11,6 +11,7 @@ public static class LevelContent
 		TrapPanelContent.Register();
 		CredstickContent.Register();
 		FloorEventContent.Register();
+		SecurityContent.Register();
 	}
 
 	// The start room and the map get the level's content.
@@ -26,6 +27,7 @@ public static class LevelContent
 		MissionVendorContent.AddTo(room, DebriefContent.SpawnNode);
 		FactionItemContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
 		MiniEventContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
+		SecurityContent.AddTo(room, map, mission);
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}

@@ -176,6 +176,7 @@ public static class MissionScene
 		TutorialContent.AddToAtlas(atlas);
 		PlacementContent.AddToScene(roots, atlas);
 		JobContent.AddToAtlas(atlas);
+		SecurityContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();

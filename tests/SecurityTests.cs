@@ -1,0 +1,131 @@
+// The level's security from the start: the security hall off the start room (S from NavNode 2,0), whose trap the
+// room's trap roll arms (a summoning trap, tripped on its node or by its camera), its security door, and the mission's
+// security responders that the door's alarm summons.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SecurityTests : FightTest
+{
+	// New game (a hero of the class at the given index), first job; D, D past the credit cache and the job's data, S
+	// onto the hall's door node, S into the hall.
+	void ToTheHall(int heroClass = 0)
+	{
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + heroClass));
+		CreateHero();
+		StartFirstMission();
+		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
+			"key S", "wait 3", "key S", "wait 3"));
+		Assert.Equal(SecurityContent.HallGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+	}
+
+	static Enemy_AI_Explore Summoned(string tag)
+	{
+		return MobManager.GetInstance().GetMobList().SingleOrDefault(m => m != null && m.name.Contains(tag));
+	}
+
+	// Steps the given keys in turn (the mob moves as the player does) until the fight starts.
+	static void StepIntoFight(params string[] keys)
+	{
+		for (int i = 0; i < 6 && !CombatManager.GetInstance().InCombat; i++) Assert.Equal("", Run("key " + keys[i % keys.Length], "wait 3"));
+		Assert.True(CombatManager.GetInstance().InCombat);
+	}
+
+	// The default attack on the mob each turn until the fight is won; the outro and the loot menu closed.
+	static void WinFight()
+	{
+		CombatManager combat = CombatManager.GetInstance();
+		for (int i = 0; i < 6 && combat.InCombat; i++)
+		{
+			WaitForPlayerTurn(combat);
+			Shoot(combat.combatants.First(c => c.isMob && c.GetIsAlive()));
+			Assert.Equal("", Run("wait 5"));
+		}
+		Assert.False(combat.InCombat);
+		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2"));
+		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
+	}
+
+	// The camera's scan marker rests on the node D of the hall's door: the player walking onto it is spotted, the
+	// camera locks on and trips its trap, which summons a drone from the map's mob chart; it comes for the party.
+	[Fact]
+	public void TheCameraSpotsThePartyAndItsTrapSummonsADrone()
+	{
+		ToTheHall();
+		TrapTrigger_Camera cam = Object.FindObjectOfType<TrapTrigger_Camera>();
+		Assert.Equal(TrapTrigger_Camera.ScanMode.Idle, cam.Mode);
+		Assert.Null(Summoned("_SpawnMob_Trap"));
+		Assert.Equal("", Run("key D", "wait 2"));
+		Assert.Equal(TrapTrigger_Camera.ScanMode.Locked, cam.Mode);
+		Assert.True(cam.trapControl.isTripped);
+		Enemy_AI_Explore drone = Summoned("_SpawnMob_Trap");
+		Assert.True(drone.GetPrimed());
+		StepIntoFight("D", "A");
+		NoProblems();
+	}
+
+	// The trap's own node (S, D in the hall) trips it: its drone is summoned and fought; the trap summons once only,
+	// so walking onto the node again brings nothing.
+	[Fact]
+	public void TheSummoningTrapTripsOnItsNodeOnce()
+	{
+		ToTheHall();
+		Assert.Equal("", Run("key S", "wait 3", "key D", "wait 3"));
+		Enemy_AI_Explore drone = Summoned("_SpawnMob_Trap");
+		Assert.NotNull(drone);
+		StepIntoFight("A", "D");
+		WinFight();
+		Assert.True(Object.FindObjectOfType<TRAP_SpawnMob>() == null);
+		NavNode trapNode = PlayerControl.GetCurrentNavNode();
+		Assert.Equal("", Run("key A", "wait 3", "key D", "wait 3"));
+		Assert.Null(Summoned("_SpawnMob_Trap"));
+		Assert.False(CombatManager.GetInstance().InCombat);
+		NoProblems();
+	}
+
+	// S, S in the hall: the security door the level placed on the vault's door is locked and bars the way; a hacker's
+	// bypass at its panel (sure at low security) unlocks and opens it, and S goes through.
+	[Fact]
+	public void AHackerBypassesTheSecurityDoor()
+	{
+		ToTheHall(1);
+		Assert.Equal("", Run("key S", "wait 3", "key S", "wait 3"));
+		NavNode node = PlayerControl.GetCurrentNavNode();
+		Door door = node.GetDoor();
+		Assert.True(door.GetIsLocked());
+		Assert.Equal("", Run("key S", "wait 3"));
+		Assert.Same(node, PlayerControl.GetCurrentNavNode());
+
+		string screen = Run("send " + SecurityContent.PanelName + " OnMouseDown", "send " + SecurityContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
+		Assert.Contains(SecurityContent.LowText, screen);
+		Assert.Contains("choiceText_1: " + SecurityContent.HackText, screen);
+		Assert.Contains(SecurityContent.UnlockedText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.False(door.GetIsLocked());
+		Assert.Equal("", Run("key S", "wait 3"));
+		Assert.Equal(SecurityContent.VaultGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+		NoProblems();
+	}
+
+	// Forcing the panel sounds the alarm: the mission's security responders come through the hall's free door and
+	// the fight with them starts at once; it is won, and the door stays locked.
+	[Fact]
+	public void ForcingTheSecurityPanelSummonsTheResponders()
+	{
+		ToTheHall();
+		Assert.Equal("", Run("key S", "wait 3", "key S", "wait 3"));
+		Door door = PlayerControl.GetCurrentNavNode().GetDoor();
+		string screen = Run("send " + SecurityContent.PanelName + " OnMouseDown", "send " + SecurityContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
+		Assert.DoesNotContain(SecurityContent.HackText, screen);
+		Assert.Contains("choiceText_1: " + SecurityContent.ForceText, screen);
+		Assert.Contains(SecurityContent.AlarmText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Enemy_AI_Explore responder = Summoned("_SEC_RESPONDER");
+		Assert.NotNull(responder);
+		Assert.True(CombatManager.GetInstance().InCombat);
+		WinFight();
+		Assert.True(door.GetIsLocked());
+		NoProblems();
+	}
+}
