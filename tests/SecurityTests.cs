@@ -77,7 +77,6 @@ public class SecurityTests : FightTest
 		StepIntoFight("A", "D");
 		WinFight();
 		Assert.True(Object.FindObjectOfType<TRAP_SpawnMob>() == null);
-		NavNode trapNode = PlayerControl.GetCurrentNavNode();
 		Assert.Equal("", Run("key A", "wait 3", "key D", "wait 3"));
 		Assert.Null(Summoned("_SpawnMob_Trap"));
 		Assert.False(CombatManager.GetInstance().InCombat);
