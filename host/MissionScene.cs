@@ -45,6 +45,7 @@ public static class MissionScene
 		EventContent.Register();
 		TriggerContent.Register();
 		LevelContent.Register();
+		StoryArcContent.Register(set.mission.MapPrefab.Theme);
 	}
 
 	static Set Build()
@@ -95,7 +96,7 @@ public static class MissionScene
 		mission.MapPrefab = map;
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
-		mission.AllowRandomEvents = false;
+		mission.AllowRandomEvents = true; // the story arcs' events (StoryArcContent)
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
 		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
@@ -233,6 +234,7 @@ public static class MissionScene
 		LevelContent.AddToScene(roots);
 		AlarmContent.AddToScene(roots);
 		SecretDoorContent.AddToScene(roots);
+		StoryArcContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 

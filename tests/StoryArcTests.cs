@@ -1,0 +1,111 @@
+// The level's story arc and the event generator's timed event on the board's generated jobs: the arc's event, placed by the
+// story progression on a free node, met once the crew has heard the regulars at Sam's bar, its result kept through a save to
+// its next event on the next level; the generator's event coming after its steps; the paid options refused.
+using UnityEngine;
+using Xunit;
+
+public class StoryArcTests : StoryGame
+{
+	static int Credits()
+	{
+		return Game.GetPlayerInfo().Inventory.GetCredits();
+	}
+
+	// The board's first generated job launched.
+	static void LaunchJob()
+	{
+		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone)#2 OnClick", "send Menu_MissionSelect AcceptSelectedMission",
+			"send uiParty StartMission", "wait 10"));
+	}
+
+	// Out through the exit door by the spawn node, past the debrief, to the hub.
+	static void Leave()
+	{
+		Assert.Equal("", Run("send ExitDoor_0 OnMouseDown", "send ExitDoor_0 OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
+			"send Menu_Debrief clickUpdate", "wait 1"));
+	}
+
+	// W, W, S, S: through the job site's three nodes and back to the spawn node; an event met on the way is answered with its
+	// first choice. Returns the screen the event showed.
+	static string Tour()
+	{
+		string met = null;
+		foreach (string key in new[] { "W", "W", "S", "S" })
+		{
+			Assert.Equal("", Run("key " + key, "wait 3"));
+			if (!PlayerControl.GetInstance().GetInEvent()) continue;
+			Assert.Null(met);
+			met = Run("screen");
+			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		}
+		return met;
+	}
+
+	[Fact]
+	public void TheArcsEventIsMetOnAJobAndItsNextEventComesOnTheNextJobAfterASave()
+	{
+		ToJobsIndex();
+		Assert.Equal("", Run("send HubControl TravelTo sam", "wait 1", "send EventPopup SM_Choice 1", "wait 2", "send HubControl TravelTo hub"));
+		LaunchJob();
+		// The arc's first event lies on a node of the level, its walk-over trigger linked to it.
+		StoryArcEvent placed = Object.FindObjectOfType<StoryArcEvent>();
+		Assert.Equal("SAE_Stash_1(Clone)", placed.name);
+		NavNode node = placed.GetComponent<EventTrigger_WalkOver>().Node;
+		Assert.Equal(node.transform.position, placed.transform.position);
+		Assert.Contains(node.GetRoom(), Game.GetMap().GetRooms());
+		int credits = Credits();
+		Assert.True(credits < StoryArcContent.BribeAmount);
+
+		// Met on the tour: the paid option isn't offered; the free one pays and records the arc's result.
+		string screen = Tour();
+		Assert.Contains(StoryArcContent.FirstText, screen);
+		Assert.Contains("choiceText_1: " + StoryArcContent.TakeText, screen);
+		Assert.DoesNotContain(StoryArcContent.BribeText, screen);
+		Assert.Equal(credits + StoryArcContent.TakeAmount, Credits());
+		Assert.Equal(new[] { 0 }, Game.GetPlayerInfo().Progression.GetStoryArcResults(StoryArcContent.ArcTitle));
+
+		// Out through the exit door to the hub, then to the title, which saves; Continue loads the save with the arc's result.
+		Leave();
+		StoryProgression before = Game.GetPlayerInfo().Progression;
+		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
+		Assert.NotSame(before, Game.GetPlayerInfo().Progression);
+		Assert.Equal(new[] { 0 }, Game.GetPlayerInfo().Progression.GetStoryArcResults(StoryArcContent.ArcTitle));
+
+		// The next job holds the arc's next event; met, its option ends the arc.
+		LaunchJob();
+		Assert.Equal("SAE_Stash_2(Clone)", Object.FindObjectOfType<StoryArcEvent>().name);
+		credits = Credits();
+		Assert.Contains(StoryArcContent.NextText, Tour());
+		Assert.Equal(credits + StoryArcContent.ClearAmount, Credits());
+		Assert.Equal(new[] { 0, 0 }, Game.GetPlayerInfo().Progression.GetStoryArcResults(StoryArcContent.ArcTitle));
+
+		// The arc done, the job after holds none of its events.
+		Leave();
+		LaunchJob();
+		Assert.Null(Object.FindObjectOfType<StoryArcEvent>());
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheGeneratorsEventComesAfterItsStepsAndTheArcsEventStaysShutUnheard()
+	{
+		ToJobsIndex();
+		LaunchJob();
+		Assert.NotNull(Object.FindObjectOfType<StoryArcEvent>());
+		int credits = Credits();
+		Assert.True(credits < StoryArcContent.StallAmount);
+		// Three tours pass the arc's node without its event (the bar's talk unheard); the twelfth step brings the generator's event.
+		Assert.Null(Tour());
+		Assert.Null(Tour());
+		Assert.Equal("", Run("key W", "wait 3", "key W", "wait 3", "key S", "wait 3"));
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		string screen = Run("key S", "wait 3", "screen");
+		Assert.Contains(StoryArcContent.CallText, screen);
+		Assert.Contains("choiceText_1: " + StoryArcContent.TipText, screen);
+		Assert.DoesNotContain(StoryArcContent.StallText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + StoryArcContent.TipAmount, Credits());
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		NoProblems();
+	}
+}
