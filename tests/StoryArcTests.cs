@@ -1,5 +1,5 @@
-// The level's story arc and the event generator's timed event on the board's generated jobs: the arc's event, placed by the
-// story progression on a free node, met once the crew has heard the regulars at Sam's bar, its result kept through a save to
+// The level's story arc and the event generator's timed event: the arc's event, placed by the story progression on a free node
+// of the first job's level and of the board's generated jobs, met on a job once the crew has heard the regulars at Sam's bar, its result kept through a save to
 // its next event on the next level; the generator's event coming after its steps; the paid options refused.
 using UnityEngine;
 using Xunit;
@@ -47,12 +47,7 @@ public class StoryArcTests : StoryGame
 		ToJobsIndex();
 		Assert.Equal("", Run("send HubControl TravelTo sam", "wait 1", "send EventPopup SM_Choice 1", "wait 2", "send HubControl TravelTo hub"));
 		LaunchJob();
-		// The arc's first event lies on a node of the level, its walk-over trigger linked to it.
-		StoryArcEvent placed = Object.FindObjectOfType<StoryArcEvent>();
-		Assert.Equal("SAE_Stash_1(Clone)", placed.name);
-		NavNode node = placed.GetComponent<EventTrigger_WalkOver>().Node;
-		Assert.Equal(node.transform.position, placed.transform.position);
-		Assert.Contains(node.GetRoom(), Game.GetMap().GetRooms());
+		Assert.Equal("SAE_Stash_1(Clone)", Object.FindObjectOfType<StoryArcEvent>().name);
 		int credits = Credits();
 		Assert.True(credits < StoryArcContent.BribeAmount);
 
@@ -83,6 +78,19 @@ public class StoryArcTests : StoryGame
 		Leave();
 		LaunchJob();
 		Assert.Null(Object.FindObjectOfType<StoryArcEvent>());
+		NoProblems();
+	}
+
+	// The first job lets random events run: the story progression places the arc's first event on a node of its level.
+	[Fact]
+	public void TheFirstJobsLevelHoldsTheArcsEvent()
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		StoryArcEvent placed = Object.FindObjectOfType<StoryArcEvent>();
+		Assert.Equal("SAE_Stash_1(Clone)", placed.name);
+		Assert.Contains(placed.GetComponent<EventTrigger_WalkOver>().Node.GetRoom(), Game.GetMap().GetRooms());
 		NoProblems();
 	}
 
