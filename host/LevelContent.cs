@@ -26,6 +26,7 @@ public static class LevelContent
 		MissionVendorContent.AddTo(room, DebriefContent.SpawnNode);
 		FactionItemContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
 		MiniEventContent.AddTo(DoorContent.SecondRoom, map, "NavNode 0,0");
+		MiniEventContent.AddToStartRoom(room, map, DebriefContent.SpawnNode);
 		// The map's music: an explore track (its ambient track is the map's default, the ship's hum).
 		map.MapTracks.Add(MapTrack);
 	}

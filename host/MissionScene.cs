@@ -77,8 +77,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		// No wall mini events or fillers.
-		map.ME_Wall_Min = map.ME_Wall_Max = 0;
 		map.wallFillChance = 99; // a filler on every wall locator (FillerContent)
 		map.secretDoorMin = map.secretDoorMax = 1; // the second room's secret door (SecretDoorContent)
 		map.Theme = new MapTheme();
