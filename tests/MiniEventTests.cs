@@ -1,6 +1,6 @@
 // The storyteller's mini events that the map places by its own counts, met from the start: in the start room a maintenance
 // robot (on its locator) and a ship's terminal (on an objective prop's spot, opening the ship system's event); in the second
-// room a floor hatch (its event drawn from the prop's list) and a wall screen (the prop's own event).
+// room a floor hatch (its event drawn from the prop's list; met once) and a wall screen (the prop's own event).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -52,6 +52,9 @@ public class MiniEventTests : GameTest
 
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Choose(Click(MiniEventContent.HatchName + "(Clone)"), MiniEventContent.HatchText, MiniEventContent.HatchTakeText);
+		Assert.Equal(credits + MiniEventContent.HatchAmount, Game.GetPlayerInfo().Inventory.GetCredits());
+		// Met once: a second click brings no event and no more credits.
+		Assert.DoesNotContain(MiniEventContent.HatchText, Click(MiniEventContent.HatchName + "(Clone)"));
 		Assert.Equal(credits + MiniEventContent.HatchAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 
 		var party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
