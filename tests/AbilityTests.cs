@@ -103,56 +103,80 @@ public class AbilityTests : FightTest
 		NoProblems();
 	}
 
-	[Fact]
-	public void TheEngineersFistChargesTheOvershieldWhichHoldsUntilItsNextTurn()
+	// Runs the fight until the Engineer has the turn, the other fighter waiting its turns out.
+	static Character EngineersTurn(CombatManager combat)
 	{
-		// The default hero, an Engineer, learns its tree's Overshield and Pneumato Fist in the hub: the wheel's first and
-		// second slots.
+		Character active = WaitForPlayerTurn(combat);
+		for (int i = 0; i < 10 && active.GetComponent<PASSIVE_EngineerJunk>() == null; i++)
+		{
+			Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+			active = WaitForPlayerTurn(combat);
+		}
+		Assert.NotNull(active.GetComponent<PASSIVE_EngineerJunk>());
+		return active;
+	}
+
+	[Fact]
+	public void TheEngineersFistChargesTheOvershieldWhichShieldsTheAllyUntilItsNextTurn()
+	{
+		// The default hero, an Engineer, hires a recruit at the medbay and learns its tree's Overshield and Pneumato Fist
+		// in the hub: the wheel's first and second slots.
 		StartTitle();
 		NewGameToHub();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send HubControl TravelTo hub"));
+		Assert.Equal(2, Game.GetPlayerInfo().Party.SelectedCharacters.Count);
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Overshield>(hero.Abilities.EquippedAbilities[0]);
 		Assert.IsType<Ability_PneumatoFist>(hero.Abilities.EquippedAbilities[1]);
 		StartFirstMission();
 		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
-		Character fighter = WaitForPlayerTurn(combat);
+		Character engineer = EngineersTurn(combat);
+		Character ally = System.Array.Find(combat.GetPlayerArray(), c => c != null && c != engineer);
 		Character drone = combat.GetMobArray()[0];
-		PASSIVE_EngineerJunk junk = fighter.GetComponent<PASSIVE_EngineerJunk>();
+		PASSIVE_EngineerJunk junk = engineer.GetComponent<PASSIVE_EngineerJunk>();
 		Assert.Equal(5, junk.GetJunk());
 
 		// The fight begins with junk but no charges: the Overshield is refused and the turn is not spent.
 		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
-		Assert.Null(fighter.GetComponent<EFFECT_EngineerOvershield>());
+		Assert.Null(engineer.GetComponent<EFFECT_EngineerOvershield>());
 
 		// The fist powers up on two junk and strikes the mob; the next turn waited leaves it unused, so the junk passive
 		// regenerates the junk, one a turn, and each junk regained charges the Overshield.
 		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal(3, junk.GetJunk());
-		WaitForPlayerTurn(combat);
+		EngineersTurn(combat);
 		EndTurn(combat);
+		EngineersTurn(combat);
 		Assert.True(junk.GetJunk() > 3);
 		NoProblems();
 
-		// Now the Overshield is cast: three junk spent, the shield on the Engineer, its resistance from the charges.
+		// Now the Overshield is cast: three junk spent, the shield on the Engineer and, from its charges, a resistance to
+		// every element on the ally.
 		int before = junk.GetJunk();
 		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal(before - 3, junk.GetJunk());
 		Assert.Equal("", Run("wait 1"));
-		EFFECT_EngineerOvershield shield = fighter.GetComponent<EFFECT_EngineerOvershield>();
+		EFFECT_EngineerOvershield shield = engineer.GetComponent<EFFECT_EngineerOvershield>();
 		Assert.NotNull(shield);
 		Assert.True(shield.resist > 0);
+		EFFECT_ModResistance cover = ally.GetComponent<EFFECT_ModResistance>();
+		Assert.NotNull(cover);
+		Assert.Equal("Engineer Overshield", cover.display_name);
+		Assert.Equal(shield.resist, cover.Resist_Fire);
 		NoProblems();
 
-		// It holds through the mob's turn and ends as the Engineer's next turn begins, leaving its fury: more damage for a
-		// turn.
-		WaitForPlayerTurn(combat);
+		// It holds until the Engineer's next turn, when it ends, takes the ally's resistance with it and leaves the
+		// Engineer its fury: more damage for a turn.
+		EngineersTurn(combat);
 		Assert.True(shield == null);
-		EFFECT_ModDamageCaused fury = fighter.GetComponent<EFFECT_ModDamageCaused>();
+		Assert.True(cover == null);
+		EFFECT_ModDamageCaused fury = engineer.GetComponent<EFFECT_ModDamageCaused>();
 		Assert.NotNull(fury);
 		Assert.Equal("Overshield Fury", fury.display_name);
 		NoProblems();
