@@ -240,6 +240,12 @@ public static class CombatContent
 		GameObject flee = Child(targeting.optionMenu, "Flee");
 		targeting.fleeAbility = flee.AddComponent<Ability_Flee>();
 		Placeholders.Fill(targeting.fleeAbility, 1);
+		// Its icon in the options menu: pointing at it shows the flee's tooltip with the try's time units.
+		AbilityIcon fleeIcon = flee.AddComponent<AbilityIcon>();
+		fleeIcon.isOptionsIcon = true;
+		fleeIcon.ability = targeting.fleeAbility;
+		fleeIcon.targeter = targeting;
+		Placeholders.Fill(fleeIcon, 1);
 		targeting.optionMenu.transform.SetParent(canvas.transform, false);
 		targeting.fleeAbility.fleeButton.AddComponent<Button>().onClick.AddListener(() => combat.DisplayFleeOverlay(targeting.fleeAbility));
 		combat.fleeConfirmOverlay = Child(canvas, "FleeConfirmOverlay", false);

@@ -215,7 +215,7 @@ public class CombatTests : FightTest
 			fighter = WaitForPlayerTurn(combat);
 			drone = combat.GetMobArray()[0];
 			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
-				"send Main SetActiveAbility Flee", "send fleeButton OnPointerClick"));
+				"send Flee ActiveAbility", "send fleeButton OnPointerClick"));
 			int chance = int.Parse(combat.fleeChanceText.text.TrimEnd('%'));
 			if (flight == 0) first = chance;
 			Assert.Equal(System.Math.Max(first - 20 * flight, 0), chance);
