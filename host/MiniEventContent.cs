@@ -31,12 +31,7 @@ public static class MiniEventContent
 	{
 		evt = Child(parent, name).AddComponent<EventClass>();
 		evt.mainText = text;
-		GameObject optionObject = Child(evt.gameObject, "Option");
-		EventOption_Default option = optionObject.AddComponent<EventOption_Default>();
-		option.mainText = optionText;
-		option.exitOnSelect = true;
-		evt.options = new EventOption[] { option };
-		return optionObject;
+		return EventContent.ClosingOption(evt, "Option", optionText);
 	}
 
 	// A mini event prop for the theme, clicked: either one event drawn from its list (a variant whose MINIEVENT_TRIGGER
@@ -59,10 +54,7 @@ public static class MiniEventContent
 
 	static GameObject Own(MiniEvent me, string text, string optionText)
 	{
-		EventClass evt;
-		GameObject option = Event(me.gameObject, "Event", text, optionText, out evt);
-		me.eventTrigger.TriggeredEvent = evt;
-		return option;
+		return EventContent.OneOptionEvent(me.eventTrigger, "Event", text, "Option", optionText);
 	}
 
 	// The storyteller's mini events for the theme.
