@@ -26,12 +26,12 @@ public static class MiniEventContent
 
 	static MiniEvent s_event, s_hatch, s_wall, s_robot, s_terminal;
 
-	// An event (its main text) under the parent with one option that closes it; the option's object takes the effect.
-	static GameObject Event(GameObject parent, string name, string text, string optionText, out EventClass evt)
+	// An event (its main text) under the parent.
+	static EventClass Event(GameObject parent, string name, string text)
 	{
-		evt = Child(parent, name).AddComponent<EventClass>();
+		EventClass evt = Child(parent, name).AddComponent<EventClass>();
 		evt.mainText = text;
-		return EventContent.ClosingOption(evt, "Option", optionText);
+		return evt;
 	}
 
 	// A mini event prop for the theme, clicked: either one event drawn from its list (a variant whose MINIEVENT_TRIGGER
@@ -48,8 +48,7 @@ public static class MiniEventContent
 	{
 		GameObject variant = EngineHost.NewPrefab(me.name + "_Event");
 		me.events.Add(variant);
-		EventClass evt;
-		return Event(variant, "MINIEVENT_TRIGGER", text, optionText, out evt);
+		return EventContent.ClosingOption(Event(variant, "MINIEVENT_TRIGGER", text), "Option", optionText);
 	}
 
 	static GameObject Own(MiniEvent me, string text, string optionText)
@@ -131,8 +130,8 @@ public static class MiniEventContent
 		st.miniRobotEvent.Add(s_robot);
 		st.miniTerminalEvent.Add(s_terminal);
 		GameObject ship = Root(roots, "ShipSystem");
-		EventClass evt;
-		Event(ship, "Event_ShipSystem", ShipText, ShipDisarmText, out evt).AddComponent<EventEffect_DisarmTraps>();
+		EventClass evt = Event(ship, "Event_ShipSystem", ShipText);
+		EventContent.ClosingOption(evt, "Option", ShipDisarmText).AddComponent<EventEffect_DisarmTraps>();
 		ship.AddComponent<ShipSystem>().shipEvent = evt;
 	}
 }
