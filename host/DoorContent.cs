@@ -20,12 +20,10 @@ public static class DoorContent
 
 	// A door node: a node that may hold a door, with a marker child on the side the door is (the linking reads
 	// the door's axis from the first child's offset, and the door removes the marker).
-	static void DoorSide(NavNode node, Vector3 towardDoor)
+	public static void DoorSide(NavNode node, Door door, Vector3 towardDoor)
 	{
-		node.DoorPrefab = s_door;
-		var marker = new GameObject("DoorSide");
-		marker.transform.SetParent(node.transform, false);
-		marker.transform.localPosition = towardDoor;
+		node.DoorPrefab = door;
+		Child(node.gameObject, "DoorSide").transform.localPosition = towardDoor;
 	}
 
 	// The start room's node gets the door's side and a door lock (on its defaults: it locks the door when the level
@@ -46,10 +44,10 @@ public static class DoorContent
 			Room second = s_room.AddComponent<Room>();
 			second.PrefabGroupName = SecondRoomGroup;
 			second.isHallway = true;
-			DoorSide(Child(s_room, "NavNode 0,0").AddComponent<NavNode>(), new Vector3(50f, 0f, 0f));
+			DoorSide(Child(s_room, "NavNode 0,0").AddComponent<NavNode>(), s_door, new Vector3(50f, 0f, 0f));
 		}
 
-		DoorSide(startRoom.transform.Find(DoorNode).GetComponent<NavNode>(), new Vector3(-50f, 0f, 0f));
+		DoorSide(startRoom.transform.Find(DoorNode).GetComponent<NavNode>(), s_door, new Vector3(-50f, 0f, 0f));
 		GameObject lockObject = Child(startRoom, "NavNode_DoorLock");
 		lockObject.transform.localPosition = DoorNodePosition;
 		lockObject.AddComponent<NavNode_DoorLock>();

@@ -128,8 +128,7 @@ public static class JobContent
 			node.transform.localPosition = new Vector3(0f, 0f, z * 100f);
 		}
 		if (doorSide.z < 0) node = room.GetComponentsInChildren<NavNode>(true)[0];
-		node.DoorPrefab = door;
-		Child(node.gameObject, "DoorSide").transform.localPosition = doorSide;
+		DoorContent.DoorSide(node, door, doorSide);
 		return room;
 	}
 

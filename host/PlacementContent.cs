@@ -18,14 +18,13 @@ public static class PlacementContent
 	static GameObject[] s_lairs;
 	static MapTheme s_theme;
 
-	// A door node: the door's side marked by a first child (the linking reads the door's axis from it).
+	// A door node at the position (DoorContent.DoorSide marks the door's side).
 	static NavNode DoorNodeAt(GameObject room, string name, Vector3 position, Vector3 towardDoor, Door door)
 	{
 		GameObject go = Child(room, name);
 		go.transform.localPosition = position;
 		NavNode node = go.AddComponent<NavNode>();
-		node.DoorPrefab = door;
-		Child(go, "DoorSide").transform.localPosition = towardDoor;
+		DoorContent.DoorSide(node, door, towardDoor);
 		return node;
 	}
 
