@@ -45,6 +45,7 @@ public static class MissionScene
 		EventContent.Register();
 		TriggerContent.Register();
 		LevelContent.Register();
+		StoryArcContent.Register(set.mission.MapPrefab.Theme);
 	}
 
 	static Set Build()
@@ -77,8 +78,6 @@ public static class MissionScene
 		map.InternalName = "MAP_Station";
 		map.DisplayName = "Station";
 		map.AssociatedFactions.Add(faction);
-		// No wall mini events or fillers.
-		map.ME_Wall_Min = map.ME_Wall_Max = 0;
 		map.wallFillChance = 99; // a filler on every wall locator (FillerContent)
 		map.secretDoorMin = map.secretDoorMax = 1; // the second room's secret door (SecretDoorContent)
 		map.Theme = new MapTheme();
@@ -95,7 +94,7 @@ public static class MissionScene
 		mission.MapPrefab = map;
 		mission.AssigningFaction = faction;
 		mission.TargetFaction = faction;
-		mission.AllowRandomEvents = false;
+		mission.AllowRandomEvents = true; // the story arcs' events (StoryArcContent)
 		mission.TrapActivationAmount = 0f;
 		mission.AddPrimaryObjective(missionObject.AddComponent<Objective_EventControlled>());
 		mission.PrimaryObjective.ObjectiveKey = "PRIMARY_OBJECTIVE"; // the key a primary objective has, that a mission save restores it by
@@ -176,6 +175,7 @@ public static class MissionScene
 		TutorialContent.AddToAtlas(atlas);
 		PlacementContent.AddToScene(roots, atlas);
 		JobContent.AddToAtlas(atlas);
+		SecurityContent.AddToAtlas(atlas);
 
 		GameObject mainObject = Root(roots, "Main");
 		Main main = mainObject.AddComponent<Main>();
@@ -233,6 +233,7 @@ public static class MissionScene
 		LevelContent.AddToScene(roots);
 		AlarmContent.AddToScene(roots);
 		SecretDoorContent.AddToScene(roots);
+		StoryArcContent.AddToScene(roots);
 		MissionMenus.AddToScene(roots, combat);
 		EconomyContent.Syndromes(roots.Find(r => r.name == "SyndromeManager").GetComponent<SyndromeManager>());
 
