@@ -82,22 +82,26 @@ public static class DebriefContent
 		prefab = EngineHost.NewPrefab(name);
 		EventTrigger trigger = prefab.AddComponent<EventTrigger>();
 		trigger.CanRepeat = true;
-		GameObject eventObject = Child(prefab, "Event_Leave");
-		EventClass evt = eventObject.AddComponent<EventClass>();
+		trigger.TriggeredEvent = LeaveOrStay(prefab, "Event_Leave", text);
+		return prefab;
+	}
+
+	// An exit door's event, there each time: its text and two options, leave (back to the hub) or stay.
+	public static EventClass LeaveOrStay(GameObject parent, string name, string text)
+	{
+		EventClass evt = Child(parent, name).AddComponent<EventClass>();
 		evt.mainText = text;
 		evt.isRepeatable = true;
-		trigger.TriggeredEvent = evt;
-
-		GameObject leaveObject = Child(eventObject, "Option_Leave");
+		GameObject leaveObject = Child(evt.gameObject, "Option_Leave");
 		EventOption_Default leave = leaveObject.AddComponent<EventOption_Default>();
 		leave.mainText = LeaveText;
 		leave.exitOnSelect = true;
 		leaveObject.AddComponent<EventEffect_ReturnToHub>();
-		EventOption_Default stay = Child(eventObject, "Option_Stay").AddComponent<EventOption_Default>();
+		EventOption_Default stay = Child(evt.gameObject, "Option_Stay").AddComponent<EventOption_Default>();
 		stay.mainText = StayText;
 		stay.exitOnSelect = true;
 		evt.options = new EventOption[] { leave, stay };
-		return prefab;
+		return evt;
 	}
 
 	// The hub's debrief screen (shown when the party comes back from a mission): its texts, a card per party

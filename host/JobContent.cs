@@ -135,18 +135,7 @@ public static class JobContent
 	// The exit door behind the spawn node, its click bringing up the job site's leave event (leave, or stay).
 	static void ExitDoor(GameObject room, ExitDoor prefab)
 	{
-		EventClass evt = Child(room, "Event_JobLeave").AddComponent<EventClass>();
-		evt.mainText = LeaveText;
-		evt.isRepeatable = true;
-		GameObject leaveObject = Child(evt.gameObject, "Option_Leave");
-		EventOption_Default leave = leaveObject.AddComponent<EventOption_Default>();
-		leave.mainText = DebriefContent.LeaveText;
-		leave.exitOnSelect = true;
-		leaveObject.AddComponent<EventEffect_ReturnToHub>();
-		EventOption_Default stay = Child(evt.gameObject, "Option_Stay").AddComponent<EventOption_Default>();
-		stay.mainText = DebriefContent.StayText;
-		stay.exitOnSelect = true;
-		evt.options = new EventOption[] { leave, stay };
+		EventClass evt = DebriefContent.LeaveOrStay(room, "Event_JobLeave", LeaveText);
 
 		GameObject spawnerObject = Child(room, "ExitDoorSpawner");
 		spawnerObject.transform.localPosition = DebriefContent.ExitDoorOffset;
