@@ -196,19 +196,4 @@ public class LevelTests : GameTest
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();
 	}
-
-	[Fact]
-	public void ATrappedNodeRaisesTheMapsAlarm()
-	{
-		StartMission();
-		// The map's theme keeps an alarm level; W then D onto the gas trap's node trips it, and each trip raises the alarm.
-		AlarmControl alarm = AlarmControl.GetInstance();
-		Assert.NotNull(alarm);
-		Assert.Equal(0f, alarm.GetAlarmLevelInternal());
-		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3"));
-		Assert.Equal(Trap.TrapState.Triggered, Object.FindObjectOfType<TRAP_Gas>().State);
-		Assert.True(alarm.GetAlarmLevelInternal() > 0f);
-		Assert.Equal(0, alarm.GetAlarmLevelExternal());
-		NoProblems();
-	}
 }

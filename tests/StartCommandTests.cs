@@ -1,9 +1,6 @@
-// The start's own commands that stand in for the mouse, the keyboard, the eye tracker and the inspector: drag, NAME#N,
-// key chords, gaze and inspector fields set with send.
-using System.IO;
-using System.Linq;
+// The start's own commands that stand in for the mouse, the keyboard, the eye tracker and the inspector: drag, key chords,
+// gaze and inspector fields set with send (NAME#N: OptionsTests' load menu picks the Nth save slot).
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartCommandTests : GameTest
@@ -36,31 +33,6 @@ public class StartCommandTests : GameTest
 		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory"));
 		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
-		NoProblems();
-	}
-
-	// The autosave and two named saves in the title's load menu: the second slot listed is clicked and loaded.
-	[Fact]
-	public void TheSecondSaveInTheLoadMenuLoads()
-	{
-		StartTitle();
-		NewGameToHub();
-		PlayerInfo info = Game.GetPlayerInfo();
-		foreach (int mark in new[] { 1, 2 })
-		{
-			info.Progression.SetKey("TEST_MARK", mark);
-			Assert.Equal("", Run("key Escape", "send saveGameButton OnPointerClick", "send newSaveButton OnPointerClick",
-				"send saveInputText set_text \"Slot " + mark + "\"", "send Menu_SaveLoad Set_CustomSaveText",
-				"send confirmSaveButton OnPointerClick", "send closeButton OnPointerClick"));
-		}
-		// The autosave made on the way out to the title is listed first.
-		info.Progression.SetKey("TEST_MARK", 3);
-		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send loadButton OnPointerClick"));
-		string[] slots = Run("screen").Split('\n').Where(l => l.Contains("Location: ")).ToArray();
-
-		Assert.Equal("", Run("send SaveSlot(Clone)#2 OnPointerClick", "send LoadButton OnPointerClick", "wait 5"));
-		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
-		Assert.Contains("Slot " + Game.GetPlayerInfo().Progression.GetKey("TEST_MARK"), slots[1]);
 		NoProblems();
 	}
 
