@@ -84,26 +84,30 @@ public static class EventContent
 	static void AddEvent(GameObject room)
 	{
 		EventClass evt = WalkOverEvent(room, EventNode, "CreditCache", EventText);
-		GameObject triggerObject = evt.transform.parent.gameObject, eventObject = evt.gameObject;
 
 		// Paying leads on to a second event that closes.
-		EventClass paid = Child(triggerObject, "Event_Paid").AddComponent<EventClass>();
+		EventClass paid = Child(evt.transform.parent.gameObject, "Event_Paid").AddComponent<EventClass>();
 		paid.mainText = "The dealer hands over the data.";
 		ClosingOption(paid, "Option_Leave", "Leave.");
 
-		EventOption_Creds pay = Child(eventObject, "Option_Pay").AddComponent<EventOption_Creds>();
-		pay.mainText = PayText;
-		pay.credsNeeded = PayAmount;
+		PayOrTake(evt, PayText, PayAmount, TakeText, TakeAmount).onSelect = paid;
+	}
+
+	// The event's two options: a paid one (its price taken on select), and one that gives credits and closes the
+	// event. Returns the paid one.
+	public static EventOption_Creds PayOrTake(EventClass evt, string payText, int price, string takeText, int credits)
+	{
+		EventOption_Creds pay = Child(evt.gameObject, "Option_Pay").AddComponent<EventOption_Creds>();
+		pay.mainText = payText;
+		pay.credsNeeded = price;
 		pay.takeCredsOnSelect = true;
-		pay.onSelect = paid;
-
-		GameObject takeObject = Child(eventObject, "Option_Take");
+		GameObject takeObject = Child(evt.gameObject, "Option_Take");
 		EventOption_Default take = takeObject.AddComponent<EventOption_Default>();
-		take.mainText = TakeText;
+		take.mainText = takeText;
 		take.exitOnSelect = true;
-		takeObject.AddComponent<EventEffect_AdjustCredits>().amount = TakeAmount;
-
+		takeObject.AddComponent<EventEffect_AdjustCredits>().amount = credits;
 		evt.options = new EventOption[] { pay, take };
+		return pay;
 	}
 
 	// A trap as a room holds it for the cartographer: its control (off until a room activates it) with the trap

@@ -25,19 +25,7 @@ public static class FloorEventContent
 			s_event = EngineHost.NewPrefab("FE_Courier");
 			EventTrigger trigger = s_event.AddComponent<EventTrigger>();
 			trigger.EventThemes.Add(theme);
-			EventClass evt = Child(s_event, "Event_Courier").AddComponent<EventClass>();
-			evt.mainText = EventText;
-			EventOption_Creds buy = Child(evt.gameObject, "Option_Buy").AddComponent<EventOption_Creds>();
-			buy.mainText = BuyText;
-			buy.credsNeeded = BuyAmount;
-			buy.takeCredsOnSelect = true;
-			GameObject takeObject = Child(evt.gameObject, "Option_Take");
-			EventOption_Default take = takeObject.AddComponent<EventOption_Default>();
-			take.mainText = TakeText;
-			take.exitOnSelect = true;
-			takeObject.AddComponent<EventEffect_AdjustCredits>().amount = TakeAmount;
-			evt.options = new EventOption[] { buy, take };
-			trigger.TriggeredEvent = evt;
+			EventContent.PayOrTake(EventContent.TriggeredEvent(trigger, "Event_Courier", EventText), BuyText, BuyAmount, TakeText, TakeAmount);
 		}
 	}
 
