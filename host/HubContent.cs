@@ -1,8 +1,6 @@
 // The hub's menus (store, medbay, character inventory, mailbox) and the content they need (shop stock, a consumable, a faction that writes mail, starting credits), made of the game's own classes; art stays blank.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using static GameObjects;
