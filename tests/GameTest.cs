@@ -83,4 +83,13 @@ public abstract class GameTest : IDisposable
 		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
 			"send uiParty StartMission", "wait 10"));
 	}
+
+	// In the first job: W to the locked door, its console's override, and A through it into the second room.
+	protected static void IntoTheSecondRoom()
+	{
+		string console = "send " + DoorConsoleContent.ConsoleName;
+		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
+			"key A", "wait 3"));
+		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+	}
 }

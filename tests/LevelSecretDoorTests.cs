@@ -17,8 +17,7 @@ public class LevelSecretDoorTests : GameTest
 		door = Game.GetMap().GetComponentsInChildren<Secret_Door>(true)[0];
 		hidden = Game.GetMap().FindNearestNodeTo(door.blocker.transform.position);
 		Assert.Equal(DoorContent.SecondRoomGroup, hidden.GetRoom().PrefabGroupName);
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		IntoTheSecondRoom();
 		string name = SecretDoorContent.EventName + "(Clone)";
 		string screen = Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
 		Assert.Contains(SecretDoorContent.EventText, screen);

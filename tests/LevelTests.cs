@@ -17,13 +17,6 @@ public class LevelTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 
-	// W to the locked door, its console's override, and A through it into the second room.
-	static void IntoTheSecondRoom()
-	{
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
-	}
-
 	static string Click(string name)
 	{
 		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");

@@ -17,15 +17,6 @@ public class MissionMenuTests : GameTest
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 	}
 
-	// W to the locked door, its console's override, and A through it into the second room.
-	static void IntoTheSecondRoom()
-	{
-		string console = "send " + DoorConsoleContent.ConsoleName;
-		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
-			"key A", "wait 3"));
-		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
-	}
-
 	// The mini map's explored share as the screen shows it.
 	static int Explored(string screen)
 	{

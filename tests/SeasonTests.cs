@@ -45,8 +45,7 @@ public class SeasonTests : GameTest
 		// In the first job the map puts the seasonal item on the second room's item locators; one is taken as a
 		// faction item is (W, the door's console, A into the room).
 		StartFirstMission();
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		IntoTheSecondRoom();
 		string prop = "HOLIDAY_Item_xmas(Clone)";
 		Assert.NotNull(UnityEngine.GameObject.Find(prop));
 		Assert.Equal("", Run("send " + prop + " OnMouseDown", "send " + prop + " OnMouseUpAsButton", "wait 1", "send btn_yes OnPointerClick", "wait 1"));
