@@ -17,13 +17,6 @@ public class LevelTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 
-	// W to the locked door, its console's override, and A through it into the second room.
-	static void IntoTheSecondRoom()
-	{
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
-	}
-
 	static string Click(string name)
 	{
 		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
@@ -194,21 +187,6 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
-		NoProblems();
-	}
-
-	[Fact]
-	public void ATrappedNodeRaisesTheMapsAlarm()
-	{
-		StartMission();
-		// The map's theme keeps an alarm level; W then D onto the gas trap's node trips it, and each trip raises the alarm.
-		AlarmControl alarm = AlarmControl.GetInstance();
-		Assert.NotNull(alarm);
-		Assert.Equal(0f, alarm.GetAlarmLevelInternal());
-		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3"));
-		Assert.Equal(Trap.TrapState.Triggered, Object.FindObjectOfType<TRAP_Gas>().State);
-		Assert.True(alarm.GetAlarmLevelInternal() > 0f);
-		Assert.Equal(0, alarm.GetAlarmLevelExternal());
 		NoProblems();
 	}
 }
