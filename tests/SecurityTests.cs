@@ -32,18 +32,13 @@ public class SecurityTests : FightTest
 		Assert.True(CombatManager.GetInstance().InCombat);
 	}
 
-	// The default attack on the mob each turn until the fight is won; the outro and the loot menu closed.
+	// The fight shot out; the outro closed, the party explores on.
 	static void WinFight()
 	{
 		CombatManager combat = CombatManager.GetInstance();
-		for (int i = 0; i < 6 && combat.InCombat; i++)
-		{
-			WaitForPlayerTurn(combat);
-			Shoot(combat.combatants.First(c => c.isMob && c.GetIsAlive()));
-			Assert.Equal("", Run("wait 5"));
-		}
+		ShootUntilTheFightEnds(combat);
 		Assert.False(combat.InCombat);
-		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2"));
+		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 	}
 
@@ -76,6 +71,7 @@ public class SecurityTests : FightTest
 		Assert.NotNull(drone);
 		StepIntoFight("A", "D");
 		WinFight();
+		Assert.True(drone == null);
 		Assert.True(Object.FindObjectOfType<TRAP_SpawnMob>() == null);
 		Assert.Equal("", Run("key A", "wait 3", "key D", "wait 3"));
 		Assert.Null(Summoned("_SpawnMob_Trap"));
@@ -124,6 +120,7 @@ public class SecurityTests : FightTest
 		Assert.NotNull(responder);
 		Assert.True(CombatManager.GetInstance().InCombat);
 		WinFight();
+		Assert.True(responder == null);
 		Assert.True(door.GetIsLocked());
 		NoProblems();
 	}
