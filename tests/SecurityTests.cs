@@ -43,7 +43,7 @@ public class SecurityTests : FightTest
 	}
 
 	// The camera's scan marker rests on the node D of the hall's door: the player walking onto it is spotted, the
-	// camera locks on and trips its trap, which summons a drone from the map's mob chart; it comes for the party.
+	// camera locks on, sounds its alarm and trips its trap, which summons a drone from the map's mob chart; it comes for the party.
 	[Fact]
 	public void TheCameraSpotsThePartyAndItsTrapSummonsADrone()
 	{
@@ -51,8 +51,10 @@ public class SecurityTests : FightTest
 		TrapTrigger_Camera cam = Object.FindObjectOfType<TrapTrigger_Camera>();
 		Assert.Equal(TrapTrigger_Camera.ScanMode.Idle, cam.Mode);
 		Assert.Null(Summoned("_SpawnMob_Trap"));
+		Assert.Contains("event:/env/props/sec_camera/idle", Run("screen"));
 		Assert.Equal("", Run("key D", "wait 2"));
 		Assert.Equal(TrapTrigger_Camera.ScanMode.Locked, cam.Mode);
+		Assert.Contains("event:/env/props/sec_camera/red", Run("screen"));
 		Assert.True(cam.trapControl.isTripped);
 		Enemy_AI_Explore drone = Summoned("_SpawnMob_Trap");
 		Assert.True(drone.GetPrimed());
