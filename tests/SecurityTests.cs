@@ -32,23 +32,18 @@ public class SecurityTests : FightTest
 		Assert.True(CombatManager.GetInstance().InCombat);
 	}
 
-	// The default attack on the mob each turn until the fight is won; the outro and the loot menu closed.
+	// The fight shot out; the outro closed, the party explores on.
 	static void WinFight()
 	{
 		CombatManager combat = CombatManager.GetInstance();
-		for (int i = 0; i < 6 && combat.InCombat; i++)
-		{
-			WaitForPlayerTurn(combat);
-			Shoot(combat.combatants.First(c => c.isMob && c.GetIsAlive()));
-			Assert.Equal("", Run("wait 5"));
-		}
+		ShootUntilTheFightEnds(combat);
 		Assert.False(combat.InCombat);
-		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2"));
+		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 	}
 
 	// The camera's scan marker rests on the node D of the hall's door: the player walking onto it is spotted, the
-	// camera locks on and trips its trap, which summons a drone from the map's mob chart; it comes for the party.
+	// camera locks on, sounds its alarm and trips its trap, which summons a drone from the map's mob chart; it comes for the party.
 	[Fact]
 	public void TheCameraSpotsThePartyAndItsTrapSummonsADrone()
 	{
@@ -56,8 +51,10 @@ public class SecurityTests : FightTest
 		TrapTrigger_Camera cam = Object.FindObjectOfType<TrapTrigger_Camera>();
 		Assert.Equal(TrapTrigger_Camera.ScanMode.Idle, cam.Mode);
 		Assert.Null(Summoned("_SpawnMob_Trap"));
+		Assert.Contains("event:/env/props/sec_camera/idle", Run("screen"));
 		Assert.Equal("", Run("key D", "wait 2"));
 		Assert.Equal(TrapTrigger_Camera.ScanMode.Locked, cam.Mode);
+		Assert.Contains("event:/env/props/sec_camera/red", Run("screen"));
 		Assert.True(cam.trapControl.isTripped);
 		Enemy_AI_Explore drone = Summoned("_SpawnMob_Trap");
 		Assert.True(drone.GetPrimed());
@@ -76,6 +73,7 @@ public class SecurityTests : FightTest
 		Assert.NotNull(drone);
 		StepIntoFight("A", "D");
 		WinFight();
+		Assert.True(drone == null);
 		Assert.True(Object.FindObjectOfType<TRAP_SpawnMob>() == null);
 		Assert.Equal("", Run("key A", "wait 3", "key D", "wait 3"));
 		Assert.Null(Summoned("_SpawnMob_Trap"));
@@ -124,6 +122,7 @@ public class SecurityTests : FightTest
 		Assert.NotNull(responder);
 		Assert.True(CombatManager.GetInstance().InCombat);
 		WinFight();
+		Assert.True(responder == null);
 		Assert.True(door.GetIsLocked());
 		NoProblems();
 	}
