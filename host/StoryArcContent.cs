@@ -54,7 +54,7 @@ public static class StoryArcContent
 
 		s_call = EngineHost.NewPrefab("TE_PatrolCall");
 		EventTrigger call = s_call.AddComponent<EventTrigger>();
-		call.TriggeredEvent = Event(s_call, CallText);
+		call.TriggeredEvent = Event(s_call, "Event", CallText);
 		Paid(call.TriggeredEvent, StallAmount, StallText, StallDoneText);
 		Option(call.TriggeredEvent, TipText, TipAmount);
 	}
@@ -63,13 +63,13 @@ public static class StoryArcContent
 	static StoryArcEvent ArcEvent(string name, string text)
 	{
 		GameObject go = EngineHost.NewPrefab(name);
-		go.AddComponent<EventTrigger_WalkOver>().TriggeredEvent = Event(go, text);
+		go.AddComponent<EventTrigger_WalkOver>().TriggeredEvent = Event(go, "Event", text);
 		return go.AddComponent<StoryArcEvent>();
 	}
 
-	static EventClass Event(GameObject parent, string text)
+	static EventClass Event(GameObject parent, string name, string text)
 	{
-		EventClass evt = Child(parent, "Event").AddComponent<EventClass>();
+		EventClass evt = Child(parent, name).AddComponent<EventClass>();
 		evt.mainText = text;
 		evt.options = new EventOption[0];
 		return evt;
@@ -93,14 +93,14 @@ public static class StoryArcContent
 		return Add(evt, option, text);
 	}
 
-	// A paid option (its price taken) that leads on to an event of one closing option; returns that option.
+	// A paid option (its price taken) that leads on to an event of one closing option beside the first; returns that option.
 	static GameObject Paid(EventClass evt, int price, string text, string thenText)
 	{
 		EventOption_Creds paid = Child(evt.gameObject, "Option_" + (evt.options.Length + 1)).AddComponent<EventOption_Creds>();
 		paid.credsNeeded = price;
 		paid.takeCredsOnSelect = true;
 		Add(evt, paid, text);
-		paid.onSelect = Event(paid.gameObject, thenText);
+		paid.onSelect = Event(evt.transform.parent.gameObject, "Event_Paid", thenText);
 		return Option(paid.onSelect, LeaveText, 0);
 	}
 
