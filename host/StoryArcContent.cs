@@ -42,66 +42,50 @@ public static class StoryArcContent
 		s_arc = EngineHost.NewPrefab("SA_RegularsStash").AddComponent<StoryArc>();
 		s_arc.Title = ArcTitle;
 		s_arc.Themes.Add(theme);
-		StoryArcEvent next = ArcEvent("SAE_Stash_2", NextText);
-		Option(next.GetComponent<EventTrigger>().TriggeredEvent, ClearText, ClearAmount).AddComponent<EventEffect_StoryArcResult>();
-		s_arc.FirstEvent = ArcEvent("SAE_Stash_1", FirstText);
-		s_arc.FirstEvent.NextEvents = new[] { next };
-		EventTrigger_WalkOver first = s_arc.FirstEvent.GetComponent<EventTrigger_WalkOver>();
+		EventTrigger_WalkOver next = ArcEvent("SAE_Stash_2", NextText);
+		Pays(EventContent.ClosingOption(next.TriggeredEvent, "Option_Clear", ClearText), ClearAmount).AddComponent<EventEffect_StoryArcResult>();
+		EventTrigger_WalkOver first = ArcEvent("SAE_Stash_1", FirstText);
+		s_arc.FirstEvent = first.GetComponent<StoryArcEvent>();
+		s_arc.FirstEvent.NextEvents = new[] { next.GetComponent<StoryArcEvent>() };
 		first.TriggerIfStoryKey = HubPlaces.BarTalkKey;
 		first.IfStoryKeyEquals = 1;
+		Pays(EventContent.ClosingOption(first.TriggeredEvent, "Option_Take", TakeText), TakeAmount).AddComponent<EventEffect_StoryArcResult>();
 		Paid(first.TriggeredEvent, BribeAmount, BribeText, BribeDoneText).AddComponent<EventEffect_StoryArcResult>();
-		Option(first.TriggeredEvent, TakeText, TakeAmount).AddComponent<EventEffect_StoryArcResult>();
 
 		s_call = EngineHost.NewPrefab("TE_PatrolCall");
-		EventTrigger call = s_call.AddComponent<EventTrigger>();
-		call.TriggeredEvent = Event(s_call, "Event", CallText);
-		Paid(call.TriggeredEvent, StallAmount, StallText, StallDoneText);
-		Option(call.TriggeredEvent, TipText, TipAmount);
+		EventClass call = EventContent.TriggeredEvent(s_call.AddComponent<EventTrigger>(), "Event_Call", CallText);
+		Pays(EventContent.ClosingOption(call, "Option_Tip", TipText), TipAmount);
+		Paid(call, StallAmount, StallText, StallDoneText);
 	}
 
-	// An arc's event: its walk-over trigger and its event.
-	static StoryArcEvent ArcEvent(string name, string text)
+	// An arc's event: the event, its walk-over trigger and its event.
+	static EventTrigger_WalkOver ArcEvent(string name, string text)
 	{
 		GameObject go = EngineHost.NewPrefab(name);
-		go.AddComponent<EventTrigger_WalkOver>().TriggeredEvent = Event(go, "Event", text);
-		return go.AddComponent<StoryArcEvent>();
+		go.AddComponent<StoryArcEvent>();
+		EventTrigger_WalkOver trigger = go.AddComponent<EventTrigger_WalkOver>();
+		EventContent.TriggeredEvent(trigger, "Event_" + name, text);
+		return trigger;
 	}
 
-	static EventClass Event(GameObject parent, string name, string text)
+	static GameObject Pays(GameObject option, int credits)
 	{
-		EventClass evt = Child(parent, name).AddComponent<EventClass>();
-		evt.mainText = text;
-		evt.options = new EventOption[0];
-		return evt;
+		option.AddComponent<EventEffect_AdjustCredits>().amount = credits;
+		return option;
 	}
 
-	static GameObject Add(EventClass evt, EventOption option, string text)
-	{
-		option.mainText = text;
-		var options = new List<EventOption>(evt.options);
-		options.Add(option);
-		evt.options = options.ToArray();
-		return option.gameObject;
-	}
-
-	// An option that closes the event, paying the credits given.
-	static GameObject Option(EventClass evt, string text, int credits)
-	{
-		EventOption_Default option = Child(evt.gameObject, "Option_" + (evt.options.Length + 1)).AddComponent<EventOption_Default>();
-		option.exitOnSelect = true;
-		if (credits != 0) option.gameObject.AddComponent<EventEffect_AdjustCredits>().amount = credits;
-		return Add(evt, option, text);
-	}
-
-	// A paid option (its price taken) that leads on to an event of one closing option beside the first; returns that option.
+	// A paid option (its price taken), put first, that leads on to an event of one closing option beside the event; returns
+	// that option.
 	static GameObject Paid(EventClass evt, int price, string text, string thenText)
 	{
-		EventOption_Creds paid = Child(evt.gameObject, "Option_" + (evt.options.Length + 1)).AddComponent<EventOption_Creds>();
+		EventOption_Creds paid = Child(evt.gameObject, "Option_Pay").AddComponent<EventOption_Creds>();
+		paid.mainText = text;
 		paid.credsNeeded = price;
 		paid.takeCredsOnSelect = true;
-		Add(evt, paid, text);
-		paid.onSelect = Event(evt.transform.parent.gameObject, "Event_Paid", thenText);
-		return Option(paid.onSelect, LeaveText, 0);
+		evt.options = new EventOption[] { paid, evt.options[0] };
+		paid.onSelect = Child(evt.transform.parent.gameObject, "Event_Paid").AddComponent<EventClass>();
+		paid.onSelect.mainText = thenText;
+		return EventContent.ClosingOption(paid.onSelect, "Option_Leave", LeaveText);
 	}
 
 	// The mission scene's event generator, live, with its one event for a generated job.
