@@ -1,6 +1,7 @@
-// The level's story arc and the event generator's timed event: the arc's event, placed by the story progression on a free node
-// of the first job's level and of the board's generated jobs, met on a job once the crew has heard the regulars at Sam's bar, its result kept through a save to
-// its next event on the next level; the generator's event coming after its steps; the paid options refused.
+// The level's story arc and the event generator's timed event: the arc's event, placed by the story progression on a free
+// node of the first job's level and of the board's generated jobs, met on a job once the crew has heard the regulars at
+// Sam's bar, its result kept through a save to its next event on the next job; the generator's event coming after its
+// steps; the paid options refused.
 using UnityEngine;
 using Xunit;
 
