@@ -1,6 +1,7 @@
 // Abilities in a fight: a point spent in the hub's abilities menu equips the class's own ability on the wheel; used on
-// the lair's mob it applies its effect, which ticks on the mob's turns and expires; the mob's battle AI weighs its
-// strike against its poison sting.
+// the lair's mob it applies its effect, which ticks on the mob's turns and expires (the Soldier's burn, the Hacker's
+// virus); the Engineer's junk, spent and regained, charges its Overshield; the mob's battle AI weighs its strike against
+// its poison sting.
 using UnityEngine;
 using Xunit;
 
@@ -59,22 +60,125 @@ public class AbilityTests : FightTest
 	}
 
 	[Fact]
-	public void TheEngineersOvershieldIsRefusedWithoutCharges()
+	public void TheHackersMindmeltInfectsTheMobUntilTheVirusRunsOut()
 	{
-		// The default hero, an Engineer, learns the Overshield in the hub; in the fight it has junk but no charges built
-		// from junk gathered with the ability learned, so the wheel's first slot is refused and the turn is not spent.
+		// A Hacker (the new-game screen's second class); in the hub its tree's Mindmelt virus gets a point and takes the
+		// wheel's first slot.
 		StartTitle();
-		NewGameToHub();
-		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
-		Assert.IsType<Ability_Overshield>(Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0]);
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1", "send difficultySlider set_value 2"));
+		CreateHero();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+		Assert.IsType<Ability_Mindmelt>(hero.Abilities.EquippedAbilities[0]);
 		StartFirstMission();
 		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
-		Character fighter = WaitForPlayerTurn(combat);
-		Assert.True(fighter.GetComponent<PASSIVE_EngineerJunk>().GetJunk() > 0);
-		Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		float health = drone.GetHealth();
+
+		// Cast on the mob: the infection hurts it, the virus sits on it and its battle icon shows a debuff.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		WaitForPlayerTurn(combat);
+		EFFECT_Mindmelt virus = drone.GetComponent<EFFECT_Mindmelt>();
+		Assert.NotNull(virus);
+		Assert.True(drone.GetHealth() < health);
+		Assert.True(drone.GetBattleIconScript().debuffIcon.activeSelf);
+		NoProblems();
+
+		// The fighter waits its turns out: each of the mob's turns the virus hurts it and counts down, then it runs out
+		// and the debuff goes from the icon; the mob lives on.
+		for (int turn = 0; turn < 8 && virus != null; turn++)
+		{
+			health = drone.GetHealth();
+			int duration = virus.duration;
+			EndTurn(combat);
+			if (virus == null || virus.duration < duration) Assert.True(drone.GetHealth() < health);
+		}
+		Assert.True(virus == null);
+		Assert.True(drone.GetIsAlive());
+		Assert.False(drone.GetBattleIconScript().debuffIcon.activeSelf);
+		NoProblems();
+	}
+
+	// Runs the fight until the Engineer has the turn, the other fighter waiting its turns out.
+	static Character EngineersTurn(CombatManager combat)
+	{
+		Character active = WaitForPlayerTurn(combat);
+		for (int i = 0; i < 10 && active.GetComponent<PASSIVE_EngineerJunk>() == null; i++)
+		{
+			Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+			active = WaitForPlayerTurn(combat);
+		}
+		Assert.NotNull(active.GetComponent<PASSIVE_EngineerJunk>());
+		return active;
+	}
+
+	[Fact]
+	public void TheEngineersFistChargesTheOvershieldWhichShieldsTheAllyUntilItsNextTurn()
+	{
+		// The default hero, an Engineer, hires a recruit at the medbay and learns its tree's Overshield and Pneumato Fist
+		// in the hub: the wheel's first and second slots.
+		StartTitle();
+		NewGameToHub();
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
+		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send HubControl TravelTo hub"));
+		Assert.Equal(2, Game.GetPlayerInfo().Party.SelectedCharacters.Count);
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+		Assert.IsType<Ability_Overshield>(hero.Abilities.EquippedAbilities[0]);
+		Assert.IsType<Ability_PneumatoFist>(hero.Abilities.EquippedAbilities[1]);
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		Character engineer = EngineersTurn(combat);
+		Character ally = System.Array.Find(combat.GetPlayerArray(), c => c != null && c != engineer);
+		Character drone = combat.GetMobArray()[0];
+		PASSIVE_EngineerJunk junk = engineer.GetComponent<PASSIVE_EngineerJunk>();
+		Assert.Equal(5, junk.GetJunk());
+
+		// The fight begins with junk but no charges: the Overshield is refused and the turn is not spent.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
-		Assert.Null(fighter.GetComponent<EFFECT_EngineerOvershield>());
+		Assert.Null(engineer.GetComponent<EFFECT_EngineerOvershield>());
+
+		// The fist powers up on two junk and strikes the mob; the next turn waited leaves it unused, so the junk passive
+		// regenerates the junk, one a turn, and each junk regained charges the Overshield.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal(3, junk.GetJunk());
+		EngineersTurn(combat);
+		EndTurn(combat);
+		EngineersTurn(combat);
+		Assert.True(junk.GetJunk() > 3);
+		NoProblems();
+
+		// Now the Overshield is cast: three junk spent, the shield on the Engineer and, from its charges, a resistance to
+		// every element on the ally.
+		int before = junk.GetJunk();
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.Equal(before - 3, junk.GetJunk());
+		Assert.Equal("", Run("wait 1"));
+		EFFECT_EngineerOvershield shield = engineer.GetComponent<EFFECT_EngineerOvershield>();
+		Assert.NotNull(shield);
+		Assert.True(shield.resist > 0);
+		EFFECT_ModResistance cover = ally.GetComponent<EFFECT_ModResistance>();
+		Assert.NotNull(cover);
+		Assert.Equal("Engineer Overshield", cover.display_name);
+		Assert.Equal(shield.resist, cover.Resist_Fire);
+		NoProblems();
+
+		// It holds until the Engineer's next turn, when it ends, takes the ally's resistance with it and leaves the
+		// Engineer its fury: more damage for a turn.
+		EngineersTurn(combat);
+		Assert.True(shield == null);
+		Assert.True(cover == null);
+		EFFECT_ModDamageCaused fury = engineer.GetComponent<EFFECT_ModDamageCaused>();
+		Assert.NotNull(fury);
+		Assert.Equal("Overshield Fury", fury.display_name);
 		NoProblems();
 	}
 
