@@ -1351,7 +1351,8 @@ public class PlayerInfo : MonoBehaviour
 			}
 		}
 
-		// reset mission markers
+		// reset mission markers: the board is generated for this player, so it is the game's player from here
+		Game.SetPlayerInfo(this);
 		if (Menu_MissionSelect.GetInstance()) Menu_MissionSelect.GetInstance().WipeBoard();
 
 		// clear PAX mode incase it was a mission from PAX and we are returning to normal game

@@ -48,6 +48,18 @@ public class JobTests : StoryGame
 	}
 
 	[Fact]
+	public void ALaterStartContinuingAtTheJobsIndexFindsGeneratedJobs()
+	{
+		// The save loaded on the title is the game's player before the board is wiped: its jobs are the loaded
+		// player's, not the title's fresh player's (whose story has no generated jobs yet).
+		ToJobsIndex();
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5", "send Menu_MissionSelect Init"));
+		Assert.Contains(Jobs(), m => m != null && m.MapPrefab == JobContent.Map);
+		NoProblems();
+	}
+
+	[Fact]
 	public void AcceptingWithNoJobSelectedDoesNothing()
 	{
 		StartTitle();
