@@ -18,9 +18,10 @@ public class DeckTests : GameTest
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.Equal("", Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems"));
 		NoProblems();
-		// The first installer on the shelf of a program the deck doesn't have yet (the shop may stock an upgrade of Jolt).
+		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
+		// equipped fallback, which ProgInstalled doesn't count (it isn't in the program library), so no points invested.
 		UIItem[] shelf = GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid").GetComponentsInChildren<UIItem>();
-		int n = Array.FindIndex(shelf, icon => !hc.ProgInstalled(((Item_Installable)icon.GetItem()).GenericString_A.Split('_')[0], 1));
+		int n = Array.FindIndex(shelf, icon => hc.FindProgram(((Item_Installable)icon.GetItem()).GenericString_A.Split('_')[0]).PointsInvested() == 0);
 		Assert.True(n >= 0);
 		var installer = (Item_Installable)shelf[n].GetItem();
 		int price = installer.SellValue;
