@@ -126,8 +126,7 @@ public class CombatTests : FightTest
 		// it (its use goes through the mission's syndrome service): the stim is used up.
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+		BuyStim();
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_ApplySyndrome);
 		StartFirstMission();
 		ToTheLair();

@@ -15,8 +15,7 @@ public class EconomyTests : GameTest
 	public void AnItemIsSoldBeforeTheStockIsLookedAt()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+		BuyStim();
 		InventoryItem stim = Assert.Single(info.Inventory.GetItems());
 		int credits = info.Inventory.GetCredits();
 

@@ -122,10 +122,8 @@ public class HubMenuTests : GameTest
 		PlayerInfo info = NewGame();
 		Faction faction = HubContent.Faction;
 		Assert.Equal(0, FactionManager.GetInstance().GetReputation(faction));
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
-			"send HubControl TravelTo hub", "send characterButton OnPointerClick",
-			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		BuyStim();
+		Assert.Equal("", Run("send characterButton OnPointerClick", "send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Inventory.GetItems());
 		Assert.Equal(10, FactionManager.GetInstance().GetReputation(faction));
 

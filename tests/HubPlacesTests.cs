@@ -13,13 +13,6 @@ public class HubPlacesTests : GameTest
 		return Game.GetPlayerInfo();
 	}
 
-	// The medbay's stim bought; it sits in the backpack.
-	static void BuyStim()
-	{
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
-	}
-
 	[Fact]
 	public void TheInfoLogShowsTheStandingAStimWon()
 	{
