@@ -126,10 +126,7 @@ public static class Scenes
 
 		public GameObject Root(string name)
 		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			roots.Add(go);
-			return go;
+			return GameObjects.Root(roots, name);
 		}
 
 		public T Root<T>(string name) where T : Component
@@ -144,10 +141,7 @@ public static class Scenes
 
 		public GameObject Child(GameObject parent, string name, bool active)
 		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			go.SetActive(active);
-			return go;
+			return GameObjects.Child(parent, name, active);
 		}
 
 		public void Wake()
