@@ -1,4 +1,4 @@
-// The content the mission's exploring needs for events and traps (a walk-over event with its options, a gas trap with its trigger node, the trap trigger prefab) and the event popup and screen effects the mission scene holds, made of the game's own classes; art stays blank.
+// The content the mission's exploring needs for events and traps (a walk-over event with its options, a gas trap with its trigger node, the trap trigger prefab) and the event popup and screen effects the mission scene holds, made of the game's own classes; art stays blank. Its event builders (a trigger's event, an option that closes it, a paid option beside a free one) serve the other content files too.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
