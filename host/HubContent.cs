@@ -76,7 +76,7 @@ public static class HubContent
 		set.stim.ModRepBy = 10;
 		set.stim.RepBreaksNeutral = true;
 		set.stim.GenericString_A = "STIM_JITTERS";
-		set.medbayStock = Stock("MEDBAY", set.stim);
+		set.medbayStock = LootContent.Table("MEDBAY", set.stim);
 
 		// An item on sale (bought with a right click) and an item in the backpack (dragged or right
 		// clicked).
@@ -110,14 +110,6 @@ public static class HubContent
 		icon.IconImage.images = new Image[4];
 		for (int i = 0; i < 4; i++) icon.IconImage.images[i] = Child(icon.IconImage.gameObject, "Layer" + i, true).AddComponent<Image>();
 		return icon;
-	}
-
-	static LootTable Stock(string name, InventoryItem item)
-	{
-		LootTable table = new LootTable();
-		table.name = name;
-		table.Loot.Add(item);
-		return table;
 	}
 
 	// The hub's menus: the store behind the "sto" location, the medbay behind "med" (both closed

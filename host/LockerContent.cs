@@ -12,31 +12,14 @@ public static class LockerContent
 	static GameObject s_locker;
 	static LootTable s_generic, s_theme;
 
-	static LootTable Table(string name, InventoryItem item)
-	{
-		var table = new LootTable();
-		table.name = name;
-		table.Loot.Add(item);
-		return table;
-	}
-
-	static T Item<T>(string name, InventoryItem.ItemType type, int value) where T : InventoryItem
-	{
-		T item = EngineHost.NewPrefab(name).AddComponent<T>();
-		item.Type = type;
-		item.BaseName = item.DisplayName = name;
-		item.SellValue = value;
-		return item;
-	}
-
 	static void Build()
 	{
 		if (s_locker != null) return;
 		// A locker as the game's prefab holds it: a loot container on its defaults (new loot, 1 to 3 items).
 		s_locker = EngineHost.NewPrefab(LockerName);
 		s_locker.AddComponent<LootContainer>().NameOverride = "SUPPLY LOCKER";
-		s_generic = Table("LOOT_GenericCred", Item<InventoryItem>(GenericItem, InventoryItem.ItemType.Junk, 40));
-		s_theme = Table("LOOT_Station", Item<InventoryItem>(ThemeItem, InventoryItem.ItemType.Junk, 60));
+		s_generic = LootContent.Table("LOOT_GenericCred", LootContent.Item<InventoryItem>(GenericItem, InventoryItem.ItemType.Junk, 40));
+		s_theme = LootContent.Table("LOOT_Station", LootContent.Item<InventoryItem>(ThemeItem, InventoryItem.ItemType.Junk, 60));
 	}
 
 	// A loot prop half a step beside the node, offering the locker.

@@ -16,19 +16,32 @@ public static class LootContent
 	static LootTable s_table;
 	static UIItemDraggable s_icon;
 
+	// A loot table of one item.
+	public static LootTable Table(string name, InventoryItem item)
+	{
+		var table = new LootTable();
+		table.name = name;
+		table.Loot.Add(item);
+		return table;
+	}
+
+	// A plain item of the type, named (its prefab too) and valued as given.
+	public static T Item<T>(string name, InventoryItem.ItemType type, int value) where T : InventoryItem
+	{
+		T item = EngineHost.NewPrefab(name).AddComponent<T>();
+		item.Type = type;
+		item.BaseName = item.DisplayName = name;
+		item.SellValue = value;
+		return item;
+	}
+
 	// The room prefab gets the locker half a step behind the loot node; its loot comes from its own table (one item, no
 	// credits) when it is first opened, and a click opens it when the player is in reach.
 	public static void AddTo(GameObject room)
 	{
 		if (s_table == null)
 		{
-			Item_Weapon pistol = EngineHost.NewPrefab(ItemName).AddComponent<Item_Weapon>();
-			pistol.Type = InventoryItem.ItemType.Weapon;
-			pistol.BaseName = pistol.DisplayName = ItemName;
-			pistol.SellValue = 50;
-			s_table = new LootTable();
-			s_table.name = "LOOT_Locker";
-			s_table.Loot.Add(pistol);
+			s_table = Table("LOOT_Locker", Item<Item_Weapon>(ItemName, InventoryItem.ItemType.Weapon, 50));
 		}
 		GameObject locker = Child(room, LockerName);
 		locker.transform.localPosition = room.transform.Find(LootNode).localPosition + new Vector3(0f, 0f, 50f);

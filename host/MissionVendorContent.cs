@@ -19,13 +19,7 @@ public static class MissionVendorContent
 	{
 		if (s_stock == null)
 		{
-			InventoryItem ration = EngineHost.NewPrefab(ItemName).AddComponent<InventoryItem>();
-			ration.Type = InventoryItem.ItemType.Junk;
-			ration.BaseName = ration.DisplayName = ItemName;
-			ration.SellValue = ItemValue;
-			s_stock = new LootTable();
-			s_stock.name = "LOOT_Kiosk";
-			s_stock.Loot.Add(ration);
+			s_stock = LootContent.Table("LOOT_Kiosk", LootContent.Item<InventoryItem>(ItemName, InventoryItem.ItemType.Junk, ItemValue));
 		}
 		GameObject kiosk = Child(room, KioskName);
 		kiosk.transform.localPosition = room.transform.Find(nodeName).localPosition + new Vector3(-50f, 0f, -50f);
