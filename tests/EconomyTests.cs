@@ -4,13 +4,6 @@ using Xunit;
 
 public class EconomyTests : GameTest
 {
-	PlayerInfo NewGame()
-	{
-		StartTitle();
-		NewGameToHub();
-		return Game.GetPlayerInfo();
-	}
-
 	[Fact]
 	public void AnItemIsSoldBeforeTheStockIsLookedAt()
 	{

@@ -84,6 +84,14 @@ public abstract class GameTest : IDisposable
 			"send uiParty StartMission", "wait 10"));
 	}
 
+	// From the start: the title, a new game and the default hero, into the hub; returns the player info.
+	protected PlayerInfo NewGame()
+	{
+		StartTitle();
+		NewGameToHub();
+		return Game.GetPlayerInfo();
+	}
+
 	// In the first job: W to the locked door, its console's override, and A through it into the second room.
 	protected static void IntoTheSecondRoom()
 	{

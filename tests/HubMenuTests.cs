@@ -5,11 +5,9 @@ using Xunit;
 public class HubMenuTests : GameTest
 {
 	// A new game to the hub (three backstory choices, each worth 100 credits).
-	PlayerInfo NewGame()
+	new PlayerInfo NewGame()
 	{
-		StartTitle();
-		NewGameToHub();
-		PlayerInfo info = Game.GetPlayerInfo();
+		PlayerInfo info = base.NewGame();
 		Assert.Equal(300, info.Inventory.GetCredits());
 		return info;
 	}

@@ -6,13 +6,6 @@ using Xunit;
 
 public class HubPlacesTests : GameTest
 {
-	PlayerInfo NewGame()
-	{
-		StartTitle();
-		NewGameToHub();
-		return Game.GetPlayerInfo();
-	}
-
 	[Fact]
 	public void TheInfoLogShowsTheStandingAStimWon()
 	{
