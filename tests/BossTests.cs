@@ -21,9 +21,7 @@ public class BossTests : FightTest
 	{
 		// New game, first job; D on through the lairs, each mob met there shot dead and its loot taken, to the far lair's
 		// middle node; W onto the heap's node brings up its event.
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
 		string screen = "";

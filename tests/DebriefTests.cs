@@ -10,9 +10,7 @@ public class DebriefTests : GameTest
 	// A new game, the first job launched from the board, the player on the spawn node.
 	void StartMission()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		NoProblems();
 	}

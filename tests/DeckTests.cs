@@ -111,9 +111,7 @@ public class DeckTests : GameTest
 	// the spawn node), leaving (with the job done or not) brings the hub's debrief, which is dismissed.
 	void DestroyTheDeckAndLeave(bool doTheJob)
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		HackingControl hc = HackingControl.GetInstance();
 		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
 			"send EventPopup SM_Choice 1", "wait 1"));

@@ -8,9 +8,7 @@ public class DoorTests : GameTest
 	// the door, so it stays shut.
 	Door ToTheDoor()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		Assert.Contains(Game.GetMap().GetRooms(), r => r.PrefabGroupName == DoorContent.SecondRoomGroup);
 		Door door = PlayerControl.GetCurrentNavNode().GetLinks()[2].GetDoor();
 		Assert.NotNull(door);

@@ -188,9 +188,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void APasscodeFoundInPlayIsTakenOnceAndAWrongOneRefused()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		PlayerInfo info = Game.GetPlayerInfo();
 		// The credit cache's take option issues a code: a slip with it goes into the backpack.
 		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));

@@ -8,9 +8,7 @@ public class EventTests : GameTest
 	// A new game, the first job launched from the board, the player on the spawn node.
 	void StartMission()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		start = PlayerControl.GetCurrentNavNode().transform.position;
 		NoProblems();
 	}

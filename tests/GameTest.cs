@@ -92,6 +92,14 @@ public abstract class GameTest : IDisposable
 		return Game.GetPlayerInfo();
 	}
 
+	// From the start: the title, a new game and the default hero, on into the first job's mission.
+	protected void NewGameToMission()
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+	}
+
 	// In the first job: W to the locked door, its console's override, and A through it into the second room.
 	protected static void IntoTheSecondRoom()
 	{

@@ -16,9 +16,7 @@ public class HackingTests : GameTest
 	// A new game and the first job launched from the board.
 	void StartMission()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		NoProblems();
 	}
 

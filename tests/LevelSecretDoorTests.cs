@@ -11,9 +11,7 @@ public class LevelSecretDoorTests : GameTest
 	// The first job; W to the locked door, its console's override, A into the second room; a click on the seam.
 	void ToTheSecretDoor()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		door = Game.GetMap().GetComponentsInChildren<Secret_Door>(true)[0];
 		hidden = Game.GetMap().FindNearestNodeTo(door.blocker.transform.position);
 		Assert.Equal(DoorContent.SecondRoomGroup, hidden.GetRoom().PrefabGroupName);

@@ -11,9 +11,7 @@ public class LevelTests : GameTest
 	// A new game and the first job launched; the party's health noted.
 	void StartMission()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 

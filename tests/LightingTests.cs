@@ -10,9 +10,7 @@ public class LightingTests : FightTest
 	[Fact]
 	public void TheFightClearsTheKeyboardAndAWinLightsItBlue()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		NoProblems();
 
 		// The keyboard is lit before the fight (met in the lair); the fight's start clears it.

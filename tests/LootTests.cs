@@ -12,9 +12,7 @@ public class LootTests : GameTest
 	[Fact]
 	public void OpenALockerAndTakeItsItem()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		PlayerInventory inventory = Game.GetPlayerInfo().Inventory;
 		LootContainer locker = GameObject.Find(LootContent.LockerName).GetComponent<LootContainer>();
 		Assert.True(locker.IsUnopened());

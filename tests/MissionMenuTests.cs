@@ -11,9 +11,7 @@ public class MissionMenuTests : GameTest
 {
 	void StartMission()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 	}
 

@@ -11,9 +11,7 @@ public class TriggerTests : GameTest
 	// trap is still armed.
 	void ToTheBeam()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		gas = Object.FindObjectOfType<TRAP_Gas>();
 		beam = Object.FindObjectOfType<TrapTrigger_TripBeam>();
 		Assert.True(beam.isActive);
