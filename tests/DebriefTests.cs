@@ -15,12 +15,6 @@ public class DebriefTests : GameTest
 		NoProblems();
 	}
 
-	// A click on the exit door, as the mouse gives it: down, then up on the same object.
-	static string ClickExitDoor()
-	{
-		return Run("send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "screen");
-	}
-
 	static int Credits()
 	{
 		return Game.GetPlayerInfo().Inventory.GetCredits();
@@ -49,7 +43,7 @@ public class DebriefTests : GameTest
 
 		// Back at the spawn node, the exit door brings up the objective's leave event; leaving loads the hub.
 		Assert.Equal("", Run("key A", "wait 3", "key A", "wait 3"));
-		string screen = ClickExitDoor();
+		string screen = ClickOn(DebriefContent.ExitDoorName);
 		Assert.Contains(DebriefContent.LeaveDoneText, screen);
 		int credits = Credits();
 		List<PlayerCharacter> party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
@@ -91,13 +85,13 @@ public class DebriefTests : GameTest
 		List<int> xp = Xp(party);
 
 		// From the spawn node the exit door asks whether to leave with the job undone; staying keeps the party on the job.
-		Assert.Contains(DebriefContent.LeaveUndoneText, ClickExitDoor());
+		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
 		Assert.Equal("", Run("send EventPopup SM_Choice 2", "wait 1"));
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		Assert.Equal(Mission.MissionStatus.InProgress, mission.Status);
 
 		// Leaving fails the job: the debrief says so and pays nothing.
-		Assert.Contains(DebriefContent.LeaveUndoneText, ClickExitDoor());
+		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 		Assert.Equal(Mission.MissionStatus.Failed, mission.Status);

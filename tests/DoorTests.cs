@@ -26,7 +26,7 @@ public class DoorTests : GameTest
 		Door door = ToTheDoor();
 		Room start = PlayerControl.GetCurrentNavNode().GetRoom();
 		// The console beside the door: its override unlocks the door, which opens for the player on its node.
-		string screen = Run("send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton", "wait 1", "screen");
+		string screen = ClickOn(DoorConsoleContent.ConsoleName);
 		Assert.Contains(DoorConsoleContent.ConsoleText, screen);
 		Assert.Contains("choiceText_1: " + DoorConsoleContent.OverrideText, screen);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));

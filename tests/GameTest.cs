@@ -84,6 +84,12 @@ public abstract class GameTest : IDisposable
 			"send uiParty StartMission", "wait 10"));
 	}
 
+	// A click on the object in the world (pressed and released on it), a second, and what the screen shows.
+	protected static string ClickOn(string name)
+	{
+		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
+	}
+
 	// From the start: the title, a new game and the default hero, into the hub; returns the player info.
 	protected PlayerInfo NewGame()
 	{

@@ -36,7 +36,7 @@ public class HackingTests : GameTest
 		Assert.Equal(HackContent.PortNode, jack.myNode.name);
 
 		// A click on the terminal shows its event; its first choice jacks in.
-		string screen = Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1", "screen");
+		string screen = ClickOn(HackContent.TerminalName);
 		Assert.Contains(HackContent.TerminalText, screen);
 		Assert.Contains("choiceText_1: " + HackContent.JackInText, screen);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));

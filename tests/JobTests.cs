@@ -85,7 +85,7 @@ public class JobTests : StoryGame
 		// The Syndicate's customized retrieve job: its reward package holds the customizer's reputation with it.
 		Mission mission = LaunchJob(m => m.Name == JobContent.CustomTitle);
 		// The quest item lies in the objective locker the job placed: taken, the objective is done.
-		Assert.Contains(JobContent.ItemName, Run("send QuestLocker(Clone) OnMouseDown", "send QuestLocker(Clone) OnMouseUpAsButton", "wait 1", "screen"));
+		Assert.Contains(JobContent.ItemName, ClickOn("QuestLocker(Clone)"));
 		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
 		Assert.Equal(Mission.MissionStatus.Passed, mission.Status);
 

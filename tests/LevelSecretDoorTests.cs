@@ -17,7 +17,7 @@ public class LevelSecretDoorTests : GameTest
 		Assert.Equal(DoorContent.SecondRoomGroup, hidden.GetRoom().PrefabGroupName);
 		IntoTheSecondRoom();
 		string name = SecretDoorContent.EventName + "(Clone)";
-		string screen = Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
+		string screen = ClickOn(name);
 		Assert.Contains(SecretDoorContent.EventText, screen);
 		Assert.Contains("choiceText_1: " + SecretDoorContent.OpenText, screen);
 	}
@@ -51,7 +51,7 @@ public class LevelSecretDoorTests : GameTest
 		Assert.Equal("", Run("key W", "wait 3"));
 		NavNode lift = PlayerNode();
 		Assert.Equal(0f, lift.transform.position.y);
-		string screen = Run("send " + LiftContent.PanelName + " OnMouseDown", "send " + LiftContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
+		string screen = ClickOn(LiftContent.PanelName);
 		Assert.Contains("choiceText_1: " + LiftContent.RideText, screen);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 3"));
 		Assert.Same(lift, PlayerNode());

@@ -15,11 +15,6 @@ public class LevelTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 
-	static string Click(string name)
-	{
-		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
-	}
-
 	// W then D walks onto the gas trap's node: with its traps shut down, nothing gasses the party.
 	void WalkOverTheDisarmedTrap()
 	{
@@ -36,8 +31,8 @@ public class LevelTests : GameTest
 		Assert.Equal(Trap.TrapState.Active, Object.FindObjectOfType<TRAP_Gas>().State);
 		// The armed room's panel stands behind the spawn node: the first click opens its cover, the second its event.
 		string panel = TrapPanelContent.PanelName + "(Clone)";
-		Assert.DoesNotContain(TrapPanelContent.PanelText, Click(panel));
-		string screen = Click(panel);
+		Assert.DoesNotContain(TrapPanelContent.PanelText, ClickOn(panel));
+		string screen = ClickOn(panel);
 		Assert.Contains(TrapPanelContent.PanelText, screen);
 		Assert.Contains("choiceText_1: " + TrapPanelContent.DisarmText, screen);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
@@ -70,7 +65,7 @@ public class LevelTests : GameTest
 		{
 			credits += stick.credAmount;
 			Assert.True(stick.credAmount >= 5);
-			string screen = Click(stick.name);
+			string screen = ClickOn(stick.name);
 			Assert.Equal(credits, Game.GetPlayerInfo().Inventory.GetCredits());
 			Assert.Contains("creditText: " + credits, screen);
 		}
@@ -93,7 +88,7 @@ public class LevelTests : GameTest
 		if (locker.GetRoom() != PlayerControl.GetCurrentRoom()) IntoTheSecondRoom();
 
 		// A click opens the menu on the loot the item generator rolled from the generic and the map theme's tables and its random gear.
-		string screen = Click(LockerContent.LockerName + "(Clone)");
+		string screen = ClickOn(LockerContent.LockerName + "(Clone)");
 		Assert.Contains("SUPPLY LOCKER", screen);
 		var items = new List<InventoryItem>(locker.GetLootPackage().Items);
 		Assert.InRange(items.Count, 1, 3);
@@ -132,7 +127,7 @@ public class LevelTests : GameTest
 		StartMission();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		// The kiosk beside the spawn node: its event's option opens the mission vendor on its stock, at its markup.
-		string screen = Click(MissionVendorContent.KioskName);
+		string screen = ClickOn(MissionVendorContent.KioskName);
 		Assert.Contains(MissionVendorContent.KioskText, screen);
 		Assert.Contains("choiceText_1: " + MissionVendorContent.BrowseText, screen);
 		screen = Run("send EventPopup SM_Choice 1", "wait 1", "screen");
@@ -159,7 +154,7 @@ public class LevelTests : GameTest
 		IntoTheSecondRoom();
 		FactionLootItem item = Object.FindObjectOfType<FactionLootItem>();
 		Assert.NotNull(item);
-		string screen = Click(item.name);
+		string screen = ClickOn(item.name);
 		Assert.Contains("confirmTitle: Station " + FactionItemContent.ItemName, screen);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Equal("", Run("send btn_yes OnPointerClick", "wait 1"));
@@ -179,7 +174,7 @@ public class LevelTests : GameTest
 		// The theme's filler crate stands on a locator left over.
 		Assert.NotNull(GameObject.Find(MiniEventContent.FillerName + "(Clone)"));
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		string screen = Click(MiniEventContent.PropName + "(Clone)");
+		string screen = ClickOn(MiniEventContent.PropName + "(Clone)");
 		Assert.Contains(MiniEventContent.EventText, screen);
 		Assert.Contains("choiceText_1: " + MiniEventContent.TakeText, screen);
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));

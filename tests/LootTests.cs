@@ -4,11 +4,6 @@ using Xunit;
 
 public class LootTests : GameTest
 {
-	static string Click()
-	{
-		return Run("send " + LootContent.LockerName + " OnMouseDown", "send " + LootContent.LockerName + " OnMouseUpAsButton", "wait 1", "screen");
-	}
-
 	[Fact]
 	public void OpenALockerAndTakeItsItem()
 	{
@@ -18,13 +13,13 @@ public class LootTests : GameTest
 		Assert.True(locker.IsUnopened());
 
 		// From the spawn node the locker is out of reach: a click does nothing.
-		Assert.DoesNotContain(LootContent.LockerText, Click());
+		Assert.DoesNotContain(LootContent.LockerText, ClickOn(LootContent.LockerName));
 		Assert.True(locker.IsUnopened());
 
 		// W, D, D walks to its node (over the trap's node); a click opens the menu on the item its table gave.
 		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "key D", "wait 3"));
 		Assert.Same(locker.GetComponent<InteractiveProp>().GetPrimaryNode(), PlayerControl.GetCurrentNavNode());
-		Assert.Contains(LootContent.LockerText, Click());
+		Assert.Contains(LootContent.LockerText, ClickOn(LootContent.LockerName));
 		Assert.True(PlayerControl.IsLocked());
 		InventoryItem item = Assert.Single(locker.GetDefinedLootPackage().Items);
 		Assert.Equal(LootContent.ItemName, item.DisplayName);
@@ -37,7 +32,7 @@ public class LootTests : GameTest
 		Assert.Null(GameObject.Find("Menu_LootContainer"));
 		Assert.False(PlayerControl.IsLocked());
 		Assert.False(locker.GetComponent<InteractiveProp>().enabled);
-		Assert.DoesNotContain(LootContent.LockerText, Click());
+		Assert.DoesNotContain(LootContent.LockerText, ClickOn(LootContent.LockerName));
 		NoProblems();
 	}
 }
