@@ -36,7 +36,7 @@ public static class EventContent
 	public static void AddTo(GameObject room, Mission mission)
 	{
 		AddEvent(room);
-		AddTrap(room);
+		AddTrap(room, TrapNode);
 		mission.TrapActivationAmount = 1f;
 		mission.MapPrefab._packedRooms[0].Properties.AlwaysEnableTrap = true;
 	}
@@ -113,9 +113,9 @@ public static class EventContent
 	// A trap as a room holds it for the cartographer: its control (off until a room activates it) with the trap
 	// node the player trips it on, a gas trap whose volume covers that node, and a trigger control with a
 	// pressure-plate spawner.
-	static void AddTrap(GameObject room)
+	public static void AddTrap(GameObject room, string nodeName)
 	{
-		GameObject node = room.transform.Find(TrapNode).gameObject;
+		GameObject node = room.transform.Find(nodeName).gameObject;
 		GameObject controlObject = Child(room, "TrapControl_Gas");
 		TrapControl control = controlObject.AddComponent<TrapControl>();
 		control.myTrapTriggerNodes = new[] { node };

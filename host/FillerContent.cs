@@ -17,6 +17,6 @@ public static class FillerContent
 		locator.transform.localPosition = room.transform.Find(nodeName).localPosition + new Vector3(-50f, 0f, 0f);
 		locator.AddComponent<FactionItemLocator>().isWall = true;
 		packed.Properties.RoomTheme = map.Theme;
-		map.Theme.wallFillers.Add(s_filler);
+		if (!map.Theme.wallFillers.Contains(s_filler)) map.Theme.wallFillers.Add(s_filler); // a theme shared by two maps holds it once
 	}
 }

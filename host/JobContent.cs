@@ -94,6 +94,7 @@ public static class JobContent
 		set.map._packedRooms.Add(new PackedRoom(StartGroup, Properties(), new List<MapTheme>(), Vector3.zero, Quaternion.identity));
 		set.map._packedRooms.Add(new PackedRoom(TargetGroup, Properties(), new List<MapTheme>(), TargetPosition, Quaternion.identity));
 		set.map.packed = true;
+		JobSiteContent.AddTo(set.startRoom, set.map, door);
 
 		set.description = new TextAsset("{TITLE}" + CustomTitle + "{/TITLE}{BRIEF}The Syndicate wants the Cartel's data core in its hands."
 			+ "{/BRIEF}{DEBRIEF_WIN}" + CustomDebrief + "{/DEBRIEF_WIN}");
@@ -183,5 +184,6 @@ public static class JobContent
 	{
 		atlas.roomPrefabs.Add(s_set.startRoom);
 		atlas.roomPrefabs.Add(s_set.targetRoom);
+		JobSiteContent.AddToAtlas(atlas);
 	}
 }

@@ -19,7 +19,7 @@ public static class PlacementContent
 	static MapTheme s_theme;
 
 	// A door node at the position (DoorContent.DoorSide marks the door's side).
-	static NavNode DoorNodeAt(GameObject room, string name, Vector3 position, Vector3 towardDoor, Door door)
+	public static NavNode DoorNodeAt(GameObject room, string name, Vector3 position, Vector3 towardDoor, Door door)
 	{
 		GameObject go = Child(room, name);
 		go.transform.localPosition = position;

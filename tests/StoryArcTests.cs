@@ -12,11 +12,10 @@ public class StoryArcTests : StoryGame
 		return Game.GetPlayerInfo().Inventory.GetCredits();
 	}
 
-	// The board's first generated job launched.
+	// The board's first easy generated hack job launched (its difficulty arms no traps).
 	static void LaunchJob()
 	{
-		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone)#2 OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		JobSiteTests.Launch(m => m.DifficultyMod < 0);
 	}
 
 	// Out through the exit door by the spawn node, past the debrief, to the hub.
@@ -26,18 +25,27 @@ public class StoryArcTests : StoryGame
 			"send Menu_Debrief clickUpdate", "wait 1"));
 	}
 
-	// W, W, S, S: through the job site's three nodes and back to the spawn node; an event met on the way is answered with its
-	// first choice. Returns the screen the event showed.
-	static string Tour()
+	// What the side room's floor event paid on the last tour.
+	int floorPay;
+
+	// W, W, S, S, A, A, A, D, D, D: through the job site's nodes (the side room's too) and back to the spawn node; an event met on
+	// the way is answered with its first choice. Returns the screen the event showed, the side room's floor event aside.
+	string Tour()
 	{
 		string met = null;
-		foreach (string key in new[] { "W", "W", "S", "S" })
+		floorPay = 0;
+		foreach (string key in new[] { "W", "W", "S", "S", "A", "A", "A", "D", "D", "D" })
 		{
 			Assert.Equal("", Run("key " + key, "wait 3"));
 			if (!PlayerControl.GetInstance().GetInEvent()) continue;
-			Assert.Null(met);
-			met = Run("screen");
+			string screen = Run("screen");
 			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+			if (screen.Contains(FloorEventContent.EventText)) floorPay += FloorEventContent.TakeAmount;
+			else
+			{
+				Assert.Null(met);
+				met = screen;
+			}
 		}
 		return met;
 	}
@@ -57,7 +65,7 @@ public class StoryArcTests : StoryGame
 		Assert.Contains(StoryArcContent.FirstText, screen);
 		Assert.Contains("choiceText_1: " + StoryArcContent.TakeText, screen);
 		Assert.DoesNotContain(StoryArcContent.BribeText, screen);
-		Assert.Equal(credits + StoryArcContent.TakeAmount, Credits());
+		Assert.Equal(credits + StoryArcContent.TakeAmount + floorPay, Credits());
 		Assert.Equal(new[] { 0 }, Game.GetPlayerInfo().Progression.GetStoryArcResults(StoryArcContent.ArcTitle));
 
 		// Out through the exit door to the hub, then to the title, which saves; Continue loads the save with the arc's result.
@@ -72,7 +80,7 @@ public class StoryArcTests : StoryGame
 		Assert.Equal("SAE_Stash_2(Clone)", Object.FindObjectOfType<StoryArcEvent>().name);
 		credits = Credits();
 		Assert.Contains(StoryArcContent.NextText, Tour());
-		Assert.Equal(credits + StoryArcContent.ClearAmount, Credits());
+		Assert.Equal(credits + StoryArcContent.ClearAmount + floorPay, Credits());
 		Assert.Equal(new[] { 0, 0 }, Game.GetPlayerInfo().Progression.GetStoryArcResults(StoryArcContent.ArcTitle));
 
 		// The arc done, the job after holds none of its events.
@@ -101,14 +109,13 @@ public class StoryArcTests : StoryGame
 		ToJobsIndex();
 		LaunchJob();
 		Assert.NotNull(Object.FindObjectOfType<StoryArcEvent>());
+		// A tour passes the arc's node without its event (the bar's talk unheard); the twelfth step brings the generator's event.
+		Assert.Null(Tour());
 		int credits = Credits();
 		Assert.True(credits < StoryArcContent.StallAmount);
-		// Three tours pass the arc's node without its event (the bar's talk unheard); the twelfth step brings the generator's event.
-		Assert.Null(Tour());
-		Assert.Null(Tour());
-		Assert.Equal("", Run("key W", "wait 3", "key W", "wait 3", "key S", "wait 3"));
+		Assert.Equal("", Run("key W", "wait 3"));
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
-		string screen = Run("key S", "wait 3", "screen");
+		string screen = Run("key W", "wait 3", "screen");
 		Assert.Contains(StoryArcContent.CallText, screen);
 		Assert.Contains("choiceText_1: " + StoryArcContent.TipText, screen);
 		Assert.DoesNotContain(StoryArcContent.StallText, screen);
