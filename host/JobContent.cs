@@ -1,6 +1,7 @@
 // The board's generated jobs: two known factions at odds that give and take jobs, the map list the generator picks
 // from (a job site of two rooms joined by a door: the start room with the exit door and its leave event, the target
-// room with an objective locker and two objective terminals), the quest item the ad-libber themes to the map, and the
+// room with an objective locker and two objective terminals; JobSiteContent adds a side room and the level's content),
+// the quest item the ad-libber themes to the map, and the
 // generator's settings and objective customizer with the text formatter it writes with; made of the game's own
 // classes, art blank.
 using System.Collections.Generic;
