@@ -4,19 +4,11 @@ using Xunit;
 
 public class EconomyTests : GameTest
 {
-	PlayerInfo NewGame()
-	{
-		StartTitle();
-		NewGameToHub();
-		return Game.GetPlayerInfo();
-	}
-
 	[Fact]
 	public void AnItemIsSoldBeforeTheStockIsLookedAt()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+		BuyStim();
 		InventoryItem stim = Assert.Single(info.Inventory.GetItems());
 		int credits = info.Inventory.GetCredits();
 
@@ -196,9 +188,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void APasscodeFoundInPlayIsTakenOnceAndAWrongOneRefused()
 	{
-		StartTitle();
-		NewGameToHub();
-		StartFirstMission();
+		NewGameToMission();
 		PlayerInfo info = Game.GetPlayerInfo();
 		// The credit cache's take option issues a code: a slip with it goes into the backpack.
 		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
