@@ -21,6 +21,8 @@ public static class SecurityContent
 	public const string UnlockedText = "The lock disengages.";
 	public const string AlarmText = "The panel shorts out and an alarm blares: security is on its way.";
 	public const string FightText = "Stand your ground.";
+	public const string KeyName = "SecurityKey", KeyText = "A key card for a security door lies here.", TakeKeyText = "Take it.";
+	public const string UseKeyText = "Use the key card.";
 	static readonly Vector3 EntryPosition = new Vector3(200f, 0f, -100f), HallPosition = new Vector3(200f, 0f, -200f);
 
 	// Made once a process, as assets on disk are.
@@ -134,14 +136,28 @@ public static class SecurityContent
 		}
 	}
 
-	// The security door's spawner by the hall's far door node, and the door it places: locked with no key (the map's
-	// key roll always lands on no key), its panel's event offering a hacker's bypass (sure at low security), forcing
-	// the panel (the alarm: the door's summon effect) and leaving.
+	// The security door's spawner by the hall's far door node, and the door it places, locked: the map's key roll
+	// leaves it with no key, puts its key card pickup on an item locator out of its rooms, or hands the card to a drone
+	// (dropped as its loot); its panel's event offers the card (when carried), a hacker's bypass (sure at low
+	// security), forcing the panel (the alarm: the door's summon effect) and leaving.
 	static void AddDoor(GameObject hall)
 	{
 		GameObject doorObject = EngineHost.NewPrefab("SecurityDoor");
 		SecurityDoor sd = doorObject.AddComponent<SecurityDoor>();
-		sd.keyChance = 0;
+		sd.validKeyHolders.Add("Drone"); // the lair drone (its internal name is its display name: Character.GetInternalName)
+		sd.keyInventory = Child(doorObject, "SecurityKeyCard").AddComponent<InventoryItem>();
+		sd.keyInventory.DisplayName = "Security Key Card";
+		sd.keyInventory.Type = InventoryItem.ItemType.Quest;
+		sd.key = Child(doorObject, KeyName);
+		EventTrigger_OnClick pickup = sd.key.AddComponent<EventTrigger_OnClick>();
+		pickup.DestroyWhenResolved = true;
+		pickup.TriggeredEvent = Child(sd.key, "Event_Key").AddComponent<EventClass>();
+		pickup.TriggeredEvent.mainText = KeyText;
+		EventOption_Default take = Exit(pickup.TriggeredEvent, "Option_Take", TakeKeyText);
+		pickup.TriggeredEvent.options = new EventOption[] { take };
+		EventEffect_GiveInventoryItem give = take.gameObject.AddComponent<EventEffect_GiveInventoryItem>();
+		give.openLootScreen = false;
+		give.item = sd.keyInventory;
 		sd.myLight = Child(doorObject, "Light").AddComponent<Light>();
 		sd.LowColor = Color.green;
 		sd.MediumColor = Color.yellow;
@@ -188,7 +204,12 @@ public static class SecurityContent
 		EventOption_Default force = Child(evt.gameObject, "Option_Force").AddComponent<EventOption_Default>();
 		force.mainText = ForceText;
 		force.onSelect = alarm;
-		evt.options = new EventOption[] { sd.eoc_hacker_default, sd.eoc_hacker_special, force, Exit(evt, "Option_Leave", LeaveText) };
+		EventOption_Item useKey = Child(evt.gameObject, "Option_Key").AddComponent<EventOption_Item>();
+		useKey.mainText = UseKeyText;
+		useKey.itemsNeeded.Add(sd.keyInventory);
+		useKey.consumeItemOnSelect = true;
+		useKey.onSelect = unlocked;
+		evt.options = new EventOption[] { useKey, sd.eoc_hacker_default, sd.eoc_hacker_special, force, Exit(evt, "Option_Leave", LeaveText) };
 
 		GameObject spawnerObject = Child(hall, "Spawner_SecurityDoor");
 		spawnerObject.transform.localPosition = new Vector3(0f, 0f, -240f);

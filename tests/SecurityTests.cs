@@ -105,6 +105,56 @@ public class SecurityTests : FightTest
 		NoProblems();
 	}
 
+	// The map's key roll leaves the door with no key or puts its key card on an item locator out of its rooms (the second
+	// room's; the drones a card could be handed to are placed after the roll). Taken there, the card is offered at the
+	// panel, spent, and the door opens; with no key the panel offers none and the door stays locked.
+	[Fact]
+	public void TheSecurityDoorsKeyCardOpensItWhereTheRollPlacedOne()
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+		IntoTheSecondRoom();
+		GameObject key = GameObject.Find(SecurityContent.KeyName);
+		if (key != null)
+		{
+			string name = "send " + SecurityContent.KeyName;
+			Assert.Contains(SecurityContent.KeyText, Run(name + " OnMouseDown", name + " OnMouseUpAsButton", "wait 1", "screen"));
+			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		}
+		InventoryItem card = Game.GetPlayerInfo().Inventory.GetItems().SingleOrDefault(i => i.name.StartsWith("SecurityKeyCard"));
+		Assert.Equal(key != null, card != null);
+		// Back to the start room, past its events (the credit cache, the job's data, any the story steps in), into the hall
+		// and to its security door.
+		foreach (string k in new[] { "D", "S", "D", "D", "S", "S", "S", "S" })
+		{
+			Assert.Equal("", Run("key " + k, "wait 3"));
+			for (int i = 0; i < 5 && PlayerControl.GetInstance().GetInEvent(); i++) Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		}
+		Assert.Equal(SecurityContent.HallGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+		Door door = PlayerControl.GetCurrentNavNode().GetDoor();
+		Assert.True(door.GetIsLocked());
+		string screen = Run("send " + SecurityContent.PanelName + " OnMouseDown", "send " + SecurityContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
+		if (card == null)
+		{
+			Assert.DoesNotContain(SecurityContent.UseKeyText, screen);
+			Assert.Contains("choiceText_2: " + SecurityContent.LeaveText, screen);
+			Assert.Equal("", Run("send EventPopup SM_Choice 2", "wait 1"));
+			Assert.True(door.GetIsLocked());
+		}
+		else
+		{
+			Assert.Contains("choiceText_1: " + SecurityContent.UseKeyText, screen);
+			Assert.Contains(SecurityContent.UnlockedText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
+			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+			Assert.DoesNotContain(card, Game.GetPlayerInfo().Inventory.GetItems());
+			Assert.False(door.GetIsLocked());
+			Assert.Equal("", Run("key S", "wait 3"));
+			Assert.Equal(SecurityContent.VaultGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+		}
+		NoProblems();
+	}
+
 	// Forcing the panel sounds the alarm: the mission's security responders come through the hall's free door and
 	// the fight with them starts at once; it is won, and the door stays locked.
 	[Fact]
