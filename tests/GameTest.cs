@@ -84,6 +84,28 @@ public abstract class GameTest : IDisposable
 			"send uiParty StartMission", "wait 10"));
 	}
 
+	// A click on the object in the world (pressed and released on it), a second, and what the screen shows.
+	protected static string ClickOn(string name)
+	{
+		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
+	}
+
+	// From the start: the title, a new game and the default hero, into the hub; returns the player info.
+	protected PlayerInfo NewGame()
+	{
+		StartTitle();
+		NewGameToHub();
+		return Game.GetPlayerInfo();
+	}
+
+	// From the start: the title, a new game and the default hero, on into the first job's mission.
+	protected void NewGameToMission()
+	{
+		StartTitle();
+		NewGameToHub();
+		StartFirstMission();
+	}
+
 	// In the first job: W to the locked door, its console's override, and A through it into the second room.
 	protected static void IntoTheSecondRoom()
 	{
@@ -91,5 +113,12 @@ public abstract class GameTest : IDisposable
 		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
 			"key A", "wait 3"));
 		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+	}
+
+	// In the hub: the medbay's stim bought (its stock shown, the first ware right-clicked); back in the hub, it sits in the backpack.
+	protected static void BuyStim()
+	{
+		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
+			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
 	}
 }

@@ -6,20 +6,6 @@ using Xunit;
 
 public class HubPlacesTests : GameTest
 {
-	PlayerInfo NewGame()
-	{
-		StartTitle();
-		NewGameToHub();
-		return Game.GetPlayerInfo();
-	}
-
-	// The medbay's stim bought; it sits in the backpack.
-	static void BuyStim()
-	{
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
-	}
-
 	[Fact]
 	public void TheInfoLogShowsTheStandingAStimWon()
 	{
