@@ -17,11 +17,6 @@ public class JobSiteTests : StoryGame
 		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
 	}
 
-	static string Click(string name)
-	{
-		return Run("send " + name + " OnMouseDown", "send " + name + " OnMouseUpAsButton", "wait 1", "screen");
-	}
-
 	static int Credits()
 	{
 		return Game.GetPlayerInfo().Inventory.GetCredits();
@@ -30,7 +25,7 @@ public class JobSiteTests : StoryGame
 	// The locker the cartographer kept: opened with the loot the item generator rolled, taken.
 	static void TakeLocker(LootContainer locker)
 	{
-		string screen = Click(locker.name);
+		string screen = ClickOn(locker.name);
 		List<InventoryItem> items = new List<InventoryItem>(locker.GetLootPackage().Items);
 		Assert.InRange(items.Count, 1, 3);
 		foreach (InventoryItem item in items) Assert.Contains(item.DisplayName, screen);
@@ -52,7 +47,7 @@ public class JobSiteTests : StoryGame
 		foreach (CredstickControl stick in Object.FindObjectsOfType<CredstickControl>())
 		{
 			credits += stick.credAmount;
-			Assert.Contains("creditText: " + TextFormatter.AddCommas(credits), Click(stick.name));
+			Assert.Contains("creditText: " + TextFormatter.AddCommas(credits), ClickOn(stick.name));
 		}
 		Assert.Equal(credits, Credits());
 
@@ -67,19 +62,19 @@ public class JobSiteTests : StoryGame
 		Assert.Equal(JobSiteContent.SideGroup, PlayerControl.GetCurrentRoom().PrefabGroupName);
 		Assert.Equal(Trap.TrapState.Active, Object.FindObjectOfType<TRAP_Gas>().State);
 		string panel = TrapPanelContent.PanelName + "(Clone)";
-		Click(panel);
-		Assert.Contains("choiceText_1: " + TrapPanelContent.DisarmText, Click(panel));
+		ClickOn(panel);
+		Assert.Contains("choiceText_1: " + TrapPanelContent.DisarmText, ClickOn(panel));
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(Trap.TrapState.Destroyed, Object.FindObjectOfType<TRAP_Gas>().State);
 		if (locker.GetRoom() == PlayerControl.GetCurrentRoom()) TakeLocker(locker);
 
 		// The map's faction item and the storyteller's mini event on the room's locators, the theme's filler crate on one left.
-		Assert.Equal("", Run("send " + Object.FindObjectOfType<FactionLootItem>().name + " OnMouseDown", "send " + Object.FindObjectOfType<FactionLootItem>().name + " OnMouseUpAsButton",
-			"wait 1", "send btn_yes OnPointerClick", "wait 1"));
+		ClickOn(Object.FindObjectOfType<FactionLootItem>().name);
+		Assert.Equal("", Run("send btn_yes OnPointerClick", "wait 1"));
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName.EndsWith(FactionItemContent.ItemName));
 		Assert.NotNull(GameObject.Find(MiniEventContent.FillerName + "(Clone)"));
 		credits = Credits();
-		Assert.Contains(MiniEventContent.EventText, Click(MiniEventContent.PropName + "(Clone)"));
+		Assert.Contains(MiniEventContent.EventText, ClickOn(MiniEventContent.PropName + "(Clone)"));
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Credits());
 
