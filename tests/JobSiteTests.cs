@@ -7,7 +7,7 @@ public class JobSiteTests : StoryGame
 {
 	// The board's first generated hack job that matches launched (a hack job spreads no threat to the job site's side room, as a
 	// retrieve job may); the board rolled again, as skip turn does, until it lists one.
-	public static void Launch(System.Predicate<Mission> match)
+	internal static void Launch(System.Predicate<Mission> match)
 	{
 		System.Predicate<Mission> job = m => m.PrimaryObjective is Objective_Interact && match(m);
 		Assert.Equal("", Run("send Menu_MissionSelect Init"));
