@@ -287,6 +287,12 @@ public static class CombatContent
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
 		// The combat hotswap menu, kept closed by the scene.
 		DeckContent.AddHotswap(roots, targeting);
+		// The nemesis a hard enough job may roll (Map.GenerateNemesis): the brute, named, boasting, carrying a medkit.
+		var nemesis = new NemesisMod { prefab = BruteEncounter, customName = new[] { "Gutter King" },
+			customShout = new[] { "You're on my turf." }, loot = new[] { LootContent.Table("NemesisLoot", Assets().medkit) } };
+		var nemesisObject = new NemesisObject();
+		nemesisObject.mods.Add(nemesis);
+		Root(roots, "NemesisControl").AddComponent<NemesisControl>().nemesisList.Add(nemesisObject);
 	}
 
 	// A service the fight finds by type, with blank placeholders for what the scene would assign.

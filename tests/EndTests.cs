@@ -71,6 +71,12 @@ public class EndTests : StoryGame
 		Assert.Equal(new System.Collections.Generic.List<string> { Content.PlayerInfoPrefab.tutorialMission.InternalName }, Board());
 		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
 		NoProblems();
+
+		// The second run's jobs are 30 levels harder: the map rolls for a nemesis, and the job starts.
+		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.True(Game.GetMission().GetEffectiveDifficulty() >= 25);
+		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
+		NoProblems();
 	}
 
 	[Fact]
