@@ -84,13 +84,16 @@ public static class EventContent
 	static void AddEvent(GameObject room)
 	{
 		EventClass evt = WalkOverEvent(room, EventNode, "CreditCache", EventText);
+		PaidFollowUp(PayOrTake(evt, PayText, PayAmount, TakeText, TakeAmount), "The dealer hands over the data.");
+	}
 
-		// Paying leads on to a second event that closes.
-		EventClass paid = Child(evt.transform.parent.gameObject, "Event_Paid").AddComponent<EventClass>();
-		paid.mainText = "The dealer hands over the data.";
-		ClosingOption(paid, "Option_Leave", "Leave.");
-
-		PayOrTake(evt, PayText, PayAmount, TakeText, TakeAmount).onSelect = paid;
+	// Paying leads on to a second event beside the first, with one option that closes it; returns that option's object.
+	public static GameObject PaidFollowUp(EventOption_Creds pay, string text)
+	{
+		EventClass paid = Child(pay.transform.parent.parent.gameObject, "Event_Paid").AddComponent<EventClass>();
+		paid.mainText = text;
+		pay.onSelect = paid;
+		return ClosingOption(paid, "Option_Leave", "Leave.");
 	}
 
 	// The event's two options: a paid one (its price taken on select), and one that gives credits and closes the

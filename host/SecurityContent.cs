@@ -68,12 +68,6 @@ public static class SecurityContent
 		return go.AddComponent<NavNode>();
 	}
 
-	static void DoorSide(NavNode node, Door door, float towardZ)
-	{
-		node.DoorPrefab = door;
-		Child(node.gameObject, "DoorSide").transform.localPosition = new Vector3(0f, 0f, towardZ);
-	}
-
 	// The start room gets the hall's door node; the hall and the vault behind it are packed S of it; the mission
 	// gets its responders (the lair's drone as a security encounter of its own).
 	public static void AddTo(GameObject startRoom, Map map, Mission mission)
@@ -92,8 +86,8 @@ public static class SecurityContent
 			for (int x = 0; x < 3; x++)
 				for (int z = 0; z < 2; z++)
 					nodes[x + "," + z] = Node(s_hall, x, z);
-			DoorSide(nodes["0,0"], door, 50f);
-			DoorSide(Node(s_hall, 0, 2), door, -50f);
+			DoorContent.DoorSide(nodes["0,0"], door, new Vector3(0f, 0f, 50f));
+			DoorContent.DoorSide(Node(s_hall, 0, 2), door, new Vector3(0f, 0f, -50f));
 			AddTrap(s_hall, nodes);
 			TrapPanelContent.AddTo(s_hall, "NavNode 0,0");
 			AddDoor(s_hall);
@@ -101,11 +95,11 @@ public static class SecurityContent
 			s_vault = EngineHost.NewPrefab(VaultGroup);
 			s_vault.AddComponent<Room>().PrefabGroupName = VaultGroup;
 			s_vault.GetComponent<Room>().isHallway = true;
-			DoorSide(Node(s_vault, 0, 0), door, 50f);
+			DoorContent.DoorSide(Node(s_vault, 0, 0), door, new Vector3(0f, 0f, 50f));
 		}
 		NavNode entry = Child(startRoom, EntryNode).AddComponent<NavNode>();
 		entry.transform.localPosition = EntryPosition;
-		DoorSide(entry, door, -50f);
+		DoorContent.DoorSide(entry, door, new Vector3(0f, 0f, -50f));
 		map._packedRooms.Add(new PackedRoom(HallGroup, new RoomProperties(), new List<MapTheme>(), HallPosition, Quaternion.identity));
 		map._packedRooms.Add(new PackedRoom(VaultGroup, new RoomProperties(), new List<MapTheme>(), HallPosition + new Vector3(0f, 0f, -300f), Quaternion.identity));
 		mission.SecurityResponders = s_responders;
@@ -151,11 +145,8 @@ public static class SecurityContent
 		sd.key = Child(doorObject, KeyName);
 		EventTrigger_OnClick pickup = sd.key.AddComponent<EventTrigger_OnClick>();
 		pickup.DestroyWhenResolved = true;
-		pickup.TriggeredEvent = Child(sd.key, "Event_Key").AddComponent<EventClass>();
-		pickup.TriggeredEvent.mainText = KeyText;
-		EventOption_Default take = Exit(pickup.TriggeredEvent, "Option_Take", TakeKeyText);
-		pickup.TriggeredEvent.options = new EventOption[] { take };
-		EventEffect_GiveInventoryItem give = take.gameObject.AddComponent<EventEffect_GiveInventoryItem>();
+		EventEffect_GiveInventoryItem give = EventContent.OneOptionEvent(pickup, "Event_Key", KeyText, "Option_Take", TakeKeyText)
+			.AddComponent<EventEffect_GiveInventoryItem>();
 		give.openLootScreen = false;
 		give.item = sd.keyInventory;
 		sd.myLight = Child(doorObject, "Light").AddComponent<Light>();
@@ -184,17 +175,13 @@ public static class SecurityContent
 
 		EventClass unlocked = Child(panel, "Event_Unlocked").AddComponent<EventClass>();
 		unlocked.mainText = UnlockedText;
-		EventOption_Default through = Exit(unlocked, "Option_Through", "Go through.");
-		unlocked.options = new EventOption[] { through };
-		EventEffect_SendMessage open = through.gameObject.AddComponent<EventEffect_SendMessage>();
+		EventEffect_SendMessage open = EventContent.ClosingOption(unlocked, "Option_Through", "Go through.").AddComponent<EventEffect_SendMessage>();
 		open.target = doorObject;
 		open.message = "SM_Unlocked";
 
 		EventClass alarm = Child(panel, "Event_Alarm").AddComponent<EventClass>();
 		alarm.mainText = AlarmText;
-		EventOption_Default fight = Exit(alarm, "Option_Fight", FightText);
-		alarm.options = new EventOption[] { fight };
-		sd.securitySummonEffect = fight.gameObject.AddComponent<EventEffect_SummonSecurity>();
+		sd.securitySummonEffect = EventContent.ClosingOption(alarm, "Option_Fight", FightText).AddComponent<EventEffect_SummonSecurity>();
 		sd.securitySummonEffect.ProximityMarker = doorObject; // the responders come to the door's room (events are lifted out of the level)
 
 		sd.eoc_hacker_default = Bypass(evt, "Option_Hack", unlocked, alarm);
@@ -209,19 +196,12 @@ public static class SecurityContent
 		useKey.itemsNeeded.Add(sd.keyInventory);
 		useKey.consumeItemOnSelect = true;
 		useKey.onSelect = unlocked;
-		evt.options = new EventOption[] { useKey, sd.eoc_hacker_default, sd.eoc_hacker_special, force, Exit(evt, "Option_Leave", LeaveText) };
+		EventOption leave = EventContent.ClosingOption(evt, "Option_Leave", LeaveText).GetComponent<EventOption>();
+		evt.options = new EventOption[] { useKey, sd.eoc_hacker_default, sd.eoc_hacker_special, force, leave };
 
 		GameObject spawnerObject = Child(hall, "Spawner_SecurityDoor");
 		spawnerObject.transform.localPosition = new Vector3(0f, 0f, -240f);
 		spawnerObject.AddComponent<Spawner_SecurityDoor>().@object = doorObject;
-	}
-
-	static EventOption_Default Exit(EventClass evt, string name, string text)
-	{
-		EventOption_Default option = Child(evt.gameObject, name).AddComponent<EventOption_Default>();
-		option.mainText = text;
-		option.exitOnSelect = true;
-		return option;
 	}
 
 	// A hacker's option whose roll opens the door or sounds the alarm (the door sets the odds by its rating).

@@ -4,7 +4,6 @@
 // event it may give a generated job, triggered after a number of steps; made of the game's own classes, art blank.
 using System.Collections.Generic;
 using UnityEngine;
-using static GameObjects;
 
 public static class StoryArcContent
 {
@@ -24,7 +23,6 @@ public static class StoryArcContent
 	public const string StallText = "Pay him to stall the patrol.";
 	public const int StallAmount = 5000;
 	public const string StallDoneText = "He pockets the credits and heads for the patrol.";
-	public const string LeaveText = "Leave.";
 	public const string TipText = "Swap news for his spare chips.";
 	public const int TipAmount = 30;
 
@@ -43,19 +41,21 @@ public static class StoryArcContent
 		s_arc.Title = ArcTitle;
 		s_arc.Themes.Add(theme);
 		EventTrigger_WalkOver next = ArcEvent("SAE_Stash_2", NextText);
-		Pays(EventContent.ClosingOption(next.TriggeredEvent, "Option_Clear", ClearText), ClearAmount).AddComponent<EventEffect_StoryArcResult>();
+		GameObject clear = EventContent.ClosingOption(next.TriggeredEvent, "Option_Clear", ClearText);
+		clear.AddComponent<EventEffect_AdjustCredits>().amount = ClearAmount;
+		clear.AddComponent<EventEffect_StoryArcResult>();
 		EventTrigger_WalkOver first = ArcEvent("SAE_Stash_1", FirstText);
 		s_arc.FirstEvent = first.GetComponent<StoryArcEvent>();
 		s_arc.FirstEvent.NextEvents = new[] { next.GetComponent<StoryArcEvent>() };
 		first.TriggerIfStoryKey = HubPlaces.BarTalkKey;
 		first.IfStoryKeyEquals = 1;
-		Pays(EventContent.ClosingOption(first.TriggeredEvent, "Option_Take", TakeText), TakeAmount).AddComponent<EventEffect_StoryArcResult>();
-		Paid(first.TriggeredEvent, BribeAmount, BribeText, BribeDoneText).AddComponent<EventEffect_StoryArcResult>();
+		EventOption_Creds bribe = EventContent.PayOrTake(first.TriggeredEvent, BribeText, BribeAmount, TakeText, TakeAmount);
+		first.TriggeredEvent.options[1].gameObject.AddComponent<EventEffect_StoryArcResult>();
+		EventContent.PaidFollowUp(bribe, BribeDoneText).AddComponent<EventEffect_StoryArcResult>();
 
 		s_call = EngineHost.NewPrefab("TE_PatrolCall");
 		EventClass call = EventContent.TriggeredEvent(s_call.AddComponent<EventTrigger>(), "Event_Call", CallText);
-		Pays(EventContent.ClosingOption(call, "Option_Tip", TipText), TipAmount);
-		Paid(call, StallAmount, StallText, StallDoneText);
+		EventContent.PaidFollowUp(EventContent.PayOrTake(call, StallText, StallAmount, TipText, TipAmount), StallDoneText);
 	}
 
 	// An arc's event: the event, its walk-over trigger and its event.
@@ -66,26 +66,6 @@ public static class StoryArcContent
 		EventTrigger_WalkOver trigger = go.AddComponent<EventTrigger_WalkOver>();
 		EventContent.TriggeredEvent(trigger, "Event_" + name, text);
 		return trigger;
-	}
-
-	static GameObject Pays(GameObject option, int credits)
-	{
-		option.AddComponent<EventEffect_AdjustCredits>().amount = credits;
-		return option;
-	}
-
-	// A paid option (its price taken), put first, that leads on to an event of one closing option beside the event; returns
-	// that option.
-	static GameObject Paid(EventClass evt, int price, string text, string thenText)
-	{
-		EventOption_Creds paid = Child(evt.gameObject, "Option_Pay").AddComponent<EventOption_Creds>();
-		paid.mainText = text;
-		paid.credsNeeded = price;
-		paid.takeCredsOnSelect = true;
-		evt.options = new EventOption[] { paid, evt.options[0] };
-		paid.onSelect = Child(evt.transform.parent.gameObject, "Event_Paid").AddComponent<EventClass>();
-		paid.onSelect.mainText = thenText;
-		return EventContent.ClosingOption(paid.onSelect, "Option_Leave", LeaveText);
 	}
 
 	// The mission scene's event generator, live, with its one event for a generated job.
