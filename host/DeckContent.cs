@@ -86,6 +86,7 @@ public static class DeckContent
 		menu.progGrid = menu.ProgramMenu.transform.Find("progGrid");
 		menu.progPrefab = ProgPrefab();
 		Placeholders.Fill(menu, 2, "PC", "_playerInventory");
+		Wiring.Unequip(menu, menu.WeaponUtil, menu.ArmorUtil, menu.ShieldUtil, menu.AccessoryUtil);
 		// The tab buttons, as the scene wires them.
 		menu.UtilBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToUtils);
 		menu.ProgBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToProgs);
@@ -143,6 +144,7 @@ public static class DeckContent
 		menu.hotswapProg._name = "Hotswap";
 		menu.CT = targeting;
 		Placeholders.Fill(menu, 2, "PC", "_playerInventory", "CM");
+		Wiring.Unequip(menu, menu.WeaponUtil, menu.ArmorUtil, menu.ShieldUtil, menu.AccessoryUtil);
 		Child(menu.gameObject, "ConfirmBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_ConfirmHotswap);
 		Child(menu.gameObject, "CancelBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_CancelHotswap);
 		targeting.hotswapMenu = menu;
@@ -153,11 +155,13 @@ public static class DeckContent
 		Placeholders.Fill(icon, 1);
 	}
 
-	// The hub: the deck menu on the canvas, opened by the hub's deck button; the hackshop's stock generator.
+	// The hub: the deck menu on the canvas, opened by the hub's deck button and closed by its own; the hackshop's stock
+	// generator.
 	public static void AddToHub(HubControl hub, GameObject canvas)
 	{
 		Menu_Deck menu = Menu(canvas, HubContent.Backpack(canvas));
 		hub.deckMenuBtn.AddComponent<Button>().onClick.AddListener(menu.Show);
+		Wiring.Click(menu.gameObject, "deckCloseButton", menu.Hide);
 		Generator(hub.GetComponentsInChildren<ItemGenerator>(true)[0]);
 	}
 
@@ -204,6 +208,7 @@ public static class DeckContent
 	{
 		hub.hackshopGroup.SetActive(false);
 		Menu_Vendor shop = HubContent.Vendor<Menu_Vendor>(hub.hackshopGroup, "Menu_Hackshop", null, "hackshop");
+		shop.vendorName = "Hackshop";
 		shop.isHackshop = true;
 		shop.BackpackUI.isDeckInventory = true;
 		shop.hack_repairStrings = new[] { RepairText };

@@ -84,6 +84,7 @@ public static class HubMenus
 		overview.hub = hub;
 		overview.Backpack = HubContent.Backpack(overview.gameObject);
 		Placeholders.Fill(overview, 2);
+		Wiring.Unequip(overview, overview.WeaponSlot, overview.ArmorSlot, overview.ShieldSlot, overview.AccessorySlot);
 		selector.overviewPanel = overview;
 		selector.nextBtn.AddComponent<Button>().onClick.AddListener(() => selector.NextCharacter(1));
 		selector.prevBtn.AddComponent<Button>().onClick.AddListener(() => selector.NextCharacter(-1));
@@ -126,7 +127,7 @@ public static class HubMenus
 		log.loreInteface.SetActive(false);
 
 		// The codex: the faction's dossier of five entries, each open once its key is found, listed in the log
-		// (BTN_ShowLore shows an entry, BTN_CollectLoreDossier claims the finished dossier).
+		// (an entry's button shows it, the sixth button claims the finished dossier).
 		LoreControl lore = Child(canvas, "LoreControl", true).AddComponent<LoreControl>();
 		var dossier = new LoreObject();
 		dossier.id = "LORE_Syndicate";
@@ -147,6 +148,8 @@ public static class HubMenus
 		{
 			row.itemButtons[i] = Child(row.gameObject, "itemButton" + i, true).AddComponent<Button>();
 			row.itemButtons[i].gameObject.AddComponent<Image>();
+			if (i < 5) row.itemButtons[i].onClick.AddIntPersistentListener(row.BTN_ShowLore, i);
+			else Wiring.Click(row.itemButtons[i], row.BTN_CollectLoreDossier);
 		}
 		Placeholders.Fill(row, 1, "auctionPrefab", "loreInterface", "completeParticle", "getClickParticle");
 		lore.loreItemUIPrefab = row;

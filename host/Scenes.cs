@@ -70,6 +70,8 @@ public static class Scenes
 		canvasObject.AddComponent<Canvas>();
 		ErrorPanel error = scene.Child(canvasObject, "ErrorPanel", true).AddComponent<ErrorPanel>();
 		Placeholders.Fill(error);
+		// A click on the popup puts it away.
+		error.gameObject.AddComponent<Button>().onClick.AddBoolPersistentListener(error.gameObject.SetActive, false);
 
 		Menu_NewGame newGame = scene.Root<Menu_NewGame>("Menu_NewGame");
 		newGame.playerClasses = new List<CharacterClass>(Resources.LoadAll<CharacterClass>("CharacterClasses"));

@@ -18,11 +18,19 @@ public static class Wiring
 		trigger.triggers.Add(entry);
 	}
 
-	// The character menu's equipment slots take an item dropped on them.
+	// The character menu's equipment slots take an item dropped on them; a click on one takes its gear off.
 	public static void Loadout(Menu_CharacterInventory menu)
 	{
 		foreach (LoadoutSlotIcon slot in new[] { menu.Weapon, menu.Armor, menu.Shield, menu.Accessory })
 			On(slot, EventTriggerType.Drop, slot.AcceptDroppedItem);
+		Unequip(menu, menu.Weapon, menu.Armor, menu.Shield, menu.Accessory);
+	}
+
+	// A menu's equipment slots: each a button that has the menu take the slot's gear off (UnequipItem given the slot).
+	public static void Unequip(SCMenu menu, params LoadoutSlotIcon[] slots)
+	{
+		foreach (LoadoutSlotIcon slot in slots)
+			slot.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<LoadoutSlotIcon>(menu.UnequipItem, slot);
 	}
 
 	// The button (a new child of the parent with that name, or the one given) calls the handlers, in order.
@@ -37,10 +45,11 @@ public static class Wiring
 		return button;
 	}
 
-	// The title's Quit button.
+	// The title's Quit button, and the message of the day's link, which opens its page.
 	public static void Title(MainScreen main)
 	{
 		Click(main.gameObject, "quitButton", main.Button_Quit);
+		Click(main.url.gameObject.AddComponent<Button>(), main.url.GoTo);
 	}
 
 	// The party select's launch button, and the button of its party member prefab, which selects that member (the

@@ -17,6 +17,7 @@ public class DeckTests : GameTest
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.Equal("", Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems"));
+		Assert.Contains("vendorText: Hackshop", Run("screen"));
 		NoProblems();
 		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
 		// equipped fallback, which ProgInstalled doesn't count (it isn't in the program library), so no points invested.
@@ -61,6 +62,8 @@ public class DeckTests : GameTest
 		Assert.Same(installed, hc.GetEquippedPrograms()[1]);
 		Assert.Same(installed, Game.GetPlayerInfo().GetHackProgram().Abilities.EquippedAbilities[1]);
 		Assert.Same(installed, GameObject.Find("Menu_Deck/ProgramMenu/ProgramSlot1").GetComponent<ActiveAbilitySlotIcon>().GetAbility());
+		// The menu's close button puts it away.
+		Assert.DoesNotContain("Stat_HP", Run("send deckCloseButton OnPointerClick", "screen"));
 		NoProblems();
 	}
 

@@ -27,7 +27,7 @@ public class EconomyTests : GameTest
 		InventoryItem armor = hero.Inventory.GetArmor();
 
 		// The character menu's armor slot is clicked: the armor goes to the backpack and the class's default stands in.
-		Assert.Equal("", Run("send characterButton OnPointerClick", "send Menu_CharacterInventory UnequipItem Menu_CharacterInventory/Armor"));
+		Assert.Equal("", Run("send characterButton OnPointerClick", "send Menu_CharacterInventory/Armor OnPointerClick"));
 		Assert.Same(armor, Assert.Single(info.Inventory.GetItems()));
 		Assert.True(hero.Inventory.GetArmor().HasTag("FALLBACK_GEAR"));
 

@@ -65,6 +65,8 @@ public class HubMenuTests : GameTest
 		Assert.Equal(price - 1, info.Inventory.GetCredits());
 		Assert.Empty(info.Inventory.GetItems());
 		Assert.Contains(": Not Enough Credits", Run("screen"));
+		// A click on the popup puts it away.
+		Assert.DoesNotContain("Not Enough Credits", Run("send ErrorPanel OnPointerClick", "screen"));
 		NoProblems();
 	}
 

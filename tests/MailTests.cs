@@ -31,7 +31,7 @@ public class MailTests : GameTest
 
 		// The job's data was a file of the Syndicate's dossier: the info log's codex shows it.
 		Assert.Contains("titleText: Syndicate Dossier", Run("key J", "wait 1", "screen"));
-		string screen = Run("send LoreItemObject(Clone) BTN_ShowLore 0", "screen");
+		string screen = Run("send LoreItemObject(Clone)/itemButton0 OnPointerClick", "screen");
 		Assert.Contains("loreTitle: Syndicate file 1", screen);
 		Assert.Contains("progressText: 1 / 5", screen);
 		NoProblems();

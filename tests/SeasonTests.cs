@@ -22,6 +22,13 @@ public class SeasonTests : GameTest
 		Assert.Contains("MOTD_title_text: Patch day", screen);
 		Assert.Contains("REMOTE_MOTD_message_text: New jobs on the board.", screen);
 		Assert.Contains("REMOTE_MOTD_url_text: https://example.org/notes", screen);
+		// A click on the link opens its page (the engine stand-in logs the URL).
+		var log = new StringWriter();
+		TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Assert.Equal("", Run("send url OnPointerClick")); }
+		finally { System.Console.SetOut(console); }
+		Assert.Contains("OpenURL: https://example.org/notes", log.ToString());
 		NoProblems();
 	}
 

@@ -11,14 +11,16 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     // A call the inspector set on an event: the target object's method of that name, parameterless or given the
-    // bool argument set with it.
+    // argument set with it (a bool, an int or an object, as argumentType names it).
     [Serializable]
     internal sealed class PersistentCall
     {
         public Object target;
         public string methodName;
-        public bool hasBoolArgument;
+        public string argumentType;
         public bool boolArgument;
+        public int intArgument;
+        public Object objectArgument;
     }
 
     // Holds the listeners; the list is not copied by Instantiate, as with listeners added at run time in the engine.
@@ -42,7 +44,20 @@ namespace UnityEngine.Events
         // The editor's UnityEventTools.AddBoolPersistentListener: the call with a bool set in the inspector.
         public void AddBoolPersistentListener(UnityAction<bool> call, bool argument)
         {
-            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, hasBoolArgument = true, boolArgument = argument });
+            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argumentType = typeof(bool).AssemblyQualifiedName, boolArgument = argument });
+        }
+
+        // The editor's UnityEventTools.AddIntPersistentListener: the call with an int set in the inspector.
+        public void AddIntPersistentListener(UnityAction<int> call, int argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argumentType = typeof(int).AssemblyQualifiedName, intArgument = argument });
+        }
+
+        // The editor's UnityEventTools.AddObjectPersistentListener: the call with an object set in the inspector (a
+        // reference inside the copied hierarchy pointing at its copy, as the target does).
+        public void AddObjectPersistentListener<T>(UnityAction<T> call, T argument) where T : Object
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argumentType = typeof(T).AssemblyQualifiedName, objectArgument = argument });
         }
 
         // The persistent calls first, as the engine runs them, each on a target still alive.
@@ -51,12 +66,14 @@ namespace UnityEngine.Events
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
                 if (!Object.IsAlive(call.target)) continue;
-                Type[] types = call.hasBoolArgument ? new[] { typeof(bool) } : Type.EmptyTypes;
+                Type argumentType = call.argumentType == null ? null : Type.GetType(call.argumentType);
+                Type[] types = argumentType == null ? Type.EmptyTypes : new[] { argumentType };
                 MethodInfo m = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null);
                 if (m == null) continue;
+                object argument = argumentType == typeof(bool) ? call.boolArgument : argumentType == typeof(int) ? call.intArgument : (object)call.objectArgument;
                 try
                 {
-                    m.Invoke(call.target, call.hasBoolArgument ? new object[] { call.boolArgument } : null);
+                    m.Invoke(call.target, argumentType == null ? null : new[] { argument });
                 }
                 catch (TargetInvocationException e)
                 {
