@@ -85,6 +85,8 @@ public static class HubContent
 
 		// A row of the medbay's list of a character's ailments.
 		set.syndromeItem = EngineHost.NewPrefab("MedBaySyndromeItem").AddComponent<MedBaySyndromeItem>();
+		// Its button pays for the row's revive, cure or heal (each copy's own row).
+		set.syndromeItem.cleanseButton = Wiring.Click(set.syndromeItem.gameObject, "cleanseButton", set.syndromeItem.Purge).gameObject;
 		Placeholders.Fill(set.syndromeItem, 1, "medbay", "character", "syndrome");
 
 		// A mail in the mailbox list.
@@ -131,6 +133,8 @@ public static class HubContent
 		medbay.DIFF_Easy_Table = medbay.DIFF_Norm_Table = medbay.DIFF_Hard_Table = medbay.DIFF_Hardcore_Table = set.medbayStock;
 		medbay.DIFF_Easy_Kits_Min = medbay.DIFF_Norm_Kits_Min = medbay.DIFF_Hard_Kits_Min = medbay.DIFF_Hardcore_Kits_Min = 1;
 		medbay.DIFF_Easy_Kits_Max = medbay.DIFF_Norm_Kits_Max = medbay.DIFF_Hard_Kits_Max = medbay.DIFF_Hardcore_Kits_Max = 1;
+		// The refund of the selected member's spent ability points.
+		Wiring.Click(medbay.resetPointsButton, medbay.resetPoints);
 
 		Menu_CharacterInventory loadout = CharacterMenus(hub, canvas);
 		GameObject menus = loadout.transform.parent.gameObject;

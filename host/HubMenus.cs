@@ -183,10 +183,15 @@ public static class HubMenus
 		offer.gameObject.AddComponent<Animator>().enabled = false;
 		offer.offerItemIcon = Icon(iconPrefab, offer.gameObject, "offerItemIcon");
 		Placeholders.Fill(offer, 1, "auctionMenu");
-		offer.gameObject.AddComponent<Button>().onClick.AddListener(offer.BTN_OfferSelected);
+		Wiring.Click(offer.gameObject.AddComponent<Button>(), offer.BTN_OfferSelected);
 		auction.AuctionOfferItemPrefab = offer;
-		Placeholders.Fill(auction, 1);
+		// The fence's offer, its text on it, stands among the offers (the refresh after a sale hides them), its canvas
+		// group dimming it while a faction's offer is looked at.
+		auction.auction_draalOfferBtn = Child(auction.offersContainers.gameObject, "auction_draalOfferBtn", true);
+		auction.auction_draalOffer = Child(auction.auction_draalOfferBtn, "auction_draalOffer", true).AddComponent<Text>();
+		auction.draalCanvas = auction.auction_draalOfferBtn.AddComponent<CanvasGroup>();
 		auction.auction_draalOfferBtn.AddComponent<Button>().onClick.AddListener(auction.BTN_AcceptDraalsOffer);
+		Placeholders.Fill(auction, 1);
 		auction.auction_cancel.AddComponent<Button>().onClick.AddListener(auction.BTN_CancelAuction);
 		auction.confirmOfferBtn.AddComponent<Button>().onClick.AddListener(auction.OfferConfirmed);
 		Button(auction.gameObject, "declineOfferButton", auction.OfferDeclined);

@@ -59,6 +59,8 @@ public class UIBlackMarket : UIVendor
     {
         if (backpackMenu && tooltipTag != string.Empty)
             backpackMenu.tooltipTag = tooltipTag;
+        // The crates are shown as the market's panel opens, as a hub vendor's stock is.
+        DisplayItems();
     }
 
     public override void WipeInventory()

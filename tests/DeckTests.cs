@@ -16,7 +16,7 @@ public class DeckTests : GameTest
 		NewGameToHub();
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		Assert.Equal("", Run("send HubControl TravelTo hackshop", "send Menu_Hackshop/vendorPanel displayItems"));
+		Assert.Equal("", Run("send HubControl TravelTo hackshop"));
 		NoProblems();
 		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
 		// equipped fallback, which ProgInstalled doesn't count (it isn't in the program library), so no points invested.

@@ -1,4 +1,4 @@
-// The hub's economy: generated stock at the store and the black market, selling, upgrades, the medbay's heal, cure and revive, the classes' skills and passcodes.
+// The hub's economy: generated stock at the store and the black market, selling, upgrades, the medbay's heal, cure, revive and refund, the classes' skills and passcodes.
 using UnityEngine;
 using Xunit;
 
@@ -44,7 +44,7 @@ public class EconomyTests : GameTest
 		PlayerInfo info = NewGame();
 		PlayerCharacter hero = info.Party.GetHero();
 		// Nine crates of gear for the party's level: a mystery, an uncommon and a rare one of each kind.
-		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		Assert.Equal("", Run("send HubControl TravelTo market"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		Assert.Equal(9, crates.Count);
 		Assert.All(crates, c => Assert.True(c.GetIsCrated()));
@@ -89,7 +89,7 @@ public class EconomyTests : GameTest
 		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
 
 		// The cheapest black-market crate holding gear the hacker lacks the skill for is bought and opened.
-		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		Assert.Equal("", Run("send HubControl TravelTo market"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		InventoryItem gear = crates.FindAll(c => !hero.Class.CanEquip(c)).Find(c => c.uiItem.GetCrate().crateCost <= 300);
 		Assert.NotNull(gear);
@@ -125,7 +125,7 @@ public class EconomyTests : GameTest
 		Assert.Contains("Jitters", Run("screen"));
 		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
 		int credits = info.Inventory.GetCredits();
-		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.Empty(hero.GetComponents<Syndrome>());
 		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
 		// A click on the hero's portrait shows the hero's list again.
@@ -157,12 +157,28 @@ public class EconomyTests : GameTest
 		Assert.Contains("WOUNDED", Run("screen"));
 		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
 		int credits = info.Inventory.GetCredits();
-		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.Equal(hero.GetMaxHealth(), hero.GetHealth());
 		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
 		string screen = Run("screen");
 		Assert.DoesNotContain("WOUNDED", screen);
 		Assert.Contains("description: <color=grey>NONE</color>", screen);
+		NoProblems();
+	}
+
+	[Fact]
+	public void AnAbilityRefundIsRefusedWithoutTheCredits()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		// A point spent in the abilities menu; at the medbay the hero's portrait shows the refund's price.
+		Assert.Contains("resetPointText: 500", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left",
+			"send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
+			"send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left", "screen"));
+		// The 300 credits don't cover it: its button is refused and the point stays spent.
+		Assert.Contains(": Not Enough Credits", Run("send resetPointsButton OnPointerClick", "screen"));
+		Assert.Equal(300, info.Inventory.GetCredits());
+		Assert.Equal(1, hero.Abilities.SpentPoints());
 		NoProblems();
 	}
 

@@ -90,7 +90,7 @@ public class HubMenuTests : GameTest
 	public void TheMedbaySellsItsStockForTheDifficulty()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel displayItems",
+		Assert.Equal("", Run("send HubControl TravelTo med",
 			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
 
 		// 20 credits' worth with the least markup on top.

@@ -1,5 +1,5 @@
 // Mail across a mission: the faction's notice is kept through the job, and the job's mail brings credits and items that are taken;
-// stolen goods from it are auctioned.
+// stolen goods from it are auctioned, sold to the fence or to a faction's bid.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -48,25 +48,55 @@ public class MailTests : GameTest
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 	}
 
-	[Fact]
-	public void StolenGoodsAreAuctioned()
+	// From the hub: the first job done, the fence seeing nothing to auction while the goods are still in the mail; the
+	// mail's items taken and the data core put up for auction (a right click on it). Returns what the screen shows.
+	static string PutUpTheStolenGoods()
 	{
-		StartTitle();
-		NewGameToHub();
 		DoTheFirstJob();
-		PlayerInfo info = Game.GetPlayerInfo();
-		// While the goods are still in the mail, the fence sees nothing to auction.
 		Assert.Contains("I don't see anything worth auctioning.", Run("send auctionButton OnPointerClick", "screen"));
 		Assert.Equal("", Run("send auctionCloseButton OnPointerClick",
 			"send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed", "send MailSystem Button_TakeItems", "wait 1"));
-
-		// Put up for auction, no faction bids on it; the fence's own offer sells it.
-		int credits = info.Inventory.GetCredits();
 		string screen = Run("send auctionButton OnPointerClick", "send Menu_Auction/itemsList/itemsContainer/BackpackIcon(Clone) OnPointerClick Right", "wait 3", "screen");
 		Assert.Contains("auction_title: " + HubMenus.DataCoreName, screen);
 		Assert.Contains("auction_draalOffer: Have Draal sell the item anonymously for 7 credits.", screen);
+		return screen;
+	}
+
+	[Fact]
+	public void StolenGoodsAreSoldToTheFenceOnce()
+	{
+		StartTitle();
+		NewGameToHub();
+		PlayerInfo info = Game.GetPlayerInfo();
+		PutUpTheStolenGoods();
+		int credits = info.Inventory.GetCredits();
+
+		// The fence's own offer sells it; its button goes with the item, so nothing more is paid.
 		Assert.Equal("", Run("send auction_draalOfferBtn OnPointerClick"));
 		Assert.Equal(credits + 7, info.Inventory.GetCredits());
+		Assert.DoesNotContain(info.Inventory.GetItems(), i => i.DisplayName == HubMenus.DataCoreName);
+		Assert.DoesNotContain("auction_draalOffer", Run("screen"));
+		Assert.Null(GameObject.Find("auction_draalOfferBtn"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void AFactionsBidOnStolenGoodsIsTaken()
+	{
+		StartTitle();
+		NewGameToHub();
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Contains("companyName: " + JobContent.Rival.Name, PutUpTheStolenGoods());
+		int credits = info.Inventory.GetCredits();
+		float standing = FactionManager.GetInstance().GetReputation(HubContent.Faction);
+
+		// A click on the rival's bid picks it (the fence's offer goes aside) and shows the confirm button; confirmed, the bid
+		// pays credits and favour, at a cost in standing with the Syndicate.
+		Assert.DoesNotContain("auction_draalOffer", Run("send AuctionOfferItem(Clone) OnPointerClick", "screen"));
+		Assert.Equal("", Run("send confirmOfferBtn OnPointerClick"));
+		Assert.Equal(credits + 10, info.Inventory.GetCredits());
+		Assert.Equal(1, JobContent.Rival.GetFavor());
+		Assert.Equal(standing - 3, FactionManager.GetInstance().GetReputation(HubContent.Faction));
 		Assert.DoesNotContain(info.Inventory.GetItems(), i => i.DisplayName == HubMenus.DataCoreName);
 		NoProblems();
 	}

@@ -66,7 +66,7 @@ public class ReviveTests : FightTest
 		int cost = (int)(credits * 0.1f);
 		cost = (int)(cost + cost * (info.Settings.GetDifficulty() * 0.2f));
 		Assert.True(cost >= 50);
-		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.True(fallen.GetIsAlive());
 		Assert.Equal(fallen.GetMaxHealth(), fallen.GetHealth());
 		Assert.Equal(credits - cost, info.Inventory.GetCredits());
@@ -87,7 +87,7 @@ public class ReviveTests : FightTest
 		PlayerInfo info = Game.GetPlayerInfo();
 		// Crates bought at the black market bring the credits down until a tenth of them (raised
 		// for the difficulty) is under the medbay's least price (50).
-		Assert.Equal("", Run("send HubControl TravelTo market", "send Menu_BlackMarket/vendorPanel DisplayItems"));
+		Assert.Equal("", Run("send HubControl TravelTo market"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		for (int i = 0; i < 9 && (int)((int)(info.Inventory.GetCredits() * 0.1f) * (1 + info.Settings.GetDifficulty() * 0.2f)) >= 50; i++)
 		{
@@ -101,7 +101,7 @@ public class ReviveTests : FightTest
 		// The revive costs nothing but leaves the member with missing parts.
 		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
 		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait,
-			"send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
+			"send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.True(fallen.GetIsAlive());
 		Assert.Equal(credits, info.Inventory.GetCredits());
 		Assert.Equal("MISSING_PARTS", Assert.Single(fallen.GetComponents<Syndrome>()).internal_name);

@@ -10,7 +10,7 @@ public class StartCommandTests : GameTest
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/vendorPanel displayItems",
+		Assert.Equal("", Run("send HubControl TravelTo sto",
 			"send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
 			"send HubControl TravelTo hub", "send characterButton OnPointerClick"));
 		return Game.GetPlayerInfo();

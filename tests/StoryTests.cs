@@ -74,6 +74,13 @@ public class StoryTests : StoryGame
 		Assert.Contains("PointsLeft: " + (points + 2).ToString("00"), Run("send abilitiesButton OnPointerClick", "screen"));
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
 		Assert.Equal(points + 1, hero.Abilities.UnspentPoints());
+		// At the medbay the hero's portrait shows the refund's price; its button pays it and gives the point back.
+		int credits = info.Inventory.GetCredits();
+		Assert.Contains("resetPointText: 500", Run("send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
+			"send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left", "screen"));
+		Assert.Equal("", Run("send resetPointsButton OnPointerClick"));
+		Assert.Equal(credits - 500, info.Inventory.GetCredits());
+		Assert.Equal(points + 2, hero.Abilities.UnspentPoints());
 		Assert.Equal(2 * StoryContent.StoryRep, FactionManager.GetInstance().GetReputation(faction));
 		Assert.Equal(StoryContent.JobsIndex, info.GetProgressionIndex());
 		Assert.Contains(StoryContent.LastJob, info.Progression.GetStaticMissions().ConvertAll(m => m.InternalName));
