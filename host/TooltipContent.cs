@@ -1,5 +1,6 @@
 // The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with the ability tree each class's heroes get (AbilityContent: the class's own ability); made of the game's own classes, art blank.
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -7,6 +8,8 @@ public static class TooltipContent
 {
 	// Made once a process, as assets on disk are: a tree per class.
 	static readonly System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree> s_trees = new System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree>();
+	// The icon that follows the pointer while an ability is dragged.
+	static UIAbility s_dragPrefab;
 
 	// A tree of the class's own active abilities in its first tier (the other four tiers empty).
 	static AbilityTree Tree(CharacterClass c)
@@ -48,14 +51,18 @@ public static class TooltipContent
 			slot.CharacterAbilitiesMenu = menu;
 			slot.AbilityUI = AbilityBox(slot.gameObject, menu);
 			Placeholders.Fill(slot, 1, "DeckMenu", "DeckHotswap", "simpleTooltipOverride");
+			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
 			menu.ActiveAbilitySlots[i] = slot;
 		}
 
-		// The trees, two ability icons each; without a tip panel of its own a tree shows the simple tooltip.
+		// The trees, two ability icons each, dragged under the menu's drag container; without a tip panel of its own a
+		// tree shows the simple tooltip.
+		menu.dragContainer = Child(menu.gameObject, "dragContainer", true);
 		for (int i = 0; i < menu.AbilityTrees.Length; i++)
 		{
 			UIAbilityTree tree = Child(menu.gameObject, "AbilityTree" + i, true).AddComponent<UIAbilityTree>();
 			tree.AbilityMenu = menu;
+			tree.dragContainer = menu.dragContainer;
 			tree.AbilityIcons = new[] { TreeIcon(tree, menu, 0), TreeIcon(tree, menu, 1) };
 			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
 			menu.AbilityTrees[i] = tree;
@@ -72,11 +79,13 @@ public static class TooltipContent
 		tip.bodyText = Child(tip.panel, "bodyText", true).AddComponent<Text>();
 	}
 
-	// A tree's ability icon.
+	// A tree's ability icon; its box hands the ability to the icon's drag, which the tree lets drag once learnt.
 	static AbilityTreeIcon TreeIcon(UIAbilityTree tree, Menu_CharacterAbilities menu, int i)
 	{
 		AbilityTreeIcon icon = Child(tree.gameObject, "AbilityIcon" + i, true).AddComponent<AbilityTreeIcon>();
 		icon.AbilityUI = AbilityBox(icon.gameObject, menu);
+		icon.AbilityUI.dragIcon = icon.gameObject.AddComponent<UIAbilityDraggable>();
+		icon.AbilityUI.dragIcon.DraggablePrefab = s_dragPrefab ?? (s_dragPrefab = EngineHost.NewPrefab("UIAbility_Drag").AddComponent<UIAbility>());
 		Placeholders.Fill(icon, 1);
 		return icon;
 	}

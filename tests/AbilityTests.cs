@@ -62,8 +62,8 @@ public class AbilityTests : FightTest
 	[Fact]
 	public void TheHackersMindmeltInfectsTheMobUntilTheVirusRunsOut()
 	{
-		// A Hacker (the new-game screen's second class); in the hub its tree's Mindmelt virus gets a point and takes the
-		// wheel's first slot.
+		// A Hacker (the new-game screen's second class); in the hub its tree's Mindmelt virus gets a point, takes the
+		// wheel's first slot and is dragged from the tree into its fourth.
 		StartTitle();
 		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1", "send difficultySlider set_value 2"));
 		CreateHero();
@@ -71,6 +71,9 @@ public class AbilityTests : FightTest
 		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Mindmelt>(hero.Abilities.EquippedAbilities[0]);
+		Assert.Equal("", Run("drag AbilityTree0/AbilityIcon1 AbilitySlot3"));
+		Assert.IsType<Ability_Mindmelt>(hero.Abilities.EquippedAbilities[3]);
+		Assert.False(hero.Abilities.EquippedAbilities[0] is Ability_Mindmelt);
 		StartFirstMission();
 		ToTheLair();
 		CombatManager combat = CombatManager.GetInstance();
@@ -78,8 +81,8 @@ public class AbilityTests : FightTest
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 
-		// Cast on the mob: the infection hurts it, the virus sits on it and its battle icon shows a debuff.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		// Cast from the wheel's fourth slot on the mob: the infection hurts it, the virus sits on it and its battle icon shows a debuff.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon3 ActiveAbility", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		EFFECT_Mindmelt virus = drone.GetComponent<EFFECT_Mindmelt>();
