@@ -209,6 +209,12 @@ public static class MissionScene
 		Placeholders.Fill(battleBits.AddComponent<FloatingCombatTextManager>());
 		Placeholders.Fill(battleBits.AddComponent<ParticleManager>());
 		BattleInventoryControl battleInventory = Root(roots, "BattleInventoryControl").AddComponent<BattleInventoryControl>();
+		// The item list in the item panel, the target grid and its tip in the target panel: hidden with them once an item
+		// is used, listed anew when the inventory opens.
+		battleInventory.ItemGrid = Child(battleInventory._item_panel = Child(battleInventory.gameObject, "_item_panel"), "ItemGrid");
+		battleInventory.TargetPanel = Child(battleInventory.gameObject, "TargetPanel");
+		battleInventory.targetIconGrid = Child(battleInventory.TargetPanel, "targetIconGrid");
+		battleInventory.targetSelectionTip = Child(battleInventory.TargetPanel, "targetSelectionTip").AddComponent<UnityEngine.UI.Text>();
 		Placeholders.Fill(battleInventory, 1, "battleIconPrefab");
 		GameObject combatObject = mainObject; // the code finds the combat manager and targeting on Main
 		CombatManager combat = combatObject.AddComponent<CombatManager>();

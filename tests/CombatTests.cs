@@ -111,8 +111,8 @@ public class CombatTests : FightTest
 		// healed and the medkit used up.
 		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2"));
 		Assert.Contains("NameText: <color=#f1ffea>Medkit</color>", Run("screen"));
-		Assert.Equal("", Run("send BattleInventoryControl/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
-			"send BattleInventoryControl/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "frames 2"));
+		Assert.Equal("", Run("send BattleInventoryControl/_item_panel/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
+			"send BattleInventoryControl/TargetPanel/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 3"));
 		Assert.True(fighter.GetHealth() > health);
@@ -124,7 +124,7 @@ public class CombatTests : FightTest
 	public void AStimBoughtAtTheMedbayIsTakenInAFight()
 	{
 		// The medbay's stim bought in the hub; in the lair's fight the battle inventory lists it and the fighter takes
-		// it (its use goes through the mission's syndrome service): the stim is used up.
+		// it (its use goes through the mission's syndrome service): the stim is used up, no longer listed.
 		StartTitle();
 		NewGameToHub();
 		BuyStim();
@@ -134,9 +134,10 @@ public class CombatTests : FightTest
 		CombatManager combat = CombatManager.GetInstance();
 		Character fighter = WaitForPlayerTurn(combat);
 		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2",
-			"send BattleInventoryControl/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
-			"send BattleInventoryControl/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "wait 3"));
+			"send BattleInventoryControl/_item_panel/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
+			"send BattleInventoryControl/TargetPanel/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "wait 3"));
 		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_ApplySyndrome);
+		Assert.DoesNotContain("Stim</color>", Run("screen"));
 		NoProblems();
 	}
 
