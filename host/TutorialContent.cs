@@ -98,6 +98,8 @@ public static class TutorialContent
 		map.ME_Wall_Min = station.ME_Wall_Min; map.ME_Wall_Max = station.ME_Wall_Max;
 		map.wallFillChance = station.wallFillChance;
 		map.secretDoorMin = station.secretDoorMin; map.secretDoorMax = station.secretDoorMax;
+		// Its music: the explore track the other maps play.
+		map.MapTracks.Add(LevelContent.MapTrack);
 		map._packedRooms.Add(new PackedRoom(room.PrefabGroupName, new RoomProperties(), new System.Collections.Generic.List<MapTheme>(), Vector3.zero, Quaternion.identity));
 		map.packed = true;
 

@@ -1,4 +1,4 @@
-// The new-game screen opens on its intro, and a new game's first job is the tutorial: its cutscene plays as the party walks into it, its prompt shows on the next
+// The new-game screen opens on its intro, and a new game's first job is the tutorial: its map plays its music, its cutscene plays as the party walks into it, its prompt shows on the next
 // node, and its end opens the first story job.
 using System.Collections.Generic;
 using Xunit;
@@ -14,6 +14,7 @@ public class TutorialTests : GameTest
 		Assert.Contains("Tutorial", Run("send Menu_MissionSelect Init", "screen"));
 		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
 		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
+		Assert.Matches("playing: .*event:/music/mus_exp_", Run("screen"));
 
 		// D walks into the cutscene: the explore input is locked while its event shows.
 		Assert.Contains("text: " + TutorialContent.CutsceneText, Run("key D", "wait 5", "screen"));
