@@ -20,6 +20,7 @@ public static class CombatContent
 		public UICharacter_Debrief outroCard;
 		public Item_Medkit medkit;
 		public GameObject inventoryIcon;
+		public RuntimeAnimatorController battleIntro;
 	}
 
 	// Made once a process, as assets on disk are.
@@ -120,6 +121,12 @@ public static class CombatContent
 		set.inventoryIcon = NewBattleIcon("BattleIcon_Inventory");
 		set.inventoryIcon.GetComponent<BattleIcon>().isBattleInventoryIcon = true;
 
+		// The intro banner's animation: one clip, the banner shown for a second and a half, whose event at its end is
+		// IntroComplete.
+		var intro = new AnimationClip { name = "BattleIntro", length = 1.5f };
+		intro.events = new[] { new AnimationEvent { functionName = "IntroComplete", time = intro.length } };
+		set.battleIntro = new RuntimeAnimatorController { name = "BattleIntro", animationClips = new[] { intro } };
+
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
 		set.targetMark.AddComponent<RectTransform>();
@@ -204,13 +211,15 @@ public static class CombatContent
 	public static void AddToScene(List<GameObject> roots, CombatManager combat)
 	{
 		combat.DefaultBattleroomPrefab = BattleRoom;
-		// The party's battle tabs, each in its panel, and the intro banner, shown by activating its panel.
+		// The party's battle tabs, each in its panel, and the intro banner, shown by activating its panel: its animator
+		// plays the banner's clip each time it shows, the clip's end hiding it again.
 		combat.c1Tab = Tab(combat, 1);
 		combat.c2Tab = Tab(combat, 2);
 		combat.c3Tab = Tab(combat, 3);
 		combat.c4Tab = Tab(combat, 4);
 		combat.battleIntro = Child(Child(combat.gameObject, "BattleIntroPanel"), "battleIntro").AddComponent<BattleIntro>();
 		Placeholders.Fill(combat.battleIntro, 1);
+		combat.battleIntro.gameObject.AddComponent<Animator>().runtimeAnimatorController = Assets().battleIntro;
 		GameObject box = roots.Find(r => r.name == "BattleBox");
 		Child(box, "BB_Players");
 		Child(box, "BB_Mobs");

@@ -78,6 +78,8 @@ public class CombatTests : FightTest
 		Assert.True(mob == null);
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
 		Assert.True(hero.GetCurrentXp() > xpBefore);
+		// The fight's intro banner went at the end of its clip.
+		Assert.DoesNotContain("ENGAGED", Run("screen"));
 		// The explore HUD, shown again, has the party tab show the hero's health as the fight left it.
 		Assert.Equal(Mathf.Floor(hero.GetHealth()).ToString(), PlayerMain.GetInstance().tabs[0].health_text.text);
 		NoProblems();

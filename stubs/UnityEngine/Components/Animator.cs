@@ -1,4 +1,4 @@
-// Stand-in for the engine's Animator (UnityEngine): holds its parameters and the state last played; no clips, so no state has a tag or a length and nothing animates.
+// Stand-in for the engine's Animator (UnityEngine): holds its parameters and the state last played; plays its controller's default clip only for the clip's events, so no state has a tag or a length and nothing animates.
 using System;
 using System.Collections.Generic;
 
@@ -105,6 +105,32 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo();
+        }
+
+        [NonSerialized]
+        private int m_PlayedFrame = -2;
+
+        [NonSerialized]
+        private float m_ClipTime;
+
+        // Each frame after Update: every animator enabled on an active object plays its controller's default clip,
+        // from the start when it was not playing the frame before (just enabled or activated), once through; each of
+        // the clip's events is sent to the animator's object, as SendMessage sends, when the clip's time reaches it.
+        internal static void Step()
+        {
+            foreach (Object o in EngineHost.FindLive(typeof(Animator), false))
+            {
+                Animator a = (Animator)o;
+                RuntimeAnimatorController c = a.runtimeAnimatorController;
+                if (!a.enabled || c == null || c.animationClips.Length == 0) continue;
+                AnimationClip clip = c.animationClips[0];
+                float from = a.m_PlayedFrame == Time.frameCount - 1 ? a.m_ClipTime : -1f;
+                a.m_PlayedFrame = Time.frameCount;
+                a.m_ClipTime = Mathf.Min(Mathf.Max(from, 0f) + Time.deltaTime * a.speed, clip.length);
+                foreach (AnimationEvent e in clip.events)
+                    if (e.time > from && e.time <= a.m_ClipTime)
+                        Messages.Send(a.gameObject, e.functionName, null, false, SendMessageOptions.RequireReceiver);
+            }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's assets (UnityEngine Material, Shader, Texture, Texture2D, Sprite, Mesh, TextAsset, AudioClip, RuntimeAnimatorController): hold their data; no GPU, no image decoding beyond a PNG's size.
+// Stand-in for the engine's assets (UnityEngine Material, Shader, Texture, Texture2D, Sprite, Mesh, TextAsset, AudioClip, RuntimeAnimatorController, AnimationClip and its AnimationEvent): hold their data; no GPU, no image decoding beyond a PNG's size.
 using System;
 using System.Collections.Generic;
 
@@ -234,5 +234,22 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
+        // Its clips; the first is its default state's, which an animator plays when it starts.
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    // A clip: its length, and the events it sends to the animator's object at their times.
+    public class AnimationClip : Object
+    {
+        public float length;
+
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName;
+
+        public float time;
     }
 }

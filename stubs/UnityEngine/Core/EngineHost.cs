@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		// ---- the host's side ----
 
-		// Runs one frame: scene loading, Start/Main for new scripts, trigger contacts, Update, coroutines, LateUpdate, OnGUI, end-of-frame
+		// Runs one frame: scene loading, Start/Main for new scripts, trigger contacts, Update, coroutines, animation events, LateUpdate, OnGUI, end-of-frame
 		// coroutines, destroys that are due, then input for the next frame.
 		public static void Frame(float deltaTime)
 		{
@@ -22,6 +22,7 @@ namespace UnityEngine
 			Triggers.Step();
 			RunMessage("Update");
 			CoroutineRunner.RunFrame();
+			Animator.Step();
 			RunMessage("LateUpdate");
 			RunMessage("OnGUI"); RunMessage("OnGUI"); // once per GUI event: a layout and a repaint each frame
 			CoroutineRunner.RunEndOfFrame();
