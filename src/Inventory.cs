@@ -71,6 +71,7 @@ internal class  InventoryItemData
 		
 	public CharacterClass.ClassName RequiredClass;
 	public int SellValue = 0;
+	public int VendorMarkup = 0;
 	public bool canBeAuctioned;
 	public bool canBeSold = true;
 	

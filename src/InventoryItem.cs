@@ -1133,6 +1133,7 @@ public class InventoryItem : MonoBehaviour
         ItemData.RequiredClass = RequiredClass;
 
         ItemData.SellValue = SellValue;
+        ItemData.VendorMarkup = VendorMarkup;
 
 
         if (Upgrades.Length >= 1 && Upgrades[0]) ItemData.Upgrade0 = Upgrades[0].name;
@@ -1205,8 +1206,8 @@ public class InventoryItem : MonoBehaviour
     /// <summary>
     /// Deserialize restores a saved item onto this component. Most numeric fields are copied only
     /// when the stored value is non-zero, so a zero in the save keeps the prefab or generator
-    /// default instead of clearing it; shield, resist, generic string and crate fields are copied
-    /// unconditionally and can be overwritten with zero or null.
+    /// default instead of clearing it; vendor markup, shield, resist, generic string and crate
+    /// fields are copied unconditionally and can be overwritten with zero or null.
     /// </summary>
     public virtual void Deserialize(object dataObject)
     {
@@ -1267,6 +1268,7 @@ public class InventoryItem : MonoBehaviour
         if (ItemData.RequiredLevel != 0) RequiredLevel = ItemData.RequiredLevel;
         if (ItemData.RequiredClass != 0) RequiredClass = ItemData.RequiredClass;
         if (ItemData.SellValue != 0) SellValue = ItemData.SellValue;
+        VendorMarkup = ItemData.VendorMarkup;
 
         int numUpgrades = 0;
         if (ItemData.Upgrade0 != string.Empty) numUpgrades++;
@@ -1399,12 +1401,15 @@ public class InventoryItem : MonoBehaviour
             else if (ItemData.Type == ItemType.Accessory)
             {
                 // Accessories are regenerated from their seed rather than deserialized, so only
-                // the seed and tags are used from the save in this path. The empty GameObject made
-                // above is then destroyed and the generated item returned directly.
+                // the seed, tags and a vendor's markup on its worth are used from the save in this
+                // path. The empty GameObject made above is then destroyed and the generated item
+                // returned directly.
                 InventoryItem k = ItemGenerator_Accessory.GetInstance().LoadAccessory(ItemData.Seed);
                 if (k)
                 {
                     ctemp = k;
+                    ctemp.VendorMarkup = ItemData.VendorMarkup;
+                    ctemp.SellValue += ctemp.VendorMarkup;
                     // The charm tag is not carried by the regenerated accessory, so its exp bonus,
                     // enhancement text and tag are reapplied here. For example, a base Mod_Exp of
                     // 0.04 becomes 0.10.

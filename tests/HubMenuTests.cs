@@ -68,6 +68,32 @@ public class HubMenuTests : GameTest
 		NoProblems();
 	}
 
+	// Bought from, the store's stock is saved; a later start's Continue restores it at the prices it had.
+	[Fact]
+	public void TheStoresStockKeepsItsPricesThroughASave()
+	{
+		NewGame();
+		int price;
+		BuyFirst(out price);
+		var prices = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items.ConvertAll(i => i.SellValue);
+		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Equal(prices, GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items.ConvertAll(i => i.SellValue));
+
+		// Its first ware (an accessory, loaded back by its seed) is refused one credit short, then bought for its price.
+		info.Inventory.SetCredits(prices[0] - 1);
+		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
+		Assert.Single(info.Inventory.GetItems());
+		info.Inventory.SetCredits(prices[0]);
+		InventoryItem item = BuyFirst(out price);
+		Assert.Equal(0, info.Inventory.GetCredits());
+		Assert.Equal(prices[0] - Mathf.Max(5, item.SellValue / 2), item.SellValue);
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheCharacterMenuEquipsTheHeroWithABoughtAccessory()
 	{
