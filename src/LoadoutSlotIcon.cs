@@ -157,6 +157,10 @@ public class LoadoutSlotIcon : MonoBehaviour
 					return;
 				
 				SetItem(item);
+				// The backpack the item was dragged from is redrawn, as a drop between its slots does.
+				UIBackpackIconLink ibil = pData.pointerDrag.GetComponent<UIBackpackIconLink>();
+				if (ibil && ibil.Backpack)
+					ibil.Backpack.Refresh();
 			}
 		}
 	}

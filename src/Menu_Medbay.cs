@@ -532,6 +532,7 @@ public class Menu_Medbay : Menu_Vendor
     public virtual void updateCredits(int credits) {
         this._playerInventory.AdjustCredits(credits);
         this.bankWidget.updateWidget(credits);
+        this.BackpackUI.Refresh();
     }
     private void sellError(string message) {
         ErrorPanel.ShowError(message);

@@ -110,6 +110,7 @@ public class Menu_Vendor : SCMenu {
 			if(amount >= hack_repairCost){
 				
 				pi.Inventory.AdjustCredits(-hack_repairCost);
+				BackpackUI.Refresh();
 				// hack_repairStrings must hold at least one entry or the random index is out of
 				// range.
 				eventText.text = "<color=#72caee>Du Bei</color> : "+ hack_repairStrings[UnityEngine.Random.Range(0,hack_repairStrings.Length)];
@@ -181,6 +182,7 @@ public class Menu_Vendor : SCMenu {
 						chatText.text = "<color=#72caee>Draal</color> : Ah, yes! Here you go... Was there anything else?";
 					}
 					input.text = string.Empty;
+					BackpackUI.Refresh();
 				}
 			}
 			else{

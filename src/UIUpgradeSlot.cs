@@ -305,13 +305,16 @@ public class UIUpgradeSlot : MonoBehaviour
 			return;
 		if ((bool) this.nextUpgrade)
 			this.StartCoroutine(this.DoUpgradeHighlight(this.nextUpgrade.localPosition));
-		this.bankWidget.updateWidget(this._item.NextUpgradeCost() * -1);
 		this._inventory.Credits = this._inventory.Credits - this._item.NextUpgradeCost();
+		this.bankWidget.updateWidget(this._item.NextUpgradeCost() * -1);
 		this._item.SellValue = this._item.SellValue + this._item.NextUpgradeCost() / 2;
 		PlayerCharacter character = this._item.GetOwner() as PlayerCharacter;
 		if ((bool) character)
 			character.GetNaked();
 		this._item.UnlockNextUpgrade();
+		if ((bool) this.backpackMenu)
+			this.backpackMenu.Refresh();
+		this.Refresh();
 		if (!(bool) character)
 			return;
 		character.RefreshGear();

@@ -146,6 +146,7 @@ public class DeckTests : GameTest
 		Assert.True(credits >= cost);
 		screen = Run("send hack_repairOptionText OnPointerClick", "screen");
 		Assert.Contains(DeckContent.RepairText, screen);
+		Assert.Contains("CreditsText: " + TextFormatter.AddCommas(credits - cost), screen);
 		Assert.Equal(credits - cost, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.Equal(HackContent.DeckHardening, Game.GetPlayerInfo().GetKey("HACK_HP"));
 		Assert.True(HackingControl.IsDeckAlive());

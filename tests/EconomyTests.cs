@@ -68,6 +68,12 @@ public class EconomyTests : GameTest
 			"send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "send Menu_Vendor/upgradePanel/upgradeButton OnPointerClick"));
 		Assert.Equal(1, gear.GetUpgradeLevel());
 		Assert.Equal(300 - cost - price, info.Inventory.GetCredits());
+		// The panel, the bank's counter and the backpack show the new balance and the upgrade at once.
+		string screen = Run("screen");
+		Assert.Contains("bankAccount: " + (300 - cost - price), screen);
+		Assert.Contains("creditText: " + (300 - cost - price), screen);
+		Assert.Contains("CreditsText: " + (300 - cost - price), screen);
+		Assert.DoesNotContain("Upgrades 0 / ", screen);
 
 		// The hero puts it on.
 		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
@@ -128,6 +134,7 @@ public class EconomyTests : GameTest
 		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone) Purge", "wait 1"));
 		Assert.Empty(hero.GetComponents<Syndrome>());
 		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
+		Assert.Contains("CreditsText: " + TextFormatter.AddCommas(credits - row.cost), Run("screen"));
 		// A click on the hero's portrait shows the hero's list again.
 		Assert.Equal("", Run("send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left"));
 		string screen = Run("screen");
@@ -200,10 +207,12 @@ public class EconomyTests : GameTest
 			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
 			"send Menu_Debrief clickUpdate", "wait 1", "send HubControl TravelTo market"));
 
-		// The dealer takes the code once: the package (a targeting chip) for the slip.
+		// The dealer takes the code once: the package (a targeting chip) for the slip, his backpack listing the chip alone.
 		Assert.Contains("Here you go", EnterCode(code));
 		InventoryItem chip = Assert.Single(info.Inventory.GetItems());
 		Assert.Equal("Targeting Chip", chip.BaseName);
+		Assert.Equal("", Run("frames 1"));
+		Assert.Same(chip, Assert.Single(GameObject.Find("Menu_BlackMarket/BackpackUI/ItemGrid").GetComponentsInChildren<UIItem>()).GetItem());
 		Assert.False(chip.canBeSold);
 		Assert.Contains("already used <color=#feaf35>" + code, EnterCode(code));
 		Assert.Single(info.Inventory.GetItems());

@@ -30,9 +30,10 @@ public class StartCommandTests : GameTest
 		Assert.Same(old, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { bought }, info.Inventory.GetItems());
 
-		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory"));
+		Assert.Equal("", Run("drag " + icon + " Menu_CharacterInventory/Accessory", "frames 1"));
 		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Equal(new[] { old }, info.Inventory.GetItems());
+		Assert.Same(old, Assert.Single(GameObject.Find("Menu_CharacterInventory/BackpackUI/ItemGrid").GetComponentsInChildren<UIItem>()).GetItem());
 		NoProblems();
 	}
 
