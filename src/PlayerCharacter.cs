@@ -841,8 +841,8 @@ public class PlayerCharacter : Character
 	/// Loads a PNG from the Images folder under persistentDataPath and assigns it to "character",
 	/// "combat" or "event". The 1 x 1 sprite only checks that the bytes decode. The real sprite is
 	/// then reloaded at the required size and its rect is checked against it. On failure,
-	/// img_failReason holds the message and the method returns false. An unknown field still
-	/// returns true without assigning anything.
+	/// img_failReason holds the message, the old image and its name stay, and the method returns
+	/// false. An unknown field still returns true without assigning anything.
 	/// </summary>
 	public virtual bool SetCustomImage(string fileName, string field)
 	{
@@ -870,37 +870,40 @@ public class PlayerCharacter : Character
 						switch(field)
 						{
 							case "character":
-								override_figureSprite = fileName;
-								o_fig = me.LoadCustomImage(override_figureSprite, 1024, 1024);
-								if (o_fig == null) return false;
-								if (o_fig.rect.width != 1024 || o_fig.rect.height != 1024)
+								newSprite = me.LoadCustomImage(fileName, 1024, 1024);
+								if (newSprite == null) return false;
+								if (newSprite.rect.width != 1024 || newSprite.rect.height != 1024)
 								{
-									Debug.Log("Incorrect dimensions on " + o_fig);
-									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + o_fig.rect.width + " x " + o_fig.rect.height + " pixels (requires 1024 x 1024 pixels)";
+									Debug.Log("Incorrect dimensions on " + newSprite);
+									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + newSprite.rect.width + " x " + newSprite.rect.height + " pixels (requires 1024 x 1024 pixels)";
 									return false;
 								}
+								o_fig = newSprite;
+								override_figureSprite = fileName;
 								break;
 							case "combat":
-								override_battleSprite = fileName;
-								o_bat = me.LoadCustomImage(override_battleSprite, 256, 128);
-								if (o_bat == null) return false;
-								if (o_bat.rect.width != 256 || o_bat.rect.height != 128)
+								newSprite = me.LoadCustomImage(fileName, 256, 128);
+								if (newSprite == null) return false;
+								if (newSprite.rect.width != 256 || newSprite.rect.height != 128)
 								{
-									Debug.Log("Incorrect dimensions on " + o_bat);
-									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + o_bat.rect.width + " x " + o_bat.rect.height + " pixels (requires 256 x 128 pixels)";
+									Debug.Log("Incorrect dimensions on " + newSprite);
+									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + newSprite.rect.width + " x " + newSprite.rect.height + " pixels (requires 256 x 128 pixels)";
 									return false;
 								}
+								o_bat = newSprite;
+								override_battleSprite = fileName;
 								break;
 							case "event":
-								override_eventSprite = fileName;
-								o_eve = me.LoadCustomImage(override_eventSprite, 265, 393);
-								if (o_eve == null) return false;
-								if (o_eve.rect.width != 265 || o_eve.rect.height != 393)
+								newSprite = me.LoadCustomImage(fileName, 265, 393);
+								if (newSprite == null) return false;
+								if (newSprite.rect.width != 265 || newSprite.rect.height != 393)
 								{
-									Debug.Log("Incorrect dimensions on " + o_eve);
-									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + o_eve.rect.width + " x " + o_eve.rect.height + " pixels (requires 265 x 393 pixels)";
+									Debug.Log("Incorrect dimensions on " + newSprite);
+									img_failReason = "Incorrect " + field + " dimensions to display " + fileName + " : " + newSprite.rect.width + " x " + newSprite.rect.height + " pixels (requires 265 x 393 pixels)";
 									return false;
 								}
+								o_eve = newSprite;
+								override_eventSprite = fileName;
 								break;
 						}
 							img_failReason = string.Empty;

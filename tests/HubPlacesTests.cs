@@ -61,7 +61,7 @@ public class HubPlacesTests : GameTest
 	}
 
 	[Fact]
-	public void TheOverviewRefusesAnEmptyNameAndAMissingPortrait()
+	public void TheOverviewRefusesAnEmptyNameAMissingPortraitAndOneOfTheWrongSize()
 	{
 		PlayerInfo info = NewGame();
 		PlayerCharacter hero = info.Party.GetHero();
@@ -72,6 +72,23 @@ public class HubPlacesTests : GameTest
 		Assert.Equal("", Run("send img_characterInput set_text nosuch", "send imageButton OnPointerClick"));
 		Assert.Equal("", hero.override_figureSprite);
 		Assert.Contains("img_failText: No file found at path: " + Application.persistentDataPath + "/Images/nosuch.png", Run("screen"));
+
+		// A portrait of the right size taken, then one too small refused (the engine can't cut a 1024 x 1024 sprite
+		// from it): the hero keeps the first, through a save and a later start's Continue.
+		Directory.CreateDirectory(Path.Combine(data, "Images"));
+		File.WriteAllBytes(Path.Combine(data, "Images", "ace.png"), Png(1024, 1024));
+		File.WriteAllBytes(Path.Combine(data, "Images", "small.png"), Png(512, 512));
+		Assert.Equal("", Run("send img_characterInput set_text ace", "send imageButton OnPointerClick",
+			"send img_characterInput set_text small", "send imageButton OnPointerClick"));
+		Assert.Contains("img_failText: Incorrect dimensions on image small", Run("screen"));
+		Assert.Contains("Could not create sprite", Assert.Single(problems));
+		problems.Clear();
+		Assert.Equal("ace", hero.override_figureSprite);
+		Assert.Equal(1024f, hero.o_fig.rect.width);
+		Assert.Equal("", Run("send closeMenusButton OnPointerClick", "send HubControl TravelTo hub"));
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Equal("ace", Game.GetPlayerInfo().Party.GetHero().override_figureSprite);
 		NoProblems();
 	}
 
