@@ -933,6 +933,8 @@ public class PlayerInfo : MonoBehaviour
 		// than cleared.
 		Progression.NewGamePlusStoryFlags();
 		SetProgressionIndex(0);
+		// the board was rolled for the loaded save's progression: a new run's board, as a new game's
+		if (Menu_MissionSelect.GetInstance()) Menu_MissionSelect.GetInstance().WipeBoard();
 
 		if (FactionManager.GetInstance())
 		{

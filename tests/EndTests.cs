@@ -69,6 +69,8 @@ public class EndTests : StoryGame
 		// The story starts again with a new game's first job; the completion save is used up.
 		Assert.Equal("", Run("send Menu_MissionSelect Init"));
 		Assert.Equal(new System.Collections.Generic.List<string> { Content.PlayerInfoPrefab.tutorialMission.InternalName }, Board());
+		// As on a new game's board, the tutorial is listed alone: no generated jobs beside it.
+		Assert.DoesNotContain(Menu_MissionSelect.GetInstance().GeneratedMissions, m => m != null);
 		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
 		NoProblems();
 
