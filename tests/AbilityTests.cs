@@ -183,6 +183,55 @@ public class AbilityTests : FightTest
 	}
 
 	[Fact]
+	public void AMalfunctioningFistStunsTheMobAndTheFightGoesOnToItsEnd()
+	{
+		// The default hero, an Engineer, puts its three points in the Pneumato Fist: at rank 3 a malfunction (the game's
+		// own roll, 11 in 101 a use) stuns a random enemy. The fist strikes the lair's drone, then (its loot taken) the far
+		// lair's, on each of the Engineer's turns; a game whose fights end with no malfunction is followed by a new one.
+		CombatManager combat = null;
+		Character engineer = null, drone = null;
+		EFFECT_Stun stun = null;
+		for (int game = 0; game < 30 && stun == null; game++)
+		{
+			StartTitle();
+			NewGameToHub();
+			Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon1 OnPointerClick Left",
+				"send AbilityTree0/AbilityIcon1 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+			StartFirstMission();
+			ToTheLair();
+			combat = CombatManager.GetInstance();
+			for (int fight = 0; fight < 2 && stun == null; fight++)
+			{
+				if (fight == 1)
+				{
+					Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+					for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+				}
+				drone = combat.GetMobArray()[0];
+				for (int i = 0; i < 9000 && combat.InCombat && stun == null; i++)
+				{
+					Character active = combat.GetActiveCharacter();
+					if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
+					{
+						engineer = active;
+						Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0"));
+					}
+					GameHost.Frames(1);
+					if (drone != null) stun = drone.GetComponent<EFFECT_Stun>();
+				}
+			}
+		}
+		Assert.NotNull(stun);
+		Assert.Same(engineer, stun.caster);
+
+		// The fist's turn ends and the fight goes on: the fist cools down, so the Engineer shoots the drone dead.
+		Assert.Same(engineer, ShootUntilTheFightEnds(combat));
+		Assert.False(combat.InCombat);
+		Assert.True(drone == null || !drone.GetIsAlive());
+		NoProblems();
+	}
+
+	[Fact]
 	public void TheMobUsesBothItsStrikeAndItsPoisonSting()
 	{
 		StartFight();
