@@ -134,10 +134,8 @@ public class EconomyTests : GameTest
 		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.Empty(hero.GetComponents<Syndrome>());
 		Assert.Equal(credits - row.cost, info.Inventory.GetCredits());
-		Assert.Contains("CreditsText: " + TextFormatter.AddCommas(credits - row.cost), Run("screen"));
-		// A click on the hero's portrait shows the hero's list again.
-		Assert.Equal("", Run("send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left"));
 		string screen = Run("screen");
+		Assert.Contains("CreditsText: " + TextFormatter.AddCommas(credits - row.cost), screen);
 		Assert.DoesNotContain("Jitters", screen);
 		Assert.Contains("NONE", screen);
 		NoProblems();

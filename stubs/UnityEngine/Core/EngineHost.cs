@@ -32,6 +32,13 @@ namespace UnityEngine
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
 		}
 
+		// The end of the frame whose event system delivered an event (the host delivers them between frames): the
+		// destroys the handlers asked for take effect before the next frame, as at that frame's end.
+		public static void EndEventFrame()
+		{
+			Lifecycle.ProcessPendingDestroys();
+		}
+
 		// Destroys every scene object at once (OnDisable/OnDestroy are sent) and clears the engine's state: pending
 		// destroys, coroutines, time. Assets made with NewPrefab are let go, not destroyed.
 		public static void Reset()
