@@ -189,6 +189,10 @@ public class TrapControl : MonoBehaviour
 		this.isDisarmed = true;
 		if (myTerminalScript) myTerminalScript.Break();
 		foreach(Trap t in myTrapComponents) if (t != null) t.SM_ShutDown();
+		// The triggers Init put on the trigger nodes are disarmed as the trigger control disarms its own
+		// (called, not messaged: the room may be inactive, as while the party hacks).
+		foreach (GameObject i in myTrapTriggerNodes)
+			if (i != null && i.GetComponent<TrapTrigger>()) i.GetComponent<TrapTrigger>().SM_Disarmed();
 		if (myTrapTriggerControl)
 			if (myTrapTriggerControl.isLive)
 				if (!myTrapTriggerControl.isDisarmed) myTrapTriggerControl.ShutDown();
@@ -203,8 +207,7 @@ public class TrapControl : MonoBehaviour
 	
 	//-------------- TRAP  ----------------------------------------------//
 	/********** triggered by TrapTrigger.cs on activation! ***************/
-	// Like TrapTriggerControl.Triggered, a trigger that fires after a disarm is ignored.
-	public virtual void Triggered() { if (isDisarmed) return; this.isTripped = true; TriggerTrap(); }
+	public virtual void Triggered() { this.isTripped = true; TriggerTrap(); }
 	public virtual void TriggerTrap() {
 		foreach (Trap t in myTrapComponents) if (t) t.TriggerTrap();
 	}

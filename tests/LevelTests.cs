@@ -15,10 +15,14 @@ public class LevelTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 	}
 
-	// W then D walks onto the gas trap's node: with its traps shut down, nothing gasses the party.
+	// W then D walks onto the gas trap's node, then A and D off it and on again nine times: with its traps and their triggers
+	// shut down, nothing gasses the party and the alarm stays where it was.
 	void WalkOverTheDisarmedTrap()
 	{
+		float alarm = AlarmControl.GetInstance().GetAlarmLevelInternal();
 		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "wait 2"));
+		for (int i = 0; i < 9; i++) Assert.Equal("", Run("key A", "wait 3", "key D", "wait 3"));
+		Assert.Equal(alarm, AlarmControl.GetInstance().GetAlarmLevelInternal());
 		Assert.Equal(Trap.TrapState.Destroyed, Object.FindObjectOfType<TRAP_Gas>().State);
 		List<PlayerCharacter> party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
 		for (int i = 0; i < party.Count; i++) Assert.Equal(health[i], party[i].GetHealth());
