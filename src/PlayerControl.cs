@@ -148,6 +148,7 @@ public class PlayerControl : MonoBehaviour
 			// A fight that the arrival started keeps the node's events waiting until it is over.
 			if (gameState == "combat") return;
 			arrivalPending = false;
+			EndTurn();
 			ArrivedAtNode(Mover.GetCurrentNode());
 			return;
 		}
@@ -258,8 +259,10 @@ public class PlayerControl : MonoBehaviour
 		// MoveTo refuses occupied nodes, blocked sides and locked doors.
 		if (!Mover.MoveTo(target)) return false;
 		arrivalPending = true;
-		// The rest of the level takes its turn while the player walks, so mobs move in step.
-		PlayerTurnOver();
+		// The mobs take their turn while the player walks, so they move in step and are where they
+		// went when the mover's end has them look for a fight; the player's turn ends once the mover
+		// has finished (Update), on the node arrived at.
+		MobsTakeTurn();
 		return true;
 	}
 
@@ -313,6 +316,12 @@ public class PlayerControl : MonoBehaviour
 	/// </summary>
 	public virtual void PlayerTurnOver()
 	{
+		EndTurn();
+		MobsTakeTurn();
+	}
+
+	private void EndTurn()
+	{
 		// Purged syndromes are dropped; the copy lets a purge happen during the count.
 		syndromeStepListeners.RemoveAll(s => s == null);
 		foreach (Syndrome s in new List<Syndrome>(syndromeStepListeners))
@@ -322,7 +331,10 @@ public class PlayerControl : MonoBehaviour
 
 		if (Game.GetMission())
 			Game.OnExploreTurnOver();
+	}
 
+	private void MobsTakeTurn()
+	{
 		MobManager mobManager = MobManager.GetInstance();
 		if (mobManager)
 			mobManager.UpdateMobs(GetRoom());

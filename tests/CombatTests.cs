@@ -244,8 +244,9 @@ public class CombatTests : FightTest
 	[Fact]
 	public void TheLevelsOwnMobSpotsThePlayerAndTheFightStarts()
 	{
-		// The level's placer put the drone (the mob chart's pick for the lair's threat) in the lair; the opened door
-		// woke it, it saw the player and gave chase, and the step that put them side by side started the fight.
+		// The level's placer put the drone (the mob chart's pick for the lair's threat) in the lair (in the far lair, its
+		// spawner's drone may come first); the opened door woke it, it saw the player and gave chase, and the step that put
+		// them side by side started the fight.
 		Enemy_AI_Explore mob = StartFight();
 		Assert.Equal(ENEMY_EXPLORE_AI_STATE.Pursuit, mob.aiState);
 		Assert.Contains(PlayerControl.GetCurrentNavNode(), mob.GetMover().GetCurrentNode().GetAdjacentNodes());

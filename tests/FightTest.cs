@@ -14,7 +14,8 @@ public abstract class FightTest : GameTest
 
 	// From the spawn node, D takes the credit cache, D again the job's data, D on reaches the door of the lairs, which
 	// lie in a row: as a lair's door opens, the mob the placer put in it wakes, spots the player and gives chase; D on
-	// until the fight starts. Returns the mob.
+	// until the fight starts. Where the placer chose the far lair, the drone its spawner sets on the player as the door
+	// opens may be first. Returns the mob whose fight it is.
 	protected static Enemy_AI_Explore ToTheLair()
 	{
 		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
@@ -23,10 +24,28 @@ public abstract class FightTest : GameTest
 		Assert.StartsWith(PlacementContent.LairGroup, mob.GetMover().GetCurrentNode().GetRoom().PrefabGroupName);
 		for (int i = 0; i < 8 && !CombatManager.GetInstance().InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
 		Assert.True(mob.GetPrimed());
+		return CombatManager.GetInstance().GetCallingMob();
+	}
+
+	// On the hardest difficulty, to the fight with the brute the placer put in a lair: a drone of the far lair's spawner met
+	// first is shot down and its loot taken, and the player steps back and forth (A, D) until the brute is on it.
+	protected static Enemy_AI_Explore ToTheBrute()
+	{
+		Enemy_AI_Explore mob = ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		if (combat.GetMobArray()[0].DisplayName != "Brute")
+		{
+			ShootUntilTheFightEnds(combat);
+			Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+			for (int i = 0; i < 16 && !combat.InCombat; i++) Assert.Equal("", Run(i % 2 == 0 ? "key A" : "key D", "wait 3"));
+			mob = combat.GetCallingMob();
+		}
+		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
 		return mob;
 	}
 
-	// New game (the difficulty slider at the given step), first job, mission, and on to the fight with the lair's mob.
+	// New game (the difficulty slider at the given step), first job, mission, and on to the fight with the lair's mob (the
+	// brute on the hardest).
 	protected Enemy_AI_Explore StartFight(int difficulty = 1)
 	{
 		StartTitle();
@@ -34,7 +53,7 @@ public abstract class FightTest : GameTest
 		CreateHero();
 		StartFirstMission();
 		NoProblems();
-		Enemy_AI_Explore mob = ToTheLair();
+		Enemy_AI_Explore mob = difficulty == 3 ? ToTheBrute() : ToTheLair();
 		Assert.True(CombatManager.GetInstance().InCombat);
 		Assert.True(PlayerControl.IsLocked());
 		NoProblems();

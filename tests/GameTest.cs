@@ -106,13 +106,19 @@ public abstract class GameTest : IDisposable
 		StartFirstMission();
 	}
 
-	// In the first job: W to the locked door, its console's override, and A through it into the second room.
-	protected static void IntoTheSecondRoom()
+	// In the first job: W to the locked door, its console's override, and A through it into the second room, onto the
+	// floor event's location: the step meets the storyteller's floor event (the screen is returned), whose free option is
+	// taken unless the event is kept open.
+	protected static string IntoTheSecondRoom(bool keepTheFloorEvent = false)
 	{
 		string console = "send " + DoorConsoleContent.ConsoleName;
 		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
 			"key A", "wait 3"));
 		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
+		string screen = Run("screen");
+		Assert.Contains(FloorEventContent.EventText, screen);
+		if (!keepTheFloorEvent) Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		return screen;
 	}
 
 	// In the hub: the medbay's stim bought (its stock shown, the first ware right-clicked); back in the hub, it sits in the backpack.

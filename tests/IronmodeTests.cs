@@ -24,7 +24,7 @@ public class IronmodeTests : FightTest
 
 		// First mission, on the hardest difficulty: the brute the level placed in the lair is met and the fight starts.
 		StartFirstMission();
-		ToTheLair();
+		ToTheBrute();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.True(combat.InCombat);
 		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);

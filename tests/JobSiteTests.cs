@@ -57,9 +57,17 @@ public class JobSiteTests : StoryGame
 		LootContainer locker = Assert.Single(props).GetComponentsInChildren<LootContainer>(true)[0];
 		if (locker.GetRoom() == PlayerControl.GetCurrentRoom()) TakeLocker(locker);
 
-		// A, A: through the door into the side room, the one the cartographer's roll trapped: its panel disarms the gas trap.
-		Assert.Equal("", Run("key A", "wait 3", "key A", "wait 3"));
+		// A, A: through the door into the side room, onto the floor event's location: the step meets the storyteller's event;
+		// its paid option is refused.
+		credits = Credits();
+		string screen = Run("key A", "wait 3", "key A", "wait 3", "screen");
 		Assert.Equal(JobSiteContent.SideGroup, PlayerControl.GetCurrentRoom().PrefabGroupName);
+		Assert.Contains(FloorEventContent.EventText, screen);
+		Assert.DoesNotContain(FloorEventContent.BuyText, screen);
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal(credits + FloorEventContent.TakeAmount, Credits());
+
+		// The side room is the one the cartographer's roll trapped: its panel disarms the gas trap.
 		Assert.Equal(Trap.TrapState.Active, Object.FindObjectOfType<TRAP_Gas>().State);
 		string panel = TrapPanelContent.PanelName + "(Clone)";
 		ClickOn(panel);
@@ -77,14 +85,6 @@ public class JobSiteTests : StoryGame
 		Assert.Contains(MiniEventContent.EventText, ClickOn(MiniEventContent.PropName + "(Clone)"));
 		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Credits());
-
-		// A again: a turn ended on the floor event's location meets the storyteller's event; its paid option is refused.
-		credits = Credits();
-		string screen = Run("key A", "wait 3", "screen");
-		Assert.Contains(FloorEventContent.EventText, screen);
-		Assert.DoesNotContain(FloorEventContent.BuyText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
-		Assert.Equal(credits + FloorEventContent.TakeAmount, Credits());
 		NoProblems();
 	}
 }

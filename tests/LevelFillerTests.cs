@@ -25,9 +25,8 @@ public class LevelFillerTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		// W to the locked door, its console's override, A into the second room; a click opens a crate's loot.
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		// W to the locked door, its console's override, A into the second room (its floor event met); a click opens a crate's loot.
+		IntoTheSecondRoom();
 		string name = MiniEventContent.FillerName + "(Clone)";
 		LootContainer crate = GameObject.Find(name).GetComponent<LootContainer>();
 		Assert.True(crate.IsUnopened());

@@ -109,11 +109,9 @@ public class LevelTests : GameTest
 		StartMission();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.True(credits < FloorEventContent.BuyAmount);
-		// The storyteller put the theme's floor event on the second room's location; a turn ended inside it meets the event.
-		IntoTheSecondRoom();
+		// The storyteller put the theme's floor event on the second room's location; the step that enters it meets the event.
+		string screen = IntoTheSecondRoom(true);
 		credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		string screen = Run("key A", "wait 3", "screen");
-		Assert.Contains(FloorEventContent.EventText, screen);
 		// The paid option is beyond the party's credits: it isn't offered, and the empty slot's key does nothing.
 		Assert.DoesNotContain(FloorEventContent.BuyText, screen);
 		Assert.Contains("choiceText_1: " + FloorEventContent.TakeText, screen);

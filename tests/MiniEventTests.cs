@@ -47,8 +47,7 @@ public class MiniEventTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		StartFirstMission();
-		Assert.Equal("", Run("key W", "wait 3", "send " + DoorConsoleContent.ConsoleName + " OnMouseDown", "send " + DoorConsoleContent.ConsoleName + " OnMouseUpAsButton",
-			"wait 1", "send EventPopup SM_Choice 1", "wait 2", "key A", "wait 3"));
+		IntoTheSecondRoom();
 
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Choose(Click(MiniEventContent.HatchName + "(Clone)"), MiniEventContent.HatchText, MiniEventContent.HatchTakeText);

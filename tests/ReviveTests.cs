@@ -15,7 +15,7 @@ public class ReviveTests : FightTest
 		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
 			"wait 3", "send HubControl TravelTo hub"));
 		StartFirstMission();
-		ToTheLair();
+		ToTheBrute();
 		CombatManager combat = CombatManager.GetInstance();
 		Assert.Equal("Brute", combat.GetMobArray()[0].DisplayName);
 		for (int i = 0; i < 6000 && combat.InCombat; i++)
