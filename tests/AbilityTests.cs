@@ -207,8 +207,8 @@ public class AbilityTests : FightTest
 			{
 				if (fight == 1)
 				{
-					Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
-					for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+					TakeTheLoot();
+					OnUntilAFight();
 				}
 				drone = combat.GetMobArray()[0];
 				for (int i = 0; i < 9000 && combat.InCombat && stun == null; i++)

@@ -30,7 +30,7 @@ public class BossTests : FightTest
 			if (combat.InCombat)
 			{
 				ShootUntilTheFightEnds(combat);
-				Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+				TakeTheLoot();
 			}
 			else if (PlayerControl.GetCurrentNavNode().transform.position.x < 800f) Assert.Equal("", Run("key D", "wait 3"));
 			else Assert.Equal("", Run("key W", "wait 3"));

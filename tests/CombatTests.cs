@@ -92,12 +92,12 @@ public class CombatTests : FightTest
 		StartFight();
 		CombatManager combat = CombatManager.GetInstance();
 		ShootUntilTheFightEnds(combat);
-		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		TakeTheLoot();
 		InventoryItem medkit = Game.GetPlayerInfo().Inventory.GetItems().Find(i => i is Item_Medkit);
 		Assert.NotNull(medkit);
 
 		// On into the far lair, whose spawner sets a drone on the player as the room is discovered.
-		for (int i = 0; i < 8 && !combat.InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+		OnUntilAFight();
 		Assert.True(combat.InCombat);
 		Character fighter = WaitForPlayerTurn(combat);
 		while (fighter.GetHealth() >= fighter.GetMaxHealth())

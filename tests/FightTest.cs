@@ -22,7 +22,7 @@ public abstract class FightTest : GameTest
 		Enemy_AI_Explore mob = Assert.Single(MobManager.GetInstance().GetMobList());
 		Assert.False(mob.GetPrimed());
 		Assert.StartsWith(PlacementContent.LairGroup, mob.GetMover().GetCurrentNode().GetRoom().PrefabGroupName);
-		for (int i = 0; i < 8 && !CombatManager.GetInstance().InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+		OnUntilAFight();
 		Assert.True(mob.GetPrimed());
 		return CombatManager.GetInstance().GetCallingMob();
 	}
@@ -36,7 +36,7 @@ public abstract class FightTest : GameTest
 		if (combat.GetMobArray()[0].DisplayName != "Brute")
 		{
 			ShootUntilTheFightEnds(combat);
-			Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+			TakeTheLoot();
 			for (int i = 0; i < 16 && !combat.InCombat; i++) Assert.Equal("", Run(i % 2 == 0 ? "key A" : "key D", "wait 3"));
 			mob = combat.GetCallingMob();
 		}
@@ -58,6 +58,18 @@ public abstract class FightTest : GameTest
 		Assert.True(PlayerControl.IsLocked());
 		NoProblems();
 		return mob;
+	}
+
+	// D on, eight steps at most, until a fight starts.
+	protected static void OnUntilAFight()
+	{
+		for (int i = 0; i < 8 && !CombatManager.GetInstance().InCombat; i++) Assert.Equal("", Run("key D", "wait 3"));
+	}
+
+	// After a won fight: its outro closed and the loot menu's items taken.
+	protected static void TakeTheLoot()
+	{
+		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
 	}
 
 	// Runs frames until the party's fighter has the turn and the targeting waits for the player's choice.
