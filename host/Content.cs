@@ -8,6 +8,8 @@ public static class Content
 	// What the scenes refer to.
 	public static GameObject GamePrefab { get { return Assets().game; } }
 	public static PlayerInfo PlayerInfoPrefab { get { return Assets().playerInfo; } }
+	// The hero classes as the new-game screen and the recruit menu list them (a class button each, in the same order).
+	public static System.Collections.Generic.List<CharacterClass> HeroClasses { get { return new System.Collections.Generic.List<CharacterClass>(Assets().classes); } }
 
 	sealed class Set
 	{
@@ -54,12 +56,17 @@ public static class Content
 		Item_Accessory accessory = Item<Item_Accessory>("Accessory", InventoryItem.ItemType.Accessory);
 		accessory.Seed = 1;
 
-		// Classes a new hero can take; the two figures a class has for the gender toggles.
+		// Classes a new hero can take, in the code's own order (ClassName); the two figures a class has for the gender toggles.
 		set.classes = new[]
 		{
 			Class(CharacterClass.ClassName.Soldier, "Male", weapon, armor, shield, accessory),
 			Class(CharacterClass.ClassName.Hacker, "Female", weapon, armor, shield, accessory),
+			Class(CharacterClass.ClassName.VoidPsyker, "Female", weapon, armor, shield, accessory),
+			Class(CharacterClass.ClassName.ForcePsyker, "Male", weapon, armor, shield, accessory),
 			Class(CharacterClass.ClassName.Engineer, "Male", weapon, armor, shield, accessory),
+			Class(CharacterClass.ClassName.Cyberninja, "Female", weapon, armor, shield, accessory),
+			Class(CharacterClass.ClassName.Prototype, "Male", weapon, armor, shield, accessory),
+			Class(CharacterClass.ClassName.Smuggler, "Male", weapon, armor, shield, accessory),
 		};
 		CharacterClass merc = Class(CharacterClass.ClassName.Null, "Male", weapon, armor, shield, accessory);
 		merc.name = "Merc";

@@ -49,7 +49,7 @@ public static class RecruitContent
 		menuObject.SetActive(false);
 		Menu_Recruit menu = menuObject.AddComponent<Menu_Recruit>();
 		// The classes on offer, one class button each (a class already in the party has its button hidden).
-		menu.playerClasses = new List<CharacterClass>(Resources.LoadAll<CharacterClass>("CharacterClasses"));
+		menu.playerClasses = Content.HeroClasses;
 		foreach (CharacterClass c in menu.playerClasses)
 		{
 			var button = new GameObject("classButton_" + c.name);

@@ -74,7 +74,7 @@ public static class Scenes
 		error.gameObject.AddComponent<Button>().onClick.AddBoolPersistentListener(error.gameObject.SetActive, false);
 
 		Menu_NewGame newGame = scene.Root<Menu_NewGame>("Menu_NewGame");
-		newGame.playerClasses = new List<CharacterClass>(Resources.LoadAll<CharacterClass>("CharacterClasses"));
+		newGame.playerClasses = Content.HeroClasses;
 		newGame.isNewGame = true;
 		newGame.newCharacter = true;
 		newGame.difficultyNames = new[] { "Difficulty 0", "Difficulty 1", "Difficulty 2", "Difficulty 3" };

@@ -1,4 +1,5 @@
-// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with the ability tree each class's heroes get (AbilityContent: the class's own ability); made of the game's own classes, art blank.
+// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with the three ability trees each class's heroes get (AbilityContent: the class's own abilities); made of the game's own classes, art blank.
+using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -6,31 +7,31 @@ using static GameObjects;
 
 public static class TooltipContent
 {
-	// Made once a process, as assets on disk are: a tree per class.
-	static readonly System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree> s_trees = new System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree>();
+	// Made once a process, as assets on disk are: three trees per class (AbilityContent).
+	static readonly System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree[]> s_trees = new System.Collections.Generic.Dictionary<CharacterClass.ClassName, AbilityTree[]>();
 	// The icon that follows the pointer while an ability is dragged.
 	static UIAbility s_dragPrefab;
 
-	// A tree of the class's own active abilities in its first tier (the other four tiers empty).
-	static AbilityTree Tree(CharacterClass c)
-	{
-		AbilityTree tree;
-		if (s_trees.TryGetValue(c.InternalName, out tree)) return tree;
-		tree = EngineHost.NewPrefab("Tree_Tactics_" + c.name).AddComponent<AbilityTree>();
-		tree.TreeName = "Tactics";
-		tree.TreeDescription = "Plans that win fights.<BRK>Spend points to learn them.";
-		for (int i = 0; i < tree.Tiers.Length; i++) tree.Tiers[i] = new AbilityTreeTier();
-		tree.Tiers[0].Abilities.AddRange(AbilityContent.ClassAbilities(c.InternalName, tree.gameObject));
-		s_trees[c.InternalName] = tree;
-		return tree;
-	}
-
-	// Each hero class's first ability tree.
+	// Each hero class's three ability trees.
 	public static void Register()
 	{
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))
-			c.AbilityTreePrefabs[0] = Tree(c);
+		{
+			AbilityTree[] trees;
+			if (!s_trees.TryGetValue(c.InternalName, out trees)) s_trees[c.InternalName] = trees = AbilityContent.Trees(c);
+			c.AbilityTreePrefabs = trees;
+		}
 		AbilityContent.Register();
+	}
+
+	// The most abilities any class's tree holds: each tree of the menu has an icon for each.
+	static int MostAbilitiesInATree()
+	{
+		int most = 0;
+		foreach (AbilityTree[] trees in s_trees.Values)
+			foreach (AbilityTree tree in trees)
+				if (tree) most = Math.Max(most, tree.GetAllAbilities().Count);
+		return most;
 	}
 
 	// The abilities menu beside the hub's character selector (which refreshes it on a change of
@@ -55,7 +56,7 @@ public static class TooltipContent
 			menu.ActiveAbilitySlots[i] = slot;
 		}
 
-		// The trees, two ability icons each, dragged under the menu's drag container; without a tip panel of its own a
+		// The trees, an ability icon for each ability a tree can hold, dragged under the menu's drag container; without a tip panel of its own a
 		// tree shows the simple tooltip.
 		menu.dragContainer = Child(menu.gameObject, "dragContainer", true);
 		for (int i = 0; i < menu.AbilityTrees.Length; i++)
@@ -63,7 +64,8 @@ public static class TooltipContent
 			UIAbilityTree tree = Child(menu.gameObject, "AbilityTree" + i, true).AddComponent<UIAbilityTree>();
 			tree.AbilityMenu = menu;
 			tree.dragContainer = menu.dragContainer;
-			tree.AbilityIcons = new[] { TreeIcon(tree, menu, 0), TreeIcon(tree, menu, 1) };
+			tree.AbilityIcons = new AbilityTreeIcon[MostAbilitiesInATree()];
+			for (int j = 0; j < tree.AbilityIcons.Length; j++) tree.AbilityIcons[j] = TreeIcon(tree, menu, j);
 			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
 			menu.AbilityTrees[i] = tree;
 		}

@@ -17,10 +17,10 @@ public class AbilityTests : FightTest
 	[Fact]
 	public void TheSoldiersGrenadeBurnsTheMobUntilTheBurnExpires()
 	{
-		// A Soldier (the new-game screen's third class); in the hub its tree's ability gets a point and takes the
+		// A Soldier (the new-game screen's first class); in the hub its tree's ability gets a point and takes the
 		// wheel's first slot.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 2"));
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 0"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal(CharacterClass.ClassName.Soldier, hero.Class.InternalName);

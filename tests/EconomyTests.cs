@@ -146,7 +146,7 @@ public class EconomyTests : GameTest
 	{
 		// Above the easiest difficulties the party comes home with the wounds it took.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 2"));
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + EngineerClass, "send difficultySlider set_value 2"));
 		CreateHero();
 		StartFirstMission();
 		PlayerInfo info = Game.GetPlayerInfo();

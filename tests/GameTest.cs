@@ -46,7 +46,10 @@ public abstract class GameTest : IDisposable
 		Assert.Equal("", Run("wait 6"));
 	}
 
-	// On the new-game screen: the default hero created and its three backstory choices (each worth 100 credits) taken.
+	// The Engineer's place in the new-game screen's class list.
+	protected const int EngineerClass = 4;
+
+	// On the new-game screen: the chosen hero created and its three backstory choices (each worth 100 credits) taken.
 	protected static void CreateHero()
 	{
 		Assert.Equal("", Run(
@@ -57,10 +60,10 @@ public abstract class GameTest : IDisposable
 			"send Menu_NewGame BTN_Proceed", "wait 1"));
 	}
 
-	// From the title: New Game (through the given command) and the default hero, into the hub.
+	// From the title: New Game (through the given command) and an Engineer, into the hub.
 	protected static void NewGameToHub(string newGame = "send MainScreen BTN_NewGame")
 	{
-		Assert.Equal("", Run(newGame, "wait 5"));
+		Assert.Equal("", Run(newGame, "wait 5", "send Menu_NewGame setClass " + EngineerClass));
 		CreateHero();
 	}
 

@@ -9,7 +9,7 @@ public class SecurityTests : FightTest
 {
 	// New game (a hero of the class at the given index), first job; D, D past the credit cache and the job's data, S
 	// onto the hall's door node, S into the hall.
-	void ToTheHall(int heroClass = 0)
+	void ToTheHall(int heroClass = EngineerClass)
 	{
 		StartTitle();
 		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + heroClass));
