@@ -1,5 +1,6 @@
 // The first job's end: the event that does the job, the exit door (the airlock the party came in by) with the objective's leave events, the job's pay, and the hub's debrief screen, made of the game's own classes; art stays blank.
 using UnityEngine;
+using UnityEngine.UI;
 using static GameObjects;
 
 public static class DebriefContent
@@ -105,7 +106,7 @@ public static class DebriefContent
 	}
 
 	// The hub's debrief screen (shown when the party comes back from a mission): its texts, a card per party
-	// member, the hub's medbay for the heal costs and a hack shop for the deck repair cost.
+	// member, the hub's medbay for the heal costs and a hack shop for the deck repair cost; a click on it dismisses it.
 	public static void AddToHub(HubControl hub)
 	{
 		if (s_characterCard == null)
@@ -120,6 +121,8 @@ public static class DebriefContent
 		debrief.medbay = hub.medGroup.GetComponentsInChildren<Menu_Medbay>(true)[0];
 		debrief.hackshop = DeckContent.Hackshop(hub);
 		Placeholders.Fill(debrief, 1, "anim");
+		// A click on the screen dismisses it (the first settles the job's pay).
+		Wiring.Click(menuObject.AddComponent<Button>(), debrief.clickUpdate);
 		hub.debrief = debrief;
 	}
 }

@@ -140,17 +140,17 @@ public static class EventContent
 		spawner.AddComponent<TrapTriggerSpawner>().TriggerToSpawn = TrapTriggerSpawner.TrapTriggerType.PressurePlate;
 	}
 
-	// The mission scene's event popup (its five choice texts each on a button the popup shows and hides) and the
-	// explore camera's damage effects that a trap plays.
+	// The mission scene's event popup (its five choice texts each on a button the popup shows and hides, Choice1 to
+	// Choice5, that makes its choice) and the explore camera's damage effects that a trap plays.
 	public static void AddToScene(List<GameObject> roots)
 	{
 		GameObject popupObject = Root(roots, "EventPopup");
 		EventPopup popup = popupObject.AddComponent<EventPopup>();
-		popup.choiceText_1 = ChoiceText(popupObject, 1);
-		popup.choiceText_2 = ChoiceText(popupObject, 2);
-		popup.choiceText_3 = ChoiceText(popupObject, 3);
-		popup.choiceText_4 = ChoiceText(popupObject, 4);
-		popup.choiceText_5 = ChoiceText(popupObject, 5);
+		popup.choiceText_1 = ChoiceText(popup, 1);
+		popup.choiceText_2 = ChoiceText(popup, 2);
+		popup.choiceText_3 = ChoiceText(popup, 3);
+		popup.choiceText_4 = ChoiceText(popup, 4);
+		popup.choiceText_5 = ChoiceText(popup, 5);
 		Placeholders.Fill(popup, 1, "tooltip", "autotyper");
 
 		UI_CamEffectsController effects = Root(roots, "UI_CamEffectsController").AddComponent<UI_CamEffectsController>();
@@ -173,8 +173,10 @@ public static class EventContent
 		return s_damageNumber;
 	}
 
-	static Text ChoiceText(GameObject popup, int i)
+	static Text ChoiceText(EventPopup popup, int i)
 	{
-		return Child(Child(popup, "Choice" + i), "choiceText_" + i).AddComponent<Text>();
+		Button choice = Wiring.Click(popup.gameObject, "Choice" + i);
+		choice.onClick.AddIntPersistentListener(popup.SM_Choice, i);
+		return Child(choice.gameObject, "choiceText_" + i).AddComponent<Text>();
 	}
 }

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using static GameObjects;
 
 public static class MissionScene
@@ -15,6 +16,7 @@ public static class MissionScene
 		public GameObject room;
 		public GameObject player;
 		public UI_JobListing listing;
+		public UI_JobListing skipTurnListing;
 		public GameObject miniMapTile;
 		public GameObject playerTab;
 	}
@@ -112,9 +114,10 @@ public static class MissionScene
 		LiftContent.AddTo(DoorContent.SecondRoom, SecretDoorContent.HiddenNode);
 		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
-		// A job on the hub's board: a listing with its texts.
-		set.listing = EngineHost.NewPrefab("UI_JobListing").AddComponent<UI_JobListing>();
-		Placeholders.Fill(set.listing);
+		// A job on the hub's board: a listing with its texts, a button that selects it; and the board's skip-turn entry.
+		set.listing = Listing("UI_JobListing");
+		set.skipTurnListing = Listing("UI_SkipTurnListing");
+		set.skipTurnListing.isSkipTurn = true;
 
 		// The mini map's tile for a nav node.
 		set.miniMapTile = EngineHost.NewPrefab("MiniMapTile");
@@ -134,9 +137,18 @@ public static class MissionScene
 		return set;
 	}
 
-	// The hub's mission board: the job board with its listing, the mission description, the generator of random
-	// jobs and the party select that launches the chosen job.
-	public static void AddMissionSelect()
+	static UI_JobListing Listing(string name)
+	{
+		UI_JobListing listing = EngineHost.NewPrefab(name).AddComponent<UI_JobListing>();
+		Placeholders.Fill(listing);
+		Wiring.Click(listing.gameObject.AddComponent<Button>(), listing.OnClick);
+		return listing;
+	}
+
+	// The hub's mission board, opened by the hub's jobBoardButton: the job board with its listings, the mission
+	// description with its accept button (the board's, which takes the selected job) and its skip-turn button, the
+	// generator of random jobs and the party select that launches the chosen job.
+	public static void AddMissionSelect(GameObject canvas)
 	{
 		GameObject go = new GameObject("Menu_MissionSelect");
 		go.SetActive(false);
@@ -145,16 +157,23 @@ public static class MissionScene
 		select.Generator = generator;
 		JobContent.AddToGenerator(generator);
 		Placeholders.Fill(select, 1);
-		EconomyContent.AddToMissionDesc(select.MissionDetails);
-		Placeholders.Fill(select.MissionDetails);
+		UI_MissionDesc desc = select.MissionDetails;
+		EconomyContent.AddToMissionDesc(desc);
+		Button accept = Wiring.Click(desc.gameObject, "acceptButton", select.AcceptSelectedMission);
+		desc.acceptButton = accept.gameObject;
+		desc.skipTurnBtn = Wiring.Click(desc.gameObject, "skipTurnBtn", desc.BUTTON_SkipTurn).gameObject;
+		Placeholders.Fill(desc);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
 		Wiring.PartySelect(select.uiParty);
 		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
-		board.descPanel = select.MissionDetails;
+		board.descPanel = desc;
+		board.acceptButton = accept;
 		Placeholders.Fill(board, 1, "ListingPrefab", "skipTurnPrefab");
 		board.ListingPrefab = Assets().listing;
+		board.skipTurnPrefab = Assets().skipTurnListing;
 		go.SetActive(true);
+		Wiring.Click(canvas, "jobBoardButton", select.Init);
 	}
 
 	// The mission: the map builder (Cartographer), the level runner (Main with its mob manager), the party

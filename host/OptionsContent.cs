@@ -45,9 +45,10 @@ public static class OptionsContent
 	{
 		if (s_set != null) return s_set;
 		s_set = new Set();
-		// A key in the controls menu: the input's name and its key.
+		// A key in the controls menu: the input's name and its key; a click on it waits for the new key.
 		s_set.keyButton = EngineHost.NewPrefab("KeyButton").AddComponent<UI_OptionsControlButton>();
 		Placeholders.Fill(s_set.keyButton, 1, "controlMenu", "waitPanel");
+		Wiring.Click(s_set.keyButton.gameObject.AddComponent<Button>(), s_set.keyButton.changePrimaryKey);
 		// A save in the save/load menu: its texts and the field that names it.
 		s_set.saveSlot = EngineHost.NewPrefab("SaveSlot").AddComponent<UISaveData>();
 		Placeholders.Fill(s_set.saveSlot, 1, "saveMenu", "saveMenuNG");
@@ -140,7 +141,7 @@ public static class OptionsContent
 	}
 
 	// A save/load menu, closed until shown: a grid of save slots, its save and load buttons, the new-save panel
-	// (newSaveButton opens it, saveInputText names the save, confirmSaveButton writes it) and the delete and
+	// (newSaveButton opens it, saveInputText names the save at its end of edit, confirmSaveButton writes it) and the delete and
 	// overwrite confirmations.
 	public static Menu_SaveLoad AddSaveLoad(GameObject parent)
 	{
@@ -152,6 +153,7 @@ public static class OptionsContent
 		menu.newSaveBtn = Button(menu.gameObject, "newSaveButton", menu.Show_NewSave).gameObject;
 		menu.newSavePanel = Child(menu.gameObject, "newSavePanel", false);
 		menu.saveInputText = Child(menu.newSavePanel, "saveInputText", true).AddComponent<InputField>();
+		menu.saveInputText.onEndEdit.AddListener(text => menu.Set_CustomSaveText());
 		Button(menu.newSavePanel, "confirmSaveButton", menu.Confirm_NewSave);
 		menu.DeleteSavePanel = Child(menu.gameObject, "DeleteSavePanel", false);
 		Button(menu.DeleteSavePanel, "confirmDeleteButton", menu.Confirm_DeleteThisData);

@@ -50,15 +50,9 @@ public static class RecruitContent
 		Menu_Recruit menu = menuObject.AddComponent<Menu_Recruit>();
 		// The classes on offer, one class button each (a class already in the party has its button hidden).
 		menu.playerClasses = new List<CharacterClass>(Resources.LoadAll<CharacterClass>("CharacterClasses"));
-		foreach (CharacterClass c in menu.playerClasses)
-		{
-			var button = new GameObject("classButton_" + c.name);
-			button.transform.SetParent(menuObject.transform, false);
-			menu.characterButtons.Add(button);
-		}
 		Placeholders.Fill(menu, 1, "abilityMenu", "proto");
-		// The Hire button's onClick, as the scene assigns it.
-		menu.recruitButton.onClick.AddListener(menu.RecruitNewTeamMember);
+		// The class buttons, the Hire button and the other controls, as the scene wires them.
+		Wiring.Recruit(menu, menu.RecruitNewTeamMember);
 
 		var opener = new GameObject("newCharacterButton");
 		opener.transform.SetParent(group.transform, false);

@@ -88,6 +88,7 @@ public static class Scenes
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
 		newGame.ironmodeToggle.onValueChanged.AddListener(on => newGame.UpdateIronmode());
+		Wiring.NewGame(newGame);
 
 		HubControl hub = scene.Root<HubControl>("HubControl");
 		hub.NewGame = newGame;
@@ -108,7 +109,7 @@ public static class Scenes
 		CoreSetup core = scene.Root<CoreSetup>("CoreSetup");
 		core.CorePrefab = Content.GamePrefab;
 		scene.Wake();
-		MissionScene.AddMissionSelect();
+		MissionScene.AddMissionSelect(canvasObject);
 	}
 
 	// The loading screen shown between scenes.

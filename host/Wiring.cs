@@ -60,6 +60,35 @@ public static class Wiring
 		Click(select.characterPrefab.button, select.characterPrefab.buttonClick);
 	}
 
+	// The new-game screen: the recruit screen's controls (below), its create button beginning the backstory, each origin
+	// card selecting itself and the proceed button going on to the next step.
+	public static void NewGame(Menu_NewGame menu)
+	{
+		Recruit(menu, menu.BTN_CreateCharacter);
+		Click(menu.createButton, menu.BTN_Proceed);
+		foreach (ClassOrigin card in new[] { menu.classOrigin_A, menu.classOrigin_B, menu.classOrigin_C })
+			card.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<ClassOrigin>(menu.BTN_ClassOriginSelected, card);
+	}
+
+	// A recruit screen (the medbay's hiring, the new-game screen): a class button for each class on offer, in the
+	// order of the list (setClass given its index); the gender toggles, one on at a time, a click on one stating the
+	// preference; the name field's end of edit keeping a typed name; the main button.
+	public static void Recruit(Menu_Recruit menu, UnityAction recruit)
+	{
+		for (int i = 0; i < menu.playerClasses.Count; i++)
+		{
+			Button button = Click(menu.gameObject, "classButton_" + menu.playerClasses[i].name);
+			button.onClick.AddIntPersistentListener(menu.setClass, i);
+			menu.characterButtons.Add(button.gameObject);
+		}
+		ToggleGroup genders = menu.gameObject.AddComponent<ToggleGroup>();
+		menu.maleToggle.group = menu.femaleToggle.group = genders;
+		On(menu.maleToggle, EventTriggerType.PointerClick, e => menu.BUTTON_GenderPref("Male"));
+		On(menu.femaleToggle, EventTriggerType.PointerClick, e => menu.BUTTON_GenderPref("Female"));
+		menu.nameInputPanel.onEndEdit.AddListener(text => menu.EnteredCustomName());
+		Click(menu.recruitButton, recruit);
+	}
+
 	// The graphics options' resolution arrows, the keep and revert buttons of the new resolution's confirmation, and
 	// the back button that drops an unapplied field of view and closes the options.
 	public static void Graphics(UI_Options_Graphics graphics)

@@ -35,9 +35,9 @@ public class DebriefTests : GameTest
 		Assert.Equal(Mission.MissionStatus.InProgress, mission.Status);
 
 		// D takes the credit cache on the way, D again reaches the job's terminal: its option completes the objective.
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3"));
 		Assert.Contains(DebriefContent.TargetText, Run("screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.True(mission.PrimaryObjective.IsComplete());
 		Assert.Equal(Mission.MissionStatus.Passed, mission.Status);
 
@@ -48,7 +48,7 @@ public class DebriefTests : GameTest
 		int credits = Credits();
 		List<PlayerCharacter> party = Game.GetPlayerInfo().Party.GetSelectedCharacters();
 		List<int> xp = Xp(party);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5"));
 
 		// The hub shows the debrief: the job complete and its pay; the mission is recorded as done.
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
@@ -61,7 +61,7 @@ public class DebriefTests : GameTest
 		// Dismissing it pays the credits and XP, ends the mission and autosaves.
 		string autosave = Path.Combine(data, "SaveGame", "Autosave.sc");
 		File.Delete(autosave);
-		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(credits + DebriefContent.ObjectiveCredits, Credits());
 		List<int> after = Xp(party);
 		for (int i = 0; i < party.Count; i++)
@@ -86,19 +86,19 @@ public class DebriefTests : GameTest
 
 		// From the spawn node the exit door asks whether to leave with the job undone; staying keeps the party on the job.
 		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
-		Assert.Equal("", Run("send EventPopup SM_Choice 2", "wait 1"));
+		Assert.Equal("", Run("send Choice2 OnPointerClick", "wait 1"));
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		Assert.Equal(Mission.MissionStatus.InProgress, mission.Status);
 
 		// Leaving fails the job: the debrief says so and pays nothing.
 		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 		Assert.Equal(Mission.MissionStatus.Failed, mission.Status);
 		string screen = Run("screen");
 		Assert.Contains("MISSION FAILED", screen);
 		Assert.Contains("xpGainedText: +0 XP", screen);
-		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(credits, Credits());
 		Assert.Equal(xp, Xp(party));
 		Assert.Null(Game.GetMission());

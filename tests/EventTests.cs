@@ -40,7 +40,7 @@ public class EventTests : GameTest
 		Assert.True(PlayerControl.GetInstance().GetInEvent());
 
 		// The popup's first choice button: the option's effect pays out and the event closes.
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + EventContent.TakeAmount, Credits());
 		Assert.Null(GameObject.Find("EventPopup"));
 		Assert.False(PlayerControl.GetInstance().GetInEvent());

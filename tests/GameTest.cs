@@ -46,19 +46,20 @@ public abstract class GameTest : IDisposable
 		Assert.Equal("", Run("wait 6"));
 	}
 
-	// On the new-game screen: the default hero created and its three backstory choices (each worth 100 credits) taken.
+	// On the new-game screen: the default hero created and its three backstory choices (each worth 100 credits) taken,
+	// each card clicked and the proceed button after it, then the history accepted.
 	protected static void CreateHero()
 	{
 		Assert.Equal("", Run(
-			"send Menu_NewGame BTN_CreateCharacter",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_A", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_B", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_ClassOriginSelected classOrigin_C", "send Menu_NewGame BTN_Proceed",
-			"send Menu_NewGame BTN_Proceed", "wait 1"));
+			"send recruitButton OnPointerClick",
+			"send classOrigin_A OnPointerClick", "send createButton OnPointerClick",
+			"send classOrigin_B OnPointerClick", "send createButton OnPointerClick",
+			"send classOrigin_C OnPointerClick", "send createButton OnPointerClick",
+			"send createButton OnPointerClick", "wait 1"));
 	}
 
 	// From the title: New Game (through the given command) and the default hero, into the hub.
-	protected static void NewGameToHub(string newGame = "send MainScreen BTN_NewGame")
+	protected static void NewGameToHub(string newGame = "send newgameButton OnPointerClick")
 	{
 		Assert.Equal("", Run(newGame, "wait 5"));
 		CreateHero();
@@ -72,16 +73,17 @@ public abstract class GameTest : IDisposable
 		if (Game.GetPlayerInfo().Progression.GetStaticMissions().Exists(m => m.InternalName == TutorialContent.JobName))
 		{
 			LaunchFirstListing();
-			Assert.Equal("", Run("key D", "wait 5", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send tutorialOkButton OnPointerClick", "wait 1",
-				"key D", "wait 3", "send EventPopup SM_Choice 1", "wait 8", "send Menu_Debrief clickUpdate", "wait 1"));
+			Assert.Equal("", Run("key D", "wait 5", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send tutorialOkButton OnPointerClick", "wait 1",
+				"key D", "wait 3", "send Choice1 OnPointerClick", "wait 8", "send Menu_Debrief OnPointerClick", "wait 1"));
 		}
 		LaunchFirstListing();
 	}
 
+	// The board opened, its first job clicked and accepted, the party's launch button.
 	static void LaunchFirstListing()
 	{
-		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick", "send UI_JobListing(Clone) OnPointerClick", "send acceptButton OnPointerClick",
+			"send StartMissionButton OnPointerClick", "wait 10"));
 	}
 
 	// A click on the object in the world (pressed and released on it), a second, and what the screen shows.

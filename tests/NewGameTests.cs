@@ -50,10 +50,11 @@ public class NewGameTests : GameTest
 	{
 		StartToNewGameScreen();
 		Assert.Equal("", Run(
-			"send Menu_NewGame setClass 1",
-			"send Menu_NewGame BUTTON_GenderPref Female",
+			"send nameInputPanel OnPointerClick",
 			"send nameInputPanel set_text Ada",
-			"send Menu_NewGame EnteredCustomName",
+			"key Return",
+			"send femaleToggle OnPointerClick",
+			"send classButton_Hacker OnPointerClick",
 			"send difficultySlider set_value 2",
 			"send ironmodeToggle set_isOn true",
 			"send ironmodeToggle set_isOn false"));
@@ -104,7 +105,7 @@ public class NewGameTests : GameTest
 	public void AnEmptyHeroNameStopsCreation()
 	{
 		StartToNewGameScreen();
-		Assert.Equal("", Run("send nameInputPanel set_text \"\"", "send Menu_NewGame BTN_CreateCharacter"));
+		Assert.Equal("", Run("send nameInputPanel OnPointerClick", "send nameInputPanel set_text \"\"", "key Return", "send recruitButton OnPointerClick"));
 
 		Assert.Contains(": Invalid Name", Run("screen"));
 		PlayerParty party = Game.GetPlayerInfo().Party;

@@ -26,7 +26,7 @@ public class OptionsTests : GameTest
 	void SaveAs(string name)
 	{
 		Assert.Equal("", Run("key Escape", "send saveGameButton OnPointerClick", "send newSaveButton OnPointerClick",
-			"send saveInputText set_text \"" + name + "\"", "send Menu_SaveLoad Set_CustomSaveText",
+			"send saveInputText set_text \"" + name + "\"", "key Return",
 			"send confirmSaveButton OnPointerClick", "send closeButton OnPointerClick"));
 	}
 
@@ -76,7 +76,7 @@ public class OptionsTests : GameTest
 	public void AReboundKeyIsShownAndKeptAndResetRestoresIt()
 	{
 		StartTitle();
-		Assert.Equal("", Run("send optionsButton OnPointerClick", "send KeyButton(Clone) changePrimaryKey"));
+		Assert.Equal("", Run("send optionsButton OnPointerClick", "send KeyButton(Clone) OnPointerClick"));
 		Assert.True(cInput.scanning);
 		Assert.Equal("", Run("key G", "frames 1"));
 		Assert.Equal("G", cInput.GetText("MoveForward"));

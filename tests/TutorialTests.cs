@@ -9,17 +9,17 @@ public class TutorialTests : GameTest
 	public void TheTutorialIsANewGamesFirstJob()
 	{
 		StartTitle();
-		Assert.Contains("introText: " + TutorialContent.IntroText, Run("send MainScreen BTN_NewGame", "wait 5", "screen"));
+		Assert.Contains("introText: " + TutorialContent.IntroText, Run("send newgameButton OnPointerClick", "wait 5", "screen"));
 		CreateHero();
-		Assert.Contains("Tutorial", Run("send Menu_MissionSelect Init", "screen"));
-		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Contains("Tutorial", Run("send jobBoardButton OnPointerClick", "screen"));
+		Assert.Equal("", Run("send UI_JobListing(Clone) OnPointerClick", "send acceptButton OnPointerClick", "send StartMissionButton OnPointerClick", "wait 10"));
 		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
 		Assert.Matches("playing: .*event:/music/mus_exp_", Run("screen"));
 
 		// D walks into the cutscene: the explore input is locked while its event shows.
 		Assert.Contains("text: " + TutorialContent.CutsceneText, Run("key D", "wait 5", "screen"));
 		Assert.True(PlayerControl.IsLocked());
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.False(PlayerControl.IsLocked());
 
 		// D on: the prompt shows and holds the party until it is closed.
@@ -31,7 +31,7 @@ public class TutorialTests : GameTest
 
 		// D to the end: its option returns to the hub, where the board now holds the first story job.
 		Assert.Contains("choiceText_1: " + TutorialContent.EndOption, Run("key D", "wait 3", "screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 8", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 8", "send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(new List<string> { "MISSION_First" }, Game.GetPlayerInfo().Progression.GetStaticMissions().ConvertAll(m => m.InternalName));
 		NoProblems();
 	}

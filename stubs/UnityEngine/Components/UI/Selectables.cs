@@ -1,5 +1,6 @@
-// Stand-in for the engine's UI controls (UnityEngine.UI Selectable, Button, Toggle, Slider, Scrollbar, InputField): hold their state and raise their events; no input handling of their own.
+// Stand-in for the engine's UI controls (UnityEngine.UI Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar, InputField): hold their state and raise their events; no input handling of their own but a focused InputField's Return.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -122,7 +123,24 @@ namespace UnityEngine.UI
         private bool m_IsOn;
 
         [SerializeField]
+        private ToggleGroup m_Group;
+
+        [SerializeField]
         private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        // The group the toggle is one of (set from code: a group knows the toggles set on it so).
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null)
+                    m_Group.m_Toggles.Remove(this);
+                m_Group = value;
+                if (m_Group != null)
+                    m_Group.m_Toggles.Add(this);
+            }
+        }
 
         public ToggleEvent onValueChanged
         {
@@ -135,15 +153,22 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        // Setting a different value raises onValueChanged, as the engine does.
+        // Setting a different value raises onValueChanged, as the engine does. In a group, a toggle turned on turns the
+        // others off, and the last one on stays on unless the group allows switching off.
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
+                if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.m_Toggles.Exists(t => t != this && t.m_IsOn))
+                    value = true;
                 if (m_IsOn == value)
                     return;
                 m_IsOn = value;
+                if (value && m_Group != null)
+                    foreach (Toggle other in m_Group.m_Toggles.ToArray())
+                        if (other != this)
+                            other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
@@ -152,6 +177,22 @@ namespace UnityEngine.UI
         {
             if (AcceptsClick(eventData))
                 isOn = !isOn;
+        }
+    }
+
+    // The toggles of which one is on at a time.
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField]
+        private bool m_AllowSwitchOff;
+
+        [NonSerialized]
+        internal List<Toggle> m_Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff
+        {
+            get { return m_AllowSwitchOff; }
+            set { m_AllowSwitchOff = value; }
         }
     }
 
@@ -263,10 +304,19 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    // Focused by a click or ActivateInputField; typing ends (onEndEdit with the text) on Return.
+    public class InputField : Selectable, IPointerClickHandler
     {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
         [SerializeField]
         private string m_Text = "";
+
+        [SerializeField]
+        private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         [SerializeField]
         private int m_CharacterLimit;
@@ -297,9 +347,42 @@ namespace UnityEngine.UI
             }
         }
 
+        public SubmitEvent onEndEdit
+        {
+            get
+            {
+                if (m_OnEndEdit == null)
+                    m_OnEndEdit = new SubmitEvent();
+                return m_OnEndEdit;
+            }
+            set { m_OnEndEdit = value; }
+        }
+
         public void ActivateInputField()
         {
             m_Focused = true;
+        }
+
+        public void DeactivateInputField()
+        {
+            if (!m_Focused)
+                return;
+            m_Focused = false;
+            onEndEdit.Invoke(m_Text);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!AcceptsClick(eventData))
+                return;
+            Select();
+            ActivateInputField();
+        }
+
+        private void Update()
+        {
+            if (m_Focused && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+                DeactivateInputField();
         }
 
         public override void OnSelect(BaseEventData eventData)
