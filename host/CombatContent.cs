@@ -1,6 +1,7 @@
 // The content a first fight needs (an encounter group, a mob prefab with its strike and gear, a battle room prefab, the starting pistol's stats) and the battle stage the combat manager finds by name (the turn-order bar, the ability wheel, the flee button, the battle outro), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -110,7 +111,10 @@ public static class CombatContent
 
 		// The screen a wiped party gets: its fade, loading view and texts are blank placeholders.
 		set.failCanvas = EngineHost.NewPrefab("UI_FailCanvas");
-		Placeholders.Fill(set.failCanvas.AddComponent<FailScreen>(), 1);
+		FailScreen fail = set.failCanvas.AddComponent<FailScreen>();
+		Placeholders.Fill(fail, 1);
+		// Its button returns to the title.
+		Wiring.Click(set.failCanvas, "returnButton", fail.ReturnToTitleScreen);
 
 		// The battle room: its root holds the room script, whose mob slots are its slot children, one per encounter slot.
 		set.battleRoom = EngineHost.NewPrefab("BR_Plain");
@@ -239,6 +243,13 @@ public static class CombatContent
 			Placeholders.Fill(icon, 1);
 			icons.Add(icon);
 		}
+		// The wheel's options icon: pointing at it readies the options menu for the release, pointing away no longer.
+		AbilityIcon options = Child(targeting.abilitySelect, "optionsIcon").AddComponent<AbilityIcon>();
+		options.isOptionsIcon = true;
+		Placeholders.Fill(options, 1);
+		Wiring.On(options, EventTriggerType.PointerEnter, data => targeting.SetOptionsMode(true));
+		Wiring.On(options, EventTriggerType.PointerExit, data => targeting.SetOptionsMode(false));
+		icons.Add(options);
 		targeting.abilityIconArray = icons.ToArray();
 		targeting.targeterPrefabUi = Assets().targetMark;
 		// The combat options menu, on the battle canvas the fight shows: its close button, and its flee entry (the flee

@@ -102,6 +102,8 @@ public static class HackContent
 		foreach (Component c in new Component[] { hc.INFO_nodeIcon, hc.INFO_nodeBase, hc.INFO_nodeTitle, hc.INFO_nodeText, hc.BTN_Deck, hc.BTN_JackOut,
 			hc.DECK_title, hc.DECK_stats, hc.hackHP_bar, hc.hackHP_text, hc.hackMP_bar, hc.hackMP_text, hc.hackHP_critical.transform, hc.hackMP_critical.transform })
 			c.transform.SetParent(hc.navigation.transform, false);
+		// A click on the jack-out button jacks out.
+		Wiring.Click(hc.BTN_JackOut, hc.JackOut_BTN);
 	}
 
 	// A lost hack's notice, beside the hack view (which the fight has hidden): its text and a button (wired with the
@@ -219,6 +221,8 @@ public static class HackContent
 		node.hiddenIcon = Child(go, "Hidden").AddComponent<Image>();
 		node.myBase = Child(go, "Base").AddComponent<Image>();
 		node.myIcon = Child(go, "Icon").AddComponent<Image>();
+		// A click on the node travels to it.
+		Wiring.Click(go.AddComponent<Button>(), node.TravelTo);
 		return node;
 	}
 

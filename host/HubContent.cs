@@ -127,6 +127,7 @@ public static class HubContent
 		Placeholders.Fill(WithIcon(Child(hub.gameObject, "ItemTooltip", true).AddComponent<UIItem_Tooltip>()), 1);
 		hub.stoGroup.SetActive(false);
 		hub.medGroup.SetActive(false);
+		Travel(hub);
 
 		Vendor<Menu_Vendor>(hub.stoGroup, "Menu_Vendor", null, "talrie");
 		Menu_Medbay medbay = Vendor<Menu_Medbay>(hub.medGroup, "Menu_Medbay", set.medbayStock, "medbay");
@@ -155,6 +156,22 @@ public static class HubContent
 		Child(canvas, "SyndromeManager", true).AddComponent<SyndromeManager>();
 	}
 
+	// The hub's places, each reached by its button beside the menu hotkeys (shown while the crew stands in the hub) and
+	// left by the hubButton in its group: the bar, the store, the medbay, the black market, the hackshop and the
+	// seasonal places.
+	static void Travel(HubControl hub)
+	{
+		var places = new[] { ("sam", "barButton", hub.samGroup), ("sto", "storeButton", hub.stoGroup), ("med", "medbayButton", hub.medGroup),
+			("market", "marketButton", hub.marketGroup), ("hackshop", "hackshopButton", hub.hackshopGroup),
+			("LNY", "lunarButton", hub.LNYGroup), ("HAL", "halloweenButton", hub.HALGroup) };
+		foreach ((string location, string name, GameObject group) in places)
+		{
+			if (group == null) continue;
+			Wiring.Click(hub.menuHotkeys, name).onClick.AddStringPersistentListener(hub.TravelTo, location);
+			Wiring.Click(group, "hubButton").onClick.AddStringPersistentListener(hub.TravelTo, "hub");
+		}
+	}
+
 	// A shop: the menu, its stock panel (with the sell panel that takes items back) and the player's
 	// backpack beside it.
 	public static T Vendor<T>(GameObject group, string name, LootTable stock, string vendorType, Type panelType = null) where T : Menu_Vendor
@@ -178,6 +195,9 @@ public static class HubContent
 		panel.backpackPanel = backpack;
 		panel.backpackMenu = backpack;
 		Placeholders.Fill(panel, 1);
+		// Its buy-back button lists what the player sold here; its sell-junk button sells the backpack's junk.
+		Wiring.Click(panel.buyBackButton.AddComponent<Button>(), panel.itemBuyBack);
+		Wiring.Click(panel.autoVendorButton.AddComponent<Button>(), panel.AutoVendorJunk);
 		menu.vendorPanel = panel;
 		menu.BackpackUI = backpack;
 		// The medbay sets its stock panel's table by difficulty.

@@ -63,6 +63,7 @@ public static class LootContent
 		menu.ItemPrefab = Icon();
 		menu.GameObjectsToDisable = new GameObject[0];
 		Placeholders.Fill(menu, 1, "Bank", "blur", "ItemTooltip");
+		Wiring.Click(menu.takeAllButton, menu.TakeAll);
 		playerMain.LootContainerMenu = menu;
 
 		UIItem_Tooltip tooltip = HubContent.WithIcon(Child(canvas, "ItemTooltip").AddComponent<UIItem_Tooltip>());

@@ -34,7 +34,7 @@ public static class MissionVendorContent
 		open.priceMarkup = 1.5f;
 	}
 
-	// The mission vendor menu: its content (hidden until a vendor shows) holds a shop's stock panel and backpack.
+	// The mission vendor menu: its content (hidden until a vendor shows) holds a shop's stock panel, backpack and exit button.
 	public static void AddToScene(List<GameObject> roots)
 	{
 		GameObject root = Root(roots, "MissionVendorMenu");
@@ -45,6 +45,8 @@ public static class MissionVendorContent
 		foreach (GameObject r in roots)
 			foreach (UIItem_Tooltip tooltip in r.GetComponentsInChildren<UIItem_Tooltip>(true))
 				if (menu.vendor.ItemToolTip == null) menu.vendor.ItemToolTip = tooltip; // the scene's item tooltip
+		// Its exit button closes it.
+		Wiring.Click(menu.vendorContent, "exitVendorButton", menu.BTN_ExitVendor);
 		menu.vendorContent.SetActive(false);
 		menu.vendorImage = Child(root, "vendorImage").AddComponent<Image>();
 		menu.vendorName = Child(root, "vendorName").AddComponent<Text>();

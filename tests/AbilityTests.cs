@@ -127,8 +127,8 @@ public class AbilityTests : FightTest
 		StartTitle();
 		NewGameToHub();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
-			"send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send hubButton OnPointerClick"));
 		Assert.Equal(2, Game.GetPlayerInfo().Party.SelectedCharacters.Count);
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Overshield>(hero.Abilities.EquippedAbilities[0]);

@@ -77,7 +77,7 @@ public class BossTests : FightTest
 
 		// No one flees a boss: the flee overlay offers no chance, and the confirm only spends the fighter's turn.
 		Character fighter = WaitForPlayerTurn(combat);
-		Assert.Equal("", Run("send " + boss.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+		Assert.Equal("", Run("send " + boss.name + " OnMouseDown", "point optionsIcon", "key Mouse0", "frames 2",
 			"send fleeButton OnPointerClick"));
 		Assert.Equal("0%", combat.fleeChanceText.text);
 		Assert.Equal("", Run("send confirmButton OnPointerClick", "frames 2"));

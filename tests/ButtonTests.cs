@@ -22,8 +22,8 @@ public class ButtonTests : GameTest
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
-			"wait 3", "send HubControl TravelTo hub", "send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick",
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"wait 3", "send hubButton OnPointerClick", "send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick",
 			"send Menu_MissionSelect AcceptSelectedMission"));
 		PlayerParty party = Game.GetPlayerInfo().Party;
 		PlayerCharacter hero = party.AllCharacters[0], recruit = party.AllCharacters[1];

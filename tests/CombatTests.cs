@@ -67,7 +67,7 @@ public class CombatTests : FightTest
 		// A click on the outro closes it and the loot menu shows what the drone dropped: a medkit, taken into the pack.
 		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2"));
 		Assert.Contains("ContainerName: Loot!\n  NameText: <color=#f1ffea>Medkit</color>", Run("screen").Replace("\r", ""));
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 2"));
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_Medkit && i.DisplayName == "Medkit");
 
 		// The party goes back to exploring: the explore mob is gone, input is free, the fighter's wounds and XP stay
@@ -163,7 +163,7 @@ public class CombatTests : FightTest
 		for (int attempt = 0; attempt < 5 && combat.InCombat; attempt++)
 		{
 			WaitForPlayerTurn(combat);
-			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2"));
+			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point optionsIcon", "key Mouse0", "frames 2"));
 			Assert.True(combat.GetCombatTargeting().optionMenu.activeSelf);
 			Assert.True(combat.GetIsInspecting());
 			Assert.Equal("", Run("send fleeButton OnPointerClick"));
@@ -216,7 +216,7 @@ public class CombatTests : FightTest
 			Assert.True(combat.InCombat);
 			fighter = WaitForPlayerTurn(combat);
 			drone = combat.GetMobArray()[0];
-			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point optionsIcon", "key Mouse0", "frames 2",
 				"send Flee ActiveAbility", "send fleeButton OnPointerClick"));
 			int chance = int.Parse(combat.fleeChanceText.text.TrimEnd('%'));
 			if (flight == 0) first = chance;
@@ -279,7 +279,7 @@ public class CombatTests : FightTest
 		FailScreen fail = FailScreen.GetInstance();
 		Assert.NotNull(fail);
 		NoProblems();
-		Assert.Equal("", Run("send " + fail.name + " ReturnToTitleScreen", "wait 5"));
+		Assert.Equal("", Run("send returnButton OnPointerClick", "wait 5"));
 		Assert.Equal(Scenes.Title, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.True(Game.GetMission() == null);
 		NoProblems();

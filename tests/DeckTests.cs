@@ -16,7 +16,7 @@ public class DeckTests : GameTest
 		NewGameToHub();
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		Assert.Equal("", Run("send HubControl TravelTo hackshop"));
+		Assert.Equal("", Run("send hackshopButton OnPointerClick"));
 		Assert.Contains("vendorText: Hackshop", Run("screen"));
 		NoProblems();
 		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
@@ -32,7 +32,7 @@ public class DeckTests : GameTest
 		NoProblems();
 
 		string program = installer.GenericString_A.Split('_')[0];
-		string screen = Run("send HubControl TravelTo hub", "send deckMenuBtn OnPointerClick", "screen");
+		string screen = Run("send hubButton OnPointerClick", "send deckMenuBtn OnPointerClick", "screen");
 		Assert.Contains("Stat_HP: 20 / 20", screen);
 		Assert.Equal("", Run("send Menu_Deck/UtilityMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.True(hc.ProgInstalled(program, 1));
@@ -73,14 +73,14 @@ public class DeckTests : GameTest
 		// A program installed in the hub; in the mission, jacked in, the security node's sentry fought.
 		string family;
 		Ability installed = BuyAndInstallAProgram(out family);
-		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send deckCloseButton OnPointerClick"));
 		StartFirstMission();
 		HackingControl hc = HackingControl.GetInstance();
 		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
 			"send EventPopup SM_Choice 1", "wait 1"));
 		HackSteps.Enter(hc, null);
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send " + HackContent.SecurityNode + " TravelTo"));
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
 		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
 			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
 		Character program = combat.GetActiveCharacter();
@@ -90,7 +90,7 @@ public class DeckTests : GameTest
 
 		// The wheel's hotswap icon opens the hotswap menu; the installed program, dragged onto the second slot, is
 		// equipped there at the hotswap's TU cost, which the confirmation charges to the program's turn.
-		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send hotswapButton ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "point hotswapButton", "key Mouse0", "frames 2"));
 		string screen = Run("send " + family + "Btn OnPointerClick", "screen");
 		Assert.Contains("title: " + installed.GetName(), screen);
 		Assert.Equal("", Run("drag " + GridItem("Menu_Hotswap", installed) + " Menu_Hotswap/ProgramMenu/ProgramSlot1"));
@@ -143,7 +143,7 @@ public class DeckTests : GameTest
 		// With the job's pay, the credits cover the repair the hackshop offers; paid, the deck is whole again.
 		DestroyTheDeckAndLeave(true);
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		string screen = Run("send HubControl TravelTo hackshop", "screen");
+		string screen = Run("send hackshopButton OnPointerClick", "screen");
 		int cost = (int)(ItemGenerator.GetInstance().GetRetailCostForItem(HackingControl.GetLevel()) * DeckContent.RepairMarkup);
 		Assert.Contains("[ Pay : " + cost + " credits (" + credits + " available) ]", screen);
 		Assert.True(credits >= cost);
@@ -162,7 +162,7 @@ public class DeckTests : GameTest
 		// Without the job's pay the credits fall short: the repair is refused and the deck stays dead.
 		DestroyTheDeckAndLeave(false);
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
-		string screen = Run("send HubControl TravelTo hackshop", "send hack_repairOptionText OnPointerClick", "screen");
+		string screen = Run("send hackshopButton OnPointerClick", "send hack_repairOptionText OnPointerClick", "screen");
 		Assert.Contains(DeckContent.RepairPoorText, screen);
 		Assert.Contains("Not enough credits", screen);
 		Assert.Equal(credits, Game.GetPlayerInfo().Inventory.GetCredits());

@@ -12,7 +12,7 @@ public class EconomyTests : GameTest
 		InventoryItem stim = Assert.Single(info.Inventory.GetItems());
 		int credits = info.Inventory.GetCredits();
 
-		Assert.Equal("", Run("send HubControl TravelTo sto", "send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("", Run("send storeButton OnPointerClick", "send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Inventory.GetItems());
 		Assert.Equal(credits + stim.SellValue, info.Inventory.GetCredits());
 		Assert.Same(GameObject.Find("Menu_Vendor/vendorPanel").transform, stim.transform.parent);
@@ -44,7 +44,7 @@ public class EconomyTests : GameTest
 		PlayerInfo info = NewGame();
 		PlayerCharacter hero = info.Party.GetHero();
 		// Nine crates of gear for the party's level: a mystery, an uncommon and a rare one of each kind.
-		Assert.Equal("", Run("send HubControl TravelTo market"));
+		Assert.Equal("", Run("send marketButton OnPointerClick"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		Assert.Equal(9, crates.Count);
 		Assert.All(crates, c => Assert.True(c.GetIsCrated()));
@@ -64,7 +64,7 @@ public class EconomyTests : GameTest
 
 		// At the store's upgrade tab its first upgrade is unlocked for credits.
 		int price = gear.NextUpgradeCost();
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo sto", "send Menu_Vendor/upgradeTab OnPointerClick",
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send storeButton OnPointerClick", "send Menu_Vendor/upgradeTab OnPointerClick",
 			"send Menu_Vendor/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "send Menu_Vendor/upgradePanel/upgradeButton OnPointerClick"));
 		Assert.Equal(1, gear.GetUpgradeLevel());
 		Assert.Equal(300 - cost - price, info.Inventory.GetCredits());
@@ -76,7 +76,7 @@ public class EconomyTests : GameTest
 		Assert.DoesNotContain("Upgrades 0 / ", screen);
 
 		// The hero puts it on.
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Same(hero, gear.GetOwner());
 		Assert.Empty(info.Inventory.GetItems().FindAll(i => i == gear));
@@ -95,7 +95,7 @@ public class EconomyTests : GameTest
 		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
 
 		// The cheapest black-market crate holding gear the hacker lacks the skill for is bought and opened.
-		Assert.Equal("", Run("send HubControl TravelTo market"));
+		Assert.Equal("", Run("send marketButton OnPointerClick"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		InventoryItem gear = crates.FindAll(c => !hero.Class.CanEquip(c)).Find(c => c.uiItem.GetCrate().crateCost <= 300);
 		Assert.NotNull(gear);
@@ -106,7 +106,7 @@ public class EconomyTests : GameTest
 		// In the character menu a right click on it is refused and it stays in the backpack.
 		InventoryItem worn = gear.Type == InventoryItem.ItemType.Weapon ? hero.Inventory.GetWeapon()
 			: gear.Type == InventoryItem.ItemType.Armor ? hero.Inventory.GetArmor() : hero.Inventory.GetShield();
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Same(gear, Assert.Single(info.Inventory.GetItems()));
 		Assert.Contains(worn, new InventoryItem[] { hero.Inventory.GetWeapon(), hero.Inventory.GetArmor(), hero.Inventory.GetShield() });
@@ -120,14 +120,14 @@ public class EconomyTests : GameTest
 		PlayerInfo info = NewGame();
 		PlayerCharacter hero = info.Party.GetHero();
 		// A stim from the medbay, taken in the character menu, leaves the hero with the jitters.
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
-			"send HubControl TravelTo hub", "send characterButton OnPointerClick",
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
+			"send hubButton OnPointerClick", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Syndrome jitters = Assert.Single(hero.GetComponents<Syndrome>());
 		Assert.Equal("STIM_JITTERS", jitters.internal_name);
 
 		// The medbay lists it; its row's button cures it for its price and the list updates.
-		Assert.Equal("", Run("send HubControl TravelTo med", "wait 1"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "wait 1"));
 		Assert.Contains("Jitters", Run("screen"));
 		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
 		int credits = info.Inventory.GetCredits();
@@ -158,7 +158,7 @@ public class EconomyTests : GameTest
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
 
 		// The medbay lists the wound; its row's button pays for a full heal and the list shows nothing left.
-		Assert.Equal("", Run("send HubControl TravelTo med", "wait 1"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "wait 1"));
 		Assert.Contains("WOUNDED", Run("screen"));
 		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
 		int credits = info.Inventory.GetCredits();
@@ -178,7 +178,7 @@ public class EconomyTests : GameTest
 		PlayerCharacter hero = info.Party.GetHero();
 		// A point spent in the abilities menu; at the medbay the hero's portrait shows the refund's price.
 		Assert.Contains("resetPointText: 500", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left",
-			"send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
+			"send medbayButton OnPointerClick", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
 			"send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left", "screen"));
 		// The 300 credits don't cover it: its button is refused and the point stays spent.
 		Assert.Contains(": Not Enough Credits", Run("send resetPointsButton OnPointerClick", "screen"));
@@ -199,9 +199,9 @@ public class EconomyTests : GameTest
 	public void TheStoreAndTheMedbayTakeCodesInTheirBoxesToo()
 	{
 		NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE", "Menu_Vendor"));
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo med"));
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send medbayButton OnPointerClick"));
 		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE", "Menu_Medbay"));
 		NoProblems();
 	}
@@ -219,7 +219,7 @@ public class EconomyTests : GameTest
 		// Home through the exit door, the job undone.
 		Assert.Equal("", Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown",
 			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
-			"send Menu_Debrief clickUpdate", "wait 1", "send HubControl TravelTo market"));
+			"send Menu_Debrief clickUpdate", "wait 1", "send marketButton OnPointerClick"));
 
 		// The dealer takes the code once: the package (a targeting chip) for the slip, his backpack listing the chip alone.
 		Assert.Contains("Here you go", EnterCode(code));

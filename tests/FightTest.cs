@@ -69,7 +69,7 @@ public abstract class FightTest : GameTest
 	// After a won fight: its outro closed and the loot menu's items taken.
 	protected static void TakeTheLoot()
 	{
-		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("", Run("wait 5", "send outroButton OnPointerClick", "wait 2", "send takeAllButton OnPointerClick", "wait 2"));
 	}
 
 	// Runs frames until the party's fighter has the turn and the targeting waits for the player's choice.

@@ -124,7 +124,7 @@ public abstract class GameTest : IDisposable
 	// In the hub: the medbay's stim bought (its stock shown, the first ware right-clicked); back in the hub, it sits in the backpack.
 	protected static void BuyStim()
 	{
-		Assert.Equal("", Run("send HubControl TravelTo med",
-			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick",
+			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right", "send hubButton OnPointerClick"));
 	}
 }

@@ -5,13 +5,13 @@ using Xunit;
 
 public static class HackSteps
 {
-	// Travels to the node (or, without one, goes on entering the current one) and plays out the node's approach: a
-	// defended node's fight is fought with the deck's first program (the wheel's first slot) on the first live mob,
-	// turn by turn, until the hack view is back or the deck's loss notice is up. Returns the program's turns.
+	// Clicks the node, which travels there (or, without one, goes on entering the current one), and plays out the
+	// node's approach: a defended node's fight is fought with the deck's first program (the wheel's first slot) on the
+	// first live mob, turn by turn, until the hack view is back or the deck's loss notice is up. Returns the program's turns.
 	public static int Enter(HackingControl hc, string node)
 	{
 		CombatManager combat = CombatManager.GetInstance();
-		if (node != null) Run("send " + node + " TravelTo");
+		if (node != null) Run("send " + node + " OnPointerClick");
 		int turns = 0;
 		for (int i = 0; i < 60 / GameHost.Step; i++)
 		{

@@ -92,7 +92,7 @@ public class HackingTests : GameTest
 		NoProblems();
 
 		// Jacking out (the hack view's jack-out button) ends the hack: back to exploring, the player unlocked.
-		Assert.Equal("", Run("send HackingControl JackOut_BTN", "wait 2"));
+		Assert.Equal("", Run("send BTN_JackOut OnPointerClick", "wait 2"));
 		Assert.False(hc.PlayerIsHacking);
 		Assert.False(hc.hackInterface.activeInHierarchy);
 		Assert.Null(hc.GetCurrentNode());
@@ -151,7 +151,7 @@ public class HackingTests : GameTest
 		Assert.Same(HackContent.MobChart.encounters[0], security.GetDefender());
 
 		// Travelling there starts a hack fight; the sentry is staged in the hacking battle room.
-		Assert.Equal("", Run("send " + HackContent.SecurityNode + " TravelTo"));
+		Assert.Equal("", Run("send " + HackContent.SecurityNode + " OnPointerClick"));
 		Assert.True(combat.InCombat);
 		Assert.True(combat.GetIsHacking());
 		Character program = WaitForPlayerTurn(combat);
@@ -237,7 +237,7 @@ public class HackingTests : GameTest
 		// The port's readout closed, the security node entered and its readout's option taken, then jacked out: the room's gas trap is shut down.
 		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
 		HackSteps.Enter(hc, HackContent.SecurityNode);
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send HackingControl JackOut_BTN", "wait 2"));
+		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send BTN_JackOut OnPointerClick", "wait 2"));
 		Assert.False(hc.PlayerIsHacking);
 		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
 

@@ -15,7 +15,6 @@ public class HubMenuTests : GameTest
 	// At the store the first of its wares is bought with a right click; returns it with its price.
 	static InventoryItem BuyFirst(out int price)
 	{
-		Assert.Equal("", Run("send HubControl TravelTo sto"));
 		InventoryItem item = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items[0];
 		price = item.SellValue;
 		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
@@ -26,7 +25,7 @@ public class HubMenuTests : GameTest
 	public void TheStoreSellsItsGeneratedStockAndBuysItBack()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		// Four accessories and eight utilities, made by the item generators when the store opens.
 		var stock = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		Assert.Equal(12, stock.Count);
@@ -45,6 +44,11 @@ public class HubMenuTests : GameTest
 		Assert.Equal(300 - price + item.SellValue, info.Inventory.GetCredits());
 		Assert.Empty(info.Inventory.GetItems());
 		Assert.Contains(item, Menu_Vendor_SellPanel().buybackItems);
+		// The buy-back button lists what was sold here; a right click buys it back.
+		Assert.Equal("", Run("send buyBackButton OnPointerClick"));
+		Assert.Same(item, Assert.Single(GameObject.Find("Menu_Vendor/vendorPanel/itemGrid").GetComponentsInChildren<UIItemPurchase>()).GetItem());
+		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
+		Assert.Same(item, Assert.Single(info.Inventory.GetItems()));
 		NoProblems();
 	}
 
@@ -57,7 +61,7 @@ public class HubMenuTests : GameTest
 	public void TheStoreRefusesASaleThePlayerCannotPay()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		int price = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items[0].SellValue;
 		info.Inventory.SetCredits(price - 1);
 		BuyFirst(out price);
@@ -76,13 +80,14 @@ public class HubMenuTests : GameTest
 	{
 		NewGame();
 		int price;
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		BuyFirst(out price);
 		var prices = GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items.ConvertAll(i => i.SellValue);
-		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send hubButton OnPointerClick"));
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
 		PlayerInfo info = Game.GetPlayerInfo();
-		Assert.Equal("", Run("send HubControl TravelTo sto"));
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		Assert.Equal(prices, GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items.ConvertAll(i => i.SellValue));
 
 		// Its first ware (an accessory, loaded back by its seed) is refused one credit short, then bought for its price.
@@ -101,12 +106,13 @@ public class HubMenuTests : GameTest
 	{
 		PlayerInfo info = NewGame();
 		int price;
+		Assert.Equal("", Run("send storeButton OnPointerClick"));
 		InventoryItem bought = BuyFirst(out price);
 		PlayerCharacter hero = info.Party.GetHero();
 		InventoryItem old = hero.Inventory.GetAccessory();
 
 		// Back in the hub, the character menu opens on the hero; a right click on the accessory equips it.
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send characterButton OnPointerClick",
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send characterButton OnPointerClick",
 			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Same(bought, hero.Inventory.GetAccessory());
 		Assert.Same(hero, bought.GetOwner());
@@ -118,7 +124,7 @@ public class HubMenuTests : GameTest
 	public void TheMedbaySellsItsStockForTheDifficulty()
 	{
 		PlayerInfo info = NewGame();
-		Assert.Equal("", Run("send HubControl TravelTo med",
+		Assert.Equal("", Run("send medbayButton OnPointerClick",
 			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
 
 		// 20 credits' worth with the least markup on top.
@@ -154,7 +160,7 @@ public class HubMenuTests : GameTest
 		Assert.Equal(10, FactionManager.GetInstance().GetReputation(faction));
 
 		// Travel autosaves; a new start (its faction asset fresh, at its default) continues the save.
-		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick"));
 		faction.Reputation = faction.DefaultReputation;
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));

@@ -39,8 +39,8 @@ public class HubPlacesTests : GameTest
 		PlayerInfo info = NewGame();
 		Directory.CreateDirectory(Path.Combine(data, "Images"));
 		File.WriteAllBytes(Path.Combine(data, "Images", "ace.png"), Png(1024, 1024));
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
-			"send HubControl TravelTo hub", "wait 3"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send hubButton OnPointerClick", "wait 3"));
 		PlayerCharacter recruit = info.Party.AllCharacters[1];
 
 		// The overview on the recruit: its image panel renames it and sets its portrait from the data folder's Images/.
@@ -85,7 +85,7 @@ public class HubPlacesTests : GameTest
 		problems.Clear();
 		Assert.Equal("ace", hero.override_figureSprite);
 		Assert.Equal(1024f, hero.o_fig.rect.width);
-		Assert.Equal("", Run("send closeMenusButton OnPointerClick", "send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send closeMenusButton OnPointerClick", "send hubButton OnPointerClick"));
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
 		Assert.Equal("ace", Game.GetPlayerInfo().Party.GetHero().override_figureSprite);
@@ -103,7 +103,7 @@ public class HubPlacesTests : GameTest
 		Assert.Equal("Stim", Assert.Single(info.Stash.GetAllItems()).BaseName);
 		Assert.Contains("CapacityText: 01/32", Run("screen"));
 
-		Assert.Equal("", Run("send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick"));
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
 		info = Game.GetPlayerInfo();
@@ -135,11 +135,11 @@ public class HubPlacesTests : GameTest
 		Assert.Null(GameObject.Find("Menu_CharacterInventory"));
 
 		// In the store the hub's keys are off: Escape opens no escape menu, C no overview.
-		Assert.Equal("", Run("send HubControl TravelTo sto", "key Escape", "wait 1", "key C", "wait 1"));
+		Assert.Equal("", Run("send storeButton OnPointerClick", "key Escape", "wait 1", "key C", "wait 1"));
 		Assert.Null(GameObject.Find("quitToTitleButton"));
 		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
 		// Back in the hub they work again.
-		Assert.Equal("", Run("send HubControl TravelTo hub", "key Escape", "wait 1"));
+		Assert.Equal("", Run("send hubButton OnPointerClick", "key Escape", "wait 1"));
 		Assert.NotNull(GameObject.Find("quitToTitleButton"));
 		NoProblems();
 	}
@@ -149,7 +149,7 @@ public class HubPlacesTests : GameTest
 	public void AConversationPlaysOnEnteringTheBarThenTheBarkeeperServes()
 	{
 		PlayerInfo info = NewGame();
-		string screen = Run("send HubControl TravelTo sam", "wait 1", "screen");
+		string screen = Run("send barButton OnPointerClick", "wait 1", "screen");
 		Assert.Contains(HubPlaces.BarText, screen);
 		Assert.Contains(HubPlaces.SpaText, screen);
 		Assert.Contains(HubPlaces.BarTalkText + "\\n" + info.Party.GetHero().GetName() + " : " + HubPlaces.BarTalkLine, screen);
@@ -167,8 +167,8 @@ public class HubPlacesTests : GameTest
 		Assert.Contains(HubPlaces.BarkeeperLine, Run("screen"));
 
 		// Back to the hub the bar closes; the next visit goes straight to the barkeeper.
-		Assert.DoesNotContain(HubPlaces.BarText, Run("send HubControl TravelTo hub", "screen"));
-		screen = Run("send HubControl TravelTo sam", "wait 1", "screen");
+		Assert.DoesNotContain(HubPlaces.BarText, Run("send hubButton OnPointerClick", "screen"));
+		screen = Run("send barButton OnPointerClick", "wait 1", "screen");
 		Assert.Contains(HubPlaces.BarkeeperLine, screen);
 		Assert.DoesNotContain(HubPlaces.BarTalkText, screen);
 		NoProblems();

@@ -46,7 +46,7 @@ public class IronmodeTests : FightTest
 		// The ironman fail screen takes the game back to the title.
 		FailScreen fail = FailScreen.GetInstance();
 		Assert.NotNull(fail);
-		Assert.Equal("", Run("send " + fail.name + " ReturnToTitleScreen", "wait 5"));
+		Assert.Equal("", Run("send returnButton OnPointerClick", "wait 5"));
 		Assert.Equal(Scenes.Title, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		NoProblems();
 	}

@@ -29,7 +29,7 @@ public class JobSiteTests : StoryGame
 		List<InventoryItem> items = new List<InventoryItem>(locker.GetLootPackage().Items);
 		Assert.InRange(items.Count, 1, 3);
 		foreach (InventoryItem item in items) Assert.Contains(item.DisplayName, screen);
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 1"));
 		foreach (InventoryItem item in items) Assert.True(Game.GetPlayerInfo().Inventory.Contains(item));
 	}
 

@@ -98,7 +98,7 @@ public class JobTests : StoryGame
 		Mission mission = LaunchJob(m => m.Name == JobContent.CustomTitle);
 		// The quest item lies in the objective locker the job placed: taken, the objective is done.
 		Assert.Contains(JobContent.ItemName, ClickOn("QuestLocker(Clone)"));
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 1"));
 		Assert.Equal(Mission.MissionStatus.Passed, mission.Status);
 
 		PlayerInfo info = Game.GetPlayerInfo();

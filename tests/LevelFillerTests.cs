@@ -34,7 +34,7 @@ public class LevelFillerTests : GameTest
 		Assert.Contains(MiniEventContent.FillerLabel, screen);
 		var items = new List<InventoryItem>(crate.GetLootPackage().Items);
 		Assert.NotEmpty(items);
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 1"));
 		foreach (InventoryItem item in items) Assert.True(Game.GetPlayerInfo().Inventory.Contains(item));
 		Assert.True(crate.IsEmpty());
 		NoProblems();

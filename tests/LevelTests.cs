@@ -97,7 +97,7 @@ public class LevelTests : GameTest
 		var items = new List<InventoryItem>(locker.GetLootPackage().Items);
 		Assert.InRange(items.Count, 1, 3);
 		foreach (InventoryItem item in items) Assert.Contains(item.DisplayName, screen);
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 1"));
 		foreach (InventoryItem item in items) Assert.True(Game.GetPlayerInfo().Inventory.Contains(item));
 		Assert.True(locker.IsEmpty());
 		NoProblems();
@@ -124,7 +124,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void TheMissionVendorSellsAnItem()
+	public void TheMissionVendorSellsAnItemAndBuysJunk()
 	{
 		StartMission();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
@@ -143,7 +143,11 @@ public class LevelTests : GameTest
 		Assert.Equal(credits - price, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);
 		Assert.Contains("creditText: " + (credits - price), Run("screen"));
-		Assert.Equal("", Run("send MissionVendorMenu BTN_ExitVendor"));
+		// The sell-junk button sells the backpack's junk, the ration, back at its own worth; the exit button closes the vendor.
+		Assert.Equal("", Run("send autoVendorButton OnPointerClick", "wait 1"));
+		Assert.Equal(credits - price + MissionVendorContent.ItemValue, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);
+		Assert.Equal("", Run("send exitVendorButton OnPointerClick"));
 		Assert.False(MissionVendorMenu.GetInstance().VendorIsShowing());
 		NoProblems();
 	}

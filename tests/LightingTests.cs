@@ -49,7 +49,7 @@ public class LightingTests : FightTest
 		NoProblems();
 
 		// Closing the battle outro and taking the loot ends the fight's lighting: the keys stay black.
-		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2", "send Menu_LootContainer TakeAll", "wait 2"));
+		Assert.Equal("", Run("send outroButton OnPointerClick", "wait 2", "send takeAllButton OnPointerClick", "wait 2"));
 		Assert.Equal("explore", PlayerControl.GetInstance().GetGameState());
 		Assert.Equal(Corale.Colore.Core.Color.Black, Chroma.Instance.Keyboard[Key.W]);
 		NoProblems();

@@ -26,7 +26,7 @@ public class LootTests : GameTest
 		Assert.False(inventory.Contains(item));
 
 		// The menu's take-all: the item moves to the inventory, the menu closes and the emptied locker can't be used again.
-		Assert.Equal("", Run("send Menu_LootContainer TakeAll", "wait 1"));
+		Assert.Equal("", Run("send takeAllButton OnPointerClick", "wait 1"));
 		Assert.True(inventory.Contains(item));
 		Assert.True(locker.IsEmpty());
 		Assert.Null(GameObject.Find("Menu_LootContainer"));

@@ -11,7 +11,7 @@ public class RecruitTests : GameTest
 		NewGameToHub();
 		PlayerInfo info = Game.GetPlayerInfo();
 		info.Inventory.SetCredits(credits);
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick"));
 		return info;
 	}
 

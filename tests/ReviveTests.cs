@@ -12,8 +12,8 @@ public class ReviveTests : FightTest
 		StartTitle();
 		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 3"));
 		CreateHero();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
-			"wait 3", "send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"wait 3", "send hubButton OnPointerClick"));
 		StartFirstMission();
 		ToTheBrute();
 		CombatManager combat = CombatManager.GetInstance();
@@ -27,7 +27,7 @@ public class ReviveTests : FightTest
 				if (!System.Array.Exists(combat.combatants, c => !c.isMob && !c.GetIsAlive())) Shoot(brute);
 				else
 				{
-					Assert.Equal("", Run("send " + brute.name + " OnMouseDown", "send Main SetOptionsMode true", "key Mouse0", "frames 2",
+					Assert.Equal("", Run("send " + brute.name + " OnMouseDown", "point optionsIcon", "key Mouse0", "frames 2",
 						"send fleeButton OnPointerClick", "send confirmButton OnPointerClick", "wait 5"));
 					if (combat.InCombat) Assert.Equal("", Run("send closeButton OnPointerClick"));
 				}
@@ -57,7 +57,7 @@ public class ReviveTests : FightTest
 		Assert.Contains(fallen.GetComponents<Syndrome>(), s => s.internal_name == "DEATH");
 		// The medbay's party tab lays out the portraits; the fallen member's shows its list.
 		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
-		Assert.Equal("", Run("send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait));
 		Assert.Contains("Status Effects on " + fallen.GetName(), Run("screen"));
 		Assert.Contains("<color=red>Dead</color>", Run("screen"));
 
@@ -87,7 +87,7 @@ public class ReviveTests : FightTest
 		PlayerInfo info = Game.GetPlayerInfo();
 		// Crates bought at the black market bring the credits down until a tenth of them (raised
 		// for the difficulty) is under the medbay's least price (50).
-		Assert.Equal("", Run("send HubControl TravelTo market"));
+		Assert.Equal("", Run("send marketButton OnPointerClick"));
 		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
 		for (int i = 0; i < 9 && (int)((int)(info.Inventory.GetCredits() * 0.1f) * (1 + info.Settings.GetDifficulty() * 0.2f)) >= 50; i++)
 		{
@@ -100,7 +100,7 @@ public class ReviveTests : FightTest
 
 		// The revive costs nothing but leaves the member with missing parts.
 		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
-		Assert.Equal("", Run("send HubControl TravelTo hub", "send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait,
+		Assert.Equal("", Run("send hubButton OnPointerClick", "send medbayButton OnPointerClick", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait,
 			"send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.True(fallen.GetIsAlive());
 		Assert.Equal(credits, info.Inventory.GetCredits());

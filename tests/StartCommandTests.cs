@@ -10,9 +10,9 @@ public class StartCommandTests : GameTest
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send HubControl TravelTo sto",
+		Assert.Equal("", Run("send storeButton OnPointerClick",
 			"send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right",
-			"send HubControl TravelTo hub", "send characterButton OnPointerClick"));
+			"send hubButton OnPointerClick", "send characterButton OnPointerClick"));
 		return Game.GetPlayerInfo();
 	}
 

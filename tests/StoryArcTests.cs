@@ -54,7 +54,7 @@ public class StoryArcTests : StoryGame
 	public void TheArcsEventIsMetOnAJobAndItsNextEventComesOnTheNextJobAfterASave()
 	{
 		ToJobsIndex();
-		Assert.Equal("", Run("send HubControl TravelTo sam", "wait 1", "send EventPopup SM_Choice 1", "wait 2", "send HubControl TravelTo hub"));
+		Assert.Equal("", Run("send barButton OnPointerClick", "wait 1", "send EventPopup SM_Choice 1", "wait 2", "send hubButton OnPointerClick"));
 		LaunchJob();
 		Assert.Equal("SAE_Stash_1(Clone)", Object.FindObjectOfType<StoryArcEvent>().name);
 		int credits = Credits();

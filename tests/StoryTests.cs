@@ -76,7 +76,7 @@ public class StoryTests : StoryGame
 		Assert.Equal(points + 1, hero.Abilities.UnspentPoints());
 		// At the medbay the hero's portrait shows the refund's price; its button pays it and gives the point back.
 		int credits = info.Inventory.GetCredits();
-		Assert.Contains("resetPointText: 500", Run("send HubControl TravelTo med", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
+		Assert.Contains("resetPointText: 500", Run("send medbayButton OnPointerClick", "send Menu_Medbay/partyTab OnPointerClick", "frames 1",
 			"send Menu_Medbay/characterGrid/MedbayPortrait(Clone) OnPointerClick Left", "screen"));
 		Assert.Equal("", Run("send resetPointsButton OnPointerClick"));
 		Assert.Equal(credits - 500, info.Inventory.GetCredits());

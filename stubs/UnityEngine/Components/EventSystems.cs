@@ -37,6 +37,16 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
     public interface IBeginDragHandler : IEventSystemHandler
     {
         void OnBeginDrag(PointerEventData eventData);
@@ -75,7 +85,7 @@ namespace UnityEngine.EventSystems
     }
 
     // Runs the callbacks of its entries for the event it is handed.
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -111,6 +121,16 @@ namespace UnityEngine.EventSystems
                 if (entry != null && entry.eventID == id && entry.callback != null)
                     entry.callback.Invoke(eventData);
             }
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.PointerEnter, eventData);
+        }
+
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.PointerExit, eventData);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)

@@ -11,7 +11,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     // A call the inspector set on an event: the target object's method of that name, parameterless or given the
-    // argument set with it (a bool, an int or an object, as argumentType names it).
+    // argument set with it (a bool, an int, a string or an object, as argumentType names it).
     [Serializable]
     internal sealed class PersistentCall
     {
@@ -20,6 +20,7 @@ namespace UnityEngine.Events
         public string argumentType;
         public bool boolArgument;
         public int intArgument;
+        public string stringArgument;
         public Object objectArgument;
     }
 
@@ -53,6 +54,12 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argumentType = typeof(int).AssemblyQualifiedName, intArgument = argument });
         }
 
+        // The editor's UnityEventTools.AddStringPersistentListener: the call with a string set in the inspector.
+        public void AddStringPersistentListener(UnityAction<string> call, string argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = (Object)call.Target, methodName = call.Method.Name, argumentType = typeof(string).AssemblyQualifiedName, stringArgument = argument });
+        }
+
         // The editor's UnityEventTools.AddObjectPersistentListener: the call with an object set in the inspector (a
         // reference inside the copied hierarchy pointing at its copy, as the target does).
         public void AddObjectPersistentListener<T>(UnityAction<T> call, T argument) where T : Object
@@ -70,7 +77,8 @@ namespace UnityEngine.Events
                 Type[] types = argumentType == null ? Type.EmptyTypes : new[] { argumentType };
                 MethodInfo m = call.target.GetType().GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, types, null);
                 if (m == null) continue;
-                object argument = argumentType == typeof(bool) ? call.boolArgument : argumentType == typeof(int) ? call.intArgument : (object)call.objectArgument;
+                object argument = argumentType == typeof(bool) ? call.boolArgument : argumentType == typeof(int) ? call.intArgument
+                    : argumentType == typeof(string) ? call.stringArgument : (object)call.objectArgument;
                 try
                 {
                     m.Invoke(call.target, argumentType == null ? null : new[] { argument });
