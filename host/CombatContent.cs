@@ -263,6 +263,7 @@ public static class CombatContent
 		Button(combat.fleeConfirmOverlay, "cancelButton", combat.CancelFleeAttempt);
 		// The tooltip an ability fills when its icon is pointed at: blank texts.
 		Placeholders.Fill(targeting.tooltipMenu, 1);
+		Panels.Nest(targeting.tooltipMenu);
 		// The arrow that shows where the acting fighter's icon lands, with its TU text.
 		GameObject arrow = Child(combat.BattleUIPanel, "tuArrow");
 		RectTransform arrowRect = arrow.AddComponent<RectTransform>();
@@ -270,7 +271,7 @@ public static class CombatContent
 		combat.tuArrow.tran = arrowRect;
 		Placeholders.Fill(combat.tuArrow, 1);
 		// The shout-out box the fight start silences and the battle outro it finds by name on the battle canvas.
-		Service<ShoutOut>(roots);
+		Panels.Nest(Service<ShoutOut>(roots));
 		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
 		Placeholders.Fill(outro, 1);
 		// Its summary panel, shown by a won fight, is clicked through with its button.
@@ -322,6 +323,7 @@ public static class CombatContent
 		GameObject tab = Child(Child(combat.gameObject, "c" + n + "TabPanel"), "c" + n + "Tab");
 		PlayerTab t = tab.AddComponent<PlayerTab>();
 		Placeholders.Fill(t, 1);
+		Panels.Nest(t);
 		// A shielded member's pips, made from the pip prefab into the grid's layout.
 		Placeholders.Fill(t.shieldPipPrefab.AddComponent<ShieldPipIcon>(), 1);
 		t.shieldGrid.gameObject.AddComponent<GridLayoutGroup>();

@@ -120,6 +120,7 @@ public static class DebriefContent
 		debrief.medbay = hub.medGroup.GetComponentsInChildren<Menu_Medbay>(true)[0];
 		debrief.hackshop = DeckContent.Hackshop(hub);
 		Placeholders.Fill(debrief, 1, "anim");
+		Panels.Nest(debrief);
 		hub.debrief = debrief;
 	}
 }

@@ -151,6 +151,7 @@ public static class EconomyContent
 		upgrades.backpackMenu = s_store.BackpackUI;
 		upgrades.tooltipTag = "Right-click to upgrade";
 		Placeholders.Fill(upgrades, 1);
+		Panels.Nest(upgrades);
 		upgrades.upgradeButton.onClick.AddListener(upgrades.buyUpgrade);
 		s_store.upgradePanel = upgrades;
 		GameObject sell = s_store.vendorPanel.sellPanel.gameObject;

@@ -152,6 +152,7 @@ public static class EventContent
 		popup.choiceText_4 = ChoiceText(popupObject, 4);
 		popup.choiceText_5 = ChoiceText(popupObject, 5);
 		Placeholders.Fill(popup, 1, "tooltip", "autotyper");
+		Panels.Nest(popup);
 
 		UI_CamEffectsController effects = Root(roots, "UI_CamEffectsController").AddComponent<UI_CamEffectsController>();
 		Placeholders.Fill(effects);

@@ -98,6 +98,7 @@ public static class HackContent
 		hc.HackingEvent_Core = NodeEvent(hc.gameObject, "HackEvent_Core", CloseText, 0);
 		hc.HackingEvent_Control = NodeEvent(hc.gameObject, "HackEvent_Control", CloseText, 0);
 		Placeholders.Fill(hc, 1, "callback", "currentNode", "fleeNode", "DEBUG_HackNode", "DEBUG_testAi", "inHackDeckMenu");
+		Panels.Nest(hc);
 		// The node's readout, the deck's bars and the jack-out button are part of the hack view.
 		foreach (Component c in new Component[] { hc.INFO_nodeIcon, hc.INFO_nodeBase, hc.INFO_nodeTitle, hc.INFO_nodeText, hc.BTN_Deck, hc.BTN_JackOut,
 			hc.DECK_title, hc.DECK_stats, hc.hackHP_bar, hc.hackHP_text, hc.hackMP_bar, hc.hackMP_text, hc.hackHP_critical.transform, hc.hackMP_critical.transform })
@@ -315,6 +316,8 @@ public static class HackContent
 		var messages = new GameObject("PopupMessage");
 		messages.SetActive(false);
 		roots.Add(messages);
-		Placeholders.Fill(messages.AddComponent<PopupMessage>(), 1);
+		PopupMessage popup = messages.AddComponent<PopupMessage>();
+		Placeholders.Fill(popup, 1);
+		Panels.Nest(popup);
 	}
 }

@@ -89,19 +89,24 @@ public static class HubContent
 		set.syndromeItem.cleanseButton = Wiring.Click(set.syndromeItem.gameObject, "cleanseButton", set.syndromeItem.Purge).gameObject;
 		Placeholders.Fill(set.syndromeItem, 1, "medbay", "character", "syndrome");
 
-		// A mail in the mailbox list.
+		// A mail in the mailbox list; a click on it opens the mail (each copy its own).
 		set.mailItem = EngineHost.NewPrefab("MailItem").AddComponent<MailItem>();
+		Wiring.Click(set.mailItem.gameObject.AddComponent<Button>(), set.mailItem.Button_Pressed);
 		Placeholders.Fill(set.mailItem, 1, "mailSystem");
 		return set;
 	}
 
-	// An item's icon: its picture has four layers.
+	// An item's icon: its picture has four layers, its name and price; the item's type, stats, description, upgrades
+	// and prompts are the tooltip's, which the icon fills when pointed at (only then is deck gear shown as such).
 	static T Icon<T>(string name) where T : UIItem
 	{
 		T icon = WithIcon(EngineHost.NewPrefab(name).AddComponent<T>());
 		// The menus and panels an icon acts on are set by the menu that shows it.
 		Placeholders.Fill(icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
-			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab", "crate", "cratePrefab");
+			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab", "crate", "cratePrefab",
+			"TypeText", "ReqLevel", "PrimaryStatText", "SubStatText", "DescriptionText", "UpgradeHeaderText", "UpgradeDetailsText", "FlavorText",
+			"currentlyEquipped", "SpacerMiddle", "RightMousePrompt", "replace_header", "replace_content", "statPanel");
+		Panels.Inside(icon.SellValueIcon, icon.SellValueImage);
 		return icon;
 	}
 
@@ -124,7 +129,10 @@ public static class HubContent
 		s_bank = Child(hub.gameObject, "BankWidget", true).AddComponent<UI_BankWidget>();
 		Placeholders.Fill(s_bank, 1);
 		// The item tooltip the menus share.
-		Placeholders.Fill(WithIcon(Child(hub.gameObject, "ItemTooltip", true).AddComponent<UIItem_Tooltip>()), 1);
+		UIItem_Tooltip tooltip = WithIcon(Child(hub.gameObject, "ItemTooltip", true).AddComponent<UIItem_Tooltip>());
+		Placeholders.Fill(tooltip, 1);
+		Panels.Nest(tooltip);
+		Panels.Nest(hub);
 		hub.stoGroup.SetActive(false);
 		hub.medGroup.SetActive(false);
 
@@ -143,11 +151,19 @@ public static class HubContent
 		Button characterButton = Child(menus, "characterButton", true).AddComponent<Button>();
 		characterButton.onClick.AddListener(() => { selector.Show(); loadout.Show(); });
 
-		// The mailbox: its list of mails and the mail being read.
+		// The mailbox: its list of mails and the mail being read. mailButton (shown while mail waits) opens it; the read mail's
+		// buttons collect its credits, take its items or delete it; the close button of either closes the mailbox.
 		MailSystem mail = Child(canvas, "MailSystem", true).AddComponent<MailSystem>();
 		mail.MailItemPrefab = set.mailItem;
 		mail.ItemIconPrefab = set.purchaseIcon;
+		mail.mailButton = Wiring.Click(mail.gameObject, "mailButton", mail.Button_OpenMailbox).gameObject;
 		Placeholders.Fill(mail, 1);
+		Wiring.Click(mail.button_takeCredits, mail.Button_TakeCredits);
+		Wiring.Click(mail.button_takeAll, mail.Button_TakeItems);
+		Wiring.Click(mail.button_delete, mail.Button_DeleteMail);
+		Panels.Nest(mail);
+		Wiring.Click(mail.MailBoxObjects, "closeMailboxButton", mail.Button_CloseMailbox);
+		Wiring.Click(mail.MailItemObjects, "closeMailButton", mail.Button_CloseMailbox);
 		mail.MailBoxObjects.SetActive(false);
 		mail.MailItemObjects.SetActive(false);
 		mail.mailButton.SetActive(false);
@@ -207,6 +223,7 @@ public static class HubContent
 		loadout.BackpackUI.isInLoadout = true;
 		loadout.BackpackUI.Listeners = new[] { loadout.gameObject };
 		Placeholders.Fill(loadout, 2);
+		Panels.Nest(loadout);
 		Wiring.Loadout(loadout);
 		return loadout;
 	}

@@ -69,7 +69,9 @@ public static class HubMenus
 		{
 			selector.Hide(); selector.loadoutPanel.Hide(); selector.abilityPanel.Hide(); overview.Hide(); log.Hide(); hotkeys.Reset();
 		});
-		Placeholders.Fill(Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>(), 1);
+		TpNotifier points = Child(canvas, "TpNotifier", true).AddComponent<TpNotifier>();
+		Placeholders.Fill(points, 1);
+		Panels.Nest(points);
 		// The new-game screen turns the hub's keys off until the crew is made.
 		hub.NewGame.GameObjectsToDisable = new[] { hub.menuHotkeys, hub.escHotkeys };
 	}
@@ -84,6 +86,7 @@ public static class HubMenus
 		overview.hub = hub;
 		overview.Backpack = HubContent.Backpack(overview.gameObject);
 		Placeholders.Fill(overview, 2);
+		Panels.Nest(overview);
 		Wiring.Unequip(overview, overview.WeaponSlot, overview.ArmorSlot, overview.ShieldSlot, overview.AccessorySlot);
 		selector.overviewPanel = overview;
 		selector.nextBtn.AddComponent<Button>().onClick.AddListener(() => selector.NextCharacter(1));
@@ -108,6 +111,7 @@ public static class HubMenus
 		log.hub = hub;
 		log.RepIconPrefab = EngineHost.NewPrefab("RepIcon").AddComponent<UIFactionReputation>();
 		Placeholders.Fill(log.RepIconPrefab, 1, "InfoLog", "eventPopup", "ReputationSlider");
+		Panels.Nest(log.RepIconPrefab);
 		for (int i = 0; i < 4; i++)
 		{
 			FactionTab tab = Child(log.gameObject, "FactionTab" + i, true).AddComponent<FactionTab>();
@@ -117,12 +121,14 @@ public static class HubMenus
 			tab.factionItem.InfoLog = log;
 			tab.factionItem.bossFaction = tab.factionItem.isBossRep = tab.faction;
 			Placeholders.Fill(tab.factionItem, 1, "eventPopup", "ReputationSlider");
+			Panels.Nest(tab.factionItem);
 			Placeholders.Fill(tab, 1);
 			if (tab.faction) tab.factionName.text = tab.faction.Name;
 			Button(tab.gameObject, "tabButton", tab.Button_ShowTab);
 			log.tabs.Add(tab);
 		}
 		Placeholders.Fill(log, 2);
+		Panels.Nest(log);
 		Button(log.gameObject, "infoLogCloseButton", log.Hide);
 		log.loreInteface.SetActive(false);
 
@@ -195,6 +201,7 @@ public static class HubMenus
 		auction.draalCanvas = auction.auction_draalOfferBtn.AddComponent<CanvasGroup>();
 		auction.auction_draalOfferBtn.AddComponent<Button>().onClick.AddListener(auction.BTN_AcceptDraalsOffer);
 		Placeholders.Fill(auction, 1);
+		Panels.Nest(auction);
 		auction.auction_cancel.AddComponent<Button>().onClick.AddListener(auction.BTN_CancelAuction);
 		auction.confirmOfferBtn.AddComponent<Button>().onClick.AddListener(auction.OfferConfirmed);
 		Button(auction.gameObject, "declineOfferButton", auction.OfferDeclined);

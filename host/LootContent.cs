@@ -67,6 +67,7 @@ public static class LootContent
 
 		UIItem_Tooltip tooltip = HubContent.WithIcon(Child(canvas, "ItemTooltip").AddComponent<UIItem_Tooltip>());
 		Placeholders.Fill(tooltip, 1);
+		Panels.Nest(tooltip);
 	}
 
 	// An item's icon in the menu (a draggable icon, as the menu needs; its picture has four layers).

@@ -30,6 +30,7 @@ public static class MissionMenus
 		Placeholders.Fill(objectives, 1);
 		TpNotifier points = Child(canvas, "TpNotifier").AddComponent<TpNotifier>();
 		Placeholders.Fill(points, 1);
+		Panels.Nest(points);
 
 		// The menus open in a view that locks the explore controls while it is up.
 		GameObject menus = Child(canvas, "Menus", false);

@@ -122,7 +122,9 @@ public static class MissionScene
 
 		// A party member's status tab in explore mode.
 		set.playerTab = EngineHost.NewPrefab("PlayerTab");
-		Placeholders.Fill(set.playerTab.AddComponent<PlayerTabExplore>());
+		PlayerTabExplore tab = set.playerTab.AddComponent<PlayerTabExplore>();
+		Placeholders.Fill(tab);
+		Panels.Nest(tab);
 
 		// The explore player: its controller makes its own mover; the camera is blank.
 		set.player = EngineHost.NewPrefab("Player");
@@ -147,7 +149,9 @@ public static class MissionScene
 		Placeholders.Fill(select, 1);
 		EconomyContent.AddToMissionDesc(select.MissionDetails);
 		Placeholders.Fill(select.MissionDetails);
+		Panels.Nest(select.MissionDetails);
 		Placeholders.Fill(select.uiParty, 2, "hackshop", "mailSystem");
+		Panels.Nest(select.uiParty);
 		Wiring.PartySelect(select.uiParty);
 		select.uiParty.mailSystem = MailSystem.GetInstance();
 		UIJobBoard board = select.JobBoard;
@@ -225,6 +229,7 @@ public static class MissionScene
 		Placeholders.Fill(combat, 1, "activeCharacter", "lastActiveCharacter", "mobSelected", "DEBUG_HideThisMob", "DEBUG_RevealThisMob",
 			"currentHackNode", "myBattleRoom", "c1", "c2", "c3", "c4", "m1", "m2", "m3", "m4", "m5", "malMeter", "voidMeter", "forceMeter", "junkMeter",
 			"battleCanvas", "BattleBgCam", "BattleUi", "BattleUiGo", "BattleBgCamMover", "ExploreUi", "containers", "ShakerScript");
+		Panels.Nest(combat);
 		MiniMap miniMap = Service<MiniMap>(roots);
 		miniMap.TilePrefab = set.miniMapTile;
 		LiftContent.AddToMiniMap(miniMap);

@@ -69,7 +69,9 @@ public static class OptionsContent
 	// quit to title, and the popup that tells of a save.
 	public static void AddHub(HubControl hub, GameObject canvas)
 	{
-		Placeholders.Fill(Child(canvas, "PopupMessage", true).AddComponent<PopupMessage>(), 1);
+		PopupMessage popup = Child(canvas, "PopupMessage", true).AddComponent<PopupMessage>();
+		Placeholders.Fill(popup, 1);
+		Panels.Nest(popup);
 		GameObject escape = Child(canvas, "EscapeMenu", false);
 		Button open = Button(canvas, "escapeMenuButton", () => escape.SetActive(true));
 		hub.escHotkeys = Child(canvas, "escHotkeys", true);
@@ -101,6 +103,7 @@ public static class OptionsContent
 		graphics.gammaSlider = Slider(graphics, "gammaSlider", 0, 2, graphics.UpdateGamma);
 		graphics.canvasScaleSlider = Slider(graphics, "canvasScaleSlider", 0, 1, graphics.SLIDER_SetUiScaling);
 		Placeholders.Fill(graphics, 1, "qualitySlider");
+		Panels.Nest(graphics);
 		foreach (Toggle t in new[] { graphics.fullscreenToggle, graphics.vSynchToggle, graphics.tog_antialias, graphics.tog_fog, graphics.tog_bloom,
 			graphics.tog_shadows, graphics.tog_capfps, graphics.tog_ansio, graphics.tog_uiscaling, graphics.tog_beautify })
 			t.onValueChanged.AddListener(on => graphics.CheckToggles());
@@ -159,6 +162,7 @@ public static class OptionsContent
 		Button(menu.OverwriteSavePanel, "confirmOverwriteButton", menu.Confirm_OverwriteThisData);
 		Button(menu.gameObject, "closeButton", menu.Hide);
 		Placeholders.Fill(menu, 1, "_selectedData", "EmptyDataPrefab", "NullWidgetPrefab", "hotkeys", "escapeHotKey", "fadeCanvas", "MainPanel", "BG");
+		Panels.Nest(menu);
 		return menu;
 	}
 

@@ -41,7 +41,9 @@ public static class RecruitContent
 		AddGenerators(hub.gameObject);
 		var shoutObject = new GameObject("ShoutOut");
 		shoutObject.transform.SetParent(hub.transform, false);
-		Placeholders.Fill(shoutObject.AddComponent<ShoutOut>(), 1);
+		ShoutOut shout = shoutObject.AddComponent<ShoutOut>();
+		Placeholders.Fill(shout, 1);
+		Panels.Nest(shout);
 
 		GameObject group = hub.medGroup;
 		var menuObject = new GameObject("Menu_Recruit");

@@ -39,7 +39,9 @@ public static class Scenes
 		main.titleRooms = new[] { scene.Child(main, "TitleRoom", false) };
 		SeasonContent.AddTitle(main);
 		main.savePathText = scene.Child(scene.Child(main, "SavePath", true), "savePathText", true).AddComponent<Text>();
-		Placeholders.Fill(main);
+		// The room the title shows is its own pick.
+		Placeholders.Fill(main, 2, "activeRoom");
+		Panels.Nest(main);
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);

@@ -1621,8 +1621,8 @@ public class Game
 			if (GetPlayerInfo())
 				GetPlayerInfo().OnLevelWasLoaded(0);
 
-			if (MainScreen._instance != null)
-				MainScreen._instance.SetHolidayTitle(REMOTE_Holiday);
+			if (MainScreen.GetInstance() != null)
+				MainScreen.GetInstance().SetHolidayTitle(REMOTE_Holiday);
 
 			UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();			
 			yield return new WaitForEndOfFrame();

@@ -17,7 +17,12 @@ public class DeckTests : GameTest
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.Equal("", Run("send HubControl TravelTo hackshop"));
-		Assert.Contains("vendorText: Hackshop", Run("screen"));
+		// The shelf holds deck gear, whose figures only its tooltip gives (an icon doesn't show it as ordinary gear).
+		string screen = Run("screen");
+		Assert.Contains("vendorText: Hackshop", screen);
+		Assert.Contains(GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid").GetComponentsInChildren<UIItem>(), icon => icon.GetItem().HasTag("HACK_UTILITY"));
+		Assert.DoesNotContain("Infinity", screen);
+		Assert.DoesNotMatch(@"\d{4,}%", screen);
 		NoProblems();
 		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
 		// equipped fallback, which ProgInstalled doesn't count (it isn't in the program library), so no points invested.
@@ -32,7 +37,7 @@ public class DeckTests : GameTest
 		NoProblems();
 
 		string program = installer.GenericString_A.Split('_')[0];
-		string screen = Run("send HubControl TravelTo hub", "send deckMenuBtn OnPointerClick", "screen");
+		screen = Run("send HubControl TravelTo hub", "send deckMenuBtn OnPointerClick", "screen");
 		Assert.Contains("Stat_HP: 20 / 20", screen);
 		Assert.Equal("", Run("send Menu_Deck/UtilityMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.True(hc.ProgInstalled(program, 1));

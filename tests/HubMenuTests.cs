@@ -121,9 +121,11 @@ public class HubMenuTests : GameTest
 		Assert.Equal("", Run("send HubControl TravelTo med",
 			"send Menu_Medbay/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
 
-		// 20 credits' worth with the least markup on top.
+		// 20 credits' worth with the least markup on top; the popup tells the amount, and goes away with it.
 		Assert.Equal(270, info.Inventory.GetCredits());
 		Assert.Equal("Stim", Assert.Single(info.Inventory.GetItems()).BaseName);
+		Assert.Contains("MessageText: <color=#d03535>-30 credits</color>", Run("screen"));
+		Assert.DoesNotContain("-30 credits", Run("wait 4", "screen"));
 		NoProblems();
 	}
 
@@ -136,9 +138,13 @@ public class HubMenuTests : GameTest
 		Assert.Equal("Syndicate Notice", notice.subject);
 		Assert.False(notice.opened);
 
-		Assert.Equal("", Run("send MailSystem Button_OpenMailbox", "send MailItem_Syndicate Button_Pressed"));
+		// The mail button opens the mailbox, a click on the notice reads it; the close button closes the mailbox, its mail
+		// and list gone with it, and the mail button is back.
+		Assert.Equal("", Run("send mailButton OnPointerClick", "send MailItem_Syndicate OnPointerClick"));
 		Assert.True(notice.opened);
 		Assert.Contains("message: From : Syndicate\\nSubject : Syndicate Notice\\n\\nWe are watching your crew.", Run("screen"));
+		Assert.DoesNotContain("Syndicate", Run("send closeMailButton OnPointerClick", "screen"));
+		Assert.NotNull(GameObject.Find("mailButton"));
 		NoProblems();
 	}
 

@@ -22,16 +22,22 @@ public class MailTests : GameTest
 		int credits = info.Inventory.GetCredits();
 		List<string> items = info.Inventory.GetItems().ConvertAll(i => i.DisplayName);
 		items.AddRange(new[] { "Stim", HubMenus.DataCoreName });
-		Assert.Equal("", Run("send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed"));
+		Assert.Equal("", Run("send mailButton OnPointerClick", "send MailItem_Station OnPointerClick"));
 		Assert.Contains("Collect " + HubMenus.JobMailCredits + " Credits", Run("screen"));
-		Assert.Equal("", Run("send MailSystem Button_TakeItems", "wait 1"));
+		Assert.Equal("", Run("send button_takeAll OnPointerClick", "wait 1"));
 		Assert.Equal(credits + HubMenus.JobMailCredits, info.Inventory.GetCredits());
 		Assert.Equal(items, info.Inventory.GetItems().ConvertAll(i => i.DisplayName));
 		Assert.Equal("Syndicate Notice", Assert.Single(mail.MailItems, m => m).subject);
+		// Its read view went with it: the mailbox lists the notice; closed, it lists nothing.
+		string screen = Run("screen");
+		Assert.DoesNotContain("Collect", screen);
+		Assert.DoesNotContain(HubMenus.JobMailSubject, screen);
+		Assert.Contains("subject_text: Subject : Syndicate Notice", screen);
+		Assert.DoesNotContain("Syndicate Notice", Run("send closeMailboxButton OnPointerClick", "screen"));
 
 		// The job's data was a file of the Syndicate's dossier: the info log's codex shows it.
 		Assert.Contains("titleText: Syndicate Dossier", Run("key J", "wait 1", "screen"));
-		string screen = Run("send LoreItemObject(Clone)/itemButton0 OnPointerClick", "screen");
+		screen = Run("send LoreItemObject(Clone)/itemButton0 OnPointerClick", "screen");
 		Assert.Contains("loreTitle: Syndicate file 1", screen);
 		Assert.Contains("progressText: 1 / 5", screen);
 		NoProblems();
@@ -55,7 +61,7 @@ public class MailTests : GameTest
 		DoTheFirstJob();
 		Assert.Contains("I don't see anything worth auctioning.", Run("send auctionButton OnPointerClick", "screen"));
 		Assert.Equal("", Run("send auctionCloseButton OnPointerClick",
-			"send MailSystem Button_OpenMailbox", "send MailItem_Station Button_Pressed", "send MailSystem Button_TakeItems", "wait 1"));
+			"send mailButton OnPointerClick", "send MailItem_Station OnPointerClick", "send button_takeAll OnPointerClick", "wait 1"));
 		string screen = Run("send auctionButton OnPointerClick", "send Menu_Auction/itemsList/itemsContainer/BackpackIcon(Clone) OnPointerClick Right", "wait 3", "screen");
 		Assert.Contains("auction_title: " + HubMenus.DataCoreName, screen);
 		Assert.Contains("auction_draalOffer: Have Draal sell the item anonymously for 7 credits.", screen);

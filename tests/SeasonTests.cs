@@ -1,4 +1,4 @@
-// The title's message of the day from the remote-settings stand-in's file, and the holiday override on the title and in the hub.
+// The title's message of the day from the remote-settings stand-in's file, the remote holiday and the holiday override on the title and in the hub.
 using System.IO;
 using Xunit;
 
@@ -29,6 +29,21 @@ public class SeasonTests : GameTest
 		try { Assert.Equal("", Run("send url OnPointerClick")); }
 		finally { System.Console.SetOut(console); }
 		Assert.Contains("OpenURL: https://example.org/notes", log.ToString());
+		NoProblems();
+	}
+
+	// The holiday the remote settings name (their answer comes once the title has started) plays its event on arrival in the
+	// hub, and the title that the game comes back to shows its room.
+	[Fact]
+	public void TheRemoteHolidayBringsItsHubEventAndTitleRoom()
+	{
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, RemoteSettings.FileName), "Holiday=xmas\n");
+		StartTitle();
+		NewGameToHub();
+		Assert.Contains("text: Season's greetings: xmas on the station.", Run("screen"));
+		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1", "key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8"));
+		Assert.NotNull(UnityEngine.GameObject.Find("TitleRoom_xmas"));
 		NoProblems();
 	}
 
