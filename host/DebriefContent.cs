@@ -121,6 +121,7 @@ public static class DebriefContent
 		debrief.medbay = hub.medGroup.GetComponentsInChildren<Menu_Medbay>(true)[0];
 		debrief.hackshop = DeckContent.Hackshop(hub);
 		Placeholders.Fill(debrief, 1, "anim");
+		Panels.Nest(debrief);
 		// A click on the screen dismisses it (the first settles the job's pay).
 		Wiring.Click(menuObject.AddComponent<Button>(), debrief.clickUpdate);
 		hub.debrief = debrief;
