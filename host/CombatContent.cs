@@ -292,8 +292,10 @@ public static class CombatContent
 		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
 		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
-		// The engineer's junk meter, found by name.
+		// The class meters found by name: the engineer's junk, the void psyker's void energy, the prototype's malfunction.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
+		Placeholders.Fill(Root(roots, "Void_Widget").AddComponent<VoidMeterScript>(), 1, "myVoidEnergy");
+		Placeholders.Fill(Root(roots, "Mal_Widget").AddComponent<MalfunctionMeterScript>(), 1, "myMal");
 		// The combat hotswap menu, kept closed by the scene.
 		DeckContent.AddHotswap(roots, targeting);
 		// The nemesis a hard enough job may roll (Map.GenerateNemesis): the brute, named, boasting, carrying a medkit.

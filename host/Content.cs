@@ -2,6 +2,10 @@
 using System;
 using UnityEngine;
 using static GameObjects;
+using WeaponKind = Item_Weapon.WeaponCategory;
+using SubKind = Item_Weapon.SubTypeCategory;
+using ArmorKind = Item_Armor.ArmorCategory;
+using ShieldKind = Item_Shield.ShieldCategory;
 
 public static class Content
 {
@@ -46,7 +50,8 @@ public static class Content
 	{
 		var set = new Set();
 
-		// Starting gear: one plain item a slot. A loaded accessory is looked up by its seed.
+		// Plain gear, one item a slot (a pistol, light armor and shield) for the merc and the hack program. Every class
+		// starts with the accessory; a loaded accessory is looked up by its seed.
 		Item_Weapon weapon = Item<Item_Weapon>("Weapon", InventoryItem.ItemType.Weapon);
 		CombatContent.Arm(weapon);
 		Item_Armor armor = Item<Item_Armor>("Armor", InventoryItem.ItemType.Armor);
@@ -56,17 +61,27 @@ public static class Content
 		Item_Accessory accessory = Item<Item_Accessory>("Accessory", InventoryItem.ItemType.Accessory);
 		accessory.Seed = 1;
 
-		// Classes a new hero can take, in the code's own order (ClassName); the two figures a class has for the gender toggles.
+		// Classes a new hero can take, in the code's own order (ClassName): the name the code shows (EventOption_Class), the
+		// figure the gender toggles start on, and the kind of weapon, armor and shield the class's own loot favours
+		// (CustomLootPackage, EventEffect_GiveClassItem: its first pick), which its kit and its recruits' gear are.
 		set.classes = new[]
 		{
-			Class(CharacterClass.ClassName.Soldier, "Male", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.Hacker, "Female", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.VoidPsyker, "Female", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.ForcePsyker, "Male", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.Engineer, "Male", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.Cyberninja, "Female", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.Prototype, "Male", weapon, armor, shield, accessory),
-			Class(CharacterClass.ClassName.Smuggler, "Male", weapon, armor, shield, accessory),
+			Hero(CharacterClass.ClassName.Soldier, "Soldier", "Male", WeaponKind.Heavy, SubKind.Basic, ArmorKind.Heavy, ShieldKind.Heavy,
+				"A front-line gunner in heavy armor.", "Grenades, mines, salvos and overwatch fire.", accessory),
+			Hero(CharacterClass.ClassName.Hacker, "Hacker", "Female", WeaponKind.Pistol, SubKind.Multishot, ArmorKind.Lite, ShieldKind.Lite,
+				"A network intruder who fights with code.", "Viruses, overclocks and hacks that turn machines.", accessory),
+			Hero(CharacterClass.ClassName.VoidPsyker, "Void Psyker", "Female", WeaponKind.Melee, SubKind.Basic, ArmorKind.Lite, ShieldKind.Lite,
+				"A psyker who draws on the void.", "Void energy spent on bolts, drains, rifts and summoned horrors.", accessory),
+			Hero(CharacterClass.ClassName.ForcePsyker, "Force Psyker", "Male", WeaponKind.Melee, SubKind.Heavy, ArmorKind.Heavy, ShieldKind.Heavy,
+				"A psyker who bends force into wards and blows.", "Force energy spent on barriers, prisms and empathic strikes.", accessory),
+			Hero(CharacterClass.ClassName.Engineer, "Engineer", "Male", WeaponKind.Shotgun, SubKind.Heavy, ArmorKind.Medium, ShieldKind.Medium,
+				"A builder who turns scrap into allies.", "Junk spent on Bolty, turrets, shields and upgrades.", accessory),
+			Hero(CharacterClass.ClassName.Cyberninja, "Cyberninja", "Female", WeaponKind.Melee, SubKind.Multishot, ArmorKind.Lite, ShieldKind.Lite,
+				"A blade fighter who strikes from stealth.", "Stealth, flurries, kicks and toxins.", accessory),
+			Hero(CharacterClass.ClassName.Prototype, "Prototype", "Male", WeaponKind.Heavy, SubKind.Basic, ArmorKind.Heavy, ShieldKind.Heavy,
+				"A war machine that neither bleeds nor takes a cure.", "Systems run past their safeties, at the risk of a malfunction.", accessory),
+			Hero(CharacterClass.ClassName.Smuggler, "Smuggler", "Male", WeaponKind.Pistol, SubKind.Basic, ArmorKind.Lite, ShieldKind.Lite,
+				"A gunslinger who trusts luck and a pistol.", "Pistol tricks, traps and games of chance.", accessory),
 		};
 		CharacterClass merc = Class(CharacterClass.ClassName.Null, "Male", weapon, armor, shield, accessory);
 		merc.name = "Merc";
@@ -108,11 +123,15 @@ public static class Content
 		set.game.AddComponent<MissionLoader>();
 		set.game.AddComponent<HubLoader>();
 		DefaultInventory defaults = set.game.AddComponent<DefaultInventory>();
-		foreach (DefaultCharacterEquipment e in new[] { defaults.SoldierItems, defaults.HackerItems, defaults.VoidPsykerItems, defaults.NinjaItems,
-			defaults.EngineerItems, defaults.ForcePsykerItems, defaults.PrototypeItems, defaults.SmugglerItems, defaults.RiggoItems })
+		// Each class's entry its kit (in the classes' order), Riggo's the plain one.
+		DefaultCharacterEquipment[] entries = { defaults.SoldierItems, defaults.HackerItems, defaults.VoidPsykerItems, defaults.ForcePsykerItems,
+			defaults.EngineerItems, defaults.NinjaItems, defaults.PrototypeItems, defaults.SmugglerItems };
+		for (int i = 0; i < entries.Length; i++)
 		{
-			e.Weapon = weapon; e.Armor = armor; e.Shield = shield; e.Accessory = accessory;
+			CharacterClass c = set.classes[i];
+			entries[i].Weapon = c.DefaultWeapon; entries[i].Armor = c.DefaultArmor; entries[i].Shield = c.DefaultShield; entries[i].Accessory = accessory;
 		}
+		defaults.RiggoItems.Weapon = weapon; defaults.RiggoItems.Armor = armor; defaults.RiggoItems.Shield = shield; defaults.RiggoItems.Accessory = accessory;
 		Child(set.game, "CharacterLeveling").AddComponent<CharacterLeveling>();
 		Child(set.game, "LevelScaling").AddComponent<LevelScaling>();
 		HackContent.AddTo(Child(set.game, "HackingControl").AddComponent<HackingControl>(), hackClass);
@@ -129,6 +148,32 @@ public static class Content
 		item.BaseName = name;
 		item.DisplayName = name;
 		return item;
+	}
+
+	// A hero class: its name, texts and gender, the kinds of gear it favours and a kit of one plain item of each.
+	static CharacterClass Hero(CharacterClass.ClassName id, string displayName, string gender, WeaponKind weaponKind, SubKind subKind,
+		ArmorKind armorKind, ShieldKind shieldKind, string text, string abilities, Item_Accessory accessory)
+	{
+		Item_Weapon weapon = Item<Item_Weapon>("Weapon", InventoryItem.ItemType.Weapon);
+		CombatContent.Arm(weapon);
+		weapon.Category = weaponKind;
+		weapon.SubType = subKind;
+		weapon.isMelee = weaponKind == WeaponKind.Melee;
+		weapon.isRanged = !weapon.isMelee;
+		weapon.isHeavy = weaponKind == WeaponKind.Heavy;
+		Item_Armor armor = Item<Item_Armor>("Armor", InventoryItem.ItemType.Armor);
+		armor.Category = armorKind;
+		Item_Shield shield = Item<Item_Shield>("Shield", InventoryItem.ItemType.Shield);
+		shield.Category = shieldKind;
+		CharacterClass c = Class(id, gender, weapon, armor, shield, accessory);
+		c.DisplayName = c.ClassSelectionTitle = c.DefaultCharacterName = displayName;
+		c.ClassSelectionText = text;
+		c.AbilityDescription = abilities;
+		c.FavoredWeaponClass = weaponKind;
+		c.FavoredWeaponSubClass = subKind;
+		c.FavoredArmorClass = armorKind;
+		c.FavoredShieldClass = shieldKind;
+		return c;
 	}
 
 	// A class: its name, default hero name and gender, starting gear, and the nine backstory choices

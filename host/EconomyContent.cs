@@ -29,8 +29,8 @@ public static class EconomyContent
 		return s_set;
 	}
 
-	// What each class can equip: its kit (a pistol, light armor and a light shield) and more. The accessories the store draws
-	// from: the kit's and a targeting chip (each loaded back by its seed).
+	// What each class can equip: its kit, the kinds of gear its own loot gives it (CustomLootPackage, EventEffect_GiveClassItem)
+	// and more. The accessories the store draws from: the kit's and a targeting chip (each loaded back by its seed).
 	public static void Register()
 	{
 		ItemGenerator_Accessory accessories = Content.GamePrefab.GetComponentsInChildren<ItemGenerator_Accessory>(true)[0];
@@ -40,10 +40,25 @@ public static class EconomyContent
 			switch (c.InternalName)
 			{
 				case CharacterClass.ClassName.Soldier:
-					Skills(c, new[] { "Pistol", "Rifle", "Shotgun", "Heavy" }, new[] { "Lite", "Medium", "Heavy" }, new[] { "Lite", "Medium" });
+					Skills(c, new[] { "Pistol", "Rifle", "Shotgun", "Heavy" }, new[] { "Lite", "Medium", "Heavy" }, new[] { "Lite", "Medium", "Heavy" });
 					break;
 				case CharacterClass.ClassName.Hacker:
-					Skills(c, new[] { "Pistol", "SMG" }, new[] { "Lite" }, new[] { "Lite" });
+					Skills(c, new[] { "Pistol", "SMG" }, new[] { "Lite", "Medium" }, new[] { "Lite", "Medium" });
+					break;
+				case CharacterClass.ClassName.VoidPsyker:
+					Skills(c, new[] { "Pistol", "Melee" }, new[] { "Lite" }, new[] { "Lite" });
+					break;
+				case CharacterClass.ClassName.ForcePsyker:
+					Skills(c, new[] { "Heavy", "Melee" }, new[] { "Heavy" }, new[] { "Heavy" });
+					break;
+				case CharacterClass.ClassName.Cyberninja:
+					Skills(c, new[] { "Melee" }, new[] { "Lite" }, new[] { "Lite" });
+					break;
+				case CharacterClass.ClassName.Prototype:
+					Skills(c, new[] { "Rifle", "Heavy" }, new[] { "Heavy" }, new[] { "Heavy" });
+					break;
+				case CharacterClass.ClassName.Smuggler:
+					Skills(c, new[] { "Pistol" }, new[] { "Lite" }, new[] { "Lite" });
 					break;
 				default:
 					Skills(c, new[] { "Pistol", "SMG", "Shotgun", "Melee" }, new[] { "Lite", "Medium" }, new[] { "Lite", "Medium", "Heavy" });

@@ -48,21 +48,34 @@ public static class RecruitContent
 		menuObject.transform.SetParent(group.transform, false);
 		menuObject.SetActive(false);
 		Menu_Recruit menu = menuObject.AddComponent<Menu_Recruit>();
-		// The classes on offer, one class button each (a class already in the party has its button hidden).
+		// The classes on offer, one class button each (a class already in the party has its button hidden); a click on one
+		// shows its class.
 		menu.playerClasses = Content.HeroClasses;
-		foreach (CharacterClass c in menu.playerClasses)
-		{
-			var button = new GameObject("classButton_" + c.name);
-			button.transform.SetParent(menuObject.transform, false);
-			menu.characterButtons.Add(button);
-		}
-		Placeholders.Fill(menu, 1, "abilityMenu", "proto");
+		ClassButtons(menu);
+		for (int i = 0; i < menu.characterButtons.Count; i++)
+			menu.characterButtons[i].AddComponent<Button>().onClick.AddIntPersistentListener(menu.setClass, i);
+		Placeholders.Fill(menu, 1, "abilityMenu");
 		// The Hire button's onClick, as the scene assigns it.
 		menu.recruitButton.onClick.AddListener(menu.RecruitNewTeamMember);
 
 		var opener = new GameObject("newCharacterButton");
 		opener.transform.SetParent(group.transform, false);
 		opener.AddComponent<Button>().onClick.AddListener(() => { menu.Show(); menu.Init(); });
+	}
+
+	// A menu's class buttons, one for each of its classes in their order, labelled with the class's name; the Prototype's
+	// under the menu's proto object, which the menu shows only once the Prototype is unlocked.
+	public static void ClassButtons(Menu_Recruit menu)
+	{
+		menu.proto = new GameObject("proto");
+		menu.proto.transform.SetParent(menu.transform, false);
+		foreach (CharacterClass c in menu.playerClasses)
+		{
+			var button = new GameObject("classButton_" + c.name);
+			button.transform.SetParent((c.InternalName == CharacterClass.ClassName.Prototype ? menu.proto : menu.gameObject).transform, false);
+			button.AddComponent<Text>().text = c.DisplayName;
+			menu.characterButtons.Add(button);
+		}
 	}
 
 	// The central item generator and the weapon, armor and shield generators with their icon generators.

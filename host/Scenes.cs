@@ -84,6 +84,7 @@ public static class Scenes
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
 		TutorialContent.AddIntro(newGame);
+		RecruitContent.ClassButtons(newGame);
 		Placeholders.Fill(newGame);
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());

@@ -86,7 +86,7 @@ public class EconomyTests : GameTest
 	[Fact]
 	public void AnItemOutsideTheClassSkillsIsRefused()
 	{
-		// A hacker: light armor and shields, pistols and SMGs only.
+		// A hacker: light and tactical armor and shields, pistols and SMGs only.
 		StartTitle();
 		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1"));
 		CreateHero();
