@@ -70,14 +70,18 @@ public static class Wiring
 			card.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<ClassOrigin>(menu.BTN_ClassOriginSelected, card);
 	}
 
-	// A recruit screen (the medbay's hiring, the new-game screen): a class button for each class on offer, in the
-	// order of the list (setClass given its index); the gender toggles, one on at a time, a click on one stating the
-	// preference; the name field's end of edit keeping a typed name; the main button.
+	// A recruit screen (the medbay's hiring, the new-game screen): a class button for each class on offer, labelled, in
+	// the order of the list (setClass given its index), the Prototype's under the `proto` object the menu shows once
+	// it is unlocked; the gender toggles, one on at a time, a click on one stating the preference; the name field's end
+	// of edit keeping a typed name; the main button.
 	public static void Recruit(Menu_Recruit menu, UnityAction recruit)
 	{
+		if (menu.proto == null) menu.proto = Child(menu.gameObject, "proto");
 		for (int i = 0; i < menu.playerClasses.Count; i++)
 		{
-			Button button = Click(menu.gameObject, "classButton_" + menu.playerClasses[i].name);
+			CharacterClass c = menu.playerClasses[i];
+			Button button = Click(c.InternalName == CharacterClass.ClassName.Prototype ? menu.proto : menu.gameObject, "classButton_" + c.name);
+			button.gameObject.AddComponent<Text>().text = c.DisplayName;
 			button.onClick.AddIntPersistentListener(menu.setClass, i);
 			menu.characterButtons.Add(button.gameObject);
 		}
