@@ -233,7 +233,8 @@ public static class CombatContent
 		combat.mobIconContainer = Child(combat.BattleUIPanel, "MobIcons");
 		combat.npcIconContainer = Child(combat.BattleUIPanel, "NpcIcons");
 		combat.playerIconContainer = Child(combat.BattleUIPanel, "PlayerIcons");
-		// The ability wheel the targeting opens on a clicked mob: an icon per equipped ability slot.
+		// The ability wheel the targeting opens on a clicked mob: an icon per equipped ability slot; pointing at one readies
+		// its ability for the release, pointing away no longer.
 		CombatTargeting targeting = combat.GetComponent<CombatTargeting>();
 		var icons = new List<AbilityIcon>();
 		for (int i = 0; i < AbilitySet.NUMBER_OF_EQUIPPED_SLOTS; i++)
@@ -241,6 +242,7 @@ public static class CombatContent
 			AbilityIcon icon = Child(targeting.abilitySelect, "AbilityIcon" + i).AddComponent<AbilityIcon>();
 			icon.slot = i;
 			Placeholders.Fill(icon, 1);
+			Pointable(icon);
 			icons.Add(icon);
 		}
 		// The wheel's options icon: pointing at it readies the options menu for the release, pointing away no longer.
@@ -266,6 +268,7 @@ public static class CombatContent
 		fleeIcon.ability = targeting.fleeAbility;
 		fleeIcon.targeter = targeting;
 		Placeholders.Fill(fleeIcon, 1);
+		Pointable(fleeIcon);
 		targeting.optionMenu.transform.SetParent(canvas.transform, false);
 		targeting.fleeAbility.fleeButton.AddComponent<Button>().onClick.AddListener(() => combat.DisplayFleeOverlay(targeting.fleeAbility));
 		combat.fleeConfirmOverlay = Child(canvas, "FleeConfirmOverlay", false);
@@ -324,6 +327,13 @@ public static class CombatContent
 		T c = Root(roots, name ?? typeof(T).Name).AddComponent<T>();
 		Placeholders.Fill(c, depth);
 		return c;
+	}
+
+	// An ability icon as the wheel's: pointed at, it readies its ability (ActiveAbility); pointed away from, no longer.
+	static void Pointable(AbilityIcon icon)
+	{
+		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.ActiveAbility());
+		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.InactiveAbility());
 	}
 
 	static void Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)

@@ -217,7 +217,7 @@ public class CombatTests : FightTest
 			fighter = WaitForPlayerTurn(combat);
 			drone = combat.GetMobArray()[0];
 			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point optionsIcon", "key Mouse0", "frames 2",
-				"send Flee ActiveAbility", "send fleeButton OnPointerClick"));
+				"point Flee", "send fleeButton OnPointerClick"));
 			int chance = int.Parse(combat.fleeChanceText.text.TrimEnd('%'));
 			if (flight == 0) first = chance;
 			Assert.Equal(System.Math.Max(first - 20 * flight, 0), chance);

@@ -110,7 +110,7 @@ public class DeckTests : GameTest
 		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() == program && combat.GetCombatTargeting().GetState() == "targeting"); i++)
 			GameHost.Frames(1);
 		int hp = sentry.hP_current;
-		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "wait 3"));
+		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "wait 3"));
 		Assert.True(sentry.hP_current < hp);
 		NoProblems();
 	}

@@ -89,7 +89,7 @@ public abstract class FightTest : GameTest
 	// pistol) picks it, and the mouse release fires it.
 	protected static void Shoot(Character mob)
 	{
-		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "send AbilityIcon5 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "point AbilityIcon5", "key Mouse0", "frames 2"));
 	}
 
 	// Shoots the first mob on each of the fighter's turns until the fight is over; returns the last fighter to shoot.

@@ -21,7 +21,7 @@ public static class HackSteps
 			{
 				Assert.True(active.isHackProgram);
 				Character mob = Array.Find(combat.GetMobArray(), m => m != null && m.GetIsAlive());
-				Run("send " + mob.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2");
+				Run("send " + mob.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2");
 				if (combat.GetCombatTargeting().GetState() == "resolving") turns++;
 			}
 			GameHost.Frames(1);

@@ -164,7 +164,7 @@ public class HackingTests : GameTest
 		for (int turn = 0; turn < 6 && sentry.GetIsAlive(); turn++)
 		{
 			Assert.Same(program, WaitForPlayerTurn(combat));
-			Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+			Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 			Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		}
 		Assert.False(sentry.GetIsAlive());
