@@ -100,7 +100,12 @@ public static class HubContent
 	// and prompts are the tooltip's, which the icon fills when pointed at (only then is deck gear shown as such).
 	static T Icon<T>(string name) where T : UIItem
 	{
-		T icon = WithIcon(EngineHost.NewPrefab(name).AddComponent<T>());
+		return FillIcon(WithIcon(EngineHost.NewPrefab(name).AddComponent<T>()));
+	}
+
+	// What an icon holds besides its picture, as the shop's and the loot's have it.
+	public static T FillIcon<T>(T icon) where T : UIItem
+	{
 		// The menus and panels an icon acts on are set by the menu that shows it.
 		Placeholders.Fill(icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
 			"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab", "crate", "cratePrefab",

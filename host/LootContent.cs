@@ -71,14 +71,12 @@ public static class LootContent
 		Panels.Nest(tooltip);
 	}
 
-	// An item's icon in the menu (a draggable icon, as the menu needs; its picture has four layers).
+	// An item's icon in the menu (a draggable icon, as the menu needs; its picture has four layers, its name and price, as the shop's).
 	public static UIItemDraggable Icon()
 	{
 		if (s_icon == null)
 		{
-			s_icon = HubContent.WithIcon(EngineHost.NewPrefab("LootIcon").AddComponent<UIItemDraggable>());
-			Placeholders.Fill(s_icon, 1, "loadoutPanel", "deckPanel", "_sellPanel", "dragContainer", "battleInventory", "auctionMenu",
-				"uiBackpack", "itemTooltip", "callback", "itemVendor", "mailItem", "draggablePrefab", "DraggablePrefab");
+			s_icon = HubContent.FillIcon(HubContent.WithIcon(EngineHost.NewPrefab("LootIcon").AddComponent<UIItemDraggable>()));
 		}
 		return s_icon;
 	}
