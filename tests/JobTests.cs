@@ -48,6 +48,23 @@ public class JobTests : StoryGame
 	}
 
 	[Fact]
+	public void TheSkipTurnEntryPaysTheUpkeepForANewBoard()
+	{
+		// The board's first entry shows the crew's upkeep; its button pays it and rolls a new board from a new seed.
+		ToJobsIndex();
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick", "send UI_SkipTurnListing(Clone) OnPointerClick"));
+		int credits = info.Inventory.GetCredits();
+		int upkeep = int.Parse(GameObject.Find("upkeepCost").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.True(upkeep > 0);
+		List<Mission> before = new List<Mission>(Jobs());
+		Assert.Equal("", Run("send skipTurnBtn OnPointerClick", "wait 1"));
+		Assert.Equal(credits - upkeep, info.Inventory.GetCredits());
+		Assert.NotEqual(before, Jobs());
+		NoProblems();
+	}
+
+	[Fact]
 	public void ALaterStartContinuingAtTheJobsIndexFindsGeneratedJobs()
 	{
 		// The save loaded on the title is the game's player before the board is wiped: its jobs are the loaded
