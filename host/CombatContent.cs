@@ -284,6 +284,9 @@ public static class CombatContent
 		combat.tuArrow = arrow.AddComponent<TuArrowControl>();
 		combat.tuArrow.tran = arrowRect;
 		Placeholders.Fill(combat.tuArrow, 1);
+		// Its stand-in at the bar's edge when it lands off screen (a crowded fight), with the TU text it finds by name.
+		combat.tuArrowOffScreen = Child(combat.BattleUIPanel, "tuArrowOffScreen", false);
+		Child(combat.tuArrowOffScreen, "tu").AddComponent<Text>();
 		// The shout-out box the fight start silences and the battle outro it finds by name on the battle canvas.
 		Panels.Nest(Service<ShoutOut>(roots));
 		UI_BattleOutro outro = Child(canvas, "BattleOutro").AddComponent<UI_BattleOutro>();
