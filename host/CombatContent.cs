@@ -294,6 +294,10 @@ public static class CombatContent
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
+		// The prototype's malfunction meter, found by name: an icon for each of the five malfunctions before the shutdown (EFFECT_Malfunction.errorMax).
+		MalfunctionMeterScript malfunctions = Service<MalfunctionMeterScript>(roots, 1, "Mal_Widget");
+		malfunctions.malIcons = new GameObject[5];
+		for (int i = 0; i < malfunctions.malIcons.Length; i++) malfunctions.malIcons[i] = Child(malfunctions.gameObject, "malIcon" + i, false);
 		// The combat hotswap menu, kept closed by the scene.
 		DeckContent.AddHotswap(roots, targeting);
 		// The nemesis a hard enough job may roll (Map.GenerateNemesis): the brute, named, boasting, carrying a medkit.

@@ -6,12 +6,63 @@ public static class PrototypeTrees
 {
 	public static AbilityTree[] Trees()
 	{
-		return new[]
+		AbilityTree[] trees =
 		{
-			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_A, "PROTOTYPE_A", "", new Type[] {  }),
-			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_B, "PROTOTYPE_B", ""),
-			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_C, "PROTOTYPE_C", ""),
+			// The built-in weapons and the memory of the enemies met, which grows from the first fight: the Arm Cannon and
+			// Thunderclap first, as R.A.M, last, charges them instantly.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_A, "Weapon Systems", "Built-in weapons: charged shots, target locks and a memory of every enemy met.<BRK>Spend points to learn them.",
+				new Type[] { typeof(Ability_ArmCannon), typeof(Ability_Precision), typeof(Ability_HunterKiller) },
+				new Type[] { typeof(Ability_Thunderclap), typeof(Ability_TargetAcquired) },
+				new Type[] { typeof(Ability_KillCone) },
+				new Type[] { typeof(Ability_Assault) },
+				new Type[] { typeof(Ability_RAM) }),
+			// Protection: Counterstrike and Demean where their icons put them (Prototype_B1, _B2), the Aegis Mode's cover
+			// after, then what keeps the Prototype up.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_B, "Guardian", "Protective routines: shield the team, draw the enemy's attacks, strike back and refuse to stay down.<BRK>Spend points to learn them.",
+				new Type[] { typeof(Ability_Counterstrike), typeof(Ability_GetDown_Prototype) },
+				new Type[] { typeof(Ability_Demean), typeof(Ability_Reason) },
+				new Type[] { typeof(Ability_AegisMode), typeof(Ability_HaikuModule) },
+				new Type[] { typeof(Ability_Relentless) },
+				new Type[] { typeof(Ability_Termination) }),
+			// Malfunctions: what raises the chance first, Thrash where its icon puts it (Prototype_C3), then what spends the
+			// malfunctions, H.A.M last.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.PROTOTYPE_C, "Malfunctions", "Faulty systems: push the error rate, then turn the breakdowns into power.<BRK>Spend points to learn them.",
+				new Type[] { typeof(Ability_Chaotic), typeof(Ability_SafetyProtocols) },
+				new Type[] { typeof(Ability_ChaosModel) },
+				new Type[] { typeof(Ability_Thrash), typeof(Ability_CoreDump) },
+				new Type[] { typeof(Ability_Mutexe) },
+				new Type[] { typeof(Ability_HAM) }),
 		};
+		foreach (AbilityTree tree in trees) Particles(tree);
+		return trees;
+	}
+
+	// The particles the abilities' own fields hold (set on the prefab, never by the code): blank, but the target lock's
+	// mark, which follows its target.
+	static void Particles(AbilityTree tree)
+	{
+		foreach (Ability a in tree.GetAllAbilities())
+		{
+			if (a is Ability_ArmCannon cannon)
+			{
+				cannon.armCannonIcon = EngineHost.NewPrefab("ArmCannon_Icon_Particle");
+				cannon.attackParticle = EngineHost.NewPrefab("ArmCannon_Attack");
+			}
+			else if (a is Ability_Thunderclap thunder)
+			{
+				thunder.Thunderclap_Icon_Particle = EngineHost.NewPrefab("Thunderclap_Icon_Particle");
+				thunder.thunderParticle = EngineHost.NewPrefab("Thunderclap_Attack");
+			}
+			else if (a is Ability_TargetAcquired targetLock)
+			{
+				targetLock.targetLockPrefab = EngineHost.NewPrefab("TargetLock_Mark");
+				targetLock.targetLockPrefab.AddComponent<FollowTransform>();
+			}
+			else if (a is Ability_Chaotic chaotic) chaotic.chaoticParticle = EngineHost.NewPrefab("Chaotic_Attack");
+			else if (a is Ability_ChaosModel chaos) chaos.chaosParticle = EngineHost.NewPrefab("ChaosModel_Attack");
+			else if (a is Ability_CoreDump dump) dump.coreDumpAwesomer = EngineHost.NewPrefab("CoreDump_Attack");
+			else if (a is Ability_AegisMode aegis) aegis.aegisParticle = EngineHost.NewPrefab("AegisMode_Mark");
+		}
 	}
 
 	// What the abilities load by path.
