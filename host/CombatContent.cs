@@ -310,10 +310,13 @@ public static class CombatContent
 		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
 		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
-		// The class meters found by name: the engineer's junk, the void psyker's void energy, the prototype's malfunction.
+		// The class meters found by name: the engineer's junk, the void psyker's void energy, the prototype's malfunction
+		// (an icon for each of the five malfunctions before the shutdown, EFFECT_Malfunction.errorMax).
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
 		Placeholders.Fill(Root(roots, "Void_Widget").AddComponent<VoidMeterScript>(), 1, "myVoidEnergy");
-		Placeholders.Fill(Root(roots, "Mal_Widget").AddComponent<MalfunctionMeterScript>(), 1, "myMal");
+		MalfunctionMeterScript malfunctions = Service<MalfunctionMeterScript>(roots, 1, "Mal_Widget");
+		malfunctions.malIcons = new GameObject[5];
+		for (int i = 0; i < malfunctions.malIcons.Length; i++) malfunctions.malIcons[i] = Child(malfunctions.gameObject, "malIcon" + i, false);
 		// The combat hotswap menu, kept closed by the scene.
 		DeckContent.AddHotswap(roots, targeting);
 		// The nemesis a hard enough job may roll (Map.GenerateNemesis): the brute, named, boasting, carrying a medkit.
