@@ -294,6 +294,10 @@ public static class CombatContent
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
 		// The engineer's junk meter, found by name.
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
+		// The psykers' meters, each showing the energy of the psyker it is given: the void one found by name, the force one
+		// on the combat manager.
+		Placeholders.Fill(combat.voidMeter = Root(roots, "Void_Widget").AddComponent<VoidMeterScript>(), 1, "myVoidEnergy");
+		Placeholders.Fill(combat.forceMeter = Root(roots, "Force_Widget").AddComponent<ForceMeterScript>(), 1, "myForceEnergy");
 		// The combat hotswap menu, kept closed by the scene.
 		DeckContent.AddHotswap(roots, targeting);
 		// The nemesis a hard enough job may roll (Map.GenerateNemesis): the brute, named, boasting, carrying a medkit.

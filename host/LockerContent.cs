@@ -42,7 +42,7 @@ public static class LockerContent
 	}
 
 	// The mission's item generator (the hub's kind: its weapon, armor and shield generators with their tables and
-	// utilities) has the generic cred loot.
+	// utilities) has the generic cred loot and the void essence a void psyker's overload may leave.
 	public static void AddToScene(List<GameObject> roots)
 	{
 		Build();
@@ -51,6 +51,7 @@ public static class LockerContent
 		ItemGenerator central = parent.GetComponentsInChildren<ItemGenerator>(true)[0];
 		EconomyContent.AddTables(central);
 		central.GenericCredLoot = s_generic;
+		VoidPsykerTrees.AddEssence(central);
 		Placeholders.Fill(central);
 	}
 }

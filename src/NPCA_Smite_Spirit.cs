@@ -21,7 +21,7 @@ public class NPCA_Smite_Spirit : MobAbility_Combat
         _cooldown = 0;
     }
 
-    public virtual IEnumerator Execute()
+    public override IEnumerator Execute()
     {
         SM_Init();
         if (!_caster)

@@ -1,20 +1,156 @@
 // The VoidPsyker's three ability trees (VOIDPSYKER_A, VOIDPSYKER_B, VOIDPSYKER_C) of its own abilities, and the prefabs and particles they load; art blank.
 using System;
+using System.Reflection;
 using UnityEngine;
+using static GameObjects;
 
 public static class VoidPsykerTrees
 {
 	public static AbilityTree[] Trees()
 	{
-		return new[]
+		AbilityTree[] trees =
 		{
-			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_A, "VOIDPSYKER_A", "", new Type[] {  }),
-			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_B, "VOIDPSYKER_B", ""),
-			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_C, "VOIDPSYKER_C", ""),
+			// The bolts and storms that spend void energy, and the passives that gather and master it; Dark Majesty last.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_A, "Void", "Raw void energy, gathered and hurled at the enemy.",
+				new Type[] { typeof(Ability_VoidBolt) },
+				new Type[] { typeof(Ability_Torrent), typeof(Ability_ChaoticGathering) },
+				new Type[] { typeof(Ability_VP_Ignite), typeof(Ability_Ascendance) },
+				new Type[] { typeof(Ability_Voidstorm) },
+				new Type[] { typeof(Ability_PowerOverwhelming) }),
+			// Terror and madness: the horror, the shadows and whispers, the misery and rifts their afflictions feed; the
+			// tentacle and the cosmic horror last.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_B, "Madness", "Things from beyond that blind, corrupt and madden.",
+				new Type[] { typeof(Ability_Horror) },
+				new Type[] { typeof(Ability_Shadowcoil), typeof(Ability_Misery) },
+				new Type[] { typeof(Ability_DarkWhispers), typeof(Ability_Rifts) },
+				new Type[] { typeof(Ability_Summon_Tentacle) },
+				new Type[] { typeof(Ability_CosmicHorror) }),
+			// Draining shields, life and buffs from the enemy; the psi blade and void shell the hunger feeds.
+			AbilityContent.Tree(AbilityTree.TreeName_Label.VOIDPSYKER_C, "Hunger", "Drain the enemy's shields, life and strength to feed the void.",
+				new Type[] { typeof(Ability_Drain) },
+				new Type[] { typeof(Ability_SiphonLife), typeof(Ability_PsiWeapons) },
+				new Type[] { typeof(Ability_Backlash), typeof(Ability_Miasma) },
+				new Type[] { typeof(Ability_Cannibalize) },
+				new Type[] { typeof(Ability_VoidShell) }),
 		};
+		Particles(trees);
+		return trees;
 	}
 
-	// What the abilities load by path.
+	// The particles each ability's prefab holds, with what their abilities read of them.
+	static void Particles(AbilityTree[] trees)
+	{
+		Ability<Ability_VoidBolt>(trees).p_bolt = Fx("VPsyker_Bolt", typeof(VPsyker_Bolt));
+		Ability<Ability_Drain>(trees).p_beam = Fx("VPsyker_DrainBeam", typeof(VPsyker_BeamScript));
+		Ability<Ability_Torrent>(trees).p_attack = Flight("Torrent_Bolt", true);
+		Ability<Ability_Shadowcoil>(trees).p_attack = Flight("Shadowcoil_Shadow", false);
+		Ability<Ability_Misery>(trees).p_misery = Flight("Misery_Particle", false);
+		Ability<Ability_Voidstorm>(trees).p_attack = Cleaned("Voidstorm_Hands");
+		// The cosmic horror's summoning and storm, cleaned up when done; its eyes, each an animated eye under a cleaned-up
+		// holder; its tentacles, animated and cleaned up.
+		Ability_CosmicHorror horror = Ability<Ability_CosmicHorror>(trees);
+		horror.p_attack = Cleaned("CosmicHorror_Summon");
+		horror.p_attackEnergy = Cleaned("CosmicHorror_Storm");
+		horror.p_eyeball = Fx("CosmicHorror_Eye");
+		horror.p_eyeball.AddComponent<ParticleCleaner>().enabled = false;
+		Child(horror.p_eyeball, "Eye").AddComponent<Animator>();
+		horror.p_tentacle = Cleaned("CosmicHorror_Tentacle");
+		// The tentacle the invocation summons and the rifts' lingering Nasty Thing: one fighter.
+		Ability<Ability_Summon_Tentacle>(trees).p_tentacle = Ability<Ability_Rifts>(trees).p_haunt_tentacle = Tentacle();
+		Blanks(trees);
+	}
+
+	// The summoned tentacle: a construct whose AI counts its turns down and whose whip strikes the target it is locked on
+	// (its ability sets both).
+	static GameObject Tentacle()
+	{
+		return Construct("VoidPsyker_Tentacle", "Tentacle", typeof(AI_Engineer_Construct), typeof(NPCA_Attack_Tentacle));
+	}
+
+	// A fighter an ability summons to the party's side: its AI and attacks as given, its summoned mark, its figure's
+	// animator and the point hits are placed at; its gear, none to speak of, as a mob's. Its ability sets its health.
+	public static GameObject Construct(string prefabName, string displayName, params Type[] parts)
+	{
+		GameObject prefab = Fx(prefabName);
+		Character construct = prefab.AddComponent<Character>();
+		construct.DisplayName = displayName;
+		construct.isNpc = true;
+		construct.hP_max = construct.hP_current = 10;
+		foreach (Type t in parts) prefab.AddComponent(t);
+		prefab.AddComponent<EFFECT_Summoned>();
+		prefab.AddComponent<MobCombatAnimController>();
+		CombatContent.MobGear(prefab, displayName);
+		Child(prefab, "Model").AddComponent<Animator>();
+		Child(prefab, "Hit_FX");
+		return prefab;
+	}
+
+	// The void essence an overload may leave the psyker (ItemGenerator.GiveVoidEssence): an item found by its tag, named
+	// after the psyker who bore it.
+	static InventoryItem s_essence;
+
+	public static void AddEssence(ItemGenerator generator)
+	{
+		if (s_essence == null)
+		{
+			s_essence = EngineHost.NewPrefab("VoidEssence").AddComponent<InventoryItem>();
+			s_essence.BaseName = s_essence.DisplayName = "Void Essence";
+			s_essence.Type = InventoryItem.ItemType.Junk;
+			s_essence.Tags.Add("VOIDPSYKER_CRAFT_03");
+		}
+		generator.VoidEssence = s_essence;
+	}
+
+	// The tree's ability of the type.
+	public static T Ability<T>(AbilityTree[] trees) where T : Ability
+	{
+		foreach (AbilityTree tree in trees)
+		{
+			T[] found = tree.GetComponentsInChildren<T>(true);
+			if (found.Length > 0) return found[0];
+		}
+		return null;
+	}
+
+	// A particle prefab: art blank, with the game's components its ability reads.
+	public static GameObject Fx(string name, params Type[] parts)
+	{
+		GameObject prefab = EngineHost.NewPrefab(name);
+		foreach (Type t in parts) prefab.AddComponent(t);
+		return prefab;
+	}
+
+	// A particle that flies to its target once and tells its ability; destroyed on landing unless the ability keeps it
+	// for the next flight and destroys it itself.
+	public static GameObject Flight(string name, bool destroyOnLanding)
+	{
+		GameObject prefab = Fx(name);
+		SlerpControl flight = prefab.AddComponent<SlerpControl>();
+		flight.debugLoop = false;
+		flight.destroyOnComplete = destroyOnLanding;
+		return prefab;
+	}
+
+	// A particle its ability cleans up when done: its animator plays, its cleaner waits disabled until then.
+	public static GameObject Cleaned(string name)
+	{
+		GameObject prefab = Fx(name, typeof(Animator));
+		prefab.AddComponent<ParticleCleaner>().enabled = false;
+		return prefab;
+	}
+
+	// The particle fields no ability reads a part of: blank prefabs named after the ability and field.
+	public static void Blanks(AbilityTree[] trees)
+	{
+		foreach (AbilityTree tree in trees)
+			foreach (Ability a in tree.GetComponentsInChildren<Ability>(true))
+				foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (f.FieldType == typeof(GameObject) && f.GetValue(a) as GameObject == null)
+						f.SetValue(a, Fx(a.GetType().Name.Replace("Ability_", "") + "_" + f.Name));
+	}
+
+	// What the abilities load by path: nothing beyond the fights' own particles (EffectContent: the void energy gained, the
+	// horror); what they instantiate their prefabs hold (Particles).
 	public static void Register()
 	{
 	}
