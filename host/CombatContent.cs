@@ -310,10 +310,12 @@ public static class CombatContent
 		inventory._button_image.onClick.AddListener(inventory.OpenBattleInventory);
 		inventory._etbutton.onClick.AddListener(inventory.ET_EndTurn);
 		Root(roots, "SyndromeManager").AddComponent<SyndromeManager>();
-		// The class meters found by name: the engineer's junk, the void psyker's void energy, the prototype's malfunction
-		// (an icon for each of the five malfunctions before the shutdown, EFFECT_Malfunction.errorMax).
+		// The class meters: the engineer's junk, the void psyker's void energy and the prototype's malfunction found by name
+		// (the psykers' also on the combat manager, each showing the energy of the psyker it is given), the prototype's with
+		// an icon for each of the five malfunctions before the shutdown (EFFECT_Malfunction.errorMax).
 		Service<JunkMeterScript>(roots, 1, "Junk_Widget");
-		Placeholders.Fill(Root(roots, "Void_Widget").AddComponent<VoidMeterScript>(), 1, "myVoidEnergy");
+		Placeholders.Fill(combat.voidMeter = Root(roots, "Void_Widget").AddComponent<VoidMeterScript>(), 1, "myVoidEnergy");
+		Placeholders.Fill(combat.forceMeter = Root(roots, "Force_Widget").AddComponent<ForceMeterScript>(), 1, "myForceEnergy");
 		MalfunctionMeterScript malfunctions = Service<MalfunctionMeterScript>(roots, 1, "Mal_Widget");
 		malfunctions.malIcons = new GameObject[5];
 		for (int i = 0; i < malfunctions.malIcons.Length; i++) malfunctions.malIcons[i] = Child(malfunctions.gameObject, "malIcon" + i, false);
