@@ -63,13 +63,13 @@ public static class CombatContent
 		weapon.ShotCount = 1;
 	}
 
-	// A battle room's mob slots: one slot child per encounter slot, listed on the room script.
+	// A battle room's mob slots: one slot child per encounter slot (named as the code finds it, Slot0..Slot4), listed on the room script.
 	public static void AddMobSlots(BattleRoomScript room)
 	{
 		var slots = new List<CombatMobSlot>();
 		for (int i = 0; i < 5; i++)
 		{
-			CombatMobSlot slot = Child(room.gameObject, "MobSlot" + i).AddComponent<CombatMobSlot>();
+			CombatMobSlot slot = Child(room.gameObject, "Slot" + i).AddComponent<CombatMobSlot>();
 			slot.SlotID = i;
 			// In a row in front of the battle camera (which looks along +z from the room's origin).
 			slot.transform.localPosition = new Vector3(3f * i - 6f, 0f, 10f);

@@ -123,14 +123,14 @@ public class AbilityTests : FightTest
 	public void TheEngineersFistChargesTheOvershieldWhichShieldsTheAllyUntilItsNextTurn()
 	{
 		// The default hero, an Engineer, hires a recruit at the medbay and learns its tree's Overshield and Pneumato Fist
-		// in the hub: the wheel's first and second slots.
+		// in the hub (its second tree's first tier): the wheel's first and second slots.
 		StartTitle();
 		NewGameToHub();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
 			"send HubControl TravelTo hub"));
 		Assert.Equal(2, Game.GetPlayerInfo().Party.SelectedCharacters.Count);
-		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree1/AbilityIcon0 OnPointerClick Left", "send AbilityTree1/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Overshield>(hero.Abilities.EquippedAbilities[0]);
 		Assert.IsType<Ability_PneumatoFist>(hero.Abilities.EquippedAbilities[1]);
 		StartFirstMission();
@@ -198,8 +198,8 @@ public class AbilityTests : FightTest
 		{
 			StartTitle();
 			NewGameToHub();
-			Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon1 OnPointerClick Left",
-				"send AbilityTree0/AbilityIcon1 OnPointerClick Left", "send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
+			Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree1/AbilityIcon1 OnPointerClick Left",
+				"send AbilityTree1/AbilityIcon1 OnPointerClick Left", "send AbilityTree1/AbilityIcon1 OnPointerClick Left"));
 			StartFirstMission();
 			ToTheLair();
 			combat = CombatManager.GetInstance();

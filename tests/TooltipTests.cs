@@ -16,17 +16,17 @@ public class TooltipTests : GameTest
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilitySlot0 Button_Over"));
 		Assert.False(tip.panel.activeSelf);
 
-		// A point in the tree's ability equips it into the first slot; hovering that slot shows its name.
-		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilitySlot0 Button_Over"));
+		// A point in the second tree's first ability equips it into the first slot; hovering that slot shows its name.
+		Assert.Equal("", Run("send AbilityTree1/AbilityIcon0 OnPointerClick Left", "send AbilitySlot0 Button_Over"));
 		Assert.Equal("Overshield", Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0].GetName());
 		Assert.Contains("  titleText: Overshield\n", Run("screen"));
 
-		// Leaving hides it; the tree's own hover shows its name and description.
+		// Leaving hides it; the first tree's own hover shows its name and description.
 		Assert.Equal("", Run("send AbilitySlot0 Button_Out"));
 		Assert.False(tip.panel.activeSelf);
 		Assert.DoesNotContain("titleText", Run("screen"));
 		Assert.Equal("", Run("send AbilityTree0 ShowTip"));
-		Assert.Contains("  titleText: Tactics\n  bodyText: Plans that win fights.\\nSpend points to learn them.\n", Run("screen"));
+		Assert.Contains("  titleText: Constructs\n  bodyText: Robots built of junk that fight beside you for a few turns.\n", Run("screen"));
 		NoProblems();
 	}
 }

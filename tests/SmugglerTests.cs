@@ -1,0 +1,43 @@
+// The Smuggler's own abilities in a fight: Coin Toss, learnt in the hub's abilities menu (the first tree's first ability)
+// and slotted on the wheel, shoots the lair's mob for a credit and tosses the coin, whose landing decides the rest of the
+// turn: heads a second hit, tails Bad Luck on the mob.
+using UnityEngine;
+using Xunit;
+
+public class SmugglerTests : FightTest
+{
+	const int SmugglerClass = 7;
+
+	[Fact]
+	public void TheCoinTossCostsACreditAndItsLandingEndsTheTurn()
+	{
+		StartTitle();
+		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + SmugglerClass));
+		CreateHero();
+		PlayerInfo info = Game.GetPlayerInfo();
+		PlayerCharacter hero = info.Party.GetHero();
+		Assert.Equal(CharacterClass.ClassName.Smuggler, hero.Class.InternalName);
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "drag AbilityTree0/AbilityIcon0 AbilitySlot1"));
+		Assert.IsType<Ability_CoinToss>(hero.Abilities.EquippedAbilities[1]);
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		float health = drone.GetHealth();
+		int credits = info.Inventory.GetCredits();
+
+		// Tossed from the wheel's second slot: a credit is spent, the coin flips and lands, and the turn ends with it.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
+		Assert.NotEmpty(Object.FindObjectsOfType<CoinTossController>());
+		// The turn ends once it has landed (heads may finish the mob off, and the fight with it).
+		for (int i = 0; i < 600 && combat.InCombat && combat.GetCombatTargeting().GetState() != "targeting"; i++) GameHost.Frames(1);
+		Assert.True(!combat.InCombat || combat.GetCombatTargeting().GetState() == "targeting");
+		Assert.Empty(Object.FindObjectsOfType<CoinTossController>());
+		Assert.Equal(credits - 1, info.Inventory.GetCredits());
+		bool tails = drone && System.Array.Exists(drone.GetComponents<Effect>(), e => e.internal_name == "SMUGGLER_BADLUCK");
+		Assert.True(tails || !drone || drone.GetHealth() < health);
+		NoProblems();
+	}
+}
