@@ -12,13 +12,13 @@ public class ClassTests : FightTest
 	{
 		// The new-game screen lists every class but the Prototype, which a new game has not unlocked.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5"));
 		string screen = Run("screen");
 		foreach (string name in Offered) Assert.Contains(": " + name + "\n", screen);
 		Assert.DoesNotContain("classButton_Prototype", screen);
 
 		// A Void Psyker starts with a kit of its own kind (a melee weapon, light armor and shield), all of it in its skills.
-		Assert.Equal("", Run("send Menu_NewGame setClass 2"));
+		Assert.Equal("", Run("send classButton_VoidPsyker OnPointerClick"));
 		Assert.Contains("classTitle: Level 1 Void Psyker", Run("screen"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
@@ -77,7 +77,7 @@ public class ClassTests : FightTest
 	{
 		// The default attack of a Void Psyker's melee kit is a strike; its void energy shows on the fight's void meter.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_VoidPsyker OnPointerClick"));
 		CreateHero();
 		StartFirstMission();
 		ToTheLair();

@@ -10,7 +10,7 @@ public class CyberninjaTests : FightTest
 	{
 		// A Cyberninja (the new-game screen's sixth class).
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 5", "send difficultySlider set_value 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Cyberninja OnPointerClick", "send difficultySlider set_value 2"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal(CharacterClass.ClassName.Cyberninja, hero.Class.InternalName);
@@ -30,7 +30,7 @@ public class CyberninjaTests : FightTest
 		Character drone = combat.GetMobArray()[0];
 
 		// Vanish: the Cyberninja slips into stealth and the mob gets a Combo Point, the first orb over it lit.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 2"));
 		Assert.NotNull(ninja.GetComponent<EFFECT_Stealth>());
@@ -41,7 +41,7 @@ public class CyberninjaTests : FightTest
 		WaitForPlayerTurn(combat);
 
 		// The dart flung at the mob poisons it; the fighter waits its turns and the poison eats at the mob on the mob's turns.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(drone.GetComponent<EFFECT_NaniteToxin>());

@@ -88,7 +88,7 @@ public class EconomyTests : GameTest
 	{
 		// A hacker: light and tactical armor and shields, pistols and SMGs only.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Hacker OnPointerClick"));
 		CreateHero();
 		PlayerInfo info = Game.GetPlayerInfo();
 		PlayerCharacter hero = info.Party.GetHero();
@@ -146,7 +146,7 @@ public class EconomyTests : GameTest
 	{
 		// Above the easiest difficulties the party comes home with the wounds it took.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + EngineerClass, "send difficultySlider set_value 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Engineer OnPointerClick", "send difficultySlider set_value 2"));
 		CreateHero();
 		StartFirstMission();
 		PlayerInfo info = Game.GetPlayerInfo();

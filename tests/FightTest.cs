@@ -49,7 +49,7 @@ public abstract class FightTest : GameTest
 	protected Enemy_AI_Explore StartFight(int difficulty = 1)
 	{
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + EngineerClass, "send difficultySlider set_value " + difficulty));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Engineer OnPointerClick", "send difficultySlider set_value " + difficulty));
 		CreateHero();
 		StartFirstMission();
 		NoProblems();

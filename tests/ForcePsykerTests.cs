@@ -10,7 +10,7 @@ public class ForcePsykerTests : FightTest
 	// first slot; on to the lair's mob, until the psyker has the turn with its force energy full.
 	static Character ToTheFight(string icon)
 	{
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 3"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_ForcePsyker OnPointerClick"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal(CharacterClass.ClassName.ForcePsyker, hero.Class.InternalName);
@@ -34,7 +34,7 @@ public class ForcePsykerTests : FightTest
 		float health = drone.GetHealth();
 
 		// The blow costs a rank-one forty force energy; it smashes the mob and shields the weakest ally, the psyker alone.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 2"));
 		Assert.Equal(60, psyker.GetComponent<PASSIVE_ForceEnergy>().forceEnergy);
@@ -53,7 +53,7 @@ public class ForcePsykerTests : FightTest
 		Character drone = combat.GetMobArray()[0];
 
 		// Cast on the mob: the prism joins the party's side of the fight, with a share of the psyker's health.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 4"));
 		Character prism = System.Array.Find(combat.GetPlayerAndNpcArray(), c => c != null && c.isNpc);

@@ -46,9 +46,6 @@ public abstract class GameTest : IDisposable
 		Assert.Equal("", Run("wait 6"));
 	}
 
-	// The Engineer's place in the new-game screen's class list.
-	protected const int EngineerClass = 4;
-
 	// On the new-game screen: the chosen hero created and its three backstory choices (each worth 100 credits) taken,
 	// each card clicked and the proceed button after it, then the history accepted.
 	protected static void CreateHero()

@@ -9,7 +9,7 @@ public class HackerTests : FightTest
 	// difficulty's second step keeps the lair's mob alive through a hit.
 	static PlayerCharacter NewHacker()
 	{
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 1", "send difficultySlider set_value 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Hacker OnPointerClick", "send difficultySlider set_value 2"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal(CharacterClass.ClassName.Hacker, hero.Class.InternalName);
@@ -37,7 +37,7 @@ public class HackerTests : FightTest
 		float health = drone.GetHealth();
 
 		// Cast from the third slot on the mob: the infection hurts it and the virus sits on it.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon2 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon2", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.True(drone.GetHealth() < health);

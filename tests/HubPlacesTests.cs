@@ -120,7 +120,7 @@ public class HubPlacesTests : GameTest
 	{
 		StartTitle();
 		// On the new-game screen the hub's keys are off.
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + EngineerClass, "key C", "wait 1", "key Escape", "wait 1"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Engineer OnPointerClick", "key C", "wait 1", "key Escape", "wait 1"));
 		Assert.Null(GameObject.Find("Menu_CharacterOverview"));
 		Assert.Null(GameObject.Find("quitToTitleButton"));
 		CreateHero();

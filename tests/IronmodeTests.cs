@@ -11,7 +11,7 @@ public class IronmodeTests : FightTest
 	{
 		// New game with the ironmode toggle on: ironmode and permadeath set, the new game saved to Ironmode.sc only.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + EngineerClass, "send difficultySlider set_value 3", "send ironmodeToggle set_isOn true"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Engineer OnPointerClick", "send difficultySlider set_value 3", "send ironmodeToggle set_isOn true"));
 		CreateHero();
 		PlayerInfo info = Game.GetPlayerInfo();
 		Assert.True(info.Settings.Ironmode);

@@ -178,7 +178,7 @@ public class MissionMenuTests : GameTest
 	public void ANamedMissionSaveOnTheLowestDifficultyLoadsIntoTheMission()
 	{
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send difficultySlider set_value 2"));
 		CreateHero();
 		StartFirstMission();
 		Assert.Equal("", Run("key Escape"));

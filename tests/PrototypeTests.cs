@@ -12,7 +12,7 @@ public class PrototypeTests : FightTest
 	// A new Prototype, its abilities menu open in the hub; returns the screen.
 	static string NewPrototype()
 	{
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + PrototypeClass));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send Menu_NewGame setClass " + PrototypeClass));
 		CreateHero();
 		Assert.Equal(CharacterClass.ClassName.Prototype, Game.GetPlayerInfo().Party.GetHero().Class.InternalName);
 		return Run("send abilitiesButton OnPointerClick", "screen");
@@ -43,7 +43,7 @@ public class PrototypeTests : FightTest
 		Assert.Same(systems, systems.myMeterScript.myMal);
 
 		// Its first use charges the cannon: no harm done yet.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(prototype.GetComponent<EFFECT_ArmCannonCharging>());
@@ -53,7 +53,7 @@ public class PrototypeTests : FightTest
 		// charged): the mob is hurt, or downed, and the charge spent.
 		for (int turn = 0; turn < 5 && combat.InCombat && drone.GetHealth() == health; turn++)
 		{
-			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 			Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 			Assert.Equal("", Run("wait 3"));
 			if (combat.InCombat) WaitForPlayerTurn(combat);

@@ -10,7 +10,7 @@ public class ReviveTests : FightTest
 	PlayerCharacter FallInAFightAndComeHome()
 	{
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send difficultySlider set_value 3"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send difficultySlider set_value 3"));
 		CreateHero();
 		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
 			"wait 3", "send hubButton OnPointerClick"));

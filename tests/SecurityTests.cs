@@ -7,12 +7,12 @@ using Xunit;
 
 public class SecurityTests : FightTest
 {
-	// New game (a hero of the class at the given index), first job; D, D past the credit cache and the job's data, S
+	// New game (a hero of the named class, its class button clicked), first job; D, D past the credit cache and the job's data, S
 	// onto the hall's door node, S into the hall.
-	void ToTheHall(int heroClass = EngineerClass)
+	void ToTheHall(string heroClass = "Engineer")
 	{
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + heroClass));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_" + heroClass + " OnPointerClick"));
 		CreateHero();
 		StartFirstMission();
 		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
@@ -86,7 +86,7 @@ public class SecurityTests : FightTest
 	[Fact]
 	public void AHackerBypassesTheSecurityDoor()
 	{
-		ToTheHall(1);
+		ToTheHall("Hacker");
 		Assert.Equal("", Run("key S", "wait 3", "key S", "wait 3"));
 		NavNode node = PlayerControl.GetCurrentNavNode();
 		Door door = node.GetDoor();

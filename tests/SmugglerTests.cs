@@ -6,13 +6,11 @@ using Xunit;
 
 public class SmugglerTests : FightTest
 {
-	const int SmugglerClass = 7;
-
 	[Fact]
 	public void TheCoinTossCostsACreditAndItsLandingEndsTheTurn()
 	{
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass " + SmugglerClass));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Smuggler OnPointerClick"));
 		CreateHero();
 		PlayerInfo info = Game.GetPlayerInfo();
 		PlayerCharacter hero = info.Party.GetHero();
@@ -28,7 +26,7 @@ public class SmugglerTests : FightTest
 		int credits = info.Inventory.GetCredits();
 
 		// Tossed from the wheel's second slot: a credit is spent, the coin flips and lands, and the turn ends with it.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon1 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.NotEmpty(Object.FindObjectsOfType<CoinTossController>());
 		// The turn ends once it has landed (heads may finish the mob off, and the fight with it).

@@ -9,7 +9,7 @@ public class SoldierTests : FightTest
 	// A new Soldier (the new-game screen's first class), its abilities menu open in the hub; returns the screen.
 	static string NewSoldier()
 	{
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 0"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Soldier OnPointerClick"));
 		CreateHero();
 		Assert.Equal(CharacterClass.ClassName.Soldier, Game.GetPlayerInfo().Party.GetHero().Class.InternalName);
 		return Run("send abilitiesButton OnPointerClick", "screen");
@@ -35,11 +35,11 @@ public class SoldierTests : FightTest
 		float health = drone.GetHealth();
 
 		// Thrown at the mob, it hurts it; on cooldown it is refused and the turn is not spent.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.True(drone.GetHealth() < health);
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
 		NoProblems();
 	}
@@ -67,7 +67,7 @@ public class SoldierTests : FightTest
 
 		// The grenade sets the mob burning; the burn's tick on the mob's turn raises the Soldier's crit chance.
 		float crit = soldier.GetCritChance();
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(drone.GetComponent<EFFECT_Burn>());

@@ -11,7 +11,7 @@ public class VoidPsykerTests : FightTest
 		// A Void Psyker (the new-game screen's third class); its three trees list its own abilities, the first tree's
 		// first (the Shadowbolt) gets a point and takes the wheel's first slot.
 		StartTitle();
-		Assert.Equal("", Run("send MainScreen BTN_NewGame", "wait 5", "send Menu_NewGame setClass 2"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_VoidPsyker OnPointerClick"));
 		CreateHero();
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal(CharacterClass.ClassName.VoidPsyker, hero.Class.InternalName);
@@ -29,7 +29,7 @@ public class VoidPsykerTests : FightTest
 		Assert.Equal(0, energy.GetVoidEnergy());
 
 		// The bolt hits the mob and gathers a rank-one bolt's ten points of void energy, which the psyker's meter shows.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "send AbilityIcon0 ActiveAbility", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 3"));
 		Assert.True(drone.GetHealth() < health);
