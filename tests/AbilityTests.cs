@@ -34,7 +34,7 @@ public class AbilityTests : FightTest
 		float health = drone.GetHealth();
 
 		// The wheel's first slot thrown at the mob: it is hurt and set burning.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		EFFECT_Burn burn = drone.GetComponent<EFFECT_Burn>();
@@ -43,7 +43,7 @@ public class AbilityTests : FightTest
 		NoProblems();
 
 		// On cooldown the grenade is refused: the turn is not spent.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
 
 		// The fighter waits its turns out: the burn hurts the mob on each of its turns, then runs out.
@@ -82,7 +82,7 @@ public class AbilityTests : FightTest
 		float health = drone.GetHealth();
 
 		// Cast from the wheel's fourth slot on the mob: the infection hurts it, the virus sits on it and its battle icon shows a debuff.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon3", "key Mouse0", "frames 2"));
+		Cast(drone, 3);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		EFFECT_Mindmelt virus = drone.GetComponent<EFFECT_Mindmelt>();
@@ -143,13 +143,13 @@ public class AbilityTests : FightTest
 		Assert.Equal(5, junk.GetJunk());
 
 		// The fight begins with junk but no charges: the Overshield is refused and the turn is not spent.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
 		Assert.Null(engineer.GetComponent<EFFECT_EngineerOvershield>());
 
 		// The fist powers up on two junk and strikes the mob; the next turn waited leaves it unused, so the junk passive
 		// regenerates the junk, one a turn, and each junk regained charges the Overshield.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "frames 2"));
+		Cast(drone, 1);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal(3, junk.GetJunk());
 		EngineersTurn(combat);
@@ -161,7 +161,7 @@ public class AbilityTests : FightTest
 		// Now the Overshield is cast: three junk spent, the shield on the Engineer and, from its charges, a resistance to
 		// every element on the ally.
 		int before = junk.GetJunk();
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal(before - 3, junk.GetJunk());
 		Assert.Equal("", Run("wait 1"));

@@ -30,7 +30,7 @@ public class CyberninjaTests : FightTest
 		Character drone = combat.GetMobArray()[0];
 
 		// Vanish: the Cyberninja slips into stealth and the mob gets a Combo Point, the first orb over it lit.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 2"));
 		Assert.NotNull(ninja.GetComponent<EFFECT_Stealth>());
@@ -41,7 +41,7 @@ public class CyberninjaTests : FightTest
 		WaitForPlayerTurn(combat);
 
 		// The dart flung at the mob poisons it; the fighter waits its turns and the poison eats at the mob on the mob's turns.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "frames 2"));
+		Cast(drone, 1);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(drone.GetComponent<EFFECT_NaniteToxin>());

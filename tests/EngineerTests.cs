@@ -22,7 +22,7 @@ public class EngineerTests : FightTest
 		float health = drone.GetHealth();
 
 		// Deployed from the wheel's third slot: Bolty joins the party's side of the fight, a target for the mob.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon2", "key Mouse0", "frames 2"));
+		Cast(drone, 2);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 1"));
 		GameObject boltyObject = GameObject.Find("BB_Players/Bolty");
@@ -48,7 +48,7 @@ public class EngineerTests : FightTest
 		PASSIVE_EngineerJunk junk = engineer.GetComponent<PASSIVE_EngineerJunk>();
 		int before = junk.GetJunk();
 		Assert.Equal("Heal Bolty", hero.Abilities.EquippedAbilities[2].GetName());
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon2", "key Mouse0", "frames 2"));
+		Cast(drone, 2);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal(before - 2, junk.GetJunk());
 		EFFECT_Heal heal = bolty.GetComponent<EFFECT_Heal>();

@@ -85,11 +85,17 @@ public abstract class FightTest : GameTest
 		return null;
 	}
 
-	// A click on the mob opens the ability wheel; pointing at the default attack (the wheel's slot 5: Shoot, with the
-	// pistol) picks it, and the mouse release fires it.
+	// A click on the mob opens the ability wheel; pointing at the slot's icon picks its ability, and the mouse release
+	// uses it on the mob.
+	protected static void Cast(Character mob, int slot)
+	{
+		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "point AbilityIcon" + slot, "key Mouse0", "frames 2"));
+	}
+
+	// The default attack: the wheel's slot 5 (Shoot, or Strike with a melee weapon).
 	protected static void Shoot(Character mob)
 	{
-		Assert.Equal("", Run("send " + mob.name + " OnMouseDown", "point AbilityIcon5", "key Mouse0", "frames 2"));
+		Cast(mob, 5);
 	}
 
 	// Shoots the first mob on each of the fighter's turns until the fight is over; returns the last fighter to shoot.

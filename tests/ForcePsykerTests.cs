@@ -34,7 +34,7 @@ public class ForcePsykerTests : FightTest
 		float health = drone.GetHealth();
 
 		// The blow costs a rank-one forty force energy; it smashes the mob and shields the weakest ally, the psyker alone.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 2"));
 		Assert.Equal(60, psyker.GetComponent<PASSIVE_ForceEnergy>().forceEnergy);
@@ -53,7 +53,7 @@ public class ForcePsykerTests : FightTest
 		Character drone = combat.GetMobArray()[0];
 
 		// Cast on the mob: the prism joins the party's side of the fight, with a share of the psyker's health.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 4"));
 		Character prism = System.Array.Find(combat.GetPlayerAndNpcArray(), c => c != null && c.isNpc);

@@ -37,7 +37,7 @@ public class HackerTests : FightTest
 		float health = drone.GetHealth();
 
 		// Cast from the third slot on the mob: the infection hurts it and the virus sits on it.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon2", "key Mouse0", "frames 2"));
+		Cast(drone, 2);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.True(drone.GetHealth() < health);

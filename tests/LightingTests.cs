@@ -31,7 +31,7 @@ public class LightingTests : FightTest
 			if (active != null && !active.isMob && combat.GetCombatTargeting().GetState() == "targeting")
 			{
 				drone = combat.GetMobArray()[0];
-				Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon5", "key Mouse0", "frames 2"));
+				Cast(drone, 5);
 			}
 			GameHost.Frames(1);
 		}

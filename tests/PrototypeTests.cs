@@ -43,7 +43,7 @@ public class PrototypeTests : FightTest
 		Assert.Same(systems, systems.myMeterScript.myMal);
 
 		// Its first use charges the cannon: no harm done yet.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(prototype.GetComponent<EFFECT_ArmCannonCharging>());
@@ -53,7 +53,7 @@ public class PrototypeTests : FightTest
 		// charged): the mob is hurt, or downed, and the charge spent.
 		for (int turn = 0; turn < 5 && combat.InCombat && drone.GetHealth() == health; turn++)
 		{
-			Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+			Cast(drone, 0);
 			Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 			Assert.Equal("", Run("wait 3"));
 			if (combat.InCombat) WaitForPlayerTurn(combat);

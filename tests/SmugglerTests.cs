@@ -26,7 +26,7 @@ public class SmugglerTests : FightTest
 		int credits = info.Inventory.GetCredits();
 
 		// Tossed from the wheel's second slot: a credit is spent, the coin flips and lands, and the turn ends with it.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "frames 2"));
+		Cast(drone, 1);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.NotEmpty(Object.FindObjectsOfType<CoinTossController>());
 		// The turn ends once it has landed (heads may finish the mob off, and the fight with it).

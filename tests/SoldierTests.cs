@@ -35,11 +35,11 @@ public class SoldierTests : FightTest
 		float health = drone.GetHealth();
 
 		// Thrown at the mob, it hurts it; on cooldown it is refused and the turn is not spent.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.True(drone.GetHealth() < health);
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("targeting", combat.GetCombatTargeting().GetState());
 		NoProblems();
 	}
@@ -67,7 +67,7 @@ public class SoldierTests : FightTest
 
 		// The grenade sets the mob burning; the burn's tick on the mob's turn raises the Soldier's crit chance.
 		float crit = soldier.GetCritChance();
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(drone.GetComponent<EFFECT_Burn>());

@@ -29,7 +29,7 @@ public class VoidPsykerTests : FightTest
 		Assert.Equal(0, energy.GetVoidEnergy());
 
 		// The bolt hits the mob and gathers a rank-one bolt's ten points of void energy, which the psyker's meter shows.
-		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon0", "key Mouse0", "frames 2"));
+		Cast(drone, 0);
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.Equal("", Run("wait 3"));
 		Assert.True(drone.GetHealth() < health);
