@@ -230,7 +230,9 @@ public static class MissionScene
 		Root(roots, "Containers");
 		GameObject battleBits = Root(roots, "BattleBits");
 		Placeholders.Fill(battleBits.AddComponent<FloatingCombatTextManager>());
-		Placeholders.Fill(battleBits.AddComponent<ParticleManager>());
+		// The shields' effects are left for the manager to load from their Resources paths (the player's shield, once shown,
+		// is the one it keeps).
+		Placeholders.Fill(battleBits.AddComponent<ParticleManager>(), 2, "playerShield", "shieldShatter", "playerShieldObject", "shieldSphereObject");
 		BattleInventoryControl battleInventory = Root(roots, "BattleInventoryControl").AddComponent<BattleInventoryControl>();
 		// The item list in the item panel, the target grid and its tip in the target panel: hidden with them once an item
 		// is used, listed anew when the inventory opens.
