@@ -149,17 +149,18 @@ public static class CombatContent
 	}
 
 	// A mob's gear as children of the mob: its natural weapon (50 TU, never missing), and a shield and plating, none to
-	// speak of, that the hits it takes read. Returns the weapon.
-	public static Item_Weapon MobGear(GameObject mob, string weaponName)
+	// speak of, that the hits it takes read (the shield on the mob itself, named as it, where its code reads it there).
+	// Returns the weapon.
+	public static Item_Weapon MobGear(GameObject mob, string weaponName, bool shieldOnMob = false)
 	{
 		Item_Weapon weapon = Child(mob, weaponName).AddComponent<Item_Weapon>();
 		weapon.Type = InventoryItem.ItemType.Weapon;
 		weapon.BaseName = weapon.DisplayName = weaponName;
 		weapon.TUCost = 50;
 		weapon.Accuracy = 100;
-		Item_Shield shield = Child(mob, "Shield").AddComponent<Item_Shield>();
+		Item_Shield shield = (shieldOnMob ? mob : Child(mob, "Shield")).AddComponent<Item_Shield>();
 		shield.Type = InventoryItem.ItemType.Shield;
-		shield.BaseName = shield.DisplayName = "Shield";
+		shield.BaseName = shield.DisplayName = shield.gameObject.name;
 		Item_Armor plating = Child(mob, "Plating").AddComponent<Item_Armor>();
 		plating.Type = InventoryItem.ItemType.Armor;
 		plating.BaseName = plating.DisplayName = "Plating";

@@ -34,7 +34,7 @@ public static class CyberninjaTrees
 				new Type[] { typeof(Ability_EyeOfTheStorm) },
 				new Type[] { typeof(Ability_FallingRain) }),
 		};
-		foreach (AbilityTree tree in trees) HackerTrees.Particles(tree, s_parts);
+		SummonContent.Blanks(trees, s_parts);
 		return trees;
 	}
 

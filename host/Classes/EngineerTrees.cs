@@ -46,8 +46,7 @@ public static class EngineerTrees
 		drain.particleAttack = SummonContent.Follower("Bolty_PowerDrain_Beam");
 		drain.particleImpact = SummonContent.Particle("Bolty_PowerDrain_Impact");
 		Ability_RocketElbow_Bolty elbow = SummonContent.Ability<Ability_RocketElbow_Bolty>(trees[2]);
-		elbow.p_rokkit = EngineHost.NewPrefab("Bolty_RocketElbow");
-		elbow.p_rokkit.AddComponent<Bolty_RocketElbow_Controller>();
+		elbow.p_rokkit = SummonContent.Particle("Bolty_RocketElbow", typeof(Bolty_RocketElbow_Controller));
 		elbow.p_impact = SummonContent.Particle("Bolty_RocketElbow_Impact");
 		Ability_Railgun railgun = SummonContent.Ability<Ability_Railgun>(trees[1]);
 		railgun.p_railgun = SummonContent.Flight("Engineer_Railgun_Beam");

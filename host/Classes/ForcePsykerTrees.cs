@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 using static GameObjects;
-using static VoidPsykerTrees;
+using static SummonContent;
 
 public static class ForcePsykerTrees
 {
@@ -42,27 +42,27 @@ public static class ForcePsykerTrees
 	{
 		// The psychic bolts the strikes throw: each flies to its target once.
 		Ability_AegisStrike aegis = Ability<Ability_AegisStrike>(trees);
-		aegis.p_strike = Fx("Aegis_Shield", typeof(VPsyker_Bolt));
-		aegis.p_bounce = Fx("Aegis_Bounce", typeof(VPsyker_Bolt));
-		Ability<Ability_BarrierPrison>(trees).p_smash = Fx("BarrierPrison_Smash", typeof(VPsyker_Bolt));
-		Ability<Ability_WardingBlow>(trees).p_smash = Fx("WardingBlow_Smash", typeof(VPsyker_Bolt));
-		Ability<Ability_EmpathicStrike>(trees).p_bolt = Fx("EmpathicStrike_Bolt", typeof(VPsyker_Bolt));
+		aegis.p_strike = Particle("Aegis_Shield", typeof(VPsyker_Bolt));
+		aegis.p_bounce = Particle("Aegis_Bounce", typeof(VPsyker_Bolt));
+		Ability<Ability_BarrierPrison>(trees).p_smash = Particle("BarrierPrison_Smash", typeof(VPsyker_Bolt));
+		Ability<Ability_WardingBlow>(trees).p_smash = Particle("WardingBlow_Smash", typeof(VPsyker_Bolt));
+		Ability<Ability_EmpathicStrike>(trees).p_bolt = Particle("EmpathicStrike_Bolt", typeof(VPsyker_Bolt));
 		Ability<Ability_MindBullets>(trees).p_bullet = Flight("MindBullets_Bullet", true);
-		Ability<Ability_ForceHammer>(trees).p_hammerTime = Fx("ForceHammer_Hammer", typeof(ForceHammerController));
+		Ability<Ability_ForceHammer>(trees).p_hammerTime = Particle("ForceHammer_Hammer", typeof(ForceHammerController));
 		// Blows that follow their target's hit point; the fists' animated.
-		Ability<Ability_ShatteringBlow>(trees).p_fist = Fx("ShatteringBlow_Fist", typeof(FollowTransform));
-		GameObject fists = Fx("FistsOfFury_Blow", typeof(FollowTransform));
+		Ability<Ability_ShatteringBlow>(trees).p_fist = Particle("ShatteringBlow_Fist", typeof(FollowTransform));
+		GameObject fists = Particle("FistsOfFury_Blow", typeof(FollowTransform));
 		Child(fists, "Fists").AddComponent<Animator>();
 		Ability<Ability_FistsOfFury>(trees).p_FOF = fists;
 		// The condemned's chains, each stretched to the target.
-		GameObject chains = Fx("Condemn_Chains");
+		GameObject chains = Particle("Condemn_Chains");
 		Child(Child(chains, "Chain_01"), "chainA").AddComponent<LookAtScale>();
 		Child(Child(chains, "Chain_02"), "chainB").AddComponent<LookAtScale>();
 		Ability<Ability_Condemn>(trees).p_condemn = chains;
 		// The prisms: constructs that shatter on their turn; the mirror prism's shield shows while it absorbs.
 		GameObject mirror = Construct("ForcePsyker_MirrorPrism", "Mirror Prism", typeof(AI_Prism_Mirror), typeof(NPCA_Prism_Mirror),
 			typeof(EFFECT_Prism_Mirror));
-		mirror.GetComponent<EFFECT_Prism_Mirror>().p_shield = Fx("MirrorPrism_Shield");
+		mirror.GetComponent<EFFECT_Prism_Mirror>().p_shield = Particle("MirrorPrism_Shield");
 		Ability<Ability_Prism_Mirror>(trees).npc_prism = mirror;
 		Ability<Ability_PurifyingPrism>(trees).npc_prism = Construct("ForcePsyker_PurityPrism", "Purity Prism",
 			typeof(AI_Prism_Mirror));
@@ -72,8 +72,8 @@ public static class ForcePsykerTrees
 		GameObject spirit = Construct("ForcePsyker_GuardianSpirit", "Guardian Spirit", typeof(AI_Engineer_Construct),
 			typeof(NPCA_Smite_Spirit));
 		NPCA_Smite_Spirit smite = spirit.GetComponent<NPCA_Smite_Spirit>();
-		smite.p_smite = Fx("GuardianSpirit_Smite", typeof(VPsyker_Bolt));
-		smite.p_impact = Fx("GuardianSpirit_Impact");
+		smite.p_smite = Particle("GuardianSpirit_Smite", typeof(VPsyker_Bolt));
+		smite.p_impact = Particle("GuardianSpirit_Impact");
 		Ability<Ability_ManifestSpirit>(trees).npc_spirit = spirit;
 		Ability<Ability_ManifestRage>(trees).npc_spirit = Construct("ForcePsyker_Rage", "Rage",
 			typeof(AI_Engineer_Construct));

@@ -1,7 +1,6 @@
 // The Hacker's three ability trees (HACKER_A, HACKER_B, HACKER_C) of its own abilities, and the prefabs and particles they load; art blank.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using static GameObjects;
 
@@ -35,40 +34,20 @@ public static class HackerTrees
 				new Type[] { typeof(Ability_MultiCore) },
 				new Type[] { typeof(Ability_ExMachina) }),
 		};
-		trees[0].GetComponentInChildren<Ability_Summon_BlackIce>().icePrefab = BlackIce();
-		foreach (AbilityTree tree in trees) Particles(tree, new Dictionary<string, Type>());
+		SummonContent.Ability<Ability_Summon_BlackIce>(trees[0]).icePrefab = BlackIce();
+		SummonContent.Blanks(trees);
 		return trees;
-	}
-
-	// Each particle an ability of the tree instantiates from a field of its own (a public GameObject its prefab held) and
-	// still unset: a blank prefab named after the ability and the field, holding the game's component the ability reads
-	// off it (parts: "Ability_X.field" to the component's type).
-	public static void Particles(AbilityTree tree, Dictionary<string, Type> parts)
-	{
-		foreach (Ability a in tree.GetAllAbilities())
-			foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				if (f.FieldType != typeof(GameObject) || f.GetValue(a) as GameObject != null) continue;
-				GameObject particle = EngineHost.NewPrefab(a.GetType().Name.Replace("Ability_", "") + "_" + f.Name);
-				Type part;
-				if (parts.TryGetValue(a.GetType().Name + "." + f.Name, out part)) particle.AddComponent(part);
-				f.SetValue(a, particle);
-			}
 	}
 
 	// The Black Ice the Hacker compiles (Ability_Summon_BlackIce.icePrefab): a construct fighting on the party's side
 	// (CombatManager.AddNpc), whose one attack is the ice's Mindmelt; the summon sets its health, rank and lifetime.
 	static GameObject BlackIce()
 	{
-		GameObject prefab = EngineHost.NewPrefab("Hacker_BlackIce");
-		Character ice = prefab.AddComponent<Character>();
-		ice.DisplayName = "Black Ice";
+		Character ice = SummonContent.Body("Hacker_BlackIce", "Black Ice", "Nanites");
+		GameObject prefab = ice.gameObject;
 		ice.Abilities = Child(prefab, "Abilities").AddComponent<AbilitySet>();
 		prefab.AddComponent<AI_Engineer_Construct>();
 		prefab.AddComponent<Ability_Mindmelt_BlackIce>()._abilityName = "Mindmelt";
-		CombatContent.MobGear(prefab, "Nanites");
-		Child(prefab, "Model").AddComponent<Animator>();
-		Child(prefab, "Hit_FX");
 		return prefab;
 	}
 
@@ -86,10 +65,7 @@ public static class HackerTrees
 			foreach (string path in new[] { Hacker + "Hotlink/Hotlink_Shareware_Particle", Hacker + "Overheat/Overheat_Shareware_Particle",
 				Hacker + "Mindmelt/Mindmelt_Shareware_Particle", Hacker + "LogicBomb/LogicBomb_Shareware_Particle" })
 			{
-				SlerpControl flight = EngineHost.NewPrefab(path.Substring(path.LastIndexOf('/') + 1)).AddComponent<SlerpControl>();
-				flight.debugLoop = false;
-				flight.destroyOnComplete = true;
-				s_loaded[path] = flight.gameObject;
+				s_loaded[path] = SummonContent.Flight(path.Substring(path.LastIndexOf('/') + 1));
 			}
 		}
 		foreach (KeyValuePair<string, GameObject> p in s_loaded) Resources.Register(p.Key, p.Value);

@@ -33,36 +33,25 @@ public static class PrototypeTrees
 				new Type[] { typeof(Ability_Mutexe) },
 				new Type[] { typeof(Ability_HAM) }),
 		};
-		foreach (AbilityTree tree in trees) Particles(tree);
+		Particles(trees);
 		return trees;
 	}
 
 	// The particles the abilities' own fields hold (set on the prefab, never by the code): blank, but the target lock's
 	// mark, which follows its target.
-	static void Particles(AbilityTree tree)
+	static void Particles(AbilityTree[] trees)
 	{
-		foreach (Ability a in tree.GetAllAbilities())
-		{
-			if (a is Ability_ArmCannon cannon)
-			{
-				cannon.armCannonIcon = EngineHost.NewPrefab("ArmCannon_Icon_Particle");
-				cannon.attackParticle = EngineHost.NewPrefab("ArmCannon_Attack");
-			}
-			else if (a is Ability_Thunderclap thunder)
-			{
-				thunder.Thunderclap_Icon_Particle = EngineHost.NewPrefab("Thunderclap_Icon_Particle");
-				thunder.thunderParticle = EngineHost.NewPrefab("Thunderclap_Attack");
-			}
-			else if (a is Ability_TargetAcquired targetLock)
-			{
-				targetLock.targetLockPrefab = EngineHost.NewPrefab("TargetLock_Mark");
-				targetLock.targetLockPrefab.AddComponent<FollowTransform>();
-			}
-			else if (a is Ability_Chaotic chaotic) chaotic.chaoticParticle = EngineHost.NewPrefab("Chaotic_Attack");
-			else if (a is Ability_ChaosModel chaos) chaos.chaosParticle = EngineHost.NewPrefab("ChaosModel_Attack");
-			else if (a is Ability_CoreDump dump) dump.coreDumpAwesomer = EngineHost.NewPrefab("CoreDump_Attack");
-			else if (a is Ability_AegisMode aegis) aegis.aegisParticle = EngineHost.NewPrefab("AegisMode_Mark");
-		}
+		Ability_ArmCannon cannon = SummonContent.Ability<Ability_ArmCannon>(trees);
+		cannon.armCannonIcon = SummonContent.Particle("ArmCannon_Icon_Particle");
+		cannon.attackParticle = SummonContent.Particle("ArmCannon_Attack");
+		Ability_Thunderclap thunder = SummonContent.Ability<Ability_Thunderclap>(trees);
+		thunder.Thunderclap_Icon_Particle = SummonContent.Particle("Thunderclap_Icon_Particle");
+		thunder.thunderParticle = SummonContent.Particle("Thunderclap_Attack");
+		SummonContent.Ability<Ability_TargetAcquired>(trees).targetLockPrefab = SummonContent.Follower("TargetLock_Mark");
+		SummonContent.Ability<Ability_Chaotic>(trees).chaoticParticle = SummonContent.Particle("Chaotic_Attack");
+		SummonContent.Ability<Ability_ChaosModel>(trees).chaosParticle = SummonContent.Particle("ChaosModel_Attack");
+		SummonContent.Ability<Ability_CoreDump>(trees).coreDumpAwesomer = SummonContent.Particle("CoreDump_Attack");
+		SummonContent.Ability<Ability_AegisMode>(trees).aegisParticle = SummonContent.Particle("AegisMode_Mark");
 	}
 
 	// What the abilities load by path.

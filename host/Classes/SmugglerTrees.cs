@@ -68,9 +68,7 @@ public static class SmugglerTrees
 		roulette.p_bust = SummonContent.Particle("Smuggler_Roulette_Bust");
 		// The slot machine on the battle canvas: its frame's animator and its three reels'.
 		Ability_SlotMachine slots = SummonContent.Ability<Ability_SlotMachine>(trees[0]);
-		slots.p_slotMachine = EngineHost.NewPrefab("Smuggler_SlotMachine");
-		slots.p_slotMachine.AddComponent<RectTransform>();
-		slots.p_slotMachine.AddComponent<Canvas>();
+		slots.p_slotMachine = SummonContent.Particle("Smuggler_SlotMachine", typeof(RectTransform), typeof(Canvas));
 		GameObject frame = Child(slots.p_slotMachine, "bg");
 		frame.AddComponent<Animator>();
 		GameObject reels = Child(frame, "SlotMachine_Reels");
@@ -90,12 +88,8 @@ public static class SmugglerTrees
 
 		// The duel's cinematic on the battle canvas, with its animator, and the crosses marked on the target.
 		Ability_Showdown showdown = SummonContent.Ability<Ability_Showdown>(trees[1]);
-		showdown.p_cinematic = EngineHost.NewPrefab("Smuggler_Showdown");
-		showdown.p_cinematic.AddComponent<RectTransform>();
-		showdown.p_cinematic.AddComponent<Canvas>();
-		showdown.p_cinematic.AddComponent<Animator>();
-		showdown.p_cross = EngineHost.NewPrefab("Smuggler_Showdown_Cross");
-		showdown.p_cross.AddComponent<RectTransform>();
+		showdown.p_cinematic = SummonContent.Particle("Smuggler_Showdown", typeof(RectTransform), typeof(Canvas), typeof(Animator));
+		showdown.p_cross = SummonContent.Particle("Smuggler_Showdown_Cross", typeof(RectTransform));
 
 		// The traps: the volatile trap's charge, the hologram (its two figures and sparkles shown when it springs), the
 		// decoy that taunts and the mine that flies at its target, and their blasts.
@@ -175,8 +169,7 @@ public static class SmugglerTrees
 			glow.p_orange = SummonContent.Particle("Artifact_Orange");
 			glow.p_shadow = SummonContent.Particle("Artifact_Shadow");
 			s_prefabs[SummonContent.Npcs + "Smuggler_Artifact"] = artifact;
-			GameObject thrown = EngineHost.NewPrefab("Smuggler_Artifact");
-			thrown.AddComponent<Animator>();
+			GameObject thrown = SummonContent.Particle("Smuggler_Artifact", typeof(Animator));
 			Child(thrown, "obelisk");
 			s_prefabs["Prefabs/EFX/Effects/Abilities/Smuggler/BagOfWonders/Smuggler_Artifact"] = thrown;
 			s_prefabs["Prefabs/EFX/Effects/Abilities/Smuggler/Bounty/BountyMark"] = SummonContent.Follower("BountyMark");

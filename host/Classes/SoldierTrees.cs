@@ -33,21 +33,18 @@ public static class SoldierTrees
 				new Type[] { typeof(Ability_Juggernaut), typeof(Ability_Defiance) },
 				new Type[] { typeof(Ability_AsOne) }),
 		};
-		foreach (AbilityTree tree in trees) Particles(tree);
+		Particles(trees);
 		return trees;
 	}
 
 	// The particles the abilities' own fields hold (set on the prefab, never by the code): blank.
-	static void Particles(AbilityTree tree)
+	static void Particles(AbilityTree[] trees)
 	{
-		foreach (Ability a in tree.GetAllAbilities())
-		{
-			if (a is Ability_Grenade frag) frag.nadePrefab = EngineHost.NewPrefab("Soldier_GrenadeToss_Frag");
-			else if (a is Ability_BoomKing boom) boom.scorchParticle = EngineHost.NewPrefab("BoomKing_Scorch");
-			else if (a is Ability_Decimate decimate) decimate.bulletsParticle = EngineHost.NewPrefab("Decimate_Bullets");
-			else if (a is Ability_BestDefense defense) defense.bulletsParticle = EngineHost.NewPrefab("BestDefense_Bullets");
-			else if (a is Ability_MeatShieldImproved shield) shield.meatShieldParticle = EngineHost.NewPrefab("MeatShield_Particle");
-		}
+		SummonContent.Ability<Ability_Grenade>(trees).nadePrefab = SummonContent.Particle("Soldier_GrenadeToss_Frag");
+		SummonContent.Ability<Ability_BoomKing>(trees).scorchParticle = SummonContent.Particle("BoomKing_Scorch");
+		SummonContent.Ability<Ability_Decimate>(trees).bulletsParticle = SummonContent.Particle("Decimate_Bullets");
+		SummonContent.Ability<Ability_BestDefense>(trees).bulletsParticle = SummonContent.Particle("BestDefense_Bullets");
+		SummonContent.Ability<Ability_MeatShieldImproved>(trees).meatShieldParticle = SummonContent.Particle("MeatShield_Particle");
 	}
 
 	// Made once a process, as assets on disk are.

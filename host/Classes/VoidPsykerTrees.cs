@@ -1,8 +1,8 @@
 // The VoidPsyker's three ability trees (VOIDPSYKER_A, VOIDPSYKER_B, VOIDPSYKER_C) of its own abilities, and the prefabs and particles they load; art blank.
 using System;
-using System.Reflection;
 using UnityEngine;
 using static GameObjects;
+using static SummonContent;
 
 public static class VoidPsykerTrees
 {
@@ -40,8 +40,8 @@ public static class VoidPsykerTrees
 	// The particles each ability's prefab holds, with what their abilities read of them.
 	static void Particles(AbilityTree[] trees)
 	{
-		Ability<Ability_VoidBolt>(trees).p_bolt = Fx("VPsyker_Bolt", typeof(VPsyker_Bolt));
-		Ability<Ability_Drain>(trees).p_beam = Fx("VPsyker_DrainBeam", typeof(VPsyker_BeamScript));
+		Ability<Ability_VoidBolt>(trees).p_bolt = Particle("VPsyker_Bolt", typeof(VPsyker_Bolt));
+		Ability<Ability_Drain>(trees).p_beam = Particle("VPsyker_DrainBeam", typeof(VPsyker_BeamScript));
 		Ability<Ability_Torrent>(trees).p_attack = Flight("Torrent_Bolt", true);
 		Ability<Ability_Shadowcoil>(trees).p_attack = Flight("Shadowcoil_Shadow", false);
 		Ability<Ability_Misery>(trees).p_misery = Flight("Misery_Particle", false);
@@ -51,7 +51,7 @@ public static class VoidPsykerTrees
 		Ability_CosmicHorror horror = Ability<Ability_CosmicHorror>(trees);
 		horror.p_attack = Cleaned("CosmicHorror_Summon");
 		horror.p_attackEnergy = Cleaned("CosmicHorror_Storm");
-		horror.p_eyeball = Fx("CosmicHorror_Eye");
+		horror.p_eyeball = Particle("CosmicHorror_Eye");
 		horror.p_eyeball.AddComponent<ParticleCleaner>().enabled = false;
 		Child(horror.p_eyeball, "Eye").AddComponent<Animator>();
 		horror.p_tentacle = Cleaned("CosmicHorror_Tentacle");
@@ -65,24 +65,6 @@ public static class VoidPsykerTrees
 	static GameObject Tentacle()
 	{
 		return Construct("VoidPsyker_Tentacle", "Tentacle", typeof(AI_Engineer_Construct), typeof(NPCA_Attack_Tentacle));
-	}
-
-	// A fighter an ability summons to the party's side: its AI and attacks as given, its summoned mark, its figure's
-	// animator and the point hits are placed at; its gear, none to speak of, as a mob's. Its ability sets its health.
-	public static GameObject Construct(string prefabName, string displayName, params Type[] parts)
-	{
-		GameObject prefab = Fx(prefabName);
-		Character construct = prefab.AddComponent<Character>();
-		construct.DisplayName = displayName;
-		construct.isNpc = true;
-		construct.hP_max = construct.hP_current = 10;
-		foreach (Type t in parts) prefab.AddComponent(t);
-		prefab.AddComponent<EFFECT_Summoned>();
-		prefab.AddComponent<MobCombatAnimController>();
-		CombatContent.MobGear(prefab, displayName);
-		Child(prefab, "Model").AddComponent<Animator>();
-		Child(prefab, "Hit_FX");
-		return prefab;
 	}
 
 	// The void essence an overload may leave the psyker (ItemGenerator.GiveVoidEssence): an item found by its tag, named
@@ -101,52 +83,12 @@ public static class VoidPsykerTrees
 		generator.VoidEssence = s_essence;
 	}
 
-	// The tree's ability of the type.
-	public static T Ability<T>(AbilityTree[] trees) where T : Ability
-	{
-		foreach (AbilityTree tree in trees)
-		{
-			T[] found = tree.GetComponentsInChildren<T>(true);
-			if (found.Length > 0) return found[0];
-		}
-		return null;
-	}
-
-	// A particle prefab: art blank, with the game's components its ability reads.
-	public static GameObject Fx(string name, params Type[] parts)
-	{
-		GameObject prefab = EngineHost.NewPrefab(name);
-		foreach (Type t in parts) prefab.AddComponent(t);
-		return prefab;
-	}
-
-	// A particle that flies to its target once and tells its ability; destroyed on landing unless the ability keeps it
-	// for the next flight and destroys it itself.
-	public static GameObject Flight(string name, bool destroyOnLanding)
-	{
-		GameObject prefab = Fx(name);
-		SlerpControl flight = prefab.AddComponent<SlerpControl>();
-		flight.debugLoop = false;
-		flight.destroyOnComplete = destroyOnLanding;
-		return prefab;
-	}
-
 	// A particle its ability cleans up when done: its animator plays, its cleaner waits disabled until then.
 	public static GameObject Cleaned(string name)
 	{
-		GameObject prefab = Fx(name, typeof(Animator));
+		GameObject prefab = Particle(name, typeof(Animator));
 		prefab.AddComponent<ParticleCleaner>().enabled = false;
 		return prefab;
-	}
-
-	// The particle fields no ability reads a part of: blank prefabs named after the ability and field.
-	public static void Blanks(AbilityTree[] trees)
-	{
-		foreach (AbilityTree tree in trees)
-			foreach (Ability a in tree.GetComponentsInChildren<Ability>(true))
-				foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-					if (f.FieldType == typeof(GameObject) && f.GetValue(a) as GameObject == null)
-						f.SetValue(a, Fx(a.GetType().Name.Replace("Ability_", "") + "_" + f.Name));
 	}
 
 	// What the abilities load by path: nothing beyond the fights' own particles (EffectContent: the void energy gained, the
