@@ -53,6 +53,9 @@ public static class TooltipContent
 			slot.AbilityUI = AbilityBox(slot.gameObject, menu);
 			Placeholders.Fill(slot, 1, "DeckMenu", "DeckHotswap", "simpleTooltipOverride");
 			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
+			// Pointed at, it shows its ability's tip; pointed away from, no longer.
+			Wiring.On(slot, EventTriggerType.PointerEnter, data => slot.Button_Over());
+			Wiring.On(slot, EventTriggerType.PointerExit, data => slot.Button_Out());
 			menu.ActiveAbilitySlots[i] = slot;
 		}
 
@@ -67,6 +70,8 @@ public static class TooltipContent
 			tree.AbilityIcons = new AbilityTreeIcon[MostAbilitiesInATree()];
 			for (int j = 0; j < tree.AbilityIcons.Length; j++) tree.AbilityIcons[j] = TreeIcon(tree, menu, j);
 			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
+			Wiring.On(tree, EventTriggerType.PointerEnter, data => tree.ShowTip());
+			Wiring.On(tree, EventTriggerType.PointerExit, data => tree.HideTip());
 			menu.AbilityTrees[i] = tree;
 		}
 		Placeholders.Fill(menu, 1, "CharacterPanel", "abilityTooltip");

@@ -10,7 +10,7 @@ public class AbilityTests : FightTest
 	// Ends the fighter's turn with the battle inventory's end-turn button and runs until its next turn.
 	static void EndTurn(CombatManager combat)
 	{
-		Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+		Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 		WaitForPlayerTurn(combat);
 	}
 
@@ -112,7 +112,7 @@ public class AbilityTests : FightTest
 		Character active = WaitForPlayerTurn(combat);
 		for (int i = 0; i < 10 && active.GetComponent<PASSIVE_EngineerJunk>() == null; i++)
 		{
-			Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+			Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 			active = WaitForPlayerTurn(combat);
 		}
 		Assert.NotNull(active.GetComponent<PASSIVE_EngineerJunk>());
@@ -245,7 +245,7 @@ public class AbilityTests : FightTest
 		MA_Apply_DoT sting = drone.GetComponent<MA_Apply_DoT>();
 		bool struck = false, stung = false, poisoned = false;
 		// The fighter waits; the mob's AI picks by weight among what is off cooldown, the sting leaving its poison.
-		Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+		Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 		for (int i = 0; i < 6000 && !(struck && stung && poisoned) && hero.GetIsAlive(); i++)
 		{
 			struck |= strike.IsActive;
@@ -253,7 +253,7 @@ public class AbilityTests : FightTest
 			poisoned |= hero.GetComponent<MA_EFFECT_DoT>() != null;
 			Character active = combat.GetActiveCharacter();
 			if (active == hero && combat.GetCombatTargeting().GetState() == "targeting")
-				Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+				Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 			else GameHost.Frames(1);
 		}
 		Assert.True(struck);

@@ -23,7 +23,7 @@ public class BossTests : FightTest
 		// middle node; W onto the heap's node brings up its event.
 		NewGameToMission();
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
 		string screen = "";
 		for (int i = 0; i < 20 && !screen.Contains(BossContent.EventText); i++)
 		{
@@ -41,7 +41,7 @@ public class BossTests : FightTest
 		NoProblems();
 
 		// Its option spawns the boss and starts the boss fight, staged in the boss's own room, the boss in its slot.
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "frames 2"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "frames 2"));
 		Assert.True(combat.InCombat);
 		Assert.True(combat.isBossFight);
 		for (int i = 0; i < 150 && combat.myBattleRoom == null; i++) GameHost.Frames(1);

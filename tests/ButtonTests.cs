@@ -23,8 +23,8 @@ public class ButtonTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
-			"wait 3", "send hubButton OnPointerClick", "send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick",
-			"send Menu_MissionSelect AcceptSelectedMission"));
+			"wait 3", "send hubButton OnPointerClick", "send jobBoardButton OnPointerClick", "send UI_JobListing(Clone) OnPointerClick",
+			"send acceptButton OnPointerClick"));
 		PlayerParty party = Game.GetPlayerInfo().Party;
 		PlayerCharacter hero = party.AllCharacters[0], recruit = party.AllCharacters[1];
 		Assert.Equal(new[] { hero, recruit }, party.SelectedCharacters);

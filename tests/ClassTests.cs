@@ -28,7 +28,7 @@ public class ClassTests : FightTest
 			Assert.True(hero.Class.CanEquip(gear), gear.Type.ToString());
 
 		// The recruit menu lists the classes not in the party; the Prototype not yet.
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick"));
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick"));
 		screen = Run("screen");
 		foreach (string name in Offered)
 			if (name == "Void Psyker") Assert.DoesNotContain("classButton_VoidPsyker", screen);
@@ -56,7 +56,7 @@ public class ClassTests : FightTest
 		StartTitle();
 		NewGameToHub();
 		PlayerInfo info = Game.GetPlayerInfo();
-		Assert.Equal("", Run("send HubControl TravelTo med", "send newCharacterButton OnPointerClick", "send classButton_Cyberninja OnPointerClick",
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send classButton_Cyberninja OnPointerClick",
 			"send Menu_Recruit/recruitButton OnPointerClick"));
 		PlayerCharacter recruit = info.Party.AllCharacters[1];
 		Assert.Equal(CharacterClass.ClassName.Cyberninja, recruit.Class.InternalName);

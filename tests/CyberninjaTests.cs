@@ -48,7 +48,7 @@ public class CyberninjaTests : FightTest
 		float health = drone.GetHealth();
 		for (int turn = 0; turn < 3 && drone.GetHealth() >= health; turn++)
 		{
-			Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+			Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 			WaitForPlayerTurn(combat);
 		}
 		Assert.True(drone.GetHealth() < health);

@@ -82,10 +82,10 @@ public class DeckTests : GameTest
 		StartFirstMission();
 		HackingControl hc = HackingControl.GetInstance();
 		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 1"));
 		HackSteps.Enter(hc, null);
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
 		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
 			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
 		Character program = combat.GetActiveCharacter();
@@ -123,20 +123,20 @@ public class DeckTests : GameTest
 		NewGameToMission();
 		HackingControl hc = HackingControl.GetInstance();
 		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 1"));
 		HackSteps.Enter(hc, null);
 		foreach (string node in new[] { HackContent.DataNode, HackContent.SecurityNode, HackContent.CoreNode })
 			if (HackingControl.IsDeckAlive())
 			{
-				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+				Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1"));
 				HackSteps.Enter(hc, node);
 			}
 		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
 		Assert.Equal("", Run("send HackFail_Death/Button OnPointerClick", "wait 1"));
-		if (doTheJob) Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
+		if (doTheJob) Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1",
 			"key A", "wait 3", "key A", "wait 3"));
 		Assert.Equal("", Run("send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 5", "send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(Scenes.Hub, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
 		NoProblems();

@@ -29,7 +29,7 @@ public class DoorTests : GameTest
 		string screen = ClickOn(DoorConsoleContent.ConsoleName);
 		Assert.Contains(DoorConsoleContent.ConsoleText, screen);
 		Assert.Contains("choiceText_1: " + DoorConsoleContent.OverrideText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 		Assert.False(door.GetIsLocked());
 		Assert.Equal("open", door.GetState());
 

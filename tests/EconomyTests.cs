@@ -154,7 +154,7 @@ public class EconomyTests : GameTest
 		// The room's gas trap hurts the party; back at the spawn node the exit door takes the party home, the job undone.
 		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "key A", "wait 3", "key S", "wait 3",
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 5", "send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
 
 		// The medbay lists the wound; its row's button pays for a full heal and the list shows nothing left.
@@ -212,14 +212,14 @@ public class EconomyTests : GameTest
 		NewGameToMission();
 		PlayerInfo info = Game.GetPlayerInfo();
 		// The credit cache's take option issues a code: a slip with it goes into the backpack.
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
 		InventoryItem slip = Assert.Single(info.Inventory.GetItems());
 		string code = slip.GenericString_A;
 		Assert.Matches("^[A-Z]+-[A-Z]+-[A-Z]+$", code);
 		// Home through the exit door, the job undone.
 		Assert.Equal("", Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown",
-			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
-			"send Menu_Debrief clickUpdate", "wait 1", "send marketButton OnPointerClick"));
+			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send Choice1 OnPointerClick", "wait 5",
+			"send Menu_Debrief OnPointerClick", "wait 1", "send marketButton OnPointerClick"));
 
 		// The dealer takes the code once: the package (a targeting chip) for the slip, his backpack listing the chip alone.
 		Assert.Contains("Here you go", EnterCode(code));

@@ -12,7 +12,7 @@ public class EndTests : StoryGame
 		ToJobsIndex();
 		PlayStoryJob();
 		Assert.Contains(StoryContent.EndText, Run("screen"));
-		return Run("send EventPopup SM_Choice 1", "wait 7", "screen");
+		return Run("send Choice1 OnPointerClick", "wait 7", "screen");
 	}
 
 	[Fact]
@@ -67,7 +67,7 @@ public class EndTests : StoryGame
 		Assert.Equal(name, info.Party.GetHero().GetName());
 		Assert.Equal(2, info.Party.GetHero().GetLevel());
 		// The story starts again with a new game's first job; the completion save is used up.
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		Assert.Equal(new System.Collections.Generic.List<string> { Content.PlayerInfoPrefab.tutorialMission.InternalName }, Board());
 		// As on a new game's board, the tutorial is listed alone: no generated jobs beside it.
 		Assert.DoesNotContain(Menu_MissionSelect.GetInstance().GeneratedMissions, m => m != null);
@@ -75,7 +75,7 @@ public class EndTests : StoryGame
 		NoProblems();
 
 		// The second run's jobs are 30 levels harder: the map rolls for a nemesis, and the job starts.
-		Assert.Equal("", Run("send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Equal("", Run("send UI_JobListing(Clone) OnPointerClick", "send acceptButton OnPointerClick", "send StartMissionButton OnPointerClick", "wait 10"));
 		Assert.True(Game.GetMission().GetEffectiveDifficulty() >= 25);
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		NoProblems();

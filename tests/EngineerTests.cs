@@ -36,7 +36,7 @@ public class EngineerTests : FightTest
 		{
 			Character active = combat.GetActiveCharacter();
 			if (active == engineer && combat.GetCombatTargeting().GetState() == "targeting")
-				Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+				Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 			else GameHost.Frames(1);
 			punched = combat.GetActiveCharacter() == bolty && drone.GetHealth() < health;
 		}

@@ -18,7 +18,7 @@ public abstract class FightTest : GameTest
 	// opens may be first. Returns the mob whose fight it is.
 	protected static Enemy_AI_Explore ToTheLair()
 	{
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
 		Enemy_AI_Explore mob = Assert.Single(MobManager.GetInstance().GetMobList());
 		Assert.False(mob.GetPrimed());
 		Assert.StartsWith(PlacementContent.LairGroup, mob.GetMover().GetCurrentNode().GetRoom().PrefabGroupName);

@@ -68,7 +68,7 @@ public class ForcePsykerTests : FightTest
 		for (int i = 0; i < 3000 && prism != null && combat.InCombat; i++)
 		{
 			if (combat.GetActiveCharacter() == psyker && combat.GetCombatTargeting().GetState() == "targeting")
-				Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+				Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 			else GameHost.Frames(1);
 		}
 		Assert.True(prism == null);

@@ -114,12 +114,12 @@ public abstract class GameTest : IDisposable
 	protected static string IntoTheSecondRoom(bool keepTheFloorEvent = false)
 	{
 		string console = "send " + DoorConsoleContent.ConsoleName;
-		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 2",
+		Assert.Equal("", Run("key W", "wait 3", console + " OnMouseDown", console + " OnMouseUpAsButton", "wait 1", "send Choice1 OnPointerClick", "wait 2",
 			"key A", "wait 3"));
 		Assert.Equal(DoorContent.SecondRoomGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
 		string screen = Run("screen");
 		Assert.Contains(FloorEventContent.EventText, screen);
-		if (!keepTheFloorEvent) Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		if (!keepTheFloorEvent) Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		return screen;
 	}
 

@@ -39,7 +39,7 @@ public class HackingTests : GameTest
 		string screen = ClickOn(HackContent.TerminalName);
 		Assert.Contains(HackContent.TerminalText, screen);
 		Assert.Contains("choiceText_1: " + HackContent.JackInText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.True(hc.PlayerIsHacking);
 		Assert.True(PlayerControl.IsLocked());
 		Assert.Same(jack.myNode, hc.GetCurrentNode());
@@ -73,7 +73,7 @@ public class HackingTests : GameTest
 		NoProblems();
 
 		// The readout closes; the port's neighbours are discovered, the core behind the security node is not.
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		HackNode dataNode = GameObject.Find(HackContent.DataNode).GetComponent<HackNode>();
 		Assert.True(dataNode.discovered);
 		Assert.Null(GameObject.Find(HackContent.CoreNode));
@@ -85,7 +85,7 @@ public class HackingTests : GameTest
 		screen = Run("wait 1", "screen");
 		Assert.Contains("INFO_nodeTitle: DATA NODE", screen);
 		Assert.Contains("choiceText_1: " + HackContent.DataText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + HackContent.DataAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.True(dataNode.cleared);
 		Assert.True(hc.PlayerIsHacking);
@@ -114,7 +114,7 @@ public class HackingTests : GameTest
 		// In the hack view, the deck button opens the deck menu over it: the deck's stats and, on the program tab, the
 		// deck's programs; its close button puts it away.
 		HackingControl hc = JackIn();
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1"));
 		string screen = Run("send BTN_Deck OnPointerClick", "screen");
 		Assert.Contains("coreTitle: Solo-core Deck", screen);
 		Assert.Contains("Stat_HP: " + HackContent.DeckHardening + " / " + HackContent.DeckHardening, screen);
@@ -140,7 +140,7 @@ public class HackingTests : GameTest
 	{
 		HackingControl hc = JackIn();
 		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1"));
 
 		// The map's populate rolled each node's defender from the hacking control's mob chart: the security node
 		// (level 2 and up, which never comes up empty) is defended by the chart's sentry.
@@ -195,7 +195,7 @@ public class HackingTests : GameTest
 		foreach (string node in new[] { HackContent.SecurityNode, HackContent.CoreNode })
 			if (HackingControl.IsDeckAlive())
 			{
-				Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+				Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1"));
 				if (HackSteps.Enter(hc, node) > 0) fights++;
 			}
 		Assert.True(fights > 0);
@@ -217,7 +217,7 @@ public class HackingTests : GameTest
 
 		// At the terminal again, the jack-in option diverts to the refusal.
 		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 1"));
 		screen = Run("screen");
 		Assert.Contains(HackContent.DeadText, screen);
 		Assert.DoesNotContain("INFO_nodeTitle", screen);
@@ -235,9 +235,9 @@ public class HackingTests : GameTest
 		foreach (PlayerCharacter pc in Game.GetPlayerInfo().Party.GetSelectedCharacters()) health.Add(pc.GetHealth());
 
 		// The port's readout closed, the security node entered and its readout's option taken, then jacked out: the room's gas trap is shut down.
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1"));
 		HackSteps.Enter(hc, HackContent.SecurityNode);
-		Assert.Equal("", Run("wait 1", "send EventPopup SM_Choice 1", "wait 1", "send BTN_JackOut OnPointerClick", "wait 2"));
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send BTN_JackOut OnPointerClick", "wait 2"));
 		Assert.False(hc.PlayerIsHacking);
 		Assert.Equal(Trap.TrapState.Destroyed, UnityEngine.Object.FindObjectOfType<TRAP_Gas>().State);
 

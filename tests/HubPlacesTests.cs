@@ -155,7 +155,7 @@ public class HubPlacesTests : GameTest
 		Assert.Contains(HubPlaces.BarTalkText + "\\n" + info.Party.GetHero().GetName() + " : " + HubPlaces.BarTalkLine, screen);
 		Assert.DoesNotContain(HubPlaces.BarkeeperLine, screen);
 
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 		screen = Run("screen");
 		Assert.Contains(HubPlaces.BarkeeperLine, screen);
 		Assert.DoesNotContain(HubPlaces.BarTalkLine, screen);
@@ -163,7 +163,7 @@ public class HubPlacesTests : GameTest
 
 		// A regular at the bar talks whenever she is clicked.
 		Assert.Contains(HubPlaces.PatronText, Run("send patronButton OnPointerClick", "wait 1", "screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 		Assert.Contains(HubPlaces.BarkeeperLine, Run("screen"));
 
 		// Back to the hub the bar closes; the next visit goes straight to the barkeeper.

@@ -10,11 +10,11 @@ public class JobSiteTests : StoryGame
 	internal static void Launch(System.Predicate<Mission> match)
 	{
 		System.Predicate<Mission> job = m => m.PrimaryObjective is Objective_Interact && match(m);
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		for (int roll = 0; roll < 20 && !Menu_MissionSelect.GetInstance().GeneratedMissions.Exists(job); roll++)
 			Assert.Equal("", Run("send Menu_MissionSelect WipeBoard"));
 		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(job) + 2;
-		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnPointerClick", "send acceptButton OnPointerClick", "send StartMissionButton OnPointerClick", "wait 10"));
 	}
 
 	static int Credits()
@@ -64,7 +64,7 @@ public class JobSiteTests : StoryGame
 		Assert.Equal(JobSiteContent.SideGroup, PlayerControl.GetCurrentRoom().PrefabGroupName);
 		Assert.Contains(FloorEventContent.EventText, screen);
 		Assert.DoesNotContain(FloorEventContent.BuyText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + FloorEventContent.TakeAmount, Credits());
 
 		// The side room is the one the cartographer's roll trapped: its panel disarms the gas trap.
@@ -72,7 +72,7 @@ public class JobSiteTests : StoryGame
 		string panel = TrapPanelContent.PanelName + "(Clone)";
 		ClickOn(panel);
 		Assert.Contains("choiceText_1: " + TrapPanelContent.DisarmText, ClickOn(panel));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(Trap.TrapState.Destroyed, Object.FindObjectOfType<TRAP_Gas>().State);
 		if (locker.GetRoom() == PlayerControl.GetCurrentRoom()) TakeLocker(locker);
 
@@ -83,7 +83,7 @@ public class JobSiteTests : StoryGame
 		Assert.NotNull(GameObject.Find(MiniEventContent.FillerName + "(Clone)"));
 		credits = Credits();
 		Assert.Contains(MiniEventContent.EventText, ClickOn(MiniEventContent.PropName + "(Clone)"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Credits());
 		NoProblems();
 	}

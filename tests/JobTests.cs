@@ -12,7 +12,7 @@ public class JobTests : StoryGame
 	List<Mission> OpenBoard(System.Predicate<List<Mission>> holds)
 	{
 		ToJobsIndex();
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		for (int roll = 0; roll < 20 && !holds(Jobs()); roll++)
 			Assert.Equal("", Run("send Menu_MissionSelect WipeBoard"));
 		Assert.True(holds(Jobs()));
@@ -71,7 +71,7 @@ public class JobTests : StoryGame
 		// player's, not the title's fresh player's (whose story has no generated jobs yet).
 		ToJobsIndex();
 		Start();
-		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5", "send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5", "send jobBoardButton OnPointerClick"));
 		Assert.Contains(Jobs(), m => m != null && m.MapPrefab == JobContent.Map);
 		NoProblems();
 	}
@@ -81,7 +81,7 @@ public class JobTests : StoryGame
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send Menu_MissionSelect Init", "send Menu_MissionSelect AcceptSelectedMission"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick", "send acceptButton OnPointerClick"));
 		Assert.Null(Game.GetMission());
 		Assert.True(Menu_MissionSelect.GetInstance().missionListPanel.activeSelf);
 		NoProblems();
@@ -93,7 +93,7 @@ public class JobTests : StoryGame
 	{
 		// The board lists the story job first, then the generated ones.
 		int n = OpenBoard(list => list.Exists(match)).FindIndex(match) + 2;
-		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + n + " OnPointerClick", "send acceptButton OnPointerClick", "send StartMissionButton OnPointerClick", "wait 10"));
 		Mission mission = Game.GetMission();
 		Assert.True(match(mission));
 		Assert.Equal("", Run("key W", "wait 3", "key W", "wait 3"));
@@ -105,7 +105,7 @@ public class JobTests : StoryGame
 	static string Leave()
 	{
 		return Run("key S", "wait 3", "key S", "wait 3", "send ExitDoor_0 OnMouseDown", "send ExitDoor_0 OnMouseUpAsButton", "wait 1",
-			"send EventPopup SM_Choice 1", "wait 5", "screen");
+			"send Choice1 OnPointerClick", "wait 5", "screen");
 	}
 
 	[Fact]
@@ -131,7 +131,7 @@ public class JobTests : StoryGame
 		Assert.Contains("paymentText: " + pay, screen);
 		Assert.Contains("xpGainedText: +" + gained + " XP", screen);
 		Assert.Contains("reputationText: <color=#d03536>-5 " + target.Name + "</color>\\n<color=#76ed39>+" + JobContent.CustomRep + " " + assigner.Name, screen);
-		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(credits + pay, info.Inventory.GetCredits());
 		Assert.Equal(xp + gained, hero.GetCurrentXp());
 		Assert.Equal(assignerRep + JobContent.CustomRep, fm.GetReputation(assigner));

@@ -20,7 +20,7 @@ public class LevelAlarmTests : GameTest
 		Assert.DoesNotContain("alarmText", Run("screen"));
 		string screen = Run("send " + AlarmContent.ConsoleName + " OnMouseDown", "send " + AlarmContent.ConsoleName + " OnMouseUpAsButton", "wait 1", "screen");
 		Assert.Contains("choiceText_1: " + AlarmContent.AlarmOptionText, screen);
-		Assert.Contains("alarmText: ALERT LEVEL : MED", Run("send EventPopup SM_Choice 1", "wait 2", "screen"));
+		Assert.Contains("alarmText: ALERT LEVEL : MED", Run("send Choice1 OnPointerClick", "wait 2", "screen"));
 		AlarmControl alarm = AlarmControl.GetInstance();
 		Assert.Equal(2, alarm.GetAlarmLevelExternal());
 		Assert.Equal(alarm.myAlarms[0].alarm2Color, alarm.myAlarms[0].myLights[0].myLight.color);
@@ -33,7 +33,7 @@ public class LevelAlarmTests : GameTest
 	public void ATripRaisesTheAlarmALittle()
 	{
 		StartMission();
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key W", "wait 3"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key W", "wait 3"));
 		Assert.True(Object.FindObjectOfType<TrapTrigger_TripBeam>().trapControl.isTripped);
 		Assert.Equal(0.1f, AlarmControl.GetInstance().GetAlarmLevelInternal(), 3);
 		Assert.Equal(0, AlarmControl.GetInstance().GetAlarmLevelExternal());

@@ -33,7 +33,7 @@ public class LevelSecretDoorTests : GameTest
 		ToTheSecretDoor();
 		Assert.True(door.blocker.isBlocking);
 		Assert.True(hidden.IsOccupied());
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 		Assert.False(door.blocker.isBlocking);
 		Assert.False(hidden.IsOccupied());
 		NoProblems();
@@ -45,15 +45,15 @@ public class LevelSecretDoorTests : GameTest
 	public void TheLiftTakesThePartyUp()
 	{
 		ToTheSecretDoor();
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2", "key W", "wait 3"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2", "key W", "wait 3"));
 		Assert.Same(hidden, PlayerNode());
-		if (Run("screen").Contains("choiceText_1")) Run("send EventPopup SM_Choice 1", "wait 2");
+		if (Run("screen").Contains("choiceText_1")) Run("send Choice1 OnPointerClick", "wait 2");
 		Assert.Equal("", Run("key W", "wait 3"));
 		NavNode lift = PlayerNode();
 		Assert.Equal(0f, lift.transform.position.y);
 		string screen = ClickOn(LiftContent.PanelName);
 		Assert.Contains("choiceText_1: " + LiftContent.RideText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 3"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 3"));
 		Assert.Same(lift, PlayerNode());
 		Assert.Equal(LiftContent.Rise.y, lift.transform.position.y);
 		Assert.Equal("", Run("key W", "wait 3"));

@@ -39,7 +39,7 @@ public class LevelTests : GameTest
 		string screen = ClickOn(panel);
 		Assert.Contains(TrapPanelContent.PanelText, screen);
 		Assert.Contains("choiceText_1: " + TrapPanelContent.DisarmText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(Trap.TrapState.Destroyed, Object.FindObjectOfType<TRAP_Gas>().State);
 		Assert.Null(GameObject.Find(panel).GetComponent<TrapPanel>());
 		WalkOverTheDisarmedTrap();
@@ -117,7 +117,7 @@ public class LevelTests : GameTest
 		Assert.Contains("choiceText_1: " + FloorEventContent.TakeText, screen);
 		Assert.Equal("", Run("key Alpha2", "wait 1"));
 		Assert.True(PlayerControl.GetInstance().GetInEvent());
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + FloorEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();
@@ -132,7 +132,7 @@ public class LevelTests : GameTest
 		string screen = ClickOn(MissionVendorContent.KioskName);
 		Assert.Contains(MissionVendorContent.KioskText, screen);
 		Assert.Contains("choiceText_1: " + MissionVendorContent.BrowseText, screen);
-		screen = Run("send EventPopup SM_Choice 1", "wait 1", "screen");
+		screen = Run("send Choice1 OnPointerClick", "wait 1", "screen");
 		Assert.True(MissionVendorMenu.GetInstance().VendorIsShowing());
 		Assert.Contains(MissionVendorContent.ItemName, screen);
 		int price = (int)(MissionVendorContent.ItemValue * 1.5f);
@@ -183,7 +183,7 @@ public class LevelTests : GameTest
 		string screen = ClickOn(MiniEventContent.PropName + "(Clone)");
 		Assert.Contains(MiniEventContent.EventText, screen);
 		Assert.Contains("choiceText_1: " + MiniEventContent.TakeText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + MiniEventContent.TakeAmount, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();

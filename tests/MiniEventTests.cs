@@ -16,7 +16,7 @@ public class MiniEventTests : GameTest
 	{
 		Assert.Contains(text, screen);
 		Assert.Contains("choiceText_1: " + option, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 	}
 

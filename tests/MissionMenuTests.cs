@@ -30,7 +30,7 @@ public class MissionMenuTests : GameTest
 		Assert.Contains("objectiveText: Download the data.", screen);
 
 		// The job done (D past the credit cache, D to the terminal, its option), the panel says so.
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
 		screen = Run("screen");
 		Assert.Contains("objectiveText: <color=#76EE38>Data downloaded. Leave by the airlock.</color>", screen);
 		Assert.Contains("objectiveText: <color=#76EE38>Mission Complete</color>\\nFind an Exit Door", screen);
@@ -89,8 +89,8 @@ public class MissionMenuTests : GameTest
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send Menu_MissionSelect Init", "send UI_JobListing(Clone) OnClick", "send Menu_MissionSelect AcceptSelectedMission",
-			"send uiParty StartMission", "wait 10", "key Escape"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick", "send UI_JobListing(Clone) OnPointerClick", "send acceptButton OnPointerClick",
+			"send StartMissionButton OnPointerClick", "wait 10", "key Escape"));
 		Assert.Equal(TutorialContent.MapName, Game.GetMap().GetInternalName());
 		Quicksave quicksave = GameObject.Find("EscapeMenu").GetComponent<Quicksave>();
 		Assert.False(quicksave.saveButton.interactable);
@@ -210,9 +210,9 @@ public class MissionAbortTests : StoryGame
 	{
 		ToJobsIndex();
 		// A retrieval job on the board (its listings follow the story job's).
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		int n = Menu_MissionSelect.GetInstance().GeneratedMissions.FindIndex(m => m.PrimaryObjective.GetObjectiveType() == MissionObjective.PrimaryObjectiveType.Retrieve);
-		Assert.Equal("", Run("send UI_JobListing(Clone)#" + (n + 2) + " OnClick", "send Menu_MissionSelect AcceptSelectedMission", "send uiParty StartMission", "wait 10"));
+		Assert.Equal("", Run("send UI_JobListing(Clone)#" + (n + 2) + " OnPointerClick", "send acceptButton OnPointerClick", "send StartMissionButton OnPointerClick", "wait 10"));
 		Mission job = Game.GetMission();
 		Assert.False(job.StaticMission);
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);

@@ -44,7 +44,7 @@ public class ReviveTests : FightTest
 		for (int i = 0; i < 12 && !door.Contains(DebriefContent.LeaveDoneText); i++)
 			door = Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton",
 				"wait 1", "screen");
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5", "send Menu_Debrief OnPointerClick", "wait 1"));
 		return fallen;
 	}
 

@@ -42,7 +42,7 @@ public class SeasonTests : GameTest
 		StartTitle();
 		NewGameToHub();
 		Assert.Contains("text: Season's greetings: xmas on the station.", Run("screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1", "key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1", "key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8"));
 		Assert.NotNull(UnityEngine.GameObject.Find("TitleRoom_xmas"));
 		NoProblems();
 	}
@@ -60,7 +60,7 @@ public class SeasonTests : GameTest
 		Assert.Contains("text: Season's greetings: xmas on the station.", Run("screen"));
 		Assert.True(UnityEngine.GameObject.Find("HolidayDressing_xmas").activeSelf);
 		Assert.Equal("HOLIDAY_Item_xmas", Game.GetInstance().seasonalItem.name);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.DoesNotContain("Season's greetings", Run("screen"));
 		Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("holidayEvent"));
 

@@ -15,7 +15,7 @@ public class SecurityTests : FightTest
 		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_" + heroClass + " OnPointerClick"));
 		CreateHero();
 		StartFirstMission();
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1",
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1",
 			"key S", "wait 3", "key S", "wait 3"));
 		Assert.Equal(SecurityContent.HallGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
 	}
@@ -97,8 +97,8 @@ public class SecurityTests : FightTest
 		string screen = Run("send " + SecurityContent.PanelName + " OnMouseDown", "send " + SecurityContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
 		Assert.Contains(SecurityContent.LowText, screen);
 		Assert.Contains("choiceText_1: " + SecurityContent.HackText, screen);
-		Assert.Contains(SecurityContent.UnlockedText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+		Assert.Contains(SecurityContent.UnlockedText, Run("send Choice1 OnPointerClick", "wait 1", "screen"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 		Assert.False(door.GetIsLocked());
 		Assert.Equal("", Run("key S", "wait 3"));
 		Assert.Equal(SecurityContent.VaultGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
@@ -120,7 +120,7 @@ public class SecurityTests : FightTest
 		{
 			string name = "send " + SecurityContent.KeyName;
 			Assert.Contains(SecurityContent.KeyText, Run(name + " OnMouseDown", name + " OnMouseUpAsButton", "wait 1", "screen"));
-			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+			Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		}
 		InventoryItem card = Game.GetPlayerInfo().Inventory.GetItems().SingleOrDefault(i => i.name.StartsWith("SecurityKeyCard"));
 		Assert.Equal(key != null, card != null);
@@ -129,7 +129,7 @@ public class SecurityTests : FightTest
 		foreach (string k in new[] { "D", "S", "D", "D", "S", "S", "S", "S" })
 		{
 			Assert.Equal("", Run("key " + k, "wait 3"));
-			for (int i = 0; i < 5 && PlayerControl.GetInstance().GetInEvent(); i++) Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+			for (int i = 0; i < 5 && PlayerControl.GetInstance().GetInEvent(); i++) Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		}
 		Assert.Equal(SecurityContent.HallGroup, PlayerControl.GetCurrentNavNode().GetRoom().PrefabGroupName);
 		Door door = PlayerControl.GetCurrentNavNode().GetDoor();
@@ -139,14 +139,14 @@ public class SecurityTests : FightTest
 		{
 			Assert.DoesNotContain(SecurityContent.UseKeyText, screen);
 			Assert.Contains("choiceText_2: " + SecurityContent.LeaveText, screen);
-			Assert.Equal("", Run("send EventPopup SM_Choice 2", "wait 1"));
+			Assert.Equal("", Run("send Choice2 OnPointerClick", "wait 1"));
 			Assert.True(door.GetIsLocked());
 		}
 		else
 		{
 			Assert.Contains("choiceText_1: " + SecurityContent.UseKeyText, screen);
-			Assert.Contains(SecurityContent.UnlockedText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
-			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 2"));
+			Assert.Contains(SecurityContent.UnlockedText, Run("send Choice1 OnPointerClick", "wait 1", "screen"));
+			Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 2"));
 			Assert.DoesNotContain(card, Game.GetPlayerInfo().Inventory.GetItems());
 			Assert.False(door.GetIsLocked());
 			Assert.Equal("", Run("key S", "wait 3"));
@@ -166,8 +166,8 @@ public class SecurityTests : FightTest
 		string screen = Run("send " + SecurityContent.PanelName + " OnMouseDown", "send " + SecurityContent.PanelName + " OnMouseUpAsButton", "wait 1", "screen");
 		Assert.DoesNotContain(SecurityContent.HackText, screen);
 		Assert.Contains("choiceText_1: " + SecurityContent.ForceText, screen);
-		Assert.Contains(SecurityContent.AlarmText, Run("send EventPopup SM_Choice 1", "wait 1", "screen"));
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Contains(SecurityContent.AlarmText, Run("send Choice1 OnPointerClick", "wait 1", "screen"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Enemy_AI_Explore responder = Summoned("_SEC_RESPONDER");
 		Assert.NotNull(responder);
 		Assert.True(CombatManager.GetInstance().InCombat);

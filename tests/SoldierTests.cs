@@ -71,7 +71,7 @@ public class SoldierTests : FightTest
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		WaitForPlayerTurn(combat);
 		Assert.NotNull(drone.GetComponent<EFFECT_Burn>());
-		Assert.Equal("", Run("send BattleInventoryControl ET_EndTurn", "frames 2"));
+		Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
 		WaitForPlayerTurn(combat);
 		Assert.Equal(crit + fine.critBoost, soldier.GetCritChance(), 3);
 		NoProblems();

@@ -55,7 +55,7 @@ public class StartCommandTests : GameTest
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		Menu_MissionSelect board = Menu_MissionSelect.GetInstance();
 		Object first = board.JobBoard.GetComponentInChildren<UI_JobListing>();
 		Assert.Equal("", Run("send Menu_MissionSelect DEBUG_RefreshRandomMissions true"));

@@ -21,8 +21,8 @@ public class StoryArcTests : StoryGame
 	// Out through the exit door by the spawn node, past the debrief, to the hub.
 	static void Leave()
 	{
-		Assert.Equal("", Run("send ExitDoor_0 OnMouseDown", "send ExitDoor_0 OnMouseUpAsButton", "wait 1", "send EventPopup SM_Choice 1", "wait 5",
-			"send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send ExitDoor_0 OnMouseDown", "send ExitDoor_0 OnMouseUpAsButton", "wait 1", "send Choice1 OnPointerClick", "wait 5",
+			"send Menu_Debrief OnPointerClick", "wait 1"));
 	}
 
 	// What the side room's floor event paid on the last tour.
@@ -39,7 +39,7 @@ public class StoryArcTests : StoryGame
 			Assert.Equal("", Run("key " + key, "wait 3"));
 			if (!PlayerControl.GetInstance().GetInEvent()) continue;
 			string screen = Run("screen");
-			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+			Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 			if (screen.Contains(FloorEventContent.EventText)) floorPay += FloorEventContent.TakeAmount;
 			else
 			{
@@ -54,7 +54,7 @@ public class StoryArcTests : StoryGame
 	public void TheArcsEventIsMetOnAJobAndItsNextEventComesOnTheNextJobAfterASave()
 	{
 		ToJobsIndex();
-		Assert.Equal("", Run("send barButton OnPointerClick", "wait 1", "send EventPopup SM_Choice 1", "wait 2", "send hubButton OnPointerClick"));
+		Assert.Equal("", Run("send barButton OnPointerClick", "wait 1", "send Choice1 OnPointerClick", "wait 2", "send hubButton OnPointerClick"));
 		LaunchJob();
 		Assert.Equal("SAE_Stash_1(Clone)", Object.FindObjectOfType<StoryArcEvent>().name);
 		int credits = Credits();
@@ -119,7 +119,7 @@ public class StoryArcTests : StoryGame
 		Assert.Contains(StoryArcContent.CallText, screen);
 		Assert.Contains("choiceText_1: " + StoryArcContent.TipText, screen);
 		Assert.DoesNotContain(StoryArcContent.StallText, screen);
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
 		Assert.Equal(credits + StoryArcContent.TipAmount, Credits());
 		Assert.False(PlayerControl.GetInstance().GetInEvent());
 		NoProblems();

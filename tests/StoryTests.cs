@@ -15,8 +15,8 @@ public abstract class StoryGame : GameTest
 		Assert.Equal(Scenes.Mission, SceneManager.GetActiveScene().name);
 		// The cache's paid option is listed first once the party can afford it.
 		Assert.Equal("", Run("key D", "wait 3"));
-		Assert.Equal("", Run("send EventPopup SM_Choice " + (Run("screen").Contains(EventContent.PayText) ? 2 : 1), "wait 1", "key D", "wait 3",
-			"send EventPopup SM_Choice 1", "wait 1", "key A", "wait 3", "key A", "wait 3",
+		Assert.Equal("", Run("send Choice" + (Run("screen").Contains(EventContent.PayText) ? 2 : 1) + " OnPointerClick", "wait 1", "key D", "wait 3",
+			"send Choice1 OnPointerClick", "wait 1", "key A", "wait 3", "key A", "wait 3",
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1"));
 	}
 
@@ -28,7 +28,7 @@ public abstract class StoryGame : GameTest
 		for (int i = 0; i < 2; i++)
 		{
 			PlayStoryJob();
-			Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5", "send Menu_Debrief clickUpdate", "wait 1"));
+			Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5", "send Menu_Debrief OnPointerClick", "wait 1"));
 		}
 		Assert.Equal(StoryContent.JobsIndex, Game.GetPlayerInfo().GetProgressionIndex());
 	}
@@ -52,21 +52,21 @@ public class StoryTests : StoryGame
 		PlayerInfo info = Game.GetPlayerInfo();
 		Faction faction = HubContent.Faction;
 		PlayStoryJob();
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5"));
 		Assert.Contains("reputationText: <color=#76ed39>+" + StoryContent.StoryRep + " " + faction.Name, Run("screen"));
-		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Equal(StoryContent.SecondIndex, info.GetProgressionIndex());
 		Assert.Equal(StoryContent.StoryRep, FactionManager.GetInstance().GetReputation(faction));
 
 		// The board now holds the second story job; done, it pays enough XP for level 2.
-		Assert.Equal("", Run("send Menu_MissionSelect Init"));
+		Assert.Equal("", Run("send jobBoardButton OnPointerClick"));
 		Assert.Equal(new List<string> { StoryContent.SecondJob }, Board());
 		PlayerCharacter hero = info.Party.GetSelectedCharacters()[0];
 		Assert.Equal(1, hero.GetLevel());
 		int points = hero.Abilities.UnspentPoints();
 		PlayStoryJob();
-		Assert.Equal("", Run("send EventPopup SM_Choice 1", "wait 5"));
-		Assert.Equal("", Run("send Menu_Debrief clickUpdate", "wait 1"));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 5"));
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1"));
 		Assert.Contains(hero.GetName() + " leveled up!", Run("screen"));
 		Assert.Equal(2, hero.GetLevel());
 		Assert.Equal(points + 2, hero.Abilities.UnspentPoints());

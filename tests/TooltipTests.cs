@@ -13,19 +13,19 @@ public class TooltipTests : GameTest
 		Assert.False(tip.panel.activeSelf);
 
 		// The menu opens on the hero; an empty slot shows no tip.
-		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilitySlot0 Button_Over"));
+		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "point AbilitySlot0"));
 		Assert.False(tip.panel.activeSelf);
 
 		// A point in the second tree's first ability equips it into the first slot; hovering that slot shows its name.
-		Assert.Equal("", Run("send AbilityTree1/AbilityIcon0 OnPointerClick Left", "send AbilitySlot0 Button_Over"));
+		Assert.Equal("", Run("send AbilityTree1/AbilityIcon0 OnPointerClick Left", "point AbilitySlot0"));
 		Assert.Equal("Overshield", Game.GetPlayerInfo().Party.GetHero().Abilities.EquippedAbilities[0].GetName());
 		Assert.Contains("  titleText: Overshield\n", Run("screen"));
 
 		// Leaving hides it; the first tree's own hover shows its name and description.
-		Assert.Equal("", Run("send AbilitySlot0 Button_Out"));
+		Assert.Equal("", Run("point off"));
 		Assert.False(tip.panel.activeSelf);
 		Assert.DoesNotContain("titleText", Run("screen"));
-		Assert.Equal("", Run("send AbilityTree0 ShowTip"));
+		Assert.Equal("", Run("point AbilityTree0"));
 		Assert.Contains("  titleText: Constructs\n  bodyText: Robots built of junk that fight beside you for a few turns.\n", Run("screen"));
 		NoProblems();
 	}

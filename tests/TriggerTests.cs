@@ -15,7 +15,7 @@ public class TriggerTests : GameTest
 		gas = Object.FindObjectOfType<TRAP_Gas>();
 		beam = Object.FindObjectOfType<TrapTrigger_TripBeam>();
 		Assert.True(beam.isActive);
-		Assert.Equal("", Run("key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1", "key D", "wait 3", "send EventPopup SM_Choice 1", "wait 1"));
+		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1", "key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
 		Assert.False(beam.trapControl.isTripped);
 		Assert.Equal(Trap.TrapState.Active, gas.State);
 	}
