@@ -26,10 +26,8 @@ public class AbilityTests : FightTest
 		Assert.Equal(CharacterClass.ClassName.Soldier, hero.Class.InternalName);
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
 		Assert.IsType<Ability_IncendiaryGrenade>(hero.Abilities.EquippedAbilities[0]);
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 
@@ -74,10 +72,8 @@ public class AbilityTests : FightTest
 		Assert.Equal("", Run("drag AbilityTree0/AbilityIcon1 AbilitySlot3"));
 		Assert.IsType<Ability_Mindmelt>(hero.Abilities.EquippedAbilities[3]);
 		Assert.False(hero.Abilities.EquippedAbilities[0] is Ability_Mindmelt);
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 

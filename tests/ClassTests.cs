@@ -79,10 +79,8 @@ public class ClassTests : FightTest
 		StartTitle();
 		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_VoidPsyker OnPointerClick"));
 		CreateHero();
-		StartFirstMission();
-		ToTheLair();
+		Character fighter = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character fighter = WaitForPlayerTurn(combat);
 		Assert.Same(fighter.GetComponent<PASSIVE_VoidEnergy>(), GameObject.Find("Void_Widget").GetComponent<VoidMeterScript>().myVoidEnergy);
 		Character mob = combat.GetMobArray()[0];
 		float health = mob.GetHealth();

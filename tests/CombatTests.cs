@@ -131,10 +131,8 @@ public class CombatTests : FightTest
 		NewGameToHub();
 		BuyStim();
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i is Item_ApplySyndrome);
-		StartFirstMission();
-		ToTheLair();
+		Character fighter = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character fighter = WaitForPlayerTurn(combat);
 		Assert.Equal("", Run("send BattleInventoryControl/_button_image OnPointerClick", "frames 2",
 			"send BattleInventoryControl/_item_panel/ItemGrid/LootIcon(Clone) OnPointerClick Right", "frames 2",
 			"send BattleInventoryControl/TargetPanel/targetIconGrid/" + fighter.DisplayName + " OnPointerClick Right", "wait 3"));

@@ -23,10 +23,8 @@ public class CyberninjaTests : FightTest
 		Assert.Equal("", Run("send AbilityTree1/AbilityIcon0 OnPointerClick Left", "send AbilityTree1/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Vanish>(hero.Abilities.EquippedAbilities[0]);
 		Assert.IsType<Ability_NaniteToxin>(hero.Abilities.EquippedAbilities[1]);
-		StartFirstMission();
-		ToTheLair();
+		Character ninja = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character ninja = WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 
 		// Vanish: the Cyberninja slips into stealth and the mob gets a Combo Point, the first orb over it lit.

@@ -14,10 +14,8 @@ public class EngineerTests : FightTest
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree2/AbilityIcon0 OnPointerClick Left", "drag AbilityTree2/AbilityIcon0 AbilitySlot2"));
 		Assert.IsType<Ability_Summon_Bolty>(hero.Abilities.EquippedAbilities[2]);
-		StartFirstMission();
-		ToTheLair();
+		Character engineer = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character engineer = WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 

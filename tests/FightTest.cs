@@ -60,6 +60,14 @@ public abstract class FightTest : GameTest
 		return mob;
 	}
 
+	// From the hub: the first job, on to the fight with the lair's mob, until the party's turn; returns its fighter.
+	protected static Character ToTheLairsFight()
+	{
+		StartFirstMission();
+		ToTheLair();
+		return WaitForPlayerTurn(CombatManager.GetInstance());
+	}
+
 	// D on, eight steps at most, until a fight starts.
 	protected static void OnUntilAFight()
 	{

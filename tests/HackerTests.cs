@@ -29,10 +29,8 @@ public class HackerTests : FightTest
 		// A point in the first tree's Logic Bomb takes the wheel's first slot; it is dragged into the third.
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left", "drag AbilityTree0/AbilityIcon0 AbilitySlot2"));
 		Assert.IsType<Ability_LogicBomb>(hero.Abilities.EquippedAbilities[2]);
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 
@@ -54,10 +52,8 @@ public class HackerTests : FightTest
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree1/AbilityIcon0 OnPointerClick Left"));
 		Assert.Equal(1, hero.Abilities.SpentPoints());
 		Assert.DoesNotContain(hero.Abilities.EquippedAbilities, a => a is Ability_SystemShock);
-		StartFirstMission();
-		ToTheLair();
+		Character hacker = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character hacker = WaitForPlayerTurn(combat);
 		Assert.Equal(1, hacker.GetComponent<PASSIVE_SystemShock>().abilityLevel);
 		Character drone = combat.GetMobArray()[0];
 

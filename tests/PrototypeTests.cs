@@ -30,10 +30,8 @@ public class PrototypeTests : FightTest
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
 		Assert.IsType<Ability_ArmCannon>(hero.Abilities.EquippedAbilities[0]);
-		StartFirstMission();
-		ToTheLair();
+		Character prototype = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character prototype = WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 
@@ -72,10 +70,8 @@ public class PrototypeTests : FightTest
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon2 OnPointerClick Left"));
 		Ability_HunterKiller hunter = Assert.IsType<Ability_HunterKiller>(Game.GetPlayerInfo().Party.GetHero().Abilities.AbilityTrees[0].GetAllAbilities()[2]);
 		Assert.Equal(1, hunter.PointsInvested());
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 
 		// The first fight's mob is new to the Prototype's memory: unmarked. It is shot down and its loot taken.
 		Character first = combat.GetMobArray()[0];

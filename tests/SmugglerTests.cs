@@ -17,10 +17,8 @@ public class SmugglerTests : FightTest
 		Assert.Equal(CharacterClass.ClassName.Smuggler, hero.Class.InternalName);
 		Assert.Equal("", Run("send abilitiesButton OnPointerClick", "send AbilityTree0/AbilityIcon0 OnPointerClick Left", "drag AbilityTree0/AbilityIcon0 AbilitySlot1"));
 		Assert.IsType<Ability_CoinToss>(hero.Abilities.EquippedAbilities[1]);
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 		int credits = info.Inventory.GetCredits();

@@ -27,10 +27,8 @@ public class SoldierTests : FightTest
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon1 OnPointerClick Left"));
 		Assert.IsType<Ability_Grenade>(hero.Abilities.EquippedAbilities[0]);
-		StartFirstMission();
-		ToTheLair();
+		ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 
@@ -54,10 +52,8 @@ public class SoldierTests : FightTest
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left", "send AbilityTree0/AbilityIcon2 OnPointerClick Left"));
 		Assert.IsType<Ability_ThisIsFine>(hero.Abilities.AbilityTrees[0].GetAllAbilities()[2]);
 		Assert.Equal(1, hero.Abilities.AbilityTrees[0].GetAllAbilities()[2].PointsInvested());
-		StartFirstMission();
-		ToTheLair();
+		Character soldier = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character soldier = WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 
 		// From the fight's start the Soldier resists fire.

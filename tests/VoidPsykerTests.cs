@@ -19,10 +19,8 @@ public class VoidPsykerTests : FightTest
 		Assert.Contains("NameText: Cthulic Invocation", Run("send abilitiesButton OnPointerClick", "screen"));
 		Assert.Equal("", Run("send AbilityTree0/AbilityIcon0 OnPointerClick Left"));
 		Assert.IsType<Ability_VoidBolt>(hero.Abilities.EquippedAbilities[0]);
-		StartFirstMission();
-		ToTheLair();
+		Character psyker = ToTheLairsFight();
 		CombatManager combat = CombatManager.GetInstance();
-		Character psyker = WaitForPlayerTurn(combat);
 		Character drone = combat.GetMobArray()[0];
 		float health = drone.GetHealth();
 		PASSIVE_VoidEnergy energy = psyker.GetComponent<PASSIVE_VoidEnergy>();
