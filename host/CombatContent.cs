@@ -127,9 +127,7 @@ public static class CombatContent
 
 		// The intro banner's animation: one clip, the banner shown for a second and a half, whose event at its end is
 		// IntroComplete.
-		var intro = new AnimationClip { name = "BattleIntro", length = 1.5f };
-		intro.events = new[] { new AnimationEvent { functionName = "IntroComplete", time = intro.length } };
-		set.battleIntro = new RuntimeAnimatorController { name = "BattleIntro", animationClips = new[] { intro } };
+		set.battleIntro = Clip("BattleIntro", 1.5f, "IntroComplete");
 
 		// The mark put on the battle canvas over the targeted fighter, following its hit point.
 		set.targetMark = EngineHost.NewPrefab("Targeter_UI");
@@ -343,6 +341,14 @@ public static class CombatContent
 	{
 		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.ActiveAbility());
 		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.InactiveAbility());
+	}
+
+	// An animator's controller of one clip, played once it starts, whose event at its end calls the named method.
+	public static RuntimeAnimatorController Clip(string name, float length, string function)
+	{
+		var clip = new AnimationClip { name = name, length = length };
+		clip.events = new[] { new AnimationEvent { functionName = function, time = length } };
+		return new RuntimeAnimatorController { name = name, animationClips = new[] { clip } };
 	}
 
 	static void Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)

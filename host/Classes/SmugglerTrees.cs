@@ -47,7 +47,7 @@ public static class SmugglerTrees
 		CoinTossController coin = coinToss.p_coin.AddComponent<CoinTossController>();
 		coin.heads = SummonContent.Particle("Smuggler_Coin_Heads");
 		coin.tails = SummonContent.Particle("Smuggler_Coin_Tails");
-		coinToss.p_coin.AddComponent<Animator>().runtimeAnimatorController = Clip("Smuggler_CoinFlip", 1f, "CheckResult");
+		coinToss.p_coin.AddComponent<Animator>().runtimeAnimatorController = CombatContent.Clip("Smuggler_CoinFlip", 1f, "CheckResult");
 		coinToss.p_curse = SummonContent.Particle("Smuggler_Curse");
 		Ability_Mug mug = SummonContent.Ability<Ability_Mug>(trees[0]);
 		mug.p_mug = SummonContent.Particle("Smuggler_Mug");
@@ -113,14 +113,6 @@ public static class SmugglerTrees
 		GameObject prefab = SummonContent.Particle(name);
 		Child(prefab, "Burst").AddComponent<ParticleSystem>();
 		return prefab;
-	}
-
-	// A clip the animator plays once it starts, whose event at its end calls the named method.
-	static RuntimeAnimatorController Clip(string name, float length, string function)
-	{
-		var clip = new AnimationClip { name = name, length = length };
-		clip.events = new[] { new AnimationEvent { functionName = function, time = length } };
-		return new RuntimeAnimatorController { name = name, animationClips = new[] { clip } };
 	}
 
 	// The Kalmonri decoy: a fighter in the smuggler's likeness that taunts the enemies and is gone at its turn.
