@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -112,6 +113,9 @@ public static class HubContent
 			"TypeText", "ReqLevel", "PrimaryStatText", "SubStatText", "DescriptionText", "UpgradeHeaderText", "UpgradeDetailsText", "FlavorText",
 			"currentlyEquipped", "SpacerMiddle", "RightMousePrompt", "replace_header", "replace_content", "statPanel");
 		Panels.Inside(icon.SellValueIcon, icon.SellValueImage);
+		// Pointed at, it shows the item's tooltip; pointed away from, hides it (each copy its own item).
+		Wiring.On(icon, EventTriggerType.PointerEnter, icon.MakeTooltip);
+		Wiring.On(icon, EventTriggerType.PointerExit, icon.hideTooltip);
 		return icon;
 	}
 

@@ -12,10 +12,21 @@ public static class Wiring
 	// The object's EventTrigger (added if it has none) gets an entry for the event that calls the handler.
 	public static void On(Component target, EventTriggerType id, UnityAction<BaseEventData> handler)
 	{
+		Entry(target, id).callback.AddListener(handler);
+	}
+
+	// An entry calling the target's parameterless method, kept as the inspector keeps it (a prefab's copies call their own).
+	public static void On(Component target, EventTriggerType id, UnityAction handler)
+	{
+		Entry(target, id).callback.AddPersistentListener(handler);
+	}
+
+	static UITrigger.Entry Entry(Component target, EventTriggerType id)
+	{
 		UITrigger trigger = target.GetComponent<UITrigger>() ?? target.gameObject.AddComponent<UITrigger>();
 		var entry = new UITrigger.Entry { eventID = id };
-		entry.callback.AddListener(handler);
 		trigger.triggers.Add(entry);
+		return entry;
 	}
 
 	// The character menu's equipment slots take an item dropped on them; a click on one takes its gear off.

@@ -17,13 +17,7 @@ public class DeckTests : GameTest
 		HackingControl hc = HackingControl.GetInstance();
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
 		Assert.Equal("", Run("send hackshopButton OnPointerClick"));
-		// The shelf holds deck gear, whose figures only its tooltip gives (an icon doesn't show it as ordinary gear).
-		string screen = Run("screen");
-		Assert.Contains("vendorText: Hackshop", screen);
-		Assert.Contains(GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid").GetComponentsInChildren<UIItem>(), icon => icon.GetItem().HasTag("HACK_UTILITY"));
-		Assert.DoesNotContain("Infinity", screen);
-		Assert.DoesNotMatch(@"\d{4,}%", screen);
-		NoProblems();
+		Assert.Contains("vendorText: Hackshop", Run("screen"));
 		// The first installer on the shelf of a program the deck doesn't have yet: the shop may stock Jolt, the deck's own
 		// equipped fallback, which ProgInstalled doesn't count (it isn't in the program library), so no points invested.
 		UIItem[] shelf = GameObject.Find("Menu_Hackshop/vendorPanel/itemGrid").GetComponentsInChildren<UIItem>();
@@ -31,12 +25,25 @@ public class DeckTests : GameTest
 		Assert.True(n >= 0);
 		var installer = (Item_Installable)shelf[n].GetItem();
 		int price = installer.SellValue;
+		string program = installer.GenericString_A.Split('_')[0];
+		// The shelf's icons show names and prices; the figures are the tooltip's, shown while an icon is pointed at: the
+		// installer's program and its damage, a deck part's bonuses (deck gear shown as such, not as ordinary gear).
+		string screen = Run("point Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)#" + (n + 1), "screen");
+		Assert.Matches(@"TypeText: \w+ (Deception|Security|Corruption) Program\n", screen);
+		Assert.Matches(@"PrimaryStatText: .*Install " + hc.FindProgram(program).GetName() + @" .* Deals \w+ damage", screen);
+		int part = Array.FindIndex(shelf, icon => !(icon.GetItem() is Item_Installable) && icon.GetItem().HasTag("HACK_UTILITY"));
+		screen = Run("point Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)#" + (part + 1), "screen");
+		Assert.Matches(@"TypeText: .* Utility\n", screen);
+		Assert.Matches(@"PrimaryStatText: \\n\+\d+ \w+", screen);
+		Assert.DoesNotContain("Infinity", screen);
+		Assert.DoesNotMatch(@"\d{4,}%", screen);
+		Assert.DoesNotContain("TypeText", Run("point off", "screen"));
+		NoProblems();
 		Assert.Equal("", Run("send Menu_Hackshop/vendorPanel/itemGrid/PurchaseIcon(Clone)#" + (n + 1) + " OnPointerClick Right"));
 		Assert.Equal(credits - price, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.Contains(installer, Game.GetPlayerInfo().Inventory.DeckGetItems());
 		NoProblems();
 
-		string program = installer.GenericString_A.Split('_')[0];
 		screen = Run("send hubButton OnPointerClick", "send deckMenuBtn OnPointerClick", "screen");
 		Assert.Contains("Stat_HP: 20 / 20", screen);
 		Assert.Equal("", Run("send Menu_Deck/UtilityMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));

@@ -1,4 +1,5 @@
 // The hub's economy: generated stock at the store and the black market, selling, upgrades, the medbay's heal, cure, revive and refund, the classes' skills and passcodes.
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -213,13 +214,16 @@ public class EconomyTests : GameTest
 		PlayerInfo info = Game.GetPlayerInfo();
 		// The credit cache's take option issues a code: a slip with it goes into the backpack.
 		Assert.Equal("", Run("key D", "wait 3", "send Choice1 OnPointerClick", "wait 1"));
-		InventoryItem slip = Assert.Single(info.Inventory.GetItems());
-		string code = slip.GenericString_A;
-		Assert.Matches("^[A-Z]+-[A-Z]+-[A-Z]+$", code);
+		Assert.Single(info.Inventory.GetItems());
 		// Home through the exit door, the job undone.
 		Assert.Equal("", Run("key A", "wait 3", "send " + DebriefContent.ExitDoorName + " OnMouseDown",
 			"send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1", "send Choice1 OnPointerClick", "wait 5",
 			"send Menu_Debrief OnPointerClick", "wait 1", "send marketButton OnPointerClick"));
+		// The slip in the backpack beside the dealer, pointed at, shows the code in its tooltip; pointed away from, no longer.
+		string screen = Run("point Menu_BlackMarket/BackpackUI/ItemGrid/BackpackIcon(Clone)", "screen");
+		string code = Regex.Match(screen, "PrimaryStatText: .*passcode for the black market: ([A-Z]+-[A-Z]+-[A-Z]+)").Groups[1].Value;
+		Assert.NotEqual("", code);
+		Assert.DoesNotContain(code, Run("point off", "screen"));
 
 		// The dealer takes the code once: the package (a targeting chip) for the slip, his backpack listing the chip alone.
 		Assert.Contains("Here you go", EnterCode(code));
