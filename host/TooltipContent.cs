@@ -1,4 +1,4 @@
-// The hub's character abilities menu (equipped-ability slots, the ability trees) and the shared simple tooltip its icons show, with the three ability trees each class's heroes get (AbilityContent: the class's own abilities); made of the game's own classes, art blank.
+// The hub's character abilities menu (equipped-ability slots, the ability trees, the ability tooltip its tree icons show) and the shared simple tooltip its slots and trees show, with the three ability trees each class's heroes get (AbilityContent: the class's own abilities); made of the game's own classes, art blank.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,7 +35,7 @@ public static class TooltipContent
 	}
 
 	// The abilities menu beside the hub's character selector (which refreshes it on a change of
-	// character), the button that opens both, and the simple tooltip on the canvas.
+	// character) with its ability tooltip, the button that opens both, and the simple tooltip on the canvas.
 	public static void AddToHub(HubControl hub, GameObject canvas)
 	{
 		GameObject menus = canvas.transform.Find("CharacterMenus").gameObject;
@@ -44,6 +44,7 @@ public static class TooltipContent
 		menu.CharacterSelector = selector;
 		menu.hub = hub;
 		selector.abilityPanel = menu;
+		menu.abilityTooltip = AbilityTooltip(menu.gameObject);
 
 		// The equipped-ability slots: each shows its ability and takes drops for this menu.
 		for (int i = 0; i < menu.ActiveAbilitySlots.Length; i++)
@@ -94,7 +95,32 @@ public static class TooltipContent
 		icon.AbilityUI.dragIcon = icon.gameObject.AddComponent<UIAbilityDraggable>();
 		icon.AbilityUI.dragIcon.DraggablePrefab = s_dragPrefab ?? (s_dragPrefab = EngineHost.NewPrefab("UIAbility_Drag").AddComponent<UIAbility>());
 		Placeholders.Fill(icon, 1);
+		// Pointed at, it shows its ability's tooltip; pointed away from, no longer.
+		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.AbilityUI.makeTooltip());
+		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.AbilityUI.hideTooltip());
 		return icon;
+	}
+
+	// The abilities menu's ability tooltip: its content, hidden until an ability is pointed at, holds what the ability's
+	// menu text fills (icon, name, rank under a badge, cooldown, time-unit cost, damage, element, conditions, passive
+	// mark, text) and the add-point prompt.
+	static UIAbilityMenu_Tooltip AbilityTooltip(GameObject parent)
+	{
+		UIAbilityMenu_Tooltip tip = Child(parent, "abilityTooltip", true).AddComponent<UIAbilityMenu_Tooltip>();
+		GameObject content = tip.tooltipContent = Child(tip.gameObject, "tooltipContent", false);
+		Func<string, Text> text = name => Child(content, name, true).AddComponent<Text>();
+		tip.IconImage = Child(content, "IconImage", true).AddComponent<Image>();
+		tip.NameText = text("NameText");
+		tip.LevelText = Child(Child(content, "LevelBadge", true), "LevelText", true).AddComponent<Text>();
+		tip.CoolText = text("CoolText");
+		tip.TuText = text("TuText");
+		tip.DamageText = text("DamageText");
+		tip.elementText = text("elementText");
+		tip.ReqText = text("ReqText");
+		tip.activeText = text("activeText");
+		tip.DescText = text("DescText");
+		tip.addPointPrompt = Child(content, "addPointPrompt", false);
+		return tip;
 	}
 
 	// An ability's box: its icon, name and level (the level under a badge).
@@ -102,6 +128,7 @@ public static class TooltipContent
 	{
 		UIAbility box = Child(parent, "Ability", true).AddComponent<UIAbility>();
 		box.dammitRocky = menu;
+		box.abilityTooltip = menu.abilityTooltip;
 		box.IconImage = Child(box.gameObject, "IconImage", true).AddComponent<Image>();
 		box.NameText = Child(box.gameObject, "NameText", true).AddComponent<Text>();
 		box.LevelText = Child(Child(box.gameObject, "LevelBadge", true), "LevelText", true).AddComponent<Text>();
