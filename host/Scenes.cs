@@ -1,6 +1,7 @@
 // The scenes src loads by name, as builders of the root objects the code looks up, made of the game's own components.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -45,6 +46,9 @@ public static class Scenes
 		// The buttons' onClick, as the scene assigns it.
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
+		// Pointed at, Continue shows the save it loads; pointed away from, no longer.
+		Wiring.On(main.continueButton, EventTriggerType.PointerEnter, data => main.ShowDataPath());
+		Wiring.On(main.continueButton, EventTriggerType.PointerExit, data => main.ClearDataPath());
 		Wiring.Title(main);
 
 		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The

@@ -49,11 +49,11 @@ public class MissionMenuTests : GameTest
 		Assert.False(door.GetIsLocked());
 		string state = door.GetState();
 
-		// Escape opens the menu; save and quit writes the quicksave and returns to the title, which names it.
+		// Escape opens the menu; save and quit writes the quicksave and returns to the title, whose Continue, pointed at, names it.
 		Assert.Equal("", Run("key Escape", "send saveQuitButton OnPointerClick", "wait 3"));
 		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
 		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
-		Assert.Equal("", Run("wait 6", "send MainScreen ShowDataPath"));
+		Assert.Equal("", Run("wait 6", "point continueButton"));
 		Assert.Contains("QUICKSAVE</color> : <color=#72caee>Engineer, Level 1 Engineer</color> on mission 'First Job'", Run("screen"));
 
 		// Continue resumes the mission on the same node, the door as it was and the second room discovered.

@@ -91,6 +91,9 @@ public class NewGameTests : GameTest
 		Assert.Equal(0.5f, FMODUnity.RuntimeManager.GetBus("bus:/SFX").Volume);
 		EventInstance title = MusicPlayer.GetInstance().GetMusicEvent("title");
 
+		// Pointed at, Continue names the save it loads; a click on it loads it.
+		Assert.Equal("", Run("point continueButton"));
+		Assert.Contains("  savePathText: <color=#feaf35>AUTOSAVE</color> : <color=#72caee>Ada, Level 1 Hacker</color>\n", Run("screen"));
 		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 5"));
 		Assert.StartsWith("scene: StarCrawlers_Hub", Run("screen"));
 		hero = Game.GetPlayerInfo().Party.GetHero();
