@@ -83,7 +83,8 @@ public static class EndContent
 	}
 
 	// The title's New Game+ menu (New Game opens it once a completion save exists): the completion saves' grid, the
-	// button that starts the run from the one picked, and the difficulties' texts.
+	// button that starts the run from the one picked, the delete confirmation (its save's details in it), and the
+	// difficulties' texts.
 	public static void AddTitle(MainScreen main)
 	{
 		GameObject go = Child(main.loadMenu.transform.parent.gameObject, "Menu_NewGamePlus", false);
@@ -93,9 +94,11 @@ public static class EndContent
 		menu.SaveDataPrefab = main.loadMenu.SaveDataPrefab;
 		menu.LoadButton = Child(go, "NGLoadButton", false).AddComponent<Button>();
 		menu.LoadButton.onClick.AddListener(main.Button_NewGamePlus);
+		menu.DeleteSavePanel = OptionsContent.DeletePanel(go, menu.Confirm_DeleteThisData);
 		menu.difficultyNames = new[] { "STORY", "STANDARD", "CHALLENGE", "HARDCORE" };
 		menu.difficultyDesc = new[] { "Story", "Standard", "Challenge", "Hardcore" };
 		Placeholders.Fill(menu, 1, "EmptyDataPrefab", "_selectedData");
+		Panels.Inside(menu.DeleteSavePanel, menu.DeleteInfo);
 		main.loadMenuNG = menu;
 	}
 }

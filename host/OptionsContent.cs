@@ -49,9 +49,11 @@ public static class OptionsContent
 		s_set.keyButton = EngineHost.NewPrefab("KeyButton").AddComponent<UI_OptionsControlButton>();
 		Placeholders.Fill(s_set.keyButton, 1, "controlMenu", "waitPanel");
 		Wiring.Click(s_set.keyButton.gameObject.AddComponent<Button>(), s_set.keyButton.changePrimaryKey);
-		// A save in the save/load menu: its texts and the field that names it.
+		// A save in the save/load menu: its texts, the field that names it and its delete button (each copy asks its menu
+		// to delete its own save).
 		s_set.saveSlot = EngineHost.NewPrefab("SaveSlot").AddComponent<UISaveData>();
 		Placeholders.Fill(s_set.saveSlot, 1, "saveMenu", "saveMenuNG");
+		Wiring.Click(s_set.saveSlot.deleteButton.AddComponent<Button>(), s_set.saveSlot.DeleteThisData);
 		return s_set;
 	}
 
@@ -158,14 +160,23 @@ public static class OptionsContent
 		menu.saveInputText = Child(menu.newSavePanel, "saveInputText", true).AddComponent<InputField>();
 		menu.saveInputText.onEndEdit.AddListener(text => menu.Set_CustomSaveText());
 		Button(menu.newSavePanel, "confirmSaveButton", menu.Confirm_NewSave);
-		menu.DeleteSavePanel = Child(menu.gameObject, "DeleteSavePanel", false);
-		Button(menu.DeleteSavePanel, "confirmDeleteButton", menu.Confirm_DeleteThisData);
+		menu.DeleteSavePanel = DeletePanel(menu.gameObject, menu.Confirm_DeleteThisData);
 		menu.OverwriteSavePanel = Child(menu.gameObject, "OverwriteSavePanel", false);
 		Button(menu.OverwriteSavePanel, "confirmOverwriteButton", menu.Confirm_OverwriteThisData);
 		Button(menu.gameObject, "closeButton", menu.Hide);
 		Placeholders.Fill(menu, 1, "_selectedData", "EmptyDataPrefab", "NullWidgetPrefab", "hotkeys", "escapeHotKey", "fadeCanvas", "MainPanel", "BG");
 		Panels.Nest(menu);
 		return menu;
+	}
+
+	// A save menu's delete confirmation, closed until a slot's delete button shows it: its confirm button deletes the
+	// save; it and the cancel button put the panel away.
+	public static GameObject DeletePanel(GameObject menu, UnityAction confirm)
+	{
+		GameObject panel = Child(menu, "DeleteSavePanel", false);
+		Wiring.Click(panel, "confirmDeleteButton", confirm).onClick.AddBoolPersistentListener(panel.SetActive, false);
+		Wiring.Click(panel, "cancelDeleteButton").onClick.AddBoolPersistentListener(panel.SetActive, false);
+		return panel;
 	}
 
 	static void OnToggle(Toggle toggle, UnityAction handler)

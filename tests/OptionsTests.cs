@@ -144,7 +144,8 @@ public class OptionsTests : GameTest
 		Assert.Empty(problems);
 	}
 
-	// The last save deleted in the load menu: the next start's Continue falls back to the autosave.
+	// The last save deleted in the load menu (its slot's delete button, the confirmation's button): the next start's
+	// Continue falls back to the autosave.
 	[Fact]
 	public void ADeletedLastSaveFallsBackToTheAutosave()
 	{
@@ -154,9 +155,12 @@ public class OptionsTests : GameTest
 		Assert.Contains("lastSave\tSaveGame/Save01.sc", Pref(data));
 
 		StartTitle();
-		SelectInLoadMenu("Slot A");
-		MainScreen.GetInstance().loadMenu.GetComponentsInChildren<UISaveData>().Single(d => d.Location.text.Contains("Slot A")).DeleteThisData();
-		Assert.Equal("", Run("send confirmDeleteButton OnPointerClick"));
+		Assert.Contains("Slot A", Run("send loadButton OnPointerClick", "screen"));
+		// The autosave's slot has no delete button: Slot A's is the one shown.
+		Assert.Matches("DeleteInfo: .*Slot A", Run("send SaveSlot(Clone)/deleteButton OnPointerClick", "screen"));
+		string screen = Run("send confirmDeleteButton OnPointerClick", "screen");
+		Assert.DoesNotContain("Slot A", screen);
+		Assert.DoesNotContain("DeleteInfo: ", screen);
 		Assert.False(File.Exists(Path.Combine(data, "SaveGame", "Save01.sc")));
 
 		StartTitle();
