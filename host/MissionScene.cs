@@ -142,7 +142,8 @@ public static class MissionScene
 	static UI_JobListing Listing(string name)
 	{
 		UI_JobListing listing = EngineHost.NewPrefab(name).AddComponent<UI_JobListing>();
-		Placeholders.Fill(listing);
+		// Its board is the one that lists it.
+		Placeholders.Fill(listing, 2, "Board");
 		Wiring.Click(listing.gameObject.AddComponent<Button>(), listing.OnClick);
 		return listing;
 	}
@@ -158,7 +159,10 @@ public static class MissionScene
 		MissionGenerator generator = Child(go, "MissionGenerator").AddComponent<MissionGenerator>();
 		select.Generator = generator;
 		JobContent.AddToGenerator(generator);
+		// The list panel (the board and its listings in it), closed until the board is opened.
+		select.missionListPanel = Child(go, "missionListPanel", false);
 		Placeholders.Fill(select, 1);
+		Panels.Inside(select.missionListPanel, select.JobBoard);
 		UI_MissionDesc desc = select.MissionDetails;
 		EconomyContent.AddToMissionDesc(desc);
 		Button accept = Wiring.Click(desc.gameObject, "acceptButton", select.AcceptSelectedMission);
@@ -177,7 +181,7 @@ public static class MissionScene
 		board.ListingPrefab = Assets().listing;
 		board.skipTurnPrefab = Assets().skipTurnListing;
 		go.SetActive(true);
-		Wiring.Click(canvas, "jobBoardButton", select.Init);
+		Wiring.Click(canvas, "jobBoardButton", select.Init).onClick.AddBoolPersistentListener(select.missionListPanel.SetActive, true);
 	}
 
 	// The mission: the map builder (Cartographer), the level runner (Main with its mob manager), the party

@@ -54,7 +54,7 @@ public static class RecruitContent
 		menu.playerClasses = Content.HeroClasses;
 		Placeholders.Fill(menu, 1, "abilityMenu", "proto");
 		// The class buttons, the Hire button and the other controls, as the scene wires them.
-		Wiring.Recruit(menu, menu.RecruitNewTeamMember);
+		Wiring.Recruit(menu, menu.gameObject, menu.RecruitNewTeamMember);
 
 		var opener = new GameObject("newCharacterButton");
 		opener.transform.SetParent(group.transform, false);

@@ -85,8 +85,10 @@ public static class Scenes
 		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
+		// The screen's panel (its class buttons in it), closed until a new game shows it.
+		newGame.panel = scene.Child(newGame, "panel", false);
 		TutorialContent.AddIntro(newGame);
-		Placeholders.Fill(newGame);
+		Placeholders.Fill(newGame, 2, "proto");
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
 		newGame.ironmodeToggle.onValueChanged.AddListener(on => newGame.UpdateIronmode());

@@ -64,23 +64,23 @@ public static class Wiring
 	// card selecting itself and the proceed button going on to the next step.
 	public static void NewGame(Menu_NewGame menu)
 	{
-		Recruit(menu, menu.BTN_CreateCharacter);
+		Recruit(menu, menu.panel, menu.BTN_CreateCharacter);
 		Click(menu.createButton, menu.BTN_Proceed);
 		foreach (ClassOrigin card in new[] { menu.classOrigin_A, menu.classOrigin_B, menu.classOrigin_C })
 			card.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<ClassOrigin>(menu.BTN_ClassOriginSelected, card);
 	}
 
-	// A recruit screen (the medbay's hiring, the new-game screen): a class button for each class on offer, labelled, in
-	// the order of the list (setClass given its index), the Prototype's under the `proto` object the menu shows once
-	// it is unlocked; the gender toggles, one on at a time, a click on one stating the preference; the name field's end
-	// of edit keeping a typed name; the main button.
-	public static void Recruit(Menu_Recruit menu, UnityAction recruit)
+	// A recruit screen (the medbay's hiring, the new-game screen): in the panel that shows with it, a class button for
+	// each class on offer, labelled, in the order of the list (setClass given its index), the Prototype's under the
+	// `proto` object the menu shows once it is unlocked; the gender toggles, one on at a time, a click on one stating the
+	// preference; the name field's end of edit keeping a typed name; the main button.
+	public static void Recruit(Menu_Recruit menu, GameObject panel, UnityAction recruit)
 	{
-		if (menu.proto == null) menu.proto = Child(menu.gameObject, "proto");
+		if (menu.proto == null) menu.proto = Child(panel, "proto");
 		for (int i = 0; i < menu.playerClasses.Count; i++)
 		{
 			CharacterClass c = menu.playerClasses[i];
-			Button button = Click(c.InternalName == CharacterClass.ClassName.Prototype ? menu.proto : menu.gameObject, "classButton_" + c.name);
+			Button button = Click(c.InternalName == CharacterClass.ClassName.Prototype ? menu.proto : panel, "classButton_" + c.name);
 			button.gameObject.AddComponent<Text>().text = c.DisplayName;
 			button.onClick.AddIntPersistentListener(menu.setClass, i);
 			menu.characterButtons.Add(button.gameObject);

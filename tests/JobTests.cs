@@ -81,7 +81,8 @@ public class JobTests : StoryGame
 	{
 		StartTitle();
 		NewGameToHub();
-		Assert.Equal("", Run("send jobBoardButton OnPointerClick", "send acceptButton OnPointerClick"));
+		// No job selected, no accept button shown.
+		Assert.Contains("no active object 'acceptButton'", Run("send jobBoardButton OnPointerClick", "send acceptButton OnPointerClick"));
 		Assert.Null(Game.GetMission());
 		Assert.True(Menu_MissionSelect.GetInstance().missionListPanel.activeSelf);
 		NoProblems();

@@ -92,7 +92,12 @@ public class NewGameTests : GameTest
 		EventInstance title = MusicPlayer.GetInstance().GetMusicEvent("title");
 
 		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 5"));
-		Assert.StartsWith("scene: StarCrawlers_Hub", Run("screen"));
+		string hub = Run("screen");
+		Assert.StartsWith("scene: StarCrawlers_Hub", hub);
+		// The new-game screen's class buttons and the board's listings stay in their closed panels until the board opens.
+		Assert.DoesNotContain("classButton_", hub);
+		Assert.DoesNotContain("Tutorial", hub);
+		Assert.Contains("Tutorial", Run("send jobBoardButton OnPointerClick", "screen"));
 		hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("Ada", hero.DisplayName);
 		Assert.Equal("Hacker", hero.Class.DisplayName);
