@@ -34,7 +34,8 @@ public static class MissionVendorContent
 		open.priceMarkup = 1.5f;
 	}
 
-	// The mission vendor menu: its content (hidden until a vendor shows) holds a shop's stock panel, backpack and exit button.
+	// The mission vendor menu: its content (hidden until a vendor shows) holds a shop's stock panel, backpack, exit button
+	// and the vendor's picture and name.
 	public static void AddToScene(List<GameObject> roots)
 	{
 		GameObject root = Root(roots, "MissionVendorMenu");
@@ -48,8 +49,8 @@ public static class MissionVendorContent
 		// Its exit button closes it.
 		Wiring.Click(menu.vendorContent, "exitVendorButton", menu.BTN_ExitVendor);
 		menu.vendorContent.SetActive(false);
-		menu.vendorImage = Child(root, "vendorImage").AddComponent<Image>();
-		menu.vendorName = Child(root, "vendorName").AddComponent<Text>();
+		menu.vendorImage = Child(menu.vendorContent, "vendorImage").AddComponent<Image>();
+		menu.vendorName = Child(menu.vendorContent, "vendorName").AddComponent<Text>();
 		Placeholders.Fill(menu, 1, "lastVendor");
 	}
 }

@@ -134,6 +134,7 @@ public class LevelTests : GameTest
 		Assert.Contains("choiceText_1: " + MissionVendorContent.BrowseText, screen);
 		screen = Run("send Choice1 OnPointerClick", "wait 1", "screen");
 		Assert.True(MissionVendorMenu.GetInstance().VendorIsShowing());
+		Assert.Contains("vendorName: Kiosk", screen);
 		Assert.Contains(MissionVendorContent.ItemName, screen);
 		int price = (int)(MissionVendorContent.ItemValue * 1.5f);
 		Assert.Contains("SellValueAmount:  " + price, screen);
@@ -147,7 +148,7 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("send autoVendorButton OnPointerClick", "wait 1"));
 		Assert.Equal(credits - price + MissionVendorContent.ItemValue, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);
-		Assert.Equal("", Run("send exitVendorButton OnPointerClick"));
+		Assert.DoesNotContain("vendorName", Run("send exitVendorButton OnPointerClick", "screen"));
 		Assert.False(MissionVendorMenu.GetInstance().VendorIsShowing());
 		NoProblems();
 	}
