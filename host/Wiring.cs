@@ -1,4 +1,4 @@
-// What the scenes and prefabs wire in the inspector: buttons' onClick persistent calls and drop targets' EventTrigger
+// What the scenes and prefabs wire in the inspector: buttons' onClick persistent calls and drop and pointer targets' EventTrigger
 // entries, each calling the handler the scene gives it.
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,10 +12,22 @@ public static class Wiring
 	// The object's EventTrigger (added if it has none) gets an entry for the event that calls the handler.
 	public static void On(Component target, EventTriggerType id, UnityAction<BaseEventData> handler)
 	{
+		Entry(target, id).AddListener(handler);
+	}
+
+	// The same with the handler a method of a scene or prefab object, kept as a persistent call (a prefab's copies each
+	// call their own).
+	public static void On(Component target, EventTriggerType id, UnityAction handler)
+	{
+		Entry(target, id).AddPersistentListener(handler);
+	}
+
+	static UITrigger.TriggerEvent Entry(Component target, EventTriggerType id)
+	{
 		UITrigger trigger = target.GetComponent<UITrigger>() ?? target.gameObject.AddComponent<UITrigger>();
 		var entry = new UITrigger.Entry { eventID = id };
-		entry.callback.AddListener(handler);
 		trigger.triggers.Add(entry);
+		return entry.callback;
 	}
 
 	// The character menu's equipment slots take an item dropped on them; a click on one takes its gear off.
