@@ -80,16 +80,34 @@ public static class CombatContent
 	}
 
 	// A fighter's tile in the battle bar: its bars and texts are blank placeholders; the fighter it shows is set by the fight.
+	// Pointed at, it lists the fighter's effects below it (its short list); pointed away from, no longer.
 	public static GameObject NewBattleIcon(string name)
 	{
 		GameObject prefab = EngineHost.NewPrefab(name);
 		RectTransform iconRect = prefab.AddComponent<RectTransform>();
 		BattleIcon icon = prefab.AddComponent<BattleIcon>();
 		icon.trans = iconRect;
+		icon.shortListPrefab = ShortList();
 		Placeholders.Fill(icon, 2, "character", "preCharacter");
 		// A shielded fighter's pips, made from the pip prefab.
 		Placeholders.Fill(icon.shieldPipPrefab.AddComponent<ShieldPipIcon>(), 1);
+		Wiring.On(icon, EventTriggerType.PointerEnter, icon.Inspect_ShortList);
+		Wiring.On(icon, EventTriggerType.PointerExit, icon.Inspect_Clear);
 		return prefab;
+	}
+
+	static UI_EffectShortList s_shortList;
+
+	// The list of a fighter's effects under its tile: its headers and a row for each effect, its short name.
+	static UI_EffectShortList ShortList()
+	{
+		if (s_shortList != null) return s_shortList;
+		s_shortList = EngineHost.NewPrefab("UI_EffectShortList").AddComponent<UI_EffectShortList>();
+		s_shortList.trans = s_shortList.gameObject.AddComponent<RectTransform>();
+		s_shortList.EffectPrefab = EngineHost.NewPrefab("UI_Effect_Short").AddComponent<UI_Effect_Short>();
+		Placeholders.Fill(s_shortList.EffectPrefab, 1);
+		Placeholders.Fill(s_shortList, 1);
+		return s_shortList;
 	}
 
 	static Set Build()

@@ -2,6 +2,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using static GameObjects;
+using EventTriggerType = UnityEngine.EventSystems.EventTriggerType;
 
 public static class DebriefContent
 {
@@ -113,6 +114,12 @@ public static class DebriefContent
 		{
 			s_characterCard = EngineHost.NewPrefab("UICharacter_Debrief").AddComponent<UICharacter_Debrief>();
 			Placeholders.Fill(s_characterCard, 1, "medbay");
+			// Its quick heal and revive buttons, pointed at, show their cost and the credits there are (the card's tip).
+			foreach (Button button in new[] { s_characterCard.quickHealBtn, s_characterCard.quickReviveBtn })
+			{
+				Wiring.On(button, EventTriggerType.PointerEnter, s_characterCard.tip.OnPointerEnter);
+				Wiring.On(button, EventTriggerType.PointerExit, s_characterCard.tip.OnPointerExit);
+			}
 		}
 		GameObject menuObject = Child(hub.gameObject, "Menu_Debrief");
 		menuObject.SetActive(false);

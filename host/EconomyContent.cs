@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -173,14 +174,19 @@ public static class EconomyContent
 		Child(s_store.gameObject, "upgradeTab", true).AddComponent<Button>().onClick.AddListener(() => { sell.SetActive(false); upgrades.gameObject.SetActive(true); });
 		Child(s_store.gameObject, "sellTab", true).AddComponent<Button>().onClick.AddListener(() => { upgrades.gameObject.SetActive(false); sell.SetActive(true); });
 
-		// The medbay's list of the party: a portrait each, on a button, that selects its member when clicked.
+		// The medbay's list of the party: a portrait each, on a button, that selects its member when clicked; a fallen
+		// member's, pointed at, shows the revive tooltip (the member's name and the revive's cost), hidden until then.
 		if (s_portrait == null)
 		{
 			s_portrait = EngineHost.NewPrefab("MedbayPortrait").AddComponent<UICharacter_Selectable>();
 			s_portrait.characterPanel = s_portrait;
 			s_portrait.gameObject.AddComponent<Button>();
 			Placeholders.Fill(s_portrait, 1, "medbayPanel", "reviveTooltip", "characterPanel");
+			Wiring.On(s_portrait, EventTriggerType.PointerEnter, s_portrait.makeTooltip);
+			Wiring.On(s_portrait, EventTriggerType.PointerExit, s_portrait.hideTooltip);
 		}
+		Placeholders.Fill(s_medbay.reviveTooltip, 1);
+		s_medbay.reviveTooltip.gameObject.SetActive(false);
 		UnityEngine.Object.DestroyImmediate(s_medbay.portraitPrefab.gameObject);
 		s_medbay.portraitPrefab = s_portrait;
 		// The medbay's party tab lays out the portraits, the fallen tinted red.

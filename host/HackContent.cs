@@ -5,6 +5,7 @@
 // node's approach hides), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -222,8 +223,11 @@ public static class HackContent
 		node.hiddenIcon = Child(go, "Hidden").AddComponent<Image>();
 		node.myBase = Child(go, "Base").AddComponent<Image>();
 		node.myIcon = Child(go, "Icon").AddComponent<Image>();
-		// A click on the node travels to it.
+		// A click on the node travels to it; pointed at, it shows the route there and its readout (name and security),
+		// pointed away from, the current node's again.
 		Wiring.Click(go.AddComponent<Button>(), node.TravelTo);
+		Wiring.On(node, EventTriggerType.PointerEnter, node.TraceRoute);
+		Wiring.On(node, EventTriggerType.PointerExit, node.ClearRoute);
 		return node;
 	}
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GameObjects;
 
@@ -85,8 +86,13 @@ public static class HubContent
 
 		// A row of the medbay's list of a character's ailments.
 		set.syndromeItem = EngineHost.NewPrefab("MedBaySyndromeItem").AddComponent<MedBaySyndromeItem>();
-		// Its button pays for the row's revive, cure or heal (each copy's own row).
-		set.syndromeItem.cleanseButton = Wiring.Click(set.syndromeItem.gameObject, "cleanseButton", set.syndromeItem.Purge).gameObject;
+		// Its button pays for the row's revive, cure or heal (each copy's own row); pointed at, it shows what it does and
+		// its cost (the row's tooltip, on the button), pointed away from, no longer.
+		Button cleanse = Wiring.Click(set.syndromeItem.gameObject, "cleanseButton", set.syndromeItem.Purge);
+		set.syndromeItem.cleanseButton = cleanse.gameObject;
+		set.syndromeItem.tooltip = cleanse.gameObject.AddComponent<ShowSimpleTooltip>();
+		Wiring.On(cleanse, EventTriggerType.PointerEnter, set.syndromeItem.tooltip.OnPointerEnter);
+		Wiring.On(cleanse, EventTriggerType.PointerExit, set.syndromeItem.tooltip.OnPointerExit);
 		Placeholders.Fill(set.syndromeItem, 1, "medbay", "character", "syndrome");
 
 		// A mail in the mailbox list; a click on it opens the mail (each copy its own).
@@ -216,9 +222,13 @@ public static class HubContent
 		panel.backpackPanel = backpack;
 		panel.backpackMenu = backpack;
 		Placeholders.Fill(panel, 1);
-		// Its buy-back button lists what the player sold here; its sell-junk button sells the backpack's junk.
+		// Its buy-back button lists what the player sold here; its sell-junk button sells the backpack's junk: pointed at, it
+		// shows what the junk fetches (the simple tooltip) and dims the rest, pointed away from, no longer.
 		Wiring.Click(panel.buyBackButton.AddComponent<Button>(), panel.itemBuyBack);
-		Wiring.Click(panel.autoVendorButton.AddComponent<Button>(), panel.AutoVendorJunk);
+		Button sellJunk = Wiring.Click(panel.autoVendorButton.AddComponent<Button>(), panel.AutoVendorJunk);
+		Wiring.On(sellJunk, EventTriggerType.PointerEnter, panel.CalculateAutoVendorValue);
+		Wiring.On(sellJunk, EventTriggerType.PointerExit, panel.ClearAutoVendor);
+		Wiring.On(sellJunk, EventTriggerType.PointerExit, panel.AutoVendor_showSimpleTooltip.OnPointerExit);
 		menu.vendorPanel = panel;
 		menu.BackpackUI = backpack;
 		// The medbay sets its stock panel's table by difficulty.

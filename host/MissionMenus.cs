@@ -110,8 +110,10 @@ public static class MissionMenus
 		Menu_CharacterOverview overview = HubMenus.Overview(null, selector.transform.parent.gameObject, selector);
 		Menu_InfoLog infoLog = HubMenus.InfoLog(null, menus);
 		infoLog.transform.Find("infoLogCloseButton").GetComponent<Button>().onClick.AddListener(close);
-		// The codex the log lists stays up with the canvas: the level places its lore items from it.
+		// The codex the log lists stays up with the canvas: the level places its lore items from it; so does the simple
+		// tooltip, which the mission vendor's sell-junk button shows too.
 		menus.transform.Find("LoreControl").SetParent(canvas.transform, false);
+		menus.transform.Find("SimpleTooltip").SetParent(canvas.transform, false);
 
 		// The ability-point notice, clicked, opens the abilities on the character it is for.
 		hotkeys.charSelect = selector;

@@ -85,6 +85,9 @@ public class AbilityTests : FightTest
 		Assert.NotNull(virus);
 		Assert.True(drone.GetHealth() < health);
 		Assert.True(drone.GetBattleIconScript().debuffIcon.activeSelf);
+		// Pointed at, the mob's tile lists its effects, the virus among them; pointed away from, no longer.
+		Assert.Contains("  shortName: Virus: Mindmelt\n", Run("point BI_Drone", "screen"));
+		Assert.DoesNotContain("shortName", Run("point off", "screen"));
 		NoProblems();
 
 		// The fighter waits its turns out: each of the mob's turns the virus hurts it and counts down, then it runs out

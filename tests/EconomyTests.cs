@@ -154,13 +154,19 @@ public class EconomyTests : GameTest
 		// The room's gas trap hurts the party; back at the spawn node the exit door takes the party home, the job undone.
 		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "key A", "wait 3", "key S", "wait 3",
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
-			"send Choice1 OnPointerClick", "wait 5", "send Menu_Debrief OnPointerClick", "wait 1"));
+			"send Choice1 OnPointerClick", "wait 5"));
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
+		// The debrief's card of the wounded hero: its quick heal button, pointed at, shows the heal's cost (the medbay's, below)
+		// and the credits there are.
+		string tip = Run("point quickHealBtn", "screen");
+		Assert.Contains("  bodyText: " + info.Inventory.GetCredits() + " credits available\n", tip);
+		Assert.Equal("", Run("point off", "send Menu_Debrief OnPointerClick", "wait 1"));
 
 		// The medbay lists the wound; its row's button pays for a full heal and the list shows nothing left.
 		Assert.Equal("", Run("send medbayButton OnPointerClick", "wait 1"));
 		Assert.Contains("WOUNDED", Run("screen"));
 		MedBaySyndromeItem row = GameObject.Find("Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)").GetComponent<MedBaySyndromeItem>();
+		Assert.Contains("  titleText: Heal : " + row.cost + " Credits\n", tip);
 		int credits = info.Inventory.GetCredits();
 		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.Equal(hero.GetMaxHealth(), hero.GetHealth());

@@ -77,6 +77,9 @@ public class HackingTests : GameTest
 		HackNode dataNode = GameObject.Find(HackContent.DataNode).GetComponent<HackNode>();
 		Assert.True(dataNode.discovered);
 		Assert.Null(GameObject.Find(HackContent.CoreNode));
+		// Pointed at, the data node shows its readout (name and security); pointed away from, the port's again.
+		Assert.Contains("  INFO_nodeTitle: DATA NODE\n  INFO_nodeText: " + dataNode.GetSecurityText() + "\n", Run("point " + HackContent.DataNode, "screen"));
+		Assert.Contains("  INFO_nodeTitle: PORT NODE\n", Run("point off", "screen"));
 
 		// A click on the data node travels there: it is entered the same way and its event offers the paydata.
 		int credits = Game.GetPlayerInfo().Inventory.GetCredits();

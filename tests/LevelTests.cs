@@ -143,7 +143,10 @@ public class LevelTests : GameTest
 		Assert.Equal(credits - price, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);
 		Assert.Contains("creditText: " + (credits - price), Run("screen"));
-		// The sell-junk button sells the backpack's junk, the ration, back at its own worth; the exit button closes the vendor.
+		// The sell-junk button, pointed at, shows what the junk fetches; it sells the backpack's junk, the ration, back at its
+		// own worth; the exit button closes the vendor.
+		Assert.Contains("  bodyText: Total value : " + MissionVendorContent.ItemValue + " Credits\n", Run("point autoVendorButton", "screen"));
+		Assert.DoesNotContain("Total value", Run("point off", "screen"));
 		Assert.Equal("", Run("send autoVendorButton OnPointerClick", "wait 1"));
 		Assert.Equal(credits - price + MissionVendorContent.ItemValue, Game.GetPlayerInfo().Inventory.GetCredits());
 		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.DisplayName == MissionVendorContent.ItemName);

@@ -56,7 +56,8 @@ public class ReviveTests : FightTest
 		// The fall left the game's own DEATH syndrome on the member, which the medbay lists as its row.
 		Assert.Contains(fallen.GetComponents<Syndrome>(), s => s.internal_name == "DEATH");
 		// The medbay's party tab lays out the portraits; the fallen member's shows its list.
-		string portrait = "send Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1) + " OnPointerClick Left";
+		string portraitName = "Menu_Medbay/characterGrid/MedbayPortrait(Clone)#" + (info.Party.AllCharacters.IndexOf(fallen) + 1);
+		string portrait = "send " + portraitName + " OnPointerClick Left";
 		Assert.Equal("", Run("send medbayButton OnPointerClick", "send Menu_Medbay/partyTab OnPointerClick", "frames 1", portrait));
 		Assert.Contains("Status Effects on " + fallen.GetName(), Run("screen"));
 		Assert.Contains("<color=red>Dead</color>", Run("screen"));
@@ -66,6 +67,13 @@ public class ReviveTests : FightTest
 		int cost = (int)(credits * 0.1f);
 		cost = (int)(cost + cost * (info.Settings.GetDifficulty() * 0.2f));
 		Assert.True(cost >= 50);
+		// Pointed at, the member's portrait shows the revive tooltip (its name and the price), and the row's button what it
+		// does and its cost; pointed away from, neither.
+		Assert.Contains("  nameText: " + fallen.DisplayName + "\n  costText: " + cost + "\n", Run("point " + portraitName, "screen"));
+		string tip = Run("point Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton", "screen");
+		Assert.Contains("  titleText: Revive " + fallen.GetName() + "\n  bodyText: Cost : " + cost + " credits\n", tip);
+		Assert.DoesNotContain("costText", tip);
+		Assert.DoesNotContain("titleText", Run("point off", "screen"));
 		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
 		Assert.True(fallen.GetIsAlive());
 		Assert.Equal(fallen.GetMaxHealth(), fallen.GetHealth());
