@@ -1,4 +1,4 @@
-// What the scenes and prefabs wire in the inspector: buttons' onClick persistent calls and drop targets' EventTrigger
+// What the scenes and prefabs wire in the inspector: buttons' onClick persistent calls and drop and pointer targets' EventTrigger
 // entries, each calling the handler the scene gives it.
 using UnityEngine;
 using UnityEngine.Events;
