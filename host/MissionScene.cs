@@ -161,8 +161,12 @@ public static class MissionScene
 		JobContent.AddToGenerator(generator);
 		// The list panel (the board and its listings in it), closed until the board is opened.
 		select.missionListPanel = Child(go, "missionListPanel", false);
-		Placeholders.Fill(select, 1);
+		Placeholders.Fill(select, 1, "backbutton");
 		Panels.Inside(select.missionListPanel, select.JobBoard);
+		// The board's back button, in its panel: the job picked put away (its description with it), the panel closed.
+		Button back = Wiring.Click(select.missionListPanel, "backbutton", select.JobBoard.DeselectListing);
+		back.onClick.AddBoolPersistentListener(select.missionListPanel.SetActive, false);
+		select.backbutton = back.gameObject;
 		UI_MissionDesc desc = select.MissionDetails;
 		EconomyContent.AddToMissionDesc(desc);
 		Button accept = Wiring.Click(desc.gameObject, "acceptButton", select.AcceptSelectedMission);
@@ -181,7 +185,10 @@ public static class MissionScene
 		board.ListingPrefab = Assets().listing;
 		board.skipTurnPrefab = Assets().skipTurnListing;
 		go.SetActive(true);
-		Wiring.Click(canvas, "jobBoardButton", select.Init).onClick.AddBoolPersistentListener(select.missionListPanel.SetActive, true);
+		// It opens the board with its back button (an accepted job hid that).
+		Button open = Wiring.Click(canvas, "jobBoardButton", select.Init);
+		open.onClick.AddBoolPersistentListener(select.missionListPanel.SetActive, true);
+		open.onClick.AddBoolPersistentListener(select.backbutton.SetActive, true);
 	}
 
 	// The mission: the map builder (Cartographer), the level runner (Main with its mob manager), the party

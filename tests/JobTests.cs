@@ -77,7 +77,7 @@ public class JobTests : StoryGame
 	}
 
 	[Fact]
-	public void AcceptingWithNoJobSelectedDoesNothing()
+	public void AcceptingWithNoJobSelectedDoesNothingAndTheBoardsBackButtonClosesIt()
 	{
 		StartTitle();
 		NewGameToHub();
@@ -85,6 +85,12 @@ public class JobTests : StoryGame
 		Assert.Contains("no active object 'acceptButton'", Run("send jobBoardButton OnPointerClick", "send acceptButton OnPointerClick"));
 		Assert.Null(Game.GetMission());
 		Assert.True(Menu_MissionSelect.GetInstance().missionListPanel.activeSelf);
+		// A job picked, then the back button: the board and the job's description go, the hub's buttons work, the board opens again.
+		string hub = Run("send UI_JobListing(Clone) OnPointerClick", "send backbutton OnPointerClick", "send mailButton OnPointerClick", "screen");
+		Assert.DoesNotContain("Tutorial", hub);
+		Assert.Contains("subject_text: Subject : Syndicate Notice", hub);
+		Assert.Contains("Name: <color=#76ed39>Tutorial", Run("send closeMailboxButton OnPointerClick", "send jobBoardButton OnPointerClick", "screen"));
+		Assert.Equal("", Run("send backbutton OnPointerClick"));
 		NoProblems();
 	}
 
