@@ -12,6 +12,18 @@ public static class Panels
 			(part is GameObject go ? go.transform : ((Component)part).transform).SetParent(panel.transform, false);
 	}
 
+	// The new-game screen: its texts and controls (the recruit screen's, the difficulty's and ironmode's, the class
+	// preview) in its panel; the backstory's name, figure, cards and buttons in the create panel.
+	public static void Nest(Menu_NewGame menu)
+	{
+		Inside(menu.panel, menu.recruitButton, menu.recruitCostText, menu.recruitButtonText, menu.classTitle, menu.recruitImageMale,
+			menu.recruitImageFemale, menu.recruitClassText, menu.recruitDescText, menu.skillDescText, menu.maleToggle, menu.femaleToggle,
+			menu.nameInputPanel, menu.none, menu.inputs, menu.portraits, menu.anim, menu.abilityMenu, menu.previewButton, menu.permadeathToggle,
+			menu.ironmodeToggle, menu.ironmodeWarning, menu.difficultySlider, menu.difficultyText, menu.classPanel, menu.classPanelCG, menu.alphaDown);
+		Inside(menu.createPanel, menu.createNameText, menu.createImage, menu.createButton, menu.createBtnText, menu.phaseText, menu.classOrigin_A,
+			menu.classOrigin_B, menu.classOrigin_C, menu.optionImage_A, menu.optionImage_B, menu.optionImage_C, menu.summaryBg, menu.BackBtn);
+	}
+
 	// The message shown for a while: its text.
 	public static void Nest(PopupMessage popup)
 	{

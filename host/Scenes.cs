@@ -89,10 +89,13 @@ public static class Scenes
 		newGame.difficultySlider.maxValue = newGame.difficultyNames.Length - 1;
 		newGame.difficultySlider.wholeNumbers = true;
 		newGame.difficultySlider.value = 1;
-		// The screen's panel (its class buttons in it), closed until a new game shows it.
+		// The screen's panel (its class buttons and controls in it), closed until a new game shows it; the backstory's
+		// panel, closed until the hero is created.
 		newGame.panel = scene.Child(newGame, "panel", false);
+		newGame.createPanel = scene.Child(newGame, "createPanel", false);
 		TutorialContent.AddIntro(newGame);
 		Placeholders.Fill(newGame, 2, "proto");
+		Panels.Nest(newGame);
 		// The controls' change handlers, as the scene assigns them.
 		newGame.difficultySlider.onValueChanged.AddListener(value => newGame.updateDifficulty());
 		newGame.ironmodeToggle.onValueChanged.AddListener(on => newGame.UpdateIronmode());

@@ -97,8 +97,11 @@ public class NewGameTests : GameTest
 		Assert.Equal("", Run("send continueButton OnPointerClick", "wait 5"));
 		string hub = Run("screen");
 		Assert.StartsWith("scene: StarCrawlers_Hub", hub);
-		// The new-game screen's class buttons and the board's listings stay in their closed panels until the board opens.
+		// The new-game screen's class buttons and controls and the board's listings stay in their closed panels until the
+		// board opens.
 		Assert.DoesNotContain("classButton_", hub);
+		Assert.Equal("error: no active object 'recruitButton'\nerror: no active object 'createButton'\n",
+			Run("send recruitButton OnPointerClick", "send createButton OnPointerClick").Replace("\r", ""));
 		Assert.DoesNotContain("Tutorial", hub);
 		Assert.Contains("Tutorial", Run("send jobBoardButton OnPointerClick", "screen"));
 		hero = Game.GetPlayerInfo().Party.GetHero();
