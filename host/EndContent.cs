@@ -83,8 +83,8 @@ public static class EndContent
 	}
 
 	// The title's New Game+ menu (New Game opens it once a completion save exists): the completion saves' grid, the
-	// button that starts the run from the one picked, the delete confirmation (its save's details in it), and the
-	// difficulties' texts.
+	// button that starts the run from the one picked (the picked save's line on it, gone with it when none is picked),
+	// the delete confirmation (its save's details in it), and the difficulties' texts.
 	public static void AddTitle(MainScreen main)
 	{
 		GameObject go = Child(main.loadMenu.transform.parent.gameObject, "Menu_NewGamePlus", false);
@@ -99,6 +99,7 @@ public static class EndContent
 		menu.difficultyDesc = new[] { "Story", "Standard", "Challenge", "Hardcore" };
 		Placeholders.Fill(menu, 1, "EmptyDataPrefab", "_selectedData");
 		Panels.Inside(menu.DeleteSavePanel, menu.DeleteInfo);
+		Panels.Inside(menu.LoadButton.gameObject, menu.NGtext);
 		main.loadMenuNG = menu;
 	}
 }

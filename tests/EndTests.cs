@@ -39,6 +39,13 @@ public class EndTests : StoryGame
 		Assert.Contains("TheEndFinale: " + EndContent.FinaleText, Run("screen"));
 		Assert.Equal("", Run("wait 8"));
 		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+
+		// New Game+ lists the completion save; picked, its line is on the load button; deleted, both are gone.
+		Assert.Contains("NGtext: ", Run("send newgameButton OnPointerClick", "wait 1", "send SaveSlot(Clone) OnPointerClick", "wait 1", "screen"));
+		screen = Run("send SaveSlot(Clone)/deleteButton OnPointerClick", "send confirmDeleteButton OnPointerClick", "wait 1", "screen");
+		Assert.DoesNotContain("NEW GAME + 1", screen);
+		Assert.DoesNotContain("NGtext: ", screen);
+		Assert.Empty(Directory.GetFiles(Path.Combine(data, "SaveGame"), "NGSave*.sc"));
 		NoProblems();
 	}
 
