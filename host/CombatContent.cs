@@ -89,6 +89,8 @@ public static class CombatContent
 		icon.trans = iconRect;
 		icon.shortListPrefab = ShortList();
 		Placeholders.Fill(icon, 2, "character", "preCharacter");
+		// Its highlight, lit while its fighter is targeted.
+		icon.highlight.gameObject.SetActive(false);
 		// A shielded fighter's pips, made from the pip prefab.
 		Placeholders.Fill(icon.shieldPipPrefab.AddComponent<ShieldPipIcon>(), 1);
 		Wiring.On(icon, EventTriggerType.PointerEnter, icon.Inspect_ShortList);
@@ -214,6 +216,8 @@ public static class CombatContent
 		// Its figure: an animator holding the states set on it, and the point hits and targeting marks are placed at.
 		Child(prefab, "Model").AddComponent<Animator>();
 		Child(prefab, "Hit_FX");
+		// What the pointer finds it by (the mouse events of its explore AI and its targeter in a fight).
+		prefab.AddComponent<BoxCollider>();
 
 		return prefab;
 	}

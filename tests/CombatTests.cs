@@ -39,8 +39,11 @@ public class CombatTests : FightTest
 		Assert.Same(fighter.GetBattleIconScript(), combat.BI_GetLowestTu(null));
 		float droneHealth = drone.GetHealth();
 
-		// The shot hits: the mob is hurt and the fighter's turn is spent.
-		Shoot(drone);
+		// The pointer on the mob lights its tile, and key 1 (the wheel's slot 5, Shoot) fires at the mob under it: the shot
+		// hits, the mob is hurt and the fighter's turn is spent.
+		Assert.Equal("", Run("point " + drone.name));
+		Assert.True(drone.GetBattleIconScript().highlight.gameObject.activeSelf);
+		Assert.Equal("", Run("key Alpha1", "frames 2"));
 		Assert.Equal("resolving", combat.GetCombatTargeting().GetState());
 		Assert.True(drone.GetHealth() < droneHealth);
 		NoProblems();

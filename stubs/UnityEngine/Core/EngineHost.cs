@@ -12,7 +12,7 @@ namespace UnityEngine
 
 		// ---- the host's side ----
 
-		// Runs one frame: scene loading, Start/Main for new scripts, trigger contacts, Update, coroutines, animation events, LateUpdate, OnGUI, end-of-frame
+		// Runs one frame: scene loading, Start/Main for new scripts, trigger contacts, mouse events, Update, coroutines, animation events, LateUpdate, OnGUI, end-of-frame
 		// coroutines, destroys that are due, then input for the next frame.
 		public static void Frame(float deltaTime)
 		{
@@ -20,6 +20,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Tick();
 			RunStarts();
 			Triggers.Step();
+			MouseEvents.Step();
 			RunMessage("Update");
 			CoroutineRunner.RunFrame();
 			Animator.Step();
@@ -51,7 +52,7 @@ namespace UnityEngine
 			Lifecycle.ClearPending();
 			CoroutineRunner.Clear();
 			Time.Reset();
-			Triggers.Reset(); Input.Reset(); SceneManagement.SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset(); Random.Reset();
+			Triggers.Reset(); MouseEvents.Reset(); Input.Reset(); SceneManagement.SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset(); Application.Reset(); Random.Reset();
 		}
 
 		// A GameObject that is an asset (a prefab), not in the scene: its components (and those of objects made with
