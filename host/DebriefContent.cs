@@ -114,9 +114,13 @@ public static class DebriefContent
 		{
 			s_characterCard = EngineHost.NewPrefab("UICharacter_Debrief").AddComponent<UICharacter_Debrief>();
 			Placeholders.Fill(s_characterCard, 1, "medbay");
-			// Its quick heal and revive buttons, pointed at, show their cost and the credits there are (the card's tip).
+			// Its quick heal and revive buttons, hidden until a wounded or fallen member's card shows one, pay for the heal
+			// or the revive; pointed at, they show their cost and the credits there are (the card's tip).
+			Wiring.Click(s_characterCard.quickHealBtn, s_characterCard.BTN_PayQuickHeal);
+			Wiring.Click(s_characterCard.quickReviveBtn, s_characterCard.BTN_PayRevive);
 			foreach (Button button in new[] { s_characterCard.quickHealBtn, s_characterCard.quickReviveBtn })
 			{
+				button.gameObject.SetActive(false);
 				Wiring.On(button, EventTriggerType.PointerEnter, s_characterCard.tip.OnPointerEnter);
 				Wiring.On(button, EventTriggerType.PointerExit, s_characterCard.tip.OnPointerExit);
 			}

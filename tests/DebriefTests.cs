@@ -57,6 +57,8 @@ public class DebriefTests : GameTest
 		Assert.Contains("paymentText: " + DebriefContent.ObjectiveCredits, screen);
 		Assert.Contains("xpGainedText: +" + (DebriefContent.RewardXp + DebriefContent.ObjectiveXp) + " XP", screen);
 		Assert.Contains(mission.InternalName, Game.GetPlayerInfo().Progression._completedMissionNames);
+		// The party came home unhurt: no card offers a heal or a revive.
+		Assert.True(GameObject.Find("quickHealBtn") == null && GameObject.Find("quickReviveBtn") == null);
 
 		// Dismissing it pays the credits and XP, ends the mission and autosaves.
 		string autosave = Path.Combine(data, "SaveGame", "Autosave.sc");

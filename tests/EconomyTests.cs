@@ -142,21 +142,43 @@ public class EconomyTests : GameTest
 		NoProblems();
 	}
 
-	[Fact]
-	public void AWoundedMemberIsHealedAtTheMedbayAndTheListUpdates()
+	// Above the easiest difficulties the party comes home with the wounds it took: the first job's gas trap hurts the
+	// party; back at the spawn node the exit door takes the party home, the job undone, to the debrief. Returns the hero.
+	PlayerCharacter HomeWounded()
 	{
-		// Above the easiest difficulties the party comes home with the wounds it took.
 		StartTitle();
 		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Engineer OnPointerClick", "send difficultySlider set_value 2"));
 		CreateHero();
 		StartFirstMission();
-		PlayerInfo info = Game.GetPlayerInfo();
-		PlayerCharacter hero = info.Party.GetHero();
-		// The room's gas trap hurts the party; back at the spawn node the exit door takes the party home, the job undone.
+		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		Assert.Equal("", Run("key W", "wait 3", "key D", "wait 3", "key A", "wait 3", "key S", "wait 3",
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1",
 			"send Choice1 OnPointerClick", "wait 5"));
 		Assert.True(hero.GetHealth() < hero.GetMaxHealth());
+		return hero;
+	}
+
+	[Fact]
+	public void AWoundedMemberIsHealedFromTheDebriefCard()
+	{
+		PlayerCharacter hero = HomeWounded();
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		// The card's quick heal button pays the price its tip shows and heals the member; the button goes.
+		string tip = Run("point quickHealBtn", "screen");
+		Assert.Equal("", Run("send quickHealBtn OnPointerClick", "wait 1"));
+		Assert.Equal(hero.GetMaxHealth(), hero.GetHealth());
+		int paid = credits - Game.GetPlayerInfo().Inventory.GetCredits();
+		Assert.True(paid > 0);
+		Assert.Contains("  titleText: Heal : " + paid + " Credits\n", tip);
+		Assert.Null(GameObject.Find("quickHealBtn"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void AWoundedMemberIsHealedAtTheMedbayAndTheListUpdates()
+	{
+		PlayerCharacter hero = HomeWounded();
+		PlayerInfo info = Game.GetPlayerInfo();
 		// The debrief's card of the wounded hero: its quick heal button, pointed at, shows the heal's cost (the medbay's, below)
 		// and the credits there are.
 		string tip = Run("point quickHealBtn", "screen");
