@@ -86,7 +86,7 @@ public class AbilityTests : FightTest
 		Assert.True(drone.GetHealth() < health);
 		Assert.True(drone.GetBattleIconScript().debuffIcon.activeSelf);
 		// Pointed at, the mob's tile lists its effects, the virus among them; pointed away from, no longer.
-		Assert.Contains("  shortName: Virus: Mindmelt\n", Run("point BI_Drone", "screen"));
+		Assert.Contains("  shortName: Virus: Mindmelt\n", Run("point BI_" + drone.DisplayName, "screen"));
 		Assert.DoesNotContain("shortName", Run("point off", "screen"));
 		NoProblems();
 
