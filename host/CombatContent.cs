@@ -361,8 +361,8 @@ public static class CombatContent
 	// An ability icon as the wheel's: pointed at, it readies its ability (ActiveAbility); pointed away from, no longer.
 	static void Pointable(AbilityIcon icon)
 	{
-		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.ActiveAbility());
-		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.InactiveAbility());
+		Wiring.On(icon, EventTriggerType.PointerEnter, icon.ActiveAbility);
+		Wiring.On(icon, EventTriggerType.PointerExit, icon.InactiveAbility);
 	}
 
 	// An animator's controller of one clip, played once it starts, whose event at its end calls the named method.

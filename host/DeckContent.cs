@@ -154,8 +154,8 @@ public static class DeckContent
 		icon.targeter = targeting;
 		Placeholders.Fill(icon, 1);
 		// Pointed at, it readies the hotswap menu for the release; pointed away from, no longer.
-		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.ActiveAbility());
-		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.InactiveAbility());
+		Wiring.On(icon, EventTriggerType.PointerEnter, icon.ActiveAbility);
+		Wiring.On(icon, EventTriggerType.PointerExit, icon.InactiveAbility);
 	}
 
 	// The hub: the deck menu on the canvas, opened by the hub's deck button and closed by its own; the hackshop's stock

@@ -47,8 +47,8 @@ public static class Scenes
 		main.newgameButton.onClick.AddListener(main.BTN_NewGame);
 		main.continueButton.onClick.AddListener(main.Button_Continue);
 		// Pointed at, Continue shows the save it loads; pointed away from, no longer.
-		Wiring.On(main.continueButton, EventTriggerType.PointerEnter, data => main.ShowDataPath());
-		Wiring.On(main.continueButton, EventTriggerType.PointerExit, data => main.ClearDataPath());
+		Wiring.On(main.continueButton, EventTriggerType.PointerEnter, main.ShowDataPath);
+		Wiring.On(main.continueButton, EventTriggerType.PointerExit, main.ClearDataPath);
 		Wiring.Title(main);
 
 		// The music player lives on from the first visit (DontDestroyOnLoad); a return to the title finds it. The

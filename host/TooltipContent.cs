@@ -55,8 +55,8 @@ public static class TooltipContent
 			Placeholders.Fill(slot, 1, "DeckMenu", "DeckHotswap", "simpleTooltipOverride");
 			Wiring.On(slot, EventTriggerType.Drop, slot.AcceptDroppedAbility);
 			// Pointed at, it shows its ability's tip; pointed away from, no longer.
-			Wiring.On(slot, EventTriggerType.PointerEnter, data => slot.Button_Over());
-			Wiring.On(slot, EventTriggerType.PointerExit, data => slot.Button_Out());
+			Wiring.On(slot, EventTriggerType.PointerEnter, slot.Button_Over);
+			Wiring.On(slot, EventTriggerType.PointerExit, slot.Button_Out);
 			menu.ActiveAbilitySlots[i] = slot;
 		}
 
@@ -71,8 +71,8 @@ public static class TooltipContent
 			tree.AbilityIcons = new AbilityTreeIcon[MostAbilitiesInATree()];
 			for (int j = 0; j < tree.AbilityIcons.Length; j++) tree.AbilityIcons[j] = TreeIcon(tree, menu, j);
 			Placeholders.Fill(tree, 1, "tipObject", "tipText", "tipTextTitle");
-			Wiring.On(tree, EventTriggerType.PointerEnter, data => tree.ShowTip());
-			Wiring.On(tree, EventTriggerType.PointerExit, data => tree.HideTip());
+			Wiring.On(tree, EventTriggerType.PointerEnter, tree.ShowTip);
+			Wiring.On(tree, EventTriggerType.PointerExit, tree.HideTip);
 			menu.AbilityTrees[i] = tree;
 		}
 		Placeholders.Fill(menu, 1, "CharacterPanel", "abilityTooltip");
@@ -96,8 +96,8 @@ public static class TooltipContent
 		icon.AbilityUI.dragIcon.DraggablePrefab = s_dragPrefab ?? (s_dragPrefab = EngineHost.NewPrefab("UIAbility_Drag").AddComponent<UIAbility>());
 		Placeholders.Fill(icon, 1);
 		// Pointed at, it shows its ability's tooltip; pointed away from, no longer.
-		Wiring.On(icon, EventTriggerType.PointerEnter, data => icon.AbilityUI.makeTooltip());
-		Wiring.On(icon, EventTriggerType.PointerExit, data => icon.AbilityUI.hideTooltip());
+		Wiring.On(icon, EventTriggerType.PointerEnter, icon.AbilityUI.makeTooltip);
+		Wiring.On(icon, EventTriggerType.PointerExit, icon.AbilityUI.hideTooltip);
 		return icon;
 	}
 
