@@ -37,6 +37,8 @@ public static class FactionItemContent
 		popup.rating = Child(popup.gameObject, "rating").AddComponent<Text>();
 		popup.btn_yes = Child(popup.gameObject, "btn_yes").AddComponent<Button>();
 		popup.btn_yes.onClick.AddPersistentListener(popup.Button_ConfirmLoot);
+		popup.btn_no = Child(popup.gameObject, "btn_no").AddComponent<Button>();
+		popup.btn_no.onClick.AddPersistentListener(popup.Button_Cancel);
 		Placeholders.Fill(popup, 1, "Caller");
 		return s_popup = popup;
 	}

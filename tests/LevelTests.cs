@@ -175,6 +175,27 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void AFactionItemIsDeclined()
+	{
+		StartMission();
+		// The faction item's popup in the second room: its no closes it, with no item taken and the party free.
+		IntoTheSecondRoom();
+		FactionLootItem item = Object.FindObjectOfType<FactionLootItem>();
+		Faction owner = item.owner;
+		float standing = FactionManager.GetInstance().GetReputation(owner);
+		Assert.Contains("confirmTitle: Station " + FactionItemContent.ItemName, ClickOn(item.name));
+		Assert.DoesNotContain("confirmTitle", Run("send btn_no OnPointerClick", "wait 1", "screen"));
+		Assert.False(PlayerControl.IsLocked());
+		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName.EndsWith(FactionItemContent.ItemName));
+		// The party moves on, D back through the door and S to the spawn node, and leaves: the owner's standing is unchanged.
+		Assert.Equal("", Run("key D", "wait 3", "key S", "wait 3"));
+		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
+		Assert.Contains("MISSION FAILED", Run("send Choice1 OnPointerClick", "wait 5", "screen"));
+		Assert.Equal(standing, FactionManager.GetInstance().GetReputation(owner));
+		NoProblems();
+	}
+
+	[Fact]
 	public void AMiniEventTheMapPlacedRunsBesideAFiller()
 	{
 		StartMission();
