@@ -72,11 +72,12 @@ public static class Wiring
 	}
 
 	// The new-game screen: the recruit screen's controls (below), its create button beginning the backstory, each origin
-	// card selecting itself and the proceed button going on to the next step.
+	// card selecting itself, the proceed button going on to the next step and the back button back to the step before.
 	public static void NewGame(Menu_NewGame menu)
 	{
 		Recruit(menu, menu.panel, menu.BTN_CreateCharacter);
 		Click(menu.createButton, menu.BTN_Proceed);
+		Click(menu.BackBtn.AddComponent<Button>(), menu.BTN_Previous);
 		foreach (ClassOrigin card in new[] { menu.classOrigin_A, menu.classOrigin_B, menu.classOrigin_C })
 			card.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<ClassOrigin>(menu.BTN_ClassOriginSelected, card);
 	}

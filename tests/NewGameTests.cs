@@ -112,6 +112,20 @@ public class NewGameTests : GameTest
 		Assert.Empty(problems);
 	}
 
+	// The backstory's back button returns to the step before: the childhood taken back and chosen again is the hero's.
+	[Fact]
+	public void ABackstoryChoiceTakenBackAndMadeAgainIsTheOneTheHeroKeeps()
+	{
+		StartToNewGameScreen();
+		Assert.Contains("phaseText: CHILDHOOD", Run("send recruitButton OnPointerClick", "send classOrigin_A OnPointerClick", "send createButton OnPointerClick",
+			"send BackBtn OnPointerClick", "screen"));
+		Assert.Contains("title: Childhood B", Run("send classOrigin_B OnPointerClick", "send createButton OnPointerClick", "send classOrigin_B OnPointerClick",
+			"send createButton OnPointerClick", "send classOrigin_C OnPointerClick", "send createButton OnPointerClick", "screen"));
+		Assert.Equal("", Run("send createButton OnPointerClick", "wait 1"));
+		Assert.Equal(1, Game.GetPlayerInfo().Party.GetHero().origin_child);
+		Assert.Empty(problems);
+	}
+
 	[Fact]
 	public void AnEmptyHeroNameStopsCreation()
 	{
