@@ -1,6 +1,7 @@
 // The mission scene, the hub's mission board, and the content a first mission needs (a mission, its packed map, a room prefab with nav nodes, the explore player), made of the game's own classes; art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static GameObjects;
@@ -114,7 +115,8 @@ public static class MissionScene
 		LiftContent.AddTo(DoorContent.SecondRoom, SecretDoorContent.HiddenNode);
 		FillerContent.AddTo(DoorContent.SecondRoom, "NavNode 0,0", map, map._packedRooms.Find(p => p.PrefabGroupName == DoorContent.SecondRoomGroup));
 
-		// A job on the hub's board: a listing with its texts, a button that selects it; and the board's skip-turn entry.
+		// A job on the hub's board: a listing with its texts, a button that selects it, pointed at its display alpha; and
+		// the board's skip-turn entry.
 		set.listing = Listing("UI_JobListing");
 		set.skipTurnListing = Listing("UI_SkipTurnListing");
 		set.skipTurnListing.isSkipTurn = true;
@@ -145,6 +147,8 @@ public static class MissionScene
 		// Its board is the one that lists it.
 		Placeholders.Fill(listing, 2, "Board");
 		Wiring.Click(listing.gameObject.AddComponent<Button>(), listing.OnClick);
+		Wiring.On(listing, EventTriggerType.PointerEnter, listing.BTN_OnMouseOver);
+		Wiring.On(listing, EventTriggerType.PointerExit, listing.BTN_OnMouseOut);
 		return listing;
 	}
 

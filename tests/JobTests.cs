@@ -47,6 +47,21 @@ public class JobTests : StoryGame
 		NoProblems();
 	}
 
+	// Beside the job picked, the others are dimmed: one pointed at shows as while browsing, pointed off it dims again.
+	[Fact]
+	public void AListingPointedAtLightsUpUntilThePointerLeaves()
+	{
+		OpenBoard(list => list.Count > 0);
+		UI_JobListing listing = GameHost.Find("UI_JobListing(Clone)#2").GetComponent<UI_JobListing>();
+		Assert.Equal("", Run("send UI_JobListing(Clone) OnPointerClick"));
+		Assert.Equal(listing.Board.value_delisted, listing.canvasGroup.alpha);
+		Assert.Equal("", Run("point UI_JobListing(Clone)#2"));
+		Assert.Equal(listing.Board.value_inspected, listing.canvasGroup.alpha);
+		Assert.Equal("", Run("point off"));
+		Assert.Equal(listing.Board.value_delisted, listing.canvasGroup.alpha);
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheSkipTurnEntryPaysTheUpkeepForANewBoard()
 	{
