@@ -255,7 +255,7 @@ public static class CombatContent
 		combat.npcIconContainer = Child(combat.BattleUIPanel, "NpcIcons");
 		combat.playerIconContainer = Child(combat.BattleUIPanel, "PlayerIcons");
 		// The ability wheel the targeting opens on a clicked mob: an icon per equipped ability slot; pointing at one readies
-		// its ability for the release, pointing away no longer.
+		// its ability for the release, pointing away no longer; with the sticky wheel a click on it uses the readied ability.
 		CombatTargeting targeting = combat.GetComponent<CombatTargeting>();
 		var icons = new List<AbilityIcon>();
 		for (int i = 0; i < AbilitySet.NUMBER_OF_EQUIPPED_SLOTS; i++)
@@ -264,8 +264,12 @@ public static class CombatContent
 			icon.slot = i;
 			Placeholders.Fill(icon, 1);
 			Pointable(icon);
+			Wiring.Click(icon.gameObject.AddComponent<Button>(), targeting.BTN_UseAbility);
 			icons.Add(icon);
 		}
+		// The sticky wheel's cancel button, on the wheel: it puts the wheel away with no ability used.
+		targeting.stickCancelButton.transform.SetParent(targeting.abilitySelect.transform, false);
+		Wiring.Click(targeting.stickCancelButton.AddComponent<Button>(), targeting.BTN_CancelTargeting);
 		// The wheel's options icon: pointing at it readies the options menu for the release, pointing away no longer.
 		AbilityIcon options = Child(targeting.abilitySelect, "optionsIcon").AddComponent<AbilityIcon>();
 		options.isOptionsIcon = true;

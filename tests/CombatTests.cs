@@ -89,6 +89,38 @@ public class CombatTests : FightTest
 	}
 
 	[Fact]
+	public void WithTheStickyWheelTheShotIsAClickOnItsIconAndItsCancelButtonPutsItAway()
+	{
+		// The options' controls turn the sticky ability wheel on; then a new game, on to the lair's fight.
+		StartTitle();
+		Assert.Equal("", Run("send optionsButton OnPointerClick", "send stickyAbilityWheel set_isOn true", "send optionsCloseButton OnPointerClick"));
+		NewGameToHub();
+		Character fighter = ToTheLairsFight();
+		CombatManager combat = CombatManager.GetInstance();
+		CombatTargeting targeting = combat.GetCombatTargeting();
+		Character drone = combat.GetMobArray()[0];
+		float health = drone.GetHealth();
+
+		// A click on the mob opens the wheel; the release over Shoot's icon leaves it open, and its cancel button puts it
+		// away with no turn spent.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon5", "key Mouse0", "frames 2"));
+		Assert.Contains("text_title: Shoot", Run("screen"));
+		Assert.Equal("", Run("send stickCancelButton OnPointerClick", "frames 2"));
+		Assert.DoesNotContain("text_title: Shoot", Run("screen"));
+		Assert.False(targeting.abilitySelect.activeSelf);
+		Assert.Equal("targeting", targeting.GetState());
+		Assert.Same(fighter, combat.GetActiveCharacter());
+		Assert.Equal(health, drone.GetHealth());
+
+		// Opened again, a click on Shoot's icon fires it at the mob: the mob is hurt and the fighter's turn is spent.
+		Assert.Equal("", Run("send " + drone.name + " OnMouseDown", "point AbilityIcon5", "send AbilityIcon5 OnPointerClick", "frames 2"));
+		Assert.Equal("resolving", targeting.GetState());
+		Assert.True(drone.GetHealth() < health);
+		Assert.Contains("Drone</color>\n  health_text: " + Mathf.Floor(drone.GetHealth()), Run("wait 2", "screen").Replace("\r", ""));
+		NoProblems();
+	}
+
+	[Fact]
 	public void TheLootedMedkitHealsTheFighterInTheNextFight()
 	{
 		// The first fight won, the drone's medkit taken from the loot menu.
