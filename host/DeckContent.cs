@@ -1,7 +1,7 @@
 // The deck's content: the programs the hacking control knows (sold as installers at the hackshop), the deck menu (its texts,
-// core images, utility and program tabs, loadout slots, backpack, program grid and the five program slots) in the hub and
-// in the mission's hack view, and the hackshop with its generated stock and its deck repair; made of the game's own
-// classes, art blank.
+// core images and add-core button, name field, utility and program tabs, loadout slots, backpack, program grid and the five
+// program slots) in the hub and in the mission's hack view, and the hackshop with its generated stock and its deck repair;
+// made of the game's own classes, art blank.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -90,7 +90,16 @@ public static class DeckContent
 		// The tab buttons, as the scene wires them.
 		menu.UtilBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToUtils);
 		menu.ProgBtn.AddComponent<Button>().onClick.AddListener(menu.BTN_SwitchToProgs);
+		CoresAndName(menu, menu.AddCoreButton, menu.deckEdit);
 		return menu;
+	}
+
+	// A deck menu's add-core button, as the scene wires it: a click buys a core, pointed at it shows the core's price
+	// and the credits held; the name field's end of edit keeps the typed name as the deck's.
+	static void CoresAndName(SCMenu menu, GameObject addCore, InputField deckEdit)
+	{
+		Wiring.On(Wiring.Click(addCore.AddComponent<Button>(), menu.BTN_BuyCore), EventTriggerType.PointerEnter, menu.BTN_CalculateCoreCost);
+		deckEdit.onEndEdit.AddPersistentListener(menu.BTN_ConfirmNewDeckName);
 	}
 
 	// A menu's program tab: a button a family (security, corruption, deception, other) that shows the family, the grid
@@ -145,6 +154,7 @@ public static class DeckContent
 		menu.CT = targeting;
 		Placeholders.Fill(menu, 2, "PC", "_playerInventory", "CM");
 		Wiring.Unequip(menu, menu.WeaponUtil, menu.ArmorUtil, menu.ShieldUtil, menu.AccessoryUtil);
+		CoresAndName(menu, menu.AddCoreButton, menu.deckEdit);
 		Child(menu.gameObject, "ConfirmBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_ConfirmHotswap);
 		Child(menu.gameObject, "CancelBtn").AddComponent<Button>().onClick.AddListener(menu.BTN_CancelHotswap);
 		targeting.hotswapMenu = menu;

@@ -1,5 +1,6 @@
 // The deck in the hub: a program installer bought at the hackshop, installed from the deck menu's storage and dragged into
-// one of the deck's program slots; a deck destroyed in a mission repaired at the hackshop for credits, or refused without them.
+// one of the deck's program slots; a core bought at the deck menu (refused without the credits) and the deck renamed; a deck
+// destroyed in a mission repaired at the hackshop for credits, or refused without them.
 using System;
 using UnityEngine;
 using Xunit;
@@ -119,6 +120,50 @@ public class DeckTests : GameTest
 		int hp = sentry.hP_current;
 		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "point AbilityIcon1", "key Mouse0", "wait 3"));
 		Assert.True(sentry.hP_current < hp);
+		NoProblems();
+	}
+
+	[Fact]
+	public void ACoreIsBoughtAtTheDeckMenuAndRefusedWithoutTheCredits()
+	{
+		// The deck menu's add-core button, pointed at, shows the next core's price and the credits held; a new game's
+		// credits fall short, and the click is refused.
+		PlayerInfo info = NewGame();
+		string screen = Run("send deckMenuBtn OnPointerClick", "point AddCoreButton", "screen");
+		Assert.Contains("coreTip: <color=#72caee>CORE COST</color> :     100,000\\nYou have     300\n", screen);
+		Assert.Contains("Insufficient credits", Run("send AddCoreButton OnPointerClick", "screen"));
+		Assert.Equal(1, info.GetKey("HACK_CORES"));
+		// With the price in hand the click buys the core: the credits taken, a second core shown and the next price.
+		info.Inventory.SetCredits(150000);
+		Assert.Equal("", Run("send ErrorPanel OnPointerClick", "point off", "point AddCoreButton"));
+		Assert.Contains("CORE COST</color> :     100,000\\nYou have     150,000\n", Run("screen"));
+		screen = Run("send AddCoreButton OnPointerClick", "screen");
+		Assert.Equal(2, info.GetKey("HACK_CORES"));
+		Assert.Equal(50000, info.Inventory.GetCredits());
+		Assert.Contains("coreTitle: Dual-core Deck", screen);
+		Assert.Contains("CORE COST</color> :     300,000\\nYou have     50,000\n", screen);
+		Assert.NotNull(GameObject.Find("Menu_Deck/CoreImage1"));
+		Assert.Null(GameObject.Find("Menu_Deck/CoreImageX1"));
+		NoProblems();
+	}
+
+	[Fact]
+	public void TheDeckRenamedIsShownOnTheNextHack()
+	{
+		// The deck menu's name field, typed into, names the deck; jacked in on the next mission, the hack view and its node's
+		// readout show it.
+		NewGame();
+		Assert.Contains("deckTitle: Deck Core", Run("send deckMenuBtn OnPointerClick", "screen"));
+		string screen = Run("send deckEdit OnPointerClick", "send deckEdit set_text Nightjar", "key Return", "screen");
+		Assert.Contains("deckTitle: Nightjar", screen);
+		Assert.Equal("", Run("send deckCloseButton OnPointerClick"));
+		StartFirstMission();
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send Choice1 OnPointerClick", "wait 1"));
+		HackSteps.Enter(HackingControl.GetInstance(), null);
+		screen = Run("screen");
+		Assert.Contains("DECK_title: Nightjar", screen);
+		Assert.Contains("hackName: Nightjar", screen);
 		NoProblems();
 	}
 
