@@ -84,7 +84,8 @@ public static class EndContent
 
 	// The title's New Game+ menu (New Game opens it once a completion save exists): the completion saves' grid, the
 	// button that starts the run from the one picked (the picked save's line on it, gone with it when none is picked),
-	// the delete confirmation (its save's details in it), and the difficulties' texts.
+	// the delete confirmation (its save's details in it), the difficulties' texts, and the difficulty panel that the
+	// start button opens (its texts, slider, tiers' buttons and ironmode toggle in it; Wiring.NewGamePlus).
 	public static void AddTitle(MainScreen main)
 	{
 		GameObject go = Child(main.loadMenu.transform.parent.gameObject, "Menu_NewGamePlus", false);
@@ -93,13 +94,17 @@ public static class EndContent
 		menu.SaveDataGrid = Child(go, "SaveDataGrid").AddComponent<GridLayoutGroup>();
 		menu.SaveDataPrefab = main.loadMenu.SaveDataPrefab;
 		menu.LoadButton = Child(go, "NGLoadButton", false).AddComponent<Button>();
-		menu.LoadButton.onClick.AddListener(main.Button_NewGamePlus);
 		menu.DeleteSavePanel = OptionsContent.DeletePanel(go, menu.Confirm_DeleteThisData);
 		menu.difficultyNames = new[] { "STORY", "STANDARD", "CHALLENGE", "HARDCORE" };
 		menu.difficultyDesc = new[] { "Story", "Standard", "Challenge", "Hardcore" };
+		menu.ironmodeDesc = "Ironmode";
+		menu.difficultyPanel = Child(go, "difficultyPanel", false);
 		Placeholders.Fill(menu, 1, "EmptyDataPrefab", "_selectedData");
 		Panels.Inside(menu.DeleteSavePanel, menu.DeleteInfo);
 		Panels.Inside(menu.LoadButton.gameObject, menu.NGtext);
+		Panels.Inside(menu.difficultyPanel, menu.difficultyText, menu.difficultyTitle, menu.difficultySlider, menu.DIFF_story, menu.DIFF_standard,
+			menu.DIFF_challenge, menu.DIFF_hardcore, menu.ironmodeToggle, menu.ironmodeWarning);
+		Wiring.NewGamePlus(menu);
 		main.loadMenuNG = menu;
 	}
 }

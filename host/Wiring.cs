@@ -104,6 +104,27 @@ public static class Wiring
 		Click(menu.recruitButton, recruit);
 	}
 
+	// New Game+: the picked save's start button opens the difficulty panel on the save's difficulty and ironmode; in it,
+	// each tier's button (labelled) sets the run's difficulty (-1 to 2) and shows its tip while pointed at, the ironmode
+	// toggle sets the run's ironmode and describes it while pointed at, and the start button begins the run.
+	public static void NewGamePlus(Menu_NewGamePlus menu)
+	{
+		Click(menu.LoadButton, menu.BTN_ShowDifficultyPanel);
+		GameObject[] tiers = { menu.DIFF_story, menu.DIFF_standard, menu.DIFF_challenge, menu.DIFF_hardcore };
+		for (int i = 0; i < tiers.Length; i++)
+		{
+			int tip = i;
+			Button tier = tiers[i].AddComponent<Button>();
+			tier.gameObject.AddComponent<Text>().text = menu.difficultyNames[i];
+			tier.onClick.AddIntPersistentListener(menu.BTN_SetNewDifficulty, i - 1);
+			On(tier, EventTriggerType.PointerEnter, e => menu.ShowDifficultyTip(tip));
+			On(tier, EventTriggerType.PointerExit, menu.ClearDifficultyTip);
+		}
+		menu.ironmodeToggle.onValueChanged.AddPersistentListener(menu.BTN_IronmodeToggle);
+		On(menu.ironmodeToggle, EventTriggerType.PointerEnter, menu.describeIronmode);
+		Click(menu.difficultyPanel, "NGStartButton", menu.main.Button_NewGamePlus);
+	}
+
 	// The graphics options' resolution arrows, the keep and revert buttons of the new resolution's confirmation, and
 	// the back button that drops an unapplied field of view and closes the options.
 	public static void Graphics(UI_Options_Graphics graphics)

@@ -6,10 +6,11 @@ using Xunit;
 
 public class EndTests : StoryGame
 {
-	// The game played to the last story job's end: its event's option wins the game and the ending screen comes up.
-	protected string ToTheEnd()
+	// The game (on the difficulty's slider position) played to the last story job's end: its event's option wins the game
+	// and the ending screen comes up.
+	protected string ToTheEnd(int difficulty = 1)
 	{
-		ToJobsIndex();
+		ToJobsIndex(difficulty);
 		PlayStoryJob();
 		Assert.Contains(StoryContent.EndText, Run("screen"));
 		return Run("send Choice1 OnPointerClick", "wait 7", "screen");
@@ -52,23 +53,33 @@ public class EndTests : StoryGame
 	[Fact]
 	public void NewGamePlusListsTheCompletionSaveAndStartsARunThatCarriesTheCrewOver()
 	{
-		ToTheEnd();
+		ToTheEnd(2);
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		string name = hero.GetName();
 		Assert.Equal(2, hero.GetLevel());
 		Assert.Equal("", Run("wait 8", "send FateButton OnPointerClick", "wait 20", "send FinaleButton OnPointerClick", "wait 12", "wait 6"));
 		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
 
-		// New Game opens New Game+ on the completion save; picking it and starting carries the crew into a new run.
+		// New Game opens New Game+ on the completion save (of a Challenge game); picked and started, it carries the crew over.
 		string screen = Run("send newgameButton OnPointerClick", "wait 1", "screen");
 		Assert.Contains("Name: NEW GAME + 1", screen);
 		Assert.Contains("Location: <color=#feaf35>" + name + ", Level 2", screen);
 		// Only the completion save is listed, not the autosave beside it.
 		Assert.True(File.Exists(Path.Combine(data, "SaveGame", "Autosave.sc")));
 		Assert.Single(MainScreen.GetInstance().loadMenuNG.GetComponentsInChildren<UISaveData>());
-		Assert.Equal("", Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "wait 8"));
+		// Its start button opens the difficulty panel on the save's Challenge, the easier tiers not offered; Hardcore raised
+		// by its button (its tip shown while pointed at) and ironmode on, the panel's start button begins the run.
+		screen = Run("send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick", "point DIFF_hardcore", "screen");
+		Assert.Contains("difficultyTitle: CHALLENGE", screen);
+		Assert.Contains("DIFF_challenge: CHALLENGE", screen);
+		Assert.DoesNotContain("DIFF_story", screen);
+		Assert.DoesNotContain("DIFF_standard", screen);
+		Assert.Contains("difficultyText: Hardcore", screen);
+		Assert.Equal("", Run("send DIFF_hardcore OnPointerClick", "send ironmodeToggle set_isOn true", "send NGStartButton OnPointerClick", "wait 8"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
 		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal(2, info.Settings.Difficulty);
+		Assert.True(info.Settings.Ironmode);
 		Assert.Equal(2, info.GetPlaythroughIndex());
 		Assert.Equal(0, info.GetProgressionIndex());
 		Assert.Equal(name, info.Party.GetHero().GetName());

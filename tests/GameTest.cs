@@ -58,10 +58,11 @@ public abstract class GameTest : IDisposable
 			"send createButton OnPointerClick", "wait 1"));
 	}
 
-	// From the title: New Game (through the given command) and an Engineer (its class button clicked), into the hub.
-	protected static void NewGameToHub(string newGame = "send newgameButton OnPointerClick")
+	// From the title: New Game (through the given command) and an Engineer (its class button clicked) on the difficulty's
+	// slider position (Standard unless given), into the hub.
+	protected static void NewGameToHub(string newGame = "send newgameButton OnPointerClick", int difficulty = 1)
 	{
-		Assert.Equal("", Run(newGame, "wait 5", "send classButton_Engineer OnPointerClick"));
+		Assert.Equal("", Run(newGame, "wait 5", "send classButton_Engineer OnPointerClick", "send difficultySlider set_value " + difficulty));
 		CreateHero();
 	}
 

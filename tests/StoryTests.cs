@@ -20,11 +20,11 @@ public abstract class StoryGame : GameTest
 			"send " + DebriefContent.ExitDoorName + " OnMouseDown", "send " + DebriefContent.ExitDoorName + " OnMouseUpAsButton", "wait 1"));
 	}
 
-	// A new game played through the first two story jobs, to the index where jobs are made.
-	protected void ToJobsIndex()
+	// A new game (on the difficulty's slider position) played through the first two story jobs, to the index where jobs are made.
+	protected void ToJobsIndex(int difficulty = 1)
 	{
 		StartTitle();
-		NewGameToHub();
+		NewGameToHub(difficulty: difficulty);
 		for (int i = 0; i < 2; i++)
 		{
 			PlayStoryJob();
