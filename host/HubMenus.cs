@@ -162,8 +162,8 @@ public static class HubMenus
 		return log;
 	}
 
-	// The stash (stashButton opens it): its three tabs beside a backpack of its own; a right click moves an item
-	// across.
+	// The stash (stashButton opens it): its three tabs beside a backpack of its own, each tab's button (StashButton0 to 2)
+	// showing its own items; a right click moves an item across.
 	static void AddStash(GameObject canvas)
 	{
 		GameObject menu = Child(canvas, "StashMenu", false);
@@ -173,6 +173,8 @@ public static class HubMenus
 		stash.ItemIconPrefab = backpack.ItemIconPrefab;
 		Placeholders.Fill(stash, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort", "confirmWindow",
 			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt", "inventoryStash", "backpack", "characters");
+		RectTransform[] tabs = { stash.StashButton0, stash.StashButton1, stash.StashButton2 };
+		for (int i = 0; i < tabs.Length; i++) tabs[i].gameObject.AddComponent<Button>().onClick.AddIntPersistentListener(stash.BTN_SetActiveStash, i);
 		Button(canvas, "stashButton", () => menu.SetActive(true));
 		Button(menu, "stashCloseButton", () => menu.SetActive(false));
 	}

@@ -1,5 +1,5 @@
 // The hub's places and menus: the menu hotkeys, the info log's standing, the character overview (rename, portrait,
-// dismiss), the stash.
+// dismiss), the stash and its tabs.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -92,24 +92,29 @@ public class HubPlacesTests : GameTest
 		NoProblems();
 	}
 
-	// In the hub's saves the stash keeps what it holds; Continue loads it back.
+	// In the hub's saves the stash keeps what each of its tabs holds; Continue loads it back.
 	[Fact]
-	public void AnItemGoesToTheStashIsKeptThroughASaveAndComesBack()
+	public void AnItemGoesToTheStashsSecondTabIsKeptThroughASaveAndComesBack()
 	{
 		PlayerInfo info = NewGame();
 		BuyStim();
-		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashButton1 OnPointerClick",
+			"send StashMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Inventory.GetItems());
-		Assert.Equal("Stim", Assert.Single(info.Stash.GetAllItems()).BaseName);
+		Assert.Equal("Stim", Assert.Single(info.Stash._inventoryItemsA).BaseName);
 		Assert.Contains("CapacityText: 01/32", Run("screen"));
+		// The first tab holds nothing.
+		Assert.Contains("CapacityText: 00/32", Run("send StashButton0 OnPointerClick", "screen"));
+		Assert.Null(GameObject.Find("StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone)"));
 
 		Assert.Equal("", Run("send medbayButton OnPointerClick"));
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
 		info = Game.GetPlayerInfo();
 		// The save keeps an item's shown name and its class.
-		Assert.Equal("Stim", Assert.IsType<Item_ApplySyndrome>(Assert.Single(info.Stash.GetAllItems())).DisplayName);
-		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("Stim", Assert.IsType<Item_ApplySyndrome>(Assert.Single(info.Stash._inventoryItemsA)).DisplayName);
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashButton1 OnPointerClick",
+			"send StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Stash.GetAllItems());
 		Assert.Equal("Stim", Assert.Single(info.Inventory.GetItems()).DisplayName);
 		NoProblems();
