@@ -263,6 +263,9 @@ public static class HubContent
 		Placeholders.Fill(loadout, 2);
 		Panels.Nest(loadout);
 		Wiring.Loadout(loadout);
+		// The ailments' line, clicked, shows their details in syndromePanel.
+		loadout.syndromePanel.SetActive(false);
+		Wiring.Click(loadout.syndrome_some.gameObject.AddComponent<Button>(), loadout.Button_SyndromeCheck);
 		return loadout;
 	}
 

@@ -120,6 +120,24 @@ public class HubMenuTests : GameTest
 		NoProblems();
 	}
 
+	// The character menus' line of ailments, clicked, shows their details: the jitters a stim leaves.
+	[Fact]
+	public void AStatusEffectsDetailsAreShownByAClick()
+	{
+		NewGame();
+		BuyStim();
+		const string details = "syndromeText: <size=18><color=#feaf35>Jitters</color></size>\\nShaky hands after a stim.";
+		string screen = Run("send characterButton OnPointerClick",
+			"send Menu_CharacterInventory/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "screen");
+		Assert.Contains("syndrome_some: <size=16>1 status effect", screen);
+		Assert.DoesNotContain("Jitters", screen);
+		Assert.Contains(details, Run("send Menu_CharacterInventory/syndrome_some OnPointerClick", "screen"));
+		// So does the overview's.
+		Assert.DoesNotContain("Jitters", Run("send closeMenusButton OnPointerClick", "key C", "wait 1", "screen"));
+		Assert.Contains(details, Run("send Menu_CharacterOverview/syndrome_some OnPointerClick", "screen"));
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheMedbaySellsItsStockForTheDifficulty()
 	{
