@@ -78,8 +78,8 @@ public static class HubMenus
 
 	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities,
 	// standing and ailments (a click on their line shows their details), the backpack, the image panel (editCharacterBtn opens
-	// it; a file name from the data folder's Images/ and imageButton set the portrait; renameButton renames), and the dismiss
-	// button with its confirmation.
+	// it; a file name from the data folder's Images/ and imageButton set the portrait, resetImagesButton resets it;
+	// renameButton renames), and the dismiss button with its confirmation.
 	public static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
 	{
 		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
@@ -98,6 +98,8 @@ public static class HubMenus
 		Button(overview.imagePanel, "renameButton", overview.BTN_CheckName);
 		Button(overview.imagePanel, "imageButton", () => overview.IMG_Check("character"));
 		Button(overview.imagePanel, "imageCloseButton", () => overview.BTN_ShowImagePanel(false));
+		// Beside imageButton, resetImagesButton puts back the class's own pictures.
+		Wiring.Click(overview.imagePanel, "resetImagesButton", overview.BTN_ResetCustomImages);
 		// The ailments' line, clicked, shows their details in syndromePanel.
 		overview.syndromePanel.SetActive(false);
 		Wiring.Click(overview.syndrome_some.gameObject.AddComponent<Button>(), overview.Button_SyndromeCheck);

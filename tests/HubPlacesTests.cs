@@ -34,7 +34,7 @@ public class HubPlacesTests : GameTest
 	}
 
 	[Fact]
-	public void ARecruitIsRenamedGivenAPortraitAndDismissed()
+	public void ARecruitIsRenamedGivenAPortraitThatIsResetAndDismissed()
 	{
 		PlayerInfo info = NewGame();
 		Directory.CreateDirectory(Path.Combine(data, "Images"));
@@ -51,6 +51,10 @@ public class HubPlacesTests : GameTest
 		Assert.Equal("", Run("send img_characterInput set_text ace", "send imageButton OnPointerClick"));
 		Assert.Equal("ace", recruit.override_figureSprite);
 		Assert.Equal(1024f, recruit.o_fig.rect.width);
+		// resetImagesButton puts back the class's own picture.
+		Assert.Equal("", Run("send resetImagesButton OnPointerClick"));
+		Assert.Equal("", recruit.override_figureSprite);
+		Assert.Null(recruit.o_fig);
 
 		// Dismissed with the confirm: gone from the party, the overview on the hero.
 		Assert.Contains("Dismiss Ace from the team?", Run("send fireCharacterBtn OnPointerClick", "screen"));
