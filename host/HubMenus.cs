@@ -77,8 +77,9 @@ public static class HubMenus
 	}
 
 	// The selector's next and previous buttons, and the overview of the selected character: its card, gear, abilities,
-	// standing and ailments, the backpack, the image panel (editCharacterBtn opens it; a file name from the data folder's
-	// Images/ and imageButton set the portrait; renameButton renames), and the dismiss button with its confirmation.
+	// standing and ailments (a click on their line shows their details), the backpack, the image panel (editCharacterBtn opens
+	// it; a file name from the data folder's Images/ and imageButton set the portrait, resetImagesButton resets it;
+	// renameButton renames), and the dismiss button with its confirmation.
 	public static Menu_CharacterOverview Overview(HubControl hub, GameObject menus, Menu_CharacterSelector selector)
 	{
 		Menu_CharacterOverview overview = Child(menus, "Menu_CharacterOverview", false).AddComponent<Menu_CharacterOverview>();
@@ -97,6 +98,11 @@ public static class HubMenus
 		Button(overview.imagePanel, "renameButton", overview.BTN_CheckName);
 		Button(overview.imagePanel, "imageButton", () => overview.IMG_Check("character"));
 		Button(overview.imagePanel, "imageCloseButton", () => overview.BTN_ShowImagePanel(false));
+		// Beside imageButton, resetImagesButton puts back the class's own pictures.
+		Wiring.Click(overview.imagePanel, "resetImagesButton", overview.BTN_ResetCustomImages);
+		// The ailments' line, clicked, shows their details in syndromePanel.
+		overview.syndromePanel.SetActive(false);
+		Wiring.Click(overview.syndrome_some.gameObject.AddComponent<Button>(), overview.Button_SyndromeCheck);
 		overview.fireCharacterBtn.AddComponent<Button>().onClick.AddListener(overview.FireCharacterShow);
 		Button(overview.fireCharacterPanel, "confirmFireButton", () => { overview.fireCharacterPanel.SetActive(false); overview.BTN_ConfirmFireCharacter(); });
 		Button(overview.fireCharacterPanel, "cancelFireButton", () => overview.fireCharacterPanel.SetActive(false));
@@ -162,8 +168,8 @@ public static class HubMenus
 		return log;
 	}
 
-	// The stash (stashButton opens it): its three tabs beside a backpack of its own; a right click moves an item
-	// across.
+	// The stash (stashButton opens it): its three tabs beside a backpack of its own, each tab's button (StashButton0 to 2)
+	// showing its own items; a right click moves an item across.
 	static void AddStash(GameObject canvas)
 	{
 		GameObject menu = Child(canvas, "StashMenu", false);
@@ -173,6 +179,8 @@ public static class HubMenus
 		stash.ItemIconPrefab = backpack.ItemIconPrefab;
 		Placeholders.Fill(stash, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort", "confirmWindow",
 			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt", "inventoryStash", "backpack", "characters");
+		RectTransform[] tabs = { stash.StashButton0, stash.StashButton1, stash.StashButton2 };
+		for (int i = 0; i < tabs.Length; i++) tabs[i].gameObject.AddComponent<Button>().onClick.AddIntPersistentListener(stash.BTN_SetActiveStash, i);
 		Button(canvas, "stashButton", () => menu.SetActive(true));
 		Button(menu, "stashCloseButton", () => menu.SetActive(false));
 	}

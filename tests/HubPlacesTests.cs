@@ -1,5 +1,5 @@
 // The hub's places and menus: the menu hotkeys, the info log's standing, the character overview (rename, portrait,
-// dismiss), the stash.
+// dismiss), the stash and its tabs.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -34,7 +34,7 @@ public class HubPlacesTests : GameTest
 	}
 
 	[Fact]
-	public void ARecruitIsRenamedGivenAPortraitAndDismissed()
+	public void ARecruitIsRenamedGivenAPortraitThatIsResetAndDismissed()
 	{
 		PlayerInfo info = NewGame();
 		Directory.CreateDirectory(Path.Combine(data, "Images"));
@@ -51,6 +51,10 @@ public class HubPlacesTests : GameTest
 		Assert.Equal("", Run("send img_characterInput set_text ace", "send imageButton OnPointerClick"));
 		Assert.Equal("ace", recruit.override_figureSprite);
 		Assert.Equal(1024f, recruit.o_fig.rect.width);
+		// resetImagesButton puts back the class's own picture.
+		Assert.Equal("", Run("send resetImagesButton OnPointerClick"));
+		Assert.Equal("", recruit.override_figureSprite);
+		Assert.Null(recruit.o_fig);
 
 		// Dismissed with the confirm: gone from the party, the overview on the hero.
 		Assert.Contains("Dismiss Ace from the team?", Run("send fireCharacterBtn OnPointerClick", "screen"));
@@ -92,24 +96,29 @@ public class HubPlacesTests : GameTest
 		NoProblems();
 	}
 
-	// In the hub's saves the stash keeps what it holds; Continue loads it back.
+	// In the hub's saves the stash keeps what each of its tabs holds; Continue loads it back.
 	[Fact]
-	public void AnItemGoesToTheStashIsKeptThroughASaveAndComesBack()
+	public void AnItemGoesToTheStashsSecondTabIsKeptThroughASaveAndComesBack()
 	{
 		PlayerInfo info = NewGame();
 		BuyStim();
-		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashButton1 OnPointerClick",
+			"send StashMenu/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Inventory.GetItems());
-		Assert.Equal("Stim", Assert.Single(info.Stash.GetAllItems()).BaseName);
+		Assert.Equal("Stim", Assert.Single(info.Stash._inventoryItemsA).BaseName);
 		Assert.Contains("CapacityText: 01/32", Run("screen"));
+		// The first tab holds nothing.
+		Assert.Contains("CapacityText: 00/32", Run("send StashButton0 OnPointerClick", "screen"));
+		Assert.Null(GameObject.Find("StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone)"));
 
 		Assert.Equal("", Run("send medbayButton OnPointerClick"));
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
 		info = Game.GetPlayerInfo();
 		// The save keeps an item's shown name and its class.
-		Assert.Equal("Stim", Assert.IsType<Item_ApplySyndrome>(Assert.Single(info.Stash.GetAllItems())).DisplayName);
-		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Equal("Stim", Assert.IsType<Item_ApplySyndrome>(Assert.Single(info.Stash._inventoryItemsA)).DisplayName);
+		Assert.Equal("", Run("send stashButton OnPointerClick", "send StashButton1 OnPointerClick",
+			"send StashMenu/UIBackpackStash/ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
 		Assert.Empty(info.Stash.GetAllItems());
 		Assert.Equal("Stim", Assert.Single(info.Inventory.GetItems()).DisplayName);
 		NoProblems();
