@@ -83,6 +83,8 @@ public static class HubContent
 		// clicked).
 		set.purchaseIcon = Icon<UIItemPurchase>("PurchaseIcon");
 		set.backpackIcon = Icon<UIItemDraggable>("BackpackIcon");
+		// Dragged, a copy of its picture follows the pointer (and the backpack lights the slots and the trash that take it).
+		set.backpackIcon.DraggablePrefab = WithIcon(EngineHost.NewPrefab("BackpackIcon_Drag").AddComponent<UIItem>());
 
 		// A row of the medbay's list of a character's ailments.
 		set.syndromeItem = EngineHost.NewPrefab("MedBaySyndromeItem").AddComponent<MedBaySyndromeItem>();
@@ -271,7 +273,18 @@ public static class HubContent
 		UIBackpack backpack = Child(parent, "BackpackUI", true).AddComponent<UIBackpack>();
 		backpack.ItemIconPrefab = Assets().backpackIcon;
 		backpack.BankWidget = s_bank;
-		Placeholders.Fill(backpack, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort", "confirmWindow",
+		// The trash icon takes an item dropped on it (lit while one is dragged); the confirmation asks before a rarer item goes,
+		// its buttons destroying it or keeping it.
+		backpack.DiscardIcon = Child(backpack.gameObject, "DiscardIcon", true).AddComponent<DiscardItemIcon>();
+		backpack.DiscardIcon.backpack = backpack;
+		Placeholders.Fill(backpack.DiscardIcon, 1);
+		backpack.DiscardIcon.HighlightImage.gameObject.SetActive(false);
+		Wiring.On(backpack.DiscardIcon, EventTriggerType.Drop, backpack.DiscardIcon.AcceptDroppedItem);
+		backpack.confirmWindow = Child(backpack.gameObject, "confirmWindow", false);
+		backpack.confirmText = Child(backpack.confirmWindow, "confirmText").AddComponent<Text>();
+		Wiring.Click(backpack.confirmWindow, "confirmDestroyButton", backpack.BTN_ConfirmDestroy);
+		Wiring.Click(backpack.confirmWindow, "cancelDestroyButton", backpack.BTN_CancelDestroy);
+		Placeholders.Fill(backpack, 2, "vendorPanel", "loadoutPanel", "deckPanel", "stash", "sellPanel", "iSort",
 			"eonCube_txt", "lunarCoin_txt", "skullCandy_txt");
 		return backpack;
 	}

@@ -120,6 +120,40 @@ public class HubMenuTests : GameTest
 		NoProblems();
 	}
 
+	// Dropped on the backpack's trash, an item the hero wears is refused (the overview's backpack, open beside the character
+	// menu, still shows the black market's rare piece the menu put on), the common one it replaced goes at once, and the rare
+	// one, taken off, is asked about first and goes once confirmed.
+	[Fact]
+	public void TheTrashTakesACommonItemAtOnceARareOneAfterAskingAndRefusesAWornOne()
+	{
+		PlayerInfo info = NewGame();
+		PlayerCharacter hero = info.Party.GetHero();
+		Assert.Equal("", Run("send marketButton OnPointerClick"));
+		InventoryItem rare = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items
+			.Find(c => c.GenericString_C.EndsWith("_rare") && hero.Class.CanEquip(c));
+		const string loadout = "Menu_CharacterInventory/BackpackUI/", overview = "Menu_CharacterOverview/BackpackUI/";
+		Assert.Equal("", Run("send Menu_BlackMarket/vendorPanel/" + rare.GenericString_C + "Loc/PurchaseIcon(Clone) OnPointerClick Right",
+			"send Menu_BlackMarket/BackpackUI/ItemGrid/BackpackIcon(Clone) OnPointerClick Right", "wait 1", "send hubButton OnPointerClick",
+			"send overviewButton OnPointerClick", "send characterButton OnPointerClick", "send " + loadout + "ItemGrid/BackpackIcon(Clone) OnPointerClick Right"));
+		Assert.Same(hero, rare.GetOwner());
+		InventoryItem old = Assert.Single(info.Inventory.GetItems());
+		Assert.Equal(InventoryItem.RarityCategory.Common, old.Rarity);
+
+		Assert.Contains(": Unequip item first", Run("drag " + overview + "ItemGrid/BackpackIcon(Clone) " + overview + "DiscardIcon", "screen"));
+		Assert.Same(hero, rare.GetOwner());
+		Assert.Equal("", Run("drag " + loadout + "ItemGrid/BackpackIcon(Clone) " + loadout + "DiscardIcon"));
+		Assert.Empty(info.Inventory.GetItems());
+		Assert.True(old == null);
+
+		Assert.Contains("confirmText: Permanently destroy\\n" + rare.GetDisplayName() + "?\\nThis cannot be undone.",
+			Run("send Menu_CharacterInventory/" + rare.Type + " OnPointerClick", "drag " + loadout + "ItemGrid/BackpackIcon(Clone) " + loadout + "DiscardIcon", "screen"));
+		Assert.Same(rare, Assert.Single(info.Inventory.GetItems()));
+		Assert.Equal("", Run("send confirmDestroyButton OnPointerClick"));
+		Assert.Empty(info.Inventory.GetItems());
+		Assert.True(rare == null);
+		NoProblems();
+	}
+
 	[Fact]
 	public void TheMedbaySellsItsStockForTheDifficulty()
 	{
