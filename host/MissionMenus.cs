@@ -20,11 +20,12 @@ public static class MissionMenus
 	}
 
 	// The explore canvas: the objective panel the mission finds at its start and updates as objectives change, the ability-point
-	// notifier, and the menus behind the mission hotkeys.
+	// notifier, the menus behind the mission hotkeys, and the mission's error popup (up through exploring, hacks and fights).
 	public static void AddToScene(List<GameObject> roots, CombatManager combat)
 	{
 		GameObject canvas = Root(roots, "ExploreCanvas");
 		canvas.AddComponent<Canvas>();
+		Scenes.AddErrorPanel(canvas);
 		MissionProgressPanel objectives = Child(canvas, "MissionProgressPanel").AddComponent<MissionProgressPanel>();
 		objectives.ObjectiveItemPrefab = ObjectiveItem();
 		Placeholders.Fill(objectives, 1);

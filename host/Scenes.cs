@@ -74,10 +74,7 @@ public static class Scenes
 		GameObject canvasObject = scene.Root("Canvas");
 		canvasObject.AddComponent<RectTransform>();
 		canvasObject.AddComponent<Canvas>();
-		ErrorPanel error = scene.Child(canvasObject, "ErrorPanel", true).AddComponent<ErrorPanel>();
-		Placeholders.Fill(error);
-		// A click on the popup puts it away.
-		error.gameObject.AddComponent<Button>().onClick.AddBoolPersistentListener(error.gameObject.SetActive, false);
+		AddErrorPanel(canvasObject);
 
 		Menu_NewGame newGame = scene.Root<Menu_NewGame>("Menu_NewGame");
 		newGame.playerClasses = Content.HeroClasses;
@@ -121,6 +118,14 @@ public static class Scenes
 		core.CorePrefab = Content.GamePrefab;
 		scene.Wake();
 		MissionScene.AddMissionSelect(canvasObject);
+	}
+
+	// A scene's error popup (ErrorPanel), on its canvas: active as the scene loads (its Start hides it), put away by a click.
+	public static void AddErrorPanel(GameObject canvas)
+	{
+		ErrorPanel error = GameObjects.Child(canvas, "ErrorPanel", true).AddComponent<ErrorPanel>();
+		Placeholders.Fill(error);
+		error.gameObject.AddComponent<Button>().onClick.AddBoolPersistentListener(error.gameObject.SetActive, false);
 	}
 
 	// The loading screen shown between scenes.

@@ -104,6 +104,9 @@ public class DeckTests : GameTest
 		// The wheel's hotswap icon opens the hotswap menu; the installed program, dragged onto the second slot, is
 		// equipped there at the hotswap's TU cost, which the confirmation charges to the program's turn.
 		Assert.Equal("", Run("send " + sentry.name + " OnMouseDown", "point hotswapButton", "key Mouse0", "frames 2"));
+		// Its add-core button, short of credits, is refused on the mission's error popup, which a click puts away.
+		Assert.Contains("Insufficient credits", Run("send AddCoreButton OnPointerClick", "screen"));
+		Assert.DoesNotContain("Insufficient credits", Run("send ErrorPanel OnPointerClick", "screen"));
 		string screen = Run("send " + family + "Btn OnPointerClick", "screen");
 		Assert.Contains("title: " + installed.GetName(), screen);
 		Assert.Equal("", Run("drag " + GridItem("Menu_Hotswap", installed) + " Menu_Hotswap/ProgramMenu/ProgramSlot1"));
