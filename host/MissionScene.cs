@@ -13,6 +13,7 @@ public static class MissionScene
 
 	sealed class Set
 	{
+		public Faction faction;
 		public Mission mission;
 		public GameObject room;
 		public GameObject player;
@@ -30,6 +31,9 @@ public static class MissionScene
 		if (s_set == null) s_set = Build();
 		return s_set;
 	}
+
+	// The faction that gives and hosts the first job, its standing saved and loaded by the faction manager.
+	public static Faction Faction { get { return Assets().faction; } }
 
 	// Registers the mission scene and the Resources the mission path loads; the first mission on the board is
 	// the player info's tutorial mission (PlayerInfo.NewGame puts it on the static mission list), whose end opens
@@ -49,18 +53,24 @@ public static class MissionScene
 		TriggerContent.Register();
 		LevelContent.Register();
 		StoryArcContent.Register(set.mission.MapPrefab.Theme);
+		// The faction joins both faction managers, after the board's.
+		var managers = new List<FactionManager>(Content.PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
+		managers.Add(((GameObject)Resources.Load("Prefabs/LoadedFactionManager")).GetComponent<FactionManager>());
+		foreach (FactionManager fm in managers)
+			if (!fm.Factions.Contains(set.faction)) fm.Factions.Add(set.faction);
 	}
 
 	static Set Build()
 	{
 		var set = new Set();
 
-		// The faction that gives and hosts the mission.
-		var faction = new Faction();
+		// The faction that gives and hosts the mission, known from the start.
+		var faction = set.faction = new Faction();
 		faction.name = "Station";
 		faction.Name = "Station";
 		faction.NameShort = "Station";
 		faction.Internal = "Station";
+		faction.Discovered = true;
 
 		// A room prefab: a 3 x 2 grid of nav nodes that link themselves by distance.
 		set.room = EngineHost.NewPrefab("Room_Start");

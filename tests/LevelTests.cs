@@ -156,14 +156,26 @@ public class LevelTests : GameTest
 		NoProblems();
 	}
 
+	// Back through the door (D) to the spawn node (S), out with the job undone and the debrief dismissed; J opens the info log,
+	// whose Station tab shows the standing.
+	static string LeaveAndShowStationsStanding()
+	{
+		Assert.Equal("", Run("key D", "wait 3", "key S", "wait 3"));
+		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
+		Assert.Contains("MISSION FAILED", Run("send Choice1 OnPointerClick", "wait 5", "screen"));
+		return Run("send Menu_Debrief OnPointerClick", "wait 1", "key J", "wait 1", "send FactionTab1/tabButton OnPointerClick", "screen");
+	}
+
 	[Fact]
-	public void AFactionItemIsFoundAndTaken()
+	public void AFactionItemTakenCostsStationsStandingThroughASave()
 	{
 		StartMission();
 		// The map placed the faction item on a locator of the second room; a click there shows its popup, whose yes takes it.
 		IntoTheSecondRoom();
 		FactionLootItem item = Object.FindObjectOfType<FactionLootItem>();
 		Assert.NotNull(item);
+		int cost = item.repChange;
+		Assert.True(cost < 0);
 		string screen = ClickOn(item.name);
 		Assert.Contains("confirmTitle: Station " + FactionItemContent.ItemName, screen);
 		Assert.True(PlayerControl.IsLocked());
@@ -171,6 +183,12 @@ public class LevelTests : GameTest
 		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName == "Station " + FactionItemContent.ItemName);
 		Assert.Null(Object.FindObjectOfType<FactionLootItem>());
 		Assert.False(PlayerControl.IsLocked());
+		// The debrief takes the cost from Station's standing; its autosave keeps it for a new start's Continue (the asset fresh).
+		Assert.Contains("ReputationValueText: " + cost + "\n", LeaveAndShowStationsStanding());
+		MissionScene.Faction.Reputation = 0;
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Contains("ReputationValueText: " + cost + "\n", Run("key J", "wait 1", "send FactionTab1/tabButton OnPointerClick", "screen"));
 		NoProblems();
 	}
 
@@ -181,17 +199,12 @@ public class LevelTests : GameTest
 		// The faction item's popup in the second room: its no closes it, with no item taken and the party free.
 		IntoTheSecondRoom();
 		FactionLootItem item = Object.FindObjectOfType<FactionLootItem>();
-		Faction owner = item.owner;
-		float standing = FactionManager.GetInstance().GetReputation(owner);
 		Assert.Contains("confirmTitle: Station " + FactionItemContent.ItemName, ClickOn(item.name));
 		Assert.DoesNotContain("confirmTitle", Run("send btn_no OnPointerClick", "wait 1", "screen"));
 		Assert.False(PlayerControl.IsLocked());
 		Assert.DoesNotContain(Game.GetPlayerInfo().Inventory.GetItems(), i => i.BaseName.EndsWith(FactionItemContent.ItemName));
-		// The party moves on, D back through the door and S to the spawn node, and leaves: the owner's standing is unchanged.
-		Assert.Equal("", Run("key D", "wait 3", "key S", "wait 3"));
-		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
-		Assert.Contains("MISSION FAILED", Run("send Choice1 OnPointerClick", "wait 5", "screen"));
-		Assert.Equal(standing, FactionManager.GetInstance().GetReputation(owner));
+		// The party moves on and leaves: Station's standing in the info log is unchanged.
+		Assert.Contains("ReputationValueText: 0\n", LeaveAndShowStationsStanding());
 		NoProblems();
 	}
 
