@@ -95,6 +95,8 @@ public static class Content
 		PlayerCharacter hack = hackObject.AddComponent<PlayerCharacter>();
 		hack.Class = hackClass;
 		hack.isHackProgram = true;
+		// The name the code gives a deck by default (HackingControl, Menu_Deck), which its tile shows until the deck menu renames it.
+		hack.DisplayName = "Deck Core";
 		hack.tags = new System.Collections.Generic.List<string> { "HACK_PLAYER_CORE" };
 		Child(hackObject, "Abilities").AddComponent<AbilitySet>();
 

@@ -83,6 +83,8 @@ public static class Scenes
 		newGame.playerClasses = Content.HeroClasses;
 		newGame.isNewGame = true;
 		newGame.newCharacter = true;
+		// The main button's text, which a class click or gender toggle puts back (the backstory-off Show sets its own).
+		newGame.buttonString = "CREATE BACKSTORY";
 		newGame.difficultyNames = new[] { "Difficulty 0", "Difficulty 1", "Difficulty 2", "Difficulty 3" };
 		newGame.difficultyDesc = new[] { "", "", "", "" };
 		newGame.difficultySlider = scene.Child(newGame, "difficultySlider", true).AddComponent<Slider>();

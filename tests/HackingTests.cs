@@ -160,6 +160,8 @@ public class HackingTests : GameTest
 		Character program = WaitForPlayerTurn(combat);
 		NoProblems();
 		Assert.True(program.isHackProgram);
+		// The deck's tile bears the deck's default name, the deck menu never opened.
+		Assert.Contains("name_text: <color=#72caee>Deck Core</color>", Run("screen"));
 		Character sentry = combat.GetMobArray()[0];
 		Assert.Equal("Sentry", sentry.DisplayName);
 

@@ -58,7 +58,9 @@ public class NewGameTests : GameTest
 			"send difficultySlider set_value 2",
 			"send ironmodeToggle set_isOn true",
 			"send ironmodeToggle set_isOn false"));
-		Assert.Contains("difficultyText: Difficulty 2", Run("screen"));
+		string screen = Run("screen");
+		Assert.Contains("difficultyText: Difficulty 2", screen);
+		Assert.Contains("recruitButtonText: CREATE BACKSTORY", screen);
 		TobiiAPI.SetGazePoint(new Vector2(100, 100));
 		CreateHero();
 
