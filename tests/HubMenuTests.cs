@@ -120,9 +120,10 @@ public class HubMenuTests : GameTest
 		NoProblems();
 	}
 
-	// The character menus' line of ailments, clicked, shows their details: the jitters a stim leaves.
+	// The character menus' line of ailments, clicked, shows their details: the jitters a stim leaves; a click on the
+	// details puts them away.
 	[Fact]
-	public void AStatusEffectsDetailsAreShownByAClick()
+	public void AStatusEffectsDetailsAreShownByAClickAndPutAwayByAnother()
 	{
 		NewGame();
 		BuyStim();
@@ -132,9 +133,11 @@ public class HubMenuTests : GameTest
 		Assert.Contains("syndrome_some: <size=16>1 status effect", screen);
 		Assert.DoesNotContain("Jitters", screen);
 		Assert.Contains(details, Run("send Menu_CharacterInventory/syndrome_some OnPointerClick", "screen"));
+		Assert.DoesNotContain("Jitters", Run("send Menu_CharacterInventory/syndromePanel OnPointerClick", "screen"));
 		// So does the overview's.
 		Assert.DoesNotContain("Jitters", Run("send closeMenusButton OnPointerClick", "key C", "wait 1", "screen"));
 		Assert.Contains(details, Run("send Menu_CharacterOverview/syndrome_some OnPointerClick", "screen"));
+		Assert.DoesNotContain("Jitters", Run("send Menu_CharacterOverview/syndromePanel OnPointerClick", "screen"));
 		NoProblems();
 	}
 
