@@ -46,6 +46,15 @@ public static class Content
 		TooltipContent.Register();
 	}
 
+	// Adds a faction, once, to both faction managers: the player info prefab's and the one a load reads (Prefabs/LoadedFactionManager).
+	public static void AddFaction(Faction faction)
+	{
+		var managers = new System.Collections.Generic.List<FactionManager>(PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
+		managers.Add(Assets().loadedFactionManager.GetComponent<FactionManager>());
+		foreach (FactionManager fm in managers)
+			if (!fm.Factions.Contains(faction)) fm.Factions.Add(faction);
+	}
+
 	static Set Build()
 	{
 		var set = new Set();

@@ -37,10 +37,7 @@ public static class HubContent
 	public static void Register()
 	{
 		Set set = Assets();
-		var managers = new List<FactionManager>(Content.PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
-		managers.Add(((GameObject)Resources.Load("Prefabs/LoadedFactionManager")).GetComponent<FactionManager>());
-		foreach (FactionManager fm in managers)
-			if (!fm.Factions.Contains(set.faction)) fm.Factions.Add(set.faction);
+		Content.AddFaction(set.faction);
 		Content.PlayerInfoPrefab.MailItemPrefab = set.mailItem;
 		((GameObject)Resources.Load("Prefabs/LoadedPlayerInfo")).GetComponent<PlayerInfo>().MailItemPrefab = set.mailItem;
 		foreach (CharacterClass c in Resources.LoadAll<CharacterClass>("CharacterClasses"))

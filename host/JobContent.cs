@@ -46,10 +46,7 @@ public static class JobContent
 	public static void Register(GameObject stationRoom, Map stationMap)
 	{
 		if (s_set == null) s_set = Build(stationRoom, stationMap);
-		var managers = new List<FactionManager>(Content.PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
-		managers.Add(((GameObject)Resources.Load("Prefabs/LoadedFactionManager")).GetComponent<FactionManager>());
-		foreach (FactionManager fm in managers)
-			if (!fm.Factions.Contains(s_set.rival)) fm.Factions.Add(s_set.rival);
+		Content.AddFaction(s_set.rival);
 		Content.GamePrefab.GetComponent<Game>().MapListPrefab = s_set.mapList;
 	}
 

@@ -54,10 +54,7 @@ public static class MissionScene
 		LevelContent.Register();
 		StoryArcContent.Register(set.mission.MapPrefab.Theme);
 		// The faction joins both faction managers, after the board's.
-		var managers = new List<FactionManager>(Content.PlayerInfoPrefab.GetComponentsInChildren<FactionManager>(true));
-		managers.Add(((GameObject)Resources.Load("Prefabs/LoadedFactionManager")).GetComponent<FactionManager>());
-		foreach (FactionManager fm in managers)
-			if (!fm.Factions.Contains(set.faction)) fm.Factions.Add(set.faction);
+		Content.AddFaction(set.faction);
 	}
 
 	static Set Build()
