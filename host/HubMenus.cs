@@ -110,9 +110,9 @@ public static class HubMenus
 		return overview;
 	}
 
-	// The info log: a tab for each known faction with its standing (its item follows the faction), the Syndicate's and
-	// the first job's Station's, two tabs no faction fills (the last one lists minor factions), the icon a faction's
-	// standing is shown by, and the codex.
+	// The info log: a tab for each known faction with its standing (its item follows the faction), the Syndicate's,
+	// the first job's Station's and the generated jobs' Cartel's, a tab no faction fills (it lists minor factions), the
+	// icon a faction's standing is shown by, and the codex.
 	public static Menu_InfoLog InfoLog(HubControl hub, GameObject canvas)
 	{
 		Menu_InfoLog log = Child(canvas, "Menu_InfoLog", false).AddComponent<Menu_InfoLog>();
@@ -124,7 +124,7 @@ public static class HubMenus
 		{
 			FactionTab tab = Child(log.gameObject, "FactionTab" + i, true).AddComponent<FactionTab>();
 			tab.InfoLog = log;
-			tab.faction = i == 0 ? HubContent.Faction : i == 1 ? MissionScene.Faction : null;
+			tab.faction = i == 0 ? HubContent.Faction : i == 1 ? MissionScene.Faction : i == 2 ? JobContent.Rival : null;
 			tab.factionItem = Child(tab.gameObject, "FactionItem", false).AddComponent<FactionItem>();
 			tab.factionItem.InfoLog = log;
 			tab.factionItem.bossFaction = tab.factionItem.isBossRep = tab.faction;

@@ -158,18 +158,29 @@ public class JobTests : StoryGame
 		Assert.Equal(xp + gained, hero.GetCurrentXp());
 		Assert.Equal(assignerRep + JobContent.CustomRep, fm.GetReputation(assigner));
 		Assert.Equal(targetRep - 5, fm.GetReputation(target));
+		// The info log's Cartel tab shows the target's standing moved, and the debrief's autosave keeps it for a new start's Continue.
+		Assert.Same(JobContent.Rival, target);
+		string cartel = "ReputationValueText: " + (targetRep - 5) + "\n";
+		Assert.Contains(cartel, Run("key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
+		target.Reputation = 0;
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Contains(cartel, Run("key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
 		NoProblems();
 	}
 
 	[Fact]
 	public void AGeneratedHackJobIsDoneAtItsTerminals()
 	{
-		var objective = (Objective_Interact)LaunchJob(m => m.PrimaryObjective is Objective_Interact).PrimaryObjective;
+		// The Cartel's: its standing, raised at the debrief, is shown by the info log's Cartel tab.
+		var objective = (Objective_Interact)LaunchJob(m => m.PrimaryObjective is Objective_Interact && m.AssigningFaction == JobContent.Rival).PrimaryObjective;
+		float rep = JobContent.Rival.Reputation;
 		// Each terminal the job picked is hacked by a click in reach.
 		for (int i = 0; i < objective._numberToInteractWith; i++)
 			Assert.Equal("", Run("send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseDown", "send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseUpAsButton", "wait 1"));
 		Assert.True(objective.IsComplete());
 		Assert.Contains("titleText: MISSION COMPLETE", Leave());
+		Assert.Contains("ReputationValueText: " + (rep + 5) + "\n", Run("send Menu_Debrief OnPointerClick", "wait 1", "key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
 		NoProblems();
 	}
 }
