@@ -87,6 +87,12 @@ public abstract class GameTest : IDisposable
 			"send StartMissionButton OnPointerClick", "wait 10"));
 	}
 
+	// J opens the info log; a click on a faction's tab (FactionTab and its number) shows its standing on the screen.
+	protected static string Standing(int tab)
+	{
+		return Run("key J", "wait 1", "send FactionTab" + tab + "/tabButton OnPointerClick", "screen");
+	}
+
 	// A click on the object in the world (pressed and released on it), a second, and what the screen shows.
 	protected static string ClickOn(string name)
 	{

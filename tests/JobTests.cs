@@ -161,11 +161,11 @@ public class JobTests : StoryGame
 		// The info log's Cartel tab shows the target's standing moved, and the debrief's autosave keeps it for a new start's Continue.
 		Assert.Same(JobContent.Rival, target);
 		string cartel = "ReputationValueText: " + (targetRep - 5) + "\n";
-		Assert.Contains(cartel, Run("key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
+		Assert.Contains(cartel, Standing(2));
 		target.Reputation = 0;
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
-		Assert.Contains(cartel, Run("key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
+		Assert.Contains(cartel, Standing(2));
 		NoProblems();
 	}
 
@@ -180,7 +180,7 @@ public class JobTests : StoryGame
 			Assert.Equal("", Run("send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseDown", "send OBJECTIVE_TERMINAL_" + i + "/QuestTerminal(Clone) OnMouseUpAsButton", "wait 1"));
 		Assert.True(objective.IsComplete());
 		Assert.Contains("titleText: MISSION COMPLETE", Leave());
-		Assert.Contains("ReputationValueText: " + (rep + 5) + "\n", Run("send Menu_Debrief OnPointerClick", "wait 1", "key J", "wait 1", "send FactionTab2/tabButton OnPointerClick", "screen"));
+		Assert.Contains("ReputationValueText: " + (rep + 5) + "\n", Run("send Menu_Debrief OnPointerClick", "wait 1") + Standing(2));
 		NoProblems();
 	}
 }

@@ -163,7 +163,7 @@ public class LevelTests : GameTest
 		Assert.Equal("", Run("key D", "wait 3", "key S", "wait 3"));
 		Assert.Contains(DebriefContent.LeaveUndoneText, ClickOn(DebriefContent.ExitDoorName));
 		Assert.Contains("MISSION FAILED", Run("send Choice1 OnPointerClick", "wait 5", "screen"));
-		return Run("send Menu_Debrief OnPointerClick", "wait 1", "key J", "wait 1", "send FactionTab1/tabButton OnPointerClick", "screen");
+		return Run("send Menu_Debrief OnPointerClick", "wait 1") + Standing(1);
 	}
 
 	[Fact]
@@ -188,7 +188,7 @@ public class LevelTests : GameTest
 		MissionScene.Faction.Reputation = 0;
 		Start();
 		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5"));
-		Assert.Contains("ReputationValueText: " + cost + "\n", Run("key J", "wait 1", "send FactionTab1/tabButton OnPointerClick", "screen"));
+		Assert.Contains("ReputationValueText: " + cost + "\n", Standing(1));
 		NoProblems();
 	}
 
