@@ -262,10 +262,7 @@ public static class HubContent
 		Placeholders.Fill(loadout, 2);
 		Panels.Nest(loadout);
 		Wiring.Loadout(loadout);
-		// The ailments' line, clicked, shows their details in syndromePanel; a click on the panel puts it away.
-		loadout.syndromePanel.SetActive(false);
-		loadout.syndromePanel.AddComponent<Button>().onClick.AddBoolPersistentListener(loadout.syndromePanel.SetActive, false);
-		Wiring.Click(loadout.syndrome_some.gameObject.AddComponent<Button>(), loadout.Button_SyndromeCheck);
+		Wiring.Syndromes(loadout.syndromePanel, loadout.syndrome_some, loadout.Button_SyndromeCheck);
 		return loadout;
 	}
 

@@ -100,10 +100,7 @@ public static class HubMenus
 		Button(overview.imagePanel, "imageCloseButton", () => overview.BTN_ShowImagePanel(false));
 		// Beside imageButton, resetImagesButton puts back the class's own pictures.
 		Wiring.Click(overview.imagePanel, "resetImagesButton", overview.BTN_ResetCustomImages);
-		// The ailments' line, clicked, shows their details in syndromePanel; a click on the panel puts it away.
-		overview.syndromePanel.SetActive(false);
-		overview.syndromePanel.AddComponent<Button>().onClick.AddBoolPersistentListener(overview.syndromePanel.SetActive, false);
-		Wiring.Click(overview.syndrome_some.gameObject.AddComponent<Button>(), overview.Button_SyndromeCheck);
+		Wiring.Syndromes(overview.syndromePanel, overview.syndrome_some, overview.Button_SyndromeCheck);
 		overview.fireCharacterBtn.AddComponent<Button>().onClick.AddListener(overview.FireCharacterShow);
 		Button(overview.fireCharacterPanel, "confirmFireButton", () => { overview.fireCharacterPanel.SetActive(false); overview.BTN_ConfirmFireCharacter(); });
 		Button(overview.fireCharacterPanel, "cancelFireButton", () => overview.fireCharacterPanel.SetActive(false));

@@ -44,6 +44,15 @@ public static class Wiring
 			slot.gameObject.AddComponent<Button>().onClick.AddObjectPersistentListener<LoadoutSlotIcon>(menu.UnequipItem, slot);
 	}
 
+	// A character menu's line of ailments, clicked, shows their details in its panel (check, the menu's Button_SyndromeCheck);
+	// a click on the panel puts it away.
+	public static void Syndromes(GameObject panel, Text line, UnityAction check)
+	{
+		panel.SetActive(false);
+		panel.AddComponent<Button>().onClick.AddBoolPersistentListener(panel.SetActive, false);
+		Click(line.gameObject.AddComponent<Button>(), check);
+	}
+
 	// The button (a new child of the parent with that name, or the one given) calls the handlers, in order.
 	public static Button Click(GameObject parent, string name, params UnityAction[] handlers)
 	{
