@@ -159,8 +159,8 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 					}
 					 if (!(ability) && Available(GR))
 					{
-						 // targetAi is from the last mob scanned, which matches myTarget only when
-						 // the loop broke on an attack channel.
+						 // targetAi is read from myTarget so the check uses the chosen mob's channel.
+						 targetAi = myTarget.GetMobBattleAi();
 						 if ((targetAi.channelAbility) && targetAi.channelAbility.TargetsOpponents == yes)
 						{
 							ability = GR;
