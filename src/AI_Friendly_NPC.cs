@@ -75,12 +75,18 @@ public class AI_Friendly_NPC : AI_Battle {
 		else {
 			// Randomly choose ability
 			chosenAbility = PickRandomAbility();
+			if(chosenAbility == null) {
+				combatManagerScript.AbilityComplete(0);
+				yield break;
+			}
 			
 			// Update array
 			mobs = combatManagerScript.GetMobArray();
 		
 			// Randomly choose target
 			SelectTarget();
+			if(mobs.Length <= 0)
+				yield break;
 			
 			// The tooltip is built before the timeline arrow is placed, since the position is
 			// calculated from it.
@@ -111,14 +117,14 @@ public class AI_Friendly_NPC : AI_Battle {
 		}
 		
 		// Unity's int Random.Range excludes the maximum, so with weights 3 and 2 the roll is 1 to
-		// 4.
-		int theRand = Random.Range(1, maxAbilityRange);
+		// 5.
+		int theRand = Random.Range(1, maxAbilityRange + 1);
 		int ceiling = 0;
 		chosenAbility = null;
 		foreach(MobAbility_Combat i in allSelectableAbilities) {
-			// Each ability covers ceiling to ceiling + weight, so for weights 3 and 2 a roll of 3
+			// Each ability covers ceiling + 1 to ceiling + weight, so for weights 3 and 2 a roll of 3
 			// picks the first and 4 picks the second.
-			if(theRand >= ceiling && theRand <= ceiling + i._weight) {
+			if(theRand > ceiling && theRand <= ceiling + i._weight) {
 				chosenAbility = i;
 				break;
 			}
