@@ -99,12 +99,18 @@ public class AI_Portal_Battle : AI_Battle
     }
 
     /// <summary>
-    /// Keeps rerolling until an ability is off cooldown and selectable. The loop needs at least one
-    /// such ability to finish.
+    /// Keeps rerolling until an ability is off cooldown and selectable. Returns null when no such
+    /// ability exists.
     /// </summary>
     public override MobAbility_Combat PickRandomAbility()
     {
         bool trueValue = true;
+        bool anyUsable = false;
+        foreach (MobAbility_Combat a in myCombatAbilities)
+            if ((a.cooldown_current <= 0) && (a.NotSelectable != trueValue))
+                anyUsable = true;
+        if (!anyUsable)
+            return null;
         int index = UnityEngine.Random.Range(0, Extensions.get_length(myCombatAbilities));
         chosenAbility = myCombatAbilities[index];
         while ((chosenAbility.cooldown_current > 0) || (chosenAbility.NotSelectable == trueValue))
@@ -122,8 +128,16 @@ public class AI_Portal_Battle : AI_Battle
         if ((Extensions.get_length(myCombatAbilities) > 0))
         {
             chosenAbility = PickRandomAbility();
+            if (chosenAbility == null)
+            {
+                combatManagerScript.ResetTuArrow();
+                combatManagerScript.AbilityComplete(0);
+                yield break;
+            }
             mobs = combatManagerScript.GetMobArray();
             SelectTarget();
+            if (Extensions.get_length(mobs) == 0)
+                yield break;
             // The tooltip call also returns the time-unit cost, which is used to place the turn
             // arrow.
             int tuCost = chosenAbility.GenerateAbilityTooltip(myCharacter, myTarget, null);
