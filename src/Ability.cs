@@ -3185,7 +3185,7 @@ public class Ability : MonoBehaviour
                 int prevCost = (int)(ef.amount * ef.duration);
                 int newCost = amount * duration;
 
-                if (prevCost > newCost)
+                if (prevCost < newCost)
                     return null;
 
                 ef.RemoveEffect();
@@ -3465,7 +3465,7 @@ public class Ability : MonoBehaviour
         EFFECT_ModDamageTaken[] effects = t.gameObject.GetComponents<EFFECT_ModDamageTaken>();
         foreach (EFFECT_ModDamageTaken ef in effects)
             if (ef && ef.effectType == EffectType.Vulnerable)
-                if (ef.amount > amount)
+                if (ef.amount < amount)
                     ef.RemoveEffect();
                 else
                     return;
@@ -3600,7 +3600,7 @@ public class Ability : MonoBehaviour
         if (!CombatManagerScript)
             CombatManagerScript = CombatManager.GetInstance();
 
-        _caster = c;
+        SetCasterAndTarget(c, null);
         CalculateDamageRange(amount);
 
         Character[] mobs = CombatManagerScript.GetMobArray();
@@ -4160,9 +4160,6 @@ public class Ability : MonoBehaviour
             bombDmgDealt = damage;
 
             DoScreenShake(.02f, .5f);
-
-            if (b)
-                if (b.UXO) b.UXO.BombletExplodedOn(t, damage);
 
             DoChromaEffect("RandomKey_RandomRedOrange");
 
