@@ -279,9 +279,8 @@ public class Ability_AegisStrike : Ability
 		{
 			yield return new WaitForSeconds(0.1f);
 
-			// Each AoeAttack reads _target after its own delay, and bounces start only 0.1s apart.
-			// A coroutine that is still waiting can therefore see _target already moved to the
-			// next enemy.
+			// Each AoeAttack keeps its own copy of _target before its delay, so bounces that start
+			// only 0.1s apart each strike their own enemy.
 			_target = _targets[ i ];
 			StartCoroutine( AoeAttack() );
 			
@@ -295,12 +294,13 @@ public class Ability_AegisStrike : Ability
 	private IEnumerator AoeAttack()
 	{
 		bool trueCheck = true;
+		Character bounceTarget = _target;
 		
-		if ( _target )
+		if ( bounceTarget )
 		{
-			if ( _target.GetIsAlive() == trueCheck )
+			if ( bounceTarget.GetIsAlive() == trueCheck )
 			{
-				bool isHit = CombatManagerScript.HitCheck( _caster, _target, _hitMod );
+				bool isHit = CombatManagerScript.HitCheck( _caster, bounceTarget, _hitMod );
 				// The bolt starts at the previous target's hit point, so the particles chain from
 				// enemy to enemy.
 				StartCoroutine( DoAttackParticle( isHit, _lastTarget.myHitFx.transform.position, false ) );
@@ -315,27 +315,27 @@ public class Ability_AegisStrike : Ability
 					// next bounce.
 					bounceDamage += bounceDamage * _dmgBoost_bounce;
 					bounceDamage = Mathf.Round( bounceDamage );
-					InflictDamage( _target, _caster, bounceDamage, true, true, true );
+					InflictDamage( bounceTarget, _caster, bounceDamage, true, true, true );
 					
 					if ( PointsInvested() >= 2 )
 					{
-						ApplyShieldDamage( _target );
+						ApplyShieldDamage( bounceTarget );
 						
 						if ( PointsInvested() >= 3 )
 						{
-							Weaken( _target );
+							Weaken( bounceTarget );
 						}
 					}
 				}
 				else
 				{
-					DoAbility_Miss( _target, (int) bounceDamage );
+					DoAbility_Miss( bounceTarget, (int) bounceDamage );
 				}
 			}
 
 			// _lastTarget advances even when the target is dead, so the next bolt starts from that
 			// body.
-			_lastTarget = _target;
+			_lastTarget = bounceTarget;
 		}
 	}
 		
