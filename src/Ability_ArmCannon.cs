@@ -223,7 +223,7 @@ public class Ability_ArmCannon : Ability {
 	}
 
 	private IEnumerator Prep_ArmCannon(){
-		if(!isRiggo || !isUnitNine){
+		if(!isRiggo && !isUnitNine){
 			if (MalfunctionCheck(_baseErrorChance)){
 				// A true result ends the turn without firing. Otherwise the shot goes ahead after
 				// the error resolve delay.
