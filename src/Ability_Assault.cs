@@ -50,7 +50,7 @@ public class Ability_Assault : Ability
 
 		wasMalfunctioned = false;
 		
-		if (PointsInvested () >= 3) //OPTIONAL ADD MODIFIER
+		if (PointsInvested () >= 2) //OPTIONAL ADD MODIFIER
 		{
 			// Random.Range with ints excludes the max, so this yields 1 or 2 starting attacks.
 			attackMax = 1 + Random.Range (0,2);
