@@ -89,8 +89,8 @@ public class Ability_Autoroboto : Ability {
 			boltyEffect.SetAutoroboto(false);
 			if (boltyEffect && boltyEffect.boltyEffect)
 				boltyEffect.boltyEffect.autoHeal = 0;
-			// Only reached when boltyEffect exists; ai is assumed set by the time boltyEffect is.
-			ai.SetAutoroboto(false);
+			// Only reached when boltyEffect exists; ai may still be unset if boltyEffect was cached first.
+			if (ai) ai.SetAutoroboto(false);
 		} 
 		if (RE) RE.SetAutoroboto(false);
 		if (GA) GA.SetAutoroboto(false);
@@ -234,12 +234,13 @@ public class Ability_Autoroboto : Ability {
 		if (!junkScript)
 			junkScript = caster.gameObject.GetComponent<PASSIVE_EngineerJunk>();
 
-		// Cached on first use; GetComponent may return null here, and then the next line fails
-		// before the null check below.
+		// Cached on first use; GetComponent may return null here, which the null check below handles.
 		if (!boltyEffect) {
 			boltyEffect = caster.gameObject.GetComponent<PASSIVE_SummonBolty>();
-			boltyEffect.AR = this;
-			ai = boltyEffect.GetBoltyAi();
+			if (boltyEffect) {
+				boltyEffect.AR = this;
+				ai = boltyEffect.GetBoltyAi();
+			}
 			
 		}
 
@@ -274,7 +275,8 @@ public class Ability_Autoroboto : Ability {
 
 		if (!boltyEffect) {
 			boltyEffect = _caster.gameObject.GetComponent<PASSIVE_SummonBolty>();
-			boltyEffect.AR = this;
+			if (boltyEffect)
+				boltyEffect.AR = this;
 		}
 
 		tooltip.text_TU.text = tu.ToString() + " Time Units";
