@@ -243,19 +243,22 @@ public class Ability_BarrierPrison : Ability
     }
 
     /// <summary>
-    /// Runs each turn for a prisoner. It deals a weapon hit, then tries to stun the prisoner if it
-    /// is still alive.
+    /// Runs each turn for a prisoner. From rank two it deals a weapon hit, then it tries to stun the
+    /// prisoner if it is still alive.
     /// </summary>
     public virtual void StunPrisoner(Character t, EFFECT_BarrierPrison e)
     {
         if (t && t.GetIsAlive())
         {
-            dmgMin = _casterWeapon.DamageMin;
-            dmgMax = _casterWeapon.DamageMax;
-            float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
-            damage *= _dmgMod;
-            damage += damage * _casterDmgMod;
-            InflictDamage(t, _caster, damage, true, true, true);
+            if (PointsInvested() >= 2)
+            {
+                dmgMin = _casterWeapon.DamageMin;
+                dmgMax = _casterWeapon.DamageMax;
+                float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
+                damage *= shatterDmg;
+                damage += damage * _casterDmgMod;
+                InflictDamage(t, _caster, damage, true, true, true);
+            }
             // A prisoner killed by this turn's damage is not stunned and does not shatter the
             // prison here.
             if (t.GetIsAlive())
