@@ -57,10 +57,14 @@ public class Ability_ChaosModel : Ability
 	public override void UpdatePassive ()
 	{
 		// With a null owner this only logs, and the assignments below then run against
-		// _passiveEffect as it is.
+		// _passiveEffect as it is, if it was already fetched.
 		if (_owner == null)
 		{
 			Debug.LogError ("Owner is null!");
+			if (_passiveEffect == null)
+			{
+				return;
+			}
 		}
 		else if (_passiveEffect == null)
 		{
