@@ -224,6 +224,7 @@ public class Ability_CheapShot : Ability {
 
         while (attackCount > 0) {
             counter = _caster.Inventory.GetWeapon().ShotCount;
+            bool attackHit = false;
 
             while (counter > 0) {
                 if (CombatManagerScript.HitCheck(_caster, _target, 0) == hit) {
@@ -242,6 +243,7 @@ public class Ability_CheapShot : Ability {
                     if (damage < 1) damage = 1;
                     
                     _hitTarget = true;
+                    attackHit = true;
 
                     if (!playSingleAttackSound) {
                         // Every shot but the last plays sound 1 and the last plays sound 0. With
@@ -268,9 +270,8 @@ public class Ability_CheapShot : Ability {
                 if (shotTimer > 0 && counter > 0) yield return new WaitForSeconds(shotTimer);
             }
                     
-            // _hitTarget stays set once any shot lands, so with two attacks shield damage is
-            // applied again after the second attack even if all of its shots miss.
-            if (_hitTarget == true) {
+            // Shield damage is applied only for an attack in which at least one shot landed.
+            if (attackHit == true) {
                 ApplyShieldDamage(_target);
 
                 // The stun is extended and the impact effect spawned at most once per use, even
