@@ -225,7 +225,7 @@ public class Ability_Condemn : Ability
 		tooltip.text_special.text		= tooltip.text_special.text + "and " + Mathf.Round(dmgNerf * 100) + "% for " + _duration + " turns. ";
 		tooltip.text_special.text		= tooltip.text_special.text + "If the target gains a buff, purge the effect and gain " + forceGain + " Force Energy. ";
 
-		if (PointsInvested() >= 3)
+		if (PointsInvested() >= 2)
 			tooltip.text_special.text	= tooltip.text_special.text + "\nIf a buff is purged, all targets are also purged.";
 
 		tooltip.ShowForceCost(forceCost);
@@ -404,7 +404,7 @@ public class Ability_Condemn : Ability
 
 			var p							=	Instantiate(p_purge, e.target.myHitFx.transform.position, Quaternion.identity);
 
-			if (PointsInvested()	>=	3)
+			if (PointsInvested()	>=	2)
 			{
 				// TargetAllMobs fills _targets with every hostile. Each target other than the
 				// original loses one buff, and a particle and flinch play only where PurgeBuff
