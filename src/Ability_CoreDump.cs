@@ -242,14 +242,15 @@ private void Finished_CoreDump( int count ) {
     // Writes the unspent charges back to the crash counter. A full run leaves 0, and an early stop
     // keeps what is left.
     Proto().SetCrashCount( count );
+    charges = count;
     Complete(0.1f);
 }
 
 public override void SM_CombatOver() {
     bool abilityHits = true;
     base.SM_CombatOver();
-    // charges still holds its value from the last SetCharges call, and that value is written back
-    // when combat ends if the caster is still alive.
+    // charges holds its value from the last SetCharges call or Core Dump use, and that value is
+    // written back when combat ends if the caster is still alive.
     if ( charges > 0 && _caster && _caster.GetIsAlive() == abilityHits ) {
         // Falls back to the caster's component when MissionStart did not cache a prototype.
         if ( !prototype ) prototype = _caster.gameObject.GetComponent<PASSIVE_Prototype>();
