@@ -255,7 +255,7 @@ public class Ability_Counterstrike : Ability {
 	   		damage = Mathf.Round ( damage / shotTotal );
 	   		
 	   		// The recorded total uses the rounded value before it is raised to the minimum of 1.
-	   		_damageCaused += damage;
+	   		float recordedDamage = damage;
 	   		if ( damage < 1 )
 				damage = 1;
 						
@@ -264,6 +264,7 @@ public class Ability_Counterstrike : Ability {
 				
 			if ( CombatManagerScript.HitCheck ( _caster, _target, _hitMod ) == hitFlag ) {
 				ParticleManagerScript.CreatePlayerWeaponParticle ( _caster, _target );
+				_damageCaused += recordedDamage;
 				
 				if (_target == _caster.lastAttacker) { 
 					damage += damage * _counterDmg;
