@@ -152,9 +152,9 @@ public class Ability_DarkWhispers : Ability
 			tooltip.text_special.text = "Randomly Charm, Confuse, Stun or deal damage each turn.";
 			if(_target && madness && base.PointsInvested() >= 3)
 			{
-				// At rank 3 an already-mad target takes the bonus multiplier added to the base,
+				// At rank 3 an already-mad target takes the bonus multiplier in place of the base,
 				// matching what Execute deals.
-				CalculateDamageRange(_dmgMod + immuneDmg);
+				CalculateDamageRange(immuneDmg);
 				if(PO)
 				{
 					dmgMin += PO.Calculate_DmgMin(_caster);
@@ -241,7 +241,7 @@ public class Ability_DarkWhispers : Ability
 						{
 							// Bonus damage replaces base damage, so a maddened target is not hit
 							// twice.
-							CalculateDamageRange(_dmgMod + immuneDmg);
+							CalculateDamageRange(immuneDmg);
 							damage = Random.Range(dmgMin, dmgMax);
 							InflictDamage(_target, _caster, damage, true, true, true);
 						}
