@@ -167,7 +167,10 @@ public class Ability_Dash : Ability
 		tooltip.text_damage.text = UnityEngine.Mathf.Round(dmgMin) + " - " + UnityEngine.Mathf.Round(dmgMax);
 		tooltip.SetDamageHeader("DMG PER ATTACK");
 		if (_caster.GetIsVanish())
+		{
 			tooltip.text_title.text = "Shadow Dash";
+			_cooldown = 2;
+		}
 		else
 			_cooldown = noStealth_cooldown;
 		hC = GetHitChance();
