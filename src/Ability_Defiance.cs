@@ -115,8 +115,8 @@ public class Ability_Defiance : Ability {
             _passiveEffect.deathblowResistDrop = deathblowResistDrop;
         }
 
-        // The health boost goes over only at rank 3, even though the text mentions it from rank 2.
-        if(PointsInvested() >= 3)
+        // The health boost goes over from rank 2, matching the text.
+        if(PointsInvested() >= 2)
             _passiveEffect._hpBoost = _hpBoost;
 
 
