@@ -146,7 +146,7 @@ public class Ability_DualWield : Ability
 	{
 		fanTheHammers = ((_caster.gameObject).GetComponent<PASSIVE_FanTheHammers>() as PASSIVE_FanTheHammers);
 		int result = -1;
-		if (critScored)
+		if (!critScored)
 		{
 			_tuMod = tuModBase;
 		}
