@@ -422,9 +422,8 @@ public class Ability_FallingRain : Ability
 						yield return new WaitForSeconds(shotTimer);
 				}
 				
-				// Soak is applied from rank 3 here, while the description text promises it from
-				// rank 2.
-				if(PointsInvested() >= 3 && hitCount > 0)
+				// Soak is applied from rank 2 here, as the description text promises.
+				if(PointsInvested() >= 2 && hitCount > 0)
 				{
 					EFFECT_Soaked soek = ApplySoaked(_target, _caster);
 					if(soek)
