@@ -56,7 +56,7 @@ public class Ability_FistsOfFury : Ability {
 	public override void UpdatePassive (){
 		// Owner is needed to find or attach the passive that stores the charges; without it the
 		// lines after this block have no component to write to.
-		if (!_owner) Debug.LogError("Owner is null!");
+		if (!_owner){ Debug.LogError("Owner is null!"); return; }
 		else{
 			if (!_passiveEffect){
 				_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_FistsOfFury>();			
