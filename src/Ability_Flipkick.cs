@@ -206,8 +206,9 @@ public class Ability_Flipkick : Ability
 		else
 		{
 			// Against an enemy the shown cost falls back to the normal weapon cost at double rate,
-			// and the cooldown is cleared.
-			_cooldown = 0;
+			// and at rank 2 or above the cooldown is cleared.
+			if (PointsInvested() >= 2)
+				_cooldown = 0;
 			
 			num = GetTuCost(_tuMod);
 		}
