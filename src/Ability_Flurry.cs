@@ -50,7 +50,7 @@ public class Ability_Flurry : Ability
 	
 	public virtual int GetFlurryTuCost(int cp) {
 		int TUCost = (int)(Mathf.Round( (_casterWeapon.TUCost / 5) * _tuMod ) * 5);
-		TUCost *= 5;
+		TUCost *= cp;
 		
 		TUCost += _casterTuMod;
 		
