@@ -147,8 +147,8 @@ public class Ability_Grapple_Bolty : Ability
 		strb += "Bolty will intercept single-target attacks by the target for " + lC + _duration + lCe + " turns, directing damage to himself. ";
 		strb += "\n\n";
 		strb += "While intercepting, Bolty ";
-		// The dodge effect is applied only at 3 points, while this text and the rank previews
-		// advertise dodge from 2 points.
+		// The dodge effect is applied from 2 points, as this text and the rank previews
+		// advertise.
 		if(PointsInvested() >= 3)strb += "gains " + lC + dodge + "%" + lCe + " dodge, heals " + lC + Mathf.Round(heal * 100f) + "%" + lCe + " health each turn, "; 
 		else if(PointsInvested () >= 2)strb += "gains " + lC + dodge + "%" + lCe + " dodge, ";
 		strb += "deals " + lC + Mathf.Round(_dmgMod * 100f) + "%" + lCe + " less damage";
@@ -356,6 +356,11 @@ public class Ability_Grapple_Bolty : Ability
 	{
 		// Remove old effect
 		BlockEnded();
+		if(_target == false)
+		{
+			Complete(0.5f);
+			return;
+		}
 		// Create initial shotblocker
 		shotblocker = Instantiate(blockCenter);
 		PlaySound("event:/abilities/engineer/bolty_shotblocker_react", "side", 0f);		
@@ -506,7 +511,7 @@ public class Ability_Grapple_Bolty : Ability
 		dmgNerfEffect.Init(bolty, _caster, -(_dmgMod), 1);
 		dmgNerfEffect.isPersistent = true;
 		
-		if(PointsInvested() >= 3)
+		if(PointsInvested() >= 2)
 		{
 			dodgeEffect = bolty.gameObject.AddComponent<EFFECT_ModDodge>();
 			dodgeEffect.isHidden = true;
