@@ -414,8 +414,8 @@ public class Ability_GunArm_Bolty : Ability {
                         bool isCrit = this.InflictDamage(this._target, this._caster, dmg, true, true, true);
                         // Damage is credited to Bolty's master for tracking, not to Bolty.
                         this.TrackDamageSpecial(EFFECT_Bolty.GetInstance().GetMaster(), dmg, isCrit, this._target);
-                        // The blind is applied on any crit, whatever the rank.
-                        if ((isCrit == true)) {
+                        // The blind is applied on a crit from rank 2 upward.
+                        if (((isCrit == true) && (this.PointsInvested() >= 2))) {
                             this.ApplyBlind(this._target, this._caster);
                         }
                         if ((isSingleTarget == true)) {
