@@ -311,7 +311,7 @@ public class Ability_HoloTrap : Ability {
         if (PointsInvested() >= 2){
             foreach (Character c in mobs) {
                 if (c) {
-                    ApplyConfusion(c, _caster, _confuseChance, 1);
+                    ApplyConfusion(c, _caster, _confuseChance, CheckConfuseTime());
                     // Yields one frame per confused enemy, so confusion rolls are spread over
                     // frames rather than all applied at once.
                     yield return null;
