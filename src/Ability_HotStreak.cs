@@ -36,7 +36,7 @@ public class Ability_HotStreak : Ability
 						case 2:
 								_dmgMod = 1.5f;
 								_critChanceMod = 0.10f;
-								_critDmgMod = 0;
+								_critDmgMod = critDmgBoost;
 						break;	
 						case 3:
 								_dmgMod = 2.0f;
