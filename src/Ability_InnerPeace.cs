@@ -74,8 +74,8 @@ public class Ability_InnerPeace : Ability
 
 	public override void UpdatePassive ()
 	{
-		// When _owner is null this only logs, then goes on to set fields on _passiveEffect, which
-		// is still null unless it was set before.
+		// When _owner is null this only logs, then sets fields on _passiveEffect only if it was
+		// set before.
 		if(_owner == null)
 			Debug.LogError("Owner is null!");
 		else
@@ -88,6 +88,9 @@ public class Ability_InnerPeace : Ability
 					_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_InnerPeace>();
 			}
 		}
+
+		if(_passiveEffect == null)
+			return;
 
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.heal = heal;
