@@ -143,7 +143,9 @@ StartCoroutine(AoeAttack());
 
 private void CalculateSecondaryTargets( bool showTargets )
 {
-// Only mobs have slot neighbours; a non-mob target keeps whatever neighbours were already stored.
+// Only mobs have slot neighbours; a non-mob target gets none.
+target_left = null;
+target_right = null;
 if (!_target.GetIsMob()) return;
 CombatTargetingScript.ClearElipseArray();
 UpdateMobSlots();
@@ -197,7 +199,8 @@ CombatTargetingScript.CreateElipse(_target, true);
 
 private System.Collections.IEnumerator AoeAttack()
 {
-if (_target.GetIsMob()) CalculateSecondaryTargets(false);
+CalculateSecondaryTargets(false);
+var primaryTarget = _target;
 // Dead neighbours are dropped before attacking, so a corpse is never hit and cannot trigger the
 // cooldown reset.
 if (target_right && !target_right.GetIsAlive()) target_right = null;
@@ -222,7 +225,7 @@ yield return new WaitForSeconds(_completeDelay + 0.5f);
 if (PointsInvested() >= 3)
 {
 // At rank three any kill among the hit targets skips the cooldown.
-if (_target && !_target.GetIsAlive()) Override_IgnoreCooldown = true;
+if (primaryTarget && !primaryTarget.GetIsAlive()) Override_IgnoreCooldown = true;
 if (target_left && !target_left.GetIsAlive()) Override_IgnoreCooldown = true;
 if (target_right && !target_right.GetIsAlive()) Override_IgnoreCooldown = true;
 }
