@@ -186,7 +186,7 @@ public class Ability_ManifestRage : Ability
 	{
 		// Same stepping with tuPos, for example TUCost 40 at tuPos 2 gives 80 plus the caster
 		// modifier, then 5 more.
-		int cost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuPos) * 5 + _casterTuMod);
+		int cost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * tuPos) * 5 + _casterTuMod);
 		
 		cost += 5;
 		if(cost < 5)
@@ -349,8 +349,8 @@ public class Ability_ManifestRage : Ability
 					{
 						if(c && InflictDamage(c, _caster, splitDamage, true, true, true))
 						{
-							if(PointsInvested() >= 3 && _target && _target.GetIsAlive())
-								ApplyVulnerable(_target, _caster, vulnerable);
+							if(PointsInvested() >= 3 && c.GetIsAlive())
+								ApplyVulnerable(c, _caster, vulnerable);
 						}
 					}
 				}
