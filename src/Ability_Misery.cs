@@ -376,8 +376,8 @@ public class Ability_Misery : Ability
 			if (character.GetIsAlive())
 			{
 				character.DoFlinch();
-				// Ranks up to 2 show only the flinch; spread damage starts at rank 3.
-				if (PointsInvested() <= 2)
+				// Ranks below 2 show only the flinch; spread damage starts at rank 2.
+				if (PointsInvested() < 2)
 				{
 					if ((bool)attackParticle)
 					{
