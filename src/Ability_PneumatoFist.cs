@@ -394,7 +394,7 @@ public class Ability_PneumatoFist : Ability
 			DoAttackParticle(_target, hitBack);
 			yield return new WaitForSeconds(1f);
 			DoChromaEffect(1);
-			if (CombatManagerScript.HitCheck(_caster, _target, 0f) == true)
+			if (CombatManagerScript.HitCheck(_caster, _target, hitStack) == true)
 			{
 				CalculateDamageRange(_dmgMod);
 				damage = UnityEngine.Random.Range(dmgMin, dmgMax);
