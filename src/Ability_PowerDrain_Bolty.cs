@@ -309,7 +309,7 @@ public class Ability_PowerDrain_Bolty : Ability {
 			CreateMessage ("Power Drain has malfunctioned! ", 1);
             PlaySound("event:/abilities/engineer/bolty_malfunction");
 			// The random pick may be any character, including an ally or Bolty, and may be null.
-			// The drain still runs on it.
+			// The drain still runs on it unless it is null.
 			_target = CombatManagerScript.GetRandomCharacter(_caster);
 			// A malfunction disarms the ability, so the next use must pay to activate again.
 			phase = 1;
@@ -323,6 +323,11 @@ public class Ability_PowerDrain_Bolty : Ability {
 			if (!Autoroboto) { 
 				// The activation junk is given back on malfunction.
 				junkScript.RegenJunk (_junkCost);
+			}
+			
+			if (!_target) {
+				Complete (0.1f);
+				yield break;
 			}
 			
 			Use_PowerDrain ();
