@@ -64,7 +64,10 @@ public class Ability_QwikStop : Ability
 	public override void UpdatePassive()
 	{
 		if (_owner == null)
+		{
 			Debug.LogError("Owner is null!");
+			return;
+		}
 		//Is there a script on the mob yet?
 		else if (_passiveEffect == null)
 		{
