@@ -359,7 +359,7 @@ public class Ability_Railgun : Ability
 			DoAbility_Miss (_target, (int)dmg);
 
 		if (attackParticle)
-			GameObject.Destroy (attackParticle);
+			GameObject.Destroy (attackParticle.gameObject);
 
 		if (PointsInvested () >= 2)
 			_critChanceMod += critBoost;
