@@ -58,6 +58,7 @@ public class Ability_Rifts : Ability
 	{
 		if (_owner == null) {
 			Debug.LogError("Owner is null!");
+			return;
 		} else if (_passiveEffect == null) {
 			_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_Rifts>();
 			if (_passiveEffect == null) {
