@@ -218,9 +218,8 @@ public class Ability_Roulette : Ability
 		//ALSO a text explanation of what is required. This displays if an ability is 'greyed-out' on preview.
 		//heavy possibilitu of sync errors between the two if they are not both in place...
 		int hasCoinPoints = Storyteller.GetPlayerCredits();
-		// The preview checks the base spinCost, not GetCost(). Once credStack has grown, it can
-		// pass while the real charge is higher.
-		if (hasCoinPoints < spinCost)
+		// The preview checks GetCost(), the real charge including the grown credStack.
+		if (hasCoinPoints < GetCost())
 		AbilityFail(_useReqMetText);
 		else
 		{
@@ -246,9 +245,9 @@ public class Ability_Roulette : Ability
 			_owner = caster;
 
 		int yeah; 
-		// The same base spinCost check is made as in the tooltip, so the preview and the
+		// The same GetCost() check is made as in the tooltip, so the preview and the
 		// requirement agree.
-		if (hasCoinPoints < spinCost)
+		if (hasCoinPoints < GetCost())
 			yeah = 0;
 		else
 			yeah = 1;
