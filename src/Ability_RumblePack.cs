@@ -392,10 +392,9 @@ public class Ability_RumblePack : Ability
 					{
 						OffBalance(_target);
 
-						// dmgMin and dmgMax hold the values computed by GetTooltip, which have
-						// already had the multiplier and caster modifier applied, and the same
-						// scaling is applied again here.
-						float damage = (UnityEngine.Random.Range (dmgMin, dmgMax));
+						// Rolls on the weapon's base range, then applies the multiplier and caster
+						// modifier once, matching the range shown by GetTooltip.
+						float damage = (UnityEngine.Random.Range ((float)_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax));
 
 						damage *= _dmgMod + dmgStack;
 						damage += damage * _casterDmgMod;
