@@ -251,6 +251,10 @@ public class Ability_ShatteringBlow : Ability
 		dmgMin = _casterWeapon.DamageMin;
 		dmgMax = _casterWeapon.DamageMax;
 		float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
+		if (HasVulnerable(_target))
+		{
+			damage += damage * dmgBoost;
+		}
 		damage *= _dmgMod;
 		damage += damage * _casterDmgMod;
 		if (isHit == flag)
