@@ -174,10 +174,15 @@ public class Ability_Shoot : Ability
 		}
 		
 		_completeDelay = 0.10f;
-		// The attack runs as its own coroutine; DoWeaponAttack extends _completeDelay first, so
-		// the wait below covers the whole volley sequence.
+		// The attack runs as its own coroutine; DoWeaponAttack extends _completeDelay first and
+		// again for each hacker-stack pause, and the wait below re-reads it each frame, so it
+		// covers the whole volley sequence.
 		StartCoroutine(DoWeaponAttack(_dmgMod));
-		yield return new WaitForSeconds(_completeDelay);
+		float waited = 0f;
+		while(waited < _completeDelay){
+			yield return null;
+			waited += Time.deltaTime;
+		}
 		Complete(0.1f);
 	}
 
@@ -262,10 +267,12 @@ public class Ability_Shoot : Ability
 
 					if(isCrit && hackerSpecial && hackerSpecial.ApplyCritStack(_target)){
 						KillLastWeaponSound();
+						_completeDelay += 1f;
 						yield return new WaitForSeconds(1f);
 					}
 					if(hackerSpecial && hackerSpecial.ApplyStack(_target)){
 						KillLastWeaponSound();
+						_completeDelay += 1f;
 						yield return new WaitForSeconds(1f);
 					}
 				}else{
