@@ -82,6 +82,8 @@ using UnityEngine;
 			if (_passiveEffect == null)
 				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_ShootFirst>();
 		}
+		if (_passiveEffect == null)
+			return;
 		//update passive effect values
 		_passiveEffect.abilityLevel = PointsInvested();
 		// _chance is a whole percentage, 30 to 50, not a 0-1 fraction.
