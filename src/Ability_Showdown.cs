@@ -299,12 +299,15 @@ public class Ability_Showdown : Ability
         Effect[] array = components;
         int length = array.Length;
         // A hidden persistent marker on the target records that Showdown hit it before; finding it
-        // sets the repeat-target crit bonus for this use.
+        // sets the repeat-target crit bonus for this use at rank 2 and above.
         while (num < length)
         {
             if ((bool)array[num] && array[num].internal_name == "SMUGGLER_SHOWDOWN")
             {
-                _critChanceMod = finalShowdown;
+                if (PointsInvested() >= 2)
+                {
+                    _critChanceMod = finalShowdown;
+                }
                 effect = array[num];
                 break;
             }
