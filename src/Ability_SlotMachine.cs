@@ -287,8 +287,9 @@ public class Ability_SlotMachine
 		yield return new WaitForSeconds(0.5f);
 		if ((object)loop != null) loop.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 		// Star resolution: a star on an outer reel copies the middle symbol, which guarantees at
-		// least a pair with the middle. A star in the middle copies one outer reel at random
-		// unless both outer reels are also stars, which keeps the three stars for the jackpot.
+		// least a pair with the middle. A star in the middle copies one outer reel at random, or
+		// the non-star one when the other outer reel is a star too, unless both outer reels are
+		// also stars, which keeps the three stars for the jackpot.
 		if (slot02 != 4)
 		{
 			if (slot01 == 4)
@@ -323,7 +324,7 @@ public class Ability_SlotMachine
 				yield return new WaitForSeconds(1);
 				// Range(0, 100) yields 0-99, so "<= 50" takes the left reel on 51 of 100 rolls,
 				// not exactly half.
-				if (UnityEngine.Random.Range(0, 100) <= 50)
+				if ((UnityEngine.Random.Range(0, 100) <= 50 && slot01 != 4) || slot03 == 4)
 				{
 					slot02 = slot01;
 					StartCoroutine(PlaySlotAnim(reelAnim_02, slot02));
@@ -514,8 +515,8 @@ public class Ability_SlotMachine
 				isSuperCombo = true;
 				PlaySound("event:/abilities/smuggler/slots_jackpot");
 			}
-			// After star resolution, a leftover pair here can only be of faces 0-3, because stars
-			// are replaced unless all three are stars.
+			// After star resolution, a leftover pair here can only be of faces 0-3, because a pair
+			// of stars is always resolved unless all three are stars.
 			if (!comboFound)
 			{
 				if (f.x == 0)
