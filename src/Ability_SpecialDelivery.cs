@@ -518,7 +518,7 @@ public class Ability_SpecialDelivery : Ability
             UnityRuntimeServices.Update(enumerator, character);
             if (CombatManagerScript.HitCheck(_caster, _target, 0) == flag)
             {
-                float num = UnityEngine.Random.Range(dmgMin, dmgMax);
+                float num = UnityEngine.Random.Range((float)_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax);
                 num *= _dmgMod;
                 num += num * _casterDmgMod;
                 InflictDamage(_target, _caster, num, true, true, true);
