@@ -81,11 +81,13 @@ public class Ability_SpiritOnslaught : Ability {
 	public override void UpdatePassive()
 	{
 		#region Update Passive Design
-		// A null owner is logged but not returned from, so the copy step still runs with whatever
-		// _passiveEffect is at that point.
+		// A null owner is logged; the copy step still runs if a _passiveEffect was cached earlier,
+		// and is skipped otherwise.
 		if (_owner == null)
 		{
 			Debug.LogError("Owner is null!");
+			if (_passiveEffect == null)
+				return;
 		}
 		else if(_passiveEffect == null)
 		{
