@@ -82,7 +82,7 @@ public class Ability_SystemShock : Ability
 	public override void UpdatePassive()
 	{
 		// When _owner is null, only the error is logged. The assignments below still run on
-		// _passiveEffect.
+		// _passiveEffect when one is already cached.
 		if (_owner == null) Debug.LogError("Owner is null!");
 		
 		else if (_passiveEffect == null)
@@ -91,6 +91,8 @@ public class Ability_SystemShock : Ability
 			// Reuses an existing passive component, so repeated calls never add a second one.
 			if (_passiveEffect == null) _passiveEffect = _owner.gameObject.AddComponent<PASSIVE_SystemShock>();
 		}
+		
+		if (_passiveEffect == null) return;
 		
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.reference = this;
