@@ -390,7 +390,7 @@ public class Ability_Takedown : Ability
 					if(comp) comp.RemoveEffect();
 					
 					// COMBO POINT: resistances
-					if(PointsInvested() >= 3) {
+					if(PointsInvested() >= 2) {
 						NerfResistances( _target, cp);
 					}
 				}
@@ -503,7 +503,7 @@ public class Ability_Takedown : Ability
 				damage = Random.Range(dmgMin, dmgMax);
 				
 				//modify for ability
-				damage *= _dmgMod + (setup * setupBoost);
+				damage *= _dmgMod * (1 + (setup * setupBoost));
 				
 				
 				//modify for caster boosts
