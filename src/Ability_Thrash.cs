@@ -187,5 +187,10 @@ public class Ability_Thrash : Ability
 		_completeDelay = 0.1f;
 		yield return new WaitForSeconds (_completeDelay);
 		Complete (.1f);
+		if (resetAfterUse) {
+			_shotCount = 0;
+			resetAfterUse = false;
+		}
+		else _shotCount += _shotBoost;
 	}
 }
