@@ -250,9 +250,9 @@ public class Ability_TrickShot : Ability
 	
 	public virtual int BBHit (Character t)
 	{
-		// At 3 points every bounce adds critBoost before the hit check, so with bbCrit 0.1 the
+		// From 2 points every bounce adds critBoost before the hit check, so with bbCrit 0.1 the
 		// fifth bounce rolls at 0.1 + 5 × 0.02 = 0.2.
-		if (PointsInvested () >= 3)
+		if (PointsInvested () >= 2)
 			_critChanceMod += critBoost;
 
 		SetCasterAndTarget (_caster, t);
