@@ -91,7 +91,11 @@ public class Ability_TwinStrikes : Ability
     public override void UpdatePassive()
     {
         if (_owner == null)
+        {
             Debug.LogError("Owner is null!");
+            if (_passiveEffect == null)
+                return;
+        }
         else
         {
             // Reuse an existing passive component before adding one, so repeated calls never stack
