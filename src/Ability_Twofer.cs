@@ -132,8 +132,7 @@ public class Ability_Twofer : Ability
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
 		int tuCost = GetTuCost();
-		// The junk component is cached lazily here, so ConstructDeconstructed depends on a tooltip
-		// having been built first.
+		// The junk component is cached lazily here and in ConstructDeconstructed.
 		if (!junkScript)
 		{
 			junkScript = _caster.gameObject.GetComponent<PASSIVE_EngineerJunk>();
@@ -198,6 +197,10 @@ public class Ability_Twofer : Ability
 		// component.
 		if (PointsInvested() >= 2)
 		{
+			if (!junkScript)
+			{
+				junkScript = _caster.gameObject.GetComponent<PASSIVE_EngineerJunk>();
+			}
 			junkScript.SM_AddJunk(1);
 		}
 	}
