@@ -305,12 +305,11 @@ public class Ability_VP_Ignite : Ability
 
 						CalculateDamageRange(_dmgMod);
 						
-					 	// damage accumulates, so each pass adds the running total to damageCaused;
-					 	// with rolls 10 and 12, damage ends at 22 but damageCaused at 10 + 22 =
-					 	// 32.
+					 	// damage accumulates and damageCaused follows the running total; with
+					 	// rolls 10 and 12, both end at 22.
 					 	damage +=(Random.Range(dmgMin,dmgMax));
 
-					 	damageCaused = (int)(damageCaused + damage);
+					 	damageCaused = (int)damage;
 				  		if((i == (shieldsToRemove-1)) && spellCast)
 				  			GameObject.Destroy(spellCast);
 					}
@@ -336,7 +335,7 @@ public class Ability_VP_Ignite : Ability
 		   	  InflictDamage(_target,_caster,damage,true,true,true);
 
 					// APPLY BURN
-					ApplyBurn(_target,_caster,Mathf.Ceil((float)damageCaused/igniteDuration),igniteDuration, p_burn);
+					ApplyBurn(_target,_caster,Mathf.Ceil((float)damageCaused*igniteDmg/igniteDuration),igniteDuration, p_burn);
 				}
 					
 		   Complete(0.5f);
