@@ -197,9 +197,9 @@ public class Ability_Vanish : Ability
 		// reads next.
 		if ((bool)_target && IsStalking(_target))
 		{
-			if (base.PointsInvested() >= 3)
+			if (base.PointsInvested() >= 2)
 			{
-				// At 3 or more points, Stalk costs no more than the target's TU minus 5, floored
+				// At 2 or more points, Stalk costs no more than the target's TU minus 5, floored
 				// at 0, so the caster lands before the target. Example: target at 12 TU and weapon
 				// cost 20 gives 7.
 				num3 = _target.GetTu();
@@ -226,7 +226,7 @@ public class Ability_Vanish : Ability
 			num2 = _tuMod;
 		}
 		num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * num2) * 5f + (float)_casterTuMod);
-		// Outside the rank-3 Stalk path the cost never drops below 5. That path only floors at 0.
+		// Outside the rank-2 Stalk path the cost never drops below 5. That path only floors at 0.
 		if (num < 5)
 		{
 			num = 5;
