@@ -66,7 +66,10 @@ public class Ability_VoidShell : Ability
 	public override void UpdatePassive()
 	{
 		if(_owner == null)
+		{
 			Debug.LogError("Owner is null!");
+			return;
+		}
 		else if(_passiveEffect == null)
 		{
 			// Reuses an existing component before adding one, so the owner never gets two shells.
