@@ -192,6 +192,7 @@ public class Ability_Whirlwind : Ability
 			int random = UnityEngine.Random.Range(0, validTargets.length);
 			_target = validTargets[random] as Character;
 			counter = _caster.Inventory.GetWeapon().ShotCount;
+			bool targetHit = false;
 			if (_target.GetIsAlive() == flag)
 			{
 				while (counter > 0)
@@ -212,6 +213,7 @@ public class Ability_Whirlwind : Ability
 						}
 						InflictDamage(_target, _caster, damage, true, true, true);
 						_hitTarget = true;
+						targetHit = true;
 					}
 					else
 					{
@@ -223,9 +225,8 @@ public class Ability_Whirlwind : Ability
 						yield return new WaitForSeconds(shotTimer);
 					}
 				}
-				// _hitTarget is never reset between targets. After the first hit, every later
-				// living target gains a Combo Point even if all its shots miss.
-				if (_hitTarget == flag)
+				// A living target gains a Combo Point only if at least one of its own shots hit.
+				if (targetHit == flag)
 				{
 					AddComboPoint(_target, _caster, comboPointGain);
 				}
