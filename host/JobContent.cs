@@ -60,7 +60,7 @@ public static class JobContent
 		Rivals(set.rival, HubContent.Faction);
 
 		MapTheme theme = stationMap.Theme;
-		set.questItem = EngineHost.NewPrefab("QuestItem").AddComponent<Item_Accessory>();
+		set.questItem = EngineHost.NewPrefab("QuestItem").AddComponent<InventoryItem>();
 		set.questItem.Type = InventoryItem.ItemType.Accessory;
 		set.questItem.BaseName = set.questItem.DisplayName = ItemName;
 		set.questItem.gameObject.AddComponent<QuestElement>().Themes.Add(theme);

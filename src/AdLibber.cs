@@ -117,7 +117,7 @@ public class AdLibber : MonoBehaviour {
                 unfilteredList.Remove(element);
             }
             if (list.Count <= 0) {
-                break;
+                return null;
             }
             element = list[UnityEngine.Random.Range(0, list.Count)];
             // Reseeds after each draw and then advances the seed, so the same starting seed gives
