@@ -197,16 +197,16 @@ public class AlarmControl : MonoBehaviour{
 		if(map) {
 			// Each threshold fires once per trip flag, which is never cleared here, so dropping
 			// and rising again adds no more threat.
-			if(alarmLevel == 1 && !alarm1_tripped) {
+			if(alarmLevel >= 1 && !alarm1_tripped) {
 				alarm1_tripped = true;
 				map.BoostGlobalThreat(1);
 			}
-			if(alarmLevel == 2 && !alarm2_tripped) {
+			if(alarmLevel >= 2 && !alarm2_tripped) {
 				alarm2_tripped = true;
 				map.BoostGlobalThreat(1);
 				map.AlarmSpawnReinforcements(2);
 			}
-			if(alarmLevel == 3 && !alarm3_tripped) {
+			if(alarmLevel >= 3 && !alarm3_tripped) {
 				alarm3_tripped = true;
 				map.BoostGlobalThreat(1);
 				map.AlarmSpawnReinforcements(3);
