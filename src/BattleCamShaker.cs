@@ -59,6 +59,7 @@ public class BattleCamShaker : MonoBehaviour {
 		if (triggered == statement1) {
 			triggered = false;
 			timer = 0;
+			_shakeDuration = 0;
 			_isShaking = true;
 			_shakeIntensityCurrent = ShakeIntensity;
 		}
