@@ -50,7 +50,7 @@ public class BattleOutroProfile : UnityEngine.MonoBehaviour
 			
 			_xpAdded = 0;
 			_countdownDuration = countdownDuration;
-			_countdownComplete = false;
+			_countdownComplete = _xpToAdd <= 0;
 
 			RefreshXPDisplay();
 		}
