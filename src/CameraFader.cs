@@ -38,10 +38,10 @@ public class CameraFader : MonoBehaviour
 	public virtual void OnGUI ()
 	{
 		var _this = this;
-		// Alpha moves by half of full range per duration, so a full 0-to-1 fade takes twice the
-		// given duration: with 2 seconds, 0.5/2 = 0.25 per second, four seconds to go from clear
+		// Alpha moves by the full range per duration, so a full 0-to-1 fade takes the given
+		// duration: with 2 seconds, 1/2 = 0.5 per second, two seconds to go from clear
 		// to black.
-		_alpha += _fadeDirection*(0.5f/_fadeDuration)*Time.deltaTime;
+		_alpha += _fadeDirection*(1f/_fadeDuration)*Time.deltaTime;
 		_alpha = Mathf.Clamp01(_alpha);
 		
 		var temp = _alpha;
