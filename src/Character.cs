@@ -3384,7 +3384,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void SM_Missed(Character t)
     {
-        if (GetIsPlayer() || !t || !t.GetIsMob() || !GetIsPlayer() || !IsUsingWeaponAbility() || Inventory.GetWeapon().Mod_Zeroing <= 0)
+        if (!t || !t.GetIsMob() || !GetIsPlayer() || !IsUsingWeaponAbility() || Inventory.GetWeapon().Mod_Zeroing <= 0)
         {
             return;
         }
@@ -3953,7 +3953,7 @@ public class Character : MonoBehaviour
     {
         float result = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if (shield.CurrentCapacity <= 0)
+        if ((Object)shield == (Object)null || shield.CurrentCapacity <= 0)
         {
             result = 0f;
         }
