@@ -492,16 +492,16 @@ public class CharacterClass : ScriptableObject
             if (ClassPhrases[i] != null) {
                 if (ClassPhrases[i].phraseTag == tag) {
                     if (ClassPhrases[i].phrases.Count > 0) {
-                        // This reseeds Unity's global random generator, which also affects every
-                        // later Random call elsewhere. derp is a serialized field on the asset, so
+                        // This seeds a local generator, leaving Unity's global random generator
+                        // untouched. derp is a serialized field on the asset, so
                         // its value is shared by all callers of this class.
-                        UnityEngine.Random.seed = derp;
+                        System.Random phraseRng = new System.Random(derp);
                         derp++;
                         // Once derp passes 1000 it restarts at a random value below 1000.
                         if (derp > 1000) {
                             derp = UnityEngine.Random.Range (0, 1000);
                         }
-                        return ClassPhrases[i].phrases[UnityEngine.Random.Range(0, ClassPhrases[i].phrases.Count)];
+                        return ClassPhrases[i].phrases[phraseRng.Next(0, ClassPhrases[i].phrases.Count)];
                     }
                     return string.Empty;
                 }
