@@ -282,7 +282,7 @@ public class CharacterTab : UnityEngine.MonoBehaviour
 		if (health_text) health_text.text = Mathf.Floor(_healthCurrent).ToString();
 		if (health_bar) health_bar.size = Mathf.Clamp((_healthCurrent*1f / (_healthMax*1f)), 0,1);
 		
-		if (health_bar_underlay.size != health_bar.size)
+		if (health_bar_underlay && health_bar && health_bar_underlay.size != health_bar.size)
 		{
 			if (health_bar_underlay.size > health_bar.size)
 			{
