@@ -177,6 +177,20 @@ public class ChromaEffect : MonoBehaviour
 		}
 	}
 
+	private void OnDisable()
+	{
+		// A disabled object loses its running sequence, so put back the saved override and
+		// allow the next trigger.
+		if (isOverriding)
+		{
+			isOverriding = false;
+			colorOverride = cachedColor;
+			useColorOverride = cachedUsedOverride;
+		}
+
+		triggering = false;
+	}
+
 	public virtual void OnDestroy()
 	{
 		// Coroutines are left alone while the mission is ending or the game is quitting.
