@@ -177,10 +177,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 					continue;
              
 				a_item.ItemEvent_OnCombatKickoff(a_character);
+			}
 
-				// The tag check sits inside the loop over equipped gear, so it runs once per
-				// equipped item. The effect component goes on the item currently being iterated,
-				// not on itemA.
+				// The tag check runs once per character, after the loop over equipped gear.
+				// The effect component goes on itemA.
 				switch (a_character.HasItemTag("PROTOTYPE_TRINKET_1A"))
 				{
 					case true:
@@ -202,7 +202,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 							randomCost = -randomCost;
 
-							EFFECT_ModTuCosts swiftnessEffect = a_item.gameObject.AddComponent<EFFECT_ModTuCosts>() as EFFECT_ModTuCosts;
+							EFFECT_ModTuCosts swiftnessEffect = itemA.gameObject.AddComponent<EFFECT_ModTuCosts>() as EFFECT_ModTuCosts;
 
 							swiftnessEffect.display_name = itemA.GetDisplayName();
 							swiftnessEffect.ignoreFirst  = true;
@@ -212,7 +212,6 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 						
 						break;
 				}
-			}
 		}
 		
 		//\ Player starts first!
