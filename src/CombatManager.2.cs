@@ -52,13 +52,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         UpdatePlayerAndNpcArray();
 
         // The controller's end-of-turn hook runs only after a real previous turn, not on the first
-        // call of a battle. Its result can decide the battle, so win/loss is checked again, but
-        // the result is not used to stop here.
+        // call of a battle. Its result can decide the battle, so win/loss is checked again, and
+        // the turn stops here if the battle is decided.
         if (previousActiveCharacter != null && _combatController != null)
         {
             _combatController.OnCombatTurnEnd(playerArray, mobArray, npcArray);
 
-            CheckWinLoss();
+            if (CheckWinLoss())
+            {
+                isPanelUpdating = false;
+                yield break;
+            }
         }
 
         // A change of character counts as a new turn. The same character acting again, for example
