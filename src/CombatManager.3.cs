@@ -265,10 +265,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 		// sum characters aggression here, apply a new aggression effect to them
 		float tAgg = 0;
-		// tAgg restarts for each character. Every equipped item with positive aggression folds the
-		// running total and any existing AGGRESSION effect on the clone into one new effect, so
-		// the clone ends with a single AGGRESSION component. Items with zero or negative
-		// aggression are skipped.
+		// tAgg restarts for each character. Every equipped item with positive aggression adds to
+		// the running total and replaces any existing AGGRESSION effect on the clone with one new
+		// effect holding that total, so the clone ends with a single AGGRESSION component. Items
+		// with zero or negative aggression are skipped.
 		EFFECT_ModDamageCaused[] ds;
 		foreach (Character c_loopVar in _originalCharacters)
 		{
@@ -292,7 +292,6 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 								for (int i = 0; i < ds.Length; i++)
 									if (ds[i] && ds[i].internal_name == "AGGRESSION")
 									{
-										tAgg += ds[i].amount;
 										ds[i].RemoveEffect();
 									}
 				
