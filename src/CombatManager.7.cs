@@ -333,7 +333,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 			Character[] allMob = GetMobArray ();
 			// Only existing mobs are told about the new target. Mobs added later are not sent
 			// SM_AddFreshTarget by this method.
-			foreach (Character m in allMob) m.gameObject.SendMessage ("SM_AddFreshTarget", ch, SendMessageOptions.DontRequireReceiver);
+			foreach (Character m in allMob) if (m) m.gameObject.SendMessage ("SM_AddFreshTarget", ch, SendMessageOptions.DontRequireReceiver);
 		}
 
 		//add battle icon
