@@ -123,7 +123,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 		if(previousActiveCharacter != null && _combatController != null)
 		{
 			_combatController.OnCombatTurnEnd (playerArray, mobArray, npcArray);
-			CheckWinLoss();
+			if(CheckWinLoss()) {
+				yield break;
+			}
 		}
 		
 		// A new turn is detected only when the lowest-TU character changes. If the same character
