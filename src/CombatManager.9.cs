@@ -55,7 +55,7 @@ public partial class CombatManager
                     case 7:
                         // A null target also leads to the stunned-turn path after one second,
                         // which stops the turn from stalling.
-                        if (ggx)
+                        if (ggx && ggx != ghc.activeCharacter)
                         {
                             ggt.SetCasterAndTarget(ghc.activeCharacter, ggx);
                             ghc.DoAbilityUse(ggt, ghc.activeCharacter, ggx, ggw);
@@ -147,7 +147,7 @@ public partial class CombatManager
                 if (ghb) ggx = ghc.GetRandomPlayer(ghc.activeCharacter); else ggx = ghc.GetRandomCharacter(ghc.activeCharacter);
                 // A random pick can return the actor itself; that case shows a message but no
                 // ability is used, and stage 7 falls through to a stunned turn.
-                if (ggx == ghc.activeCharacter) ghc.CreateMessage(ghc.activeCharacter.GetName() + " takes no action...", 2f); else ghc.CreateMessage(ghc.activeCharacter.GetName() + " attacks " + ggx.GetName() + "!", 2f);
+                if (!ggx || ggx == ghc.activeCharacter) ghc.CreateMessage(ghc.activeCharacter.GetName() + " takes no action...", 2f); else ghc.CreateMessage(ghc.activeCharacter.GetName() + " attacks " + ggx.GetName() + "!", 2f);
                 return Yield(7, new UnityEngine.WaitForSeconds(1f));
             }
         }
