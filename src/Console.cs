@@ -145,6 +145,10 @@ public class Console : MonoBehaviour
 		{
 			displayMesh.mesh = displayMeshes[UnityEngine.Random.Range(0, displayMeshes.Length)];
 		}
+		else
+		{
+			displayMesh.mesh = useThisDisplayMesh;
+		}
 		// Reading .material gives per-renderer material instances. That is why OnDestroy destroys
 		// them.
 		myDisplayMaterial = displayMesh.gameObject.GetComponent<Renderer>().material;
