@@ -43,12 +43,13 @@ public class CustomLootPackage : MonoBehaviour
 	
 	public IEnumerator Start()
 	{
+		int savedSeed = Random.seed;
 		if (Game.GetMission())
 		{
 			seed = Game.GetMission().GetOriginalMissionSeed();
-			// Seeding from the mission seed makes the same mission roll the same credits,
-			// qualities and categories each time it loads.
-			Random.seed = ((System.Int32)(seed));
+			// Seeding from the mission seed and this container's position makes the same container
+			// roll the same credits, qualities and categories each time the mission loads.
+			Random.seed = ((System.Int32)(seed)) ^ transform.position.GetHashCode();
 		}
 			
 		lC = lootContainer;
@@ -122,6 +123,10 @@ public class CustomLootPackage : MonoBehaviour
 			}
 				
 		}
+		
+		// Puts back the global random state saved before seeding, so the rest of the game does not
+		// follow the mission seed.
+		if (Game.GetMission()) Random.seed = savedSeed;
 		
 	}
  
