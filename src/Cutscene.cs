@@ -140,8 +140,8 @@ public class Cutscene : MonoBehaviour {
 				}
 			}
 			
-			// Needs playerLookAt assigned; the camera rotation is computed here and eased in
-			// Update.
+			// Without playerLookAt the camera keeps its rotation; the camera rotation is computed
+			// here and eased in Update.
 			ForcePlayerLook();
 			
 			if(typeof(Game) != null && Game.GetMap()) Game.GetMap().LogDestruction(gameObject, this);
@@ -195,7 +195,8 @@ public class Cutscene : MonoBehaviour {
 		// The target rotation is read by briefly pointing the camera, then the start rotation is
 		// restored in the same frame.
 		from = PlayerControl.PlayerCam.transform.rotation;
-		PlayerControl.PlayerCam.transform.LookAt(playerLookAt.transform.position);
+		if(playerLookAt)
+			PlayerControl.PlayerCam.transform.LookAt(playerLookAt.transform.position);
 		to = PlayerControl.PlayerCam.transform.rotation;
 		PlayerControl.PlayerCam.transform.rotation = from;
 
@@ -220,6 +221,8 @@ public class Cutscene : MonoBehaviour {
 		if(Input.anyKeyDown && skippable == true && !skipped)
 		{
 			StopAllCoroutines();
+			if((fadeAtCutsceneIntro || fadeAtCutsceneEnd) && CameraFader.GetInstance())
+				CameraFader.GetInstance().FadeIn(0.5f);
 			skipped = true;
 			cs_delay = 0;
 			forceFollowTarget = false;
