@@ -15,7 +15,7 @@ public class DEBUG_OnMouseDownSendMessage : MonoBehaviour
     /// </summary>
     public virtual void OnMouseDown()
     {
-        if ((bool)targetObject)
+        if (enabled && (bool)targetObject)
         {
             // DontRequireReceiver means a misspelled message fails silently.
             targetObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
