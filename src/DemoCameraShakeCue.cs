@@ -17,7 +17,7 @@ public class DemoCameraShakeCue : MonoBehaviour {
 
 	public virtual void Update () 
 	{
-		if (_isShaking == false && Time.time >= ShakeCue)
+		if (_isShaking == false && Time.time >= ShakeCue && Time.time < ShakeCue + ShakeDuration)
 		{
 			// The start position is stored once, so each offset is taken from it and errors do not
 			// build up.
@@ -36,8 +36,8 @@ public class DemoCameraShakeCue : MonoBehaviour {
 			tempCamPos.y = _cameraBasePos.y + (1 - UnityEngine.Random.value * 2) * ShakeIntensity; 
 			Camera.main.transform.position = tempCamPos;
 
-			// Once the shake ends, Time.time stays past ShakeCue, so the next frame stores the
-			// position and starts shaking again.
+			// Once the shake ends, Time.time stays past ShakeCue + ShakeDuration, so the shake
+			// does not start again.
 			if (Time.time >= ShakeCue + ShakeDuration)
 			{
 				_isShaking = false;
