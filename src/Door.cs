@@ -538,7 +538,17 @@ public class Door : MonoBehaviour
     {
         if(_animator) _animator.InstantClose();
         // A jammed door keeps its state and its jam visuals are re-applied.
-        if (state != "jammed") state = "closed";
+        if (state != "jammed")
+        {
+            state = "closed";
+            SetColliderState(true);
+            if (myAnimator != null)
+            {
+                if (!myAnimator.isInitialized) myAnimator.Rebind();
+                myAnimator.Play("Closed");
+                triggerState = false;
+            }
+        }
         else DoJam();
     }
 
