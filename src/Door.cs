@@ -461,8 +461,7 @@ public class Door : MonoBehaviour
     }
 
     /// <summary>
-    /// DoorAnimator calls this on every frame it is opening, not only at the end. The collider,
-    /// colours and room discovery are therefore reapplied each frame.
+    /// DoorAnimator calls this once, on the frame the door finishes opening.
     /// </summary>
     public virtual void OpenComplete()
     {

@@ -86,9 +86,9 @@ public class DoorAnimator : MonoBehaviour
 			// A Duration of 1 takes 1 s. A Duration of 0 makes this division by zero.
 			_lerp += Time.deltaTime / Duration;
 			_lerp = Mathf.Clamp01(_lerp);
-			// This fires every frame while the door is opening, not only once. Door.OpenComplete
-			// depends on that being safe to repeat.
-			if (_lerp > 0f)
+			// This runs only when fully open, so OpenComplete fires once, and before
+			// FinishOpen.
+			if (_lerp >= 1f)
 			{
 				gameObject.GetComponent<Door>().OpenComplete();
 			}
