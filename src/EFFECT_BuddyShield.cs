@@ -151,6 +151,9 @@ public class EFFECT_BuddyShield : Effect
 		} else
 			RemoveEffect ();
 		
+		if (removed)
+			return 0;
+		
 		if (caster && target && caster == target)
 			if (dmgBarrier > 0) {
 				target.UpdateDamageTakenMod (dmgBarrier);
