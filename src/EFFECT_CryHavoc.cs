@@ -50,7 +50,8 @@ public class EFFECT_CryHavoc : Effect
 		if (critShout > 0 && target)
 		{
 			Debug.Log("Negated critDmgReduction bonus : " + critShout);
-			target.UpdateDamageTakenMod(-critShout);
+			if (dmgReduction > 0)
+				target.UpdateDamageTakenMod(critShout);
 			critShout = 0;
 		}
 		if (duration <= 0)
