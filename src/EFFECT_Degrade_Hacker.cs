@@ -81,15 +81,15 @@ public class EFFECT_Degrade_Hacker : Effect
 			return;
 		}
 		float mod = 0f;
-		// Earlier permanent crit stacks are folded into one: their modifiers are summed, removed,
-		// and replaced by a single component carrying the running total.
+		// Earlier permanent crit stacks are folded into one: their stored magnitudes are summed as
+		// negative values, removed, and replaced by a single component carrying the running total.
 		EFFECT_ModCritResistance[] critEffects = target.gameObject.GetComponents<EFFECT_ModCritResistance>();
 		int i = 0;
 		for (int length = critEffects.Length; i < length; i++)
 		{
 			if ((bool)critEffects[i] && !(critEffects[i].internal_name != "EFFECT_Degrade_Hacker_Perm"))
 			{
-				mod += critEffects[i]._critDmgTakeMod;
+				mod -= critEffects[i]._critDmgTakeMod;
 				critEffects[i].RemoveEffect();
 			}
 		}
