@@ -38,8 +38,9 @@ public class EFFECT_Demean_ModHitChance : Effect
 	
 	public override void RemoveEffect ()
 	{
-		// Assumes the target has mobBattleAi, which Init only uses after the mob check.
-		target.mobBattleAi.GetThreatTracker ().TauntTargetEnded (caster);
+		// Only mobs have mobBattleAi, as in Init.
+		if (target.GetIsMob () == true)
+			target.mobBattleAi.GetThreatTracker ().TauntTargetEnded (caster);
 		target.UpdateHitChanceMod (-amount);
 		Destroy (this);
 	}
