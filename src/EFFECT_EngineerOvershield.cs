@@ -66,9 +66,8 @@ public class EFFECT_EngineerOvershield : Effect
 					echoEffect = array[i].gameObject.AddComponent<EFFECT_ModResistance>();
 					echoEffect.display_name = "Overshield Echo";
 					echoEffect.isBuff = true;
-					// The echo strength is linger times resist rounded up, so any positive product
-					// becomes at least 1.
-					echoEffect.ModResistanceToAll(Mathf.Ceil(linger * resist));
+					// The echo strength is linger times resist.
+					echoEffect.ModResistanceToAll(linger * resist);
 					echoEffect.Init(array[i], target, resist, 1);
 				}
 			}
