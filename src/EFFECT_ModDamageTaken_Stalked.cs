@@ -5,7 +5,7 @@ public class EFFECT_ModDamageTaken_Stalked : Effect{
     
 
     /// <summary>
-    /// Set here but never read in this class.
+    /// Set once triggered; later attacks by the caster no longer get the bonus.
     /// </summary>
     private bool markForRemove = false; // set once the next incoming attack by the caster triggers this effect
     public EFFECT_ModDamageTaken_Stalked removeThisEffect; // when triggered, will destroy any other instances of this class on the target
@@ -50,7 +50,7 @@ public class EFFECT_ModDamageTaken_Stalked : Effect{
     {
         // Callers are matched by name, not by reference, so any attacker sharing the caster's name
         // also triggers the bonus and stun.
-        if(attacker && attacker.GetIsAlive() && attacker.GetName() == caster.GetName()) // Only apply effect if caster
+        if(!markForRemove && attacker && attacker.GetIsAlive() && attacker.GetName() == caster.GetName()) // Only apply effect if caster
         {
             markForRemove = true; 
             
