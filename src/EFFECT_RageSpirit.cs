@@ -84,6 +84,7 @@ public class EFFECT_RageSpirit : Effect {
 		else {
 			if(critBoost > 0 && caster == target) {
 				caster.UpdateCritMod(-critBoost);
+				critBoost = 0;
 			}
 		}
 	}
