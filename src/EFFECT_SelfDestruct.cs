@@ -47,7 +47,10 @@ public class EFFECT_SelfDestruct : Effect
     {
         if (!activatedOnStart)
         {
-            isHidden = true;
+            if (!activated)
+            {
+                isHidden = true;
+            }
         }
         else
         {
