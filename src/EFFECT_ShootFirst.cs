@@ -70,6 +70,7 @@ public class EFFECT_ShootFirst : Effect
 	{
 		// The passive is told about the shot once per late update, after the turn's attacks.
 		if (HanShotFirstYo && passive) passive.HanShotFirst ();
+		HanShotFirstYo = false;
 	
 		delay = 0;
 		if (reference) reference.ResetCompleteDelay ();
