@@ -102,7 +102,7 @@ public class EFFECT_Stealth : Effect
                 UnityRuntimeServices.Update(enumerator, a);
             }
         }
-        if (!(critMod <= 0f))
+        if (!dmgNegated && !(critMod <= 0f))
         {
             caster.UpdateCritMod(0f - critMod, 0f);
         }
