@@ -607,7 +607,7 @@ public class Effect : MonoBehaviour {
 			spawnedParticle.SetActive(true);
 			if (bI.GetCharacter() && bI.GetCharacter().GetIsMob() == false)
 			{
-				var fT = particle.GetComponent<FollowTransform>();
+				var fT = spawnedParticle.GetComponent<FollowTransform>();
 				if (fT)
 					fT.targetTransform = bI.myHitFx.transform;
 			}
