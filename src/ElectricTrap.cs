@@ -31,6 +31,7 @@ public class ElectricTrap : Trap
 	protected BoxCollider myDamageTrigger;
 	public List<Animator> myPylons = new List<Animator>();
 	private bool pylonsDeployed;
+	private bool deploying;
 	public List<GameObject> myBeams = new List<GameObject>();
 	
 	public Light myLight;
@@ -224,7 +225,7 @@ public class ElectricTrap : Trap
 	{
 		if(!doUpdate) return;
 		
-		if(isActive && timers.Count > 0)
+		if(isActive && timers.Count > 0 && !deploying)
 		{
 			timer += Time.deltaTime;
 			
@@ -331,6 +332,7 @@ public class ElectricTrap : Trap
 	public virtual IEnumerator DeployPylons()
 	{
 		pylonsDeployed = true;
+		deploying = true;
 		foreach(Animator anim in myPylons)
 		{
 			anim.Play("Deploy");
@@ -339,6 +341,7 @@ public class ElectricTrap : Trap
 		// Lets the deploy animation play before the beams can start.
 		yield return new WaitForSeconds(1);
 		
+		deploying = false;
 		BeamDelayCheck();
 	}
 
@@ -346,7 +349,11 @@ public class ElectricTrap : Trap
 	{	
 		// A positive delay hands control to Update; a zero delay starts the beams at once.
 		if(delayTime > 0) delaying = true;
-		else StartCoroutine(BeamsOn());
+		else
+		{
+			delaying = false;
+			StartCoroutine(BeamsOn());
+		}
 	}
 	
 	public override void OnEnable()
@@ -367,6 +374,7 @@ public class ElectricTrap : Trap
 			timer = 0;
 			timerIndex = 0;
 			pylonsDeployed = true;
+			deploying = false;
 		
 			SetNewTiming();
 			BeamDelayCheck();
@@ -434,6 +442,7 @@ public class ElectricTrap : Trap
 	{
 		// Counts toward the mission objective only outside of loading.
 		if(!isLoadingTrap && Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
+		StopAllCoroutines();
 		if(pylonsDeployed) RedeployPylons();
 		isActive = false;
 		foreach(GameObject beam in myBeams)
