@@ -365,9 +365,9 @@ public class EnemyThreatTracker : MonoBehaviour
 			{
 				Debug.Log("0 valid threat targets found!");
 			}
-			// The upper bound is exclusive, so the roll runs from 1 to total-1. With weights 3 and
-			// 5 the total is 8, the roll is 1 to 7, and rolls 1 to 3 pick the first target.
-			int num2 = UnityEngine.Random.Range(1, num);
+			// The upper bound is exclusive, so the roll runs from 1 to total. With weights 3 and
+			// 5 the total is 8, the roll is 1 to 8, and rolls 1 to 3 pick the first target.
+			int num2 = UnityEngine.Random.Range(1, num + 1);
 			int num3 = 0;
 			Character result2 = null;
 			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
