@@ -329,7 +329,11 @@ public class Enemy_AI_Battle : AI_Battle {
         // cooldown.
         if (pendingRequest == RequestType.None) TakeAction_Routine();
         else if (pendingRequest == RequestType.Channel) TakeAction_Routine(channelAbility);
-        else if (pendingRequest == RequestType.AbilityByName) DoRequestedAbility(false, true);
+        else if (pendingRequest == RequestType.AbilityByName)
+        {
+            pendingRequest = RequestType.None;
+            DoRequestedAbility(false, true);
+        }
     }
 
     public virtual void DoRequestedAbility(bool isInstant, bool canBeRandom)
@@ -411,10 +415,10 @@ public class Enemy_AI_Battle : AI_Battle {
             int upper = 0;
             foreach (MobAbility_Combat a in m) if (a) upper += a.GetWeight();
 
-            // Unity's integer Random.Range excludes the upper bound, so the roll lies in [1,
-            // upper-1]. With weights 3 and 2, upper is 5 and the roll is 1..4. If upper is 0 or 1
-            // the roll is always 1 and the band loop may find nothing, leaving chosenAbility null.
-            myWeight = UnityEngine.Random.Range(1, upper);
+            // Unity's integer Random.Range excludes the upper bound, so with upper + 1 the roll
+            // lies in [1, upper]. With weights 3 and 2, upper is 5 and the roll is 1..5. If upper
+            // is 0 the roll is always 1 and the band loop finds nothing, leaving chosenAbility null.
+            myWeight = UnityEngine.Random.Range(1, upper + 1);
             int checkWeight = 0;
 
             foreach (MobAbility_Combat a in m)
@@ -424,7 +428,7 @@ public class Enemy_AI_Battle : AI_Battle {
                     int w = a.GetWeight();
                     // Each band is inclusive at both ends, so neighbouring bands share their edge
                     // and the earlier ability wins it. With weights 3 and 2 the first band is 0..3
-                    // and the second 3..5, so rolls 1-3 pick the first ability and 4 picks the
+                    // and the second 3..5, so rolls 1-3 pick the first ability and 4-5 pick the
                     // second.
                     if (myWeight >= checkWeight && myWeight <= checkWeight + w)
                     {
@@ -436,7 +440,7 @@ public class Enemy_AI_Battle : AI_Battle {
             }
         }
         // When no ability can be chosen, the turn is ended here. Callers that get null must not
-        // also end the turn, and the shown callers only do so through their own skip branches.
+        // also end the turn, so the shown callers skip their own AbilityComplete for a null ability.
         if (chosenAbility == null)
         {
             Debug.Log(gameObject);
@@ -484,6 +488,7 @@ public class Enemy_AI_Battle : AI_Battle {
         if (skipTurn == true || chosenAbility == null)
         {
             print("Skipping my turn... ");
+            if (chosenAbility == null) return;
             combatManagerScript.ResetTuArrow();
             combatManagerScript.AbilityComplete(2);
         }
@@ -546,6 +551,7 @@ public class Enemy_AI_Battle : AI_Battle {
         }
         else if (skipTurn == true || chosenAbility == null)
         {
+            if (chosenAbility == null) return;
             combatManagerScript.ResetTuArrow();
             combatManagerScript.AbilityComplete(1);
         }
@@ -620,10 +626,15 @@ public class Enemy_AI_Battle : AI_Battle {
             {
                 myTarget = myCharacter;
                 // With IncludeCaster the random ally may be the caster. Without it, the loop
-                // rerolls until it picks someone else. If the mob array holds only this mob, that
-                // loop never ends.
+                // rerolls until it picks someone else. If the mob array holds only this mob, the
+                // turn is skipped instead.
                 if (chosenAbility.IncludeCaster) myTarget = validAlternatives[UnityEngine.Random.Range(0, validAlternatives.Length)];
-                else while (myTarget == myCharacter) myTarget = validAlternatives[UnityEngine.Random.Range(0, validAlternatives.Length)];
+                else if (System.Array.Exists(validAlternatives, c => c != myCharacter)) while (myTarget == myCharacter) myTarget = validAlternatives[UnityEngine.Random.Range(0, validAlternatives.Length)];
+                else
+                {
+                    myTarget = null;
+                    skipTurn = true;
+                }
                 return;
             }
         }
