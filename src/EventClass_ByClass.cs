@@ -48,11 +48,11 @@ public class EventClass_ByClass : EventClass
 		if( appendClassText ) mainText = DefaultText;
 		foreach( ClassText ct in ClassTexts )
 		{
-			className = ct.NeedsClass.ToString();
-			if( REQ_DoesPartyContainClass( className ) )
+			if( REQ_DoesPartyContainClass( ct.NeedsClass.ToString() ) )
 			{
 				foundClass = true;
 				ct.isValid = true;
+				className = ct.NeedsClass.ToString();
 			}
 		}
 		if( !foundClass ) mainText = DefaultText;
@@ -68,11 +68,11 @@ public class EventClass_ByClass : EventClass
 				else mainText = classText.Text;
 				className = classText.NeedsClass.ToString();
 			}
-			// With random text off, className is the last entry tested in the loop, not
-			// necessarily a valid one.
+			// With random text off, className is the last valid entry found in the loop. The lookup
+			// searches the same party as REQ_DoesPartyContainClass, so it finds that character.
 			if( UseClassPortait )
 			{
-				var classImage = GetPlayerCharacterByClass( className ).Class.DefaultEventImage;
+				var classImage = GetPlayerCharacterByClass( className, !Game.GetMission() ).Class.DefaultEventImage;
 				if( classImage ) imageLeft = classImage;
 			}
 		}
