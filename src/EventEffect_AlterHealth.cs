@@ -78,9 +78,11 @@ public class EventEffect_AlterHealth : EventEffect {
 				Character c = caller.Get_CacheCharacter(affectCacheCharacterInSlot);
 				
 				if(c) {
+					amt = UnityEngine.Random.Range(amountMin, amountMax);
+					
 					if(percentMaxHealth > 0) {
-						// Without a percentage the cached character path uses amt 0, since the
-						// random roll is only done in the other branch.
+						// With a percentage the cached character's max health replaces the
+						// random roll.
 						amt = c.GetMaxHealth() * percentMaxHealth;
 						
 						if(amt < 1)
