@@ -191,9 +191,9 @@ public class EventEffect_CreateMail : EventEffect
                         bool flag17 = scaleItemToMissionLevel;
                         if (flag17)
                         {
-                            // Unlike the send-all branch, there is no mission null check here, so
-                            // scaleItemToMissionLevel with no mission fails.
-                            inventoryItem2.RequiredLevel = Game.GetMission().GetEffectiveDifficulty();
+                            // Like the send-all branch, this falls back to the party's highest
+                            // level when there is no mission.
+                            inventoryItem2.RequiredLevel = Game.GetMission() ? Game.GetMission().GetEffectiveDifficulty() : Game.GetPlayerInfo().Party.HighestLevel();
                         }
                         list.Add(inventoryItem2);
                     }
