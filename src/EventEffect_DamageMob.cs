@@ -68,9 +68,9 @@ public class EventEffect_DamageMob : EventEffect
             {
                 ExploreEffect_Damage exploreEffect_Damage = encounterAI.gameObject.AddComponent<ExploreEffect_Damage>();
                 float num = 0f;
-                // The integer Range excludes AttacksMax, so min 1 and max 3 gives 1 or 2 attacks.
-                // When the two are equal, it gives exactly that many.
-                for (int i = Random.Range(AttacksMin, AttacksMax); i > 0; i--)
+                // The integer Range excludes its max, so the +1 makes AttacksMax reachable: min 1
+                // and max 3 gives 1 to 3 attacks. When the two are equal, it gives exactly that many.
+                for (int i = Random.Range(AttacksMin, AttacksMax + 1); i > 0; i--)
                 {
                     // The float Range includes its max, so the +1 lets a hit exceed DamageMax by
                     // up to 1. For example, 50 to 50 can roll up to 51.
