@@ -61,15 +61,16 @@ public class EventEffect_DisarmTraps : EventEffect
 		if(allDisarmableTraps.Count > 0)
 		{
 			// Truncates toward zero, so 0.1 of 5 traps gives 0 and is raised to 1; an amount above
-			// 1 is not capped.
+			// 1 is capped at the number of triggers.
 			int toCut = (int)(allDisarmableTraps.Count * disarmAmount);
 			if(toCut < 1)
 				toCut = 1;
+			if(toCut > allDisarmableTraps.Count)
+				toCut = allDisarmableTraps.Count;
 
 				int count = 0;
 				int first = 0;
-				// With an amount above 1, toCut can exceed the list size and Random.Range(0,0)
-				// then indexes an empty list.
+				// toCut never exceeds the list size, so the list is never indexed once empty.
 				while(count < toCut)
 				{
 					count ++;
