@@ -75,6 +75,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
     private RandomGearLoot randomGearLoot;
     private RandomCredLoot randomCredLoot;
     private LootPackage lp = (LootPackage)null;
+    private List<InventoryItem> hackLoot = new List<InventoryItem>();
 
     /// <summary>
     /// Stores a package handed over by another effect; it is only merged into chooseFrom when
@@ -101,6 +102,17 @@ public class EventEffect_GiveInventoryItem : EventEffect
         if (this.isDataNodeLoot || this.isDataNodeProgram || this.isDataNodeLoot)
             this.seed = UnityEngine.Time.time;
         InventoryItem newItem = null;
+        // Hacking loot from an earlier trigger is dropped from item and alwaysGive before new rolls.
+        if (this.isDataNodeLoot || this.isDataNodeProgram)
+        {
+            foreach (InventoryItem old in this.hackLoot)
+            {
+                if ((UnityEngine.Object)this.item == (UnityEngine.Object)old)
+                    this.item = null;
+                this.alwaysGive.Remove(old);
+            }
+            this.hackLoot.Clear();
+        }
 
         int remaining;
         // Node loot count is 1 plus a roll in [0, security level); security 3 gives 1 to 3 items,
@@ -126,26 +138,28 @@ public class EventEffect_GiveInventoryItem : EventEffect
             {
                 if ((UnityEngine.Object)this.item == (UnityEngine.Object)null)
                 {
-                    // Inside a mission the level is difficulty plus node security; outside it
-                    // falls back to the highest party level.
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null)
+                    // Inside a mission the level is difficulty plus node security; outside it, or
+                    // with no current node, it falls back to the highest party level.
+                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
                         this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
                         this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetPlayerInfo().Party.HighestLevel());
                     // Parenting keeps the generated object alive under this effect until it is
                     // handed out.
                     this.item.transform.SetParent(this.gameObject.transform);
+                    this.hackLoot.Add(this.item);
                 }
                 else
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null)
+                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
                         newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
                         newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetPlayerInfo().Party.HighestLevel());
-                    // alwaysGive keeps growing on every trigger, so an effect triggered twice
-                    // gives the earlier generated items again.
+                    // Items generated on an earlier trigger were removed above, so alwaysGive
+                    // holds only this trigger's rolls.
                     this.alwaysGive.Add(newItem);
                     newItem.transform.SetParent(this.gameObject.transform);
+                    this.hackLoot.Add(newItem);
                 }
             }
         }
@@ -167,20 +181,22 @@ public class EventEffect_GiveInventoryItem : EventEffect
             {
                 if ((UnityEngine.Object)this.item == (UnityEngine.Object)null)
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null)
+                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
                         this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
                         this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetPlayerInfo().Party.HighestLevel());
                     this.item.transform.SetParent(this.gameObject.transform);
+                    this.hackLoot.Add(this.item);
                 }
                 else
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null)
+                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
                         newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
                         newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetPlayerInfo().Party.HighestLevel());
                     this.alwaysGive.Add(newItem);
                     newItem.transform.SetParent(this.gameObject.transform);
+                    this.hackLoot.Add(newItem);
                 }
             }
         }
@@ -248,9 +264,9 @@ public class EventEffect_GiveInventoryItem : EventEffect
                     // Range upper bound is exclusive for ints, hence the +1; min 1, max 3 gives 1,
                     // 2 or 3 items.
                     int lootCount = UnityEngine.Random.Range(this.chooseFromMin, this.chooseFromMax + 1);
-                    // Data loot replaces the roll with 1 plus a roll below the node security
-                    // level.
-                    if (this.isDataLoot && (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
+                    // Data loot with a current node replaces the roll with 1 plus a roll below
+                    // the node security level.
+                    if (this.isDataLoot && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null && (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
                     {
                         this.seed += 1f;
                         UnityEngine.Random.seed = (int)this.seed;
@@ -282,16 +298,14 @@ public class EventEffect_GiveInventoryItem : EventEffect
                         {
                             if (!this.openLootScreen)
                             {
-                                // Items that do not fit are collected into lp, which is reused
-                                // across items and triggers.
+                                // Each item that does not fit gets its own package in lp.
                                 if (Game.GetPlayerInfo().Inventory.AddItem(itemel))
                                 {
                                     PopupMessage.GetInstance().ShowMessage_Loot(itemel);
                                 }
                                 else
                                 {
-                                    if (this.lp == null)
-                                        this.lp = new LootPackage();
+                                    this.lp = new LootPackage();
                                     this.lp.Add(itemel);
                                     if ((bool)(UnityEngine.Object)Game.GetMission())
                                     {
@@ -305,7 +319,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                             crateLocation = playerControl.gameObject.transform.position;
                                             crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
                                             // A crate is created for each failed item, each
-                                            // holding everything lp has gathered so far.
+                                            // holding only that item.
                                             combatManager.CreateLootCache(this.lp, crateLocation);
                                         }
                                     }
@@ -352,11 +366,25 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                             PopupMessage.GetInstance().ShowMessage_Loot(itemp);
                                         else
                                         {
-                                            // Overflow here only goes into lp; no crate or mail is
-                                            // made for always-give items.
-                                            if (this.lp == null)
-                                                this.lp = new LootPackage();
+                                            // Overflow gets its own package, dropped as a crate in
+                                            // a mission or mailed outside one.
+                                            this.lp = new LootPackage();
                                             this.lp.Add(itemp);
+                                            if ((bool)(UnityEngine.Object)Game.GetMission())
+                                            {
+                                                var combatManager = CombatManager.GetInstance();
+                                                var playerControl = PlayerControl.GetInstance();
+                                                if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
+                                                {
+                                                    UnityEngine.Vector3 crateLocation = playerControl.gameObject.transform.position;
+                                                    crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
+                                                    combatManager.CreateLootCache(this.lp, crateLocation);
+                                                }
+                                            }
+                                            else if (this.OnFailSendInMail)
+                                            {
+                                                Game.GetPlayerInfo().CreateMail_SingleItem(itemp, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
+                                            }
                                         }
                                     }
                                     else
