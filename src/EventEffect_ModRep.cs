@@ -82,10 +82,11 @@ public class EventEffect_ModRep : EventEffect
             if (showMessage) { PopupMessage.GetInstance().ShowMessage_Rep(this.faction, this.amount); }
         }
 
+        Faction mainFaction = this.faction;
         foreach (Faction f in factions) {
             if (f) {
-                // Each list entry overwrites the faction field, so the last list entry remains
-                // stored after the trigger.
+                // Each list entry overwrites the faction field for its own change; the main
+                // faction is restored after the loop.
                 this.faction = f;
 
                 if (referencingMission && (!applyInstantly)) {
@@ -102,6 +103,8 @@ public class EventEffect_ModRep : EventEffect
                 if (showMessage) { PopupMessage.GetInstance().ShowMessage_Rep(this.faction, this.amount); }
             }
         }
+
+        this.faction = mainFaction;
 
         if (negateRepLossWithMapOwner && referencingMission) { referencingMission.NegateRepLossWithMapOwner(); }
 
