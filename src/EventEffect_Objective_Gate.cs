@@ -39,7 +39,8 @@ public class EventEffect_Objective_Gate : EventClass
 					break;
 				}
 			}
-			// If no entry matches, the event stops and logs an error.
+			// If no entry matches, the fallback is used; without one the event stops and logs an error.
+			if( !onSelect ) onSelect = fallback;
 			if( onSelect )
 			{
 				TransferTo( onSelect );
