@@ -72,11 +72,12 @@ public class EventEffect_SpawnEncounter : EventEffect {
 	
 	/// <summary>
 	/// Each saved spawn fires the effect again and then loads its state into the AI that was just
-	/// made. A loaded spawn's recursion also depends on SpawnCount.
+	/// made. Each loaded spawn fires the effect exactly once, regardless of SpawnCount.
 	/// </summary>
 	public virtual void LoadFrom( EventEffect_SpawnEncounterData data ){
 		if( data.spawns != null )
 		foreach( object spawn in data.spawns ) if( spawn != null ){
+			SpawnCount = 1;
 			TriggerEffect( null );
 			if( ai ) ai.LoadFrom( spawn as Enemy_AI_ExploreData );
 		}
@@ -115,8 +116,8 @@ public class EventEffect_SpawnEncounter : EventEffect {
 			NavNode spawn = Game.GetMap().FindNearestNodeTo( EncounterLocation );
 			if( spawn ){
 				ai = MobPlacer.SpawnEncounter( EncounterToFight, spawn, "_EVENT", EncounterToFight.BattleroomOverride, EncounterToFight.BattleMusicOverride );
-				// preventsFlee is set before the null check on ai.
-				ai.preventsFlee = true;
+				// preventsFlee is set before the main null check on ai.
+				if( ai ) ai.preventsFlee = true;
 				if( ai ) {
 					spawnedEncounters.Add( ai );
 					// The caller and every shared event get the same AI, so later StartFight or
