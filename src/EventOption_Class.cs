@@ -518,9 +518,9 @@ public partial class EventOption_Class : EventOption
 			}
 
 
-			// Random.Range on ints excludes the upper bound, so the roll lies in 1..maxWeight-1;
-			// with weights 2 and 3 it yields 1-4, and a single outcome of weight 1 always rolls 1.
-			int rndPick = Random.Range(1, maxWeight);
+			// Random.Range on ints excludes the upper bound, so the roll lies in 1..maxWeight;
+			// with weights 2 and 3 it yields 1-5, and a single outcome of weight 1 always rolls 1.
+			int rndPick = Random.Range(1, maxWeight + 1);
 			int minWeight = 0;
 			EventClass PreResolveEvent = null;
 			Option selectedOption = null;
@@ -535,7 +535,7 @@ public partial class EventOption_Class : EventOption
 
 				// Both ends of each band are inclusive, so a roll equal to a band's upper edge
 				// goes to the earlier outcome; with weights 2 and 3, rolls 1-2 pick the first and
-				// 3-4 the second.
+				// 3-5 the second.
 				if (rndPick >= minWeight && rndPick <= minWeight + weight)
 				{
 					selectedOption = o;
