@@ -141,16 +141,25 @@ public class EventOption_Creds : EventOption
 				PlayerControl.GetInstance().BankWidget.Show(-credsNeeded);
 		}
 
-		// The base call runs first; the popup and trigger are then passed to onSelect, which must
-		// be set.
+		// The base call runs first; the popup and trigger are then passed to onSelect, if it is
+		// set; without onSelect the event closes.
 		base.EvaluateChoice(callingEvent);
 		callingEvent.isEnabled = true;
 
-		onSelect.trigger = trigger;
-		onSelect.popUp = callingEvent.popUp;
-		onSelect.popUpScript = callingEvent.popUpScript;
-		onSelect.popUpScript.@event = onSelect;
-		onSelect.SM_Enter();
+		if (onSelect != null)
+		{
+			onSelect.trigger = trigger;
+			onSelect.popUp = callingEvent.popUp;
+			onSelect.popUpScript = callingEvent.popUpScript;
+			onSelect.popUpScript.@event = onSelect;
+			onSelect.SM_Enter();
+		}
+		else
+		{
+			callingEvent.Resolve();
+			if (PlayerControl.GetInstance())
+				PlayerControl.GetInstance().ResetContextCursor();
+		}
 	}
 	#endregion
 }
