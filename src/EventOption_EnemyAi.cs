@@ -169,6 +169,13 @@ public class EventOption_EnemyAi : EventOption_Default
 			callingEvent.TransferTo(onSelect);
 			onSelect.SM_Enter();
 		}
+		else if(!altSelect)
+		{
+			callingEvent.Resolve();
+			if(PlayerControl.GetInstance())
+				PlayerControl.GetInstance().ResetContextCursor();
+			return;
+		}
 		else
 		{//alt
 			altSelect.popUp = callingEvent.popUp;
