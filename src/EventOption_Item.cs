@@ -98,12 +98,13 @@ public class EventOption_Item : EventOption
             {
                 if (itemTagsNeeded.Count > 0)
                 {
+                    itemsNeeded.Clear();
                     foreach (InventoryItem item in itemsOnPlayer)
                     {
                         if (item && item.HasTags(itemTagsNeeded))
                         {
-                            // itemsNeeded is never cleared here, so repeated Validate calls keep
-                            // appending the matched item.
+                            // itemsNeeded is cleared above, so it holds only the item matched by
+                            // this Validate call.
                             itemsNeeded.Add(item);
                             if (disableIfHave) disableIfHave.SetIsActive(false);
                             return showIfDontHave ? false : true;
@@ -143,24 +144,14 @@ public class EventOption_Item : EventOption
                 }
             }
 
-            // itemCount counts carried entries equal to any needed item, one per entry. Two copies
-            // of one needed item therefore count as 2.
+            // itemCount counts needed items found among the carried entries, each needed item once.
+            // Two copies of one needed item therefore count as 1.
             int itemCount = 0;
             if (itemsNeeded.Count > 0)
             {
-                foreach (InventoryItem enterItem in itemsOnPlayer)
+                foreach (InventoryItem needItem in itemsNeeded)
                 {
-                    if (enterItem)
-                    {
-                        foreach (InventoryItem needItem in itemsNeeded)
-                        {
-                            if (needItem && enterItem == needItem)
-                            {
-                                itemCount++;
-                                break;
-                            }
-                        }
-                    }
+                    if (needItem && itemsOnPlayer.Contains(needItem)) itemCount++;
                 }
 
                 // Example: itemsNeeded has A and B, and the player holds A and B, so itemCount is
@@ -212,6 +203,7 @@ public class EventOption_Item : EventOption
     public override void EvaluateChoice(EventClass callingEvent)
     {
         if (!inventory) inventory = Game.GetPlayerInfo().Inventory;
+        var defaultOnSelect = onSelect;
         // The charge roll needs itemsNeeded, which a passing any-tag Validate or the designer
         // fills.
         if (useItemChargeOutcome != null && itemsNeeded.Count > 0)
@@ -238,8 +230,8 @@ public class EventOption_Item : EventOption
                 int useRng = UnityEngine.Random.Range(1, 101);
                 if (useRng > bestChargeValue)
                 {
-                    // On failure onSelect is replaced for good, so later selections also route to
-                    // the charge outcome.
+                    // On failure onSelect is replaced for this selection only and restored once the
+                    // next step is entered.
                     onSelect = useItemChargeOutcome;
 
                     if (consumeItemOnItemChargeOutcome)
@@ -298,6 +290,7 @@ public class EventOption_Item : EventOption
 
         // Entered only after consumption, so the next step sees the updated inventory.
         onSelect.SM_Enter();
+        onSelect = defaultOnSelect;
         if (disableWhenSelected) SetIsActive(false);
     }
 
