@@ -34,8 +34,7 @@ public class EventOption_MapTag : EventOption_Default
 
         Map map = Game.GetMap();
         
-        // Only the single-key path guards against a missing map; the array path calls map.HasTag
-        // directly.
+        // Both the single-key path and the array path guard against a missing map.
         if (mapHasKeys.Length == 0) //if we're only checking key and no array
         {
             if (map)
@@ -64,7 +63,7 @@ public class EventOption_MapTag : EventOption_Default
             {
                 if (!String.IsNullOrEmpty(arrayKey))
                 {
-                    if (map.HasTag(arrayKey))
+                    if (map && map.HasTag(arrayKey))
                     {
                         hasKeyValue = true;
                         break;
