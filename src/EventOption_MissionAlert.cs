@@ -74,9 +74,9 @@ public class EventOption_MissionAlert : EventOption
         }
 
         Debug.Log("No value match found for EventOption_MissionAlert!", gameObject);
-        // With no match, any non-negative count goes to the last switch, whose linksTo is not
-        // checked here. The last switch should be the highest range.
-        if (alertValue >= 0 && switches.Length > 0 && switches[switches.Length - 1] != null) 
+        // With no match, any non-negative count goes to the last switch when it has a link.
+        // The last switch should be the highest range.
+        if (alertValue >= 0 && switches.Length > 0 && switches[switches.Length - 1] != null && switches[switches.Length - 1].linksTo) 
         {
             //If no alert value was found, and it was over the maximum for the mission type, assume the highest value switcher link.
             onSelect = switches[switches.Length - 1].linksTo;
