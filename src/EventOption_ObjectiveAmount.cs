@@ -41,7 +41,7 @@ public class EventOption_ObjectiveAmount : EventOption {
 			return false;
 		}
 		if ((this.hideIfNotEqualTo != 9999)) {
-			if (mission.GetObjective(key).GetObjectiveAmount() != this.hideIfNotEqualTo) {
+			if ((!mission.HasObjective(key)) || mission.GetObjective(key).GetObjectiveAmount() != this.hideIfNotEqualTo) {
 				return false;
 			}
 		}
