@@ -28,7 +28,7 @@ public class EventOption_ObjectiveType : EventOption_Default {
 			// it keeps any earlier value.
 			if (((Game.GetMission().GetPrimaryObjective() as Objective_HackingOnly) != null)) {
 				this.HACKING_TargetNode = (Game.GetMission().GetPrimaryObjective() as Objective_HackingOnly).GetTargetHackNode();
-				Debug.Log((("Hacking Target Node is : " + this.HACKING_TargetNode.gameObject) + " and this node is " + this.myNode.gameObject), this.HACKING_TargetNode.gameObject);
+				Debug.Log((("Hacking Target Node is : " + (this.HACKING_TargetNode != null ? this.HACKING_TargetNode.gameObject : null)) + " and this node is " + (this.myNode != null ? this.myNode.gameObject : null)), (this.HACKING_TargetNode != null ? this.HACKING_TargetNode.gameObject : null));
 			}
 			return true;
 		} else {
