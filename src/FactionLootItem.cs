@@ -149,8 +149,11 @@ public class FactionLootItem : MonoBehaviour
 		// Reputation cost is twice the rating, e.g. rating 3 gives -6; any inspector value of
 		// repChange is overwritten.
 		repChange = -(rating * 2);
-		// popup is only created when @event is assigned, so a missing event prefab fails here.
-		popup.gameObject.name = "Popup: " + itemName;
+		// popup is only created when @event is assigned.
+		if ((bool)popup)
+		{
+			popup.gameObject.name = "Popup: " + itemName;
+		}
 	}
 
 	public virtual void OnInteractWithProp()
