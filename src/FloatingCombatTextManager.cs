@@ -25,6 +25,7 @@ public class FloatingCombatTextManager : MonoBehaviour {
 	public float comboOffsetPlayer;
 	Character comboCharacter;
 	Vector3 comboPosition;
+	bool comboStarted;
 	
 	public FloatingCombatTextManager() {
 		popUps = new List<GameObject>();
@@ -50,6 +51,7 @@ public class FloatingCombatTextManager : MonoBehaviour {
 	/// </summary>
 	public virtual void CombatStart() {
 		StopAllCoroutines();
+		isUpdating = false;
 		if (floatingNumber) Destroy(floatingNumber);
 		if (floatingText) Destroy(floatingText);
 		
@@ -63,6 +65,7 @@ public class FloatingCombatTextManager : MonoBehaviour {
 	public virtual void IncomingCombo(Character c) {
 		comboCharacter = c;
 		comboPosition = Vector3.zero;
+		comboStarted = false;
 	}
 	
 	/// <summary>
@@ -109,7 +112,8 @@ public class FloatingCombatTextManager : MonoBehaviour {
 		// players. Other targets scatter only when scatter is requested.
 		if (comboCharacter) {
 			if (target == comboCharacter) {
-  				if (comboPosition == Vector3.zero) {
+  				if (!comboStarted) {
+					comboStarted = true;
 					if (target.GetIsMob()) comboPosition = new Vector3(UnityEngine.Random.Range(-scat, scat), UnityEngine.Random.Range(-scat, scat), 0);
 				}
 				else {
