@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Boo.Lang.Runtime;
 using UnityScript.Lang;
@@ -55,9 +56,20 @@ public class HACK_Ability_Tranquility : Ability
 		// The max is exclusive, so 3 and 4 lower the alarm by 3 or 4.
 		int alarm = UnityEngine.Random.Range(HACK_alarmMin, HACK_alarmMax + 1);
 		Character[] mobArray = CombatManagerScript.GetMobArray();
-		// Any mob in the array can be picked, whether alive or not.
-		_target = mobArray[UnityEngine.Random.Range(0, mobArray.Length)];
-		InflictDamage(_target, _caster, 1f, true, true, true);
+		// Only mobs still present in the array can be picked.
+		List<Character> mobs = new List<Character>();
+		foreach (Character mob in mobArray)
+		{
+			if (mob != null)
+			{
+				mobs.Add(mob);
+			}
+		}
+		if (mobs.Count > 0)
+		{
+			_target = mobs[UnityEngine.Random.Range(0, mobs.Count)];
+			InflictDamage(_target, _caster, 1f, true, true, true);
+		}
 		DoScreenShake(0.01f, 1f);
 		// Negated because AdjustAlarmLevel takes a signed change.
 		HackingControl.GetInstance().AdjustAlarmLevel(-alarm);
