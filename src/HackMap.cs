@@ -444,8 +444,7 @@ public class HackMap : MonoBehaviour
 
   /// <summary>
   /// Counts one call, not one jack. Each jack takes a different port, which is then removed from
-  /// the list. With more jacks than ports, Random.Range(0, 0) returns 0 and indexing the empty list
-  /// throws.
+  /// the list. With more jacks than ports, the jacks left once the ports run out are not placed.
   /// </summary>
   public virtual void AddDataJacks(List<DataJack> jacks)
   {
@@ -456,7 +455,7 @@ public class HackMap : MonoBehaviour
       foreach (DataJack dataJack in jacks)
       {
         this.UseMapSeed();
-        if ((UnityEngine.Object) dataJack)
+        if ((UnityEngine.Object) dataJack && this.Nodes_Ports.Count > 0)
         {
           index = Random.Range(0, this.Nodes_Ports.Count);
           this.Nodes_Ports[index].AddDataJack(dataJack);
