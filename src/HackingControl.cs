@@ -1147,7 +1147,7 @@ public class HackingControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns JOLT from the security list and also sets its investment to 1 each call, overwriting
+    /// Returns JOLT from the security list and also raises its investment to at least 1, keeping
     /// any higher level; null if JOLT is missing.
     /// </summary>
     public Program GetFallbackProgram() // returns - JOLT
@@ -1159,7 +1159,8 @@ public class HackingControl : MonoBehaviour
                 if (prog.GetInternalName() == "JOLT")
                 {
                     p = prog;
-                    p.SetPointsInvested(1);
+                    if (p.PointsInvested() < 1)
+                        p.SetPointsInvested(1);
                     break;
                 }
 
