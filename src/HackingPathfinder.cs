@@ -168,7 +168,7 @@ public class HackingPathfinder {
 		HackNode node = Destination;
 		
 		// The walk stops at the origin, so the origin is never part of the path, and an unreached
-		// destination yields only itself.
+		// destination yields an empty path.
 		while(node != Origin){
 			
 			path.Add(node);
@@ -186,6 +186,10 @@ public class HackingPathfinder {
 			
 			break;	
 		}
+		
+		// A walk that never got back to the origin means no route was found.
+		if(node != Origin)
+			path.Clear();
 		
 		path.Reverse();
 		return path;
