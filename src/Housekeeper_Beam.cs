@@ -18,6 +18,7 @@ public class Housekeeper_Beam : MonoBehaviour
 	public Transform myTarget;
 	public Transform[] myTargets;
 	public bool isUpdating;
+	private bool isPrismUpdating;
 	private float derp = 0;
 	public int index = 0;
 	public ParticleSystem myEyeParticle;
@@ -123,6 +124,8 @@ public class Housekeeper_Beam : MonoBehaviour
 	}
 	
 	private void  DoPrismUpdate (){
+		if (isPrismUpdating) return;
+		isPrismUpdating = true;
 		// Detach from the current target before recomputing, then re-add below, so a downstream
 		// prism rebuilds from this beam's new colours.
 		myTarget.gameObject.SendMessage ("SM_RemoveBeam", this, SendMessageOptions.DontRequireReceiver);
@@ -163,6 +166,7 @@ public class Housekeeper_Beam : MonoBehaviour
 			if (iColors.Contains ("red") && iColors.Contains ("yellow") && iColors.Contains ("blue")) myColor = mixColor_Black;
 		}
 		myTarget.gameObject.SendMessage ("SM_AddBeam", this, SendMessageOptions.DontRequireReceiver);
+		isPrismUpdating = false;
 		//Change beam color
 		if (!myBeamMat_01) myBeamMat_01 = myBeam_01.GetComponent<Renderer>().material;
 		if (!myBeamMat_02) myBeamMat_02 = myBeam_02.GetComponent<Renderer>().material;
@@ -221,10 +225,11 @@ public class Housekeeper_Beam : MonoBehaviour
 		if (!isPrism)
 		{
 			// A target already held by another non-prism beam is skipped, so two source beams
-			// never share a primary target. If every target is taken, this recursion never ends.
+			// never share a primary target. The beam's own current target is not skipped, so it
+			// stays put when every other target is taken.
 			var _primaryTarget = myTargets[index].gameObject.GetComponent<Housekeeper_Beam>();
 			
-			if (_primaryTarget && (_primaryTarget.isPrimaryTarget == true))
+			if (_primaryTarget && (_primaryTarget.isPrimaryTarget == true) && (myTargets[index] != myTarget))
 			{
 				NextTarget();
 				return;
