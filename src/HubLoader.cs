@@ -25,6 +25,7 @@ public class HubLoader : MonoBehaviour
             yield return(new WaitForSeconds(1));
             // Uses the literal scene name, not HubSceneName, so changing that field does not
             // affect this path.
+            this.hubSetupDone = false;
             AsyncOperation async = SceneManager.LoadSceneAsync("StarCrawlers_Hub", LoadSceneMode.Single);
             yield return(async);
             // Two end-of-frame waits let the new scene's objects finish starting before unused
@@ -33,9 +34,9 @@ public class HubLoader : MonoBehaviour
             yield return(new WaitForEndOfFrame());
             yield return(Resources.UnloadUnusedAssets());
             GC.Collect();
-            // Called explicitly after the async load, so hub setup runs here rather than depending
-            // on the engine message.
-            this.OnLevelWasLoaded(1);
+            // Called explicitly after the async load only when the engine message has not already
+            // run hub setup for this load.
+            if (!this.hubSetupDone) this.OnLevelWasLoaded(1);
             MusicPlayer instance2 = MusicPlayer.GetInstance();
             instance2.OnLevelWasLoaded(1);
             this.isLoadingScene = false;
@@ -77,6 +78,7 @@ public class HubLoader : MonoBehaviour
         // is left as it is.
         if ((SceneManager.GetActiveScene().name == "StarCrawlers_Hub"))
         {
+            this.hubSetupDone = true;
             if (MissionLoader.GetInstance()) StartCoroutine(MissionLoader.GetInstance().UnloadLoadingScene());
             if (Game.GetPlayerInfo())
             {
@@ -135,5 +137,6 @@ public class HubLoader : MonoBehaviour
     public  string HubSceneName;
     private  AsyncOperation async;
     private  bool isLoadingScene;
+    private  bool hubSetupDone;
     
 }
