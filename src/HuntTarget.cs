@@ -103,6 +103,7 @@ public class HuntTarget : MonoBehaviour {
                     dist = d;
                 }
             }
+            if (room == currentRoom) return;
             List<Door> doors = room.GetDoors();
             NavNode exit = null;
             foreach (Door d in doors) {
