@@ -131,6 +131,8 @@ public class InteractiveProp : MonoBehaviour
 			float closestDistance = float.PositiveInfinity;
 			foreach(NavNode node in nodes)
 			{
+				if (node == null)
+					continue;
 				float curDistance = Vector3.Distance(transform.position, node.transform.position);
 				if(curDistance < closestDistance)
 				{
