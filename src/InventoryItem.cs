@@ -1271,15 +1271,15 @@ public class InventoryItem : MonoBehaviour
         VendorMarkup = ItemData.VendorMarkup;
 
         int numUpgrades = 0;
-        if (ItemData.Upgrade0 != string.Empty) numUpgrades++;
-        if (ItemData.Upgrade1 != string.Empty) numUpgrades++;
-        if (ItemData.Upgrade2 != string.Empty) numUpgrades++;
-        if (ItemData.Upgrade3 != string.Empty) numUpgrades++;
-        if (ItemData.Upgrade4 != string.Empty) numUpgrades++;
+        if (ItemData.Upgrade0 != string.Empty) numUpgrades = 1;
+        if (ItemData.Upgrade1 != string.Empty) numUpgrades = 2;
+        if (ItemData.Upgrade2 != string.Empty) numUpgrades = 3;
+        if (ItemData.Upgrade3 != string.Empty) numUpgrades = 4;
+        if (ItemData.Upgrade4 != string.Empty) numUpgrades = 5;
 
-        // Upgrades is sized by how many stored upgrade names are non-empty, but each name is
-        // written at its fixed slot. Saved slots must therefore be contiguous from slot 0: with
-        // only Upgrade0 and Upgrade2 set the array has length 2 and writing slot 2 throws.
+        // Upgrades is sized up to the highest stored upgrade slot, and each name is written at its
+        // fixed slot. Gaps are left null: with only Upgrade0 and Upgrade2 set the array has length
+        // 3 and slot 1 stays null.
         Upgrades = new ItemUpgrade[numUpgrades]; //Remake the item array to be the right size for the new item
 
         if (ItemData.Upgrade0 != string.Empty) Upgrades[0] = (ItemGenerator.GetInstance().GetUpgradeByName(this, ItemData.Upgrade0));
@@ -1289,13 +1289,13 @@ public class InventoryItem : MonoBehaviour
         if (ItemData.Upgrade4 != string.Empty) Upgrades[4] = (ItemGenerator.GetInstance().GetUpgradeByName(this, ItemData.Upgrade4));
 
         // Only the first UpgradeLevel upgrades were unlocked before saving, so only those get
-        // OnLoad. This needs UpgradeLevel to be no larger than the rebuilt array and each of those
-        // slots to be resolved, since no null check is made here.
+        // OnLoad. This needs UpgradeLevel to be no larger than the rebuilt array; null slots are
+        // skipped.
         if (UpgradeLevel > 0)
         {
             for (int i = 0; i < UpgradeLevel; i++)
             {
-                Upgrades[i].OnLoad(this);
+                if (Upgrades[i] != null) Upgrades[i].OnLoad(this);
             }
         }
 
