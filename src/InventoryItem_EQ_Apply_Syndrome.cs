@@ -164,7 +164,11 @@ public class Item_ApplySyndrome : InventoryItem
             CombatManager.GetInstance().CreateMessage(c.GetName() + " uses " + this.DisplayName, 1.5f);
 
         Game.PlayBattleCamAnim("CHEM");
-		Syndrome s = SyndromeManager.GetInstance().ApplySyndrome(this.GenericString_A, t);
+		string synId = this.GenericString_A;
+		if(RandomSyndromes != null && RandomSyndromes.Count > 0){
+			synId = RandomSyndromes[ UnityEngine.Random.Range(0, RandomSyndromes.Count) ];
+		}
+		Syndrome s = SyndromeManager.GetInstance().ApplySyndrome(synId, t);
 		if(s){
 			// The syndrome is started at once, so it takes effect in the current combat rather
 			// than waiting for the next combat start.
