@@ -467,7 +467,7 @@ public class InventorySort : MonoBehaviour {
         InventoryItem temp = null;
         for (i = 0; i < list.Count; i++) {
             for (j = 0; j < list.Count; j++) {
-                if (list[j] != null) {
+                if (list[j] != null && list[i] != null) {
                     if (list[j] != list[i]) {
                         if (list[i].SellValue > list[j].SellValue) {
                             if (list.IndexOf(list[i]) > list.IndexOf(list[j])) {
@@ -496,7 +496,7 @@ public class InventorySort : MonoBehaviour {
         InventoryItem temp = null;
         for (i = 0; i < list.Count; i++) {
             // Items of Null rarity never move forward themselves.
-            if (list[i].Rarity == InventoryItem.RarityCategory.Null) {
+            if (list[i] == null || list[i].Rarity == InventoryItem.RarityCategory.Null) {
                 continue;
             }
             for (j = 0; j < list.Count; j++) {
