@@ -87,10 +87,10 @@ public class ItemGenerator_Accessory : UnityEngine.MonoBehaviour
             if (Accessories[i].weight <= 0)
                 continue;
 
-            // Dice is drawn from 0 to totalWeight-1; the inclusive upper bound lets a dice value
-            // equal to an entry's end also match it, so the earlier entry wins ties. With weights
-            // 3 and 2, dice 0-3 pick the first entry and 4 the second.
-            if (dice >= cumulativeWeight && dice <= cumulativeWeight + Accessories[i].weight)
+            // Dice is drawn from 0 to totalWeight-1; the exclusive upper bound gives each entry
+            // exactly as many dice values as its weight. With weights
+            // 3 and 2, dice 0-2 pick the first entry and 3-4 the second.
+            if (dice >= cumulativeWeight && dice < cumulativeWeight + Accessories[i].weight)
             {
                 a = UnityEngine.Object.Instantiate<Item_Accessory>(Accessories[i]);
                 break;
