@@ -158,6 +158,9 @@ public CharacterClass.ClassName FavorCharacterClass = CharacterClass.ClassName.N
 // don't make commons when this is true, (used for additional drops)
 bool NoCommonCrap = false;
 
+// when true, legendary generation does not tag a party member (used for throwaway items)
+bool SkipLegendaryTag = false;
+
 //====================================
 // *** FORCE PARAMETERS ****
 // Use these to force your own parameters to the GenerateAmor message instead of random generation.
@@ -268,7 +271,9 @@ public virtual void ScaleLegacyItem(InventoryItem s)
 	// A throwaway item is generated at the scaled level to supply fresh stats. Protection and
 	// modifiers are replaced, but resistances are added onto the old values, and the temporary
 	// object is destroyed afterwards.
+	GetInstance().SkipLegendaryTag = true;
 	var newItem = GenerateArmor(a.Category, a.RequiredLevel, a.Rarity) as Item_Armor;
+	GetInstance().SkipLegendaryTag = false;
 	if(a.SellValue < 0)
 		a.SellValue = newItem.SellValue;
 	
@@ -607,7 +612,7 @@ private InventoryItem iGenerateArmor(Item_Armor.ArmorCategory cat, int level, In
 	
 	//if its legendary and making armor with other param, only give legendary armor to those
 	
-	if(itemArm.Rarity == InventoryItem.RarityCategory.Legendary)
+	if(itemArm.Rarity == InventoryItem.RarityCategory.Legendary && !SkipLegendaryTag)
 	{
 		var player = null as PlayerCharacter;
 
