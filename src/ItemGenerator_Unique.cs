@@ -47,7 +47,7 @@ public class ItemGenerator_Unique : MonoBehaviour
 	{
 		// Rebuilt from scratch so a repeated Awake does not keep stale entries.
 		UniqueItems = new Dictionary<int, InventoryItem> ();
-		if (Uniques == null)
+		if (Uniques == null || Uniques.Length == 0)
 			Uniques = Resources.LoadAll<InventoryItem>(UniqueItemPath);
 		
 
