@@ -118,6 +118,7 @@ public class Item_Consumable_Explore : Item_Consumable
 				// instance and state.
 				Destroy(ev);
 				ev = null;
+				eventTrigger = null;
 			}
 			
 			if(!ev)
