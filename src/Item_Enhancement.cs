@@ -96,7 +96,7 @@ public class Item_Enhancement : Item_Consumable
 
 				if(targetItem==null)
 				{
-					ErrorPanel.ShowError(c.GetName()+" no item found");
+					ErrorPanel.ShowError(character.GetName()+" no item found");
 					return null;					
 				}
 
