@@ -177,9 +177,9 @@ public class Item_SyndromeCure : InventoryItem {
 			
 			//if (no valid diseases are found)
 			
-			if (CureThese.Count == 0){
-				// Random pick only happens with an empty list; with named cures and no disease
-				// among them, nothing is purged but the coroutine still ends here.
+			{
+				// With no disease among the valid syndromes, one of them is picked at random,
+				// whether the list is empty or names the cures.
 				s = valid[Random.Range(0, valid.Count)];
 				internalName = s.internal_name;
 			
