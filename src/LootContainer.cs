@@ -348,11 +348,9 @@ public class LootContainer : MonoBehaviour
 			{
 				if (this.LOOT_IncludeOverrideTable && (this.LootTableOverride)) this._lootPackage = ItemGenerator.GetInstance().GenerateCredLoot(this, this.LOOT_Min, this.LOOT_Max, LootTableOverride);
 				else this._lootPackage = ItemGenerator.GetInstance().GenerateCredLoot(this, this.LOOT_Min, this.LOOT_Max);
-				// This path returns null on the first call even though the package was just
-				// generated; later calls return it.
-				return null;
+				// The older table path below is skipped when new loot is used.
 			}
-			if (this.LootTableOverride != null) this._lootPackage = this.LootTableOverride.GenerateLootPackage(this.MinItems, this.MaxItems, Game.GetPlayerInfo().Party.GetRandomLevel());
+			else if (this.LootTableOverride != null) this._lootPackage = this.LootTableOverride.GenerateLootPackage(this.MinItems, this.MaxItems, Game.GetPlayerInfo().Party.GetRandomLevel());
 			else if (NoCrap) this._lootPackage = LootTable.GenerateGoodLootPackage(this.MinItems, this.MaxItems);
 			else this._lootPackage = LootTable.GenerateProceduralLootPackage(this.MinItems, this.MaxItems, Game.GetPlayerInfo().Party.GetRandomLevel());
 		}
