@@ -174,7 +174,8 @@ public class LoreItemObject : MonoBehaviour
 		if(loreInterface){
 			PlayerControl.SetIsLocked(false);
 			// The entry counts as found only on close, and then the prop destroys itself.
-			Game.GetPlayerInfo().SetKey(loreItem.key, 1);
+			if(loreItem != null)
+				Game.GetPlayerInfo().SetKey(loreItem.key, 1);
 			PopupMessage spawnMessage = PopupMessage.GetInstance();
 			if(spawnMessage && loreItem != null)
 				if(loreItem.owner)
