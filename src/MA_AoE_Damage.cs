@@ -80,9 +80,11 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 			{
 				eligibleTargets.Remove(this.target);
 			}
-			while (this.targetCount > 0)
+			int remaining = this.targetCount;
+			List<Character> picked = new List<Character>();
+			while (remaining > 0)
 			{
-				this.targetCount--;
+				remaining--;
 				// The loop stops early once the list is empty, so a small party cannot cause an
 				// out-of-range pick.
 				if (eligibleTargets.Count == 0)
@@ -92,11 +94,12 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 				value = eligibleTargets[UnityEngine.Random.Range(0, eligibleTargets.Count)];
 				if (value != null)
 				{
+					picked.Add(value);
 					eligibleTargets.Remove(value);
 				}
 			}
 			bool hitCheckResult=default(bool);
-			IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator(eligibleTargets));
+			IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator(picked));
 			while (enumerator.MoveNext())
 			{
 				object obj = enumerator.Current;
