@@ -90,6 +90,8 @@ public class MA_BadProto_AoE : MobAbility_Combat
 			
 			Character[] players = CombatManagerScript.GetPlayerArray ();
 			foreach (Character target in players) {
+				if (!target)
+					continue;
 				this.target = target;
 				
 				// Each player rolls to hit separately; shield damage is applied whether it hit or
