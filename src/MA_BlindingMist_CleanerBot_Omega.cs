@@ -36,7 +36,7 @@ public class MA_BlindingMist_CleanerBot_Omega : MobAbility_Combat
 		if (this.CombatManagerScript.HitCheck(this.mob, this.target, 0f) == shouldHit)
 		{
 			base.CreateMobAbilityMessage(this._target.GetName() + " is blinded!", 1f);
-			for (int blindCounter = (int)this.blinderAmount; blindCounter > 0; blindCounter--)
+			for (int blindCounter = (int)Mathf.Abs(this.blinderAmount) / this.blindAmount; blindCounter > 0; blindCounter--)
 			{
 				base.ApplyBlind(this._target, this.mob);
 			}
