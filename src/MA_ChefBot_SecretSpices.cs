@@ -55,7 +55,7 @@ public class MA_ChefBot_SecretSpices : MobAbility_Combat
 			// Each target rolls its own hit check, so some may be hit while others show MISS.
 			if (this.CombatManagerScript.HitCheck(this.mob, this._target, (float)base._hitMod) == shouldHit)
 			{
-				for (int debuffAmount = (int)this.spicesHitReduction; debuffAmount > 0; debuffAmount--)
+				for (int debuffAmount = Mathf.Abs((int)this.spicesHitReduction) / this.blindAmount; debuffAmount > 0; debuffAmount--)
 				{
 					base.ApplyBlind(this._target, this.mob);
 				}
