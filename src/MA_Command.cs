@@ -109,6 +109,7 @@ public class MA_Command : MobAbility_Combat {
 				
 				turnCount++;
 				StartCoroutine(Complete(0.1f));
+				yield break;
 				
 			}else{//channeling is at a turncount greater than what is set
 				//do the ability
