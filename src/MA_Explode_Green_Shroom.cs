@@ -9,8 +9,8 @@ public class MA_Explode_Green_Shroom : MobAbility_Combat {
 
 	private int _tuPenalty = 100;
 	/// <summary>
-	/// Stored in a field so ApplyEffect can reuse the hit just rolled for each hero as that hero's
-	/// poison tick.
+	/// Stored in a field so ApplyEffect can reuse the hit just rolled for each hero as the base of
+	/// that hero's poison tick.
 	/// </summary>
 	private float damage;
 
@@ -115,10 +115,10 @@ public class MA_Explode_Green_Shroom : MobAbility_Combat {
 		dot.isDebuff = true;
 
 		dot.SpawnParticle((GameObject) (Resources.Load(DoT_myParticlePath)));
-		// Five turns of the blast damage, hitting armour and health but skipping shields, with no
+		// Five turns of the scaled blast damage, hitting armour and health but skipping shields, with no
 		// crits.
 		dot.duration = DoT_duration;
-		dot.damage = damage;
+		dot.damage = damage * DoT_damageMod;
 		dot.hitsShields = DoT_hitsShields;
 		dot.hitsArmor = DoT_hitsArmor;
 		dot.hitsHealth = DoT_hitsHealth;
