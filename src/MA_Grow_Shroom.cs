@@ -64,6 +64,9 @@ public class MA_Grow_Shroom : MobAbility_Combat
 				this.targetSize.x = this.targetSize.x * -1f;
 				this.growAmount.x = this.growAmount.x * -1f;
 				this.capSize.x = this.capSize.x * -1f;
+				Vector3 startScale = this.gameObject.transform.localScale;
+				startScale.x = -Mathf.Abs(startScale.x);
+				this.gameObject.transform.localScale = startScale;
 			}
 		}
 		this.growCount++;
