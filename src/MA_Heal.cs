@@ -64,8 +64,8 @@ public class MA_Heal : MobAbility_Combat
 				bool flag3 = false;
 				foreach (Character character in mobArray)
 				{
-					// Only checks that a named ally exists, not that it is the injured one.
-					if ((bool)(UnityEngine.Object)character && this.validTargets_InternalNames.Contains(character.InternalName))
+					// The named ally must also be someone other than the caster and at or below the threshold.
+					if ((bool)(UnityEngine.Object)character && (UnityEngine.Object)character != (UnityEngine.Object)this._caster && (double)((float)character.GetCurrentHp() / (float)character.GetMaxHealth()) <= (double)this.healThreshold && this.validTargets_InternalNames.Contains(character.InternalName))
 					{
 						flag3 = true;
 						break;
@@ -93,7 +93,7 @@ public class MA_Heal : MobAbility_Combat
 			{
 				float num1 = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
 				float num2 = (float)character.GetMaxHealth() - (float)character.GetCurrentHp();
-				if ((double)num1 <= (double)this.healThreshold)
+				if ((double)num1 <= (double)this.healThreshold && (this.validTargets_InternalNames.Count == 0 || this.validTargets_InternalNames.Contains(character.InternalName)))
 				{
 					// Uses <=, so on equal HP lost the later ally in the mob array wins.
 					if ((float)this.hpLost <= num2)
