@@ -19,7 +19,7 @@ public class MA_RiotShield_RiotBot : MobAbility_Combat {
 		}
 		int numMobs = CombatManagerScript.GetMobArray ().Length - 1;
 		if (numMobs > 0) {
-			return false;
+			return true;
 		}
 		return false;
 	}
