@@ -346,9 +346,9 @@ public class MA_Shoot_Generic : MobAbility_Combat
 			if (muzzleFollowBone)
 			{
 				var follow = muzzleParticle.GetComponent<FollowTransform>();
-				// With no selected bone the muzzle still follows a random one; an empty array
-				// throws here when particleShot is unset.
-				if (!shootFrom) shootFrom = shootBones[Random.Range(0,shootBones.Length)];
+				// With no selected bone the muzzle still follows a random one, if any shoot bones
+				// exist.
+				if (!shootFrom && shootBones.Length > 0) shootFrom = shootBones[Random.Range(0,shootBones.Length)];
 				if (follow && shootFrom) follow.targetTransform = shootFrom.transform;
 			}
 		}
