@@ -93,8 +93,7 @@ using Boo.Lang.Runtime;
   }
 
   public override bool CheckAvailability () {
-    // Note that stack is never incremented in the shown code, so this check compares against its
-    // reset value of zero.
+    // stack counts the stacks applied since the cast and resets to zero when the buff ends.
     return stack < effect_stackMax;
   }
 
@@ -124,6 +123,7 @@ using Boo.Lang.Runtime;
   }
 
   void ApplyStack () {
+    if (stack >= effect_stackMax) return;
     // Finds the existing buff by effect_tag, so two abilities sharing one tag would stack onto
     // each other's effect.
     Effect[] effs = _caster.gameObject.GetComponentsInChildren <Effect> ();
@@ -198,10 +198,10 @@ using Boo.Lang.Runtime;
       break;
     }
 
-    // When refresh is off the old remaining duration carries over, and on the first stack this is
-    // zero.
+    // When refresh is off the old remaining duration carries over, and on the first stack the full
+    // duration is used.
     if (refreshOnStack) effect.Init (_caster, _caster, curAmount + effect_amount, effect_duration);
-    else effect.Init (_caster, _caster, curAmount + effect_amount, curDuration);
+    else effect.Init (_caster, _caster, curAmount + effect_amount, e ? curDuration : effect_duration);
     effect.display_name = effect_name;
     effect.internal_name = effect_tag;
     // "{AMO%}" becomes the rounded percent, so 0.15 shows as "15%".
@@ -216,6 +216,7 @@ using Boo.Lang.Runtime;
     }
 
     if (particle_effect) effect.SpawnParticle (particle_effect);
+    stack++;
   }
 
   public override void UpdateCooldown () {
