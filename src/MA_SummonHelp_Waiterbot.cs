@@ -72,7 +72,8 @@ public class MA_SummonHelp_Waiterbot : MobAbility_Combat
 		if(helper != null)
 		{
 			CreateMobAbilityMessage("A wild " + helper.DisplayName +" appears! ");
-			helper.gameObject.AddComponent<EFFECT_Summoned>();
+			if(helper.gameObject.GetComponent<EFFECT_Summoned>() == null)
+				helper.gameObject.AddComponent<EFFECT_Summoned>();
 			useLimit --;
 		}
 		else
