@@ -259,8 +259,17 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 				 yield break;
 			}
 			chosenAbility = PickRandomAbility();
+			 if (chosenAbility == null)
+			{
+				combatManagerScript.AbilityComplete(0);
+				 yield break;
+			}
 			mobs = combatManagerScript.GetMobArray();
 			SelectTarget();
+			 if (mobs.Length<=0)
+			{
+				 yield break;
+			}
 			 yield return null;
 			 if (delayBeforeAction>0)
 			{
