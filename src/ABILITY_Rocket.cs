@@ -331,7 +331,7 @@ public class Ability_Rocket : Ability {
             DoAbility_Miss( _target, (int)_dmgRoll );
         }
 
-        if ( attackParticle ) Destroy(attackParticle);
+        if ( attackParticle ) Destroy(attackParticle.gameObject);
 
         if ( isRiggo ) {
             
