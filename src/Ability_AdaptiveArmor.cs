@@ -86,6 +86,8 @@ public class Ability_AdaptiveArmor : Ability {
 			}
 		}
 
+		if (_passiveEffect == null) return;
+
 		// Every field is copied on each update, so the component always reflects the current
 		// level.
 		_passiveEffect.abilityLevel = PointsInvested ();
