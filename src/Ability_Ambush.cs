@@ -72,6 +72,9 @@ public class Ability_Ambush : Ability
 				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_Ambush>();
 		}
 		
+		if(_passiveEffect == null)
+			return;
+		
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.reference = this;
 		
