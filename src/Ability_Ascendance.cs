@@ -53,10 +53,12 @@ public class Ability_Ascendance : Ability
 	/// </summary>
 	public override void UpdatePassive()
 	{
-		// With a null owner the error is logged, but the assignments below still run against
-		// whatever _passiveEffect holds.
+		// With a null owner the error is logged and nothing below runs.
 		if (_owner == null)
+		{
 			Debug.LogError("Owner is null!");
+			return;
+		}
 		else if (_passiveEffect == null)
 		{
 			_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_Ascendance>();
