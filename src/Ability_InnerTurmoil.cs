@@ -65,7 +65,8 @@ public class Ability_InnerTurmoil : Ability
 	
 	public override void UpdatePassive ()
 	{
-		// A null owner only logs; the assignments below still run on _passiveEffect.
+		// A null owner only logs; the assignments below still run on _passiveEffect if it was set
+		// before.
 		if(_owner == null)
 			Debug.LogError("Owner is null!");
 		else
@@ -77,6 +78,9 @@ public class Ability_InnerTurmoil : Ability
 					_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_InnerTurmoil>();
 			}
 		}
+		
+		if(_passiveEffect == null)
+			return;
 		
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.dmgMod = _dmgMod;
