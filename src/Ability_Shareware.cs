@@ -103,8 +103,8 @@ public class Ability_Shareware : Ability
 	
 	public override void UpdatePassive()
 	{
-		// If no owner is set, only an error is logged. The assignments below then run against
-		// whatever _passiveEffect already holds.
+		// If no owner is set, only an error is logged. The assignments below then run only against
+		// a _passiveEffect found on an earlier call.
 		if(_owner == null)
 			Debug.LogError("Owner is null!");
 		else if(_passiveEffect == null)
@@ -113,6 +113,8 @@ public class Ability_Shareware : Ability
 			if(_passiveEffect == null)
 				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_Shareware>();
 		}
+		if(_passiveEffect == null)
+			return;
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.chance = chance;
 		_passiveEffect.shareware = this;
