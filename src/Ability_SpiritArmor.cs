@@ -92,8 +92,8 @@ public class Ability_SpiritArmor : Ability {
 	public override void UpdatePassive()
 	{
 		#region Update Passive Design
-		// When the owner is null only an error is logged and the method carries on, so the copy
-		// step below meets a null passive unless one was found on an earlier call.
+		// When the owner is null only an error is logged and the method carries on; the copy
+		// step below is skipped unless a passive was found on an earlier call.
 		if (_owner == null)
 		{
 			Debug.LogError("Owner is null!");
@@ -109,6 +109,8 @@ public class Ability_SpiritArmor : Ability {
 		#endregion
 
 		#region Pass Values to passive
+		if (_passiveEffect == null)
+			return;
 		//Below code passes along the values of the ability to the passive skill found on a character object
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.threatBoost = threatBoost;
