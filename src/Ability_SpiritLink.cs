@@ -62,8 +62,8 @@ public class Ability_SpiritLink : Ability {
 	public override void UpdatePassive()
 	{
 		#region Update Passive Design
-		// A null owner is logged but not returned from, so the copy step still runs with whatever
-		// _passiveEffect is at that point.
+		// A null owner is logged but not returned from, so the copy step still runs if
+		// _passiveEffect was found on an earlier call.
 		if (_owner == null)
 		{
 			Debug.LogError("Owner is null!");
@@ -76,6 +76,8 @@ public class Ability_SpiritLink : Ability {
 		}
 		#endregion
 		#region Pass Values to passive
+		if (_passiveEffect == null)
+			return;
 		//Below code passes along the values of the ability to the passive skill found on a character object
 		_passiveEffect.abilityLevel = PointsInvested();
 		// GetBarrierBoost is added on top of the rank value; the description texts show the same
