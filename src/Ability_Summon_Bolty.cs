@@ -111,7 +111,9 @@ public class Ability_Summon_Bolty : Ability
         }
 
         // If _owner is null, the error is logged but _passiveEffect may still be null here, so
-        // these assignments need an owner to have been set first.
+        // these assignments are skipped until an owner has been set.
+        if (_passiveEffect == null)
+            return;
         _passiveEffect.abilityLevel = PointsInvested();
         _passiveEffect.boltyDodge = boltyDodge;
         _passiveEffect._dmgMod = _dmgMod;
