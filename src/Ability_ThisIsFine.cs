@@ -74,7 +74,9 @@ public class Ability_ThisIsFine : Ability
 		}
 		
 		// If _owner is null the error is logged but execution continues, so with no cached
-		// component this line throws.
+		// component the assignments are skipped.
+		if (_passiveEffect == null)
+			return;
 		_passiveEffect.critBoost = critBoost;
 		_passiveEffect.critBoostMax = critBoostMax;
 		_passiveEffect.fireResist = fireResist;
