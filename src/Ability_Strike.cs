@@ -254,7 +254,12 @@ public class Ability_Strike : Ability
         // yield, so the wait below covers every shot.
         _completeDelay = 0.1f;
         StartCoroutine(DoWeaponAttack(_dmgMod));
-        yield return new WaitForSeconds(_completeDelay);
+        float waited = 0f;
+        while (waited < _completeDelay)
+        {
+            yield return null;
+            waited += Time.deltaTime;
+        }
         Complete(0.1f);
     }
 
@@ -340,14 +345,16 @@ public class Ability_Strike : Ability
                 {
                     psiWeapon.Impact(_target);
                 }
-                // Each stack applied pauses the sequence one second, which is not included in
+                // Each stack applied pauses the sequence one second, which is added to
                 // _completeDelay.
                 if (isCrit && (bool)hackerSpecial && hackerSpecial.ApplyCritStack(_target))
                 {
+                    _completeDelay += 1f;
                     yield return new WaitForSeconds(1f);
                 }
                 if ((bool)hackerSpecial && hackerSpecial.ApplyStack(_target))
                 {
+                    _completeDelay += 1f;
                     yield return new WaitForSeconds(1f);
                 }
             }
