@@ -940,7 +940,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 	    // health_bar_updateSpeedMod per second and leaves a trailing segment visible. When health
 	    // rises, it snaps up at once. It can undershoot the main bar by one frame's step, and the
 	    // snap corrects that on the next update.
-	    if (health_bar_underlay.size != health_bar.size)
+	    if (health_bar_underlay && health_bar && health_bar_underlay.size != health_bar.size)
 	    {
 		    if (health_bar_underlay.size > health_bar.size)
 				health_bar_underlay.size = health_bar_underlay.size - Time.deltaTime * health_bar_updateSpeedMod;
