@@ -67,8 +67,9 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
             {
                 ExploreEffect_Damage exploreEffect_Damage = encounterAI.gameObject.AddComponent<ExploreEffect_Damage>();
                 float num = 0f;
-                // The integer Range excludes AttacksMax, so min 1 and max 3 gives 1 or 2 attacks.
-                for (int i = Random.Range(AttacksMin, AttacksMax); i > 0; i--)
+                // The integer Range excludes its max, so the +1 makes AttacksMax reachable: min 1
+                // and max 3 gives 1 to 3 attacks.
+                for (int i = Random.Range(AttacksMin, AttacksMax + 1); i > 0; i--)
                 {
                     // Without +1, each hit lies from DamageMin to DamageMax inclusive, since the
                     // float Range includes its max.
