@@ -132,7 +132,7 @@ public class Pathfinder {
 	/// <summary>
 	/// Walks parent links back from the destination and stops at the origin, a null parent, or a
 	/// missing entry. The origin is left out, so the first element is the first move. When the goal
-	/// was not reached, only the destination is returned.
+	/// was not reached, the path is empty.
 	/// </summary>
 	protected virtual List<NavNode> BuildPath () {
 		List<NavNode> path = new List<NavNode>();
@@ -149,6 +149,7 @@ public class Pathfinder {
 				break;
 			}
 		}
+		if ( step != Origin ) path.Clear();
 		path.Reverse();
 		return path;
 	}
