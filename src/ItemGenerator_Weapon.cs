@@ -292,6 +292,8 @@ public class ItemGenerator_Weapon : MonoBehaviour
     public InventoryItem.RarityCategory SpecificRarity;
     public CharacterClass.ClassName FavorCharacterClass = CharacterClass.ClassName.Null;
     private bool NoCommonCrap = false;
+    // When true, legendary generation does not tag a party member (used for throwaway items).
+    private bool SkipLegendaryTag = false;
     public bool NewWeaponGen = false;
     private ItemGenerator IG;
     private string FORCE_Manufacturer = string.Empty;
@@ -402,9 +404,11 @@ public class ItemGenerator_Weapon : MonoBehaviour
             }
         }
 
+        GetInstance().SkipLegendaryTag = true;
         Item_Weapon weapon2 =
             (Item_Weapon) GenerateWeapon(weapon.Category, weapon.SubType,
                 weapon.RequiredLevel, weapon.Rarity);
+        GetInstance().SkipLegendaryTag = false;
         // A negative sell value marks an unset price; it takes the regenerated one. A set price is
         // kept.
         if (weapon.SellValue < 0)
@@ -892,7 +896,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
             w.Rarity = FORCE_Quality;
         }
 
-        if (w.Rarity == InventoryItem.RarityCategory.Legendary)
+        if (w.Rarity == InventoryItem.RarityCategory.Legendary && !SkipLegendaryTag)
         {
             PlayerCharacter character = null;
             // Outside a mission, the whole party is candidate; inside one, only selected
