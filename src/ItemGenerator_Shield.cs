@@ -209,6 +209,9 @@ public class ItemGenerator_Shield : MonoBehaviour
 
     private bool NoCommonCrap;
 
+    // When true, legendary generation does not tag a party member (used for throwaway items).
+    private bool SkipLegendaryTag;
+
     private string FORCE_Manufacturer = string.Empty;
 
     private bool FORCE_Type_On;
@@ -321,7 +324,9 @@ public class ItemGenerator_Shield : MonoBehaviour
         // A throwaway shield at the new level supplies fresh stats. Only reduction, capacity and a
         // missing (negative) sell value are copied over, and then it is destroyed. Generating it
         // also clears any forces and the favoured class.
+        SkipLegendaryTag = true;
         Item_Shield item_Shield2 = (Item_Shield)iGenerateShield(item_Shield.Category, item_Shield.RequiredLevel, item_Shield.Rarity);
+        SkipLegendaryTag = false;
         if (item_Shield.SellValue < 0)
         {
             item_Shield.SellValue = item_Shield2.SellValue;
@@ -660,7 +665,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         // For legendaries, one player character not yet tagged LEGENDARY_SHIELD is picked and
         // tagged. Its class then steers upgrade choice through FavorCharacterClass. If everyone is
         // already tagged, a random party member is used instead.
-        if (item_Shield.Rarity == InventoryItem.RarityCategory.Legendary)
+        if (item_Shield.Rarity == InventoryItem.RarityCategory.Legendary && !SkipLegendaryTag)
         {
             PlayerCharacter favoredCharacter = null;
             List<PlayerCharacter> partyCharacters = new List<PlayerCharacter>();
