@@ -885,7 +885,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 
         // confirm actual action being made
-        if (target == activeCharacter)
+        if (!target || target == activeCharacter)
             CreateMessage(activeCharacter.GetName() + " takes no action...", 2f);
         else
             CreateMessage(activeCharacter.GetName() + " attacks " + target.GetName() + "!", 2f);
@@ -900,7 +900,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 
         // do the turn action
-        if (target)
+        if (target && target != activeCharacter)
         {
             ability.SetCasterAndTarget(activeCharacter, target);
 
@@ -911,7 +911,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         else
         {
                 
-            // fail-over  - should never EVER happen
+            // fail-over: no target, or the actor itself, which takes no action
             yield return new WaitForSeconds(1f);
 
             ResetTuArrow();
