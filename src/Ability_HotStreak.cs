@@ -51,14 +51,15 @@ public class Ability_HotStreak : Ability
 	
 		override public void UpdatePassive()
 		{
-				// A missing owner is only logged, and execution falls through to the assignments
-				// below.
+				// A missing owner is only logged; the assignments below then run only if the passive
+				// was already fetched.
 				if(!_owner) Debug.LogError("Owner is null!");
 				else if(!_passiveEffect)
 				{
 						_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_HotStreak>();
 						if(!_passiveEffect) _passiveEffect = _owner.gameObject.AddComponent<PASSIVE_HotStreak>();
 				}
+				if(!_passiveEffect) return;
 				_passiveEffect.abilityLevel = PointsInvested();
 				_passiveEffect.crit = crit;
 				_passiveEffect.reference = this;
