@@ -72,8 +72,12 @@ public class Ability_Misery : Ability
 				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_Misery>();
 			}
 		}
-		// If _owner is null this still runs and dereferences _passiveEffect, which throws unless
-		// an earlier call already created it.
+		// If _owner is null this still runs, but only sets fields if an earlier call already
+		// created _passiveEffect.
+		if (_passiveEffect == null)
+		{
+			return;
+		}
 		_passiveEffect.abilityLevel = PointsInvested();
 		_passiveEffect.reference = this;
 	}
