@@ -124,6 +124,20 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void AFloorEventsPaidOptionTakesItsPriceAndClosesTheEvent()
+	{
+		StartMission();
+		Game.GetPlayerInfo().Inventory.AdjustCredits(FloorEventContent.BuyAmount);
+		int credits = Game.GetPlayerInfo().Inventory.GetCredits();
+		// With the price in hand the paid option is offered; it has no next step, so choosing it ends the event.
+		Assert.Contains("choiceText_1: " + FloorEventContent.BuyText, IntoTheSecondRoom(true));
+		Assert.Equal("", Run("send Choice1 OnPointerClick", "wait 1"));
+		Assert.Equal(credits - FloorEventContent.BuyAmount, Game.GetPlayerInfo().Inventory.GetCredits());
+		Assert.False(PlayerControl.GetInstance().GetInEvent());
+		NoProblems();
+	}
+
+	[Fact]
 	public void TheMissionVendorSellsAnItemAndBuysJunk()
 	{
 		StartMission();
