@@ -52,13 +52,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         UpdatePlayerAndNpcArray();
 
         // The controller's end-of-turn hook runs only after a real previous turn, not on the first
-        // call of a battle. Its result can decide the battle, so win/loss is checked again, but
-        // the result is not used to stop here.
+        // call of a battle. Its result can decide the battle, so win/loss is checked again, and
+        // the turn stops here if the battle is decided.
         if (previousActiveCharacter != null && _combatController != null)
         {
             _combatController.OnCombatTurnEnd(playerArray, mobArray, npcArray);
 
-            CheckWinLoss();
+            if (CheckWinLoss())
+            {
+                isPanelUpdating = false;
+                yield break;
+            }
         }
 
         // A change of character counts as a new turn. The same character acting again, for example
@@ -881,7 +885,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 
         // confirm actual action being made
-        if (target == activeCharacter)
+        if (!target || target == activeCharacter)
             CreateMessage(activeCharacter.GetName() + " takes no action...", 2f);
         else
             CreateMessage(activeCharacter.GetName() + " attacks " + target.GetName() + "!", 2f);
@@ -896,7 +900,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 
         // do the turn action
-        if (target)
+        if (target && target != activeCharacter)
         {
             ability.SetCasterAndTarget(activeCharacter, target);
 
@@ -907,7 +911,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         else
         {
                 
-            // fail-over  - should never EVER happen
+            // fail-over: no target, or the actor itself, which takes no action
             yield return new WaitForSeconds(1f);
 
             ResetTuArrow();

@@ -461,8 +461,7 @@ public class Door : MonoBehaviour
     }
 
     /// <summary>
-    /// DoorAnimator calls this on every frame it is opening, not only at the end. The collider,
-    /// colours and room discovery are therefore reapplied each frame.
+    /// DoorAnimator calls this once, on the frame the door finishes opening.
     /// </summary>
     public virtual void OpenComplete()
     {
@@ -538,7 +537,17 @@ public class Door : MonoBehaviour
     {
         if(_animator) _animator.InstantClose();
         // A jammed door keeps its state and its jam visuals are re-applied.
-        if (state != "jammed") state = "closed";
+        if (state != "jammed")
+        {
+            state = "closed";
+            SetColliderState(true);
+            if (myAnimator != null)
+            {
+                if (!myAnimator.isInitialized) myAnimator.Rebind();
+                myAnimator.Play("Closed");
+                triggerState = false;
+            }
+        }
         else DoJam();
     }
 
