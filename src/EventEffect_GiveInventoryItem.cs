@@ -305,28 +305,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                 }
                                 else
                                 {
-                                    this.lp = new LootPackage();
-                                    this.lp.Add(itemel);
-                                    if ((bool)(UnityEngine.Object)Game.GetMission())
-                                    {
-                                        var combatManager = CombatManager.GetInstance();
-                                        var playerControl = PlayerControl.GetInstance();
-                                        if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
-                                        {
-                                            // The crate is dropped at the player's feet by
-                                            // removing the player's vertical offset.
-                                            UnityEngine.Vector3 crateLocation = new UnityEngine.Vector3(0, 0, 0);
-                                            crateLocation = playerControl.gameObject.transform.position;
-                                            crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
-                                            // A crate is created for each failed item, each
-                                            // holding only that item.
-                                            combatManager.CreateLootCache(this.lp, crateLocation);
-                                        }
-                                    }
-                                    else if (this.OnFailSendInMail)
-                                    {
-                                        Game.GetPlayerInfo().CreateMail_SingleItem(itemel, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
-                                    }
+                                    this.DropOrMail(itemel);
                                 }
                             }
                             else
@@ -366,25 +345,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                             PopupMessage.GetInstance().ShowMessage_Loot(itemp);
                                         else
                                         {
-                                            // Overflow gets its own package, dropped as a crate in
-                                            // a mission or mailed outside one.
-                                            this.lp = new LootPackage();
-                                            this.lp.Add(itemp);
-                                            if ((bool)(UnityEngine.Object)Game.GetMission())
-                                            {
-                                                var combatManager = CombatManager.GetInstance();
-                                                var playerControl = PlayerControl.GetInstance();
-                                                if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
-                                                {
-                                                    UnityEngine.Vector3 crateLocation = playerControl.gameObject.transform.position;
-                                                    crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
-                                                    combatManager.CreateLootCache(this.lp, crateLocation);
-                                                }
-                                            }
-                                            else if (this.OnFailSendInMail)
-                                            {
-                                                Game.GetPlayerInfo().CreateMail_SingleItem(itemp, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
-                                            }
+                                            this.DropOrMail(itemp);
                                         }
                                     }
                                     else
@@ -532,6 +493,34 @@ public class EventEffect_GiveInventoryItem : EventEffect
                 UnityEngine.Debug.Log((object)"ERROR! Attempted to add random inventory item via event, but item object was null");
         }
     }
+
+    // An item that does not fit gets its own package in lp: dropped as a crate at the player's
+    // feet in a mission, or mailed outside one.
+    private void DropOrMail(InventoryItem item)
+    {
+        this.lp = new LootPackage();
+        this.lp.Add(item);
+        if ((bool)(UnityEngine.Object)Game.GetMission())
+        {
+            var combatManager = CombatManager.GetInstance();
+            var playerControl = PlayerControl.GetInstance();
+            if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
+            {
+                // The crate is dropped at the player's feet by
+                // removing the player's vertical offset.
+                UnityEngine.Vector3 crateLocation = new UnityEngine.Vector3(0, 0, 0);
+                crateLocation = playerControl.gameObject.transform.position;
+                crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
+                // A crate is created for each item that does not fit, holding only that item.
+                combatManager.CreateLootCache(this.lp, crateLocation);
+            }
+        }
+        else if (this.OnFailSendInMail)
+        {
+            Game.GetPlayerInfo().CreateMail_SingleItem(item, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
+        }
+    }
+
     /// <summary>
     /// Adds a LootContainer on first use; without a package it shows whatever the container already
     /// holds.
