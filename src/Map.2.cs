@@ -258,9 +258,11 @@ public partial class Map : MonoBehaviour
 			
 			//choose spawn node in room, random
 			List<NavNode> mobSpawnList = nemesisRoom.GetMobSpawnNodes();
+			if(mobSpawnList.Count <= 0)
+				return;
 			UseMapSeed();
-			// A chosen objective room with no mob spawn nodes gives an empty list, and
-			// Random.Range(0, 0) returns 0, so the index lookup throws here.
+			// A chosen objective room with no mob spawn nodes gives an empty list, so no nemesis
+			// is spawned there.
 			NavNode spawnNode = mobSpawnList[UnityEngine.Random.Range(0, mobSpawnList.Count)];
 
 			//spawn nemesis!
@@ -516,6 +518,12 @@ public partial class Map : MonoBehaviour
 					}
 				}
 				
+				if(locs.Count == 0)
+				{
+					GameObject.Destroy(s.gameObject);
+					continue;
+				}
+				
 				GameObject se = s.GetSecretEvent();
 				UseMapSeed();
 				FactionItemLocator selected = locs[UnityEngine.Random.Range(0, locs.Count)];
@@ -575,9 +583,9 @@ public partial class Map : MonoBehaviour
 				else
 					nav = FindNearestNodeTo(j.transform.position);
 				
-				// FindNearestNodeTo may return null here, and GetDoor would then be called on null
-				// before the null check below.
-				if(nav.GetDoor() == null)
+				// FindNearestNodeTo may return null here, so null is checked before GetDoor is
+				// called.
+				if(nav == null || nav.GetDoor() == null)
 				{
 					j.used = false;
 					nav = null;
@@ -646,7 +654,7 @@ public partial class Map : MonoBehaviour
 				else
 					nav = FindNearestNodeTo(sd.transform.position);
 				
-				if(nav.GetDoor() == null)
+				if(nav == null || nav.GetDoor() == null)
 				{
 					sd.used = false;
 					nav = null;
