@@ -592,7 +592,8 @@ public partial class Map : MonoBehaviour
                     int _r = Random.Range(0, _localMachines.Count);
                     VendingMachineLocator _V = _localMachines[_r];
 
-                    GameObject _spawned = Instantiate(_V.GetVendingMachine());
+                    GameObject _vmPrefab = _V.GetVendingMachine();
+                    GameObject _spawned = _vmPrefab ? Instantiate(_vmPrefab) : null;
                     // A locator may give no prefab, and then no machine is placed. The locator is
                     // still used up.
                     if (_spawned) //Avoid errors from perma-spots
