@@ -407,7 +407,7 @@ public partial class Map : MonoBehaviour {
 					if (g && g.keyCount < 1)
 						keyHosting.Add(g);
 
-				if (keyHosting.Count > 0)
+				if (keyHosting.Count > 0 && canUse.Count > 0)
 				{
 					UseMapSeed();
 					Secret_LootCache o = keyHosting[Random.Range(0, keyHosting.Count)];
