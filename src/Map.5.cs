@@ -237,11 +237,11 @@ public partial class Map : MonoBehaviour
 					spawnedRoom = Instantiate (packedRoom.Properties.UseSpecificRoomVariant) as GameObject;
 					UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
 				} else {
-					// When no variant is found the error is only logged. Instantiate then receives
-					// null, and the room is not skipped.
+					// When no variant is found the error is logged and the room is skipped.
 					if (Atlas.GetInstance ().GetRoomVariant (packedRoom.PrefabGroupName) == null) {
 						Debug.Log ("ERROR! No room variant found for: " + packedRoom.PrefabGroupName);
 						UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
+						continue;
 					}
 					spawnedRoom = Instantiate (Atlas.GetInstance ().GetRoomVariant (packedRoom.PrefabGroupName)) as GameObject;
 					UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
