@@ -381,7 +381,7 @@ public partial class Map : MonoBehaviour{
 					// Component names take the form "object (Type)". For example, "Door01
 					// (JammedDoor)" with objectName "Door01" becomes " (JammedDoor)" here, and
 					// then "JammedDoor" after the next two replaces.
-					typeName = data.componentName.Replace(data.objectName, string.Empty);
+					typeName = data.componentName.StartsWith(data.objectName, StringComparison.Ordinal) ? data.componentName.Substring(data.objectName.Length) : data.componentName;
 					typeName = typeName.Replace(" (", string.Empty);
 					typeName = typeName.Replace(")",string.Empty);
 					// Any type whose name contains "trap", "Trap" or "TRAP" is folded into "Trap".
