@@ -31,7 +31,7 @@ public class MasterLootTable : MonoBehaviour
 
 		// First off, determine how many items to give.
 		// Both min and max are inclusive.
-		int numItems = (int)Random.Range((float)minItems, (float)maxItems);
+		int numItems = Random.Range(minItems, maxItems + 1);
 		int i;
 
 		// If we are allowing duplicates, OR if we want more items than the loot pool provides
