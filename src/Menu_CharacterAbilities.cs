@@ -142,6 +142,9 @@ public class Menu_CharacterAbilities : SCMenu
 		if (_character && CharacterPanel)
 			CharacterPanel.SetCharacter(_character);
 		
+		if (!_character)
+			return;
+		
 		if (FigureImage)
 			FigureImage.sprite = _character.FigureSprite;
 		
@@ -305,7 +308,7 @@ public class Menu_CharacterAbilities : SCMenu
 	private void UnequipInvalidAbilities()
 	{
 		for (int i = 0; i < _character.Abilities.EquippedAbilities.Length; i++)
-			if (_character.Abilities.EquippedAbilities[i].PointsInvested() <= 0)
+			if (_character.Abilities.EquippedAbilities[i] != null && _character.Abilities.EquippedAbilities[i].PointsInvested() <= 0)
 				_character.Abilities.SetNull(i);
 	}
 	
