@@ -87,9 +87,9 @@ public class Menu_LootContainer : SCMenu
 		isDataLoot = false;
 		if (SPECIAL_DoLootCrateIfItemsUntaken)
 		{
-			// More than one item left, not more than zero: a single untaken item does not produce
+			// Any untaken item left, even a single one, produces
 			// a cache.
-			if (_lootContainer.GetLootPackage().Items.Count > 1)
+			if (_lootContainer.GetLootPackage().Items.Count > 0)
 			{
 				var combatManager = CombatManager.GetInstance();
 				var playerControl = PlayerControl.GetInstance();
