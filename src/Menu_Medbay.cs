@@ -187,9 +187,10 @@ public class Menu_Medbay : Menu_Vendor
                         // When a full heal is unaffordable, heals by PartialRestoreAmount and
                         // charges woundCost per point. For example 10 points at 0.2 charges
                         // -(int)2.0 = -2 credits. This charge skips diffMod.
-                        if (this.PartialRestoreAmount(s.character) > 0) {
-                            s.character.SetHealth(s.character.GetHealth() + this.PartialRestoreAmount(s.character));
-                            this.updateCredits((int)(-(this.woundCost * this.PartialRestoreAmount(s.character))));
+                        var partial = this.PartialRestoreAmount(s.character);
+                        if (partial > 0) {
+                            s.character.SetHealth(s.character.GetHealth() + partial);
+                            this.updateCredits((int)(-(this.woundCost * partial)));
                             StartCoroutine(self_.DelayRefresh());
                         }
                         else {
@@ -215,7 +216,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     /// <summary>
     /// Counts how many woundCost steps the current credits cover, rounded up. For example 3 credits
-    /// at 0.2 gives about 15, and 0 credits gives 0. The result is not capped at missing health.
+    /// at 0.2 gives about 15, and 0 credits gives 0. The result is capped at missing health.
     /// </summary>
     public virtual int PartialRestoreAmount(Character c) {
         var credits = (float)(this._playerInventory.GetCredits());
@@ -224,7 +225,7 @@ public class Menu_Medbay : Menu_Vendor
             credits -= this.woundCost;
             ++amount;
         }
-        return amount;
+        return (int)Mathf.Min(amount, c.GetMaxHealth() - c.GetHealth());
     }
     public virtual int GetCleanseCost(Syndrome s, int lvl) {
         // Retail cost for the level times (0.5 + diffMod), then raised by the syndrome's CostMod.
