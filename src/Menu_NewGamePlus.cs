@@ -359,6 +359,10 @@ public class Menu_NewGamePlus : SCMenu {
 			if (file != null)
 			{
 				SaveData saveData = Serializer.Load(SavePath + "/" + file.Name) as SaveData;
+				if (object.ReferenceEquals(saveData, null))
+				{
+					continue;
+				}
 				// fileName and dataPath are stored on the loaded data so later deletes can find
 				// the file.
 				saveData.fileName = file.Name;
