@@ -296,12 +296,15 @@ public class Menu_Recruit : SCMenu
 		int j;
 		while(i < characterButtons.Count){
 			if(characterButtons[i]){
+				if(myPlayerInfo.PermadeathCheck(playerClasses[i].InternalName.ToString())){
+					characterButtons[i].SetActive(false);
+				}
 				j = 0;
 				while(j<_playerParty.Count){
 					// Assumes characterButtons[i] matches playerClasses[i]. A class button is
 					// hidden if that class is lost permanently or already in the party. The
-					// permadeath test only runs inside the party loop, so with an empty party no
-					// button is hidden.
+					// permadeath test also runs before the party loop, so it applies with an
+					// empty party.
 					if(myPlayerInfo.PermadeathCheck(playerClasses[i].InternalName.ToString()) || _playerParty[j].Class == playerClasses[i]){
 						characterButtons[i].SetActive(false);
 						break;
@@ -415,7 +418,9 @@ public class Menu_Recruit : SCMenu
 				// The cost is negated to deduct it. It uses the value from the last Refresh, which
 				// matches what was displayed.
 				Game.GetPlayerInfo().Inventory.AdjustCredits(_recruitCost * -1);
-				bankWidget.updateWidget(_recruitCost * -1);
+				if(bankWidget != null){
+					bankWidget.updateWidget(_recruitCost * -1);
+				}
 			}
 			//recruit the character
 			_playerParty.Add(newCharacter);
