@@ -928,10 +928,11 @@ public class Menu_SaveLoad : SCMenu
 		}
 		if ((bool)_selectedData)
 		{
-			// The slot number comes from the widget's position in the grid, not from its file
-			// name, so it shifts whenever the list order changes.
-			int num = _uiSaveDatas.IndexOf(_selectedData);
-			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(num + 1, string.Empty), 2));
+			// The slot number and path come from the selected save's file, so that file is the one
+			// written.
+			int num = _selectedData.GetSaveData().saveNumber;
+			string dataPath = _selectedData.GetSaveData().dataPath;
+			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(num, string.Empty), 2));
 			string text2 = _selectedData.SaveText.text;
 			if (text2 == string.Empty)
 			{
@@ -942,9 +943,9 @@ public class Menu_SaveLoad : SCMenu
 			{
 				saveData.FLAG_Complete = Game.GetPlayerInfo().Progression.GetKey("PLAYTHROUGH_KEY");
 			}
-			PlayerPrefs.SetString("lastSave", menuSaveLoad.DataPath(num));
+			PlayerPrefs.SetString("lastSave", dataPath);
 			PlayerPrefs.Save();
-			Serializer.Save(saveData, menuSaveLoad.DataPath(num));
+			Serializer.Save(saveData, dataPath);
 			_selectedData.SaveCommit();
 			Refresh();
 		}
