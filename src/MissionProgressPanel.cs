@@ -77,9 +77,9 @@ public class MissionProgressPanel : MonoBehaviour
 			HackingControl.GetInstance().HideObjectiveDisplay();
 		}
 		MissionTitle.text = mission.Name;
-		// Objectives are read from Game.GetMission(), which may differ from the stored mission
-		// that is used for the title and completion state.
-		List<MissionObjective> objectives = Game.GetMission().GetObjectives();
+		// Objectives are read from the stored mission, which is also used for the title and
+		// completion state.
+		List<MissionObjective> objectives = mission.GetObjectives();
 		foreach (ObjectiveItema oldItem in Objectives)
 		{
 			if ((bool)oldItem)
