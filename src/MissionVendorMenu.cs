@@ -35,6 +35,7 @@ public class MissionVendorMenu : SCMenu {
 	/// </summary>
 	virtual public void ShowVendor (EventEffect_OpenVendorMenu t) {
 		if(@event){ @event.SetPlayerInVendor(true); }
+		lastVendor = t;
 		vendorImage.sprite = t.vendorSprite;
 		vendorName.text = t.vendorName;
 		vendor.SetLootPackage(t.lootPackage);
