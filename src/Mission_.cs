@@ -617,7 +617,7 @@ UpdateStatus();
 
 public virtual void RevealObjective(string key) {
 if(key == string.Empty) return;
-foreach (var item in GetObjectives())
+foreach (var item in this.gameObject.GetComponents<MissionObjective>())
         {
             if (item && item.ObjectiveKey == key)
             {
