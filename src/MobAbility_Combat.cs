@@ -745,24 +745,29 @@ public class MobAbility_Combat : MonoBehaviour
 
                 for (int i = 0; i < combined.length; i++)
                 {
+                    bool removed = false;
                     if (exclude != null)
                     {
                         for (int j = 0; j < exclude.Length; j++)
                         {
                             if (combined[i] as Character == exclude[j])
                             {
-                                // Removing at i shifts the next element into slot i, and the loop
-                                // then advances past it without checking it.
+                                // Removing at i shifts the next element into slot i, so the index
+                                // steps back to check it.
                                 combined.RemoveAt(i);
+                                removed = true;
+                                break;
                             }
                         }
                     }
+
+                    if (removed) { i--; continue; }
 
                     if (combined[i] as Character == caller)
                     {
                         print("removed self from tempCombined");
                         combined.RemoveAt(i);
-                        break;
+                        i--;
                     }
                 }
                 players = (Character[])combined.ToBuiltin(typeof(Character));
@@ -775,6 +780,7 @@ public class MobAbility_Combat : MonoBehaviour
 
                 for (int i = 0; i < allies.length; i++)
                 {
+                    bool removed = false;
                     if (exclude != null)
                     {
                         for (int j = 0; j < exclude.Length; j++)
@@ -782,14 +788,18 @@ public class MobAbility_Combat : MonoBehaviour
                             if (allies[i] as Character == exclude[j])
                             {
                                 allies.RemoveAt(i);
+                                removed = true;
+                                break;
                             }
                         }
                     }
 
+                    if (removed) { i--; continue; }
+
                     if (allies[i] as Character == caller)
                     {
                         allies.RemoveAt(i);
-                        break;
+                        i--;
                     }
                 }
                 players = (Character[])allies.ToBuiltin(typeof(Character));
@@ -924,10 +934,9 @@ public class MobAbility_Combat : MonoBehaviour
 				
 				target.SetDamageSource(GetSourceName());
 
-				// A normal hit always passes true for shield and armor, ignoring hitShield and
-				// hitArmor. Only the crit branch honours them.
-				if (dealMaskingDamage == true) StartCoroutine(target.TakeDamage(caster, damage, false, true, true, true, ElementType.Masking));
-				else StartCoroutine(target.TakeDamage(caster, damage, false, true, true, true, type));
+				// A normal hit passes hitShield and hitArmor the same way as the crit branch.
+				if (dealMaskingDamage == true) StartCoroutine(target.TakeDamage(caster, damage, false, hitShield, hitArmor, true, ElementType.Masking));
+				else StartCoroutine(target.TakeDamage(caster, damage, false, hitShield, hitArmor, true, type));
 				
 			}
 			result = false;
