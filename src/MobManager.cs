@@ -102,8 +102,9 @@ public class MobManager : MonoBehaviour
 	public virtual void  UpdateFastMobs ()
 	{
 		var primed = true;
-		foreach(Enemy_AI_Explore a in mobList)
+		for(var i = mobList.Count - 1; i >= 0; i-- )
 		{
+			Enemy_AI_Explore a = mobList[i];
 			if(a != null)
 			if(a.IsFast)
 			if(a.GetPrimed() == primed)
