@@ -58,6 +58,16 @@ public class Mob_Explore_DamageAura : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		if (FMODevent != null)
+		{
+			FMODevent.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+			FMODevent.release();
+			FMODevent = null;
+		}
+	}
+
 	private void DealDamage()
 	{
 		if (!pc)
