@@ -441,7 +441,7 @@ public class Mod_OnEvent_Debuff : Mod
 	void TriggerDebuff(Character c)
 	{
 		// With debuffAllEnemies set the passed character is ignored and every non-null mob is
-		// handled in turn.
+		// handled in turn; the all-enemy legendary effects stop after the first living mob.
 		if(debuffAllEnemies)
 		{
 			if(!CM){
@@ -452,7 +452,12 @@ public class Mod_OnEvent_Debuff : Mod
 			{
 				if(t)
 				{
+					bool wasLivingMob = t.GetIsMob() && t.GetIsAlive();
 					DoDebuff(t);
+					if(wasLivingMob && (DEBUFF_LEGENDARY_BurnDmgAllEnemies || DEBUFF_LEGENDARY_CorruptDmgAllEnemies))
+					{
+						break;
+					}
 				}
 			}
 		}
@@ -475,7 +480,7 @@ public class Mod_OnEvent_Debuff : Mod
 				if(c.GetIsAlive())
 				{
 					// The all-enemy legendary effects already loop over every mob, so with
-					// debuffAllEnemies set they run once for each living mob.
+					// debuffAllEnemies set they run only once.
 					if(DEBUFF_LEGENDARY_BurnDmgAllEnemies)
 					{
 						Fallout();
