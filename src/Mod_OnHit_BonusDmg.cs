@@ -53,8 +53,8 @@ public class Mod_OnHit_BonusDmg : Mod_OnHit
 					}
 					if(dmgAdjacent)
 					{
-						// The neighbour fields are not cleared, so slots 3 and 4, which set only
-						// the right-hand one, keep the left target from an earlier call.
+						// Slots 3 and 4 have only a right-hand neighbour, so the left target
+						// is cleared for them.
 						SetAdjacentTargets(target);
 						DamageTarget(target_right, dmg, item);
 						DamageTarget(target_left, dmg, item);
@@ -124,9 +124,11 @@ public class Mod_OnHit_BonusDmg : Mod_OnHit
 			break;
 			case 3:
 				target_right = cm.GetMobInSlot(1); //right
+				target_left = null;
 			break;
 			case 4:
 				target_right = cm.GetMobInSlot(2); //right
+				target_left = null;
 			break;
 		}
 	}
