@@ -52,7 +52,7 @@ public class Mod_OnHit_Slow : Mod_OnHit
 			foreach (EFFECT_ModTuCosts ui in listWadfuhk)
 			if (ui != null && ui.internal_name == "EFFECT_" + this + "_" + item.GetOwner() && ui.duration == duration)
 			{
-				okDontDo = false;
+				okDontDo = true;
 				break;
 			}
 			EFFECT_ModTuCosts effect = target.gameObject.AddComponent<EFFECT_ModTuCosts>();
@@ -70,7 +70,7 @@ public class Mod_OnHit_Slow : Mod_OnHit
 			} 
 			// Tagged with mod and owner so effects from this mod can be recognised on the target.
 			effect.internal_name = "EFFECT_" + this + "_" + item.GetOwner();
-			if(okDontDo && particle != null)
+			if(!okDontDo && particle != null)
 				effect.SpawnParticle(particle, target);	
 		}
 	}
