@@ -19,9 +19,9 @@ public class Mod_OnReducePips_ModDodgebyPips : Mod_OnReducePips
 	  	if(RollCheck(item, Chance))
 	  	{
 			float dodgeValue = ((Item_Shield)item).GetCurrentCapacity();
-			// Unlike the crit version this value is not divided by 100. Example: capacity 40,
-			// dodgePercent 25 gives 1000.
-			dodgeValue *= dodgePercent;
+			// Like the crit version this value is divided by 100. Example: capacity 40,
+			// dodgePercent 25 gives 10.
+			dodgeValue *= dodgePercent / 100f;
 			
 			
 			EFFECT_ModDodge[] dodgeEffects = target.gameObject.GetComponents<EFFECT_ModDodge>();
