@@ -132,8 +132,8 @@ public class NPCA_Charger_ShieldCharge : MobAbility_Combat
 		Character[] totalC = CombatManagerScript.GetPlayerArray();
 		// Integer division truncates, e.g. 7 charges across 3 players gives 2 each. This throws if
 		// the player array is empty.
+		int leftover = capacity % totalC.Length;
 		capacity /= totalC.Length;
-		int leftover = _myShield.CurrentCapacity + capacity;
 		Debug.Log( "Restoring " + capacity + " shields to each ally (" + _myShield.CurrentCapacity + " total) leftovers: " + leftover );
 		yield return new WaitForSeconds(1);
 		Game.PlayBattleCamAnim( "BattleCam_Hacker_ExMachina" );
