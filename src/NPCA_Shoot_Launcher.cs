@@ -49,7 +49,7 @@ public class NPCA_Shoot_Launcher : MobAbility_Combat
 
         targetLock = CombatManagerScript.GetRandomMob();
         // Only one retry, so a dead mob can still be picked twice and the shot goes ahead anyway.
-        if (!targetLock.GetIsAlive()) targetLock = CombatManagerScript.GetRandomMob();
+        if (targetLock && !targetLock.GetIsAlive()) targetLock = CombatManagerScript.GetRandomMob();
 
         if (!targetLock) { 
             print(this + " could not find a valid target - skipping turn");
