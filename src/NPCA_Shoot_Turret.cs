@@ -65,6 +65,7 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
         {
             targetLock = CombatManager.GetInstance().GetRandomMob();
             atkCount = 1;
+            _hitMod = 0;
         }
         else boosting = true;
 
