@@ -102,6 +102,9 @@ public class Ninja_AssassinateAttackScript : MonoBehaviour
     {
         print("assassinate attempt is complete");
         // lerp is zeroed here because the reset fade reuses the same field as the phases.
+        StopAllCoroutines();
+        phaseOne = false;
+        phaseTwo = false;
         tempColor = RenderSettings.ambientLight;
         lerp = 0;
         reset = true;
