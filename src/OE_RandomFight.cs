@@ -18,9 +18,11 @@ public class OE_RandomFight : ObjectiveEvent
 
   public override void Trigger()
   {
-    // The fight spawns on a random free node next to the player; having no free adjacent nodes
-    // makes this index throw.
+    // The fight spawns on a random free node next to the player; with no free adjacent node
+    // there is nowhere to place it, so it is skipped.
     var nodes = PlayerControl.GetCurrentNavNode().GetUnoccupiedAdjacentNodes();
+    if (nodes.Count == 0)
+      return;
     var node = nodes[Random.Range(0, nodes.Count)];
     var ai = MobPlacer.SpawnEncounter(_encounter, node);
     ai.Prime();
