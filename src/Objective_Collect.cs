@@ -598,7 +598,8 @@ public class Objective_Collect : MissionObjective
         }
     }
     /// <summary>
-    /// Destroys the item instances whether or not the objective was completed.
+    /// Destroys the item instances whether or not the objective was completed, except held items
+    /// the player chose to keep.
     /// </summary>
     public override void CleanUp()
     {
@@ -610,6 +611,10 @@ public class Objective_Collect : MissionObjective
             {
                 if (Game.GetPlayerInfo().Inventory.Contains(inventoryItem))
                 {
+                    if (_keepingItems)
+                    {
+                        continue;
+                    }
                     Game.GetPlayerInfo().Inventory.RemoveItem(inventoryItem);
                     UnityRuntimeServices.Update(enumerator, inventoryItem);
                 }
