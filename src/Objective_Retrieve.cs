@@ -246,12 +246,14 @@ public class Objective_Retrieve : MissionObjective
 				if (prop.GetRoom() != startRoom)
 					validHostProps.Add(prop);
 
-		// With no valid container this only logs; the Random.Range and indexing below then fail on
-		// the empty list.
+		// With no valid container this logs and returns without placing an item.
 		if (validHostProps.Count <= 0)
+		{
 			Debug.LogError("Collect Objective [" + this +
 			               "] ran out of valid ObjectiveProps to place quest items in!  It only found [" +
 			               validHostProps.Count + "] out of [1] needed.");
+			return;
+		}
 
 		// The draw must come before reseeding, or the container choice would use the running seed
 		// instead of objectiveSeed.
