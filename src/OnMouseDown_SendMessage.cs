@@ -36,7 +36,6 @@ public class OnMouseDownSendMessage : MonoBehaviour
     {
         if (!ignoreLogging)
         {
-            LogTrigger();
             OnMouseUpAsButton();
         }
     }
