@@ -32,7 +32,6 @@ public class OnMouseUpAsButton_DestroyObjects : MonoBehaviour
     {
         if (!ignoreLogging)
         {
-            LogTrigger();
             StartCoroutine(DoDestroy());
         }
     }
