@@ -174,9 +174,10 @@ public class PASSIVE_AdaptiveArmor : Effect
 			return;
 		}
 		triggered = false;
-		if (doHeavy && HEAVY_hpBoost > 0f)
+		if (boostApplied != 0)
 		{
 			_caster.hP_max -= boostApplied;
+			boostApplied = 0;
 			if (_caster.hP_current > _caster.hP_max)
 			{
 				_caster.hP_current = _caster.hP_max;
@@ -263,7 +264,14 @@ public class PASSIVE_AdaptiveArmor : Effect
 		// Crit damage heals the caster: 50 damage with _critHeal 0.2 adds a 10-point heal.
 		if (_caster.GetIsAlive())
 		{
-			EFFECT_Heal healEffect = base.gameObject.GetComponent<EFFECT_Heal>();
+			EFFECT_Heal healEffect = null;
+			foreach (EFFECT_Heal existingHeal in base.gameObject.GetComponents<EFFECT_Heal>())
+			{
+				if (existingHeal.internal_name == "Reconstruction")
+				{
+					healEffect = existingHeal;
+				}
+			}
 			if ((bool)healEffect)
 			{
 				// An existing Reconstruction heal accumulates further crit healing instead of
