@@ -68,8 +68,8 @@ public class PASSIVE_Ascendance : Effect
 		{
 			return;
 		}
-		// The local copy keeps the old stack, so the new value adds to it instead of replacing it.
-		float stack = this.dmgStack;
+		// The local copy starts from zero, so the new value replaces the old stack.
+		float stack = 0f;
 		if (this.dmgStack > 0)
 		{
 			this.caster.UpdateDamageMod(-this.dmgStack);
