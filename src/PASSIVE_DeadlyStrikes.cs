@@ -16,6 +16,7 @@ public class PASSIVE_DeadlyStrikes : Effect
 	private int stackMod;
 	public float heavyMod;
 	private float heavyCrit;
+	private bool critApplied;
 
 	public Item_Weapon casterWeapon; // reference to caster's weapon
 	
@@ -48,10 +49,15 @@ public class PASSIVE_DeadlyStrikes : Effect
 		casterWeapon = caster.Inventory.GetWeapon();
 		stackMod = 0;
 		//reset for gear changes
+		if(heavyCrit > 0)
+			caster.UpdateCritMod(-heavyCrit, 0);
 		heavyCrit = 0;
 		doPairedMiss= false;
 		//set critical amount at level 3
-		if(abilityLevel >= 3)
+		if(critApplied)
+			caster.UpdateCritMod(0, -_critDmg);
+		critApplied = abilityLevel >= 3;
+		if(critApplied)
 			caster.UpdateCritMod(0, _critDmg);
 
 		if(casterWeapon == null)
@@ -146,7 +152,7 @@ public class PASSIVE_DeadlyStrikes : Effect
 		
 		if(caster)
 		{
-			if(_critDmg > 0)
+			if(critApplied)
 				caster.UpdateCritMod(0, -_critDmg);
 		
 			if(heavyCrit > 0)
@@ -161,6 +167,7 @@ public class PASSIVE_DeadlyStrikes : Effect
 		
 		stackMod = 0;
 		heavyCrit = 0;
+		critApplied = false;
 		doPairedMiss= false;
 	}
 
