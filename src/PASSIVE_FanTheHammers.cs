@@ -73,6 +73,7 @@ public class PASSIVE_FanTheHammers : Effect
             // restarts, so a later gunslinger streak builds from zero.
             Fannin(false);
             atks = 0;
+            tuStack = 0;
             Negate();
         }
 
