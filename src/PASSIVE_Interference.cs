@@ -39,10 +39,10 @@ public class PASSIVE_Interference : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// On death, every player character is sent SM_DestroyEffect.
+	/// On death, every mob is sent SM_DestroyEffect.
 	/// </summary>
 	public virtual void NegateEffect () {
-		mobs = CombatManagerScript.GetPlayerArray();
+		mobs = CombatManagerScript.GetMobArray();
 		foreach(var m in mobs){
 			if(m!=null) (m as Character).gameObject.SendMessage("SM_DestroyEffect", SendMessageOptions.DontRequireReceiver);
 		}
