@@ -67,7 +67,12 @@ public class ParticleManager : UnityEngine.MonoBehaviour
             return null;
         }
         // The path is relative to a Resources folder.
-        particle = (UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(path), target.transform.position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+        UnityEngine.Object loaded = UnityEngine.Resources.Load(path);
+        if (!((bool)loaded))
+        {
+            return null;
+        }
+        particle = (UnityEngine.Object.Instantiate(loaded, target.transform.position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
         if (!((bool)particle))
         {
             return null;
@@ -116,13 +121,14 @@ public class ParticleManager : UnityEngine.MonoBehaviour
             UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("No Hit_FX (capital FX!) bone found on: ", target), " - FIX IT!"));
 
         Item_Weapon s = player.Inventory.GetWeapon();
+        UnityEngine.Vector3 hitPos = ((bool)target.myHitFx) ? target.myHitFx.transform.position : target.transform.position;
 
         // Scale the particle 
         float r = s.ShotDeviation;
 
         if (s.AttackOnTarget)
         {
-            particle = (UnityEngine.Object.Instantiate(s.GetAttackParticle(), target.myHitFx.transform.position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+            particle = (UnityEngine.Object.Instantiate(s.GetAttackParticle(), hitPos, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
             if (((bool)particle))
             {
                 particle.transform.SetParent(battleBox.transform);
@@ -138,7 +144,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
             }
             if (((bool)particle))
             {
-                particle.transform.position = target.myHitFx.transform.position + new UnityEngine.Vector3(0, 0, -0.1f);
+                particle.transform.position = hitPos + new UnityEngine.Vector3(0, 0, -0.1f);
             }
         }
         else
