@@ -338,6 +338,7 @@ public class PASSIVE_ThisIsFine : Effect {
 	public bool mobVersion;
 	private int stack;
 	private bool triggered;
+	private bool resisting;
 	
 	private void Refresh () { Start(); }
 	public override void Start(){
@@ -391,7 +392,8 @@ public class PASSIVE_ThisIsFine : Effect {
 		target = gameObject.GetComponent<Character>();
 		caster = target;
 		//This Is Fine gives resistance to fire
-		caster.ModResistance(ElementType.Fire, fireResist);
+		if (!resisting) caster.ModResistance(ElementType.Fire, fireResist);
+		resisting = true;
 		triggered = false;
 	}
 	public override void SM_Inflict_Burn (Character c) {
@@ -470,6 +472,13 @@ public class PASSIVE_ThisIsFine : Effect {
 	}
 	public override void RemoveEffect () { //Negate on removal
 		Negate();
+		if (abilityLevel <= 0 || !caster) return;
+		if (triggered){
+			triggered = false;
+			caster.UpdateDamageMod(-dmgBoost);
+		}
+		if (resisting) caster.ModResistance(ElementType.Fire, -fireResist);
+		resisting = false;
 	}
 }
 
