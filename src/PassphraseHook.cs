@@ -66,7 +66,7 @@ public class PassphraseHook : MonoBehaviour
 			array.Push(wordExcluding);
 			num++;
 		}
-		(eventClass.options[UnityEngine.Random.Range(0, eventClass.options.Length - 1)] as EventOption_StringCompare).SM_SetOptionCode(text);
+		(eventClass.options[UnityEngine.Random.Range(0, eventClass.options.Length)] as EventOption_StringCompare).SM_SetOptionCode(text);
 	}
 
 	public virtual void Main()
