@@ -275,8 +275,8 @@ public class PlayerInventory : MonoBehaviour
 	}
 
     /// <summary>
-    /// Slot is checked against NumberOfSlots, not list Count, so a slot past the current end passes
-    /// this check while List.Insert throws. Example: 3 items, slot 10, 40 slots.
+    /// Slot is checked against NumberOfSlots; a slot past the current end of the list puts the item
+    /// last. Example: 3 items, slot 10, 40 slots.
     /// </summary>
     public virtual bool InsertItem(InventoryItem item, int slot)
     {
@@ -306,7 +306,7 @@ public class PlayerInventory : MonoBehaviour
             }
             if (!DeckIsFull())
             {
-                _deckItems.Insert(slot, item);
+                _deckItems.Insert(Mathf.Min(slot, _deckItems.Count), item);
                 item.transform.parent = transform;
                 item.OnAddToBackpack();
                 result = true;
@@ -327,7 +327,7 @@ public class PlayerInventory : MonoBehaviour
             }
             if (!IsFull())
             {
-                _inventoryItems.Insert(slot, item);
+                _inventoryItems.Insert(Mathf.Min(slot, _inventoryItems.Count), item);
                 item.transform.parent = transform;
                 item.OnAddToBackpack();
                 result = true;
