@@ -187,8 +187,12 @@ public class Program_Generic : Program
 				if(tempMob != null){ _targets.Add (tempMob); }
 				if(CombatManagerScript.GetMobArray().Length > 2)
 				{
-					tempMob = CombatManagerScript.GetRandomMob(_target);
-					if(tempMob != null){ _targets.Add (tempMob); }
+					List<Character> candidates = new List<Character>();
+					foreach(Character m in CombatManagerScript.GetMobArray())
+					{
+						if(m && m != _target && !_targets.Contains(m) && m.GetIsAlive()){ candidates.Add (m); }
+					}
+					if(candidates.Count > 0){ _targets.Add (candidates[Random.Range(0, candidates.Count)]); }
 				}
 			}
 		}
