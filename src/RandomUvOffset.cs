@@ -31,7 +31,7 @@ public class RandomUvOffset : MonoBehaviour
 		{
 			v = Random.Range(0f, 1f);
 			gameObject.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(u, v));
-			gameObject.GetComponent<Renderer>().material.SetTextureOffset("_BumpTex", new Vector2(u, v));
+			gameObject.GetComponent<Renderer>().material.SetTextureOffset("_BumpMap", new Vector2(u, v));
 		}
 	}
 }
