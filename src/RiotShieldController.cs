@@ -60,6 +60,7 @@ public class RiotShieldController : UnityEngine.MonoBehaviour
         {
             // _AllPower drops by 2 per second.
             myMaterial.SetFloat("_AllPower", myMaterial.GetFloat("_AllPower") - UnityEngine.Time.deltaTime * 2);
+            timer += UnityEngine.Time.deltaTime;
             if ((timer >= 3f))
                 UnityEngine.Object.Destroy(this.gameObject);
         }
