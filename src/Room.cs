@@ -792,7 +792,8 @@ public class Room : MonoBehaviour
                 //but when player leaves, the ambience probably shouldn't follow the player into whatever
                 //new room she is going into.
                 //so we attach ambienceLocator to the node of this room closest to player
-                NavNode node = FindNearestNodeTo(PlayerControl.GetCurrentNavNode().transform.position);
+                NavNode playerNode = PlayerControl.GetCurrentNavNode();
+                NavNode node = playerNode ? FindNearestNodeTo(playerNode.transform.position) : null;
                 if (node) //shouldn't be null, but just in case
                     ambienceLocator.transform.position = node.transform.position + new Vector3(0,60,0);
                 ambienceLocator.enabled = false;
