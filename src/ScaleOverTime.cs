@@ -48,9 +48,9 @@ public class ScaleOverTime : UnityEngine.MonoBehaviour
                 this.startScale = this.trans.localScale;
             }
             this.currentScale = this.trans.localScale;
-            // A mirrored (negative x) object flips startScale.x, so percent growth keeps the
+            // A mirrored (negative x) object flips a positive startScale.x, so percent growth keeps the
             // mirror sign.
-            if (this.currentScale.x < 0f)
+            if (this.currentScale.x < 0f && this.startScale.x > 0f)
             {
                 this.startScale.x = -this.startScale.x;
             }
