@@ -52,7 +52,7 @@ public class Secret_DoorSpawner : MonoBehaviour
 			myRoom = (Room)Instantiate(secretRoomPrefab, secretRoomLoc.position, Quaternion.identity);
 			m.AddSecretRoom(myRoom);
 			myNode = m.FindNearestNodeTo(transform.position);
-			myEvent = (GameObject)Instantiate(secretDoorEventOverride, transform.position, Quaternion.identity);
+			if (!secretPrefab || !myEvent) myEvent = (GameObject)Instantiate(secretDoorEventOverride, transform.position, Quaternion.identity);
 			Transform exit = myEvent.transform.Find ("EXIT_EVENT");
 			if (exit) {
 				exit.SetParent(myRoom.transform.Find("EXIT_EVENT_HERE"));
