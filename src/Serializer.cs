@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Boo.Lang;
@@ -60,11 +61,33 @@ public class Serializer
 		System.Object @object = null;
 		if (FileExists(path)) {
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new SaveBinder();
 			FileStream file = File.Open(Application.persistentDataPath + "/" + path, FileMode.Open);
 			@object = formatter.Deserialize(file);
 			file.Close();
 		} else Debug.LogWarning("Serializer attempted to load from empty path: [" + path + "]");
 		return @object;
+	}
+
+	private sealed class SaveBinder : SerializationBinder {
+		public override Type BindToType(string assemblyName, string typeName) {
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			if (type == null || !IsAllowed(type)) throw new SerializationException("Type not allowed in save data: " + typeName);
+			return type;
+		}
+
+		private static bool IsAllowed(Type type) {
+			if (type.IsArray) return IsAllowed(type.GetElementType());
+			if (typeof(Delegate).IsAssignableFrom(type)) return false;
+			if (type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan)) return true;
+			if (type.IsGenericType) {
+				Type def = type.GetGenericTypeDefinition();
+				if (def.Namespace != "System.Collections.Generic" && def.Namespace != "Boo.Lang" && def.Assembly != typeof(Serializer).Assembly) return false;
+				foreach (Type arg in type.GetGenericArguments()) if (!IsAllowed(arg)) return false;
+				return true;
+			}
+			return type.Assembly == typeof(Serializer).Assembly;
+		}
 	}
 	
 	public static bool FileExists(string path) {
