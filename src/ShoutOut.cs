@@ -106,11 +106,10 @@ public class ShoutOut : MonoBehaviour
 		{
 			yield break;
 		}
-		// A shout with no speaker ends here without being dequeued and with shouting still set, so
-		// the queue stops.
+		// A shout with no speaker is shown without a speaker prefix.
 		if (string.IsNullOrEmpty(s.speaker))
 		{
-			yield break;
+			s.speaker = string.Empty;
 		}
 		anim.gameObject.SetActive(true);
 		delay = postDelay;
