@@ -95,12 +95,12 @@ public class SlerpControl : MonoBehaviour
 			if (flag2)
 			{
 				arc += arcJiggle;
-				// Once arc leaves the range ArcMin to ArcMax the step reverses, so it oscillates
+				// Once arc leaves the range ArcMin to ArcMax the step points back into it, so it oscillates
 				// between them, overshooting by at most one step.
 				var flag3 = arc <= ArcMin || !(arc < ArcMax);
 				if (flag3)
 				{
-					arcJiggle = -arcJiggle;
+					arcJiggle = (arc <= ArcMin) ? Mathf.Abs(arcJiggle) : -Mathf.Abs(arcJiggle);
 				}
 			}
 			Vector3 vector2 = bounceStart - vector;
