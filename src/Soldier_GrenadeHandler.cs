@@ -89,12 +89,12 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 			explosion = (GameObject)UnityEngine.Object.Instantiate(myExplosionEffect, mySparkLoc.transform.position + explosionOffset, Quaternion.identity);
 			explosion.transform.parent = GameObject.Find("BattleBox").transform;
 			explosion.transform.localEulerAngles = Vector3.zero;
-			Soldier_MarkTargetHandler marker = base.gameObject.GetComponent(typeof(Soldier_MarkTargetHandler)) as Soldier_MarkTargetHandler;
+			Soldier_MarkTargetHandler marker = explosion.gameObject.GetComponent(typeof(Soldier_MarkTargetHandler)) as Soldier_MarkTargetHandler;
 			var flag2 = (bool)marker;
 			if (flag2)
 			{
-				// The smoke reference goes to the marker on this grenade, which Destroy removes
-				// with it one frame later.
+				// The smoke reference goes to the marker on the explosion, which outlives
+				// this grenade.
 				marker.smoke = explosion.gameObject.GetComponent(typeof(ParticleSystem)) as ParticleSystem;
 			}
 			base.gameObject.SendMessage("SM_Activate", SendMessageOptions.DontRequireReceiver);
