@@ -468,7 +468,8 @@ public class StoryProgression : MonoBehaviour
 	public virtual List<Mission> GetCompletedMissions()
 	{
 		List<Mission> list = new List<Mission>();
-		foreach (Mission staticMission in StaticMissions)
+		Mission[] array = Resources.LoadAll<Mission>("Prefabs/StaticMissions");
+		foreach (Mission staticMission in array)
 		{
 			if (_completedMissionNames.Contains(staticMission.InternalName))
 			{
