@@ -85,6 +85,7 @@ public class TRAP_Gas : Trap
 		case 4:
 			if (isGassing)
 			{
+				isGassing = false;
 				TriggerTrap();
 			}
 			break;
