@@ -118,7 +118,10 @@ public class TRAP_NaniteSwarm : Trap
 			}
 			else if (num == 3)
 			{
-				this.SM_HackedSwarm();
+				this.healDuration = Random.Range(1, 4);
+				this.SetState(TRAP_NaniteSwarm.NaniteStates.Friendly);
+				this.State = Trap.TrapState.Hacked;
+				base.UpdateCursor();
 			}
 		}
 		// Set only after the state handlers run, so SM_ShutDown skips the mission objective credit
