@@ -55,7 +55,7 @@ public class TextFormatter {
 		  public static string FormatElementColor(string s, ElementType type){
         switch (type){
             case ElementType.Physical:
-                s = "<color=FFFFFFFF>" + s + "</color>";
+                s = "<color=#FFFFFFFF>" + s + "</color>";
                 break;
             case ElementType.Energy:
                 s = "<color=" + Game.Color_Energy + ">" + s + "</color>";
