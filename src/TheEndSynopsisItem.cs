@@ -66,9 +66,9 @@ public class TheEndSynopsisItem : MonoBehaviour {
     }
 
     public virtual IEnumerator FadeOut() {
-        // This whole loop runs in a single frame, since it never yields, and it leaves alpha at 0
+        // The loop steps once per frame, and it leaves alpha at 0
         // or just below.
-        for (var i = 1.0f; i > 0f; CG.alpha = i) i -= Time.deltaTime / fadeTime;
+        for (var i = 1.0f; i > 0f; CG.alpha = i) { i -= Time.deltaTime / fadeTime; yield return null; }
         isLive = false;
         StopAllCoroutines();
         yield break;
