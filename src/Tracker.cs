@@ -156,8 +156,8 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                 {
                     found = true;
                     display.SetActive(true);
-                    // The panel is rebuilt only when the label already holds text.
-                    if (!string.IsNullOrEmpty(d_character.text))
+                    // The panel is rebuilt whenever the label is assigned.
+                    if ((bool)(Object)d_character)
                     {
                         d_character.text = "<color=#72caee>" + i.Player.GetName() + ", Level " +
                         i.Player.GetLevel() + " " + i.Player.Class.DisplayName + "</color>";
@@ -177,6 +177,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
         }
         if (!found)
         {
+            int countBefore = characters.Count;
             {
                 System.Collections.IEnumerator enumerator = Game.GetPlayerInfo().Party.AllCharacters.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -189,7 +190,10 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                     }
                 }
             }
-            Show(c);
+            if (characters.Count > countBefore)
+            {
+                Show(c);
+            }
         }
     }
     /// <summary>
