@@ -78,7 +78,7 @@ public class TrapProp : MonoBehaviour
 	
 	void SpawnComplete()
 	{
-		trap = assignedTrap.GetComponent<Trap>();
+		trap = assignedTrap ? assignedTrap.GetComponent<Trap>() : null;
 		//send the spawned trap to anything it needs to go to
 		
 		if (OVERRIDE_onSpawn_sendTo.Length>0 && trap)
@@ -184,9 +184,8 @@ public class TrapProp : MonoBehaviour
 				break;
 		}
 		// The disarm hook is parented to assignedTrap, so it needs a spawned trap. For Vent,
-		// assignedTrap is null, and any type other than Laser reaches this block when DisarmEvent
-		// is set.
-		if (TrapToSpawn != Trap.TrapType.Laser && DisarmEvent) //we have to disarm these through a separate way, anything but laser doesnd't have ui, so the player character sets the "disarm" state for these traps.
+		// assignedTrap is null, so this block is skipped.
+		if (TrapToSpawn != Trap.TrapType.Laser && DisarmEvent && assignedTrap) //we have to disarm these through a separate way, anything but laser doesnd't have ui, so the player character sets the "disarm" state for these traps.
 		{
 			GameObject disarmEvent = GameObject.Instantiate(DisarmEvent) as GameObject;
 			disarmEvent.transform.parent = assignedTrap.transform;
@@ -194,8 +193,7 @@ public class TrapProp : MonoBehaviour
 			disarmEvent.GetComponent<TrapDisarmHook>().Init(assignedTrap.GetComponent<Trap>());
 		}
 			
-		// SpawnComplete reads assignedTrap unconditionally, so every case in the switch has to
-		// have set it before this call.
+		// SpawnComplete reads assignedTrap, which is null when no trap was spawned.
 		me.SpawnComplete();
 	}
 	
