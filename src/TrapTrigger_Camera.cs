@@ -57,6 +57,7 @@ public class TrapTrigger_Camera : TrapTrigger
     private List<Material> myConeMats = new List<Material>(); 
     [HideInInspector]
     public Light myLight;
+    private float myLightIntensity;
     public ParticleSystem myLensFlare;
     public Color myScanColor;
     public Color myHuntColor;
@@ -189,6 +190,8 @@ public class TrapTrigger_Camera : TrapTrigger
         thisScanMarker.transform.position = Nodes[0].MyNavNode.transform.position;
 
         myLight = thisScanMarker.GetComponentInChildren<Light>();
+        if (myLight)
+            myLightIntensity = myLight.intensity;
 
         // make the eye look at the scanmarker.
         if (myEyeParticle)
@@ -665,6 +668,8 @@ public class TrapTrigger_Camera : TrapTrigger
         if (coneC)
             coneC.SetActive(false);
         SetColors(myScanColor);
+        if (myLight)
+            myLight.intensity = myLightIntensity;
 
         StopAllSounds();
         idleEvent = RuntimeManager.CreateInstance("event:/env/props/sec_camera/idle");
