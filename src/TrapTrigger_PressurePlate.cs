@@ -19,7 +19,7 @@ public class TrapTrigger_PressurePlate : TrapTrigger
 	public override void LoadFrom(TrapTriggerData data)
 	{
 		base.LoadFrom(data);
-		// Reapplies the disarmed look after a load, which also bumps the trap objective again.
+		// Reapplies the disarmed look after a load, without bumping the trap objective again.
 		if (!(isActive)) SM_Disarmed();
 	}
 
@@ -47,8 +47,8 @@ public class TrapTrigger_PressurePlate : TrapTrigger
 
 	public override void SM_Disarmed()
 	{
-		// Counts toward the trap objective on every call, active or not.
-		if ((bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
+		// Counts toward the trap objective only when the plate was still active.
+		if ((bool) isActive && (bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
 		if ((bool) MP && FMOD_disarmSound != string.Empty) MP.PlaySound(FMOD_disarmSound, gameObject);
 		isActive = false;
 		CursorManager.SetCursor(null);
