@@ -95,8 +95,8 @@ public class TrapTrigger_TripBeam : TrapTrigger
 
 	public override void SM_Disarmed()
 	{
-		if ((bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
-		// The sound plays only on the first disarm, but the objective counts on every call.
+		if (isActive && (bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
+		// The sound and the objective count apply only on the first disarm.
 		if (isActive && MP != null && FMOD_disarmSound != string.Empty) MP.PlayAmbientEffect(FMOD_disarmSound, gameObject);
 		isActive = false;
 		CursorManager.SetCursor(null);
