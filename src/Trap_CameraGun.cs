@@ -41,6 +41,7 @@ public class Trap_CameraGun : Trap {
 		public Material myEyeMat;
 		[HideInInspector]
 		public Light myLight;
+		protected float cachedLightIntensity = 0f;
 		protected List<Material> myConeMats = new List<Material>();
 	public	ParticleSystem myLensFlare;
 		public Color myScanColor;
@@ -192,6 +193,8 @@ public class Trap_CameraGun : Trap {
 		marker.transform.parent = this.transform.parent.transform;
 		marker.transform.position = Nodes [0].MyNavNode.transform.position;
 		myLight = (Light)marker.GetComponentInChildren<Light> ();
+		if (myLight)
+			cachedLightIntensity = myLight.intensity;
 		if(myEyeParticle)
 			myEyeParticle.gameObject.GetComponent<LookAt>().target = marker;
 	}
@@ -485,11 +488,11 @@ public class Trap_CameraGun : Trap {
 		myLensFlare.startColor = color;
 
 		// The cone materials are cached the first time they are needed. The order A, B, C matches
-		// the indexes used below, and coneC must exist at that moment.
+		// the indexes used below; a missing coneC is cached as null.
 		if (myConeMats.Count == 0) {
 		myConeMats.Add(coneA.GetComponent<Renderer>().material);
 		myConeMats.Add(coneB.GetComponent<Renderer>().material);
-		myConeMats.Add(coneC.GetComponent<Renderer>().material);
+		myConeMats.Add(coneC ? coneC.GetComponent<Renderer>().material : null);
 	}
 		
 			if (coneA) {
@@ -623,6 +626,8 @@ public class Trap_CameraGun : Trap {
 		myScanMarker.isTripped = false;
 	if(this.coneC)
 	this.coneC.SetActive(false);
+	if (myLight)
+		myLight.intensity = cachedLightIntensity;
 	SetColors (myScanColor);
 	}
 	protected virtual ScanNode SelectNextNode (ScanNode current)
