@@ -420,8 +420,9 @@ public class UIBlackMarket : UIVendor
                 pi.EmptyStock(vendorType);
             }
 
-            // Restored stock leaves itemsRolled false, so every display runs this method again;
-            // the saved copy was emptied just above, so the later call takes the rolling branch.
+            // Restored stock sets itemsRolled, so later displays reuse this package until
+            // WipeInventory clears the flag.
+            itemsRolled = true;
             return;
         } else {
             itemsRolled = true;
@@ -433,36 +434,36 @@ public class UIBlackMarket : UIVendor
                 
             }
         // The order of these nine calls fixes which seed each crate gets; reordering them changes
-        // every crate's contents for the same mission seed. Each call's result is used without a
-        // null check.
+        // every crate's contents for the same mission seed. A call that returns no item is
+        // skipped.
         InventoryItem tempArt = null;
 
         tempArt = CreateCrateItem(0, 0);
-        tempArt.GenericString_C = "weapon_mystery";
+        if (tempArt) tempArt.GenericString_C = "weapon_mystery";
 
         tempArt = CreateCrateItem(0, 1);
-        tempArt.GenericString_C = "weapon_unc";
+        if (tempArt) tempArt.GenericString_C = "weapon_unc";
 
         tempArt = CreateCrateItem(0, 2);
-        tempArt.GenericString_C = "weapon_rare";
+        if (tempArt) tempArt.GenericString_C = "weapon_rare";
 
         tempArt = CreateCrateItem(1, 0);
-        tempArt.GenericString_C = "shield_mystery";
+        if (tempArt) tempArt.GenericString_C = "shield_mystery";
 
         tempArt = CreateCrateItem(1, 1);
-        tempArt.GenericString_C = "shield_unc";
+        if (tempArt) tempArt.GenericString_C = "shield_unc";
 
         tempArt = CreateCrateItem(1, 2);
-        tempArt.GenericString_C = "shield_rare";
+        if (tempArt) tempArt.GenericString_C = "shield_rare";
 
         tempArt = CreateCrateItem(2, 0);
-        tempArt.GenericString_C = "armor_mystery";
+        if (tempArt) tempArt.GenericString_C = "armor_mystery";
 
         tempArt = CreateCrateItem(2, 1);
-        tempArt.GenericString_C = "armor_unc";
+        if (tempArt) tempArt.GenericString_C = "armor_unc";
 
         tempArt = CreateCrateItem(2, 2);
-        tempArt.GenericString_C = "armor_rare";
+        if (tempArt) tempArt.GenericString_C = "armor_rare";
 
         foreach (InventoryItem item in _lootPackage.Items)
         {
