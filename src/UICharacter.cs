@@ -151,8 +151,8 @@ public class UICharacter : MonoBehaviour
             }
             if (ClassText != null && Character.Class)
                 this.ClassText.text = "Level " + Character.GetLevel() + " " + Character.Class.DisplayName;
-            // Unlike ClassText, this does not check that Class is set.
-            if (ClassText_Short)
+            // Like ClassText, this checks that Class is set.
+            if (ClassText_Short && Character.Class)
                 ClassText_Short.text = "Lvl. " + Character.GetLevel() + "  " + Character.Class.DisplayName;
             if (HealthText != null)
                 HealthText.text = Character.hP_current + " / " + Character.hP_max;
