@@ -313,28 +313,28 @@ public class UIItem : MonoBehaviour
 				{
 					case InventoryItem.ItemType.Weapon:
 						equippedItem = targetCharacter.Inventory.GetWeapon();
-						if (!isUtility) {
+						if (!isUtility && equippedItem != null) {
 							Compare_Health(item, equippedItem);
 							Compare_Weapon(item as Item_Weapon, equippedItem as Item_Weapon);
 						}
 						break;
 					case InventoryItem.ItemType.Shield:
 						equippedItem = targetCharacter.Inventory.GetShield();
-						if (!isUtility) {
+						if (!isUtility && equippedItem != null) {
 							Compare_Health(item, equippedItem);
 							Compare_Shield(item as Item_Shield, equippedItem as Item_Shield);
 						}
 						break;
 					case InventoryItem.ItemType.Armor:
 						equippedItem = targetCharacter.Inventory.GetArmor();
-						if (!isUtility) {
+						if (!isUtility && equippedItem != null) {
 							Compare_Health(item, equippedItem);
 							Compare_Armor(item as Item_Armor, equippedItem as Item_Armor);
 						}
 						break;
 					case InventoryItem.ItemType.Accessory:
 						equippedItem = targetCharacter.Inventory.GetAccessory();
-						if (!isUtility) {
+						if (!isUtility && equippedItem != null) {
 							Compare_Health(item, equippedItem);
 							Compare_Accessory(item as Item_Accessory, equippedItem as Item_Accessory);
 						}
@@ -1199,7 +1199,7 @@ public class UIItem : MonoBehaviour
 				// Relies on the armor field that CompareStats filled from the target character's
 				// inventory just before. The delta is scaled by that armor's DamageReduction, e.g.
 				// delta 0.5 with DamageReduction 10 gives "( 5 Damage )".
-				amount = Mathf.Round(delta * armor.DamageReduction);
+				amount = armor != null ? Mathf.Round(delta * armor.DamageReduction) : 0;
 				// Anything under one whole point, including NaN, counts as zero, so the "( n
 				// Damage )" part is dropped rather than showing "( 0 Damage )".
 				if (!(amount >= 1)) { amount = 0; }
@@ -1209,7 +1209,7 @@ public class UIItem : MonoBehaviour
 			else
 			{
 				delta = equippedItem.Mod_ArmorBlock - item.Mod_ArmorBlock;
-				amount = Mathf.Round(delta * armor.DamageReduction);
+				amount = armor != null ? Mathf.Round(delta * armor.DamageReduction) : 0;
 				if (!(amount >= 1)) { amount = 0; }
 				if (amount > 0) { AddCompareItem("<color=#d03536>-" + Mathf.Round(Mathf.Abs(delta)) + " Armor Block ( " + amount + " Damage )" + "</color>"); }
 				else AddCompareItem("<color=#d03536>-" + Mathf.Round(Mathf.Abs(delta)) + " Armor Block" + "</color>");
