@@ -290,10 +290,13 @@ public class UIItemDraggable : UIItem, IPointerClickHandler, IBeginDragHandler, 
 	{
 		if(_dragIcon != null)
 		{
-			// Only the icon is destroyed here; the dragging flag is reset later through
+			// The icon is destroyed here; the dragging flag is reset later through
 			// DragDestroyed.
 			Destroy(_dragIcon.gameObject);
 			SendMessage("OnEndDragUIItem", this, SendMessageOptions.DontRequireReceiver);
 		}
+
+		if(activeDragItem == this)
+			activeDragItem = null;
 	}
 }
