@@ -113,6 +113,11 @@ public class UIUpgradeSlot : MonoBehaviour
 	public virtual void Refresh()
 	{
 		bool m = true;
+		if (!(bool) this._item)
+		{
+			this.Clear();
+			return;
+		}
 		if (this._item.GetIsCrated() == m)
 			ErrorPanel.ShowError("Item cannot be upgraded");
 		else
