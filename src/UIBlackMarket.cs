@@ -553,6 +553,7 @@ public class UIBlackMarket : UIVendor
     /// </summary>
     public override void OnDisable()
     {
+        isAutoVendoring = false;
         if (dragContainer != null && dragContainer.transform.childCount > 0)
         {
             Transform tempTrans = dragContainer.transform.GetChild(0);

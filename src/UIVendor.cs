@@ -48,7 +48,7 @@ public class UIVendor : MonoBehaviour
 	public GameObject buyBackButton;
 	public bool isMissionVendor;
 	public GameObject autoVendorButton;
-	bool isAutoVendoring;
+	protected bool isAutoVendoring;
 	int autoVendorCreds;
 	public ShowSimpleTooltip AutoVendor_showSimpleTooltip;
 	protected PlayerInfo pi;
@@ -279,6 +279,11 @@ public class UIVendor : MonoBehaviour
 
 		// StartCoroutine needs an active object, so a hidden panel returns here.
 		if ( !gameObject.activeInHierarchy)
+		{
+			return;
+		}
+
+		if (isAutoVendoring)
 		{
 			return;
 		}
@@ -630,7 +635,7 @@ public class UIVendor : MonoBehaviour
 					stockModified = true;
 					// Emptying the shop is recorded so a mission vendor can report it and not
 					// restock.
-					if (_itemList.Count == 0)
+					if (_itemList.Count == 0 && _lootPackage != null && _itemList == _lootPackage.Items)
 					{
 						stockEmpty = true;
 						pi.EmptyStock(vendorType);
@@ -714,6 +719,7 @@ public class UIVendor : MonoBehaviour
 	/// </summary>
 	public virtual void OnDisable()
 	{
+		isAutoVendoring = false;
 		if (dragContainer != null)
 		{
 			if (dragContainer.transform.childCount > 0)
