@@ -37,8 +37,7 @@ public class UIViewTransitioner : MonoBehaviour, CameraListener {
     }
 	
 	public virtual UIView TransitionBack() {
-		// The current view must be set. A null previous view still starts a transition, which
-		// fails in SwitchViews.
+		// The current view must be set. A null previous view is ignored.
 		TransitionTo( _currentView.GetPreviousView() );
 		return null;
 	}
@@ -49,7 +48,7 @@ public class UIViewTransitioner : MonoBehaviour, CameraListener {
 	
     public virtual void TransitionTo( UIView nextView ) {
 		if ( _transitionsLocked ) return;
-		if ( nextView == _currentView ) return; //nothing to do
+		if ( nextView == null || nextView == _currentView ) return; //nothing to do
 		if ( _currentView != null ) _currentView.OnStartTransitionOut();
 		_targetView = nextView;
 		// Cleared only in EndTransition, so a transition whose fade never completes blocks all
@@ -58,7 +57,7 @@ public class UIViewTransitioner : MonoBehaviour, CameraListener {
 	}
     public virtual void TransitionTo( UIView nextView, float duration ) {
 		if ( _transitionsLocked ) return;
-		if ( nextView == _currentView ) return; //nothing to do
+		if ( nextView == null || nextView == _currentView ) return; //nothing to do
 		// The duration covers both fades, so each half takes duration/2. Zero switches instantly
 		// with no fade.
 		if ( duration > 0 ) { _customFadeDuration = duration/2; _useCustomDuration = true; }
