@@ -150,10 +150,10 @@ public class UI_CharacterStats : UICharacter
                 cResist += mod;
                 critResistText.text = Mathf.Round(cResist * 100) + "%";
             }
-            if (expBoostText != null)
+            if (expBoostText != null && Character is PlayerCharacter)
             {
-                // This cast gives null when Character is not a PlayerCharacter, and the call then
-                // throws, ending the coroutine before the shield and resistance texts are filled.
+                // Only a PlayerCharacter has an experience modifier, so other characters skip this
+                // block and the shield and resistance texts are still filled.
                 var xpBoost = (Character as PlayerCharacter).GetExpMod();
                 mod = 0;
                 foreach (Syndrome s in ss)
