@@ -41,7 +41,7 @@ public class UI_CompareStats : MonoBehaviour
         // Crit is stored as a fraction and shown as a whole percent, e.g. 0.157 gives 16.
         int num6 = (int) Mathf.Round( ((Character) this.Character).GetCritChance() * 100 );
         int num7 = (int)((Character) this.Character).GetMaxHealth();
-        int num8 = (int)((Character) this.Character).GetDamageReduction();
+        float num8 = ((Character) this.Character).GetDamageReduction();
         int num9 = (int)((Character) this.Character).GetDodgeChance();
         Item_Shield shield = this.Character.Inventory.GetShield();
         int num10 = (int)((Character) this.Character).GetShieldMaxCapacity();
@@ -112,8 +112,8 @@ public class UI_CompareStats : MonoBehaviour
         }
         if( (UnityEngine.Object) statPanel.reductionText != (UnityEngine.Object) null && num8 != ((Character) this.Character).GetDamageReduction() )
         {
-            // num8 is already an int here, so the value is scaled by 100 as a whole number. For
-            // example, 1 is shown as 100%.
+            // num8 is a fraction here, so the value is scaled by 100 and rounded. For
+            // example, 0.25 is shown as 25%.
             statPanel.reductionText.text = RuntimeServices.op_Addition( Mathf.Round( (float)( num8 * 100 ) ), "%" );
             statPanel.reductionText.color = upColor;
             arrows[5].enabled = true;
