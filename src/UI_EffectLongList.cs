@@ -180,11 +180,14 @@ public class UI_EffectLongList : MonoBehaviour
 		CheckResistance(r_Nanite, bi.character.GetResistance(ElementType.Nanite), ElementType.Nanite);
 		CheckResistance(r_Void, bi.character.GetResistance(ElementType.Void), ElementType.Void);
 		
-		// Hacking elements reuse the Energy, Fire and Chemical boxes; a zero result hides the box,
-		// so a unit with both kinds keeps whichever nonzero value is checked last.
-		CheckResistance(r_Energy, bi.character.GetResistance(ElementType.Security), ElementType.Security);
-		CheckResistance(r_Fire, bi.character.GetResistance(ElementType.Deception), ElementType.Deception);
-		CheckResistance(r_Chemical, bi.character.GetResistance(ElementType.Corruption), ElementType.Corruption);
+		// Hacking elements reuse the Energy, Fire and Chemical boxes and are checked only when
+		// nonzero, so a unit with both kinds keeps the hacking value.
+		if(bi.character.GetResistance(ElementType.Security) != 0)
+			CheckResistance(r_Energy, bi.character.GetResistance(ElementType.Security), ElementType.Security);
+		if(bi.character.GetResistance(ElementType.Deception) != 0)
+			CheckResistance(r_Fire, bi.character.GetResistance(ElementType.Deception), ElementType.Deception);
+		if(bi.character.GetResistance(ElementType.Corruption) != 0)
+			CheckResistance(r_Chemical, bi.character.GetResistance(ElementType.Corruption), ElementType.Corruption);
 		
 		unitDescription.text = string.Empty;
 		unitDescription.gameObject.SetActive(false);
