@@ -44,7 +44,8 @@ public class UI_ItemGrid : MonoBehaviour
 
     public virtual void DecrementPage()
     {
-        _currentPage--;
+        if (_currentPage > 0)
+            _currentPage--;
         ParentUI.Refresh();
     }
 
