@@ -70,7 +70,7 @@ public class UI_Options_Controls : MonoBehaviour
 		if(initiated) return;
 		initiated = true;
 		if(!PlayerPrefs.HasKey("PREF_StickyAbilityWheel")) PlayerPrefs.SetInt("PREF_StickyAbilityWheel", 0); //Create prefs if they don't exist
-		if(PlayerPrefs.GetInt("PREF_StickyAbilityWheel") == 1) 		if(stickyAbilityWheel) stickyAbilityWheel.isOn = true; else stickyAbilityWheel.isOn = false; //Load prefs
+		if(stickyAbilityWheel) stickyAbilityWheel.isOn = (PlayerPrefs.GetInt("PREF_StickyAbilityWheel") == 1); //Load prefs
 		if(!PlayerPrefs.HasKey("PREF_PermLook")) PlayerPrefs.SetInt("PREF_PermLook", 1);
 		if(PlayerPrefs.GetInt("PREF_PermLook") == 1)		
 		{
