@@ -611,10 +611,10 @@ public class UI_Options_Graphics : MonoBehaviour
 		{
 			if(rezList[i].width==_currentRes.width && rezList[i].height==_currentRes.height)
 			{
-				// Stepping moves to the next entry in Screen.resolutions order and stops at the
-				// last entry instead of wrapping; if the current resolution is not in the list,
-				// nothing changes.
-				i=i+1;
+				// Stepping moves to the next entry of a different size in Screen.resolutions order
+				// and stops at the last entry instead of wrapping; if the current resolution is not
+				// in the list, nothing changes.
+				while(i<rezList.Length && rezList[i].width==_currentRes.width && rezList[i].height==_currentRes.height) i++;
 				if(i>=rezList.Length) i=rezList.Length-1;
 				_currentRes = rezList[i];
 				Refresh();
