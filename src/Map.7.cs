@@ -415,7 +415,7 @@ public partial class Map : MonoBehaviour {
 					// The saved component name is reduced to a bare type name by removing the
 					// object name and the parentheses around the type, so the result can be looked
 					// up in the switch below.
-					string search = o.componentName.Replace(o.objectName, string.Empty);
+					string search = o.componentName.StartsWith(o.objectName, StringComparison.Ordinal) ? o.componentName.Substring(o.objectName.Length) : o.componentName;
 					search = search.Replace(" (", string.Empty);
 					search = search.Replace(")", string.Empty);
 					
