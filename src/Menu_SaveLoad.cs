@@ -670,6 +670,10 @@ public class Menu_SaveLoad : SCMenu
 			if (fileInfo != null)
 			{
 				SaveData d = Serializer.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/"), fileInfo.Name)) as SaveData;
+				if (d == null)
+				{
+					continue;
+				}
 				d.fileName = fileInfo.Name;
 				// Every digit in the file name is read in order, so "Save07.sc" gives 7 and
 				// "NGSave12.sc" gives 12. A name with no digits gives 0.
