@@ -201,6 +201,22 @@ public class EconomyTests : GameTest
 	}
 
 	[Fact]
+	public void APartialHealAtTheMedbayChargesOnlyForTheMissingHealth()
+	{
+		// At the medbay the hero has 100 hit points missing and is one credit short of the full heal that the difficulty raises
+		// (20 at woundCost 0.2, +20%: 24); the row's button heals what the 23 credits cover, the whole wound, and takes its 20.
+		PlayerCharacter hero = HomeWounded();
+		PlayerInfo info = Game.GetPlayerInfo();
+		Assert.Equal("", Run("send Menu_Debrief OnPointerClick", "wait 1", "send medbayButton OnPointerClick", "wait 1"));
+		hero.SetHealth(hero.GetMaxHealth() - 100);
+		info.Inventory.SetCredits(23);
+		Assert.Equal("", Run("send Menu_Medbay/syndromeList/MedBaySyndromeItem(Clone)/cleanseButton OnPointerClick", "wait 1"));
+		Assert.Equal(hero.GetMaxHealth(), hero.GetHealth());
+		Assert.Equal(3, info.Inventory.GetCredits());
+		NoProblems();
+	}
+
+	[Fact]
 	public void AnAbilityRefundIsRefusedWithoutTheCredits()
 	{
 		PlayerInfo info = NewGame();
