@@ -59,9 +59,8 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
 
         bool boosting = false;
 
-        // Growth resets only when the locked target dies; a null targetLock here would throw
-        // before the null check below.
-        if (!targetLock.GetIsAlive())
+        // Growth resets only when the locked target is gone or dies.
+        if (!targetLock || !targetLock.GetIsAlive())
         {
             targetLock = CombatManager.GetInstance().GetRandomMob();
             atkCount = 1;
