@@ -557,7 +557,7 @@ public class Objective_Retrieve : MissionObjective
 
 	/// <summary>
 	/// The item is taken out of the inventory before its object is destroyed, so the inventory does
-	/// not hold a destroyed reference.
+	/// not hold a destroyed reference. A held item the player chose to keep stays.
 	/// </summary>
 	public override void CleanUp()
 	{
@@ -567,6 +567,8 @@ public class Objective_Retrieve : MissionObjective
 		{
 			if (Game.GetPlayerInfo().Inventory.Contains(TargetItem))
 			{
+				if (_keepingItems)
+					return;
 				if (DEBUG_Log)
 					Debug.Log(
 						"REMOVING " + TargetItem + " from player inventory and destroying it");
