@@ -312,8 +312,8 @@ public class PlayerStash : MonoBehaviour
     }
 
     /// <summary>
-    /// slot must lie within 0 to NumberOfSlots - 1, but List.Insert also throws when slot is
-    /// greater than the tab's current count.
+    /// slot must lie within 0 to NumberOfSlots - 1; a slot past the tab's current count puts the
+    /// item last.
     /// </summary>
     public virtual bool InsertItem(InventoryItem item, int slot)
     {
@@ -333,9 +333,9 @@ public class PlayerStash : MonoBehaviour
 		{
             switch (activeStash)
             {
-                case 0: _inventoryItems.Insert(slot, item); activeInventory = _inventoryItems; break;
-                case 1: _inventoryItemsA.Insert(slot, item); activeInventory = _inventoryItemsA; break;
-                case 2: _inventoryItemsB.Insert(slot, item); activeInventory = _inventoryItemsB; break;
+                case 0: _inventoryItems.Insert(Mathf.Min(slot, _inventoryItems.Count), item); activeInventory = _inventoryItems; break;
+                case 1: _inventoryItemsA.Insert(Mathf.Min(slot, _inventoryItemsA.Count), item); activeInventory = _inventoryItemsA; break;
+                case 2: _inventoryItemsB.Insert(Mathf.Min(slot, _inventoryItemsB.Count), item); activeInventory = _inventoryItemsB; break;
             }
             item.transform.parent = this.transform;
 			item.OnAddToBackpack();
