@@ -531,7 +531,7 @@ public class UIBlackMarket : UIVendor
                 _playerInventory.AddItem(item);
                 stockModified = true;
                 // An empty list marks the vendor's stock as empty in the player record.
-                if (_itemList.Count == 0)
+                if (_itemList.Count == 0 && _lootPackage != null && _itemList == _lootPackage.Items)
                 {
                     stockEmpty = true;
                     pi.EmptyStock(vendorType);
