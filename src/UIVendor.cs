@@ -84,7 +84,7 @@ public class UIVendor : MonoBehaviour
 	public virtual List<object> GetShopSaveData()
 	{
 		System.Collections.Generic.List<object> list = (new System.Collections.Generic.List<object>());
-		foreach ( var item in _itemList )
+		foreach ( var item in (_lootPackage != null ? _lootPackage.Items : _itemList) )
 		{
 				if (item)
 				{
