@@ -49,6 +49,12 @@ public class HubMenuTests : GameTest
 		Assert.Same(item, Assert.Single(GameObject.Find("Menu_Vendor/vendorPanel/itemGrid").GetComponentsInChildren<UIItemPurchase>()).GetItem());
 		Assert.Equal("", Run("send Menu_Vendor/vendorPanel/itemGrid/PurchaseIcon(Clone) OnPointerClick Right"));
 		Assert.Same(item, Assert.Single(info.Inventory.GetItems()));
+
+		// The emptied buy-back list is not the store's stock: the eleven wares left come back after a save.
+		Assert.Equal("", Run("send hubButton OnPointerClick"));
+		Start();
+		Assert.Equal("", Run("wait 6", "send continueButton OnPointerClick", "wait 5", "send storeButton OnPointerClick"));
+		Assert.Equal(11, GameObject.Find("Menu_Vendor/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items.Count);
 		NoProblems();
 	}
 
