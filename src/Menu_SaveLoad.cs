@@ -670,6 +670,10 @@ public class Menu_SaveLoad : SCMenu
 			if (fileInfo != null)
 			{
 				SaveData d = Serializer.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/"), fileInfo.Name)) as SaveData;
+				if (d == null)
+				{
+					continue;
+				}
 				d.fileName = fileInfo.Name;
 				// Every digit in the file name is read in order, so "Save07.sc" gives 7 and
 				// "NGSave12.sc" gives 12. A name with no digits gives 0.
@@ -928,10 +932,11 @@ public class Menu_SaveLoad : SCMenu
 		}
 		if ((bool)_selectedData)
 		{
-			// The slot number comes from the widget's position in the grid, not from its file
-			// name, so it shifts whenever the list order changes.
-			int num = _uiSaveDatas.IndexOf(_selectedData);
-			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(num + 1, string.Empty), 2));
+			// The slot number and path come from the selected save's file, so that file is the one
+			// written.
+			int num = _selectedData.GetSaveData().saveNumber;
+			string dataPath = _selectedData.GetSaveData().dataPath;
+			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(num, string.Empty), 2));
 			string text2 = _selectedData.SaveText.text;
 			if (text2 == string.Empty)
 			{
@@ -942,9 +947,9 @@ public class Menu_SaveLoad : SCMenu
 			{
 				saveData.FLAG_Complete = Game.GetPlayerInfo().Progression.GetKey("PLAYTHROUGH_KEY");
 			}
-			PlayerPrefs.SetString("lastSave", menuSaveLoad.DataPath(num));
+			PlayerPrefs.SetString("lastSave", dataPath);
 			PlayerPrefs.Save();
-			Serializer.Save(saveData, menuSaveLoad.DataPath(num));
+			Serializer.Save(saveData, dataPath);
 			_selectedData.SaveCommit();
 			Refresh();
 		}

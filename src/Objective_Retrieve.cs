@@ -246,12 +246,14 @@ public class Objective_Retrieve : MissionObjective
 				if (prop.GetRoom() != startRoom)
 					validHostProps.Add(prop);
 
-		// With no valid container this only logs; the Random.Range and indexing below then fail on
-		// the empty list.
+		// With no valid container this logs and returns without placing an item.
 		if (validHostProps.Count <= 0)
+		{
 			Debug.LogError("Collect Objective [" + this +
 			               "] ran out of valid ObjectiveProps to place quest items in!  It only found [" +
 			               validHostProps.Count + "] out of [1] needed.");
+			return;
+		}
 
 		// The draw must come before reseeding, or the container choice would use the running seed
 		// instead of objectiveSeed.
@@ -555,7 +557,7 @@ public class Objective_Retrieve : MissionObjective
 
 	/// <summary>
 	/// The item is taken out of the inventory before its object is destroyed, so the inventory does
-	/// not hold a destroyed reference.
+	/// not hold a destroyed reference. A held item the player chose to keep stays.
 	/// </summary>
 	public override void CleanUp()
 	{
@@ -565,6 +567,8 @@ public class Objective_Retrieve : MissionObjective
 		{
 			if (Game.GetPlayerInfo().Inventory.Contains(TargetItem))
 			{
+				if (_keepingItems)
+					return;
 				if (DEBUG_Log)
 					Debug.Log(
 						"REMOVING " + TargetItem + " from player inventory and destroying it");
