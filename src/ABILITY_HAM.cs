@@ -149,7 +149,7 @@ public class Ability_HAM : Ability
 	
 	override public int GetTooltip(FloatingTooltipController tooltip)
 	{
-		Ability_HAM effectClassName = this as Ability_HAM;
+		Ability_HAM effectClassName = this;
 		int value = 5;
 
 		value = GetTuCost();
@@ -213,7 +213,7 @@ public class Ability_HAM : Ability
 	
 	override public bool RequirementsAreMet(Character caster, Character target)
 	{
-		Ability_HAM effectClassName = this as Ability_HAM;
+		Ability_HAM effectClassName = this;
 		
 		if(!_caster)
 			_caster = caster;
@@ -320,7 +320,7 @@ public class Ability_HAM : Ability
 					}
 				}
 
-				EFFECT_ModDamageCaused effect = (_caster.gameObject.AddComponent<EFFECT_ModDamageCaused>() as EFFECT_ModDamageCaused);
+				EFFECT_ModDamageCaused effect = _caster.gameObject.AddComponent<EFFECT_ModDamageCaused>();
 				effect.internal_name = "PROTO_HAM_JAM";
 				effect.display_name = "H.A.M Rage";
 				effect.isPersistent = true;

@@ -265,19 +265,19 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 		{
 			 if ((RE) && RE.CooldownRemaining()>0)
 			{
-				RE.SetCooldownRemaining(((Ability)RE).CooldownRemaining() - 1);
+				RE.SetCooldownRemaining(RE.CooldownRemaining() - 1);
 			}
 			 if ((GA) && GA.CooldownRemaining()>0)
 			{
-				GA.SetCooldownRemaining(((Ability)GA).CooldownRemaining() - 1);
+				GA.SetCooldownRemaining(GA.CooldownRemaining() - 1);
 			}
 			 if ((GR) && GR.CooldownRemaining()>0)
 			{
-				GR.SetCooldownRemaining(((Ability)GR).CooldownRemaining() - 1);
+				GR.SetCooldownRemaining(GR.CooldownRemaining() - 1);
 			}
 			 if ((PD) && PD.CooldownRemaining()>0)
 			{
-				PD.SetCooldownRemaining(((Ability)PD).CooldownRemaining() - 1);
+				PD.SetCooldownRemaining(PD.CooldownRemaining() - 1);
 			}
 		}
 

@@ -67,13 +67,13 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			// Refreshed before messaging the master, so the summon effect and its description
 			// exist before the master sees the construct.
 			RefreshSummonEffect();
-			 if ((((Character)master) != null))
+			 if ((master != null))
 			{
-				((Character)master).gameObject.SendMessage("SM_DeployedConstruct", this, SendMessageOptions.DontRequireReceiver);
-				 EFFECT_SpecialDelivery sd = ((Character)master).gameObject.GetComponent<EFFECT_SpecialDelivery>();
-				 if ((((EFFECT_SpecialDelivery)sd) != null))
+				master.gameObject.SendMessage("SM_DeployedConstruct", this, SendMessageOptions.DontRequireReceiver);
+				 EFFECT_SpecialDelivery sd = master.gameObject.GetComponent<EFFECT_SpecialDelivery>();
+				 if ((sd != null))
 				{
-					((EFFECT_SpecialDelivery)sd).ArmThis(this);
+					sd.ArmThis(this);
 				}
 			}
 		}

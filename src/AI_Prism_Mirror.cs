@@ -36,16 +36,16 @@ public class AI_Prism_Mirror : AI_Battle
         // The sound plays only when an ability is assigned; the death sequence runs either way.
         if (reference)
             reference.PlaySound("event:/abilities/force_psyker/mirror_prism_shatter");
-        yield return (object)new WaitForSeconds(1f);
+        yield return new WaitForSeconds(1f);
         StartCoroutine(myCharacter.DoNpcDeath());
         // Marked dead before the shift ends so the combat manager does not give this character
         // another turn.
         isDead = true;
         combatManagerScript.ResetTuArrow();
-        yield return (object)new WaitForSeconds(2f);
+        yield return new WaitForSeconds(2f);
         StartCoroutine(combatManagerScript.ShiftOver(true));
         // The object lingers long enough for the death coroutine to finish before it is destroyed.
-        yield return (object)new WaitForSeconds(5f);
+        yield return new WaitForSeconds(5f);
         UnityEngine.Object.Destroy(this.gameObject);
     }
 }

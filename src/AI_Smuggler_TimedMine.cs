@@ -56,13 +56,13 @@ public class AI_Smuggler_TimedMine : AI_Prism_Mirror
         if (!(s.tagPhrase != "TimedMine"))
         {
             StartCoroutine(Detonate.Execute());
-            yield return (object)new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(0.1f);
             StartCoroutine(myCharacter.DoNpcDeconstruct());
             isDead = true;
             combatManagerScript.ResetTuArrow();
-            yield return (object)new WaitForSeconds(2f);
+            yield return new WaitForSeconds(2f);
             StartCoroutine(combatManagerScript.ShiftOver(true));
-            yield return (object)new WaitForSeconds(5f);
+            yield return new WaitForSeconds(5f);
             UnityEngine.Object.Destroy(this.gameObject);
         }
     }

@@ -723,7 +723,7 @@ public class Ability : MonoBehaviour
                                 position = 1;
                                 break;
                         }
-                        fMODParameter.setValue((float)position);
+                        fMODParameter.setValue(position);
                     }
                 }
             }
@@ -809,7 +809,7 @@ public class Ability : MonoBehaviour
                         break;
                 }
 
-                fMODParameter.setValue((float)position);
+                fMODParameter.setValue(position);
             }
         }
 
@@ -866,7 +866,7 @@ public class Ability : MonoBehaviour
                             position = 1;
                             break;
                     }
-                    fMODParameter.setValue((float)position);
+                    fMODParameter.setValue(position);
                 }
             }
         }
@@ -933,7 +933,7 @@ public class Ability : MonoBehaviour
                         position = 1;
                         break;
                 }
-                fMODParameter.setValue((float)position);
+                fMODParameter.setValue(position);
             }
         }
 
@@ -995,7 +995,7 @@ public class Ability : MonoBehaviour
         {
             lastWeaponSound.getParameter("rapidfire", out wFMODeventParam);
             if (wFMODeventParam != null)
-                wFMODeventParam.setValue((float)s);
+                wFMODeventParam.setValue(s);
         }
     }
 
@@ -1010,7 +1010,7 @@ public class Ability : MonoBehaviour
                 {
                     instance.getParameter("rapidfire", out wFMODeventParam);
                     if (wFMODeventParam != null)
-                        wFMODeventParam.setValue((float)rapidfire);
+                        wFMODeventParam.setValue(rapidfire);
                     instance.setVolume(MusicPlayer.GetInstance().EffectVolume);
                     StartCoroutine(DelayEventClean(instance));
                     if (_caster.Inventory.GetWeapon().AttackSoundMil > 0)
@@ -2261,7 +2261,7 @@ public class Ability : MonoBehaviour
         CharacterTab tab = target.GetTab();
         if (tab)
         {
-            GameObject particle = Instantiate(part, tab.transform.position, Quaternion.identity) as GameObject;
+            GameObject particle = Instantiate(part, tab.transform.position, Quaternion.identity);
 
             if (particle)
             {
@@ -2285,7 +2285,7 @@ public class Ability : MonoBehaviour
         BattleIcon bi = target.GetBattleIcon();
         if (bi)
         {
-            GameObject particle = Instantiate(part, bi.transform.position, Quaternion.identity) as GameObject;
+            GameObject particle = Instantiate(part, bi.transform.position, Quaternion.identity);
 
             if (particle)
             {
@@ -2574,7 +2574,7 @@ public class Ability : MonoBehaviour
 
             CreateMessage(psyker.GetName() + " faints... ", 2);
 
-            int overloadStun = (int)(Mathf.Round((float)(ve / 5)) * 5);
+            int overloadStun = (int)(Mathf.Round(ve / 5) * 5);
             overloadStun *= 3;
             if (overloadStun < 5)
                 overloadStun = 5;
@@ -3931,7 +3931,7 @@ public class Ability : MonoBehaviour
             if (!bombaPrefab)
                 bombaPrefab = (GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Bomblet/Soldier_Bomblet");
 
-            var clone = (GameObject)Instantiate(bombaPrefab, target.transform.position + randomOffset, Quaternion.identity);
+            var clone = Instantiate(bombaPrefab, target.transform.position + randomOffset, Quaternion.identity);
             clone.name = "Bomblet_" + _name + "_" + bombDebugCount;
             bombDebugCount++;
             clone.transform.parent = CombatManager.GetInstance().BattleBox.transform;

@@ -189,7 +189,7 @@ public class AbilityIcon : MonoBehaviour
 			if(myParticle)
 				UnityEngine.GameObject.Destroy(myParticle);
 
-			myParticle = GameObject.Instantiate(particle, this.transform.position, Quaternion.identity) as GameObject;
+			myParticle = GameObject.Instantiate(particle, this.transform.position, Quaternion.identity);
 			// Parented then reset so it sits centred on the icon at unit scale.
 			myParticle.transform.parent = this.transform;
 			myParticle.transform.localScale = Vector3.one;

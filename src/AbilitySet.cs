@@ -270,7 +270,7 @@ public class AbilitySet : MonoBehaviour
 		{
 			i = ((Vector3)(enumerator.Current));
 			ret.AssignedAbilityPointIndices.Add(new S_Vector3(i));
-			UnityRuntimeServices.Update(enumerator, (Vector3)i);
+			UnityRuntimeServices.Update(enumerator, i);
 		}
 
 		ret.EquippedAbilityIndices = new S_Vector3[_this.EquippedAbilities.Length];

@@ -58,8 +58,8 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 			tooltip.SetDamageHeader("DAMAGE TO ALL TARGETS");
 			tooltip.text_special.text = GetDescriptiveText();
 			// Singular wording only for exactly one charge left.
-			if (useLeftMission == 1) tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", (object)useLeftMission), " use left for this mission."));
-			else tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", (object)useLeftMission), " uses left for this mission."));
+			if (useLeftMission == 1) tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", useLeftMission), " use left for this mission."));
+			else tooltip.text_special.text = RuntimeServices.op_Addition(tooltip.text_special.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", useLeftMission), " uses left for this mission."));
 		}
 		else tooltip.text_special.text = "ALL CHARGES EXPENDED";
 		tooltipCreated = tooltip;
@@ -74,7 +74,7 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 		bool flag = false;
 		// The backfire needs the check switched on and a faction set; reputation equal to the
 		// cutoff does not backfire.
-		if ((bool) useRepCheck && (bool) repFaction && repFaction.Reputation < repCutoff) flag = true;
+		if (useRepCheck && (bool) repFaction && repFaction.Reputation < repCutoff) flag = true;
 		Game.PlayBattleCamAnim("BattleCam_Dablue_BlackHole");
 		PlaySound("event:/abilities/void_psyker/rifts_open");
 		if (flag)
@@ -93,12 +93,12 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 
 	private IEnumerator AltExecute()
 	{
-		CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("The fail safe on ", item.DisplayName), " has triggered!"), (float)2);
-		yield return new WaitForSeconds((float)1);
+		CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("The fail safe on ", item.DisplayName), " has triggered!"), 2);
+		yield return new WaitForSeconds(1);
 		DoShout();
-		DoScreenShake(0.1f, (float)3);
+		DoScreenShake(0.1f, 3);
 		yield return new WaitForSeconds(0.5f);
-		float damageToDeal = (float)0;
+		float damageToDeal = 0;
 		// The damage range scales with the caster's max health: at 200 health and the default
 		// fractions it is 100 to 150.
 		dmgMin = _caster.GetMaxHealth() * casterDamageMin;
@@ -106,7 +106,7 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 		damageToDeal = UnityEngine.Random.Range(dmgMin, dmgMax);
 		_caster.SetDamageSource("Dablue Yutaki Failsafe");
 		InflictDamage(_caster, _caster, damageToDeal, false, false, true);
-		DoScreenShake(0.2f, (float)3);
+		DoScreenShake(0.2f, 3);
 		// Ends the ability without running the summon from the base class.
 		Complete(0.5f);
 	}

@@ -178,7 +178,7 @@ public class Ability_Accessory_Doombolts : Ability_Accessory
 			{
 				if(slerp.isHit)
 				{
-					GameObject impactclone = (GameObject)Instantiate(p_impact, victim.myHitFx.transform.position, Quaternion.identity);
+					GameObject impactclone = Instantiate(p_impact, victim.myHitFx.transform.position, Quaternion.identity);
 					
 					DoScreenShake(0.01f, 2);
 					ApplyCorrupt(victim, _caster);
@@ -256,7 +256,7 @@ public class Ability_Accessory_Doombolts : Ability_Accessory
 		if(attackParticle)
 		{
 			if(p_end)
-			{ GameObject endclone = (GameObject)Instantiate(p_end, attackParticle.gameObject.transform.position, Quaternion.identity); }
+			{ GameObject endclone = Instantiate(p_end, attackParticle.gameObject.transform.position, Quaternion.identity); }
 			Destroy(attackParticle.gameObject);
 		}
 		
@@ -270,7 +270,7 @@ public class Ability_Accessory_Doombolts : Ability_Accessory
 		//CREATE ATTACK FX
 		if(!attackParticle)
 		{
-			GameObject attackclone = (GameObject)Instantiate(p_attack, spawnPoint, Quaternion.identity);
+			GameObject attackclone = Instantiate(p_attack, spawnPoint, Quaternion.identity);
 			attackParticle = attackclone.GetComponent<SlerpControl>();
 			attackParticle.Listener = gameObject;
 		}

@@ -86,7 +86,7 @@ public class Ability_Accessory_Grenade : Ability_Accessory
 	
 	public override void DoAttackParticle()
 	{
-		GameObject attackclone = (GameObject)Instantiate(grenadeAttackParticle, _target.transform.position, Quaternion.identity);
+		GameObject attackclone = Instantiate(grenadeAttackParticle, _target.transform.position, Quaternion.identity);
 		// A target facing the other way is mirrored in x, so the effect is mirrored to match.
 		if(this._target.transform.localScale.x < 0)
 		{

@@ -201,9 +201,9 @@ public class Ability_Ambush : Ability
 
 		GameObject spawn = null;
 		if(gender == "Male")
-			spawn = (GameObject) Instantiate(particleMale, _target.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
+			spawn = Instantiate(particleMale, _target.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 		else
-			spawn = (GameObject) Instantiate(particleFemale, _target.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
+			spawn = Instantiate(particleFemale, _target.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 
 		if(!CombatManagerScript)
 			CombatManagerScript = CombatManager.GetInstance();

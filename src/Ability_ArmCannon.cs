@@ -287,7 +287,7 @@ public class Ability_ArmCannon : Ability {
 	}
 
 	private void DoAttackParticle (bool isHit){
-		GameObject particle = (GameObject) GameObject.Instantiate(attackParticle, new Vector3(0,0,0), Quaternion.identity);
+		GameObject particle = GameObject.Instantiate(attackParticle, new Vector3(0, 0, 0), Quaternion.identity);
 		particle.gameObject.SendMessage("SM_SetTarget", _target.myHitFx, SendMessageOptions.DontRequireReceiver);
 		particle.transform.position = particle.transform.position + new Vector3(0.1f, 0.1f, 0);
 		// A 50% chance mirrors the particle across x = 0, which flips which side it appears on.

@@ -405,9 +405,9 @@ public class Ability_Assassinate : Ability {
         GameObject particle = null;
 
         if (casterGender == "Male")
-            particle = (GameObject)Instantiate(particleMale, _target.transform.position, Quaternion.identity);
+            particle = Instantiate(particleMale, _target.transform.position, Quaternion.identity);
         else
-            particle = (GameObject)Instantiate(particleFemale, _target.transform.position, Quaternion.identity);
+            particle = Instantiate(particleFemale, _target.transform.position, Quaternion.identity);
 
         int flip = 0;
 

@@ -119,7 +119,7 @@ public class Ability_Backlash : Ability
 		// Weapon TU is integer-divided by 5, scaled, rounded, then multiplied back by 5, so cost
 		// is a multiple of 5 before the caster modifier, with a floor of 5. Example: TUCost 42
 		// gives 8 × 0.25 = 2, so 10.
-		int ret = (int) ((Mathf.Round((((float)(_casterWeapon.TUCost/5)) * _tuMod)) * 5) + _casterTuMod);
+		int ret = (int) ((Mathf.Round((_casterWeapon.TUCost / 5 * _tuMod)) * 5) + _casterTuMod);
 		if (ret < 5)
 			ret = 5;
 		return ret;

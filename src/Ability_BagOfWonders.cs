@@ -287,7 +287,7 @@ public class Ability_BagOfWonders : Ability
 		DoChromaEffect();
 		PlaySound("event:/abilities/smuggler/bag_of_wonders_toss");
 
-		artifact = Instantiate(art) as GameObject;
+		artifact = Instantiate(art);
 		artifact.transform.parent = CombatManagerScript.BattleBox.transform;
 		obelisk = artifact.transform.Find("obelisk").gameObject;
 
@@ -300,7 +300,7 @@ public class Ability_BagOfWonders : Ability
 			foreach (Character mob in mobs)
 				if (mob)
 				{
-					EFFECT_Stun stun = mob.gameObject.AddComponent<EFFECT_Stun>() as EFFECT_Stun;
+					EFFECT_Stun stun = mob.gameObject.AddComponent<EFFECT_Stun>();
 					stun.Init(mob, _caster, GetTuDaze(stunAmount));
 				}
 		}
@@ -323,8 +323,8 @@ public class Ability_BagOfWonders : Ability
 		artCharacter = CombatManagerScript.AddNpc(m, targetTu, false);
 		artCharacter.name = "Artifact";
 
-		artAnim = artifact.gameObject.GetComponent<Animator>() as Animator;
-		abil = artCharacter.gameObject.GetComponent<NPCA_Smuggler_Artifact>() as NPCA_Smuggler_Artifact;
+		artAnim = artifact.gameObject.GetComponent<Animator>();
+		abil = artCharacter.gameObject.GetComponent<NPCA_Smuggler_Artifact>();
 		abil.reference = this;
 		abil.obelisk = obelisk;
 
@@ -635,7 +635,7 @@ public class Ability_BagOfWonders : Ability
 
 		// Only one artifact burn is removed before a new one is added, so reapplying refreshes the
 		// burn instead of stacking it. Burns from other sources are untouched.
-		EFFECT_Burn[] burns = t.gameObject.GetComponents<EFFECT_Burn>() as EFFECT_Burn[];
+		EFFECT_Burn[] burns = t.gameObject.GetComponents<EFFECT_Burn>();
 
 		foreach (EFFECT_Burn burn in burns)
 			if (burn && burn.internal_name == "ARTIFACT_BURN")
@@ -644,7 +644,7 @@ public class Ability_BagOfWonders : Ability
 				break;
 			}
 
-		EFFECT_Burn burnEffect = t.gameObject.AddComponent<EFFECT_Burn>() as EFFECT_Burn;
+		EFFECT_Burn burnEffect = t.gameObject.AddComponent<EFFECT_Burn>();
 		burnEffect.reference = this;
 		burnEffect.internal_name = "ARTIFACT_BURN";
 		burnEffect.effectType = EffectType.Burn;
@@ -656,7 +656,7 @@ public class Ability_BagOfWonders : Ability
 	{
 		// The same refresh rule as the burn: an existing artifact enrage is removed before the new
 		// one is added.
-		EFFECT_ModDamageCaused[] effects = t.gameObject.GetComponents<EFFECT_ModDamageCaused>() as EFFECT_ModDamageCaused[];
+		EFFECT_ModDamageCaused[] effects = t.gameObject.GetComponents<EFFECT_ModDamageCaused>();
 
 		foreach (EFFECT_ModDamageCaused effect in effects)
 			if (effect && effect.internal_name == "ARTIFACT_ENRAGE")
@@ -665,7 +665,7 @@ public class Ability_BagOfWonders : Ability
 				break;
 			}
 
-		EFFECT_ModDamageCaused dmgBoost = t.gameObject.AddComponent<EFFECT_ModDamageCaused>() as EFFECT_ModDamageCaused;
+		EFFECT_ModDamageCaused dmgBoost = t.gameObject.AddComponent<EFFECT_ModDamageCaused>();
 		dmgBoost.internal_name = "ARTIFACT_ENRAGE";
 		dmgBoost.display_name = "Artifact Enrage";
 		StartCoroutine(dmgBoost.SpawnParticle(soldierParticle, t.GetBattleIcon()));
@@ -685,7 +685,7 @@ public class Ability_BagOfWonders : Ability
 			{
 				if (p.GetIsAlive() == true)
 				{
-					EFFECT_ModCrit crit = player.gameObject.AddComponent<EFFECT_ModCrit>() as EFFECT_ModCrit;
+					EFFECT_ModCrit crit = player.gameObject.AddComponent<EFFECT_ModCrit>();
 					crit.display_name = "Artifact Insanity";
 					crit.Init(player, player, soldierCrit, soldierEnrageDuration);
 					CreateMessage(player.GetName() + " has gone berserk! ", 3.0f);
@@ -708,7 +708,7 @@ public class Ability_BagOfWonders : Ability
 
 		t.DoFlinch();
 
-		EFFECT_Burn[] burns = t.gameObject.GetComponents<EFFECT_Burn>() as EFFECT_Burn[];
+		EFFECT_Burn[] burns = t.gameObject.GetComponents<EFFECT_Burn>();
 
 		foreach (EFFECT_Burn burn in burns)
 			if (burn && burn.internal_name == "ARTIFACT_VOIDBURN")
@@ -717,7 +717,7 @@ public class Ability_BagOfWonders : Ability
 				break;
 			}
 
-		EFFECT_Burn burnEffect = t.gameObject.AddComponent<EFFECT_Burn>() as EFFECT_Burn;
+		EFFECT_Burn burnEffect = t.gameObject.AddComponent<EFFECT_Burn>();
 		burnEffect.reference = this;
 		burnEffect.SpawnParticle(vFire, t);
 		burnEffect.internal_name = "ARTIFACT_VOIDBURN";
@@ -749,7 +749,7 @@ public class Ability_BagOfWonders : Ability
 
 	void ApplyVoidArmor(Character t)
 	{
-		EFFECT_VoidShell[] effects = t.gameObject.GetComponents<EFFECT_VoidShell>() as EFFECT_VoidShell[];
+		EFFECT_VoidShell[] effects = t.gameObject.GetComponents<EFFECT_VoidShell>();
 
 		// An existing void shell on the target is stacked instead of adding a second one, whatever
 		// its source.
@@ -760,7 +760,7 @@ public class Ability_BagOfWonders : Ability
 				return;
 			}
 
-		EFFECT_VoidShell dmgBoost = t.gameObject.AddComponent<EFFECT_VoidShell>() as EFFECT_VoidShell;
+		EFFECT_VoidShell dmgBoost = t.gameObject.AddComponent<EFFECT_VoidShell>();
 		dmgBoost.display_name = "Artifact Void Shell";
 		dmgBoost.caster = t;
 		dmgBoost.target = t;
@@ -776,7 +776,7 @@ public class Ability_BagOfWonders : Ability
 	void ApplyUpgrade(Character t)
 	{
 		// Unlike the other effects, this sets its fields directly and never calls Init.
-		EFFECT_Upgrade dmgBoost = t.gameObject.AddComponent<EFFECT_Upgrade>() as EFFECT_Upgrade;
+		EFFECT_Upgrade dmgBoost = t.gameObject.AddComponent<EFFECT_Upgrade>();
 		dmgBoost.target = t;
 		dmgBoost.caster = _caster;
 		dmgBoost.level = 0;
@@ -828,7 +828,7 @@ public class Ability_BagOfWonders : Ability
 			{
 				if (p.GetIsAlive() == true)
 				{
-					EFFECT_ModCrit crit = player.gameObject.AddComponent<EFFECT_ModCrit>() as EFFECT_ModCrit;
+					EFFECT_ModCrit crit = player.gameObject.AddComponent<EFFECT_ModCrit>();
 					crit.display_name = "Artifact Insanity";
 					crit.Init(player, player, soldierCrit, soldierEnrageDuration);
 					CreateMessage(player.GetName() + " has gone berserk! ", 3.0f);
@@ -849,7 +849,7 @@ public class Ability_BagOfWonders : Ability
 		int amt = (int)((_casterWeapon.DamageMin + _casterWeapon.DamageMax) / 2f);
 		if(amt < 1) amt = 1;
 
-		EFFECT_Barrier effect = t.gameObject.GetComponent<EFFECT_Barrier>() as EFFECT_Barrier;
+		EFFECT_Barrier effect = t.gameObject.GetComponent<EFFECT_Barrier>();
 
 		if(effect)
 		{
@@ -857,7 +857,7 @@ public class Ability_BagOfWonders : Ability
 		}
 		else
 		{
-			effect = t.gameObject.AddComponent<EFFECT_Barrier>() as EFFECT_Barrier;
+			effect = t.gameObject.AddComponent<EFFECT_Barrier>();
 			effect.amount = amt;
 		}
 		
@@ -866,7 +866,7 @@ public class Ability_BagOfWonders : Ability
 
 	void ApplyBlinda(Character t)
 	{
-		EFFECT_ModHitChance effect = t.gameObject.AddComponent<EFFECT_ModHitChance>() as EFFECT_ModHitChance;
+		EFFECT_ModHitChance effect = t.gameObject.AddComponent<EFFECT_ModHitChance>();
 		effect.display_name = "Artifact Blind";
 		effect.Init(t, _caster, -forceBlind, forceDuration);
 	}
@@ -957,7 +957,7 @@ public class Ability_BagOfWonders : Ability
 
 	void ApplyDodge(Character t)
 	{
-		EFFECT_ModDodge dodgeEffect = t.gameObject.AddComponent<EFFECT_ModDodge>() as EFFECT_ModDodge;
+		EFFECT_ModDodge dodgeEffect = t.gameObject.AddComponent<EFFECT_ModDodge>();
 		dodgeEffect.display_name = "Artifact Agility";
 		dodgeEffect.Init(t, _caster, ninjaDodge, ninjaDuration);
 	}

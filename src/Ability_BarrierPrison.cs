@@ -126,7 +126,7 @@ public class Ability_BarrierPrison : Ability
     public override int GetTooltip(FloatingTooltipController tooltip)
     {
         bool flag = true;
-        forceEnergyEffect = ((Component)_caster).gameObject.GetComponent<PASSIVE_ForceEnergy>();
+        forceEnergyEffect = _caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
         forceEnergy = forceEnergyEffect.forceEnergy;
         int num = -1;
         num = GetTuCost();
@@ -168,7 +168,7 @@ public class Ability_BarrierPrison : Ability
         // The component is fetched here when GetTooltip has not cached it yet. Execute reads
         // forceEnergyEffect without a check, so one of these two must have run first.
         if (!forceEnergyEffect)
-            forceEnergyEffect = ((Component)caster).gameObject.GetComponent<PASSIVE_ForceEnergy>();
+            forceEnergyEffect = caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
         forceEnergy = forceEnergyEffect.forceEnergy;
         // Use needs enough force energy and no prison already standing.
         if (forceEnergy >= forceCost && _prisonIsActive != flag)
@@ -215,7 +215,7 @@ public class Ability_BarrierPrison : Ability
             PlaySound("event:/abilities/force_psyker/barrier_prison_form", _target);
             // Set before the effect is added, so a second cast is refused while this effect lives.
             _prisonIsActive = true;
-            EFFECT_BarrierPrison barrierEF = ((Component)_target).gameObject.AddComponent<EFFECT_BarrierPrison>();
+            EFFECT_BarrierPrison barrierEF = _target.gameObject.AddComponent<EFFECT_BarrierPrison>();
             barrierEF.target = _target;
             barrierEF.caster = _caster;
             barrierEF.reference = this;
@@ -224,9 +224,9 @@ public class Ability_BarrierPrison : Ability
             barrierEF.SpawnParticle(p_summon, _target);
             // Parented so the barrier follows the target. Each axis is then set to the target's
             // shieldScalar so the barrier matches that character's shield size.
-            barrierEF.spawnedParticle.transform.parent = ((Component)_target).transform;
+            barrierEF.spawnedParticle.transform.parent = _target.transform;
             UnityEngine.Vector3 scale = barrierEF.spawnedParticle.transform.localScale;
-            scale.x = (float)_target.shieldScalar.x;
+            scale.x = _target.shieldScalar.x;
             barrierEF.spawnedParticle.transform.localScale = scale;
             float y = _target.shieldScalar.y;
             UnityEngine.Vector3 scale2 = barrierEF.spawnedParticle.transform.localScale;
@@ -263,7 +263,7 @@ public class Ability_BarrierPrison : Ability
             // prison here.
             if (t.GetIsAlive())
             {
-                EFFECT_Stun stunEffect = ((Component)t).gameObject.AddComponent<EFFECT_Stun>();
+                EFFECT_Stun stunEffect = t.gameObject.AddComponent<EFFECT_Stun>();
                 stunEffect.Init(t, _caster, stunDuration, 1);
                 // A resisted stun shatters the prison and ends the effect early, as the
                 // description text states.
@@ -283,8 +283,8 @@ public class Ability_BarrierPrison : Ability
 
     public override IEnumerator DoAttackParticle(Vector3 startPos)
     {
-        GameObject particle = (GameObject)UnityEngine.Object.Instantiate(p_smash, new Vector3(0f, 0f, 0f), Quaternion.identity);
-        particle.gameObject.SendMessage("SM_SetTarget", ((Component)_target).gameObject, SendMessageOptions.DontRequireReceiver);
+        GameObject particle = UnityEngine.Object.Instantiate(p_smash, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        particle.gameObject.SendMessage("SM_SetTarget", _target.gameObject, SendMessageOptions.DontRequireReceiver);
         var particleScript = particle.GetComponent<VPsyker_Bolt>();
         particleScript.isHit = false;
         particleScript.startPos = startPos;
@@ -333,7 +333,7 @@ public class Ability_BarrierPrison : Ability
 
     private void UseForceEnergy(int amount)
     {
-        ((Component)_caster).gameObject.SendMessage("SM_LoseForceEnergy", amount, SendMessageOptions.DontRequireReceiver);
+        _caster.gameObject.SendMessage("SM_LoseForceEnergy", amount, SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void PrisonEnded()

@@ -151,7 +151,7 @@ public class Ability_Bounty : Ability
 		// The weapon cost is divided into 5-unit steps before integer division, scaled and
 		// rounded, so the result is a multiple of 5 plus the caster modifier. Example: weapon 40
 		// gives 8 * 0.25 = 2, so 10. The floor is 5.
-		int num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;
@@ -165,8 +165,8 @@ public class Ability_Bounty : Ability
 	/// </summary>
 	private void SetCost(int l)
 	{
-		credCost = (int)Mathf.Round((float)(l * 5));
-		credCost = (int)((float)credCost + (float)credCost * credStack);
+		credCost = (int)Mathf.Round(l * 5);
+		credCost = (int)(credCost + credCost * credStack);
 		if (credCost < 1)
 		{
 			credCost = 1;
@@ -368,7 +368,7 @@ public class Ability_Bounty : Ability
 		PlaySound("event:/abilities/smuggler/coinsplosion", t);
 		// Refund rounds up and is at least 1 credit. Example: cost 24 at 0.8 gives 19.2, so 20
 		// credits.
-		int num = (int)Mathf.Ceil((float)cost * _cashBack);
+		int num = (int)Mathf.Ceil(cost * _cashBack);
 		if (num < 1)
 		{
 			num = 1;

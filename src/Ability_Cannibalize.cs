@@ -232,7 +232,7 @@ public class Ability_Cannibalize : Ability
 				if (p_bite)
 				{
 
-					GameObject fx = GameObject.Instantiate(p_bite, _target.myHitFx.transform.position, Quaternion.identity) as GameObject;
+					GameObject fx = GameObject.Instantiate(p_bite, _target.myHitFx.transform.position, Quaternion.identity);
 					PlayPositionalFMODEvent("event:/abilities/void_psyker/cannibalize", _target);
 				}
 				

@@ -218,7 +218,7 @@ public class Ability_Chaotic : Ability {
 		PlaySound("event:/abilities/prototype/precision_strike");
 		DoChromaEffect();
 		
-		GameObject particle = (GameObject)Instantiate(chaoticParticle, _target.myHitFx.transform.position, Quaternion.identity);
+		GameObject particle = Instantiate(chaoticParticle, _target.myHitFx.transform.position, Quaternion.identity);
 		yield return new WaitForSeconds(1);
 
 		_completeDelay = 0.1f;

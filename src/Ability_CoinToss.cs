@@ -64,9 +64,9 @@ public class Ability_CoinToss : Ability
 	public override string GetDescriptiveText()
 	{
 		string newVar = string.Empty;
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Pay 1 ", credWord), " to toss a coin in the air and attack the target for "), lC), (object)Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage."));
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\n", hiC), "Heads : "), lCe), " Deal "), lC), (object)Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduce the Time Unit cost of Coin Toss by ", lC), (object)_tuDecrease), lCe), ". "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Pay 1 ", credWord), " to toss a coin in the air and attack the target for "), lC), Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage."));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\n", hiC), "Heads : "), lCe), " Deal "), lC), Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduce the Time Unit cost of Coin Toss by ", lC), _tuDecrease), lCe), ". "));
 		// At rank 3 and above, tails draws from enemies only; this matches the GetRandomMob branch
 		// in DoCoinToss.
 		if (PointsInvested() >= 3)
@@ -81,13 +81,13 @@ public class Ability_CoinToss : Ability
 		// ranks cap stacks at one.
 		if (PointsInvested() >= 2)
 		{
-			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nAt ", lC), (object)unluckiestNumber), lCe), " Bad Luck stacks, something dire occurs..."));
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nAt ", lC), unluckiestNumber), lCe), " Bad Luck stacks, something dire occurs..."));
 		}
 		// These preview lines describe ranks not yet reached, so each one disappears once its rank
 		// is invested.
 		if (PointsInvested() < 1)
 		{
-			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoTextPreview), lG), "Bad Luck stacks to "), (object)unluckiestNumber), ". Then something dire may occur..."), lCe));
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoTextPreview), lG), "Bad Luck stacks to "), unluckiestNumber), ". Then something dire may occur..."), lCe));
 		}
 		if (PointsInvested() < 2)
 		{
@@ -104,14 +104,14 @@ public class Ability_CoinToss : Ability
 	public override string GetMenuText_NextLevel()
 	{
 		string newVar = string.Empty;
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Shoot for ", lC), (object)Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage.\n"));
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(hiC, "Heads "), lCe), "deals "), lC), (object)Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
-		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduces the Time Unit cost of Coin Toss by ", lC), (object)_tuDecrease), lCe), ". "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Shoot for ", lC), Mathf.Round(_dmgShoot * 100)), "%"), lCe), " weapon damage.\n"));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(hiC, "Heads "), lCe), "deals "), lC), Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage "));
+		newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and reduces the Time Unit cost of Coin Toss by ", lC), _tuDecrease), lCe), ". "));
 		// The next level text adds only the single unlock for the following rank, so exactly one
 		// of these branches applies.
 		if (PointsInvested() == 1)
 		{
-			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "Bad Luck stacks to "), (object)unluckiestNumber), ". Then something dire may occur..."), lCe));
+			newVar = RuntimeServices.op_Addition(newVar, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "Bad Luck stacks to "), unluckiestNumber), ". Then something dire may occur..."), lCe));
 		}
 		if (PointsInvested() == 2)
 		{
@@ -203,7 +203,7 @@ public class Ability_CoinToss : Ability
 		// RequirementsAreMet and shown by ShowCoinCost.
 		Storyteller.AlterPlayerCredits(-1);
 		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();
-		if ((bool)(UnityEngine.Object)component)
+		if ((bool)component)
 		{
 			component.AnteUp(1);
 		}
@@ -227,7 +227,7 @@ public class Ability_CoinToss : Ability
 	{
 		Ability_CoinToss ability_CoinToss = this;
 		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();
-		if ((bool)(UnityEngine.Object)component)
+		if ((bool)component)
 		{
 			component.DoublingDown(heads);
 		}
@@ -244,7 +244,7 @@ public class Ability_CoinToss : Ability
 				character = CombatManagerScript.GetRandomCharacter(_caster);
 			}
 			// If no combatant is found, the curse falls back onto the caster.
-			if (!(bool)(UnityEngine.Object)character)
+			if (!(bool)character)
 			{
 				character = _caster;
 			}
@@ -294,7 +294,7 @@ public class Ability_CoinToss : Ability
 			Effect effect = system_Array[i];
 			// Stacks are identified by internal_name, which is set on every effect this ability
 			// adds. The effect type itself does not identify a stack.
-			if ((bool)(UnityEngine.Object)effect && effect.internal_name == "SMUGGLER_BADLUCK")
+			if ((bool)effect && effect.internal_name == "SMUGGLER_BADLUCK")
 			{
 				flag = true;
 				num++;
@@ -316,12 +316,12 @@ public class Ability_CoinToss : Ability
 			for (int i = 0; i < system_Array.Length; i++)
 			{
 				Effect effect2 = system_Array[i];
-				if ((bool)(UnityEngine.Object)effect2)
+				if ((bool)effect2)
 				{
 					effect2.RemoveEffect();
 				}
 			}
-			if ((bool)(UnityEngine.Object)target)
+			if ((bool)target)
 			{
 				if (target.GetIsAlive())
 				{
@@ -341,7 +341,7 @@ public class Ability_CoinToss : Ability
 		// covered.
 		int num2 = UnityEngine.Random.Range(1, 6);
 		Effect effect3 = null;
-		if ((bool)(UnityEngine.Object)target)
+		if ((bool)target)
 		{
 			switch (num2)
 			{
@@ -371,7 +371,7 @@ public class Ability_CoinToss : Ability
 				effect3.Init(target, _caster, -0.05f, 10);
 				break;
 			}
-			if ((bool)(UnityEngine.Object)effect3)
+			if ((bool)effect3)
 			{
 				effect3.display_name = "Bad Luck";
 				effect3.internal_name = "SMUGGLER_BADLUCK";

@@ -165,7 +165,7 @@ public class Ability_ConcealingMists : Ability
 		this.effects = new List<EFFECT_ConcealingMists>();
 		this.PlaySound("event:/abilities/cyber_ninja/concealing_mists");
 		
-		GameObject attackFog = (GameObject)Instantiate(this.mists);
+		GameObject attackFog = Instantiate(this.mists);
 		
 		yield return new WaitForSeconds(1);
 		
@@ -178,11 +178,11 @@ public class Ability_ConcealingMists : Ability
 		{
 			if (objs[index] != null)
 			{
-				EFFECT_ConcealingMists effect = objs[index].gameObject.GetComponent<EFFECT_ConcealingMists>() as EFFECT_ConcealingMists;
+				EFFECT_ConcealingMists effect = objs[index].gameObject.GetComponent<EFFECT_ConcealingMists>();
 				// Clears any existing mist component on the ally so it never carries two at once.
 				if (effect != null)
 					effect.RemoveEffect();
-				effect = ((EFFECT_ConcealingMists)objs[index].gameObject.AddComponent<EFFECT_ConcealingMists>());
+				effect = objs[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 				effect.reference = this;
 				effect.isBuff = true;
 				effect.caster = this._caster;
@@ -210,7 +210,7 @@ public class Ability_ConcealingMists : Ability
 			// attaching a second component.
 			if ((!(this._caster.GetIsVanish())))
 			{
-				componentOrDefaultSTEALTH = ((EFFECT_Stealth)((Component)this._caster).gameObject.AddComponent<EFFECT_Stealth>());
+				componentOrDefaultSTEALTH = _caster.gameObject.AddComponent<EFFECT_Stealth>();
 				componentOrDefaultSTEALTH.duration = 2;
 				componentOrDefaultSTEALTH.caster = this._caster;
 				componentOrDefaultSTEALTH.target = this._caster;
@@ -221,7 +221,7 @@ public class Ability_ConcealingMists : Ability
 			}
 			else
 			{
-				componentOrDefaultSTEALTH = ((EFFECT_Stealth)((Component)this._caster).gameObject.GetComponent<EFFECT_Stealth>());
+				componentOrDefaultSTEALTH = _caster.gameObject.GetComponent<EFFECT_Stealth>();
 				componentOrDefaultSTEALTH.duration++;
 			}
 		}
@@ -279,7 +279,7 @@ public class Ability_ConcealingMists : Ability
 			{
 				if (localArray[index] != null)
 				{
-					EFFECT_ConcealingMists effect = (EFFECT_ConcealingMists)localArray[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
+					EFFECT_ConcealingMists effect = localArray[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 					effect.reference = this;
 					effect.isBuff = true;
 					effect.caster = this._caster;

@@ -302,7 +302,7 @@ public class Ability_CosmicHorror : Ability
 		// TU cost is the weapon cost in fives, times 3, rounded, plus the caster modifier, with a
 		// floor of 5. A weapon cost of 20 gives 4 * 3 * 5 = 60 plus the modifier. Integer division
 		// drops any remainder below 5.
-		int num = (int)((float)Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + (float)_casterTuMod);
+		int num = (int)((float)Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;

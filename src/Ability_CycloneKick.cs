@@ -200,8 +200,8 @@ public class Ability_CycloneKick : Ability
 	{
 		GameObject par = null;
 
-		if (casterGender == "Male") par = (GameObject)Instantiate(particleMale);
-		else par = (GameObject)Instantiate(particleFemale);
+		if (casterGender == "Male") par = Instantiate(particleMale);
+		else par = Instantiate(particleFemale);
 
 		if (direc)
 		{

@@ -109,7 +109,7 @@ public class Ability_DarkWhispers : Ability
 	public override string GetMenuText_NextLevel()
 	{
 		string text = string.Empty;
-		text += "Use " + lC + VoidCost() + lCe + " energy. Lasts up to " + lC + Mathf.Round((float)_duration) + lCe + Turns(_duration) + ". ";
+		text += "Use " + lC + VoidCost() + lCe + " energy. Lasts up to " + lC + Mathf.Round(_duration) + lCe + Turns(_duration) + ". ";
 		// Shows just the next rank's unlock, based on the current points.
 		if(base.PointsInvested() == 1){text += "\n" + _rankTwoText + lC + _name + " cannot miss or be dodged." + lCe;}
 		if(base.PointsInvested() == 2){text += "\n" + _rankThreeText + lC + "If target is immune, deal " + Mathf.Round((immuneDmg*100)) + "% weapon damage." + lCe;}
@@ -205,7 +205,7 @@ public class Ability_DarkWhispers : Ability
 
 		foreach(var t in _targets)
 		{
-			var _t = t as Character;
+			var _t = t;
 			if(_t)
 			{
 				_target = _t;
@@ -291,7 +291,7 @@ public class Ability_DarkWhispers : Ability
 
 	public virtual void CreateParticle(bool isHit, Character t)
 	{
-		GameObject particle = Instantiate( p_attack, t.myHitFx.transform.position, Quaternion.identity) as GameObject;
+		GameObject particle = Instantiate( p_attack, t.myHitFx.transform.position, Quaternion.identity);
 		var childObjects = new Component[]{};
 		childObjects = t.gameObject.GetComponentsInChildren(typeof(Transform));
 		
@@ -367,7 +367,7 @@ public class Ability_DarkWhispers : Ability
 		{
 			if(roll <= success){isSuccess = true;}
 			PlaySound("event:/abilities/void_psyker/whispers");
-			GameObject myParticle = Instantiate( p_whispersAttack, t.myHitFx.transform.position, Quaternion.identity) as GameObject;
+			GameObject myParticle = Instantiate( p_whispersAttack, t.myHitFx.transform.position, Quaternion.identity);
 			if(!isSuccess){
 				CombatManagerScript.CreatePopUpMessageFloating(t, "RESIST");
 				ShowCombatLog(t, "resisted Charm!");

@@ -68,23 +68,23 @@ public class Ability_DeadlyFocus : Ability
 
 	public override void UpdatePassive()
 	{
-		if ((Object)_owner == (Object)null)
+		if (_owner == null)
 		{
 			Debug.LogError("Owner is null!");
 		}
-		else if ((Object)_passiveEffect == (Object)null)
+		else if (_passiveEffect == null)
 		{
 			// Reuses an effect already on the owner's object before adding one, so the object
 			// never holds two copies.
-			_passiveEffect = ((Component)_owner).gameObject.GetComponent<PASSIVE_DeadlyStrikes>();
-			if ((Object)_passiveEffect == (Object)null)
+			_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_DeadlyStrikes>();
+			if (_passiveEffect == null)
 			{
-				_passiveEffect = ((Component)_owner).gameObject.AddComponent<PASSIVE_DeadlyStrikes>();
+				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_DeadlyStrikes>();
 			}
 		}
 		// Also reached when the owner is null, since the block above only logs; nothing is copied
 		// to the effect then.
-		if ((Object)_passiveEffect == (Object)null)
+		if (_passiveEffect == null)
 		{
 			return;
 		}

@@ -200,7 +200,7 @@ public class Ability_DoubleDown : Ability
         dmgMax = _casterWeapon.DamageMax;
         // Example: DamageMax 10, _dmgMod 2.5, stack 2, dmgBoost 0.75 gives 10 * 4 = 40 before the
         // caster modifier.
-        dmgMax *= _dmgMod + ((float)stack * dmgBoost);
+        dmgMax *= _dmgMod + (stack * dmgBoost);
         dmgMax = dmgMax + (dmgMax * _casterDmgMod);
 
 
@@ -209,7 +209,7 @@ public class Ability_DoubleDown : Ability
 
         tooltip.text_damage.text = "0 - " + (Mathf.Round(dmgMax)).ToString();
 
-        tooltip.text_special.text = "Pay " + credCost + " credits to deal 0 to " + Mathf.Round((_dmgMod + ((float)stack * dmgBoost)) * 100) + "% weapon damage.\n";
+        tooltip.text_special.text = "Pay " + credCost + " credits to deal 0 to " + Mathf.Round((_dmgMod + (stack * dmgBoost)) * 100) + "% weapon damage.\n";
 
         tooltip.text_special.text += "Each ";
 
@@ -284,7 +284,7 @@ public class Ability_DoubleDown : Ability
 
         dmgMin = 0;
         dmgMax = _casterWeapon.DamageMax;
-        dmgMax *= _dmgMod + ((float)stack * dmgBoost);
+        dmgMax *= _dmgMod + (stack * dmgBoost);
         // Rounding happens before the caster modifier, so the final damage can be fractional.
         float damage = Mathf.Round(UnityEngine.Random.Range(dmgMin, dmgMax));
         damage = damage + (damage * _casterDmgMod);

@@ -122,7 +122,7 @@ public class Ability_Drain : Ability
 	
 	virtual public VPsyker_BeamScript DoAttackParticle(Character t)
 	{
-		GameObject pG = Instantiate(p_beam , new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		GameObject pG = Instantiate(p_beam , new Vector3(0,0,0), Quaternion.identity);
 		
 		// randomize the zigzaggyness
 		if (Random.Range(0, 100) < 50)

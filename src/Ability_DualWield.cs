@@ -144,7 +144,7 @@ public class Ability_DualWield : Ability
 	}
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		fanTheHammers = ((_caster.gameObject).GetComponent<PASSIVE_FanTheHammers>() as PASSIVE_FanTheHammers);
+		fanTheHammers = (_caster.gameObject).GetComponent<PASSIVE_FanTheHammers>();
 		int result = -1;
 		if (!critScored)
 		{

@@ -345,7 +345,7 @@ public class Ability_ExMachina : Ability {
 
         foreach(var e in currentEffects)
         {
-            Effect en = (Effect)e;
+            Effect en = e;
             if (en)
             {
                 if (!en.isPersistent)

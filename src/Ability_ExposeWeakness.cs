@@ -176,7 +176,7 @@ public class Ability_ExposeWeakness : Ability  {
 
 	public override void DoAttackParticle(){
 
-        GameObject newProj = Instantiate(attackParticle, _target.transform.position, Quaternion.identity) as GameObject;
+        GameObject newProj = Instantiate(attackParticle, _target.transform.position, Quaternion.identity);
         newProj.transform.parent = _target.gameObject.transform;
         Ninja_ExposeWeaknessAttack attackScript = newProj.GetComponent<Ninja_ExposeWeaknessAttack>();
         // DoHitParticle uses targetTransform, so this must run first.
@@ -185,7 +185,7 @@ public class Ability_ExposeWeakness : Ability  {
 
 	public virtual void DoHitParticle(){
 
-        GameObject newProj = Instantiate(hitParticle, _target.transform.position, Quaternion.identity) as GameObject;
+        GameObject newProj = Instantiate(hitParticle, _target.transform.position, Quaternion.identity);
         // Parenting and then setting local position zero moves the hit effect onto the transform
         // that the attack effect's Init returned; it is unparented again so it does not follow
         // that transform.

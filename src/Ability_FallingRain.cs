@@ -132,7 +132,7 @@ public class Ability_FallingRain : Ability
 	{
 		GameObject go = null;
 	
-		go = (GameObject)GameObject.Instantiate(rain, _target.myHitFx.transform.position + new Vector3(0f, 0.1f, -0.1f), Quaternion.identity);
+		go = GameObject.Instantiate(rain, _target.myHitFx.transform.position + new Vector3(0f, 0.1f, -0.1f), Quaternion.identity);
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -230,7 +230,7 @@ public class Ability_FallingRain : Ability
 		
 		this.CalculateTargets();
 		
-		GameObject attackFog = (GameObject)GameObject.Instantiate(fog);
+		GameObject attackFog = GameObject.Instantiate(fog);
 		
 		PlaySound("event:/abilities/cyber_ninja/falling_rain");
 		

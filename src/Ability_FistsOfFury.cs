@@ -131,7 +131,7 @@ public class Ability_FistsOfFury : Ability {
 		float damage = 0;
 		// The blow effect follows the target's hit point, and every second blow is turned 180
 		// degrees on y so successive punches come from alternating sides.
-		GameObject fuckyeah = (GameObject)Instantiate(p_FOF, target.myHitFx.transform.position, Quaternion.identity);
+		GameObject fuckyeah = Instantiate(p_FOF, target.myHitFx.transform.position, Quaternion.identity);
 		Animator anim = fuckyeah.GetComponentInChildren<Animator>();
 		fuckyeah.GetComponent<FollowTransform>().targetTransform = target.myHitFx.transform;
 		flip = !flip;
@@ -183,7 +183,7 @@ public class Ability_FistsOfFury : Ability {
 			//pass small amount of Energy
 			forceEnergyEffect.SM_AddForceEnergy(_forceRestore);
 			
-			GameObject impact = (GameObject)Instantiate(p_impact, target.myHitFx.transform.position, Quaternion.identity);
+			GameObject impact = Instantiate(p_impact, target.myHitFx.transform.position, Quaternion.identity);
 			DoScreenShake(0.02f, 1);
 		}				
 		else DoAbility_Miss(target, (int)damage);		

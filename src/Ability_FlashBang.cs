@@ -284,11 +284,11 @@ public class Ability_FlashBang : Ability{
 					// target is reported immune with no roll.
 					int success = _confuseChance;
 					
-					EFFECT_Elite elite = target.gameObject.GetComponent<EFFECT_Elite>() as EFFECT_Elite;
+					EFFECT_Elite elite = target.gameObject.GetComponent<EFFECT_Elite>();
 					if( elite )
 						success -= elite._charmMod;
 					
-					EFFECT_Rare rare = target.gameObject.GetComponent<EFFECT_Rare>() as EFFECT_Rare;
+					EFFECT_Rare rare = target.gameObject.GetComponent<EFFECT_Rare>();
 					if( rare )
 						success -= rare._charmMod;
 					
@@ -297,12 +297,12 @@ public class Ability_FlashBang : Ability{
 						if( Random.Range( 1, 101 ) <= success ){
 							
 							//apply confuse effect
-							EFFECT_Confusion confuseEffect = target.gameObject.GetComponent<EFFECT_Confusion>() as EFFECT_Confusion;
+							EFFECT_Confusion confuseEffect = target.gameObject.GetComponent<EFFECT_Confusion>();
 						
 							// A target already confused is left as is, so its duration is not
 							// refreshed or doubled.
 							if( !confuseEffect ){
-								confuseEffect = target.gameObject.AddComponent<EFFECT_Confusion>() as EFFECT_Confusion;
+								confuseEffect = target.gameObject.AddComponent<EFFECT_Confusion>();
 								confuseEffect.Init( target, _caster, 1, false );
 								
 								confuseEffect.SpawnParticle( con );
@@ -327,7 +327,7 @@ public class Ability_FlashBang : Ability{
 					if( Random.Range( 1, 101 ) <= stunChance ){
 						// A new stun component is added for each successful roll, even when one is
 						// already present.
-						EFFECT_Stun stun = target.gameObject.AddComponent<EFFECT_Stun>() as EFFECT_Stun;
+						EFFECT_Stun stun = target.gameObject.AddComponent<EFFECT_Stun>();
 						stun.Init( target, _caster, GetTuPenalty( stunAmount ) );
 					}
 				}
@@ -351,7 +351,7 @@ public class Ability_FlashBang : Ability{
 	public override void DoAttackParticle(){
 		
 		
-		GameObject go = (GameObject)GameObject.Instantiate( f, _target.transform.position, Quaternion.identity );
+		GameObject go = GameObject.Instantiate(f, _target.transform.position, Quaternion.identity);
 		
 		
 		// int Random.Range(1, 100) yields 1..99, so the mirrored particle shows slightly more than

@@ -204,9 +204,9 @@ public class Ability_Flurry : Ability
 	private void DoAttackParticle() {
 		GameObject NewItemGO = null;
 		if (casterGender == "Male")
-			NewItemGO = (GameObject) MonoBehaviour.Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0,0,-0.10f), Quaternion.identity);
+			NewItemGO = MonoBehaviour.Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.10f), Quaternion.identity);
 		else
-			NewItemGO = (GameObject) MonoBehaviour.Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0,0,-0.10f), Quaternion.identity);
+			NewItemGO = MonoBehaviour.Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.10f), Quaternion.identity);
 		
 		poseControl = NewItemGO.GetComponent<NinjaFlurryController>();
 		poseControl.DoRandomPose();

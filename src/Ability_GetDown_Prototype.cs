@@ -110,7 +110,7 @@ public class Ability_GetDown_Prototype : Ability
 	public override string GetMenuText()
 	{
 		string text = string.Empty;
-		text = text + "Shove your lowest health ally to the ground, " + stunWord + " them for " + lC + global::UnityEngine.Mathf.Round((float)_stunPenalty) + lCe + " Time Units, ";
+		text = text + "Shove your lowest health ally to the ground, " + stunWord + " them for " + lC + global::UnityEngine.Mathf.Round(_stunPenalty) + lCe + " Time Units, ";
 		text = text + "reduce their threat " + lC + global::UnityEngine.Mathf.Round(_threatReduction * 100f) + "%" + lCe + ", ";
 		text = text + "and reduce all damage they take " + lC + global::UnityEngine.Mathf.Round(_dmgReduction * 100f) + "%" + lCe + " for " + _duration + " turns. ";
 		if (PointsInvested() >= 2)
@@ -146,7 +146,7 @@ public class Ability_GetDown_Prototype : Ability
 	public override string GetMenuText_NextLevel()
 	{
 		string text = string.Empty;
-		text = text + stunWord + " for " + lC + global::UnityEngine.Mathf.Round((float)_stunPenalty) + lCe + " Time Units, ";
+		text = text + stunWord + " for " + lC + global::UnityEngine.Mathf.Round(_stunPenalty) + lCe + " Time Units, ";
 		text = text + "reduce threat " + lC + global::UnityEngine.Mathf.Round(_threatReduction * 100f) + "%" + lCe + ", ";
 		text = text + "and reduce damage taken " + lC + global::UnityEngine.Mathf.Round(_dmgReduction * 100f) + "%" + lCe + ".";
 		if (PointsInvested() == 1)

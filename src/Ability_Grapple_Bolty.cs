@@ -176,7 +176,7 @@ public class Ability_Grapple_Bolty : Ability
 		// The weapon cost is rounded to a multiple of 5 before the caster modifier is added, e.g.
 		// TUCost 40 with mod 0.5 gives round(8 * 0.5) * 5 = 20, then plus _casterTuMod; the result
 		// never drops below 5.
-		int cost = (int)(Mathf.Round((_casterWeapon.TUCost / 5) * mod) * 5f + (float)(_casterTuMod));
+		int cost = (int)(Mathf.Round((_casterWeapon.TUCost / 5) * mod) * 5f + _casterTuMod);
 		if(cost < 5)
 		{
 			cost = 5;

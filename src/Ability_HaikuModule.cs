@@ -222,7 +222,7 @@ public class Ability_HaikuModule : Ability {
 		_targets = new List<Character>();
 		// The targets are every player and NPC, not a chosen target, so enemies get the same buff
 		// or debuff as allies.
-		IEnumerable<Character> arr = (IEnumerable<Character>)CombatManagerScript.GetPlayerAndNpcArray();
+		IEnumerable<Character> arr = CombatManagerScript.GetPlayerAndNpcArray();
 		_targets.AddRange(arr);
 
 		foreach(Character target in _targets){

@@ -229,7 +229,7 @@ public class Ability_HellfireSalvo : Ability {
 	
 	private void ShootRokkitAt (GameObject tar) {
 		DoChromaEffect(7);
-		GameObject newObj	= (GameObject)GameObject.Instantiate(rocketParticle,new Vector3(-1,-0.1f,-0.1f),Quaternion.identity);
+		GameObject newObj	= GameObject.Instantiate(rocketParticle, new Vector3(-1, -0.1f, -0.1f), Quaternion.identity);
 		SlerpControl sc		= newObj.GetComponent<SlerpControl>();
 		sc.startLoc 		+= new Vector3(0.1f,0.1f,0);
 		//launch from left or right

@@ -134,7 +134,7 @@ public class Ability_Horror : Ability
 		// Integer division: TUCost is cut to whole fifths before scaling, then rounded back to a
 		// multiple of 5 and the caster's TU modifier added; e.g. TUCost 40, _tuMod 0.5 gives
 		// round(8*0.5)*5 = 20, plus the modifier.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		// The result is clamped to at least 5 so a large negative caster modifier cannot make the
 		// cast free.
 		if (num < 5)

@@ -388,7 +388,7 @@ public class Ability_LaserBarrage : Ability
 	
 	private void ShootLaserAt(Character tar, bool isHit, float dmg)
 	{
-		GameObject newLaser = (GameObject)GameObject.Instantiate(lazerParticle, new Vector3(-1, -0.1f, -0.1f), Quaternion.identity);
+		GameObject newLaser = GameObject.Instantiate(lazerParticle, new Vector3(-1, -0.1f, -0.1f), Quaternion.identity);
 		
 		SlerpControl slerp = newLaser.GetComponent<SlerpControl>();
 		

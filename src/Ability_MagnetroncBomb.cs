@@ -142,7 +142,7 @@ public class Ability_MagnetroncBomb : Ability
 	{
 		// The weapon cost is scaled, rounded to a multiple of 5, and only then is the caster's
 		// flat modifier added. The result is clamped so the ability never costs less than 5 TU.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;

@@ -190,7 +190,7 @@ public class Ability_ManifestDestiny : Ability
 		int num;
 		// The weapon cost is integer-divided by 5 before scaling, so the result is a multiple of 5
 		// plus the caster's modifier. Example: 23 becomes 4, then 20. The total is never below 5.
-		num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + (float)_casterTuMod);
+		num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;
@@ -212,7 +212,7 @@ public class Ability_ManifestDestiny : Ability
 			// The preview adds the rank-two permBarrier bonus per charge, but Execute passes only
 			// the barrierAmount part to CreateBarrierOn. Example: 200 current health, 300 max and
 			// 5 charges show (2 + 9) * 5 = 55.
-			tooltip.text_damage.text = (Mathf.Ceil(barrierAmount * (float)_caster.GetHealth()) + Mathf.Round(permBarrier * (float)_caster.GetMaxHealth())) * (float)charges + string.Empty;
+			tooltip.text_damage.text = (Mathf.Ceil(barrierAmount * (float)_caster.GetHealth()) + Mathf.Round(permBarrier * (float)_caster.GetMaxHealth())) * charges + string.Empty;
 			tooltip.text_special.text = "Use " + charges + " charges ";
 			tooltip.text_special.text += "to create a Barrier on each ally";
 			if (PointsInvested() >= 3)
@@ -274,7 +274,7 @@ public class Ability_ManifestDestiny : Ability
 				// Ceil is applied per charge before multiplying, so each charge yields at least 1
 				// health while current health is above zero. Example: 150 health at 0.01 gives
 				// ceil(1.5) = 2 per charge, so 10 charges make 20.
-				CreateBarrierOn(character, _caster, (int)(Mathf.Ceil(barrierAmount * (float)_caster.GetHealth()) * (float)charges));
+				CreateBarrierOn(character, _caster, (int)(Mathf.Ceil(barrierAmount * (float)_caster.GetHealth()) * charges));
 			}
 			num++;
 		}

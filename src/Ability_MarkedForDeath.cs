@@ -149,9 +149,9 @@ public class Ability_MarkedForDeath : Ability
 	{
 		GameObject aGO = null;
 		if(casterGender == "Male")
-			aGO = (GameObject)GameObject.Instantiate(particleMale,_target.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
+			aGO = GameObject.Instantiate(particleMale, _target.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 		else
-			aGO = (GameObject)GameObject.Instantiate(particleFemale,_target.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
+			aGO = GameObject.Instantiate(particleFemale, _target.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 		
 		Ninja_ComboStrikeScript comboScript = aGO.GetComponent<Ninja_ComboStrikeScript>();
 		

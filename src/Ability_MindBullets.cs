@@ -293,7 +293,7 @@ public class Ability_MindBullets : Ability
 		pos.x += x1;
 		pos.y += y1;
 
-		GameObject gameObject = (GameObject)Instantiate(p_bullet, pos, Quaternion.identity);
+		GameObject gameObject = Instantiate(p_bullet, pos, Quaternion.identity);
 
 		particleScript = gameObject.GetComponent<SlerpControl>();
 		particleScript.isHit = isHit;
@@ -437,7 +437,7 @@ public class Ability_MindBullets : Ability
 
 	public override void DoImpactParticle(Vector3 impactPosition)
 	{
-		GameObject gameObject = (GameObject)Instantiate(p_impact, impactPosition, Quaternion.identity);
+		GameObject gameObject = Instantiate(p_impact, impactPosition, Quaternion.identity);
 		DoScreenShake(0.02f, 2);
 	}
 }

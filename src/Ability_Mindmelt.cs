@@ -294,7 +294,7 @@ public class Ability_Mindmelt : Ability
 		if (!target.GetIsAlive()) return;
 
 		CalculateDamageRange(_dmgMod);
-		var effect = (EFFECT_Mindmelt) target.GetComponent<EFFECT_Mindmelt>();
+		var effect = target.GetComponent<EFFECT_Mindmelt>();
 		// An infected target keeps one effect component; a recast stacks it instead of adding
 		// another.
 		if (effect != null)

@@ -15,18 +15,18 @@ public class Ability_Misery : Ability
 	private PASSIVE_Misery _passiveEffect;
 	private Character originTarget;
 	private SlerpControl attackParticle;
-	private float bonusDmg = ((float)0.5f);
+	private float bonusDmg = 0.5f;
 	private int spreadChance = 30;
 	public GameObject p_misery;
 	public GameObject p_impact;
-	private float vulnerable = ((float)0.05f);
+	private float vulnerable = 0.05f;
 	private Character spreadTarget;
 
 	public override void Init()
 	{
 		_name = "Misery";
 		IsPassive = true;
-		_dmgMod = ((float)0.2f);
+		_dmgMod = 0.2f;
 		SetLeveledStats(PointsInvested());
 		_abilityCanCrit = false;
 	}
@@ -40,17 +40,17 @@ public class Ability_Misery : Ability
 		int num = points;
 		if (num == 0 || num == 1)
 		{
-			_dmgMod = ((float)0.2f);
+			_dmgMod = 0.2f;
 			spreadChance = 30;
 		}
 		else if (num == 2)
 		{
-			_dmgMod = ((float)0.2f);
+			_dmgMod = 0.2f;
 			spreadChance = 60;
 		}
 		else if (num == 3)
 		{
-			_dmgMod = ((float)0.3f);
+			_dmgMod = 0.3f;
 			spreadChance = 90;
 		}
 		UpdatePassive();
@@ -92,7 +92,7 @@ public class Ability_Misery : Ability
 		if (PointsInvested() >= 2)
 		{
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" and deals ", lC)
-				, Mathf.Round(_dmgMod * ((float)100))), "%"), lCe), " weapon damage."));
+				, Mathf.Round(_dmgMod * 100)), "%"), lCe), " weapon damage."));
 		}
 		else
 		{
@@ -101,7 +101,7 @@ public class Ability_Misery : Ability
 		if (PointsInvested() >= 3)
 		{
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\nIf the victim is suffering all of these effects, "
-				, _name), " deals "), lC), Mathf.Round(bonusDmg * ((float)100))), "%"), lCe), " bonus weapon damage."));
+				, _name), " deals "), lC), Mathf.Round(bonusDmg * 100)), "%"), lCe), " bonus weapon damage."));
 		}
 		return text;
 	}
@@ -111,11 +111,11 @@ public class Ability_Misery : Ability
 		string text = GetDescriptiveText();
 		if (PointsInvested() < 1)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoTextPreview), lG), "If an effect spreads, it deals "), Mathf.Round(_dmgMod * ((float)100))), "% weapon damage."), lCe));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoTextPreview), lG), "If an effect spreads, it deals "), Mathf.Round(_dmgMod * 100)), "% weapon damage."), lCe));
 		}
 		if (PointsInvested() < 2)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeTextPreview), lG), "If the victim is suffering all of these effects, "), _name), " deals "), Mathf.Round(bonusDmg * ((float)100))), "% bonus weapon damage."), lCe));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeTextPreview), lG), "If the victim is suffering all of these effects, "), _name), " deals "), Mathf.Round(bonusDmg * 100)), "% bonus weapon damage."), lCe));
 		}
 		return text;
 	}
@@ -126,11 +126,11 @@ public class Ability_Misery : Ability
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(lC, spreadChance), "%"), lCe), " chance to spread."));
 		if (PointsInvested() == 1)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "If an effect spreads, it deals "), Mathf.Round(_dmgMod * ((float)100))), "% weapon damage."), lCe));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "If an effect spreads, it deals "), Mathf.Round(_dmgMod * 100)), "% weapon damage."), lCe));
 		}
 		if (PointsInvested() == 2)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeText), lC), "If the victim is suffering all of these effects, "), _name), " deals "), Mathf.Round(bonusDmg * ((float)100))), "% bonus weapon damage."), lCe));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeText), lC), "If the victim is suffering all of these effects, "), _name), " deals "), Mathf.Round(bonusDmg * 100)), "% bonus weapon damage."), lCe));
 		}
 		return text;
 	}
@@ -330,7 +330,7 @@ public class Ability_Misery : Ability
 		// spread spawns a fresh one.
 		if (!attackParticle)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(p_misery, spawnPoint, Quaternion.identity);
+			GameObject gameObject = UnityEngine.Object.Instantiate(p_misery, spawnPoint, Quaternion.identity);
 			attackParticle = gameObject.GetComponent<SlerpControl>();
 			attackParticle.Listener = base.gameObject;
 		}
@@ -395,7 +395,7 @@ public class Ability_Misery : Ability
 					CalculateDamageRange(_dmgMod);
 					float num = UnityEngine.Random.Range(dmgMin, dmgMax);
 					// Spread damage is floored at 1, so a low roll still deals damage.
-					if (!(num >= ((float)1)))
+					if (!(num >= 1))
 					{
 						num = 1;
 					}

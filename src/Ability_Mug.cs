@@ -200,7 +200,7 @@ public class Ability_Mug : Ability
 	{
 		DoChromaEffect();
 
-		GameObject impact = Instantiate(p_mug, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity) as GameObject;
+		GameObject impact = Instantiate(p_mug, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
 
 		PlaySound("event:/abilities/smuggler/mug");
 		yield return new WaitForSeconds(0.5f);
@@ -294,7 +294,7 @@ public class Ability_Mug : Ability
 			if(roll <= genChance)
 				stolenItem = ItemGenerator.GetRandomItem(_target._mobLevel);
 			else
-				stolenItem = Instantiate(GetWeightedItem()) as InventoryItem;
+				stolenItem = Instantiate(GetWeightedItem());
 
 			if(stolenItem)
 			{
@@ -329,7 +329,7 @@ public class Ability_Mug : Ability
 
 			CombatManagerScript.CreateMessage(_caster.GetName() + " stole " + creds + " credits!", 1f);
 
-			GameObject particle = Instantiate(p_creds, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity) as GameObject;
+			GameObject particle = Instantiate(p_creds, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
 			// The emission rate is set before the particle object is activated, so the burst
 			// scales with the credits stolen.
 			particle.GetComponentInChildren<ParticleSystem>().emissionRate = creds;

@@ -197,7 +197,7 @@ public class Ability_Overclock : Ability
 
     private void DoParticleEffect()
     {
-        GameObject myParticle = (GameObject)Object.Instantiate(overclockParticle, new Vector3(0, 0.5f, 1), Quaternion.identity);
+        GameObject myParticle = Object.Instantiate(overclockParticle, new Vector3(0, 0.5f, 1), Quaternion.identity);
     }
 
     private IEnumerator ChromaLoop()

@@ -45,7 +45,7 @@ public class Ability_OverwatchShoot : Ability
 			case 3:
 			case 4:
 			case 5:
-				this._dmgMod = this._dmgMod_base + this._dmgMod_perPoint * (float)base.PointsInvested();
+				this._dmgMod = this._dmgMod_base + this._dmgMod_perPoint * base.PointsInvested();
 				break;
 			// Counts above 5 only log a message, which leaves _dmgMod at the 0 set above, so the
 			// shot deals no damage.

@@ -200,7 +200,7 @@ public class Ability_PneumatoFist : Ability
 		// TU cost rounds to a multiple of 5 before the caster modifier is added. For example,
 		// weapon TU 40 with _tuMod 0.75 gives 40/5*0.75 = 6, times 5 is 30, plus the modifier; the
 		// result is floored at 5.
-		int num = (int)(Mathf.Round((float)_casterWeapon.TUCost / 5f * _tuMod) * 5f + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5f * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;

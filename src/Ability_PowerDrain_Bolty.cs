@@ -380,7 +380,7 @@ public class Ability_PowerDrain_Bolty : Ability {
 			
 			if (_target.GetIsMob () == true) {
 				if (drain > 0) {
-					GameObject impact = (GameObject)GameObject.Instantiate (particleImpact, new Vector3 (0, 0, 0), Quaternion.identity);
+					GameObject impact = GameObject.Instantiate(particleImpact, new Vector3(0, 0, 0), Quaternion.identity);
 					impact.transform.parent = _target.transform;
 					impact.transform.position = _target.myHitFx.transform.position;
 				}
@@ -424,7 +424,7 @@ public class Ability_PowerDrain_Bolty : Ability {
 		GameObject attackParticle = null;
 		
 		if (_target.GetIsMob () == true) {
-			attackParticle = (GameObject)GameObject.Instantiate (particleAttack, _target.myHitFx.transform.position, Quaternion.identity);
+			attackParticle = GameObject.Instantiate(particleAttack, _target.myHitFx.transform.position, Quaternion.identity);
 			attackParticle.GetComponent<FollowTransform> ().targetTransform = _target.myHitFx.transform;
 		}
 		

@@ -17,13 +17,13 @@ public class Ability_PowerOverwhelming : Ability
 	private bool isDeployed;
 	public GameObject p_highlight;
 	public GameObject p_attack;
-	private float vulnerable = ((float)0.2f);
+	private float vulnerable = 0.2f;
 
 	public override void Init()
 	{
 		_name = "Dark Majesty";
-		_tuMod = ((float)0.25f);
-		_dmgMod = ((float)1f);
+		_tuMod = 0.25f;
+		_dmgMod = 1f;
 		_cooldown = 8;
 		_abilityCanCrit = false;
 		_abilityCanMiss = false;
@@ -37,17 +37,17 @@ public class Ability_PowerOverwhelming : Ability
 		int num = points;
 		if (num == 0 || num == 1)
 		{
-			_dmgMod = ((float)0.5f);
+			_dmgMod = 0.5f;
 			vCost = 30;
 		}
 		else if (num == 2)
 		{
-			_dmgMod = ((float)0.75f);
+			_dmgMod = 0.75f;
 			vCost = 25;
 		}
 		else if (num == 3)
 		{
-			_dmgMod = ((float)1f);
+			_dmgMod = 1f;
 			vCost = 20;
 		}
 	}
@@ -65,13 +65,13 @@ public class Ability_PowerOverwhelming : Ability
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Consume ", vC), vCost), lCe), " "), voidWord), " to gain "), _name));
 		if (PointsInvested() >= 3)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" and curse all enemies with ", vulnerableWordAlt), " boosting damage taken "), lC), Mathf.Round(vulnerable * ((float)100))), "%"), lCe), " until the end of their turn.\n"));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" and curse all enemies with ", vulnerableWordAlt), " boosting damage taken "), lC), Mathf.Round(vulnerable * 100)), "%"), lCe), " until the end of their turn.\n"));
 		}
 		else
 		{
 			text = RuntimeServices.op_Addition(text, ".");
 		}
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nYour next Manipulation ability affects all enemies and deals ", lC), Mathf.Round(_dmgMod * ((float)100))), "%"), lCe), " bonus weapon damage."));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nYour next Manipulation ability affects all enemies and deals ", lC), Mathf.Round(_dmgMod * 100)), "%"), lCe), " bonus weapon damage."));
 		if (PointsInvested() >= 2)
 		{
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\nManipulation abilities consume ", vC), "0"), lCe), " "), voidWord), " while "), _name), " is active."));
@@ -88,7 +88,7 @@ public class Ability_PowerOverwhelming : Ability
 		}
 		if (PointsInvested() < 2)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeTextPreview), lG), "Curse all enemies with Vulnerability, boosting damage "), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("taken ", Mathf.Round(vulnerable * ((float)100))), "% until the end of their turn."), lCe)));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeTextPreview), lG), "Curse all enemies with Vulnerability, boosting damage "), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("taken ", Mathf.Round(vulnerable * 100)), "% until the end of their turn."), lCe)));
 		}
 		return text;
 	}
@@ -97,14 +97,14 @@ public class Ability_PowerOverwhelming : Ability
 	{
 		string text = string.Empty;
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Consumes ", lC), vCost), lCe), " energy "));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and deals ", lC), Mathf.Round(_dmgMod * ((float)100))), "%"), lCe), " weapon damage."));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("and deals ", lC), Mathf.Round(_dmgMod * 100)), "%"), lCe), " weapon damage."));
 		if (PointsInvested() == 1)
 		{
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankTwoText), lC), "Manipulation abilities consume 0 Void Energy while "), _name), " is active."), lCe));
 		}
 		if (PointsInvested() == 2)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeText), lC), "Curse all enemies with Vulnerability, boosting damage "), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("taken ", Mathf.Round(vulnerable * ((float)100))), "% until the end of their turn."), lCe)));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", _rankThreeText), lC), "Curse all enemies with Vulnerability, boosting damage "), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("taken ", Mathf.Round(vulnerable * 100)), "% until the end of their turn."), lCe)));
 		}
 		return text;
 	}
@@ -113,7 +113,7 @@ public class Ability_PowerOverwhelming : Ability
 	{
 		// Weapon TU is cut to 5-unit steps, scaled, then rounded back to multiples of 5: TUCost 40
 		// gives 8 * 0.25 = 2, so 10 plus the caster modifier, never below 5.
-		int num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5 + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 		return (num < 5) ? 5 : num;
 	}
 
@@ -233,7 +233,7 @@ public class Ability_PowerOverwhelming : Ability
 			{
 				CalculateDamageRange(_dmgMod);
 				float dmg = UnityEngine.Random.Range(dmgMin, dmgMax);
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(p_attack, _target.myHitFx.transform.position, Quaternion.identity);
+				GameObject gameObject = UnityEngine.Object.Instantiate(p_attack, _target.myHitFx.transform.position, Quaternion.identity);
 				// HitCheck is still made even though _abilityCanMiss is false; a failed check
 				// shows a miss instead of damage.
 				if (CombatManagerScript.HitCheck(_caster, _target, _hitMod) == flag)

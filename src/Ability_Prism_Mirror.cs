@@ -335,16 +335,16 @@ public class Ability_Prism_Mirror : Ability
 
 	private void DoAttackParticle()
 	{
-		var go = Instantiate(p_summon, Vector3.zero, Quaternion.identity) as GameObject;
+		var go = Instantiate(p_summon, Vector3.zero, Quaternion.identity);
 	}
 
 	private IEnumerator DoShatterParticle()
 	{
-		var particle = Instantiate(p_shatter, Vector3.zero, Quaternion.identity) as GameObject;
+		var particle = Instantiate(p_shatter, Vector3.zero, Quaternion.identity);
 		yield return new WaitForSeconds(shatterDelay);
 
 		// Enemies are gathered after the delay, and null entries are skipped.
-		Character[] mobs = CombatManager.GetInstance().GetMobArray() as Character[];
+		Character[] mobs = CombatManager.GetInstance().GetMobArray();
 		var b = 0;
 		var enumerator = mobs;
 		var length = enumerator.Length;

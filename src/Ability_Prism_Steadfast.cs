@@ -59,7 +59,7 @@ public class Ability_Prism_Steadfast : Ability
 		if (num == 0)
 		{
 			_tuSummonMod = _tuSummonMod_base + _tuSummonMod_perPoint * 1;
-			_forceCost = (int)(_forceCost_base + _forceCost_perPoint * 1);
+			_forceCost = _forceCost_base + _forceCost_perPoint * 1;
 			// _stunAbsorb_base is never assigned, so absorb is purely 0.167 per point.
 			_stunAbsorb = _stunAbsorb_base + _stunAbsorb_perPoint * 1;
 			return;
@@ -74,7 +74,7 @@ public class Ability_Prism_Steadfast : Ability
 				case 4:
 				case 5:
 					_tuSummonMod = _tuSummonMod_base + _tuSummonMod_perPoint * points;
-					_forceCost = (int)(_forceCost_base + _forceCost_perPoint * points);
+					_forceCost = _forceCost_base + _forceCost_perPoint * points;
 					_stunAbsorb = _stunAbsorb_base + _stunAbsorb_perPoint * points;
 					return;
 			}

@@ -212,9 +212,9 @@ public class Ability_PurgingBlow : Ability
 
         GameObject ninjaEffect = null;
         if (casterGender == "Male")
-            ninjaEffect = (GameObject)Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+            ninjaEffect = Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
         else
-            ninjaEffect = (GameObject)Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+            ninjaEffect = Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 
         NinjaFlurryController ninjaEC = ninjaEffect.GetComponent<NinjaFlurryController>();
         ninjaEC.DoRandomPose();

@@ -297,14 +297,14 @@ public class Ability_PurifyingPrism : Ability
     {
         //caster particle, lights, shakes
         GameObject particle;
-        particle = Instantiate(p_summon, Vector3.zero, Quaternion.identity) as GameObject;
+        particle = Instantiate(p_summon, Vector3.zero, Quaternion.identity);
     }
 
     private void DoShatterParticle()
     {
         //caster particle, lights, shakes
         GameObject particle;
-        particle = Instantiate(p_shatter, Vector3.zero, Quaternion.identity) as GameObject;
+        particle = Instantiate(p_shatter, Vector3.zero, Quaternion.identity);
     }
 
     void UseForceEnergy(int amount)
@@ -380,7 +380,7 @@ public class Ability_PurifyingPrism : Ability
 
             //target particle
             GameObject part;
-            part = Instantiate(p_purify, new Vector3(0, 0.5f, 2), Quaternion.identity) as GameObject;
+            part = Instantiate(p_purify, new Vector3(0, 0.5f, 2), Quaternion.identity);
             t.UpdateTab();
         }
     }

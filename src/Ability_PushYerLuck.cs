@@ -64,7 +64,7 @@ public class Ability_PushYerLuck : Ability
 		if (PointsInvested() >= 3) theString += " reduces Time Unit cost by " + tuBoost + ", ";
 		theString += "boosts damage " + lC + Mathf.Round(_dmgBoost * 100)  + "%" + lCe;
 		if (PointsInvested() >= 2) theString += ", crit chance " + lC + Mathf.Round(_critBoost*100) + "%" + lCe + " for 1 turn,";
-		theString += " and chance to " + tauntWord + " all enemies " + lC+Mathf.Round((float)_overheatChance)+"%"+lCe+".\n";
+		theString += " and chance to " + tauntWord + " all enemies " + lC+Mathf.Round(_overheatChance) +"%"+lCe+".\n";
 		
 		theString += "\nIf you " + tauntWord + ", " + _name + " resets and gains a " + failCool + " turn cooldown. ";
 		return theString;
@@ -86,7 +86,7 @@ public class Ability_PushYerLuck : Ability
 		
 		theString += "When used repeatedly, boost weapon damage " + lC + Mathf.Round(_dmgBoost * 100)  + "%" + lCe;
 		if (PointsInvested() >= 2) theString += ", boosts crit chance " + lC+ Mathf.Round(_critBoost*100) + "%" + lCe + ",";
-		theString += " and chance to " + tauntWord + " increases " + lC+Mathf.Round((float)_overheatChance)+"%"+lCe+". ";
+		theString += " and chance to " + tauntWord + " increases " + lC+Mathf.Round(_overheatChance) +"%"+lCe+". ";
 		if (PointsInvested() == 1) theString += "\n" + _rankTwoText + lC + "Each use boosts crit chance " + Mathf.Round(_critBoost*100) + "% for 1 turn." + lCe;
 		if (PointsInvested() == 2) theString += "\n" + _rankThreeText + lC + "Each use reduces the cost of " + _name + " by " + tuBoost + " Time Units." + lCe;
 		return theString;

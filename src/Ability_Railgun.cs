@@ -317,7 +317,7 @@ public class Ability_Railgun : Ability
 	{
 		bool tr = true;
 		// Any slerp other than the railgun's current beam is ignored.
-		if (slerp as SlerpControl != attackParticle)
+		if (slerp != attackParticle)
 			return;
 
 		bool rand = slerp.isHit;
@@ -370,7 +370,7 @@ public class Ability_Railgun : Ability
 	//Procedurally create the beam that fires at the target
 	public override void DoAttackParticle(bool isHit)
 	{
-		GameObject bolty =  (GameObject)GameObject.Instantiate(p_railgun, Vector3.zero, Quaternion.identity);
+		GameObject bolty = GameObject.Instantiate(p_railgun, Vector3.zero, Quaternion.identity);
 		attackParticle = bolty.GetComponent<SlerpControl> ();
 
 		attackParticle.Listener = this.gameObject;

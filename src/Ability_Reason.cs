@@ -130,7 +130,7 @@ public class Ability_Reason : Ability
     {
         string text = "";
         text += "Each attack deals " + lC + Mathf.Round((_dmgMod * 100)) + "%" + lCe + " weapon damage ";
-        text += "with a " + lC + Mathf.Round((float)this._stunChance) + "%" + lCe + " chance to " + dazeWord + " for " + lC + Mathf.Round((float)this._stunAmount) + lCe + " Time Units. ";
+        text += "with a " + lC + Mathf.Round(_stunChance) + "%" + lCe + " chance to " + dazeWord + " for " + lC + Mathf.Round(_stunAmount) + lCe + " Time Units. ";
 
         if (this.PointsInvested() == 1)
         {
@@ -361,12 +361,12 @@ public class Ability_Reason : Ability
 
                     if (damage < 1) { damage = 1; }
 
-                    ((Character)_target).ThreatBoost(this._bonusThreat);
+                    _target.ThreatBoost(this._bonusThreat);
 
                     InflictDamage(_target, _caster, damage, true, true, true);
                     _hitTarget = true;
 
-                    ParticleManagerScript.CreatePlayerWeaponParticle(_caster, (Character)_target);
+                    ParticleManagerScript.CreatePlayerWeaponParticle(_caster, _target);
 
                     roll = UnityEngine.Random.Range(1, 100);
 
@@ -401,11 +401,11 @@ public class Ability_Reason : Ability
             if (this.PointsInvested() >= 3)
             {
                 // The debuff is added only to targets that were hit and are still alive.
-                if (this._hitTarget == true && this._target && ((Character)_target).GetIsAlive() == true)
+                if (this._hitTarget == true && this._target && _target.GetIsAlive() == true)
                 {
                     // Any earlier weakness from this ability is removed by internal name first, so
                     // a repeat hit refreshes the debuff instead of stacking it.
-                    var nerfs = ((Character)_target).gameObject.GetComponents<EFFECT_ModDamageCaused>();
+                    var nerfs = _target.gameObject.GetComponents<EFFECT_ModDamageCaused>();
                     foreach (var nerf in nerfs)
                     {
                         if (nerf && nerf.internal_name == "PROTO_REASON_DMG_NERF")
@@ -414,7 +414,7 @@ public class Ability_Reason : Ability
                         }
                     }
 
-                    var weaknessEffect = ((Character)_target).gameObject.AddComponent<EFFECT_ModDamageCaused>();
+                    var weaknessEffect = _target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
                     weaknessEffect.display_name = "Reasoned With";
                     weaknessEffect.internal_name = "PROTO_REASON_DMG_NERF";
                     weaknessEffect.Init(this._target, this._caster, -this.weakness, this.weaknessDuration);

@@ -182,8 +182,8 @@ public class Ability_Ricochet : Ability {
 	}
 	public override void DoAttackParticle(bool direc){
 		GameObject myPartical = null;
-		if (casterGender == "Male") myPartical = Instantiate(particleMale, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity) as GameObject;
-		else myPartical = Instantiate(particleFemale, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity) as GameObject;
+		if (casterGender == "Male") myPartical = Instantiate(particleMale, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity);
+		else myPartical = Instantiate(particleFemale, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity);
 		FollowTransform follow = myPartical.gameObject.GetComponent<FollowTransform>();
 		follow.targetTransform = _target.myHitFx.transform;
 		if (direc){
@@ -219,7 +219,7 @@ public class Ability_Ricochet : Ability {
             if (_isHit) {
 	            _target.DoFlinch();
 					DoScreenShake(0.03f, 0.5f);
-					GameObject impact = Instantiate(kickimpact, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity) as GameObject;
+					GameObject impact = Instantiate(kickimpact, (_target.myHitFx.transform.position + new Vector3(0,0, -0.1f)) , Quaternion.identity);
 	            // The daze pushes back the target's turn by GetDazeAmount time units.
 	            TuPushFast(nextCharacter, GetDazeAmount(), true); 
 				delay = 1f;

@@ -259,7 +259,7 @@ public class Ability_RocketElbow_Bolty : Ability {
 		if (CombatManagerScript.HitCheck(_caster, _target, _hitMod) == TRUE) {
 			PlaySound("event:/abilities/engineer/bolty_rktelbow_hit");
 			if (_target.GetIsMob() == TRUE) {
-				GameObject impact = Instantiate(p_impact, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+				GameObject impact = Instantiate(p_impact, new Vector3(0,0,0), Quaternion.identity);
 				impact.transform.parent = _target.transform;
 				impact.transform.position = _target.myHitFx.transform.position; // make sure particle fx correct position
 				if (PointsInvested() >= 2) ApplyShock(_target, _caster);
@@ -288,10 +288,10 @@ public class Ability_RocketElbow_Bolty : Ability {
 		
 		GameObject particle = null;
 		GameObject tar = FindBoneByName(_target, "Head");
-		if (tar) particle = Instantiate(p_rokkit, tar.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity) as GameObject;
+		if (tar) particle = Instantiate(p_rokkit, tar.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
 		else { // my target has no head, use hitfx
 			tar = _target.myHitFx;
-			particle = Instantiate(p_rokkit, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity) as GameObject;
+			particle = Instantiate(p_rokkit, _target.myHitFx.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
 		}
 		
 		Bolty_RocketElbow_Controller controller = particle.GetComponent<Bolty_RocketElbow_Controller>();

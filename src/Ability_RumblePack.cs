@@ -394,7 +394,7 @@ public class Ability_RumblePack : Ability
 
 						// Rolls on the weapon's base range, then applies the multiplier and caster
 						// modifier once, matching the range shown by GetTooltip.
-						float damage = (UnityEngine.Random.Range ((float)_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax));
+						float damage = (UnityEngine.Random.Range (_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax));
 
 						damage *= _dmgMod + dmgStack;
 						damage += damage * _casterDmgMod;

@@ -380,7 +380,7 @@ public class Ability_Showdown : Ability
                 Vector3 localPosition = gameObject2.transform.localPosition;
                 localPosition.z = 0f;
                 gameObject2.transform.localPosition = localPosition;
-                float num6 = gameObject2.transform.localEulerAngles.z + (float)Random.Range(-15, 15);
+                float num6 = gameObject2.transform.localEulerAngles.z + Random.Range(-15, 15);
                 Vector3 localEulerAngles = gameObject2.transform.localEulerAngles;
                 localEulerAngles.z = num6;
                 gameObject2.transform.localEulerAngles = localEulerAngles;
@@ -399,7 +399,7 @@ public class Ability_Showdown : Ability
                 {
                     // Random.Range with int bounds excludes the upper bound, so the pause is
                     // crossPause times 1 to 3 (0.1 to 0.3 seconds).
-                    yield return new WaitForSeconds(crossPause + (float)Random.Range(0, crossRandomizeDelay) * crossPause);
+                    yield return new WaitForSeconds(crossPause + Random.Range(0, crossRandomizeDelay) * crossPause);
                 }
                 else
                 {

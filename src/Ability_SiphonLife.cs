@@ -129,7 +129,7 @@ public class Ability_SiphonLife : Ability {
 	public override int GetTooltip (FloatingTooltipController tooltip) {
 		int tuCost = -1;
 		tuCost = GetTuCost ();
-		PO = _caster.gameObject.GetComponent <EFFECT_PowerOverwhelming>() as EFFECT_PowerOverwhelming;
+		PO = _caster.gameObject.GetComponent <EFFECT_PowerOverwhelming>();
 		ve = GetVoidEnergy (_caster).GetVoidEnergy ();
 		tooltip.text_TU.text = tuCost.ToString () + " " + "Time Units";
 		tooltip.text_title.text = _name;
@@ -204,7 +204,7 @@ public class Ability_SiphonLife : Ability {
 		// including the part spent on this cast.
 		ve = GetVoidEnergy (_caster).GetVoidEnergy ();
 		GetVoidEnergy (_caster).SM_LoseVoidEnergy (VoidCost ());
-		PO = _caster.gameObject.GetComponent <EFFECT_PowerOverwhelming>() as EFFECT_PowerOverwhelming;
+		PO = _caster.gameObject.GetComponent <EFFECT_PowerOverwhelming>();
 		if (PO)
 			TargetAllMobs (true);
 		else {

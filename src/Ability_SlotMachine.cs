@@ -43,7 +43,7 @@ public class Ability_SlotMachine
 	public GameObject p_creds;
 	private string comboTitle = string.Empty;
 	private bool isSuperCombo;
-	public Vector3 DEBUG_ALWAYS = new Vector3((float)-1, (float)-1, (float)-1);
+	public Vector3 DEBUG_ALWAYS = new Vector3(-1, -1, -1);
 	private bool isChromaing;
 	public override  void Init()
 	{
@@ -285,7 +285,7 @@ public class Ability_SlotMachine
 		yield return new WaitForSeconds(0.5f);
 		StartCoroutine(PlaySlotAnim(reelAnim_03, slot03));
 		yield return new WaitForSeconds(0.5f);
-		if ((object)loop != null) loop.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+		if (loop != null) loop.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 		// Star resolution: a star on an outer reel copies the middle symbol, which guarantees at
 		// least a pair with the middle. A star in the middle copies one outer reel at random, or
 		// the non-star one when the other outer reel is a star too, unless both outer reels are
@@ -341,7 +341,7 @@ public class Ability_SlotMachine
 		isChromaing = false;
 		// The vector is compared with exact equality below. The values are small whole numbers, so
 		// that comparison is exact.
-		Vector3 finalSlots = new Vector3((float)(slot01 * 1), (float)(slot02 * 1), (float)(slot03 * 1));
+		Vector3 finalSlots = new Vector3(slot01 * 1, slot02 * 1, slot03 * 1);
 		yield return new WaitForSeconds(0.5f);
 		StartCoroutine(AoeAttack(finalSlots));
 		yield return new WaitForSeconds(2);
@@ -460,7 +460,7 @@ public class Ability_SlotMachine
 		{
 			DoChromaEffect(1);
 			Vector3 slots = f;
-			if (slots == new Vector3((float)0, (float)0, (float)0))
+			if (slots == new Vector3(0, 0, 0))
 			{
 				DoAnimParticleOn(reelAnim_01.gameObject, p_firAttack);
 				DoAnimParticleOn(reelAnim_02.gameObject, p_firAttack);
@@ -471,7 +471,7 @@ public class Ability_SlotMachine
 				isSuperCombo = true;
 				PlaySound("event:/abilities/smuggler/slots_match3");
 			}
-			else if (slots == new Vector3((float)1, (float)1, (float)1))
+			else if (slots == new Vector3(1, 1, 1))
 			{
 				DoAnimParticleOn(reelAnim_01.gameObject, p_iceAttack);
 				DoAnimParticleOn(reelAnim_02.gameObject, p_iceAttack);
@@ -482,7 +482,7 @@ public class Ability_SlotMachine
 				isSuperCombo = true;
 				PlaySound("event:/abilities/smuggler/slots_match3");
 			}
-			else if (slots == new Vector3((float)2, (float)2, (float)2))
+			else if (slots == new Vector3(2, 2, 2))
 			{
 				DoAnimParticleOn(reelAnim_01.gameObject, p_posAttack);
 				DoAnimParticleOn(reelAnim_02.gameObject, p_posAttack);
@@ -493,7 +493,7 @@ public class Ability_SlotMachine
 				isSuperCombo = true;
 				PlaySound("event:/abilities/smuggler/slots_match3");
 			}
-			else if (slots == new Vector3((float)3, (float)3, (float)3))
+			else if (slots == new Vector3(3, 3, 3))
 			{
 				DoAnimParticleOn(reelAnim_01.gameObject, p_deaAttack);
 				DoAnimParticleOn(reelAnim_02.gameObject, p_deaAttack);
@@ -504,7 +504,7 @@ public class Ability_SlotMachine
 				isSuperCombo = true;
 				PlaySound("event:/abilities/smuggler/slots_match3");
 			}
-			else if (slots == new Vector3((float)4, (float)4, (float)4))
+			else if (slots == new Vector3(4, 4, 4))
 			{
 				DoAnimParticleOn(reelAnim_01.gameObject, p_star);
 				DoAnimParticleOn(reelAnim_02.gameObject, p_star);
@@ -733,8 +733,8 @@ public class Ability_SlotMachine
 			if (comboTitle == "JACKPOT")
 			{
 				DoShout();
-				GameObject g = (GameObject)MonoBehaviour.Instantiate(p_creds, _target.myHitFx.transform.position + new Vector3((float)0, (float)0, -0.1f), Quaternion.identity);
-				g.GetComponentInChildren<ParticleSystem>().emissionRate = (float)jackpotCreds;
+				GameObject g = MonoBehaviour.Instantiate(p_creds, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+				g.GetComponentInChildren<ParticleSystem>().emissionRate = jackpotCreds;
 				Game.GetPlayerInfo().Inventory.AdjustCredits(jackpotCreds);
 				g.SetActive(true);
 				foreach (Character n in _targets)

@@ -321,9 +321,9 @@ public class Ability_SpecialDelivery : Ability
         if (!junkScript)
         {
             junkScript =
-                (
-                    (Component)_caster
-                ).gameObject.GetComponent<PASSIVE_EngineerJunk>();
+                
+                    _caster
+                .gameObject.GetComponent<PASSIVE_EngineerJunk>();
         }
 
         // The junk count is refreshed on every tooltip, so the cost check reflects the current
@@ -377,9 +377,9 @@ public class Ability_SpecialDelivery : Ability
         tooltip.text_hit.text = hitString;
         tooltipCreated = tooltip;
         EFFECT_SpecialDelivery eFFECT_SpecialDelivery =
-            (
-                (Component)_caster
-            ).gameObject.GetComponent<EFFECT_SpecialDelivery>();
+            
+                _caster
+            .gameObject.GetComponent<EFFECT_SpecialDelivery>();
         // AbilityFail does not return. The tooltip still targets all enemies and reports the TU
         // cost after a failed check.
         if (eFFECT_SpecialDelivery)
@@ -402,9 +402,9 @@ public class Ability_SpecialDelivery : Ability
     public override bool RequirementsAreMet(Character caster, Character target)
     {
         EFFECT_SpecialDelivery eFFECT_SpecialDelivery =
-            (
-                (Component)caster
-            ).gameObject.GetComponent<EFFECT_SpecialDelivery>();
+            
+                caster
+            .gameObject.GetComponent<EFFECT_SpecialDelivery>();
         bool result;
         if (eFFECT_SpecialDelivery)
         {
@@ -415,9 +415,9 @@ public class Ability_SpecialDelivery : Ability
             if (!junkScript)
             {
                 junkScript =
-                    (
-                        (Component)caster
-                    ).gameObject.GetComponent<PASSIVE_EngineerJunk>();
+                    
+                        caster
+                    .gameObject.GetComponent<PASSIVE_EngineerJunk>();
             }
 
             junkCount = junkScript.GetJunk();
@@ -435,9 +435,9 @@ public class Ability_SpecialDelivery : Ability
         // amount back through RegenJunk.
         junkScript.SM_LoseJunk(_junkCost);
         EFFECT_SpecialDelivery eFFECT_SpecialDelivery =
-            (
-                (Component)_caster
-            ).gameObject.GetComponent<EFFECT_SpecialDelivery>();
+            
+                _caster
+            .gameObject.GetComponent<EFFECT_SpecialDelivery>();
         // RequirementsAreMet refuses to cast while the effect is present. This branch clears any
         // leftover effect so the caster never holds two.
         if (eFFECT_SpecialDelivery)
@@ -447,9 +447,9 @@ public class Ability_SpecialDelivery : Ability
         }
 
         eFFECT_SpecialDelivery =
-            (
-                (Component)_caster
-            ).gameObject.AddComponent<EFFECT_SpecialDelivery>();
+            
+                _caster
+            .gameObject.AddComponent<EFFECT_SpecialDelivery>();
         eFFECT_SpecialDelivery.caster = _caster;
         eFFECT_SpecialDelivery.reference = this;
         eFFECT_SpecialDelivery.dmgMod = _dmgMod;
@@ -518,7 +518,7 @@ public class Ability_SpecialDelivery : Ability
             UnityRuntimeServices.Update(enumerator, character);
             if (CombatManagerScript.HitCheck(_caster, _target, 0) == flag)
             {
-                float num = UnityEngine.Random.Range((float)_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax);
+                float num = UnityEngine.Random.Range(_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax);
                 num *= _dmgMod;
                 num += num * _casterDmgMod;
                 InflictDamage(_target, _caster, num, true, true, true);

@@ -89,17 +89,17 @@ public class Ability_Strike : Ability
                 // rounding. TUCost / 5 is integer division, so the cost snaps down to a multiple
                 // of 5 first: TUCost 23, _tuMod 1, tuReduction 0.2 gives 4 * 0.8 = 3.2, rounded to
                 // 3, times 5 is 15, then _casterTuMod is added.
-                num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * (_tuMod - _tuMod * ninjaSpecial.tuReduction)) * 5 + _casterTuMod);
+                num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * (_tuMod - _tuMod * ninjaSpecial.tuReduction)) * 5 + _casterTuMod);
             }
             else
             {
-                num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5 + _casterTuMod);
+                num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
             }
         }
         else
         {
             // Same 5-unit rounding as above: TUCost 23 with _tuMod 1 gives 20 plus _casterTuMod.
-            num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5 + _casterTuMod);
+            num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
         }
         // Every strike costs at least 5 time units, even after negative caster modifiers.
         if (num < 5)
@@ -153,8 +153,8 @@ public class Ability_Strike : Ability
         }
         if (_casterDmgMod != 0)
         {
-            dmgMin += dmgMin * (float)_casterDmgMod;
-            dmgMax += dmgMax * (float)_casterDmgMod;
+            dmgMin += dmgMin * _casterDmgMod;
+            dmgMax += dmgMax * _casterDmgMod;
         }
         // Reset every time so the heavy-weapon crit bonus does not linger after a weapon swap; it
         // must be set before GetHitChance reads it.
@@ -285,7 +285,7 @@ public class Ability_Strike : Ability
             shotTotal = 0f;
         }
         // For example 3 shots with 0.2 s delay add 0.6 s to _completeDelay.
-        _completeDelay += (float)attackCount * (shotTimer * shotTotal + attackDelay);
+        _completeDelay += attackCount * (shotTimer * shotTotal + attackDelay);
         if (shotTotal == 0f)
         {
             shotTotal = 1f;
@@ -338,7 +338,7 @@ public class Ability_Strike : Ability
                     float boost = psiWeapon.GetDmgBoost();
                     damage += damage * boost;
                 }
-                damage += damage * (float)_casterDmgMod;
+                damage += damage * _casterDmgMod;
                 bool isCrit = InflictDamage(_target, _caster, damage, true, true, true);
                 _hitTarget = true;
                 if (psiWeapon != null)

@@ -210,7 +210,7 @@ public class Ability_Summon_BlackIce : Ability
 		constructAi.blackIce_reference = this;
 		constructAi.master = _caster;
 		
-		mm_bi.iceParticle = (GameObject)constructAi.SpawnParticle();
+		mm_bi.iceParticle = constructAi.SpawnParticle();
 
 		Complete(0.5f);
 	}

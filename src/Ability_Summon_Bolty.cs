@@ -54,7 +54,7 @@ public class Ability_Summon_Bolty : Ability
         // higher.
         phase = 1;
         int level;
-        level = (int)(points);
+        level = points;
         // Ranks 0 and 1 share the same numbers. Ranks above 3 match no branch and keep whatever
         // values were last set.
         if (level == 0 || level == 1)
@@ -259,7 +259,7 @@ public class Ability_Summon_Bolty : Ability
         int currentPhase;
         // The phase is captured first because the deploy branch changes it, and the heal branch
         // must not also run in the same call.
-        currentPhase = (int)(phase);
+        currentPhase = phase;
         if (currentPhase == 1)
         {
             // The deploy coroutine runs on this ability, so the method waits its fixed second
@@ -277,7 +277,7 @@ public class Ability_Summon_Bolty : Ability
             }
         }
 
-        yield return new WaitForSeconds((float)1);
+        yield return new WaitForSeconds(1);
         Complete(0.1f);
     }
 

@@ -451,7 +451,7 @@ public class Ability_Summon_Launcher : Ability
 
 		if(x.speedBoost > 0) //Overdrive
 		{
-			EFFECT_ModTuCosts af_1 = (EFFECT_ModTuCosts)construct.gameObject.AddComponent<EFFECT_ModTuCosts>();
+			EFFECT_ModTuCosts af_1 = construct.gameObject.AddComponent<EFFECT_ModTuCosts>();
 			af_1.display_name = "Overdrive";
 			af_1.isBuff = true;
 			af_1.isPersistent=true;
@@ -464,7 +464,7 @@ public class Ability_Summon_Launcher : Ability
 			// myLauncher with the clone as source.
 			if(myLauncher)
 			{
-				EFFECT_ModDamageCaused af_3 = (EFFECT_ModDamageCaused)construct.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+				EFFECT_ModDamageCaused af_3 = construct.gameObject.AddComponent<EFFECT_ModDamageCaused>();
 				af_3.display_name = "Power Up!";
 				af_3.display_description = "Boosting damage of " + myLauncher.GetName() + "!";
 				af_3.isPersistent=true;
@@ -500,7 +500,7 @@ public class Ability_Summon_Launcher : Ability
 		constructAi_2.Duration = x.duration;
 		constructAi_2.master = _caster;
 
-		EFFECT_ModDamageCaused af_2 = (EFFECT_ModDamageCaused)constructAi_2.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+		EFFECT_ModDamageCaused af_2 = constructAi_2.gameObject.AddComponent<EFFECT_ModDamageCaused>();
 		af_2.isPersistent=true;
 		af_2.display_name = "Twofer";
 		af_2.Init(construct, construct, x.dmgMod, 10);

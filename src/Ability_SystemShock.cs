@@ -197,7 +197,7 @@ public class Ability_SystemShock : Ability
 			
 			float damage = Random.Range( dmgMin, dmgMax);
 			
-			GameObject thisShockImpact = Instantiate(shockImpactPrefab, _target.myHitFx.transform.position, Quaternion.identity) as GameObject;
+			GameObject thisShockImpact = Instantiate(shockImpactPrefab, _target.myHitFx.transform.position, Quaternion.identity);
 			
 			// The push uses the raw _dazeMod value, not GetDazeAmount.
 			TuPush( _target , _dazeMod );

@@ -213,7 +213,7 @@ public class Ability_Takedown : Ability
 		SetValidTargets();
 		
 		//check for setup on the target to see if we need to boost dmgMin and dmgMax
-		var comp = ((Component)_target).gameObject.GetComponent<EFFECT_Setup>();
+		var comp = _target.gameObject.GetComponent<EFFECT_Setup>();
 		if(comp)
 			setup = comp.GetStackCount();
 		else
@@ -386,7 +386,7 @@ public class Ability_Takedown : Ability
 				if(_target && _target.GetIsAlive()) {
 					
 					//remove setup
-					var comp = ((Component)_target).gameObject.GetComponent<EFFECT_Setup>();
+					var comp = _target.gameObject.GetComponent<EFFECT_Setup>();
 					if(comp) comp.RemoveEffect();
 					
 					// COMBO POINT: resistances
@@ -415,9 +415,9 @@ public class Ability_Takedown : Ability
         GameObject NinjaPunch = null;
         // Any value other than "Male" uses the female particle.
         if (casterGender == "Male")
-            NinjaPunch = (GameObject)Object.Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+            NinjaPunch = Object.Instantiate(particleMale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
         else
-            NinjaPunch = (GameObject)Object.Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+            NinjaPunch = Object.Instantiate(particleFemale, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 
         // The final strike shows a special pose and the uppercut sound in place of the hit or miss
         // sound.
@@ -459,7 +459,7 @@ public class Ability_Takedown : Ability
 		
 		_hitTarget=false;
 		
-		var comp = ((Component)_target).gameObject.GetComponent<EFFECT_Setup>();
+		var comp = _target.gameObject.GetComponent<EFFECT_Setup>();
 		if(comp)
 			setup = comp.GetStackCount();
 		else
@@ -559,7 +559,7 @@ public class Ability_Takedown : Ability
 		float rate = -(resistMod * count);
 		
 		//add res debuff
-		var comp = ((Component)c).gameObject.AddComponent<EFFECT_ModResistance>();
+		var comp = c.gameObject.AddComponent<EFFECT_ModResistance>();
 		comp.isDebuff = true;
 		comp.Resist_Energy = rate;
 		comp.Resist_Fire = rate;

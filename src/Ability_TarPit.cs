@@ -164,7 +164,7 @@ public class Ability_TarPit : Ability{
 	public virtual void ApplySlow(){
 		// The penalty is fixed here at cast time, so later changes to the caster's weapon do not
 		// change an effect that is already applied.
-		int _amountMod = (int)GetTUTarPenalty();
+		int _amountMod = GetTUTarPenalty();
 		
 		
 		// An existing tar pit is removed first, so its accumulated TU increase is given back

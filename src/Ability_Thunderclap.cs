@@ -358,7 +358,7 @@ public class Ability_Thunderclap : Ability
 		
 		PlaySound("event:/abilities/prototype/thunderclap_atk");
 		Game.PlayBattleCamAnim("BattleCam_Prototype_Thunderclap");
-		GameObject particle = (GameObject)Instantiate(thunderParticle, new Vector3(0,0,0), Quaternion.identity);
+		GameObject particle = Instantiate(thunderParticle, new Vector3(0, 0, 0), Quaternion.identity);
 		
 		yield return new WaitForSeconds(1.5f);
 		

@@ -333,7 +333,7 @@ public class Ability_TimedMine : Ability
 		if (PointsInvested() >= 2)
 		{
 			// The stun lasts the same TU amount as the daze.
-			EFFECT_Stun effect = (EFFECT_Stun)victim.gameObject.AddComponent<EFFECT_Stun>();
+			EFFECT_Stun effect = victim.gameObject.AddComponent<EFFECT_Stun>();
 			effect.Init(victim, _caster, GetTuDaze());
 		}
 		

@@ -113,9 +113,9 @@ public class Ability_TimedRelease : Ability{
 		else if(_passiveEffect==null){
 			// An existing component is reused so that repeated calls never stack a second passive
 			// on the owner.
-			_passiveEffect = (PASSIVE_HackerTimedRelease) _owner.gameObject.GetComponent<PASSIVE_HackerTimedRelease>();
+			_passiveEffect = _owner.gameObject.GetComponent<PASSIVE_HackerTimedRelease>();
 			if( _passiveEffect == null ){
-				_passiveEffect = (PASSIVE_HackerTimedRelease) _owner.gameObject.AddComponent<PASSIVE_HackerTimedRelease>();
+				_passiveEffect = _owner.gameObject.AddComponent<PASSIVE_HackerTimedRelease>();
 			}
 		}
 		if(_passiveEffect == null) return;

@@ -150,7 +150,7 @@ public class Ability_Torrent : Ability{
 		if (ve >= voidCost){
 			// Tooltip damage range is per-bolt damage times the number of bolts current energy
 			// affords.
-			int shots = (int)ve/voidCost;
+			int shots = ve / voidCost;
 			if (shots > 0)
 				tooltip.text_damage.text = Mathf.Round(dmgMin*shots).ToString() + " - " + Mathf.Round(dmgMax*shots).ToString();
 		}
@@ -211,7 +211,7 @@ public class Ability_Torrent : Ability{
 		float expendedEnergy = 0;
 		// Bolt count is integer division of current energy by cost, e.g. 23 energy at cost 5 gives
 		// 4 bolts; the leftover 3 is not spent by the loop.
-		int boltCount = (int)ve/voidCost;
+		int boltCount = ve / voidCost;
 
 		float shotDelay = torrentDelay;
 		// Computed before the zero-bolt check, so a zero count divides by zero here; as a float
@@ -352,7 +352,7 @@ public class Ability_Torrent : Ability{
 		posOrigin.y += ry;
 		
 		PlayPositionalFMODEvent("event:/abilities/void_psyker/torrent_atk", _target);
-		GameObject particle = (GameObject)Instantiate(p_attack, posOrigin, Quaternion.identity);
+		GameObject particle = Instantiate(p_attack, posOrigin, Quaternion.identity);
 		// Assign properties on the script for the new instance
 		particleScript = particle.GetComponent<SlerpControl>();      
 		particleScript.isHit = hit;
@@ -378,7 +378,7 @@ public class Ability_Torrent : Ability{
 	override public void DoImpactParticle(Vector3 impactPosition){
 
 		PlayPositionalFMODEvent("event:/abilities/void_psyker/torrent_hit", _target);
-		GameObject particle = (GameObject)Instantiate(p_impact, impactPosition, Quaternion.identity);    
+		GameObject particle = Instantiate(p_impact, impactPosition, Quaternion.identity);    
 		DoScreenShake(.05f, 2);
 	}
 	

@@ -234,7 +234,7 @@ public class Ability_TrickShot : Ability
 	
 		// The bullet spawns at the primary target's hit point; BouncingBulletController then picks
 		// a different target for its first bounce.
-		GameObject go = Instantiate (bb, _target.myHitFx.transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (bb, _target.myHitFx.transform.position, Quaternion.identity);
 		
 		bouncingBullet = go.GetComponent<BouncingBulletController> ();
 		bouncingBullet.Reference = this;

@@ -341,9 +341,9 @@ public class Ability_TwinStrikes : Ability
         GameObject part = null;
         // Any gender value other than "Male" falls through to the female prefab.
         if (casterGender == "Male") 
-            part = (GameObject)Instantiate(p_strikeMale, _target.transform.position + new Vector3(0, 0, -0.1F), Quaternion.identity);
+            part = Instantiate(p_strikeMale, _target.transform.position + new Vector3(0, 0, -0.1F), Quaternion.identity);
         else
-            part = (GameObject)Instantiate(p_strikeFemale, _target.transform.position + new Vector3(0, 0, -0.1F), Quaternion.identity);
+            part = Instantiate(p_strikeFemale, _target.transform.position + new Vector3(0, 0, -0.1F), Quaternion.identity);
 
         Ninja_ComboStrikeScript dlscript = part.GetComponent<Ninja_ComboStrikeScript>();
         

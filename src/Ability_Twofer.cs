@@ -121,7 +121,7 @@ public class Ability_Twofer : Ability
 		// Integer division floors the weapon cost to a multiple of 5 before scaling. For a weapon
 		// cost of 42 with _tuMod 0.25, 42 / 5 gives 8, times 0.25 gives 2, and 2 * 5 gives 10,
 		// plus the caster modifier. The result is never below 5.
-		int num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + _casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;

@@ -197,7 +197,7 @@ public class Ability_Upgrade : Ability
 	{
 		// Same TU formula as Twofer. With _tuMod 1, a weapon cost of 42 gives 40 plus the caster
 		// modifier, with a minimum of 5.
-		int num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + _casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;
@@ -288,8 +288,8 @@ public class Ability_Upgrade : Ability
 			effect.target = array[i];
 			// Values scale linearly with the stack count. At rank 3 with 10 stacks, the result is
 			// a 100% damage boost and 30% damage reduction.
-			effect.dmgBoost = dmgBoost * (float)stack;
-			effect.dmgShield = dmgShield * (float)stack;
+			effect.dmgBoost = dmgBoost * stack;
+			effect.dmgShield = dmgShield * stack;
 			effect.SetStackCount(stack);
 			if (PointsInvested() >= 3)
 			{

@@ -165,7 +165,7 @@ public class Ability_VP_Ignite : Ability
 				
 				if(isHit)
 				{
-		  		GameObject cleaveObj = (GameObject)Instantiate(vFire, hitLoc, Quaternion.identity);
+		  		GameObject cleaveObj = Instantiate(vFire, hitLoc, Quaternion.identity);
 				
 					DoScreenShake(0.1f,2);
 				}
@@ -280,7 +280,7 @@ public class Ability_VP_Ignite : Ability
 					yield break;
 			  }
 					
-		  GameObject spellCast = (GameObject)Instantiate(vCharge, _target.myHitFx.transform.position+new Vector3(0,0,-0.1f), Quaternion.identity);
+		  GameObject spellCast = Instantiate(vCharge, _target.myHitFx.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
 		  yield return new WaitForSeconds(1.0f);
 		  
 		  dmgMin = _casterWeapon.DamageMin;
@@ -335,7 +335,7 @@ public class Ability_VP_Ignite : Ability
 		   	  InflictDamage(_target,_caster,damage,true,true,true);
 
 					// APPLY BURN
-					ApplyBurn(_target,_caster,Mathf.Ceil((float)damageCaused*igniteDmg/igniteDuration),igniteDuration, p_burn);
+					ApplyBurn(_target,_caster,Mathf.Ceil(damageCaused * igniteDmg/igniteDuration),igniteDuration, p_burn);
 				}
 					
 		   Complete(0.5f);

@@ -212,7 +212,7 @@ public class Ability_Vanish : Ability
 				// The weapon cost is integer-divided by 5 before scaling, so the result is a
 				// multiple of 5 plus the caster's modifier. Example: 23 TU gives 4, times 0.5 is
 				// 2, giving 10.
-				num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * num2) * 5f + (float)_casterTuMod);
+				num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * num2) * 5f + _casterTuMod);
 				if (num < 0)
 				{
 					num = 0;
@@ -225,7 +225,7 @@ public class Ability_Vanish : Ability
 		{
 			num2 = _tuMod;
 		}
-		num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * num2) * 5f + (float)_casterTuMod);
+		num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * num2) * 5f + _casterTuMod);
 		// Outside the rank-2 Stalk path the cost never drops below 5. That path only floors at 0.
 		if (num < 5)
 		{
@@ -245,7 +245,7 @@ public class Ability_Vanish : Ability
 		{
 			tooltip.text_title.text = _nameStalk;
 			tooltip.text_special.text = "Stalk the target, boosting damage of your next attack to them by ";
-			tooltip.text_special.text = tooltip.text_special.text + Mathf.Round((float)cp * _dmgMod * 100f) + "%. ";
+			tooltip.text_special.text = tooltip.text_special.text + Mathf.Round(cp * _dmgMod * 100f) + "%. ";
 			if (cp > 0)
 			{
 				if (cp > 1)
@@ -369,7 +369,7 @@ public class Ability_Vanish : Ability
 			eFFECT_ModDamageTaken_Stalked.display_description = _caster.GetName() + " is stalking this target... ";
 			eFFECT_ModDamageTaken_Stalked.internal_name = "Stalked_" + _caster.GetName();
 			eFFECT_ModDamageTaken_Stalked.showAsDebuff = true;
-			eFFECT_ModDamageTaken_Stalked.amount = _dmgMod * (float)cp;
+			eFFECT_ModDamageTaken_Stalked.amount = _dmgMod * cp;
 			if (base.PointsInvested() >= 3)
 			{
 				eFFECT_ModDamageTaken_Stalked.stun = stun;

@@ -249,7 +249,7 @@ public class Ability_Voidstorm : Ability
         PASSIVE_VoidEnergy vee = GetVoidEnergy(_caster);
 
         //Spawn Psykers hands
-        GameObject p = (GameObject)Instantiate(p_attack);
+        GameObject p = Instantiate(p_attack);
         p.transform.SetParent(CombatManagerScript.BattleBox.transform);
 
         Animator pAnim = p.GetComponent<Animator>();
@@ -288,7 +288,7 @@ public class Ability_Voidstorm : Ability
                 PlayPositionalFMODEvent_BySlot("event:/abilities/void_psyker/voidstorm_bolt", slot);
 
                 //Spawn Apply Strike At Mob's Position
-                GameObject strike = (GameObject)Instantiate(
+                GameObject strike = Instantiate(
                     p_strike,
                     slot.gameObject.transform.position + new Vector3(UnityEngine.Random.Range(-hitRange, hitRange), 0, UnityEngine.Random.Range(-hitRange, hitRange)),
                     Quaternion.identity);

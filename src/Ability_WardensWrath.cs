@@ -198,7 +198,7 @@ public class Ability_WardensWrath : Ability {
 		
 		foreach (Character target in _targets) {
 			_target = target;
-			GameObject impact = (GameObject)Instantiate(p_impact,_target.myHitFx.transform.position,Quaternion.identity);
+			GameObject impact = Instantiate(p_impact, _target.myHitFx.transform.position, Quaternion.identity);
 			
 			// Hits are compared against true; only a hit can deal damage, stun or spread barriers,
 			// and misses fall to the else branch.

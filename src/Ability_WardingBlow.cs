@@ -272,7 +272,7 @@ public class Ability_WardingBlow : Ability
 
     override public IEnumerator DoAttackParticle(Vector3 startPos)
     {
-        GameObject particle = Instantiate(p_smash, new Vector3(0f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(p_smash, new Vector3(0f, 0, 0), Quaternion.identity);
         particle.gameObject.SendMessage("SM_SetTarget", _target.gameObject, SendMessageOptions.DontRequireReceiver);
 
         VPsyker_Bolt particleScript = particle.GetComponent<VPsyker_Bolt>();
@@ -289,7 +289,7 @@ public class Ability_WardingBlow : Ability
 
     void DoImpact()
     {
-        GameObject impact = (GameObject)Instantiate(p_impact, _target.myHitFx.transform.position, Quaternion.identity);
+        GameObject impact = Instantiate(p_impact, _target.myHitFx.transform.position, Quaternion.identity);
     }
 
     void UseForceEnergy(int amount)

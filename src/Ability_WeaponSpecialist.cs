@@ -396,7 +396,7 @@ public class Ability_WeaponSpecialist : Ability
 		// The first Soldier found in the player array becomes the caster. Rank 0 returns earlier,
 		// so no crit passive is attached and no charges can build.
 		_caster = null;
-		if ((bool)(UnityEngine.Object)CombatManagerScript)
+		if ((bool)CombatManagerScript)
 		{
 			Character[] playerArray = CombatManagerScript.GetPlayerArray();
 			Character[] array = playerArray;
@@ -409,7 +409,7 @@ public class Ability_WeaponSpecialist : Ability
 				}
 			}
 		}
-        if ((bool)(UnityEngine.Object)_caster && _caster.GetIsAlive() == criticalHitCheck)
+        if ((bool)_caster && _caster.GetIsAlive() == criticalHitCheck)
 		{
 			// A new component is added at every CombatStart, and its reference lets it report
 			// crits back to this ability.
@@ -439,7 +439,7 @@ public class Ability_WeaponSpecialist : Ability
 			{
 				object obj = enumerator.Current;
 				Effect value = obj as Effect ?? (Effect)RuntimeServices.Coerce(obj, typeof(Effect));
-				if ((bool)(UnityEngine.Object)value)
+				if ((bool)value)
 				{
 					value.Cleanse();
 					UnityRuntimeServices.Update(enumerator, value);
@@ -476,7 +476,7 @@ public class Ability_WeaponSpecialist : Ability
 			{
 				object obj2 = enumerator2.Current;
 				Character value2 = obj2 as Character ?? (Character)RuntimeServices.Coerce(obj2, typeof(Character));
-				if ((bool)(UnityEngine.Object)value2)
+				if ((bool)value2)
 				{
 					_target = value2;
 					// The target is set before CalculateCompleteDelay and DoWeaponAttack, which
@@ -522,7 +522,7 @@ public class Ability_WeaponSpecialist : Ability
 			{
 				object obj3 = enumerator3.Current;
 				Character value3 = obj3 as Character ?? (Character)RuntimeServices.Coerce(obj3, typeof(Character));
-				if ((bool)(UnityEngine.Object)value3)
+				if ((bool)value3)
 				{
 					_target = value3;
 					UnityRuntimeServices.Update(enumerator3, value3);
@@ -558,23 +558,23 @@ public class Ability_WeaponSpecialist : Ability
 	private void MobsLeftToRight()
 	{
 		_targets = new List<Character>();
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(4))
+		if ((bool)CombatManagerScript.GetMobInSlot(4))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(4));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(2))
+		if ((bool)CombatManagerScript.GetMobInSlot(2))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(2));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(0))
+		if ((bool)CombatManagerScript.GetMobInSlot(0))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(0));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(1))
+		if ((bool)CombatManagerScript.GetMobInSlot(1))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(1));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(3))
+		if ((bool)CombatManagerScript.GetMobInSlot(3))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(3));
 		}
@@ -586,23 +586,23 @@ public class Ability_WeaponSpecialist : Ability
 	private void MobsRightToLeft()
 	{
 		_targets = new List<Character>();
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(3))
+		if ((bool)CombatManagerScript.GetMobInSlot(3))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(3));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(1))
+		if ((bool)CombatManagerScript.GetMobInSlot(1))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(1));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(0))
+		if ((bool)CombatManagerScript.GetMobInSlot(0))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(0));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(2))
+		if ((bool)CombatManagerScript.GetMobInSlot(2))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(2));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(4))
+		if ((bool)CombatManagerScript.GetMobInSlot(4))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(4));
 		}

@@ -67,7 +67,7 @@ public class Ability_Whirlwind : Ability
 		case 3:
 		case 4:
 		case 5:
-			_dmgMod = _dmgMod_base + _dmgMod_perPoint * (float)points;
+			_dmgMod = _dmgMod_base + _dmgMod_perPoint * points;
 			comboReduction = comboReduction_base + comboReduction_perPoint * points;
 			break;
 		default:
@@ -104,7 +104,7 @@ public class Ability_Whirlwind : Ability
 	{
 		// The weapon cost is integer-divided by 5 before doubling. Example: 23 TU gives 4, times 2
 		// is 8, giving 40, with a minimum of 5.
-		int num = (int)(Mathf.Round((float)(_casterWeapon.TUCost / 5) * _tuMod) * 5f + (float)_casterTuMod);
+		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		if (num < 5)
 		{
 			num = 5;
@@ -180,7 +180,7 @@ public class Ability_Whirlwind : Ability
 		float shotTimer = _caster.Inventory.GetWeapon().ShotDelay;
 		// Each target costs ShotCount shot delays plus one trailing delay. Example: 3 targets, 2
 		// shots and 0.2s give 1.8s.
-		_completeDelay += (float)validTargets.length * (shotTimer * shotTotal + shotTimer);
+		_completeDelay += validTargets.length * (shotTimer * shotTotal + shotTimer);
 		_damageCaused = 0;
 		_hitTarget = false;
 		dmgMin = _casterWeapon.DamageMin;

@@ -192,7 +192,7 @@ public class ActiveAbilitySlotIcon : MonoBehaviour
         }
         else
         {
-            UIItem_Prog component2 = (UIItem_Prog)gameObject.GetComponent<UIItem_Prog>();
+            UIItem_Prog component2 = gameObject.GetComponent<UIItem_Prog>();
             if (component2 != null)
             {
                 Debug.Log("Prog");

@@ -55,7 +55,7 @@ public class AdLibber : MonoBehaviour {
     }
     
     private QuestProp iGetInteractive(MapTheme theme) {
-        return (QuestProp)GetElement(Interactives, theme, "InteractiveProp");
+        return GetElement(Interactives, theme, "InteractiveProp");
     }
     
     public static LootContainer GetLootContainer(MapTheme theme) {
@@ -81,7 +81,7 @@ public class AdLibber : MonoBehaviour {
     }
     
     private QuestNpc iGetCombatNPC(MapTheme theme) {
-        return GetElement(CombatNPCs, theme, "AI_Friendly_NPC") as QuestNpc;
+        return GetElement(CombatNPCs, theme, "AI_Friendly_NPC");
     }
     
     public static QuestEncounter GetUniqueEncounter(MapTheme theme) {
@@ -89,7 +89,7 @@ public class AdLibber : MonoBehaviour {
     }
     
     private QuestEncounter iGetUniqueEncounter(MapTheme theme) {
-        return (QuestEncounter)GetElement(UniqueEncounters, theme, "QuestEncounter");
+        return GetElement(UniqueEncounters, theme, "QuestEncounter");
     }
     
     public static QuestEncounter GetMinorEncounter(MapTheme theme) {
@@ -97,7 +97,7 @@ public class AdLibber : MonoBehaviour {
     }
     
     private QuestEncounter iGetMinorEncounter(MapTheme theme) {
-        return (QuestEncounter)GetElement(MinorEncounters, theme, "QuestEncounter");
+        return GetElement(MinorEncounters, theme, "QuestEncounter");
     }
     
     /// <summary>

@@ -11,9 +11,9 @@ public class Alien_Manufacturer : Manufacturer
     /// </summary>
     public override InventoryItem ModifyItem(InventoryItem item)
     {
-        InventoryItem inventoryItem = (InventoryItem)null;
+        InventoryItem inventoryItem = null;
         if (item.Type == InventoryItem.ItemType.Weapon)
-            inventoryItem = (InventoryItem)this.DoWeaponMod((Item_Weapon)item);
+            inventoryItem = this.DoWeaponMod((Item_Weapon)item);
         return inventoryItem;
     }
 
@@ -21,8 +21,8 @@ public class Alien_Manufacturer : Manufacturer
     {
         // alienNames must not be empty. Range with an int upper bound excludes that bound, so any
         // entry may be picked.
-        item.Manufacturer = this.alienNames[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length((Array)this.alienNames))];
-        ((InventoryItem)item).GenerateDisplayName();
+        item.Manufacturer = this.alienNames[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(alienNames))];
+        item.GenerateDisplayName();
         return item;
     }
 }

@@ -87,7 +87,7 @@ public class UI_OptionsControlButton : MonoBehaviour
 		float z;
 		// The z offset is zeroed and the scale reset each time the object is enabled, so a layout
 		// parent cannot leave the button misplaced.
-		v.z = (float) (z = (float) num);
+		v.z = z = num;
 		Vector3 v2;
 		gameObject.transform.localPosition = v2 = v;
 		gameObject.transform.localScale = Vector3.one;
@@ -127,16 +127,16 @@ public class PipBar : MonoBehaviour
 	{
 		// Visible pips are capped at the array length, so a max larger than the bar still fits in
 		// the available pips.
-		int num = max >= ((System.Array)pips).Length ? ((System.Array)pips).Length : max;
+		int num = max >= pips.Length ? pips.Length : max;
 		// Lit pips are current/max scaled to the shown pip count and floored. With max 10, 5 pips
 		// and current 7: num = 5, num2 = floor(0.7 * 5) = 3, so three lit, two dimmed, the rest
 		// hidden.
 		int num2 = (int) Mathf.Floor(UnityScript.Lang.UnityBuiltins.parseFloat(current) / UnityScript.Lang.UnityBuiltins.parseFloat(max) * UnityScript.Lang.UnityBuiltins.parseFloat(num));
-		if (((System.Array)pips).Length > 0)
+		if (pips.Length > 0)
 		{
 			// Each pip below num2 is lit, below num is dimmed, and the rest are hidden, so a
 			// current above max still lights no more than num pips.
-			for (int i = 0; i < ((System.Array)pips).Length; i++) if (i < num2)
+			for (int i = 0; i < pips.Length; i++) if (i < num2)
 			{
 				pips[i].gameObject.SetActive(true);
 				pips[i].color = litColor;
@@ -249,7 +249,7 @@ public class RemoteButton : MonoBehaviour
 	public virtual void ClickButton()
 	{
 		// A null array only logs a warning; empty entries in the array are skipped.
-		if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)TargetButton, (System.Array)null)) Debug.LogWarning("RemoteButton needs a target button!"); else
+		if (Boo.Lang.Runtime.RuntimeServices.op_Equality(TargetButton, null)) Debug.LogWarning("RemoteButton needs a target button!"); else
 		{
 			int num = 0;
 			UnityEngine.UI.Button[] array = TargetButton;
@@ -276,12 +276,12 @@ public class UISaveData : MonoBehaviour
 	public bool isIronmode;
 	public virtual void DeleteThisData()
 	{
-		if ((Object) saveMenu)
+		if (saveMenu)
 		{
 			saveMenu.Select(this);
 			saveMenu.DeleteThisData(this);
 		}
-		if ((Object) saveMenuNG)
+		if (saveMenuNG)
 		{
 			saveMenuNG.Select(this);
 			saveMenuNG.DeleteThisData(this);
@@ -302,15 +302,15 @@ public class UISaveData : MonoBehaviour
 	}
 	public virtual void HideDeleteButton()
 	{
-		if ((Object) deleteButton) deleteButton.SetActive(false);
+		if (deleteButton) deleteButton.SetActive(false);
 	}
 	public virtual void OnSelect()
 	{
 		if (isLoading)
 		{
 			Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition("Set active ", this));
-			if ((Object) saveMenu) saveMenu.Select(this);
-			if ((Object) saveMenuNG) saveMenuNG.Select(this);
+			if (saveMenu) saveMenu.Select(this);
+			if (saveMenuNG) saveMenuNG.Select(this);
 		}
 	}
 	public virtual void SaveCommit()
@@ -325,21 +325,21 @@ public class UISaveData : MonoBehaviour
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(_saveData, null))
 		{
 			// A non-empty ironmode key marks the slot as ironmode and tints its background.
-			if ((Object) bg && !string.IsNullOrEmpty(_saveData.ironmodeKey) && _saveData.ironmodeKey != string.Empty)
+			if (bg && !string.IsNullOrEmpty(_saveData.ironmodeKey) && _saveData.ironmodeKey != string.Empty)
 			{
 				bg.color = ironModeColor;
 				isIronmode = true;
 			}
 			if (Name != null) Name.text = _saveData.Name;
 			if (Location != null) Location.text = _saveData.Location;
-			if ((Object) OnMissionText && !string.IsNullOrEmpty(_saveData.onMissionText) && _saveData.onMissionText != string.Empty)
+			if (OnMissionText && !string.IsNullOrEmpty(_saveData.onMissionText) && _saveData.onMissionText != string.Empty)
 			{
 				OnMissionText.text = _saveData.onMissionText;
 				OnMissionText.gameObject.SetActive(true);
 			}
-			if ((Object) SaveText) SaveText.text = _saveData.Location;
+			if (SaveText) SaveText.text = _saveData.Location;
 			if (Timestamp != null) Timestamp.text = _saveData.Timestamp;
-			if ((Object) TagText) if (!string.IsNullOrEmpty(_saveData.saveTag)) TagText.text = _saveData.saveTag; else TagText.text = string.Empty;
+			if (TagText) if (!string.IsNullOrEmpty(_saveData.saveTag)) TagText.text = _saveData.saveTag; else TagText.text = string.Empty;
 		}
 		else Clear();
 	}
@@ -348,12 +348,12 @@ public class UISaveData : MonoBehaviour
 		_saveData = null;
 		if (Name != null) Name.text = string.Empty;
 		if (Location != null) Location.text = string.Empty;
-		if ((Object) OnMissionText) OnMissionText.text = string.Empty;
+		if (OnMissionText) OnMissionText.text = string.Empty;
 		if (Timestamp != null) Timestamp.text = string.Empty;
-		if ((Object) TagText) TagText.text = string.Empty;
+		if (TagText) TagText.text = string.Empty;
 		// Clear hides the save text field, and Refresh never shows it again, so a cleared slot
 		// keeps it hidden.
-		if ((Object) SaveText) SaveText.gameObject.SetActive(false);
+		if (SaveText) SaveText.gameObject.SetActive(false);
 	}
 }
 public class UISaveDataMenuLink : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
@@ -370,8 +370,8 @@ public class UISaveDataMenuLink : MonoBehaviour, UnityEngine.EventSystems.IPoint
 	}
 	public virtual void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
 	{
-		if ((Object) _menu) _menu.Select(GetComponent<UISaveData>());
-		if ((Object) _menuNG) _menuNG.Select(GetComponent<UISaveData>());
+		if (_menu) _menu.Select(GetComponent<UISaveData>());
+		if (_menuNG) _menuNG.Select(GetComponent<UISaveData>());
 	}
 }
 public class UI_BankWidget : SCMenu
@@ -389,8 +389,8 @@ public class UI_BankWidget : SCMenu
 	private static UI_BankWidget _instance;
 	public UI_BankWidget()
 	{
-		minusColor = (Color) new Color32((byte) 208, (byte) 53, (byte) 54, (byte) 255);
-		plusColor = (Color) new Color32((byte) 125, (byte) 254, (byte) 59, (byte) 255);
+		minusColor = (Color) new Color32(208, 53, 54, 255);
+		plusColor = (Color) new Color32(125, 254, 59, 255);
 	}
 	public override void OnEnable()
 	{
@@ -398,7 +398,7 @@ public class UI_BankWidget : SCMenu
 	}
 	public override void Refresh()
 	{
-		if (creditText != null && (Object) Game.GetPlayerInfo() && (Object) Game.GetPlayerInfo().Inventory)
+		if (creditText != null && Game.GetPlayerInfo() && Game.GetPlayerInfo().Inventory)
 		{
 			int num = Game.GetPlayerInfo().Inventory.Credits;
 			// Balances of 999,999 or more are capped in the display so the text keeps its width.
@@ -408,13 +408,13 @@ public class UI_BankWidget : SCMenu
 	public virtual void Show(int amount)
 	{
 		if (!PM) PM = PopupMessage.GetInstance();
-		if ((Object) PM) PM.ShowMessage_Credits(amount);
+		if (PM) PM.ShowMessage_Credits(amount);
 		Refresh();
 	}
 	public virtual void updateWidget(int amount)
 	{
 		if (!PM) PM = PopupMessage.GetInstance();
-		if ((Object) PM) PM.ShowMessage_Credits(amount);
+		if (PM) PM.ShowMessage_Credits(amount);
 		Refresh();
 	}
 	public override void Clear()
@@ -484,17 +484,17 @@ public class UI_BattleOutro : SCMenu
 			object current = enumerator.Current;
 			if (!(current is UICharacter_Debrief)) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(UICharacter_Debrief));
 			UICharacter_Debrief value = (UICharacter_Debrief) current;
-			if ((Object) value)
+			if (value)
 			{
 				// Each profile card waits displayDelay before its intro plays, so the cards appear
 				// one after another; the null check is repeated because a card can be destroyed
 				// during the wait.
 				yield return new WaitForSeconds(displayDelay);
-				if ((Object) value)
+				if (value)
 				{
 					anim = value.GetComponent<UnityEngine.Animator>();
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, value);
-					if ((Object) anim)
+					if (anim)
 					{
 						anim.enabled = true;
 						// An Animator that was just enabled may not be initialised yet, so it is
@@ -521,9 +521,9 @@ public class UI_BattleOutro : SCMenu
 			object current = enumerator.Current;
 			if (!(current is UICharacter_Debrief)) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(UICharacter_Debrief));
 			ui = (UICharacter_Debrief) current;
-			if ((Object) ui)
+			if (ui)
 			{
-				Object.Destroy((Object) ui.gameObject);
+				Object.Destroy(ui.gameObject);
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, ui);
 			}
 		}
@@ -544,7 +544,7 @@ public class UI_BattleOutro : SCMenu
 			object current = enumerator.Current;
 			if (!(current is UICharacter_Debrief)) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(UICharacter_Debrief));
 			ui = (UICharacter_Debrief) current;
-			if ((Object) ui)
+			if (ui)
 			{
 				ui.Complete();
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, ui);
@@ -590,18 +590,18 @@ public class UI_JobListing : MonoBehaviour
 	}
 	public virtual void SetStoryMission()
 	{
-		if ((Object) frame) frame.color = storyColor;
-		if ((Object) storyIcon) storyIcon.gameObject.SetActive(true);
+		if (frame) frame.color = storyColor;
+		if (storyIcon) storyIcon.gameObject.SetActive(true);
 	}
 	public virtual void SetSpecialMission()
 	{
-		if ((Object) frame) frame.color = storyColor;
-		if ((Object) special) special.SetActive(true);
+		if (frame) frame.color = storyColor;
+		if (special) special.SetActive(true);
 	}
 	public virtual void setMission(Mission mission)
 	{
 		if (isSkipTurn) return;
-		if (!(Object) mission) return;
+		if (!mission) return;
 		int num = Game.GetPlayerInfo().Party.HighestLevel();
 		int effectiveDifficulty = mission.EffectiveDifficulty;
 		int num2 = 0;
@@ -680,7 +680,7 @@ public class UI_JobListing : MonoBehaviour
 		// closing tag are appended to complete the rich text.
 		Name.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Name.text, Boo.Lang.Runtime.RuntimeServices.op_Addition(mission.Name, "</color>"));
 		_mission = mission;
-		if ((Object) employerFaction) if (mission.GetPrimaryObjective().GetObjectiveType() == MissionObjective.PrimaryObjectiveType.HackingOnly) employerFaction.text = _mission.HackAssigningFaction; else
+		if (employerFaction) if (mission.GetPrimaryObjective().GetObjectiveType() == MissionObjective.PrimaryObjectiveType.HackingOnly) employerFaction.text = _mission.HackAssigningFaction; else
 		{
 			employerFaction.text = _mission.AssigningFaction.GetDisplayNameShort();
 			// A mission that requires an item shows the requirement in the employer title and
@@ -688,16 +688,16 @@ public class UI_JobListing : MonoBehaviour
 			if (_mission.RequireItemTag != string.Empty)
 			{
 				employerFaction.text = string.Empty;
-				if ((Object) employerTitle) employerTitle.text = Boo.Lang.Runtime.RuntimeServices.op_Addition("Requires : ", _mission.RequireItemDisplayName);
+				if (employerTitle) employerTitle.text = Boo.Lang.Runtime.RuntimeServices.op_Addition("Requires : ", _mission.RequireItemDisplayName);
 			}
 		}
-		if ((Object) targetText)
+		if (targetText)
 		{
 			// The target line is reset first so a reused listing never keeps the previous
 			// mission's target.
 			targetText.text = string.Empty;
 			targetTitle.SetActive(false);
-			if ((Object) _mission.TargetFaction)
+			if (_mission.TargetFaction)
 			{
 				// The target faction is named only when it differs from the assigning faction;
 				// otherwise just the map preview name is shown.
@@ -719,7 +719,7 @@ public class UI_JobListing : MonoBehaviour
 				targetText.text = _mission.MapPrefab.PreviewName;
 			}
 		}
-		if ((Object) jobtypeText) jobtypeText.text = TextFormatter.CapitalizeFirst(_mission.PrimaryObjective.TypeWord());
+		if (jobtypeText) jobtypeText.text = TextFormatter.CapitalizeFirst(_mission.PrimaryObjective.TypeWord());
 		if (creditText != null) creditText.text = _mission.CalculateRewardsCreds().ToString();
 	}
 	public virtual Mission GetMission()
@@ -732,17 +732,17 @@ public class UI_JobListing : MonoBehaviour
 	}
 	public virtual void Select()
 	{
-		if ((Object) ab) ab.enabled = false;
+		if (ab) ab.enabled = false;
 	}
 	public virtual void Deselect()
 	{
-		if ((Object) ab) ab.enabled = true;
+		if (ab) ab.enabled = true;
 	}
 	public virtual void BTN_OnMouseOut()
 	{
 		// The alpha on mouse-out depends on whether the board already has a selected mission;
 		// selected and skip-turn listings keep their alpha.
-		if (!isSelected && !isSkipTurn) if ((Object) Board.SelectedMission()) SetDisplayAlpha(Board.value_delisted); else SetDisplayAlpha(Board.value_inspected);
+		if (!isSelected && !isSkipTurn) if (Board.SelectedMission()) SetDisplayAlpha(Board.value_delisted); else SetDisplayAlpha(Board.value_inspected);
 	}
 	public virtual void BTN_OnMouseOver()
 	{

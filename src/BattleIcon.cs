@@ -147,7 +147,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 			}
 			else if (healthWidgetPrefab != null && CombatTargetingScript != null && character != null)
 			{
-				healthWidget = (MobHealthWidget) Object.Instantiate(healthWidgetPrefab);
+				healthWidget = Object.Instantiate(healthWidgetPrefab);
 				healthWidget.canvas = CombatTargetingScript.battleCanvas;
 				healthWidget.canvasRect = CombatTargetingScript.battleCanvasRect;
 				healthWidget.camera = CombatTargetingScript.BattleUi;
@@ -354,7 +354,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		}
 		if ((bool)shortListPrefab)
 		{
-			GameObject gameObject2 = (GameObject)Instantiate(shortListPrefab.gameObject);
+			GameObject gameObject2 = Instantiate(shortListPrefab.gameObject);
 			gameObject2.transform.SetParent(transform.parent, true);
 			shortList = gameObject2.GetComponent<UI_EffectShortList>();
 			shortList.Link(this);
@@ -588,7 +588,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 				{
 					// Animator.Play on an inactive object has no effect, so the attempt is logged
 					// instead.
-					Debug.Log(RuntimeServices.op_Addition(gameObject, " is inactive - do not player anim"), (Object)gameObject);
+					Debug.Log(RuntimeServices.op_Addition(gameObject, " is inactive - do not player anim"), gameObject);
 				}
 			}
 		}
@@ -863,7 +863,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 	    _healthCurrent = amount;
 	    // When _healthMax is 0, this division gives NaN or infinity. Mathf.Clamp turns infinity
 	    // into 1, but NaN passes through.
-	    if (health_bar) health_bar.size = Mathf.Clamp((float) _healthCurrent / (float) _healthMax,0,1);
+	    if (health_bar) health_bar.size = Mathf.Clamp(_healthCurrent / _healthMax, 0,1);
 	    if (health_bar_underlay) health_bar_underlay.size = health_bar.size;
 	    if (isPlayerHackCore)
 	    {
@@ -896,7 +896,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 	    _maskingTarget = amount;
 	    _maskingCurrent = amount;
 	    // Once _maskingMax is set, the same divide-by-zero rule as health applies.
-	    if (masking_bar) masking_bar.size = Mathf.Clamp((float)_maskingCurrent / (float)_maskingMax, 0, 1);
+	    if (masking_bar) masking_bar.size = Mathf.Clamp(_maskingCurrent / _maskingMax, 0, 1);
 	    if (masking_bar_underlay) masking_bar_underlay.size = masking_bar.size;
 	    UpdateMaskingVisualization();
     }
@@ -931,7 +931,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
     protected virtual void UpdateHealthVisualization()
     {
 	    if (health_text) health_text.text = Mathf.Floor(_healthCurrent).ToString();
-	    if (health_bar) health_bar.size = Mathf.Clamp((float)_healthCurrent / (float)_healthMax,0,1);
+	    if (health_bar) health_bar.size = Mathf.Clamp(_healthCurrent / _healthMax, 0,1);
 	    if (healthWidget != null)
 	    {
 		    healthWidget.UpdateHealthBar(health_bar.size);
@@ -953,7 +953,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
     {
 	    if (!isPlayerHackCore) return;
 	    if (masking_text) masking_text.text = Mathf.Floor(_maskingCurrent).ToString();
-	    if (masking_bar) masking_bar.size = Mathf.Clamp((float)_maskingCurrent / (float)_maskingMax,0,1);
+	    if (masking_bar) masking_bar.size = Mathf.Clamp(_maskingCurrent / _maskingMax, 0,1);
 	    if (masking_bar_underlay.size != masking_bar.size)
 	    {
 		    if (masking_bar_underlay.size > masking_bar.size)

@@ -70,7 +70,7 @@ public class BattleOutroProfile : UnityEngine.MonoBehaviour
 
 		while (enumerator.MoveNext())
 		{
-			InventoryItem equippedItem = (InventoryItem) enumerator.Current;
+			InventoryItem equippedItem = enumerator.Current;
 
 			if (equippedItem)
 			{

@@ -50,7 +50,7 @@ public class Cartographer : MonoBehaviour {
 
 		// The order of the steps below matters: rooms must be unpacked before nav nodes can link,
 		// and doorway markers are culled last, after spawn, loot and exits.
-		Map mapInstance = Object.Instantiate(mission.MapPrefab) as Map;
+		Map mapInstance = Object.Instantiate(mission.MapPrefab);
 		Game.MapFoo = mapInstance;
 		mission.SetMap(mapInstance);
 		mapInstance.name = "Map: " + mapInstance.InternalName;
@@ -375,7 +375,7 @@ public class Cartographer : MonoBehaviour {
 			// Null-checking nearest makes the first non-null node the starting best, so the
 			// initial distance of zero is never compared against.
 			if ( newDist < distance || nearest==null){
-				nearest = node as NavNode;
+				nearest = node;
 				distance = newDist;
 			}
 
@@ -405,7 +405,7 @@ public class Cartographer : MonoBehaviour {
 			// fails this test.
 			if (node.isOccupied == false && node.CanHaveDoor()==false){
 				if ( newDist > distance || furthest==null ){
-					furthest = node as NavNode;
+					furthest = node;
 					distance = newDist;
 				}
 			}

@@ -678,7 +678,7 @@ public class Character : MonoBehaviour
                         if ((bool)val)
                         {
                             list.Add(UnityEngine.Object.Instantiate(val));
-                            UnityRuntimeServices.Update(enumerator, (object)val);
+                            UnityRuntimeServices.Update(enumerator, val);
                         }
                     }
                 }
@@ -743,9 +743,9 @@ public class Character : MonoBehaviour
             GameObject val = new GameObject("Inventory");
             Inventory = val.AddComponent<CharacterInventory>();
         }
-        if ((Object)((Component)Inventory).transform != (Object)base.transform)
+        if (Inventory.transform != transform)
         {
-            ((Component)Inventory).transform.parent = base.transform;
+            Inventory.transform.parent = base.transform;
         }
         Inventory.SetOwner(this);
         if (!(isMob || isNpc || isHackProgram))
@@ -771,19 +771,19 @@ public class Character : MonoBehaviour
         }
         if (componentInChildren != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren, false, true);
+            Inventory.Equip(componentInChildren, false, true);
         }
         if (componentInChildren2 != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren2, false, true);
+            Inventory.Equip(componentInChildren2, false, true);
         }
         if (componentInChildren3 != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren3, false, true);
+            Inventory.Equip(componentInChildren3, false, true);
         }
         if (componentInChildren4 != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren4, false, true);
+            Inventory.Equip(componentInChildren4, false, true);
         }
     }
 
@@ -793,11 +793,11 @@ public class Character : MonoBehaviour
     public virtual int GetTuSpeed()
     {
         int num = 0;
-        if ((Object)Inventory.GetWeapon() != (Object)null)
+        if (Inventory.GetWeapon() != null)
         {
             num += Inventory.GetWeapon().TUCost;
         }
-        if ((Object)Inventory.GetArmor() != (Object)null)
+        if (Inventory.GetArmor() != null)
         {
             num += Inventory.GetArmor().TUModifier;
         }
@@ -873,11 +873,11 @@ public class Character : MonoBehaviour
     public virtual int GetInitiative()
     {
         int num = 0;
-        if ((Object)Inventory.GetWeapon() != (Object)null)
+        if (Inventory.GetWeapon() != null)
         {
             num += Inventory.GetWeapon().TUCost;
         }
-        if ((Object)Inventory.GetArmor() != (Object)null)
+        if (Inventory.GetArmor() != null)
         {
             num += Inventory.GetArmor().TUModifier;
         }
@@ -894,7 +894,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     IU_Effect[] array2 = val.gameObject.GetComponents<IU_Effect>();
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                     if (array2.Length > 0)
                     {
                         int num2 = 0;
@@ -934,7 +934,7 @@ public class Character : MonoBehaviour
         {
             IU_Effect val3 = (IU_Effect)RuntimeServices.Coerce(enumerator2.Current, typeof(IU_Effect));
             iU_EFFECT_ModTuCosts = (val3 as IU_EFFECT_ModTuCosts);
-            UnityRuntimeServices.Update(enumerator2, (object)val3);
+            UnityRuntimeServices.Update(enumerator2, val3);
             if ((bool)iU_EFFECT_ModTuCosts)
             {
                 num += iU_EFFECT_ModTuCosts.Amount;
@@ -946,12 +946,12 @@ public class Character : MonoBehaviour
         {
             IU_Effect val4 = (IU_Effect)RuntimeServices.Coerce(enumerator3.Current, typeof(IU_Effect));
             iU_EFFECT_ModInitiative = (val4 as IU_EFFECT_ModInitiative);
-            UnityRuntimeServices.Update(enumerator3, (object)val4);
+            UnityRuntimeServices.Update(enumerator3, val4);
             if ((bool)iU_EFFECT_ModInitiative)
             {
                 // Each initiative effect compounds on the running total. For example, 20 with 0.1
                 // and then 0.1 gives 22 and then 24, after truncation.
-                num = (int)((float)num + (float)num * iU_EFFECT_ModInitiative.Amount);
+                num = (int)(num + num * iU_EFFECT_ModInitiative.Amount);
             }
         }
         IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
@@ -962,8 +962,8 @@ public class Character : MonoBehaviour
             {
                 // Gear Mod_Initiative is subtracted as a fraction, the opposite sign to the
                 // effects above.
-                num = (int)((float)num - (float)num * val.Mod_Initiative);
-                UnityRuntimeServices.Update(enumerator4, (object)val);
+                num = (int)(num - num * val.Mod_Initiative);
+                UnityRuntimeServices.Update(enumerator4, val);
             }
         }
         PASSIVE_ShootFirst component = gameObject.GetComponent<PASSIVE_ShootFirst>();
@@ -977,7 +977,7 @@ public class Character : MonoBehaviour
             }
             else if (component.abilityLevel > 0)
             {
-                num = (int)((float)num + (float)num * component.InitMod);
+                num = (int)(num + num * component.InitMod);
             }
         }
         if (num < 1)
@@ -1181,7 +1181,7 @@ public class Character : MonoBehaviour
         {
             _mobLevel = Game.GetMission().GetMobLevel();
             HackNode currentHackNode = CombatManager.GetInstance().GetCurrentHackNode();
-            if ((Object)currentHackNode != (Object)null)
+            if (currentHackNode != null)
             {
                 _mobLevel += currentHackNode.securityLevel;
             }
@@ -1196,15 +1196,15 @@ public class Character : MonoBehaviour
             }
             _mobLevel = Mathf.Clamp(_mobLevel, 1, 35);
             damageMod = 0f;
-            if ((Object)CombatManager.GetInstance().GetCurrentHackNode() != (Object)null)
+            if (CombatManager.GetInstance().GetCurrentHackNode() != null)
             {
                 // Hack program HP is the level times a per-security-level HP value, then raised or
                 // lowered by any healthBoost. Current and max are reset to the full amount.
                 hP_base = _mobLevel * HackingControl.GetMobHp(CombatManager.GetInstance().GetCurrentHackNode().securityLevel);
                 EFFECT_ModHealth component = gameObject.GetComponent<EFFECT_ModHealth>();
-                if ((Object)component != (Object)null && component.healthBoost != 0f)
+                if (component != null && component.healthBoost != 0f)
                 {
-                    hP_base = (int)((float)hP_base + component.healthBoost * (float)hP_base);
+                    hP_base = (int)(hP_base + component.healthBoost * hP_base);
                     if (hP_base < 1)
                     {
                         hP_base = 1;
@@ -1268,8 +1268,8 @@ public class Character : MonoBehaviour
                 }
                 else if (num != 0)
                 {
-                    eFFECT_ModHealth.healthBoost += (float)num * LevelScaling.GetInstance().Mob_Mission_hpBoost;
-                    damageMod += (float)num * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
+                    eFFECT_ModHealth.healthBoost += num * LevelScaling.GetInstance().Mob_Mission_hpBoost;
+                    damageMod += num * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
                 }
                 eFFECT_ModHealth.ActivateHealthMod();
             }
@@ -1317,7 +1317,7 @@ public class Character : MonoBehaviour
                 Resist_Void = 0f;
                 ModResist_Void = 0f;
             }
-            if ((Object)Inventory.GetShield() != (Object)null && !(Inventory.GetShield().DamageReduction <= 0f))
+            if (Inventory.GetShield() != null && !(Inventory.GetShield().DamageReduction <= 0f))
             {
                 if (Game.GetDifficulty() < 0)
                 {
@@ -1330,11 +1330,11 @@ public class Character : MonoBehaviour
                 }
             }
             // On easy difficulties armor is switched off by setting its category to Null.
-            if (Game.GetDifficulty() < 0 && (Object)Inventory.GetArmor() != (Object)null)
+            if (Game.GetDifficulty() < 0 && Inventory.GetArmor() != null)
             {
                 Inventory.GetArmor().Category = Item_Armor.ArmorCategory.Null;
             }
-            if ((Object)Inventory.GetArmor() != (Object)null)
+            if (Inventory.GetArmor() != null)
             {
                 // Armor with no positive reduction is also set to Null, so it is never scaled and
                 // never gets an armored effect.
@@ -1380,17 +1380,17 @@ public class Character : MonoBehaviour
     {
         bool flag = true;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
-            _tab.SetHealthMax((float)hP_max);
-            _tab.SetHealth((float)hP_current);
-            if ((Object)shield != (Object)null)
+            _tab.SetHealthMax(hP_max);
+            _tab.SetHealth(hP_current);
+            if (shield != null)
             {
-                _tab.SetShieldMax((float)shield.MaxCapacity);
-                _tab.SetShield((float)shield.CurrentCapacity);
+                _tab.SetShieldMax(shield.MaxCapacity);
+                _tab.SetShield(shield.CurrentCapacity);
             }
         }
-        if (isMob && (Object)Inventory.GetArmor() != (Object)null && !(Inventory.GetArmor().DamageReduction <= 0f))
+        if (isMob && Inventory.GetArmor() != null && !(Inventory.GetArmor().DamageReduction <= 0f))
         {
             if (!mobArmor)
             {
@@ -1411,13 +1411,13 @@ public class Character : MonoBehaviour
             {
                 _battleIconScript.HealthWidetDie();
             }
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
-                _battleIconScript.SetShieldMax((float)shield.MaxCapacity);
-                _battleIconScript.SetShield((float)shield.CurrentCapacity);
+                _battleIconScript.SetShieldMax(shield.MaxCapacity);
+                _battleIconScript.SetShield(shield.CurrentCapacity);
             }
         }
-        if (!GetIsMob() && (Object)crewMonitor != (Object)null)
+        if (!GetIsMob() && crewMonitor != null)
         {
             crewMonitor.UpdateStatus(this);
         }
@@ -1433,17 +1433,17 @@ public class Character : MonoBehaviour
             _battleIconScript.SetHealthInstantly(hP_current);
             _battleIconScript.UpdateEffects();
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
-                _battleIconScript.SetShieldMax((float)shield.MaxCapacity);
-                _battleIconScript.SetShield((float)shield.CurrentCapacity);
+                _battleIconScript.SetShieldMax(shield.MaxCapacity);
+                _battleIconScript.SetShield(shield.CurrentCapacity);
             }
         }
     }
 
     public virtual void ShakeTab()
     {
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
             _tab.DoShake();
         }
@@ -1548,10 +1548,10 @@ public class Character : MonoBehaviour
             if ((bool)val)
             {
                 num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, (object)val);
+                UnityRuntimeServices.Update(enumerator, val);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)((float)Inventory.GetWeapon().DamageMin + (float)Inventory.GetWeapon().DamageMin * num));
+        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)(Inventory.GetWeapon().DamageMin + Inventory.GetWeapon().DamageMin * num));
     }
 
     public virtual int GetEquippedWeaponDmg_Max_Modded()
@@ -1564,10 +1564,10 @@ public class Character : MonoBehaviour
             if ((bool)val)
             {
                 num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, (object)val);
+                UnityRuntimeServices.Update(enumerator, val);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)((float)Inventory.GetWeapon().DamageMax + (float)Inventory.GetWeapon().DamageMax * num));
+        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)(Inventory.GetWeapon().DamageMax + Inventory.GetWeapon().DamageMax * num));
     }
 
     public virtual int GetEquippedWeapon_TUCost()
@@ -1584,10 +1584,10 @@ public class Character : MonoBehaviour
         bool flag = true;
         Character character = this;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
             character.PlaySound("event:/combat/general/shield_gained");
-            shield.CurrentCapacity = (int)((float)shield.CurrentCapacity + amount);
+            shield.CurrentCapacity = (int)(shield.CurrentCapacity + amount);
             if (!limitBreak && shield.CurrentCapacity > shield.MaxCapacity)
             {
                 shield.CurrentCapacity = shield.MaxCapacity;
@@ -1605,7 +1605,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     val.ItemEvent_OnAddPips(this, amount);
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
             UpdateTab();
@@ -1621,7 +1621,7 @@ public class Character : MonoBehaviour
     {
         bool result = false;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null && shield.CurrentCapacity > 0)
+        if (shield != null && shield.CurrentCapacity > 0)
         {
             result = true;
         }
@@ -1640,7 +1640,7 @@ public class Character : MonoBehaviour
         {
             deployed = true;
 
-            yield return (object)null;
+            yield return null;
 
             mobAnimControllerScript.PlayAnim("doDeploy");
         }
@@ -1772,7 +1772,7 @@ public class Character : MonoBehaviour
             {
                 value = 0;
             }
-            FMODeventParam.setValue((float)value);
+            FMODeventParam.setValue(value);
         }
         if (!MP)
         {
@@ -1849,7 +1849,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     val.ItemEvent_OnDebuffed(this, e);
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2019,9 +2019,9 @@ public class Character : MonoBehaviour
     {
         float num = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.DamageMin;
+            num += weapon.DamageMin;
         }
         return num;
     }
@@ -2030,9 +2030,9 @@ public class Character : MonoBehaviour
     {
         float num = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.DamageMax;
+            num += weapon.DamageMax;
         }
         return num;
     }
@@ -2041,19 +2041,19 @@ public class Character : MonoBehaviour
     {
         float num = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.TUCost;
+            num += weapon.TUCost;
         }
         return num;
     }
 
     public virtual float GetAccuracy()
     {
-        float num = Accuracy + (float)base_hit;
+        float num = Accuracy + base_hit;
         num += hitChanceMod;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
             num += weapon.Accuracy;
         }
@@ -2067,7 +2067,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_Accuracy;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2218,14 +2218,14 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetCritChance()
     {
-        float num = CriticalChance + critChanceMod + (float)base_crit;
+        float num = CriticalChance + critChanceMod + base_crit;
         if (isHackProgram && !isMob)
         {
-            num = critChanceMod + HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_CR"), (float)HackingControl.GetLevel()) / 100f;
+            num = critChanceMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_CR"), HackingControl.GetLevel()) / 100f;
             return num;
         }
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
             num += weapon.CriticalChance / 100f;
         }
@@ -2239,7 +2239,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_Crit;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2261,7 +2261,7 @@ public class Character : MonoBehaviour
     {
         float num = critResistanceMod;
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
             num += armor.CritResistance;
         }
@@ -2275,7 +2275,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_CritResist;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2346,7 +2346,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetHealthPercent()
     {
-        return (float)hP_current * 1f / ((float)hP_max * 1f);
+        return hP_current * 1f / (hP_max * 1f);
     }
 
     public virtual void SetArmorMod(float amount)
@@ -2471,7 +2471,7 @@ public class Character : MonoBehaviour
                     if ((bool)val)
                     {
                         num += val.GetResistance(type);
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                     }
                 }
             }
@@ -2492,7 +2492,7 @@ public class Character : MonoBehaviour
             if ((bool)effect)
             {
                 num += effect.GetResistance(type);
-                UnityRuntimeServices.Update(enumerator2, (object)effect);
+                UnityRuntimeServices.Update(enumerator2, effect);
             }
         }
         num = Mathf.Clamp(num, -1f, 1f);
@@ -2551,12 +2551,12 @@ public class Character : MonoBehaviour
         float num = 0f;
         if (isHackProgram && !isMob)
         {
-            num = HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_DR"), (float)HackingControl.GetLevel()) / 100f;
+            num = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
             Debug.Log(this + " has " + Mathf.Round(num * 100f) + "% damage reduction w. HACK_DR rating of " + Game.GetPlayerInfo().GetKey("HACK_DR") + " at deck level " + HackingControl.GetLevel());
             return num;
         }
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
             num = armor.GetDamageReduction();
             InventoryItem val = default(InventoryItem);
@@ -2567,7 +2567,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_ArmorBlock * armor.GetDamageReduction();
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
             float num2 = armorMod;
@@ -2606,13 +2606,13 @@ public class Character : MonoBehaviour
         }
         else if (isHackProgram && !isMob)
         {
-            result = dodgeMod + HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_EV"), (float)HackingControl.GetLevel());
+            result = dodgeMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_EV"), HackingControl.GetLevel());
         }
         else
         {
-            float num = DodgeChance + dodgeMod + (float)base_dodge;
+            float num = DodgeChance + dodgeMod + base_dodge;
             Item_Armor armor = Inventory.GetArmor();
-            if ((Object)armor != (Object)null)
+            if (armor != null)
             {
                 num += armor.DodgeChance;
             }
@@ -2626,7 +2626,7 @@ public class Character : MonoBehaviour
                     if ((bool)val)
                     {
                         num += val.Mod_Dodge;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                     }
                 }
             }
@@ -2647,9 +2647,9 @@ public class Character : MonoBehaviour
     {
         float num = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
-            num += (float)shield.MaxCapacity;
+            num += shield.MaxCapacity;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2661,7 +2661,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_ShieldCharge;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2680,9 +2680,9 @@ public class Character : MonoBehaviour
     {
         float num = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
-            num += (float)shield.CurrentCapacity;
+            num += shield.CurrentCapacity;
         }
         return num;
     }
@@ -2702,7 +2702,7 @@ public class Character : MonoBehaviour
         }
         else
         {
-            float num = damageMod + (float)base_dmg;
+            float num = damageMod + base_dmg;
             IEnumerator enumerator = default(IEnumerator);
             try
             {
@@ -2713,7 +2713,7 @@ public class Character : MonoBehaviour
                     if ((bool)val && val.Mod_Damage != 0f)
                     {
                         num += val.Mod_Damage;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                     }
                 }
             }
@@ -2743,7 +2743,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_DamageResist;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
             return num;
@@ -2777,7 +2777,7 @@ public class Character : MonoBehaviour
     {
         int num = tuCostMod + base_tuMod;
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
             num += armor.TUModifier;
         }
@@ -2791,7 +2791,7 @@ public class Character : MonoBehaviour
                 if ((bool)val)
                 {
                     num += val.Mod_TU;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    UnityRuntimeServices.Update(enumerator, val);
                 }
             }
         }
@@ -2963,7 +2963,7 @@ public class Character : MonoBehaviour
         // Masking lives in the HACK_MP player key and is clamped to the range 0 to HACK_MP_MAX.
         // NPCs are skipped.
         int num = Game.GetPlayerInfo().GetKey("HACK_MP");
-        num = (int)((float)num + amount);
+        num = (int)(num + amount);
         Debug.Log("Restore " + amount + " MP");
         CombatLog.Log("\t<color=#34fe57><color=#72caee>" + GetName() + "</color> regenerates " + amount + " MP!</color>", CombatLogType.Healing);
         num = Mathf.Clamp(num, 0, Game.GetPlayerInfo().GetKey("HACK_MP_MAX"));
@@ -3010,7 +3010,7 @@ public class Character : MonoBehaviour
                 {
                     // The afflicted state is switched off again once a heal lifts HP above 20% of
                     // max.
-                    if (hP_current <= Mathf.Round((float)hP_max * 0.2f))
+                    if (hP_current <= Mathf.Round(hP_max * 0.2f))
                     {
                         if (!ignoreAfflicted)
                         {
@@ -3061,7 +3061,7 @@ public class Character : MonoBehaviour
                 if ((bool)val3)
                 {
                     val3.ItemEvent_OnHeal(this, amount);
-                    UnityRuntimeServices.Update(enumerator, (object)val3);
+                    UnityRuntimeServices.Update(enumerator, val3);
                 }
             }
         }
@@ -3098,7 +3098,7 @@ public class Character : MonoBehaviour
     public virtual void EVENT_RestoreShields(int amount)
     {
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
             shield.CurrentCapacity += amount;
             MonoBehaviour.print(GetName() + " was healed for " + amount + " shields by an event!");
@@ -3370,7 +3370,7 @@ public class Character : MonoBehaviour
         while (num < num2)
         {
             EFFECT_Zeroing eFFECT_Zeroing = array[num];
-            if ((bool)eFFECT_Zeroing && (Object)eFFECT_Zeroing.target == (Object)t)
+            if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 eFFECT_Zeroing.RemoveEffect();
             }
@@ -3396,7 +3396,7 @@ public class Character : MonoBehaviour
         while (num < num2)
         {
             EFFECT_Zeroing eFFECT_Zeroing = array[num];
-            if ((bool)eFFECT_Zeroing && (Object)eFFECT_Zeroing.target == (Object)t)
+            if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 mod_Zeroing += eFFECT_Zeroing.acc;
                 eFFECT_Zeroing.RemoveEffect();
@@ -3436,7 +3436,7 @@ public class Character : MonoBehaviour
         last_damage = (int)damage;
         // DmgRedirect is set only by RedirectDamage. This keeps damage that a guardian has taken
         // over from being passed on a second time to that guardian's own guardian.
-        if (!DmgRedirect && (Object)myGuardian != (Object)null)
+        if (!DmgRedirect && myGuardian != null)
         {
             if (!ignoreGuardian && !cannotBeGuarded)
             {
@@ -3513,7 +3513,7 @@ public class Character : MonoBehaviour
                     // shown as barrier damage.
                     if (!(mod >= 0f) && (bool)(array2[m] as EFFECT_Barrier))
                     {
-                        barrierDamage = (int)((float)barrierDamage + Mathf.Abs(mod));
+                        barrierDamage = (int)(barrierDamage + Mathf.Abs(mod));
                     }
                     damage = Mathf.Round(damage);
                 }
@@ -3532,7 +3532,7 @@ public class Character : MonoBehaviour
                     if ((bool)value)
                     {
                         value.ItemEvent_OnGetHit(attacker, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator, (object)value);
+                        UnityRuntimeServices.Update(enumerator, value);
                     }
                 }
             }
@@ -3548,7 +3548,7 @@ public class Character : MonoBehaviour
             // before the shield and armor stages.
             if (!(delay <= 0f))
             {
-                yield return (object)new WaitForSeconds(delay);
+                yield return new WaitForSeconds(delay);
             }
             // An attacker that died during the delay does no damage at all.
             if (!attacker.GetIsAlive())
@@ -3576,7 +3576,7 @@ public class Character : MonoBehaviour
         if (hitsShields == t && !(damage <= 0f))
         {
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null && !hasBarrier && !myGuardian)
+            if (shield != null && !hasBarrier && !myGuardian)
             {
                 StartCoroutine(shield.TakeDamage());
             }
@@ -3598,7 +3598,7 @@ public class Character : MonoBehaviour
                         if ((bool)value2)
                         {
                             value2.ItemEvent_OnCrit(attacker, damage);
-                            UnityRuntimeServices.Update(enumerator2, (object)value2);
+                            UnityRuntimeServices.Update(enumerator2, value2);
                         }
                     }
                 }
@@ -3649,7 +3649,7 @@ public class Character : MonoBehaviour
                         if ((bool)value3)
                         {
                             value3.ItemEvent_OnTakeShieldDamage(attacker, this, damage, isCritical);
-                            UnityRuntimeServices.Update(enumerator3, (object)value3);
+                            UnityRuntimeServices.Update(enumerator3, value3);
                         }
                     }
                 }
@@ -3666,7 +3666,7 @@ public class Character : MonoBehaviour
                 // more reaches the next stages.
                 if ((bool)attacker && attacker.GetIsPlayer() && attacker.IsUsingWeaponAbility() && shieldDamage > 1 && !(attacker.Inventory.GetWeapon().Mod_ShieldPierce <= 0f))
                 {
-                    shieldDamage = (int)((float)shieldDamage - (float)shieldDamage * attacker.Inventory.GetWeapon().Mod_ShieldPierce);
+                    shieldDamage = (int)(shieldDamage - shieldDamage * attacker.Inventory.GetWeapon().Mod_ShieldPierce);
                     if (shieldDamage < 0)
                     {
                         shieldDamage = 0;
@@ -3685,7 +3685,7 @@ public class Character : MonoBehaviour
         if (!(damage <= 0f))
         {
             dmgModChar = (int)Mathf.Round(damage * GetDamageTakeMod());
-            damage += (float)dmgModChar;
+            damage += dmgModChar;
         }
         if (!(damage <= 0f))
         {
@@ -3724,7 +3724,7 @@ public class Character : MonoBehaviour
                 armorDamage = (int)Mathf.Round(ArmorDamageAbsorbed(damage));
                 if ((bool)attacker && attacker.GetIsPlayer() && attacker.IsUsingWeaponAbility() && armorDamage > 1 && !(attacker.Inventory.GetWeapon().Mod_ArmorPierce <= 0f))
                 {
-                    armorDamage = (int)((float)armorDamage - (float)armorDamage * attacker.Inventory.GetWeapon().Mod_ArmorPierce);
+                    armorDamage = (int)(armorDamage - armorDamage * attacker.Inventory.GetWeapon().Mod_ArmorPierce);
                     if (armorDamage < 0)
                     {
                         armorDamage = 0;
@@ -3742,7 +3742,7 @@ public class Character : MonoBehaviour
                 // Resistance lies between -1 and 1. A negative value adds damage. For example, 20
                 // damage at -0.3 resist gives resistDamage -6, so 26 goes through.
                 resistDamage = (int)Mathf.Round(damage * resistance);
-                damage -= (float)resistDamage;
+                damage -= resistDamage;
             }
         }
         damage = Mathf.Round(damage);
@@ -3779,7 +3779,7 @@ public class Character : MonoBehaviour
                     if ((bool)val)
                     {
                         val.TookDamage(damage, type);
-                        UnityRuntimeServices.Update(enumerator4, (object)val);
+                        UnityRuntimeServices.Update(enumerator4, val);
                     }
                 }
             }
@@ -3816,7 +3816,7 @@ public class Character : MonoBehaviour
                     if ((bool)value4)
                     {
                         value4.ItemEvent_OnTakeDamage(attacker, this, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator5, (object)value4);
+                        UnityRuntimeServices.Update(enumerator5, value4);
                     }
                 }
             }
@@ -3854,7 +3854,7 @@ public class Character : MonoBehaviour
                             if ((bool)value5)
                             {
                                 value5.ItemEvent_OnDealDamage(this, damage, isCritical, type);
-                                UnityRuntimeServices.Update(enumerator6, (object)value5);
+                                UnityRuntimeServices.Update(enumerator6, value5);
                             }
                         }
                     }
@@ -3897,7 +3897,7 @@ public class Character : MonoBehaviour
     {
         if (!cannotBeGuarded)
         {
-            if ((Object)myGuardian != (Object)null)
+            if (myGuardian != null)
             {
                 myGuardian.gameObject.SendMessage("SM_NewGuardian", this, SendMessageOptions.DontRequireReceiver);
             }
@@ -3912,7 +3912,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void EndGuardian(Character oldGuard)
     {
-        if ((Object)myGuardian == (Object)oldGuard)
+        if (myGuardian == oldGuard)
         {
             myGuardian = null;
         }
@@ -3935,7 +3935,7 @@ public class Character : MonoBehaviour
             {
                 result = overshieldAmount;
             }
-            overshieldAmount = (int)((float)overshieldAmount - result);
+            overshieldAmount = (int)(overshieldAmount - result);
             if (overshieldAmount <= 0)
             {
                 overshieldEffect.Shatter();
@@ -3953,7 +3953,7 @@ public class Character : MonoBehaviour
     {
         float result = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield == (Object)null || shield.CurrentCapacity <= 0)
+        if (shield == null || shield.CurrentCapacity <= 0)
         {
             result = 0f;
         }
@@ -3972,7 +3972,7 @@ public class Character : MonoBehaviour
                         // Worked example: a base absorb of 10 with Mod_ShieldBlock values of 0.2
                         // and 0.1 gives 13.
                         num += val.Mod_ShieldBlock * shield.GetDamageAbsorb();
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                     }
                 }
             }
@@ -4017,7 +4017,7 @@ public class Character : MonoBehaviour
             }
             else
             {
-                float num2 = HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_DR"), (float)HackingControl.GetLevel()) / 100f;
+                float num2 = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
                 // Worked example: a rating of 25, which is 0.25, against 10 damage blocks 3 after
                 // rounding.
                 num = (int)Mathf.Round(num2 * damage);
@@ -4031,12 +4031,12 @@ public class Character : MonoBehaviour
         else
         {
             Item_Armor armor = Inventory.GetArmor();
-            if ((Object)armor != (Object)null && !(damage <= 0f))
+            if (armor != null && !(damage <= 0f))
             {
                 num = (int)GetDamageReduction();
             }
             // A flat block of 8 against 5 damage is cut down to 4, so 1 still gets through.
-            if (!((float)num <= damage))
+            if (!(num <= damage))
             {
                 num = (int)(damage - 1f);
             }
@@ -4071,7 +4071,7 @@ public class Character : MonoBehaviour
         if (pips > 0)
         {
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
                 if (shield.GetCurrentCapacity() > 0)
                 {
@@ -4086,7 +4086,7 @@ public class Character : MonoBehaviour
                             if ((bool)val)
                             {
                                 val.ItemEvent_OnReducePips(this, pips);
-                                UnityRuntimeServices.Update(enumerator, (object)val);
+                                UnityRuntimeServices.Update(enumerator, val);
                             }
                         }
                     }
@@ -4107,7 +4107,7 @@ public class Character : MonoBehaviour
 
     private void ApplyArmorDamage(int damage, Character attacker)
     {
-        if (damage > 0 && (Object)attacker != (Object)null)
+        if (damage > 0 && attacker != null)
         {
             attacker.gameObject.SendMessage("SM_DamagedArmor", damage, SendMessageOptions.DontRequireReceiver);
         }
@@ -4139,7 +4139,7 @@ public class Character : MonoBehaviour
             text2 = ((!attacker.GetIsMob()) ? ("<color=#72caee>" + text2) : ("<color=#D03536>" + text2));
             if (GetDamageSource() != string.Empty)
             {
-                if ((Object)attacker == (Object)this)
+                if (attacker == this)
                 {
                     CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
                     return;
@@ -4154,7 +4154,7 @@ public class Character : MonoBehaviour
                     CombatLog.Log(text2 + "'s</color> " + damageSource + " hit " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
                 }
             }
-            else if ((Object)attacker == (Object)this)
+            else if (attacker == this)
             {
                 CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
             }
@@ -4199,7 +4199,7 @@ public class Character : MonoBehaviour
             {
                 int num = Game.GetPlayerInfo().GetKey("HACK_MP");
                 // The debug-immortal component cancels Masking damage completely.
-                if ((Object)gameObject.GetComponent<EFFECT_DEBUG_IMMORTAL>() != (Object)null)
+                if (gameObject.GetComponent<EFFECT_DEBUG_IMMORTAL>() != null)
                 {
                     damage = 0;
                     return;
@@ -4207,9 +4207,9 @@ public class Character : MonoBehaviour
                 Effect effect = GetEffect("HACKING_HAUNT");
                 // A haunt effect raises Masking damage by its amount as a fraction. For example,
                 // 10 damage at 0.5 becomes 15.
-                if ((Object)effect != (Object)null && !(effect.amount * (float)damage <= 0f))
+                if (effect != null && !(effect.amount * damage <= 0f))
                 {
-                    damage = (int)((float)damage + effect.amount * (float)damage);
+                    damage = (int)(damage + effect.amount * damage);
                     CombatLog.Log("Masking damage is boosted " + Mathf.Round(effect.amount * 100f) + "% by " + effect.display_name + "!", CombatLogType.ElementResist);
                 }
                 num -= damage;
@@ -4221,7 +4221,7 @@ public class Character : MonoBehaviour
                 {
                     num = 0;
                     HackingControl.CoreUnmasked();
-                    if ((Object)CombatManager.GetInstance() != (Object)null && CombatManager.GetInstance().InCombat == flag)
+                    if (CombatManager.GetInstance() != null && CombatManager.GetInstance().InCombat == flag)
                     {
                         StartCoroutine(CombatManager.GetInstance().EndFightLose());
                     }
@@ -4330,13 +4330,13 @@ public class Character : MonoBehaviour
                         if ((bool)val2)
                         {
                             float num3 = val2.ItemEvent_IncomingDeath(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, (object)val2);
+                            UnityRuntimeServices.Update(enumerator, val2);
                             if (!(num3 <= 0f))
                             {
                                 // Healing goes through RestoreHealth so that heal hooks fire and
                                 // the save is logged under the item's name.
                                 RestoreHealth((int)num3, val2.GetDisplayName());
-                                UnityRuntimeServices.Update(enumerator, (object)val2);
+                                UnityRuntimeServices.Update(enumerator, val2);
                                 UpdateTab();
                                 return;
                             }
@@ -4375,12 +4375,12 @@ public class Character : MonoBehaviour
             // threshold is 10.
             if (isMob)
             {
-                if (hP_current <= Mathf.Round((float)hP_max * 0.2f) && !ignoreAfflicted)
+                if (hP_current <= Mathf.Round(hP_max * 0.2f) && !ignoreAfflicted)
                 {
                     mobAnimControllerScript.SetBool("isAfflicted", true);
                 }
             }
-            else if (hP_current <= Mathf.Round((float)hP_max * 0.2f))
+            else if (hP_current <= Mathf.Round(hP_max * 0.2f))
             {
                 character.PlaySound("event:/combat/player/death_near");
             }
@@ -4418,7 +4418,7 @@ public class Character : MonoBehaviour
                         if ((bool)value)
                         {
                             value.ItemEvent_DeathBlow(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, (object)value);
+                            UnityRuntimeServices.Update(enumerator, value);
                         }
                     }
                 }
@@ -4465,7 +4465,7 @@ public class Character : MonoBehaviour
         {
             mobAnimControllerScript.PlayAnim("isDying");
         }
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
             _tab.Disable();
         }
@@ -4497,7 +4497,7 @@ public class Character : MonoBehaviour
         }
         if ((bool)OnDeathBlast)
         {
-            GameObject val3 = (GameObject)UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
+            GameObject val3 = UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
             Vector3 localPosition = val3.transform.localPosition;
             localPosition.y = val3.transform.localPosition.y + 0.01f;
             val3.transform.localPosition = localPosition;
@@ -4519,7 +4519,7 @@ public class Character : MonoBehaviour
             GameObject val4 = onDeathParticles[num6];
             if ((bool)val4)
             {
-                GameObject val5 = (GameObject)UnityEngine.Object.Instantiate(val4, myHitFx.transform.position, Quaternion.identity);
+                GameObject val5 = UnityEngine.Object.Instantiate(val4, myHitFx.transform.position, Quaternion.identity);
                 val5.transform.parent = myHitFx.transform;
                 val5.transform.localPosition = Vector3.zero;
             }
@@ -4568,7 +4568,7 @@ public class Character : MonoBehaviour
                     if (UnityEngine.Random.Range(0, 100) < 50)
                     {
                         GameObject sparkParent = array5[num10].gameObject;
-                        GameObject val7 = (GameObject)UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
+                        GameObject val7 = UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
                         val7.transform.parent = sparkParent.transform;
                         val7.transform.localPosition = new Vector3(0f, 0f, 0f);
                     }
@@ -4584,7 +4584,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void DeathAggroDrop()
     {
-        if ((Object)CombatManager.GetInstance() != (Object)null)
+        if (CombatManager.GetInstance() != null)
         {
             Character[] mobArray = CombatManager.GetInstance().GetMobArray();
             Character[] array = mobArray;
@@ -4597,7 +4597,7 @@ public class Character : MonoBehaviour
                 {
                     val.mobBattleAi.InitThreatTracker();
                 }
-                val.mobBattleAi.ThreatTracker.TargetDeath(this as Character);
+                val.mobBattleAi.ThreatTracker.TargetDeath(this);
                 num++;
             }
         }
@@ -4642,7 +4642,7 @@ public class Character : MonoBehaviour
         {
             HackingControl.CoreDeath();
         }
-        if (!GetIsMob() && (Object)crewMonitor != (Object)null)
+        if (!GetIsMob() && crewMonitor != null)
         {
             crewMonitor.CharacterDeath(this);
         }
@@ -4658,7 +4658,7 @@ public class Character : MonoBehaviour
 
     private IEnumerator ConstructDeath()
     {
-        yield return (object)new WaitForSeconds(5);
+        yield return new WaitForSeconds(5);
         UnityEngine.Object.Destroy(gameObject);
     }
 
@@ -4787,10 +4787,10 @@ public class Character : MonoBehaviour
                 while (enumerator.MoveNext())
                 {
                     val = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
-                    if ((Object)val == (Object)buff)
+                    if (val == buff)
                     {
                         val.Purge();
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                         UpdateTab();
                         return true;
                     }
@@ -4891,13 +4891,13 @@ public class Character : MonoBehaviour
     {
         Character cm = this;
         int num = armorDamage + healthDamage + shieldDamage;
-        if ((Object)fctManager == (Object)null)
+        if (fctManager == null)
         {
             fctManager = GameObject.Find("BattleBits").GetComponent<FloatingCombatTextManager>();
         }
         if ((bool)mobAnimControllerScript)
         {
-            if (isMob && (Object)attacker != (Object)null && !ignoreThreat)
+            if (isMob && attacker != null && !ignoreThreat)
             {
                 int num2 = Mathf.Abs(num);
                 EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
@@ -4916,7 +4916,7 @@ public class Character : MonoBehaviour
                         if ((bool)val)
                         {
                             threatBoost += val.Mod_Threat;
-                            UnityRuntimeServices.Update(enumerator, (object)val);
+                            UnityRuntimeServices.Update(enumerator, val);
                         }
                     }
                 }
@@ -4930,7 +4930,7 @@ public class Character : MonoBehaviour
                 }
                 if (threatBoost != 0f)
                 {
-                    num2 = (int)((float)num2 + (float)num2 * threatBoost);
+                    num2 = (int)(num2 + num2 * threatBoost);
                     if (num2 < 0)
                     {
                         num2 = 0;
@@ -4956,40 +4956,40 @@ public class Character : MonoBehaviour
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else if (barrierDamage > 0 && healthDamage > 0 && shieldDamage <= 0)
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else if (shieldDamage > 0 && healthDamage > 0 && barrierDamage <= 0)
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else
         {
             if (shieldDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
             }
             if (barrierDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
             }
             if (healthDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             }
             cm.DoTabShake();
         }
@@ -5005,7 +5005,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void AddThreat(Character attacker, int a)
     {
-        if (isMob && (Object)attacker != (Object)null)
+        if (isMob && attacker != null)
         {
             int num = Mathf.Abs(a);
             EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
@@ -5024,7 +5024,7 @@ public class Character : MonoBehaviour
                     if ((bool)val)
                     {
                         threatBoost += val.Mod_Threat;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        UnityRuntimeServices.Update(enumerator, val);
                     }
                 }
             }
@@ -5038,7 +5038,7 @@ public class Character : MonoBehaviour
             }
             if (threatBoost != 0f)
             {
-                num = (int)((float)num + (float)num * threatBoost);
+                num = (int)(num + num * threatBoost);
                 if (num < 0)
                 {
                     num = 0;
@@ -5055,7 +5055,7 @@ public class Character : MonoBehaviour
 
     public virtual void ModThreat(Character attacker, int a)
     {
-        if (isMob && (Object)attacker != (Object)null)
+        if (isMob && attacker != null)
         {
             if (!mobBattleAi.ThreatTracker)
             {

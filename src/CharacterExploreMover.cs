@@ -97,7 +97,7 @@ public class CharacterExploreMover : MonoBehaviour
 		{
 			_currentNode.ExitNode(GetCharacter());
 			// Occupancy is cleared on the old node whether or not this mover owns the AI.
-			_currentNode.SetOccupyingAI((Enemy_AI_Explore)null);
+			_currentNode.SetOccupyingAI(null);
         }        
         transform.position = node.transform.position + this.PositionOffset;
         _currentNode = node;
@@ -198,7 +198,7 @@ public class CharacterExploreMover : MonoBehaviour
         _currentNode = targetNode;
         _moveOrigin.ExitNode(GetCharacter());
 		if (ai != null) {
-			_moveOrigin.SetOccupyingAI((Enemy_AI_Explore)null);
+			_moveOrigin.SetOccupyingAI(null);
 			_moveTarget.SetOccupyingAI(ai);
 		}
 		_moveTarget.EnterNode(GetCharacter());
@@ -221,7 +221,7 @@ public class CharacterExploreMover : MonoBehaviour
 		_currentNode = targetNode;
 		_moveOrigin.ExitNode(GetCharacter());
 		if (ai != null) {
-			_moveOrigin.SetOccupyingAI((Enemy_AI_Explore)null);
+			_moveOrigin.SetOccupyingAI(null);
 			_moveTarget.SetOccupyingAI(ai);
 		}
 		_moveTarget.EnterNode(GetCharacter());

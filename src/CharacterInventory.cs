@@ -178,7 +178,7 @@ public class CharacterInventory : MonoBehaviour
 	{
 		if (!_weapon)
 		{
-			_weapon = (Item_Weapon)gameObject.GetComponentInChildren<Item_Weapon>();
+			_weapon = gameObject.GetComponentInChildren<Item_Weapon>();
 		}
 		return _weapon;
 	}
@@ -187,7 +187,7 @@ public class CharacterInventory : MonoBehaviour
 	{
 		if (!_armor)
 		{
-			_armor = (Item_Armor)gameObject.GetComponentInChildren<Item_Armor>();
+			_armor = gameObject.GetComponentInChildren<Item_Armor>();
 		}
 		return _armor;
 	}
@@ -197,7 +197,7 @@ public class CharacterInventory : MonoBehaviour
 		// The extra check on this skips the lookup once the component has been destroyed.
 		if (!_shield && this)
 		{
-			_shield = (Item_Shield)gameObject.GetComponentInChildren<Item_Shield>();
+			_shield = gameObject.GetComponentInChildren<Item_Shield>();
 		}
 		return _shield;
 	}
@@ -206,7 +206,7 @@ public class CharacterInventory : MonoBehaviour
 	{
 		if (!_accessory && this)
 		{
-			_accessory = (Item_Accessory)gameObject.GetComponentInChildren<Item_Accessory>();
+			_accessory = gameObject.GetComponentInChildren<Item_Accessory>();
 		}
 		return _accessory;
 	}

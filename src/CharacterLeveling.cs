@@ -123,7 +123,7 @@ public class CharacterLeveling : MonoBehaviour
             _instance = (CharacterLeveling) UnityEngine.Object.FindObjectOfType(typeof(CharacterLeveling));
             if (_instance == null)
                 Debug.LogError(
-                    (object) "CharacterLeveling.GetInstance(): No CharacterLeveling component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
+                    "CharacterLeveling.GetInstance(): No CharacterLeveling component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
         }
 
         return _instance;

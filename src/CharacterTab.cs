@@ -133,7 +133,7 @@ public class CharacterTab : UnityEngine.MonoBehaviour
 
 		while (enumerator7.MoveNext())
 		{
-			ShieldPipIcon icon = (ShieldPipIcon) enumerator7.Current;
+			ShieldPipIcon icon = enumerator7.Current;
 
 			if (icon)
 			{

@@ -118,7 +118,7 @@ public class ChromaControl : MonoBehaviour
 	public static bool KeyColorToBlack(Key key, Color c, float fadeTime, float sustain)
 	{
 		if (!Using()) return false;
-		if (key == Key.Invalid || (int)key == 0) return false;
+		if (key == Key.Invalid || key == 0) return false;
 		fades.RemoveAll(f => !f.allKeys && f.key == key);
 		Chroma.Instance.Keyboard.SetKey(key, ToChroma(c));
 		AddFade(key, false, c, fadeTime, sustain);

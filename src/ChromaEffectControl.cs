@@ -350,7 +350,7 @@ public class ChromaEffectControl : MonoBehaviour {
 		GameObject go = new GameObject();
 		go.name = "NEW EFFECT";
 		go.transform.SetParent(this.transform);
-		activeEffect = (ChromaEffect)go.AddComponent<ChromaEffect>();
+		activeEffect = go.AddComponent<ChromaEffect>();
 		
 		
 	}

@@ -40,18 +40,18 @@ public class CoffeeMachine : MonoBehaviour
 
     public virtual void SM_PlayIdleEvent()
     {
-        if ((UnityEngine.Object)MP != (UnityEngine.Object)null && FMOD_idle != string.Empty)
+        if (MP != null && FMOD_idle != string.Empty)
             MP.PlayAmbientEffect(FMOD_idle, this.gameObject);
     }
 
     public virtual void Start()
     {
         CoffeeMachine coffeeMachine1 = this;
-        if (!(bool)(UnityEngine.Object)MP)
+        if (!(bool)MP)
             MP = MusicPlayer.GetInstance();
-        if (!(bool)(UnityEngine.Object)IP)
+        if (!(bool)IP)
             IP = this.gameObject.GetComponent<InteractiveProp>();
-        StartCoroutine((IEnumerator)coffeeMachine1.Init());
+        StartCoroutine(coffeeMachine1.Init());
     }
 
     public virtual void Update()
@@ -65,15 +65,15 @@ public class CoffeeMachine : MonoBehaviour
                 // with deltaTime 0.02 it ends after 50 frames.
                 lerp += Time.deltaTime;
                 tempColor = Color.Lerp(offColor, onColor, lerp);
-                if ((UnityEngine.Object)mySignMat != (UnityEngine.Object)null)
+                if (mySignMat != null)
                     mySignMat.SetColor("_Color", tempColor);
                 // At the end the exact target colour is set, because Color.Lerp clamps but lerp
                 // overshoots past 1.
-                if (!((double)lerp < 1.0))
+                if (!(lerp < 1.0))
                 {
                     lerp = 0.0f;
                     doSignOn = false;
-                    if ((bool)(UnityEngine.Object)mySignMat)
+                    if ((bool)mySignMat)
                         mySignMat.SetColor("_Color", onColor);
                     // Returning here keeps doSignOff from advancing the shared lerp in the same
                     // frame the fade-in finishes.
@@ -86,13 +86,13 @@ public class CoffeeMachine : MonoBehaviour
             {
                 lerp += Time.deltaTime;
                 tempColor = Color.Lerp(onColor, offColor, lerp);
-                if ((UnityEngine.Object)mySignMat != (UnityEngine.Object)null)
+                if (mySignMat != null)
                     mySignMat.SetColor("_Color", tempColor);
-                if (!((double)lerp < 1.0))
+                if (!(lerp < 1.0))
                 {
                     lerp = 0.0f;
                     doSignOff = false;
-                    if ((bool)(UnityEngine.Object)mySignMat)
+                    if ((bool)mySignMat)
                         mySignMat.SetColor("_Color", offColor);
                 }
             }
@@ -104,7 +104,7 @@ public class CoffeeMachine : MonoBehaviour
         // Gizmos are only drawn in the editor; the sphere radius is in world units.
         if (!Application.isEditor)
             return;
-        if ((UnityEngine.Object)myNodeAnchor != (UnityEngine.Object)null)
+        if (myNodeAnchor != null)
         {
             Gizmos.color = Color.white;
             Gizmos.DrawSphere(myNodeAnchor.transform.position, 12f);
@@ -116,20 +116,20 @@ public class CoffeeMachine : MonoBehaviour
     {
         // The one-second wait lets the map and InteractiveProp finish setting up before they are
         // used here.
-        yield return (object)new WaitForSeconds(1f);
-        if ((bool)(UnityEngine.Object)IP)
-            IP.AddListener((UnityEngine.Component)this);
+        yield return new WaitForSeconds(1f);
+        if ((bool)IP)
+            IP.AddListener(this);
         // Boo equality with false is true for a null or destroyed anchor, so the trigger is only
         // placed when an anchor exists.
-        if (!RuntimeServices.EqualityOperator((object)myNodeAnchor, (object)false))
+        if (!RuntimeServices.EqualityOperator(myNodeAnchor, false))
         {
             NavNode nearestNodeTo = Game.GetMap().FindNearestNodeTo(myNodeAnchor.transform.position);
             CoffeeMachine_Trigger coffeeMachineTrigger = nearestNodeTo.gameObject.AddComponent<CoffeeMachine_Trigger>();
             coffeeMachineTrigger.Init(this);
             // The anchor only marks a position; once the trigger is on the node it is removed.
-            UnityEngine.Object.Destroy((UnityEngine.Object)myNodeAnchor);
+            UnityEngine.Object.Destroy(myNodeAnchor);
         }
-        if ((UnityEngine.Object)mySign == (UnityEngine.Object)null)
+        if (mySign == null)
             yield break;
         else
         {
@@ -152,23 +152,23 @@ public class CoffeeMachine : MonoBehaviour
 
     public virtual void TriggerEnter()
     {
-        if ((UnityEngine.Object)myAnimator != (UnityEngine.Object)null)
+        if (myAnimator != null)
             myAnimator.SetTrigger("isActive");
-        if ((UnityEngine.Object)MP != (UnityEngine.Object)null && FMOD_greeting != string.Empty)
+        if (MP != null && FMOD_greeting != string.Empty)
             MP.PlayAmbientEffect(FMOD_greeting, this.gameObject);
         // Without a sign material there is nothing to fade, so doSignOn stays false.
-        if (!((UnityEngine.Object)mySignMat != (UnityEngine.Object)null))
+        if (!(mySignMat != null))
             return;
         doSignOn = true;
     }
 
     public virtual void TriggerExit()
     {
-        if ((UnityEngine.Object)myAnimator != (UnityEngine.Object)null)
+        if (myAnimator != null)
             myAnimator.SetTrigger("isInactive");
-        if ((UnityEngine.Object)mySignMat != (UnityEngine.Object)null)
+        if (mySignMat != null)
             doSignOff = true;
-        if ((UnityEngine.Object)MP != (UnityEngine.Object)null && FMOD_goodbye != string.Empty)
+        if (MP != null && FMOD_goodbye != string.Empty)
             MP.PlayAmbientEffect(FMOD_goodbye, this.gameObject);
     }
 
@@ -177,8 +177,8 @@ public class CoffeeMachine : MonoBehaviour
         // During shutdown Unity tears objects down itself, so the material is left alone.
         if (Game.IsQuitting)
             return;
-        if ((bool)(UnityEngine.Object)mySignMat)
-            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)mySignMat);
+        if ((bool)mySignMat)
+            UnityEngine.Object.DestroyImmediate(mySignMat);
     }
 
     public virtual void Main()

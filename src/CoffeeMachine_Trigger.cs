@@ -22,13 +22,13 @@ public class CoffeeMachine_Trigger : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void SM_Enter(NavNode n)
     {
-        if ((UnityEngine.Object)myMachine != (UnityEngine.Object)null)
+        if (myMachine != null)
             myMachine.TriggerEnter();
     }
 
     public virtual void SM_Exit()
     {
-        if ((UnityEngine.Object)myMachine != (UnityEngine.Object)null)
+        if (myMachine != null)
             myMachine.TriggerExit();
     }
 

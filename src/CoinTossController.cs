@@ -30,17 +30,17 @@ public class CoinTossController : MonoBehaviour
         if (UnityEngine.Random.Range(1, 101) <= 50)
         {
             UnityEngine.Object.Instantiate(heads, transform.position, Quaternion.identity);
-            if ((bool)(UnityEngine.Object)reference)
+            if ((bool)reference)
                 reference.DoCoinToss(headsResult);
             // The controller removes itself after reporting either result.
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.Destroy(gameObject);
             return;
         }
         var tailsResult = false;
         UnityEngine.Object.Instantiate(tails, transform.position, Quaternion.identity);
-        if ((bool)(UnityEngine.Object)reference)
+        if ((bool)reference)
             reference.DoCoinToss(tailsResult);
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 
     public virtual void Main()

@@ -134,8 +134,8 @@ public class CombatController : MonoBehaviour
 			{
 				num = 1;
 			}
-			num = (int)((float)num * mobXpBase);
-			num = (int)((float)num + (float)num * mob.MobXPMod);
+			num = (int)(num * mobXpBase);
+			num = (int)(num + num * mob.MobXPMod);
 			float a = 1f;
 			if ((bool)PI)
 			{
@@ -147,9 +147,9 @@ public class CombatController : MonoBehaviour
 				{
 					num2 += 10f;
 				}
-				a = Mathf.Lerp(1f, 0.5f, (float)mob._mobLevel / num2);
+				a = Mathf.Lerp(1f, 0.5f, mob._mobLevel / num2);
 			}
-			num = (int)((float)num * a);
+			num = (int)(num * a);
 			if (num < 1)
 			{
 				num = 1;

@@ -202,7 +202,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 							randomCost = -randomCost;
 
-							EFFECT_ModTuCosts swiftnessEffect = itemA.gameObject.AddComponent<EFFECT_ModTuCosts>() as EFFECT_ModTuCosts;
+							EFFECT_ModTuCosts swiftnessEffect = itemA.gameObject.AddComponent<EFFECT_ModTuCosts>();
 
 							swiftnessEffect.display_name = itemA.GetDisplayName();
 							swiftnessEffect.ignoreFirst  = true;
@@ -262,7 +262,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			{
 				Game.PlayBattleCamAnim("BattleCam_NodeOutro");
                 
-				var hackOutro = (GameObject)Instantiate(hackingOutroParticle);
+				var hackOutro = Instantiate(hackingOutroParticle);
 				AddToBattleBox(hackOutro);
 				hackOutro.transform.localScale = Vector3.one;
 				hackOutro.transform.localPosition = Vector3.zero;
@@ -383,7 +383,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 							if (level > combatLevel)
 							{
 								levelDif = level - combatLevel;
-								levelDif = (int) Mathf.Clamp(levelDif, 0, 4);
+								levelDif = Mathf.Clamp(levelDif, 0, 4);
 
 								// The reward drops by 25% per level above the mission level and
 								// rises by 10% per level below it, with the gap capped at 4. With
@@ -396,7 +396,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 							if (level < combatLevel)
 							{
 								levelDif = combatLevel - level;
-								levelDif = (int) Mathf.Clamp(levelDif, 0, 4);
+								levelDif = Mathf.Clamp(levelDif, 0, 4);
 
 								finalMod = (int) (levelDif * lessXpPerLevel * thisXp);
 							}

@@ -641,7 +641,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		if (Hacking)
 			batRoom = hackingBattleRoomPrefab;
 		
-		GameObject br = GameObject.Instantiate(batRoom, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject br = GameObject.Instantiate(batRoom, Vector3.zero, Quaternion.identity);
 		br.name = "Battleroom";
 		
 		myBattleRoom = br.GetComponent<BattleRoomScript>();

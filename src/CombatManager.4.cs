@@ -78,7 +78,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 PlayerTab ui = tempVar[tempVar2];
                 if (ui != null)
-                    ((CharacterTab)(ui)).CombatOver();
+                    ui.CombatOver();
             }
         }
         if (callingMob)
@@ -118,8 +118,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     Transform uaa = tempVar_1[tempVar2_1];
                     if (uaa != null)
                     {
-                        ((Component)(uaa)).gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
-                        ((Component)(uaa)).gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        uaa.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
+                        uaa.gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                     }
                 }
             }
@@ -134,7 +134,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 Character c = ((Character)(tempVar_3));
                 if (c)
                 {
-                    Ability[] abilities = ((Component)(c)).gameObject.GetComponentsInChildren<Ability>();
+                    Ability[] abilities = c.gameObject.GetComponentsInChildren<Ability>();
                     UnityRuntimeServices.Update(tempVar_2, c);
                     {
                         Ability[] tempVar_4 = abilities;
@@ -159,7 +159,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 {
                     Transform uac = tempVar_4[tempVar2_2];
                     if (uac)
-                        ((Component)(uac)).gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        uac.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
@@ -167,22 +167,22 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         if ((c1 != null) 
                     && (_originalCharacters.Count > 0))
         {
-            c1.CopyTo(((PlayerCharacter)(_originalCharacters[0])));
+            c1.CopyTo(_originalCharacters[0]);
         }
         if ((c2 != null) 
                     && (_originalCharacters.Count > 1))
         {
-            c2.CopyTo(((PlayerCharacter)(_originalCharacters[1])));
+            c2.CopyTo(_originalCharacters[1]);
         }
         if ((c3 != null) 
                     && (_originalCharacters.Count > 2))
         {
-            c3.CopyTo(((PlayerCharacter)(_originalCharacters[2])));
+            c3.CopyTo(_originalCharacters[2]);
         }
         if ((c4 != null) 
                     && (_originalCharacters.Count > 3))
         {
-            c4.CopyTo(((PlayerCharacter)(_originalCharacters[3])));
+            c4.CopyTo(_originalCharacters[3]);
         }
         {
             IEnumerator tempVar_5 = UnityRuntimeServices.GetEnumerator(characterScripts);
@@ -209,7 +209,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 PlayerCharacter oc = ((PlayerCharacter)(tempVar_8));
                 if (oc)
                 {
-                    oc.Inventory.SetOwner(((Character)(oc)));
+                    oc.Inventory.SetOwner(oc);
                     UnityRuntimeServices.Update(tempVar_7, oc);
                     oc.Abilities.ResetCooldowns();
                     UnityRuntimeServices.Update(tempVar_7, oc);
@@ -222,32 +222,32 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     && (c1.GetIsAlive() == false)) 
                     && _originalCharacters[0])
         {
-            ((PlayerCharacter)(_originalCharacters[0])).GetTab().DisableInstantly();
-            ((Character)(_originalCharacters[0])).GetTab().gameObject.SetActive(false);
+            _originalCharacters[0].GetTab().DisableInstantly();
+            _originalCharacters[0].GetTab().gameObject.SetActive(false);
             _originalCharacters[0].Die();
         }
         if (((c2 != null) 
                     && (c2.GetIsAlive() == false)) 
                     && _originalCharacters[1])
         {
-            ((PlayerCharacter)(_originalCharacters[1])).GetTab().DisableInstantly();
-            ((Character)(_originalCharacters[1])).GetTab().gameObject.SetActive(false);
+            _originalCharacters[1].GetTab().DisableInstantly();
+            _originalCharacters[1].GetTab().gameObject.SetActive(false);
             _originalCharacters[1].Die();
         }
         if (((c3 != null) 
                     && (c3.GetIsAlive() == false)) 
                     && _originalCharacters[2])
         {
-            ((PlayerCharacter)(_originalCharacters[2])).GetTab().DisableInstantly();
-            ((Character)(_originalCharacters[2])).GetTab().gameObject.SetActive(false);
+            _originalCharacters[2].GetTab().DisableInstantly();
+            _originalCharacters[2].GetTab().gameObject.SetActive(false);
             _originalCharacters[2].Die();
         }
         if (((c4 != null) 
                     && (c4.GetIsAlive() == false)) 
                     && _originalCharacters[3])
         {
-            ((PlayerCharacter)(_originalCharacters[3])).GetTab().DisableInstantly();
-            ((Character)(_originalCharacters[3])).GetTab().gameObject.SetActive(false);
+            _originalCharacters[3].GetTab().DisableInstantly();
+            _originalCharacters[3].GetTab().gameObject.SetActive(false);
             _originalCharacters[3].Die();
         }
         BattleOutroComplete();
@@ -273,7 +273,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 PlayerTab ui = tempVar[tempVar2];
                 if (ui != null)
-                    ((CharacterTab)(ui)).CombatOver();
+                    ui.CombatOver();
             }
         }
         // Normal fights wait fightOverWinDelay before the outro. Hacking fights skip that wait and
@@ -314,8 +314,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     Transform uaa = tempVar_1[tempVar2_1];
                     if (uaa)
                     {
-                        ((Component)(uaa)).gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
-                        ((Component)(uaa)).gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        uaa.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
+                        uaa.gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                     }
                 }
             }
@@ -330,7 +330,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 Character c = ((Character)(tempVar_3));
                 if (c)
                 {
-                    Ability[] abilities = ((Component)(c)).gameObject.GetComponentsInChildren<Ability>();
+                    Ability[] abilities = c.gameObject.GetComponentsInChildren<Ability>();
                     UnityRuntimeServices.Update(tempVar_2, c);
                     {
                         Ability[] tempVar_4 = abilities;
@@ -355,7 +355,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 {
                     Transform uac = tempVar_4[tempVar2_2];
                     if (uac)
-                        ((Component)(uac)).gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        uac.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
@@ -378,22 +378,22 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             if ((c1 != null) 
                         && (_originalCharacters.Count > 0))
             {
-                c1.CopyTo(((PlayerCharacter)(_originalCharacters[0])));
+                c1.CopyTo(_originalCharacters[0]);
             }
             if ((c2 != null) 
                         && (_originalCharacters.Count > 1))
             {
-                c2.CopyTo(((PlayerCharacter)(_originalCharacters[1])));
+                c2.CopyTo(_originalCharacters[1]);
             }
             if ((c3 != null) 
                         && (_originalCharacters.Count > 2))
             {
-                c3.CopyTo(((PlayerCharacter)(_originalCharacters[2])));
+                c3.CopyTo(_originalCharacters[2]);
             }
             if ((c4 != null) 
                         && (_originalCharacters.Count > 3))
             {
-                c4.CopyTo(((PlayerCharacter)(_originalCharacters[3])));
+                c4.CopyTo(_originalCharacters[3]);
             }
             {
                 IEnumerator tempVar_5 = UnityRuntimeServices.GetEnumerator(characterScripts);
@@ -477,7 +477,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                                     }
                                 }
                             }
-                            Syndrome[] ss = ((Component)(oc)).gameObject.GetComponents<Syndrome>();
+                            Syndrome[] ss = oc.gameObject.GetComponents<Syndrome>();
                             UnityRuntimeServices.Update(tempVar_7, oc);
                             {
                                 Syndrome[] tempVar_11 = ss;
@@ -514,7 +514,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                         }
                         else
                         {
-                            oc.Inventory.SetOwner(((Character)(oc)));
+                            oc.Inventory.SetOwner(oc);
                             UnityRuntimeServices.Update(tempVar_7, oc);
                             oc.Abilities.ResetCooldowns();
                             UnityRuntimeServices.Update(tempVar_7, oc);
@@ -535,7 +535,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 if (derpCharacters[k])
                 {
                     derpCharacters[k].AdjustCurrentXp(derpXp[k]);
-                    derpCharacters[k].Inventory.SetOwner(((Character)(derpCharacters[k])));
+                    derpCharacters[k].Inventory.SetOwner(derpCharacters[k]);
                     derpCharacters[k].Abilities.ResetCooldowns();
                 }
             }
@@ -547,8 +547,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 if (_originalCharacters[0])
                 {
-                    ((PlayerCharacter)(_originalCharacters[0])).GetTab().DisableInstantly();
-                    ((Character)(_originalCharacters[0])).GetTab().gameObject.SetActive(false);
+                    _originalCharacters[0].GetTab().DisableInstantly();
+                    _originalCharacters[0].GetTab().gameObject.SetActive(false);
                     _originalCharacters[0].Die();
                 }
             }
@@ -557,8 +557,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 if (_originalCharacters[1])
                 {
-                    ((PlayerCharacter)(_originalCharacters[1])).GetTab().DisableInstantly();
-                    ((Character)(_originalCharacters[1])).GetTab().gameObject.SetActive(false);
+                    _originalCharacters[1].GetTab().DisableInstantly();
+                    _originalCharacters[1].GetTab().gameObject.SetActive(false);
                     _originalCharacters[1].Die();
                 }
             }
@@ -567,8 +567,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 if (_originalCharacters[2])
                 {
-                    ((PlayerCharacter)(_originalCharacters[2])).GetTab().DisableInstantly();
-                    ((Character)(_originalCharacters[2])).GetTab().gameObject.SetActive(false);
+                    _originalCharacters[2].GetTab().DisableInstantly();
+                    _originalCharacters[2].GetTab().gameObject.SetActive(false);
                     _originalCharacters[2].Die();
                 }
             }
@@ -577,8 +577,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             {
                 if (_originalCharacters[3])
                 {
-                    ((PlayerCharacter)(_originalCharacters[3])).GetTab().DisableInstantly();
-                    ((Character)(_originalCharacters[3])).GetTab().gameObject.SetActive(false);
+                    _originalCharacters[3].GetTab().DisableInstantly();
+                    _originalCharacters[3].GetTab().gameObject.SetActive(false);
                     _originalCharacters[3].Die();
                 }
             }
@@ -682,7 +682,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     // The loot menu then finishes the flow.
                     if ((!lootContainer))
                     {
-                        lootContainer = ((LootContainer)(((Component)(this)).gameObject.AddComponent<LootContainer>()));
+                        lootContainer = this.gameObject.AddComponent<LootContainer>();
                         lootContainer.ContainerName = "Loot!";
                     }
                     if ((!lootScreenMenu))
@@ -714,7 +714,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         if ((lootCachePrefab))
         {
             GameObject g = GameObject.Instantiate(lootCachePrefab, lootCacheLocation, Quaternion.identity);
-            LootContainer lc = ((LootContainer)(g.GetComponent<LootContainer>()));
+            LootContainer lc = g.GetComponent<LootContainer>();
             if ((lc))
             {
                 InventoryItem i;
@@ -727,7 +727,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     i = ((InventoryItem)(tempVar_2));
                     if ((i))
                     {
-                        Debug.Log(("added " + ((object)i)) + " to cache");
+                        Debug.Log(("added " + i) + " to cache");
                         UnityRuntimeServices.Update(tempVar_1, i);
                         lc.AddItem(i);
                         UnityRuntimeServices.Update(tempVar_1, i);
@@ -772,7 +772,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         if ((loot == null))
             loot = new LootPackage();
         loot.Add(i);
-        Debug.Log((("Added " + ((object)i)) + " to ") + ((object)loot));
+        Debug.Log((("Added " + i) + " to ") + loot);
     }
 
     /// <summary>
@@ -792,8 +792,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                     Transform ui = tempVar[tempVar2];
                     if (ui)
                     {
-                        ((Component)(ui)).gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
-                        ((Component)(ui)).gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        ui.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
+                        ui.gameObject.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                     }
                 }
             }
@@ -808,29 +808,29 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 {
                     Transform uaa = tempVar_1[tempVar2_1];
                     if (uaa)
-                        ((Component)(uaa)).gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
+                        uaa.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
         if ((c1 != null) 
                     && (_originalCharacters.Count > 0))
         {
-            c1.CopyTo(((PlayerCharacter)(_originalCharacters[0])));
+            c1.CopyTo(_originalCharacters[0]);
         }
         if ((c2 != null) 
                     && (_originalCharacters.Count > 1))
         {
-            c2.CopyTo(((PlayerCharacter)(_originalCharacters[1])));
+            c2.CopyTo(_originalCharacters[1]);
         }
         if ((c3 != null) 
                     && (_originalCharacters.Count > 2))
         {
-            c3.CopyTo(((PlayerCharacter)(_originalCharacters[2])));
+            c3.CopyTo(_originalCharacters[2]);
         }
         if ((c4 != null) 
                     && (_originalCharacters.Count > 3))
         {
-            c4.CopyTo(((PlayerCharacter)(_originalCharacters[3])));
+            c4.CopyTo(_originalCharacters[3]);
         }
         {
             IEnumerator tempVar_2 = UnityRuntimeServices.GetEnumerator(_originalCharacters);
@@ -880,10 +880,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         // The one-second wait lets the mobs' victory dance play before the UI is cleared.
         yield return new WaitForSeconds(((float)(1f)));;
         this.ClearBattleUi();
-        ((Component)(c1Tab.transform.parent)).gameObject.SetActive(false);
-        ((Component)(c2Tab.transform.parent)).gameObject.SetActive(false);
-        ((Component)(c3Tab.transform.parent)).gameObject.SetActive(false);
-        ((Component)(c4Tab.transform.parent)).gameObject.SetActive(false);
+        c1Tab.transform.parent.gameObject.SetActive(false);
+        c2Tab.transform.parent.gameObject.SetActive(false);
+        c3Tab.transform.parent.gameObject.SetActive(false);
+        c4Tab.transform.parent.gameObject.SetActive(false);
         if (malMeter)
             malMeter.ForceClose();
         if (voidMeter)
@@ -964,7 +964,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 BattleIcon ui = tempVar[tempVar2];
                 if ((bool)(ui))
                 {
-                    UnityEngine.Object.Destroy(((Component)ui).gameObject);
+                    UnityEngine.Object.Destroy(ui.gameObject);
                 }
             }
         }
@@ -1000,9 +1000,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         Effect effect = null;
         String effectName = s;
         if (effectName == "EFFECT_ModHitChance")
-            effect = ((Effect)(((Component)(m)).gameObject.AddComponent<EFFECT_ModHitChance>()));
+            effect = m.gameObject.AddComponent<EFFECT_ModHitChance>();
         else if (effectName == "EFFECT_ModDamageCaused")
-            effect = ((Effect)(((Component)(m)).gameObject.AddComponent<EFFECT_ModDamageCaused>()));
+            effect = m.gameObject.AddComponent<EFFECT_ModDamageCaused>();
         return effect;
     }
 }

@@ -103,7 +103,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			if (dynamicNpc)
 			{
 				GameObject parent = GameObject.Find("BB_Players");
-				clone = (GameObject.Instantiate(dynamicNpc, Vector3.zero, Quaternion.identity) as GameObject);
+				clone = GameObject.Instantiate(dynamicNpc, Vector3.zero, Quaternion.identity);
 				npcClone = clone.GetComponent<PlayerCharacter>();
 				clone.name = npcClone.GetName();
 				clone.SendMessage("SM_Init_AI", SendMessageOptions.DontRequireReceiver);
@@ -118,7 +118,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			// and the original's state is then copied onto the clone.
 			foreach (PlayerCharacter merc in Game.GetPlayerInfo().Party.Mercs)
 			{
-				PlayerCharacter man = merc as PlayerCharacter;
+				PlayerCharacter man = merc;
 				if (man && man.GetIsAlive())
 				{
 					npcClone = UnityEngine.Object.Instantiate(man, Vector3.zero, Quaternion.identity);
@@ -152,7 +152,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		// break also ends the loop before it would walk the element it just added.
 		foreach (Character battleCharacter in battleCharacters)
 		{
-			Character character = battleCharacter as Character;
+			Character character = battleCharacter;
 			if (character)
 			{
 				pc = character as PlayerCharacter;
@@ -213,7 +213,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			{
 				if (RuntimeServices.ToBool(entry))
 				{
-					sum += (entry as InitiativeObject).Weight;
+					sum += entry.Weight;
 				}
 			}
 			int toBeat = default(int);
@@ -228,7 +228,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 				{
 					if (RuntimeServices.ToBool(entry))
 					{
-						sum += (entry as InitiativeObject).Weight;
+						sum += entry.Weight;
 					}
 				}
 				// Random.Range on ints excludes the upper bound, so toBeat falls in 1..sum-1. If
@@ -585,7 +585,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		StartCoroutine(ability.Execute(caster, target));
 		foreach (Effect entry in caster.GetEffects())
 		{
-			Effect effect = entry as Effect;
+			Effect effect = entry;
 			if (effect != null)
 			{
 				effect.UsedAbility(ability.DamageType);

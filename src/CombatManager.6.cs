@@ -801,7 +801,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 				foreach (BattleIcon bi in tempIcons)
 				{
 					if (bi == null) continue;
-					icon = bi as BattleIcon;
+					icon = bi;
 					// One slot width is icon width times waiting scale plus xBuffer.
 					icon.trans.anchoredPosition = new Vector2(icon.trans.anchoredPosition.x + icon.trans.rect.width * icon.waitingPosition_scale.x + icon.xBuffer, icon.trans.anchoredPosition.y);
 				}

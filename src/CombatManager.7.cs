@@ -139,7 +139,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 			if (openSlot == null) {
 				return mobInBattle;
 			}
-			battleObject = Instantiate(mo, openSlot.transform.position, Quaternion.identity) as GameObject;
+			battleObject = Instantiate(mo, openSlot.transform.position, Quaternion.identity);
 		} else {
 			foreach (CombatMobSlot slot in _mobSlots) {
 				if (slot.SlotID == requestedSlotId) {
@@ -153,7 +153,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 				}
 			}
 			Vector3 pos = openSlot.gameObject.transform.position;
-			battleObject = Instantiate(mo, pos, Quaternion.identity) as GameObject;
+			battleObject = Instantiate(mo, pos, Quaternion.identity);
 		}
 		
 		Character ch = battleObject.GetComponent<Character>();
@@ -178,7 +178,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 		battleObject.AddComponent<MobCombatTargeter>().Init(this, ch);
 
 		//set up an ai - different for each mob type
-		Enemy_AI_Battle ai = battleObject.AddComponent<Enemy_AI_Battle>() as Enemy_AI_Battle;
+		Enemy_AI_Battle ai = battleObject.AddComponent<Enemy_AI_Battle>();
 		ai.Init(ch, this);
 
 		
@@ -319,7 +319,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 		GameObject bbPlayers = GameObject.Find("BB_Players");
 
 		//instantiate the new character battle prefab
-		battleObject = Instantiate(np, Vector3.zero, Quaternion.identity) as GameObject;
+		battleObject = Instantiate(np, Vector3.zero, Quaternion.identity);
 		Character ch = battleObject.GetComponent<Character>();
 		//animacontroller for npcs are set during init, no overrides
 		battleObject.name = ch.GetName();
@@ -370,7 +370,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 		if (!battleIconPrefab) battleIconPrefab = (GameObject) Resources.Load("Prefabs/GUI/BattleIcon");
 
 
-		GameObject iconObj = Instantiate(battleIconPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject iconObj = Instantiate(battleIconPrefab, transform.position, Quaternion.identity);
 		BattleIcon i = iconObj.GetComponent<BattleIcon>();
 		i.LinkCombatManagerScript(this);
 		i.Init();

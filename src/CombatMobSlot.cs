@@ -27,7 +27,7 @@ public class CombatMobSlot : UnityEngine.MonoBehaviour {
 	public virtual  void KillOccupant() {
 		if (_occupant) {
 			// The damage equals twice the current HP, so a single hit is enough to kill.
-			StartCoroutine(_occupant.TakeDamage(_occupant, (float) (_occupant.hP_current * 2), false, false, false, true, ElementType.Meta));
+			StartCoroutine(_occupant.TakeDamage(_occupant, _occupant.hP_current * 2, false, false, false, true, ElementType.Meta));
 		}
 	}
 	public virtual  bool IsEmpty() {

@@ -88,7 +88,7 @@ public class CombatTargeting : MonoBehaviour {
 	}
 
 	public void BTN_CancelHotswapMenu() {
-		((SCMenu)hotswapMenu).Hide();
+		hotswapMenu.Hide();
 		CombatManagerScript.SetIsInspecting(false);
 		SetHotswapInspect(false);
 	}
@@ -731,7 +731,7 @@ public class CombatTargeting : MonoBehaviour {
 		}
 		// The copy is a clone of the live icon, so its Animator is removed and its health, status
 		// and name are copied so it does not animate away from the original.
-		offscreenIcon = (GameObject) Instantiate(offscreenTarget.GetBattleIcon().gameObject);
+		offscreenIcon = Instantiate(offscreenTarget.GetBattleIcon().gameObject);
 		offscreenIcon.transform.SetParent(battleIcon_offScreen.transform);
 		offscreenIcon.transform.localEulerAngles = Vector3.zero;
 		offscreenIcon.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
@@ -888,7 +888,7 @@ public class CombatTargeting : MonoBehaviour {
 		lastActiveCharacter = null;
 		doUpdate = doInit;
 		optionMenu.SetActive(false);
-		((SCMenu)hotswapMenu).Hide();
+		hotswapMenu.Hide();
 		// Both menus set inspecting when shown; with them hidden the new fight starts with it cleared.
 		CombatManagerScript.SetIsInspecting(false);
 		optionsMode = false;

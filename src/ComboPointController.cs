@@ -18,16 +18,16 @@ public class ComboPointController : MonoBehaviour
     /// </summary>
     public virtual void TurnOn(EFFECT_ComboPoint e)
     {
-        if (!((UnityEngine.Object)comboOrb) || comboOrb.activeInHierarchy)
+        if (!comboOrb || comboOrb.activeInHierarchy)
             return;
-        if ((bool)(UnityEngine.Object)e)
+        if ((bool)e)
             e.PlayComboSound(comboId);
         comboOrb.SetActive(true);
     }
 
     public virtual void TurnOff()
     {
-        if ((UnityEngine.Object)comboOrb)
+        if (comboOrb)
             comboOrb.SetActive(false);
     }
 
@@ -40,7 +40,7 @@ public class ComboPointController : MonoBehaviour
     {
         // The used effect spawns only for an orb that was lit, so deactivating an unlit point
         // shows nothing.
-        if ((bool)(UnityEngine.Object)comboOrb && comboOrb.activeInHierarchy && (UnityEngine.Object)usedEffect != (UnityEngine.Object)null)
+        if ((bool)comboOrb && comboOrb.activeInHierarchy && usedEffect != null)
             UnityEngine.Object.Instantiate(usedEffect, this.transform.position, Quaternion.identity);
         TurnOff();
     }

@@ -19,7 +19,7 @@ public class ComboPointHolderController : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if (!(bool)(UnityEngine.Object)FollowBone)
+        if (!(bool)FollowBone)
             return;
         this.transform.position = FollowBone.transform.position;
         float y = this.transform.position.y+ offset;

@@ -6,7 +6,7 @@ public class CreateImpactParticle : MonoBehaviour {
 	public GameObject particleToCreate;
 	public void SM_Activate ()
 	{
-		GameObject obj = Instantiate (particleToCreate, gameObject.transform.position, Quaternion.identity) as GameObject; 
+		GameObject obj = Instantiate (particleToCreate, gameObject.transform.position, Quaternion.identity); 
 		// Parenting under the battle box ties the particle's lifetime and transform to the combat
 		// area instead of leaving it at the scene root.
 		obj.transform.SetParent (CombatManager.GetInstance ().BattleBox.transform);

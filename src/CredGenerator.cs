@@ -67,19 +67,19 @@ public class CredGenerator : MonoBehaviour
 				case 0:
 					// Each stick is 1, 2.5, 5, 7.5 or 10 percent of the total, truncated. For
 					// example, a total of 1000 gives 10, 25, 50, 75 or 100.
-					num3 = (int)((float)CredAmount * 0.01f);
+					num3 = (int)(CredAmount * 0.01f);
 					break;
 				case 1:
-					num3 = (int)((float)CredAmount * 0.025f);
+					num3 = (int)(CredAmount * 0.025f);
 					break;
 				case 2:
-					num3 = (int)((float)CredAmount * 0.05f);
+					num3 = (int)(CredAmount * 0.05f);
 					break;
 				case 3:
-					num3 = (int)((float)CredAmount * 0.075f);
+					num3 = (int)(CredAmount * 0.075f);
 					break;
 				case 4:
-					num3 = (int)((float)CredAmount * 0.1f);
+					num3 = (int)(CredAmount * 0.1f);
 					break;
 				}
 				// Each stick is worth at least 5.
@@ -94,7 +94,7 @@ public class CredGenerator : MonoBehaviour
 				GameObject gameObject = credLocs[num].gameObject;
 				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Doodads/Loot/Credsticks/LOOT_Credstick"));
 				CredstickControl component = gameObject2.GetComponent<CredstickControl>();
-				if ((bool)(UnityEngine.Object)component)
+				if ((bool)component)
 				{
 					component.credAmount = num3;
 					if ((bool)gameObject.transform.parent)

@@ -91,7 +91,7 @@ public class CrewStatus : MonoBehaviour {
 		{
 			if(c)
 			{
-				newMonitor = Instantiate(prefab) as CrewMonitor;
+				newMonitor = Instantiate(prefab);
 
 				// SetParent keeps the world position by default, so scale and z are reset
 				// afterwards to sit flat in the layout.

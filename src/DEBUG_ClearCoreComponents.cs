@@ -8,7 +8,7 @@ public class DEBUG_ClearCoreComponents : MonoBehaviour
     {
         // Only when a Game exists is the player info object destroyed along with it.
         Game game = (Game) UnityEngine.Object.FindObjectOfType(typeof(Game));
-        if ((UnityEngine.Object) game != (UnityEngine.Object) null)
+        if (game != null)
         {
             Destroy(Game.GetPlayerInfo().gameObject);
             Destroy(game.gameObject);

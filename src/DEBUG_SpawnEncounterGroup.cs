@@ -76,7 +76,7 @@ public class DEBUG_SpawnEncounterGroup : UnityEngine.MonoBehaviour
 		{
 			 // Each slot takes a random icon's prefab, and a prefab on the ignore list leaves that
 			 // slot empty; duplicates are possible.
-			 mob_0	= mobs[UnityEngine.Random.Range( 0, (int)UnityScript.Lang.Extensions.get_length( mobs ) )].mobPrefab;
+			 mob_0	= mobs[UnityEngine.Random.Range( 0, UnityScript.Lang.Extensions.get_length(mobs))].mobPrefab;
 			if ( ignoreList.Contains( mob_0 ) )
 			{
 				mob_0	= null;
@@ -84,28 +84,28 @@ public class DEBUG_SpawnEncounterGroup : UnityEngine.MonoBehaviour
 	
 			// One frame passes between slot picks before the encounter is built.
 			yield return null;
-			 mob_1	= mobs[UnityEngine.Random.Range( 0, (int)UnityScript.Lang.Extensions.get_length( mobs ) )].mobPrefab;
+			 mob_1	= mobs[UnityEngine.Random.Range( 0, UnityScript.Lang.Extensions.get_length(mobs))].mobPrefab;
 			if ( ignoreList.Contains( mob_1 ) )
 			{
 				mob_1	= null;
 			}
 	
 			yield return null;
-			 mob_2	= mobs[UnityEngine.Random.Range( 0, (int)UnityScript.Lang.Extensions.get_length( mobs ) )].mobPrefab;
+			 mob_2	= mobs[UnityEngine.Random.Range( 0, UnityScript.Lang.Extensions.get_length(mobs))].mobPrefab;
 			if ( ignoreList.Contains( mob_2 ) )
 			{
 				mob_2	= null;
 			}
 	
 			yield return null;
-			 mob_3	= mobs[UnityEngine.Random.Range( 0, (int)UnityScript.Lang.Extensions.get_length( mobs ) )].mobPrefab;
+			 mob_3	= mobs[UnityEngine.Random.Range( 0, UnityScript.Lang.Extensions.get_length(mobs))].mobPrefab;
 			if ( ignoreList.Contains( mob_3 ) )
 			{
 				mob_3	= null;
 			}
 	
 			yield return null;
-			 mob_4	= mobs[UnityEngine.Random.Range( 0, (int)UnityScript.Lang.Extensions.get_length( mobs ) )].mobPrefab;
+			 mob_4	= mobs[UnityEngine.Random.Range( 0, UnityScript.Lang.Extensions.get_length(mobs))].mobPrefab;
 			if ( ignoreList.Contains( mob_4 ) )
 			{
 				mob_4	= null;
@@ -163,7 +163,7 @@ public class DEBUG_SpawnEncounterGroup : UnityEngine.MonoBehaviour
 		}
 		if ( (bool)randomBattleRoom && randomBattleRoom.isOn )
 		{
-			this.map.SetDefaultBattleroom( battleRooms[UnityEngine.Random.Range( 0, (int)battleRooms.Count )] );
+			this.map.SetDefaultBattleroom( battleRooms[UnityEngine.Random.Range( 0, battleRooms.Count)] );
 		}
 		encounterObject	= GameObject.Instantiate( emptyEncounter );
 		// A chosen encounter prefab overrides the individual mob slots; with none, each filled

@@ -53,7 +53,7 @@ public class EFFECT_Aggregate : Effect{
 	}
 	
 	public override float EffectUpdate() {
-		return (float)0;
+		return 0;
 	}
 	
 	/// <summary>

@@ -109,7 +109,7 @@ public class EFFECT_Barrier : Effect
                 tab = character.GetTab();
                 SetDisplay(true);
             }
-            if(dmgBoost > 0) character.UpdateDamageMod((float)dmgBoost);
+            if(dmgBoost > 0) character.UpdateDamageMod(dmgBoost);
         }
 
         UpdateDisplay();

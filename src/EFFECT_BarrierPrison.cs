@@ -102,7 +102,7 @@ public class EFFECT_BarrierPrison: Effect
     {
         if (reference && target && target.myShieldFx != null)
         {
-            GameObject s = GameObject.Instantiate(reference.p_shatter, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject s = GameObject.Instantiate(reference.p_shatter, Vector3.zero, Quaternion.identity);
             s.transform.parent = target.transform;
             s.transform.position = target.myShieldFx.transform.position;
             // Starts at zero scale; shieldShatter grows it to the target's shield scale.

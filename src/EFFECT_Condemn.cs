@@ -79,7 +79,7 @@ public class EFFECT_Condemn : Effect
             {
                 reference.CondemnBroke(target);
                 // This expects spawnedParticle to exist whenever a reference is set.
-                GameObject g = GameObject.Instantiate(reference.destroyParticle, spawnedParticle.transform.position, Quaternion.identity) as GameObject;
+                GameObject g = GameObject.Instantiate(reference.destroyParticle, spawnedParticle.transform.position, Quaternion.identity);
                 LookAtScale[] las = g.GetComponentsInChildren<LookAtScale>(true);
                 for (int i = 0; i < las.Length; i++)
                 {

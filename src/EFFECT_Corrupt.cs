@@ -48,7 +48,7 @@ public override void Init( Character t, Character c){
 			this.PlaySound("event:/combat/general/dot_void", target);
 			
 			//create a new dot
-			EFFECT_Generic_DoT dot = (EFFECT_Generic_DoT)target.gameObject.AddComponent<EFFECT_Generic_DoT>();
+			EFFECT_Generic_DoT dot = target.gameObject.AddComponent<EFFECT_Generic_DoT>();
 			
 			dot.display_name = "Corrupted"; //for displaying in the HUD
 			if(isHacking == true){

@@ -38,7 +38,7 @@ public class EFFECT_DEBUG_StunThisTarget : Effect {
 			caster = target;
 
 			// A new component is added per trigger; repeated triggers stack separate stun effects.
-			EFFECT_Stun scriptStun = target.gameObject.AddComponent<EFFECT_Stun>() as EFFECT_Stun;
+			EFFECT_Stun scriptStun = target.gameObject.AddComponent<EFFECT_Stun>();
 			scriptStun.Init(target, caster, (int)amount);
 		}
 	}

@@ -68,7 +68,7 @@ public class EFFECT_DeathNote : Effect
 					else if(refAbility)
 					{
 						refAbility.SetCasterAndTarget(caster, target);
-						refAbility.CalculateDamageRange((float)4);
+						refAbility.CalculateDamageRange(4);
 						float dmg = UnityEngine.Random.Range(refAbility.dmgMin, refAbility.dmgMax);
 						Debug.Log("Death Note on " + target.GetName() + " dmg : " + dmg);
 						refAbility.InflictDamage(target, caster, dmg, false, false, true, ElementType.Meta);

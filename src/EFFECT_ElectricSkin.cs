@@ -131,7 +131,7 @@ public class EFFECT_ElectricSkin : Effect
         {
             cBtl.CreateMessage(caster.GetName() + " expels a wave energy!", 1);
             Character[] chars = cBtl.GetPlayerAndNpcArray();
-            if (auraParticle) cBtl.AddToBattleBox((GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity) as GameObject));
+            if (auraParticle) cBtl.AddToBattleBox(GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity));
             referenceMob.DoScreenShake(0.02f, 2);
             for (int i = 0; i < chars.Length; i++)
             {
@@ -167,7 +167,7 @@ public class EFFECT_ElectricSkin : Effect
             if (count > 0)
             {
                 cBtl.CreateMessage(caster.GetName() + " draws power from Shocked enemies!", 1);
-                if (absorbParticle) cBtl.AddToBattleBox((GameObject.Instantiate(absorbParticle, caster.myHitFx.transform.position, Quaternion.identity) as GameObject));
+                if (absorbParticle) cBtl.AddToBattleBox(GameObject.Instantiate(absorbParticle, caster.myHitFx.transform.position, Quaternion.identity));
                 Character[] mobs = cBtl.GetMobArray();
                 for (int i = 0; i < mobs.Length; i++)
                 {

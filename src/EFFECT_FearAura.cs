@@ -130,7 +130,7 @@ public class EFFECT_FearAura : Effect
                 {
                     turnCount++;
                     cBtl.CreateMessage(caster.GetName() + " expels a wave of " + combatMessageName + "!", 1);
-                    if (auraParticle) cBtl.AddToBattleBox((GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity) as GameObject));
+                    if (auraParticle) cBtl.AddToBattleBox(GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity));
                     referenceMob.DoScreenShake(0.02f, 2);
                     return auraDelay;
                 }

@@ -86,7 +86,7 @@ public class EFFECT_FearAura1 : Effect
                 // show even if no Fear lands.
                 cBtl.CreateMessage(caster.GetName() + " expels a wave of " + combatMessageName + "!", 1);
                 Character[] chars = cBtl.GetPlayerAndNpcArray();
-                if (auraParticle) cBtl.AddToBattleBox((GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity) as GameObject));
+                if (auraParticle) cBtl.AddToBattleBox(GameObject.Instantiate(auraParticle, caster.myHitFx.transform.position, Quaternion.identity));
                 referenceMob.DoScreenShake(0.02f, 2);
                 for (int i = 0; i < chars.Length; i++)
                 {

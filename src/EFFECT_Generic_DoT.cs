@@ -57,9 +57,9 @@ public class EFFECT_Generic_DoT : Effect
 		this.ParticleManagerScript = GameObject.Find("BattleBits").GetComponent<ParticleManager>();
 		this.duration = dur;
 		this.amount = Mathf.Round(dam);
-		if (!(this.amount > (float)1))
+		if (!(this.amount > 1))
 		{
-			this.amount = (float)1;
+			this.amount = 1;
 		}
 		this.target = tar;
 		this.caster = cas;
@@ -230,7 +230,7 @@ public class EFFECT_Generic_DoT : Effect
 			}
 			// Growth compounds and rounds up: with amount 10 and dmgGrow 0.25 the hits go 10, 13,
 			// 17.
-			if (!(this.dmgGrow <= (float)0))
+			if (!(this.dmgGrow <= 0))
 			{
 				this.amount += Mathf.Ceil(this.amount * this.dmgGrow);
 				if (this.dealMaskingDamage == d)

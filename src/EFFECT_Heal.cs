@@ -73,9 +73,9 @@ public class EFFECT_Heal : Effect
 		else
 		{
 			// Healing is raised to at least 1 and then cut to an int, so a heal of 2.7 restores 2.
-			if (!(this.heal > (float)1))
+			if (!(this.heal > 1))
 			{
-				this.heal = (float)1;
+				this.heal = 1;
 			}
 			this.target.RestoreHealth((int)this.heal, this.display_name);
 			// The duration drops after healing, so a duration of 3 heals three times. A duration

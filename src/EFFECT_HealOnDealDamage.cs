@@ -87,7 +87,7 @@ public class EFFECT_HealOnDealDamage : Effect
 		{
 			// Abs accepts damage with either sign, and the result is cut to an int, so small hits
 			// can heal 0.
-			this.caster.RestoreHealth((int)((float)Mathf.Abs(healthDamage) * this.amount), this.display_name);
+			this.caster.RestoreHealth((int)(Mathf.Abs(healthDamage) * this.amount), this.display_name);
 		}
 	}
 }

@@ -33,7 +33,7 @@ public class EFFECT_HealingNanites : Effect
     {
         if (!target)
         {
-            target = ((Component)this).gameObject.GetComponent<Character>();
+            target = this.gameObject.GetComponent<Character>();
         }
         if (!target)
         {
@@ -69,11 +69,11 @@ public class EFFECT_HealingNanites : Effect
             }
             if (healAllies)
             {
-                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing all allies for " , (object)heal), " damage each turn. Unlimited duration.");
+                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing all allies for " , heal), " damage each turn. Unlimited duration.");
             }
             else
             {
-                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing " , (object)heal), " damage each turn. Unlimited duration.");
+                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing " , heal), " damage each turn. Unlimited duration.");
             }
             if (healParticle)
             {
@@ -98,7 +98,7 @@ public class EFFECT_HealingNanites : Effect
         {
             if (!target)
             {
-                target = ((Component)this).gameObject.GetComponent<Character>();
+                target = this.gameObject.GetComponent<Character>();
             }
             // Checks health after this hit: at 0.5 with 200 max health, a hit of 30 at 120 health
             // leaves 90, which is at most 100, so it activates.
@@ -126,11 +126,11 @@ public class EFFECT_HealingNanites : Effect
                 }
                 if (healAllies)
                 {
-                    display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing all allies for " , (object)heal), " damage each turn. Unlimited duration.");
+                    display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing all allies for " , heal), " damage each turn. Unlimited duration.");
                 }
                 else
                 {
-                    display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing " , (object)heal), " damage each turn. Unlimited duration.");
+                    display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Healing " , heal), " damage each turn. Unlimited duration.");
                 }
                 if (healParticle)
                 {
@@ -153,7 +153,7 @@ public class EFFECT_HealingNanites : Effect
         {
             if (!target)
             {
-                target = ((Component)this).gameObject.GetComponent<Character>();
+                target = this.gameObject.GetComponent<Character>();
             }
             if ((bool)target)
             {

@@ -21,7 +21,7 @@ public class EFFECT_Infection_Mite : Effect
 	public override void Init(Character tar, Character cas, float dam, int dur)
 	{
 		isDebuff = true;
-		ParticleManagerScript = GameObject.Find("BattleBits").GetComponent<ParticleManager>() as ParticleManager;
+		ParticleManagerScript = GameObject.Find("BattleBits").GetComponent<ParticleManager>();
 		duration = dur; 
 		damage = Mathf.Round(dam); if ( damage <= 1 ) damage = 1;
 		target = tar;
@@ -72,7 +72,7 @@ public class EFFECT_Infection_Mite : Effect
 	
 	public override void DestroyParticle()
 	{
-		var ps = myParticle.GetComponent<FireEffectController>() as FireEffectController;
+		var ps = myParticle.GetComponent<FireEffectController>();
 		if ( ps != null )
 			ps.RemoveEffect();
 	}

@@ -37,7 +37,7 @@ public class EFFECT_MA_Confuse : Effect
 			if (this.display_description == string.Empty)
 			{
 				this.display_description = (("Randomly attacking allies and enemies. " +
-					 (object)this.duration) + " turn duration. ");
+					 duration) + " turn duration. ");
 			}
 			if (this.cms != null && this.target != null && this.target.GetIsAlive())
 			{
@@ -58,7 +58,7 @@ public class EFFECT_MA_Confuse : Effect
 	private void Refresh()
 	{
 		this.display_description = (("Randomly attacking allies and enemies. " +
-			 (object)this.duration) + " turn duration. ");
+			 duration) + " turn duration. ");
 	}
 
 	/// <summary>

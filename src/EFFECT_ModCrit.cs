@@ -92,7 +92,7 @@ public class EFFECT_ModCrit : Effect
 
 	public override float EffectUpdate()
 	{
-		return(float)0;
+		return 0;
 	}
 
 	/// <summary>

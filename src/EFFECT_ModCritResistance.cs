@@ -127,7 +127,7 @@ public class EFFECT_ModCritResistance : Effect
 
 	public override float EffectUpdate()
 	{
-		return(float)0;
+		return 0;
 	}
 
 	/// <summary>

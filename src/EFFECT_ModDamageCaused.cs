@@ -63,7 +63,7 @@ public class EFFECT_ModDamageCaused : Effect
 		{
 			// This must run after internal_name is set, or the crit penalty is skipped.
 			// RemoveEffect undoes it by checking the same name.
-			this.target.UpdateCritMod((float)-100);
+			this.target.UpdateCritMod(-100);
 		}
 	}
 
@@ -87,7 +87,7 @@ public class EFFECT_ModDamageCaused : Effect
 
 	public override float EffectUpdate()
 	{
-		return(float)0;
+		return 0;
 	}
 
 	public override void RemoveEffect()
@@ -101,7 +101,7 @@ public class EFFECT_ModDamageCaused : Effect
 				this.target.UpdateDamageMod(-this.amount);
 				if (this.internal_name == "TORPOR")
 				{
-					this.target.UpdateCritMod((float)100);
+					this.target.UpdateCritMod(100);
 				}
 			}
 			UnityEngine.Object.Destroy(this);

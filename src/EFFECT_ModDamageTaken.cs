@@ -65,7 +65,7 @@ public class EFFECT_ModDamageTaken : Effect
 
 	public override float EffectUpdate()
 	{
-		return(float)0;
+		return 0;
 	}
 
 	public override void SM_EffectLateUpdate()

@@ -76,11 +76,11 @@ public class EFFECT_Mutexe : Effect
 		if (mal_dmgTakenMod != 0)
 			display_description += "\nAll damage taken decreased by " + Mathf.Round (Mathf.Abs (mal_dmgTakenMod) * 100) + "%. ";
 		if (mal_accMod != 0)
-			display_description += "\nHit chance increased by " + Mathf.Round ((float)Mathf.Abs (mal_accMod)) + "%. ";
+			display_description += "\nHit chance increased by " + Mathf.Round (Mathf.Abs(mal_accMod)) + "%. ";
 		// Accuracy, TU and dodge are whole units, but damage, damage taken and crit are fractions
 		// shown times 100.
 		if (mal_tuMod != 0)
-			display_description += "\nCost of all actions reduced by " + Mathf.Round ((float)Mathf.Abs (mal_tuMod)) + " Time Units. ";
+			display_description += "\nCost of all actions reduced by " + Mathf.Round (Mathf.Abs(mal_tuMod)) + " Time Units. ";
 		if (mal_critMod != 0)
 			display_description += "\nChance of critical hit increased by " + Mathf.Round (Mathf.Abs (mal_critMod * 100)) + "%. ";
 		if (mal_dodgeMod != 0)

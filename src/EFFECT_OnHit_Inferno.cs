@@ -21,7 +21,7 @@ public class EFFECT_OnHit_Inferno : Effect
         this.isDebuff = true;
         if (this.display_name == string.Empty)
             this.display_name = "Inferno";
-        this.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.actionWord, " for "), (object)Mathf.Round(this.damage)), " damage every turn for "), (object)this.duration), " turns. ");
+        this.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.actionWord, " for "), Mathf.Round(this.damage)), " damage every turn for "), duration), " turns. ");
         base.Start();
     }
 
@@ -36,13 +36,13 @@ public class EFFECT_OnHit_Inferno : Effect
             return 0.0f;
         }
         // Damage is raised to at least 1 per tick.
-        if ((double)this.damage <= 1.0)
+        if (damage <= 1.0)
             this.damage = 1f;
         this.target.SetDamageSource(this.display_name);
         // The damage has no attacker; the effect's display name is set first as the damage source.
-        this.StartCoroutine(this.target.TakeDamage((Character)null, this.damage, false, false, false, true, this.elementType));
+        this.StartCoroutine(this.target.TakeDamage(null, this.damage, false, false, false, true, this.elementType));
         this.duration--;
-        this.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.actionWord, " for "), (object)Mathf.Round(this.damage)), " damage every turn for "), (object)this.duration), " turns. ");
+        this.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.actionWord, " for "), Mathf.Round(this.damage)), " damage every turn for "), duration), " turns. ");
         // The effect removes itself after the tick that brings the duration to zero. Example: a
         // duration of 3 deals exactly three ticks.
         if (this.duration <= 0)
@@ -50,5 +50,5 @@ public class EFFECT_OnHit_Inferno : Effect
         return 1f;
     }
 
-    public override void RemoveEffect() => UnityEngine.Object.Destroy((UnityEngine.Object)this);
+    public override void RemoveEffect() => UnityEngine.Object.Destroy(this);
 }

@@ -11,7 +11,7 @@ public class EFFECT_Overshield : Effect {
 		if (!isAllyShield) {
 			caster = cas;
 			shieldAmount = amo;
-			myCharacter = gameObject.GetComponent<Character>() as Character;
+			myCharacter = gameObject.GetComponent<Character>();
 			myCharacter.overshieldAmount = shieldAmount;
 			myCharacter.overshieldEffect = this;
 			myParticle = Instantiate(Resources.Load("Prefabs/EFX/Effects/Enemies/Shieldbot/overshieldSphere")) as GameObject;
@@ -24,7 +24,7 @@ public class EFFECT_Overshield : Effect {
 		// Only ally shields absorb. Damage is passed to the engineer, and the negative return
 		// cancels the whole hit. With no engineer, or with zero damage, the hit goes through.
 		if (!isAllyShield) return 0.0f;
-		if (!myCharacter) myCharacter = gameObject.GetComponent<Character>() as Character;
+		if (!myCharacter) myCharacter = gameObject.GetComponent<Character>();
 		if (amount > 0f && engineer)
 		{
 			engineer.RedirectDamage (attacker, amount, false, true, true, ElementType.Energy);

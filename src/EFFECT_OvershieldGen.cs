@@ -51,7 +51,7 @@ public class EFFECT_OvershieldGen : Effect {
 		// Scans Slot0 to Slot4 inclusive and leaves out the caster. The ally list is built once in
 		// Init, so units that arrive later are not seen.
 		for (int i=0;i<=4;i++) {
-			mob = GameObject.Find("Slot"+i).GetComponentInChildren<Character>() as Character;
+			mob = GameObject.Find("Slot"+i).GetComponentInChildren<Character>();
 			if (mob != null && mob != caster) {
 				mobs.Push(mob);
 			}

@@ -87,7 +87,7 @@ public class EFFECT_Prism_Mirror : Effect {
 			yield break;
 		
 		spell.PlaySound("event:/abilities/force_psyker/mirror_prism_absorb");
-		prismShield =  Instantiate(p_shield, Vector3.zero, Quaternion.identity) as GameObject;
+		prismShield =  Instantiate(p_shield, Vector3.zero, Quaternion.identity);
 		
 	}
 	

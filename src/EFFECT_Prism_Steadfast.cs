@@ -72,7 +72,7 @@ public class EFFECT_Prism_Steadfast : Effect {
 			int totalTargets = charlist.Count;
 			_stunAbsorbed = (int)(_stunAbsorbed*_reduction);
 			foreach(var item in charlist){
-				Character temp1 = item as Character;				
+				Character temp1 = item;				
 				stunEffect = temp1.gameObject.AddComponent<EFFECT_Stun>();
 				stunEffect.Init(temp1, _caster, (int)Mathf.Round(_stunAbsorbed/totalTargets));
 				

@@ -72,7 +72,7 @@ public class EFFECT_SelfDestruct : Effect
         {
             if (!target)
             {
-                target = ((Component)this).gameObject.GetComponent<Character>();
+                target = this.gameObject.GetComponent<Character>();
             }
             if ((float)(target.GetHealth() - amount) <= (float)target.GetMaxHealth() * activateAt)
             {
@@ -94,7 +94,7 @@ public class EFFECT_SelfDestruct : Effect
                 {
                     display_nameShort = display_name;
                 }
-                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Preparing to self-destruct in ", (object)duration), " turns...");
+                display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Preparing to self-destruct in ", duration), " turns...");
                 if ((bool)dmgParticle)
                 {
                     SpawnParticle(dmgParticle, target);
@@ -108,7 +108,7 @@ public class EFFECT_SelfDestruct : Effect
                     {
                         option_damageReduction = 0f - option_damageReduction;
                     }
-                    display_description = RuntimeServices.op_Addition(display_description, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nDamage taken decreased by ", (object)Mathf.Round(Mathf.Abs(option_damageReduction) * 100f)), "%."));
+                    display_description = RuntimeServices.op_Addition(display_description, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nDamage taken decreased by ", Mathf.Round(Mathf.Abs(option_damageReduction) * 100f)), "%."));
                     target.UpdateDamageTakenMod(option_damageReduction);
                 }
                 // Start runs again with activated now true. With activatedOnStart the inner
@@ -140,15 +140,15 @@ public class EFFECT_SelfDestruct : Effect
         {
             if (!target)
             {
-                target = ((Component)this).gameObject.GetComponent<Character>();
+                target = this.gameObject.GetComponent<Character>();
             }
             // Counts down before the check, so a duration of 3 explodes on the third update after
             // activation.
             duration--;
-            display_description = ((duration <= 1) ? "Preparing to self-destruct in 1 turn!!!" : RuntimeServices.op_Addition(RuntimeServices.op_Addition("Preparing to self-destruct in ", (object)duration), " turns..."));
+            display_description = ((duration <= 1) ? "Preparing to self-destruct in 1 turn!!!" : RuntimeServices.op_Addition(RuntimeServices.op_Addition("Preparing to self-destruct in ", duration), " turns..."));
             if (option_damageReduction != 0f)
             {
-                display_description = RuntimeServices.op_Addition(display_description, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nDamage taken decreased by ", (object)Mathf.Round(Mathf.Abs(option_damageReduction) * 100f)), "%."));
+                display_description = RuntimeServices.op_Addition(display_description, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nDamage taken decreased by ", Mathf.Round(Mathf.Abs(option_damageReduction) * 100f)), "%."));
             }
             if (duration <= 0)
             {

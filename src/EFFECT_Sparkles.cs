@@ -18,7 +18,7 @@ public class EFFECT_Sparkles : Effect {
 
 	virtual
 	public void ShowTutorial () {
-		GameObject	tut = Instantiate ( Resources.Load ("Prefabs/Maps/Tutorial/Tutorial_5_Combat_02_Effect") as GameObject ) as GameObject;
+		GameObject	tut = Instantiate ( Resources.Load ("Prefabs/Maps/Tutorial/Tutorial_5_Combat_02_Effect") as GameObject );
 	}
 
 	override

@@ -26,7 +26,7 @@ public class EFFECT_VirusUpdate : Effect{
 		Character[] temp = CombatManager.GetInstance().GetMobArray();
 	    foreach(Character C in temp){
 	    	if((bool)C){
-	    		Effect[] cEffects = C.gameObject.GetComponents<Effect>() as Effect[];
+	    		Effect[] cEffects = C.gameObject.GetComponents<Effect>();
 	    		
 	    		foreach( Effect effect in cEffects){
 					if((bool)effect){

@@ -30,7 +30,7 @@ public class EFFECT_VoidHorror : Effect
 		{
 			 if(!horror)
 			 {
-				 	GameObject horrorPrefab = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/Horror/Horror_Particle") as GameObject, new Vector3(0.2f,0.0f,-0.2f),Quaternion.identity);
+				 	GameObject horrorPrefab = Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/Horror/Horror_Particle") as GameObject, new Vector3(0.2f, 0.0f, -0.2f), Quaternion.identity);
 					horrorPrefab.transform.parent = CombatManager.GetInstance().BattleBox.transform;
 					horror = horrorPrefab.GetComponent<SlerpControl>();				 
 					// reference must be set before Init when no horror exists yet, or this line
@@ -111,7 +111,7 @@ public class EFFECT_VoidHorror : Effect
 		//play vanish
 		   	if(horror)
 		   	{
-		   		GameObject vanish = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/Horror/Horror_Particle_Vanish") as GameObject, horror.transform.position,Quaternion.identity);
+		   		GameObject vanish = Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/Horror/Horror_Particle_Vanish") as GameObject, horror.transform.position, Quaternion.identity);
 				vanish.transform.parent = CombatManager.GetInstance().BattleBox.transform;
 		   	}
 		}

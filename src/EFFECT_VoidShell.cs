@@ -32,7 +32,7 @@ public class EFFECT_VoidShell : Effect
 		   
 		   	if(!spawnedParticle)
         	{
-            	spawnedParticle = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/VoidShell/VoidShell_Particle") as GameObject, caster.GetTab().transform.position,Quaternion.identity);
+            	spawnedParticle = GameObject.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/VPsyker/VoidShell/VoidShell_Particle") as GameObject, caster.GetTab().transform.position, Quaternion.identity);
 							spawnedParticle.transform.SetParent(caster.GetTab().transform);
 							spawnedParticle.transform.localScale = Vector3.one;
 							spawnedParticle.transform.localPosition = Vector3.zero;

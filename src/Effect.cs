@@ -528,11 +528,11 @@ public class Effect : MonoBehaviour {
 	}
 	
 	public virtual float CritCheck( Character target, Character caster ) {
-		return (float)0;
+		return 0;
 	}
 	
 	public virtual float CritDamageCheck( Character t, Character c ) {
-		return (float)0;
+		return 0;
 	}
 	
 	public virtual int IncomingStun(EFFECT_Stun e) {

@@ -56,9 +56,9 @@ public class Effect_Passive_WormOoze : Effect
             return;
         executed = true;
         Character character = null;
-        if ((UnityEngine.Object)tar)
+        if (tar)
         {
-            if ((UnityEngine.Object)tar.lastAttacker)
+            if (tar.lastAttacker)
             {
                 // Max health is read now because the heal is a share of it; a negative value is
                 // clamped so the heal step is skipped.
@@ -78,13 +78,13 @@ public class Effect_Passive_WormOoze : Effect
             this.RemoveEffect();
             return;
         }
-        if ((UnityEngine.Object)character && character.GetIsMob())
-            character = (Character)null;
-        if (this.slows && (UnityEngine.Object)character)
+        if (character && character.GetIsMob())
+            character = null;
+        if (this.slows && character)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
                 this.cm.CreateMessage(character.GetName() + " is showered with slime!", 2f);
             EFFECT_ModTuCosts[] existing =
                 character.gameObject.GetComponents<EFFECT_ModTuCosts>();
@@ -95,7 +95,7 @@ public class Effect_Passive_WormOoze : Effect
             for (int i = 0; i < existing.Length; i++)
             {
                 EFFECT_ModTuCosts ef = existing[i];
-                if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_SLOW")
+                if (ef && ef.internal_name == "WORM_OOZE_SLOW")
                 {
                     num = (int)(num + ef.amount);
                     x = ef.GetStackCount();
@@ -106,9 +106,9 @@ public class Effect_Passive_WormOoze : Effect
             // With the default of 3, the third sliming also applies the WORM_OOZE syndrome.
             if (x >= this.slowSyndromeStack)
             {
-                if (!(UnityEngine.Object)this.sm)
+                if (!sm)
                     this.sm = SyndromeManager.GetInstance();
-                if ((UnityEngine.Object)this.sm)
+                if (sm)
                     this.sm.ApplySyndrome("WORM_OOZE", character);
             }
             EFFECT_ModTuCosts tu =
@@ -123,15 +123,15 @@ public class Effect_Passive_WormOoze : Effect
             tu.Init(character, null, (float)num, 8);
             tu.isPersistent = true;
             tu.SetStackCount(x);
-            if ((UnityEngine.Object)this.slowParticle)
+            if (slowParticle)
                 this.StartCoroutine(tu.SpawnParticle(this.slowParticle,
                     character.GetBattleIcon()));
         }
         if (this.enrages)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
                 bool flag = false;
                 Character[] mobArray = this.cm.GetMobArray();
@@ -152,7 +152,7 @@ public class Effect_Passive_WormOoze : Effect
                     for (int x = 0; x < existing.Length; x++)
                     {
                         EFFECT_ModDamageCaused ef = existing[x];
-                        if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_ENRAGE")
+                        if (ef && ef.internal_name == "WORM_OOZE_ENRAGE")
                         {
                             num += ef.amount;
                             ef.RemoveEffect();
@@ -169,7 +169,7 @@ public class Effect_Passive_WormOoze : Effect
                         + Mathf.Round(num * 100f) + "%.";
                     en.Init(mob, null, num, 8);
                     en.isPersistent = true;
-                    if ((UnityEngine.Object)this.enrageParticle)
+                    if (enrageParticle)
                         en.SpawnParticle(this.enrageParticle, mob);
                 }
                 // The message appears only if at least one worm was enraged.
@@ -180,25 +180,25 @@ public class Effect_Passive_WormOoze : Effect
         }
         if (this.heal && this.maxHealth > 0)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
                 // The dead hatchling is passed so the heal goes to another mob.
                 Character randomMob = this.cm.GetRandomMob(tar);
-                if ((UnityEngine.Object)randomMob)
+                if (randomMob)
                 {
                     this.cm.CreateMessage(
                         randomMob.GetName() + " is splashed with ooze...", 2f);
                     // A 10% share of the hatchling's health: a 40-max hatchling gives 4, added to
                     // any heal already pending from earlier deaths.
-                    float num = this.healAmount * (float)this.maxHealth;
+                    float num = this.healAmount * maxHealth;
                     EFFECT_Heal[] existing =
                         randomMob.gameObject.GetComponents<EFFECT_Heal>();
                     for (int i = 0; i < existing.Length; i++)
                     {
                         EFFECT_Heal ef = existing[i];
-                        if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_HEAL")
+                        if (ef && ef.internal_name == "WORM_OOZE_HEAL")
                         {
                             num += ef.heal;
                             ef.RemoveEffect();
@@ -219,14 +219,14 @@ public class Effect_Passive_WormOoze : Effect
         }
         if (this.summons)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
                 // character is reused here; the lure goes to any random player, not just the
                 // killer.
                 character = this.cm.GetRandomPlayer(null);
-                if ((UnityEngine.Object)character)
+                if (character)
                 {
                     this.cm.CreateMessage(
                         character.GetName() + " is showered with stinking ooze!", 2f);

@@ -247,7 +247,7 @@ public class Enemy_AI_Explore : MonoBehaviour {
 		}
 	}
 	public virtual void AddHealthSetting(int slot, float hp){
-		healthSettings.Add(new Vector2((float)slot, (float)hp));
+		healthSettings.Add(new Vector2(slot, (float)hp));
 	}
 	
 	//Change how many moves are required before this mob will go back to "scan" mode from "pursuit"
@@ -364,7 +364,7 @@ public class Enemy_AI_Explore : MonoBehaviour {
 					if(inv){
 						// Items from IncludeThese are cloned so each mob owns its copies, while
 						// IncludeThese_NoInstantiate adds the very same objects.
-						InventoryItem InvClone = (InventoryItem)GameObject.Instantiate(inv);
+						InventoryItem InvClone = GameObject.Instantiate(inv);
 						Loot.Add( InvClone );
 					}
 				}
@@ -688,7 +688,7 @@ public class Enemy_AI_Explore : MonoBehaviour {
 		if(this._alertQueued == true) {
 			this._alertQueued = false;
 			this._playerLookMonitor.RemoveListener(this);
-			Character c = this.GetCharacter() as Character;
+			Character c = this.GetCharacter();
 			
 			if(c != null && c.SpeechBubble != null){
 				c.SpeechBubble.CueUpIcon("Skull_Target");

@@ -82,7 +82,7 @@ public class EventClass_ByClass : EventClass
 	{
 		if( !textInput )
 		{
-			textInput = gameObject.AddComponent<global::UnityEngine.UI.Text>() as UnityEngine.UI.Text;
+			textInput = gameObject.AddComponent<global::UnityEngine.UI.Text>();
 			textInput.text = mainText;
 			textInput.transform.localScale = UnityEngine.Vector3.one;
 		}

@@ -36,14 +36,14 @@ public class EventEffect_CacheCreditAmount : EventEffect {
 			}
 			
 			// The cast truncates; 155 times 1.5 gives 232.
-			amount = (int)((float)amount * modAmountBy);
+			amount = (int)(amount * modAmountBy);
 			
 			if(randomMin > 0 && randomMax > 0)
 				amount += UnityEngine.Random.Range(randomMin, randomMax + 1);
 			
 			// Rounds to the nearest ten; 232 becomes 230, and a result below 10 is raised to 10.
 			if(roundAmountToTen) {
-				float temp = (float)amount / 10f;
+				float temp = amount / 10f;
 				amount = (int)(Mathf.Round(temp) * 10);
 			}
 			

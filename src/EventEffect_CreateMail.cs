@@ -138,7 +138,7 @@ public class EventEffect_CreateMail : EventEffect
                         bool flag12 = inventoryItem;
                         if (flag12)
                         {
-                            inventoryItem2 = (InventoryItem)Object.Instantiate(inventoryItem);
+                            inventoryItem2 = Object.Instantiate(inventoryItem);
                             UnityRuntimeServices.Update(enumerator2, inventoryItem);
                             bool flag13 = scaleItemToMissionLevel;
                             if (flag13)
@@ -185,7 +185,7 @@ public class EventEffect_CreateMail : EventEffect
                     while (num3 < num2)
                     {
                         num3++;
-                        inventoryItem2 = (InventoryItem)Object.Instantiate(items[Random.Range(0, items.Count)]);
+                        inventoryItem2 = Object.Instantiate(items[Random.Range(0, items.Count)]);
                         seed += 1f;
                         Random.seed = (int)seed;
                         bool flag17 = scaleItemToMissionLevel;

@@ -31,7 +31,7 @@ public class EventEffect_CreatePasscode : EventEffect
         passcode = string.Empty;
         // Exactly three hooks are required. Each hook gets one letter, and the passcode is those
         // three letters in hook order.
-        bool flag = (int)UnityScript.Lang.Extensions.get_length(passcodeHooks) == 3;
+        bool flag = UnityScript.Lang.Extensions.get_length(passcodeHooks) == 3;
         if (flag)
         {
             for (int i = 0; i < 3; i++)

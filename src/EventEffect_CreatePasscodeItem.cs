@@ -87,7 +87,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
                     while (num > 0)
                     {
                         num--;
-                        inventoryItem = (InventoryItem)Object.Instantiate(USE_presetItems[Random.Range(0, USE_presetItems.Count)]);
+                        inventoryItem = Object.Instantiate(USE_presetItems[Random.Range(0, USE_presetItems.Count)]);
                         randomGearLoot = inventoryItem.gameObject.GetComponent<RandomGearLoot>();
                         bool flag7 = randomGearLoot;
                         if (flag7)
@@ -107,7 +107,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
                         bool flag8 = inventoryItem2;
                         if (flag8)
                         {
-                            inventoryItem = (InventoryItem)Object.Instantiate(inventoryItem2);
+                            inventoryItem = Object.Instantiate(inventoryItem2);
                             UnityRuntimeServices.Update(enumerator, inventoryItem2);
                             randomGearLoot = inventoryItem.gameObject.GetComponent<RandomGearLoot>();
                             bool flag9 = randomGearLoot;
@@ -133,7 +133,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             {
                 // The reminder item carries the code both as GenericString_A and as a tag. It is
                 // parented under this object until the inventory takes it.
-                InventoryItem inventoryItem3 = (InventoryItem)Object.Instantiate(giveReminderItem);
+                InventoryItem inventoryItem3 = Object.Instantiate(giveReminderItem);
                 inventoryItem3.name = giveReminderItem.name;
                 inventoryItem3.transform.SetParent(base.transform);
                 inventoryItem3.GenericString_A = text;

@@ -90,7 +90,7 @@ public class EventEffect_DamagePlayer : EventEffect
                 // levelAdjust replaces the rolled amount completely.
                 num = LevelScaling.GetTrapDamage(Game.GetMission().Difficulty + levelAdjust);
             }
-            num = (int)((float)num * damageMultiplier);
+            num = (int)(num * damageMultiplier);
             bool flag10 = num < 0;
             if (flag10)
             {
@@ -106,7 +106,7 @@ public class EventEffect_DamagePlayer : EventEffect
                 {
                     character = null;
                 }
-                StartCoroutine(Storyteller.GetInstance().EventDamageCharacter(character, (float)num, damageColor, damageElementType));
+                StartCoroutine(Storyteller.GetInstance().EventDamageCharacter(character, num, damageColor, damageElementType));
             }
         }
         else

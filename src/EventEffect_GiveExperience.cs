@@ -52,7 +52,7 @@ public class EventEffect_GiveExperience : EventEffect
 						// The amount is a fraction of the XP needed for the next level; 0.1 of
 						// 2000 gives 200. The result is written back to the field, so it carries
 						// over to later members and later triggers.
-						flatAmount = (int)((float)CharacterLeveling.GetInstance().GetNextLevelXP(playerCharacter.GetLevel()) * percentOfLevel);
+						flatAmount = (int)(CharacterLeveling.GetInstance().GetNextLevelXP(playerCharacter.GetLevel()) * percentOfLevel);
 						UnityRuntimeServices.Update(enumerator, playerCharacter);
 					}
 					// At least 1 XP is always granted, for example when the percentage rounds down

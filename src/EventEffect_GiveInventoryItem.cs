@@ -74,7 +74,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
     }
     private RandomGearLoot randomGearLoot;
     private RandomCredLoot randomCredLoot;
-    private LootPackage lp = (LootPackage)null;
+    private LootPackage lp = null;
     private List<InventoryItem> hackLoot = new List<InventoryItem>();
 
     /// <summary>
@@ -107,7 +107,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
         {
             foreach (InventoryItem old in this.hackLoot)
             {
-                if ((UnityEngine.Object)this.item == (UnityEngine.Object)old)
+                if (item == old)
                     this.item = null;
                 this.alwaysGive.Remove(old);
             }
@@ -119,15 +119,15 @@ public class EventEffect_GiveInventoryItem : EventEffect
         // security 0 or 1 keeps the previous count.
         if (this.isDataNodeLoot)
         {
-            if ((UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
+            if (HackingControl.GetInstance().GetCurrentNode() != null)
             {
-                if ((int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
+                if (HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
                 {
                     this.seed += 1f;
                     UnityEngine.Random.seed = (int)this.seed;
                     // This reseeds the global Unity random generator, which affects every later
                     // Random call in the game.
-                    this.hackDataLootCount = 1 + UnityEngine.Random.Range(0, (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    this.hackDataLootCount = 1 + UnityEngine.Random.Range(0, HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                 }
             }
             else
@@ -136,14 +136,14 @@ public class EventEffect_GiveInventoryItem : EventEffect
             // out together below.
             for (remaining = this.hackDataLootCount; remaining > 0; --remaining)
             {
-                if ((UnityEngine.Object)this.item == (UnityEngine.Object)null)
+                if (item == null)
                 {
                     // Inside a mission the level is difficulty plus node security; outside it, or
                     // with no current node, it falls back to the highest party level.
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
-                        this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    if (Game.GetMission() != null && HackingControl.GetInstance().GetCurrentNode() != null)
+                        this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility(Game.GetMission().GetEffectiveDifficulty() + HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
-                        this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetPlayerInfo().Party.HighestLevel());
+                        this.item = ItemGenerator.GetInstance().GenerateRandomHackUtility(Game.GetPlayerInfo().Party.HighestLevel());
                     // Parenting keeps the generated object alive under this effect until it is
                     // handed out.
                     this.item.transform.SetParent(this.gameObject.transform);
@@ -151,10 +151,10 @@ public class EventEffect_GiveInventoryItem : EventEffect
                 }
                 else
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
-                        newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    if (Game.GetMission() != null && HackingControl.GetInstance().GetCurrentNode() != null)
+                        newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility(Game.GetMission().GetEffectiveDifficulty() + HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
-                        newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility((int)Game.GetPlayerInfo().Party.HighestLevel());
+                        newItem = ItemGenerator.GetInstance().GenerateRandomHackUtility(Game.GetPlayerInfo().Party.HighestLevel());
                     // Items generated on an earlier trigger were removed above, so alwaysGive
                     // holds only this trigger's rolls.
                     this.alwaysGive.Add(newItem);
@@ -166,34 +166,34 @@ public class EventEffect_GiveInventoryItem : EventEffect
         // Same as the node loot block above, but generating hack programs instead of utilities.
         if (this.isDataNodeProgram)
         {
-            if ((UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
+            if (HackingControl.GetInstance().GetCurrentNode() != null)
             {
-                if ((int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
+                if (HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
                 {
                     this.seed += 1f;
                     UnityEngine.Random.seed = (int)this.seed;
-                    this.hackDataLootCount = 1 + UnityEngine.Random.Range(0, (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    this.hackDataLootCount = 1 + UnityEngine.Random.Range(0, HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                 }
             }
             else
                 this.hackDataLootCount = 1;
             for (remaining = this.hackDataLootCount; remaining > 0; --remaining)
             {
-                if ((UnityEngine.Object)this.item == (UnityEngine.Object)null)
+                if (item == null)
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
-                        this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    if (Game.GetMission() != null && HackingControl.GetInstance().GetCurrentNode() != null)
+                        this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram(Game.GetMission().GetEffectiveDifficulty() + HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
-                        this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetPlayerInfo().Party.HighestLevel());
+                        this.item = ItemGenerator.GetInstance().GenerateRandomHackProgram(Game.GetPlayerInfo().Party.HighestLevel());
                     this.item.transform.SetParent(this.gameObject.transform);
                     this.hackLoot.Add(this.item);
                 }
                 else
                 {
-                    if ((UnityEngine.Object)Game.GetMission() != (UnityEngine.Object)null && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null)
-                        newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetMission().GetEffectiveDifficulty() + (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                    if (Game.GetMission() != null && HackingControl.GetInstance().GetCurrentNode() != null)
+                        newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram(Game.GetMission().GetEffectiveDifficulty() + HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     else
-                        newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram((int)Game.GetPlayerInfo().Party.HighestLevel());
+                        newItem = ItemGenerator.GetInstance().GenerateRandomHackProgram(Game.GetPlayerInfo().Party.HighestLevel());
                     this.alwaysGive.Add(newItem);
                     newItem.transform.SetParent(this.gameObject.transform);
                     this.hackLoot.Add(newItem);
@@ -202,8 +202,8 @@ public class EventEffect_GiveInventoryItem : EventEffect
         }
         // Mission seed makes pick-list rolls repeat for the same mission; data-node loot still
         // overrides it with game time.
-        if ((bool)(UnityEngine.Object)Game.GetMission())
-            this.seed = (float)Game.GetMission().GetOriginalMissionSeed();
+        if ((bool)Game.GetMission())
+            this.seed = Game.GetMission().GetOriginalMissionSeed();
         else
             this.seed = UnityEngine.Time.time;
         if (this.isDataNodeLoot || this.isDataNodeProgram || this.isDataNodeLoot)
@@ -211,7 +211,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
         // ForceGive picks the fallback by context: a crate inside a mission, mail outside one.
         if (this.ForceGive)
         {
-            if ((bool)(UnityEngine.Object)Game.GetMission())
+            if ((bool)Game.GetMission())
                 this.OnFailForceGiveMakeLootCrate = true;
             else
                 this.OnFailSendInMail = true;
@@ -222,29 +222,29 @@ public class EventEffect_GiveInventoryItem : EventEffect
             // chooseFrom again.
             if (this.sharedLootPackage != null && this.OnLootPackageShare_AddToChooseFrom)
             {
-                System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)this.sharedLootPackage.Items);
+                System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
                 while (enumerator.MoveNext())
                 {
                     object current = enumerator.Current;
                     if (!(current is InventoryItem))
                         current = RuntimeServices.Coerce(current, typeof(InventoryItem));
                     InventoryItem itemec = (InventoryItem)current;
-                    if ((bool)(UnityEngine.Object)itemec)
+                    if ((bool)itemec)
                     {
                         this.chooseFrom.Add(itemec);
-                        UnityRuntimeServices.Update(enumerator, (object)itemec);
+                        UnityRuntimeServices.Update(enumerator, itemec);
                     }
                 }
             }
             // With neither an item nor a pick list, only the loot screen opens, showing whatever
             // package is already set.
-            if ((bool)(UnityEngine.Object)this.item || this.chooseFrom.Count > 0)
+            if ((bool)item || this.chooseFrom.Count > 0)
             {
                 // cloneItem hands out copies, so the configured prefab or item is never given away
                 // itself.
                 if (this.cloneItem)
                 {
-                    if ((bool)(UnityEngine.Object)this.item)
+                    if ((bool)item)
                     {
                         // A set item replaces the pick list, so cloning gives exactly one copy of
                         // it.
@@ -258,7 +258,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                     if (this.openLootScreen)
                     {
                         this.lootPackage = new LootPackage();
-                        if ((bool)(UnityEngine.Object)this.ShareItemWith_EventOption_CheckLootPackage)
+                        if ((bool)ShareItemWith_EventOption_CheckLootPackage)
                             this.ShareItemWith_EventOption_CheckLootPackage.SM_SetLootPackage(this.lootPackage);
                     }
                     // Range upper bound is exclusive for ints, hence the +1; min 1, max 3 gives 1,
@@ -266,11 +266,11 @@ public class EventEffect_GiveInventoryItem : EventEffect
                     int lootCount = UnityEngine.Random.Range(this.chooseFromMin, this.chooseFromMax + 1);
                     // Data loot with a current node replaces the roll with 1 plus a roll below
                     // the node security level.
-                    if (this.isDataLoot && (UnityEngine.Object)HackingControl.GetInstance().GetCurrentNode() != (UnityEngine.Object)null && (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
+                    if (this.isDataLoot && HackingControl.GetInstance().GetCurrentNode() != null && HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel() > 1)
                     {
                         this.seed += 1f;
                         UnityEngine.Random.seed = (int)this.seed;
-                        lootCount = 1 + UnityEngine.Random.Range(0, (int)HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
+                        lootCount = 1 + UnityEngine.Random.Range(0, HackingControl.GetInstance().GetCurrentNode().GetSecurityLevel());
                     }
                     // Each reseed is seed+1, so the sequence of picks stays deterministic from the
                     // starting seed.
@@ -281,17 +281,17 @@ public class EventEffect_GiveInventoryItem : EventEffect
                         // An empty chooseFrom here throws, since Range(0, 0) returns 0 and indexes
                         // an empty list.
                         InventoryItem itemel = UnityEngine.Object.Instantiate<InventoryItem>(this.chooseFrom[UnityEngine.Random.Range(0, this.chooseFrom.Count)]);
-                        this.randomGearLoot = ((Component)itemel).gameObject.GetComponent<RandomGearLoot>();
-                        if ((bool)(UnityEngine.Object)this.randomGearLoot)
+                        this.randomGearLoot = itemel.gameObject.GetComponent<RandomGearLoot>();
+                        if ((bool)randomGearLoot)
                             itemel = this.randomGearLoot.DoMod();
-                        this.randomCredLoot = ((Component)itemel).gameObject.GetComponent<RandomCredLoot>();
-                        if ((bool)(UnityEngine.Object)this.randomCredLoot)
+                        this.randomCredLoot = itemel.gameObject.GetComponent<RandomCredLoot>();
+                        if ((bool)randomCredLoot)
                             this.randomCredLoot.ApplyMod();
                         this.seed += 1f;
                         UnityEngine.Random.seed = (int)this.seed;
                         // Copies keep the source name so they do not show Unity's "(Clone)"
                         // suffix.
-                        if ((bool)(UnityEngine.Object)this.item)
+                        if ((bool)item)
                             itemel.name = this.item.name;
                         itemel.transform.parent = this.transform;
                         if (!this.DontGive)
@@ -314,25 +314,25 @@ public class EventEffect_GiveInventoryItem : EventEffect
                     }
                     // alwaysGive items are copied too, so generated hacking loot ends up as
                     // instances while the originals stay under this object.
-                    IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator((object)this.alwaysGive);
+                    IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(alwaysGive);
                     while (enumerator1.MoveNext())
                     {
                         object current = enumerator1.Current;
                         if (!(current is InventoryItem))
-                            current = RuntimeServices.Coerce((
-                                object)current, typeof(InventoryItem));
+                            current = RuntimeServices.Coerce(
+                                current, typeof(InventoryItem));
                         InventoryItem iteminf = (InventoryItem)current;
-                        if ((bool)(UnityEngine.Object)iteminf)
+                        if ((bool)iteminf)
                         {
                             InventoryItem itemp = UnityEngine.Object.Instantiate<InventoryItem>(iteminf);
                             // Writes the element back for UnityScript enumerator semantics; the
                             // list content is unchanged.
-                            UnityRuntimeServices.Update(enumerator1, (object)iteminf);
-                            this.randomGearLoot = ((Component)itemp).gameObject.GetComponent<RandomGearLoot>();
-                            if ((bool)(UnityEngine.Object)this.randomGearLoot)
+                            UnityRuntimeServices.Update(enumerator1, iteminf);
+                            this.randomGearLoot = itemp.gameObject.GetComponent<RandomGearLoot>();
+                            if ((bool)randomGearLoot)
                                 itemp = this.randomGearLoot.DoMod();
-                            this.randomCredLoot = ((Component)itemp).gameObject.GetComponent<RandomCredLoot>();
-                            if ((bool)(UnityEngine.Object)this.randomCredLoot)
+                            this.randomCredLoot = itemp.gameObject.GetComponent<RandomCredLoot>();
+                            if ((bool)randomCredLoot)
                                 this.randomCredLoot.ApplyMod();
                             itemp.transform.parent = this.transform;
                             if (!this.DontGive)
@@ -390,21 +390,21 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                     // package is dropped and mailed.
                                     if (this.OnFailForceGiveMakeLootCrate)
                                     {
-                                        MonoBehaviour.print((object)(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Failed to give player item: ", (object)this.item), " creating loot cache")));
+                                        MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Failed to give player item: ", item), " creating loot cache"));
                                         var combatManager = CombatManager.GetInstance();
                                         var playerControl = PlayerControl.GetInstance();
-                                        if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
+                                        if ((bool)combatManager && (bool)playerControl)
                                         {
                                             UnityEngine.Vector3 crateLocation = new UnityEngine.Vector3(0, 0, 0);
                                             crateLocation = playerControl.gameObject.transform.position;
                                             crateLocation.y = crateLocation.y - playerControl.playerYOffset.y;
                                             combatManager.CreateLootCache(this.lootPackage, crateLocation);
-                                            MonoBehaviour.print((object)(RuntimeServices.op_Addition("Creating loot cache at ", (object)crateLocation)));
+                                            MonoBehaviour.print(RuntimeServices.op_Addition("Creating loot cache at ", crateLocation));
                                         }
                                     }
                                     if (this.OnFailSendInMail)
                                     {
-                                        MonoBehaviour.print((object)(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Failed to give player item: ", (object)this.item), "  sending via mail system!")));
+                                        MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Failed to give player item: ", item), "  sending via mail system!"));
                                         Game.GetPlayerInfo().CreateMail(this.lootPackage.GetItems(), 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
                                     }
                                 }
@@ -421,18 +421,18 @@ public class EventEffect_GiveInventoryItem : EventEffect
                             // without copying.
                             this.lootPackage = new LootPackage();
                             this.lootPackage.Add(this.item);
-                            IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator((object)this.alwaysGive);
+                            IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(alwaysGive);
                             while (enumerator1.MoveNext())
                             {
                                 object current = enumerator1.Current;
                                 if (!(current is InventoryItem))
-                                    current = RuntimeServices.Coerce((
-                                        object)current, typeof(InventoryItem));
+                                    current = RuntimeServices.Coerce(
+                                        current, typeof(InventoryItem));
                                 InventoryItem iteminf = (InventoryItem)current;
-                                if ((UnityEngine.Object)iteminf != (UnityEngine.Object)null)
+                                if (iteminf != null)
                                 {
                                     this.lootPackage.Add(iteminf);
-                                    UnityRuntimeServices.Update(enumerator1, (object)iteminf);
+                                    UnityRuntimeServices.Update(enumerator1, iteminf);
                                 }
                             }
                             this.OpenLootScreen();
@@ -441,17 +441,17 @@ public class EventEffect_GiveInventoryItem : EventEffect
                 }
                 // Shares the configured item even when clones were given, and even when item is
                 // null.
-                IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)this.ShareItemWith);
+                IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ShareItemWith);
                 while (enumerator.MoveNext())
                 {
                     object current = enumerator.Current;
                     if (!(current is EventEffect))
                         current = RuntimeServices.Coerce(current, typeof(EventEffect));
                     EventEffect eventEffect = (EventEffect)current;
-                    if ((bool)(UnityEngine.Object)eventEffect)
+                    if ((bool)eventEffect)
                     {
                         eventEffect.ShareItem(this.item);
-                        UnityRuntimeServices.Update(enumerator, (object)eventEffect);
+                        UnityRuntimeServices.Update(enumerator, eventEffect);
                     }
                 }
             }
@@ -463,16 +463,16 @@ public class EventEffect_GiveInventoryItem : EventEffect
             // Random branch ignores chooseFrom and alwaysGive; level is a random party member's
             // level plus itemLevelMod.
             if (this.itemType == InventoryItem.ItemType.Weapon)
-                this.item = ItemGenerator_Weapon.GenerateWeapon_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + (int)this.itemLevelMod, this.quality);
+                this.item = ItemGenerator_Weapon.GenerateWeapon_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
             else if (this.itemType == InventoryItem.ItemType.Armor)
-                this.item = ItemGenerator_Armor.GenerateArmor_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + this.itemLevelMod, this.quality);
+                this.item = ItemGenerator_Armor.GenerateArmor_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + this.itemLevelMod, this.quality);
             else if (this.itemType == InventoryItem.ItemType.Shield)
-                this.item = ItemGenerator_Shield.GenerateShield_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + (int)this.itemLevelMod, this.quality);
+                this.item = ItemGenerator_Shield.GenerateShield_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
             else if (this.itemType == InventoryItem.ItemType.Accessory)
                 this.item = ItemGenerator.GetRandomAccessory();
             else
-                this.item = ItemGenerator.GetRandomItem((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
-            if ((UnityEngine.Object)this.item != (UnityEngine.Object)null)
+                this.item = ItemGenerator.GetRandomItem(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
+            if (item != null)
             {
                 if (!this.DontGive)
                 {
@@ -490,7 +490,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                 }
             }
             else
-                UnityEngine.Debug.Log((object)"ERROR! Attempted to add random inventory item via event, but item object was null");
+                UnityEngine.Debug.Log("ERROR! Attempted to add random inventory item via event, but item object was null");
         }
     }
 
@@ -500,11 +500,11 @@ public class EventEffect_GiveInventoryItem : EventEffect
     {
         this.lp = new LootPackage();
         this.lp.Add(item);
-        if ((bool)(UnityEngine.Object)Game.GetMission())
+        if ((bool)Game.GetMission())
         {
             var combatManager = CombatManager.GetInstance();
             var playerControl = PlayerControl.GetInstance();
-            if ((bool)(UnityEngine.Object)combatManager && (bool)(UnityEngine.Object)playerControl)
+            if ((bool)combatManager && (bool)playerControl)
             {
                 // The crate is dropped at the player's feet by
                 // removing the player's vertical offset.
@@ -527,7 +527,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
     /// </summary>
     private void OpenLootScreen()
     {
-        if (!(bool)(UnityEngine.Object)this.lootContainer)
+        if (!(bool)lootContainer)
             this.lootContainer = this.gameObject.AddComponent<LootContainer>();
         if (this.lootPackage != null)
         {

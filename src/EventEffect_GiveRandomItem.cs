@@ -24,19 +24,19 @@ public class EventEffect_GiveRandomItem : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        InventoryItem item = (InventoryItem)null;
+        InventoryItem item = null;
         switch (this.itemType)
         {
             case InventoryItem.ItemType.Weapon:
                 // Level is a random party member's level plus itemLevelMod, so results vary by who
                 // is picked.
-                item = ItemGenerator_Weapon.GenerateWeapon_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + (int)this.itemLevelMod, this.quality);
+                item = ItemGenerator_Weapon.GenerateWeapon_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
                 break;
             case InventoryItem.ItemType.Armor:
-                item = ItemGenerator_Armor.GenerateArmor_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + this.itemLevelMod, this.quality);
+                item = ItemGenerator_Armor.GenerateArmor_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + this.itemLevelMod, this.quality);
                 break;
             case InventoryItem.ItemType.Shield:
-                item = ItemGenerator_Shield.GenerateShield_Random((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + (int)this.itemLevelMod, this.quality);
+                item = ItemGenerator_Shield.GenerateShield_Random(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
                 break;
             default:
                 // Accessory ignores level and quality; all other types fall back to a generic
@@ -47,10 +47,10 @@ public class EventEffect_GiveRandomItem : EventEffect
                     break;
                 }
                 else
-                    item = ItemGenerator.GetRandomItem((int)Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
+                    item = ItemGenerator.GetRandomItem(Game.GetPlayerInfo().Party.GetRandomPartyMember()._level + itemLevelMod, this.quality);
                 break;
         }
-        if ((UnityEngine.Object)item != (UnityEngine.Object)null)
+        if (item != null)
         {
             item.transform.parent = this.transform;
             PopupMessage.GetInstance().ShowMessage_Loot(item);
@@ -58,6 +58,6 @@ public class EventEffect_GiveRandomItem : EventEffect
             Game.GetPlayerInfo().Inventory.AddItem(item);
         }
         else
-            UnityEngine.Debug.Log((object)"ERROR! Attempted to add random inventory item via event, but item object was null");
+            UnityEngine.Debug.Log("ERROR! Attempted to add random inventory item via event, but item object was null");
     }
 }

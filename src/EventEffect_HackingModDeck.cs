@@ -33,20 +33,20 @@ public class EventEffect_HackingModDeck : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        if ((bool)(UnityEngine.Object)caller)
+        if ((bool)caller)
         {
-            if ((UnityEngine.Object)this.MusicP == (UnityEngine.Object)null)
+            if (MusicP == null)
                 this.MusicP = MusicPlayer.GetInstance();
-            if ((UnityEngine.Object)this.EP == (UnityEngine.Object)null)
+            if (EP == null)
                 this.EP = EventPopup.GetInstance();
-            if ((UnityEngine.Object)this.HC == (UnityEngine.Object)null)
+            if (HC == null)
                 this.HC = HackingControl.GetInstance();
-            if ((UnityEngine.Object)this.pm == (UnityEngine.Object)null)
+            if (pm == null)
                 this.pm = PopupMessage.GetInstance();
             // Nothing happens without the event popup and hacking control, not even sounds.
-            if ((UnityEngine.Object)this.EP != (UnityEngine.Object)null && (UnityEngine.Object)this.HC != (UnityEngine.Object)null)
+            if (EP != null && HC != null)
             {
-                if ((double)this.MP != 0.0)
+                if (MP != 0.0)
                 {
                     // Max 40 times -0.25 gives -10.
                     float amount = Game.GetPlayerInfo().GetKey("HACK_MP_MAX") * this.MP;
@@ -66,23 +66,23 @@ public class EventEffect_HackingModDeck : EventEffect
                     {
                         this.EP.DoScreenShake(this.effectShakePower, this.effectShakeTime, this.effectColor);
                         this.HC.AdjustDeckMP((int)rounded);
-                        if ((UnityEngine.Object)this.MusicP != (UnityEngine.Object)null && this.FMOD_MP_DMG != string.Empty)
+                        if (MusicP != null && this.FMOD_MP_DMG != string.Empty)
                             this.MusicP.PlaySound(this.FMOD_MP_DMG);
-                        if ((UnityEngine.Object)this.pm != (UnityEngine.Object)null)
-                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck suffers ", (object)Mathf.Abs(rounded)), " MP damage"));
+                        if (pm != null)
+                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck suffers ", Mathf.Abs(rounded)), " MP damage"));
                     }
                     else if ((double)rounded > 0.0)
                     {
                         // Healing uses the same shake and colour as damage.
                         this.EP.DoScreenShake(this.effectShakePower, this.effectShakeTime, this.effectColor);
                         this.HC.AdjustDeckMP((int)rounded);
-                        if ((UnityEngine.Object)this.MusicP != (UnityEngine.Object)null && this.FMOD_MP_HEAL != string.Empty)
+                        if (MusicP != null && this.FMOD_MP_HEAL != string.Empty)
                             this.MusicP.PlaySound(this.FMOD_MP_HEAL);
-                        if ((UnityEngine.Object)this.pm != (UnityEngine.Object)null)
-                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck regains ", (object)Mathf.Round(rounded)), " MP"));
+                        if (pm != null)
+                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck regains ", Mathf.Round(rounded)), " MP"));
                     }
                 }
-                if ((double)this.HP != 0.0)
+                if (HP != 0.0)
                 {
                     // Same rules as MP, scaled by the deck's maximum HP.
                     float amount = Game.GetPlayerInfo().GetKey("HACK_HP_MAX") * this.HP;
@@ -98,24 +98,24 @@ public class EventEffect_HackingModDeck : EventEffect
                     {
                         this.EP.DoScreenShake(this.effectShakePower, this.effectShakeTime, this.effectColor);
                         this.HC.AdjustDeckHP((int)rounded);
-                        if ((UnityEngine.Object)this.MusicP != (UnityEngine.Object)null && this.FMOD_HP_DMG != string.Empty)
+                        if (MusicP != null && this.FMOD_HP_DMG != string.Empty)
                             this.MusicP.PlaySound(this.FMOD_HP_DMG);
-                        if ((UnityEngine.Object)this.pm != (UnityEngine.Object)null)
-                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck suffers ", (object)Mathf.Abs(rounded)), " HP damage"));
+                        if (pm != null)
+                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck suffers ", Mathf.Abs(rounded)), " HP damage"));
                     }
                     else if ((double)rounded > 0.0)
                     {
                         this.EP.DoScreenShake(this.effectShakePower, this.effectShakeTime, this.effectColor);
                         this.HC.AdjustDeckHP((int)rounded);
-                        if ((UnityEngine.Object)this.MusicP != (UnityEngine.Object)null && this.FMOD_HP_HEAL != string.Empty)
+                        if (MusicP != null && this.FMOD_HP_HEAL != string.Empty)
                             this.MusicP.PlaySound(this.FMOD_HP_HEAL);
-                        if ((UnityEngine.Object)this.pm != (UnityEngine.Object)null)
-                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck regains ", (object)Mathf.Round(rounded)), " HP"));
+                        if (pm != null)
+                            this.pm.ShowMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Deck regains ", Mathf.Round(rounded)), " HP"));
                     }
                 }
             }
         }
         else
-            UnityEngine.Debug.Log((object)RuntimeServices.op_Addition("Event Effect triggered but caller was null: ", (object)this));
+            UnityEngine.Debug.Log(RuntimeServices.op_Addition("Event Effect triggered but caller was null: ", this));
     }
 }

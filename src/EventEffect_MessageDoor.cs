@@ -23,13 +23,13 @@ public class EventEffect_MessageDoor : EventEffect
     public EventEffect_MessageDoor()
     {
         this.message = string.Empty;
-        if ((bool)(UnityEngine.Object)Game.GetMapFoo())
-            Game.GetMapFoo().RegisterComponent((Component)this, "EventEffect");
+        if ((bool)Game.GetMapFoo())
+            Game.GetMapFoo().RegisterComponent(this, "EventEffect");
     }
 
     public override void LogTrigger()
     {
-        if ((bool)(UnityEngine.Object)Game.GetMap())
+        if ((bool)Game.GetMap())
             Game.GetMap().LogEventEffectTrigger(this);
     }
 
@@ -40,18 +40,18 @@ public class EventEffect_MessageDoor : EventEffect
 
     private void SendTheMessage()
     {
-        if ((UnityEngine.Object)this.messageThisDoor != (UnityEngine.Object)null)
+        if (messageThisDoor != null)
             this.messageThisDoor.HackingUnlock();
         // locators must be set; a null array throws here.
         for (int i = 0; i < this.locators.Length; ++i)
         {
             // Each locator maps to its nearest nav node; nodes without a door are skipped.
             NavNode navNode = Game.GetMap().FindNearestNodeTo(locators[i].transform.position);
-            if ((bool)(UnityEngine.Object)navNode)
+            if ((bool)navNode)
             {
                 Door door = navNode.GetDoor();
-                if ((bool)(UnityEngine.Object)door)
-                    ((Component)door).gameObject.SendMessage(this.message, SendMessageOptions.DontRequireReceiver);
+                if ((bool)door)
+                    door.gameObject.SendMessage(this.message, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

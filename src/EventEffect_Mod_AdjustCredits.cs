@@ -26,7 +26,7 @@ public class EventEffect_Mod_AdjustCredits : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        if ((bool)(UnityEngine.Object)this.eventEffect)
+        if ((bool)eventEffect)
         {
             // Setting comes before adding, so SetToAmount 100 and ModAmountBy 20 gives 120.
             if (this.SetToAmount > -1)
@@ -36,7 +36,7 @@ public class EventEffect_Mod_AdjustCredits : EventEffect
         }
         else
         {
-            if (!(bool)(UnityEngine.Object)this.eventEffect_mail)
+            if (!(bool)eventEffect_mail)
                 return;
             if (this.SetToAmount > -1)
                 this.eventEffect_mail.credits = this.SetToAmount;

@@ -32,7 +32,7 @@ public class EventEffect_RevealPotentialMobs : EventEffect
                     {
                         // Example: security 2 gives a radius of (5-2)*100 = 300 and a share of 2/5
                         // = 0.4; higher security gives a smaller radius but a larger share.
-                        instance.RevealPossibleMobs((5 - hackingTrigger.myNode.GetSecurityLevel()) * 100, (float)hackingTrigger.myNode.GetSecurityLevel() / 5f);
+                        instance.RevealPossibleMobs((5 - hackingTrigger.myNode.GetSecurityLevel()) * 100, hackingTrigger.myNode.GetSecurityLevel() / 5f);
                     }
                 }
                 else

@@ -25,7 +25,7 @@ public class EventEffect_SpawnParticle : EventEffect {
 			// The else belongs to the delay check, so a positive delay defers the spawn through
 			// the coroutine.
 			if( marker ) if( delay <= 0 ){
-				GameObject spawn = (GameObject)Instantiate( particle, marker.transform.position + offset, marker.transform.rotation );
+				GameObject spawn = Instantiate(particle, marker.transform.position + offset, marker.transform.rotation);
 			}
 			else  StartCoroutine( DelayedDeploy() );
 		}
@@ -36,7 +36,7 @@ public class EventEffect_SpawnParticle : EventEffect {
 	/// </summary>
 	IEnumerator DelayedDeploy(){
 		yield return new WaitForSeconds( delay );
-		GameObject spawn = (GameObject)Instantiate( particle, marker.transform.position + offset, marker.transform.rotation );
+		GameObject spawn = Instantiate(particle, marker.transform.position + offset, marker.transform.rotation);
 	}//CO.ROUT.
 	
 	/// <summary>

@@ -45,7 +45,7 @@ public class EventEffect_TakeInventoryItem : EventEffect
 
         foreach (InventoryItem match in takeItems)
         {
-            var item = match as InventoryItem;
+            var item = match;
             if (item)
             {
                 Game.GetPlayerInfo().Inventory.RemoveItem(item, moveItemsTo);
@@ -78,7 +78,7 @@ public class EventEffect_TakeInventoryItem : EventEffect
         // exists.
         foreach (string match3 in takeItemTags)
         {
-            var item4 = match3 as string;
+            var item4 = match3;
             if (!String.IsNullOrEmpty(item4))
             {
                 itemsTaken.AddRange(Game.GetPlayerInfo().Inventory.GetItemsWithTags(item4, true));
@@ -95,7 +95,7 @@ public class EventEffect_TakeInventoryItem : EventEffect
         {
             foreach (InventoryItem match4 in itemsTaken)
             {
-                var itemToDestroy = match4 as InventoryItem;
+                var itemToDestroy = match4;
                 if (itemToDestroy)
                 {
                     GameObject.Destroy(itemToDestroy.gameObject);

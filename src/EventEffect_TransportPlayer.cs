@@ -21,8 +21,8 @@ public class EventEffect_TransportPlayer : EventEffect
     
     public EventEffect_TransportPlayer ()
     {
-        targetCoords = new Vector3((float)0, (float)0, (float)0);
-        targetFacing = new Vector3((float)0, (float)0, (float)0);
+        targetCoords = new Vector3(0, 0, 0);
+        targetFacing = new Vector3(0, 0, 0);
         doFade = true;
         travelTime = 0.5f;
     }

@@ -50,7 +50,7 @@ public class EventOption_ObjectiveAmount : EventOption {
 		if (ifValidated_turnOff.Count > 0) {
 			var enumerator = ifValidated_turnOff.GetEnumerator();
 			while (enumerator.MoveNext()) {
-				var ev = (enumerator.Current as EventOption);
+				var ev = enumerator.Current;
 				if (ev) {
 					ev.SetIsActive(false);
 				}
@@ -64,7 +64,7 @@ public class EventOption_ObjectiveAmount : EventOption {
 			return;
 		} else {
 			if ((!this.trans)) {
-				this.trans = (this.gameObject.GetComponent<RectTransform>() as RectTransform);
+				this.trans = this.gameObject.GetComponent<RectTransform>();
 			}
 		}
 		// Redraws only when the RectTransform reports a change since hasChanged was last cleared.

@@ -930,7 +930,7 @@ public class EventPopup : MonoBehaviour
 			break;
 		}
 		// Unknown colour names leave the current colour unchanged.
-		if (color != (string)null && text != null)
+		if (color != null && text != null)
 		{
 			string text2 = color;
 			if (text2 == "orange")
@@ -1008,7 +1008,7 @@ public class EventPopup : MonoBehaviour
 					{
 						Destroy(gameObject);
 					}
-					currentImage = (Instantiate(image, new Vector3(-1500, 0, 0), Quaternion.identity) as GameObject);
+					currentImage = Instantiate(image, new Vector3(-1500, 0, 0), Quaternion.identity);
 					currentImage.name = image.name;
 					currentImage.transform.localScale = Vector3.one;
 					image_character.transform.localScale = Vector3.one;

@@ -29,7 +29,7 @@ public class ExitDoor : Door
 	{
 		// The minimap marker is spawned here, then moved to exitMarkerLoc and rescaled to one
 		// after reparenting under the tile container.
-		tile = (Instantiate(exitMarker, transform.position, transform.rotation) as GameObject).GetComponent<MiniMapMarker>() as MiniMapMarker;
+		tile = Instantiate(exitMarker, transform.position, transform.rotation).GetComponent<MiniMapMarker>();
 		tile.transform.parent = Game.GetMiniMap().TileContainer.transform;
 		tile.transform.position = exitMarkerLoc.transform.position;
 		tile.transform.localScale = Vector3.one;
@@ -45,7 +45,7 @@ public class ExitDoor : Door
 			this.gameObject.transform.SetParent(node.GetRoom().gameObject.transform);
 		else
 		{
-			MapHelper_AttachToRoom helper = this.gameObject.GetComponent<MapHelper_AttachToRoom>() as MapHelper_AttachToRoom;
+			MapHelper_AttachToRoom helper = this.gameObject.GetComponent<MapHelper_AttachToRoom>();
 			if ((helper))
 			{
 				Destroy(helper);

@@ -36,7 +36,7 @@ public class ExitDoorSpawner : MonoBehaviour
 		}
 		else
 		{
-			ExitDoor d = Instantiate(ExitDoorPrefab, transform.position, transform.rotation) as ExitDoor;
+			ExitDoor d = Instantiate(ExitDoorPrefab, transform.position, transform.rotation);
 			d.DoNotAttachToRoom = DoNotAttachToRoom;
 			
 			// register the door to the node

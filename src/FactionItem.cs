@@ -37,7 +37,7 @@ public class FactionItem : UIFactionReputation
 		{
 			if(rep!=null && rep.faction.isMinor == doShow && rep.faction.partOf == bossFaction)
 			{
-				UIFactionReputation item = GameObject.Instantiate(InfoLog.RepIconPrefab) as UIFactionReputation;
+				UIFactionReputation item = GameObject.Instantiate(InfoLog.RepIconPrefab);
 				item.InfoLog = InfoLog;
 				item.SetReputation(rep);
 				

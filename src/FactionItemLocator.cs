@@ -20,7 +20,7 @@ public class FactionItemLocator : MonoBehaviour {
 	public virtual Room GetRoom() {
 
 			// The room is looked up once from the nearest node and then cached.
-			if (!room) room = Game.GetMap().FindNearestNodeTo(this.transform.position).GetRoom() as Room;
+			if (!room) room = Game.GetMap().FindNearestNodeTo(this.transform.position).GetRoom();
 		return room;
 	}
 	
@@ -30,7 +30,7 @@ public class FactionItemLocator : MonoBehaviour {
 		// Only one test item exists at a time; the old one is destroyed right away, which also
 		// works outside play mode.
 		if ((test)) DestroyImmediate(test.gameObject);
-		test = Instantiate(DEBUG_TestThisItem) as GameObject;
+		test = Instantiate(DEBUG_TestThisItem);
 		if ((this.transform.parent))
 			test.transform.SetParent(this.transform.parent.transform);
 		test.transform.position = this.transform.position;

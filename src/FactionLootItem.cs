@@ -75,14 +75,14 @@ public class FactionLootItem : MonoBehaviour
 		}
 		if (@event)
 		{
-			popup = (FactionLootItemEvent)UnityEngine.Object.Instantiate(@event, transform.position, Quaternion.identity);
+			popup = UnityEngine.Object.Instantiate(@event, transform.position, Quaternion.identity);
 			popup.transform.SetParent(gameObject.transform);
 			popup.Caller = this;
 			popup.gameObject.SetActive(false);
 		}
 		if (displayPrefab)
 		{
-			GameObject displayObj = (GameObject)UnityEngine.Object.Instantiate(displayPrefab);
+			GameObject displayObj = UnityEngine.Object.Instantiate(displayPrefab);
 			displayObj.transform.SetParent(gameObject.transform);
 		}
 		if (!(bool)mission)

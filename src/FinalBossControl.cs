@@ -86,12 +86,12 @@ public class FinalBossControl : MonoBehaviour
     /// </summary>
     private void CleanPhase()
     {
-        if ((bool)(UnityEngine.Object)BombletControl.GetInstance())
+        if ((bool)BombletControl.GetInstance())
             BombletControl.GetInstance().DestroyAllBombs();
-        if (!(bool)(UnityEngine.Object)cm)
+        if (!(bool)cm)
             cm = CombatManager.GetInstance();
         ScorchParticle[] array;
-        if ((UnityEngine.Object)cm)
+        if (cm)
         {
             array = cm.GetBattleBox().GetComponentsInChildren<ScorchParticle>();
             int num = 0;
@@ -99,8 +99,8 @@ public class FinalBossControl : MonoBehaviour
             int length = array2.Length;
             while (num < length)
             {
-                if ((bool)(UnityEngine.Object)array2[num])
-                    UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)array2[num]).gameObject);
+                if ((bool)array2[num])
+                    UnityEngine.Object.Destroy(array2[num].gameObject);
                 num++;
             }
         }
@@ -112,18 +112,18 @@ public class FinalBossControl : MonoBehaviour
             return;
         if (s == string.Empty)
             return;
-        if (!(bool)(UnityEngine.Object)MP)
+        if (!(bool)MP)
             MP = MusicPlayer.GetInstance();
         // If no MusicPlayer is found, the sound is skipped and only logged.
-        if (!(bool)(UnityEngine.Object)MP)
+        if (!(bool)MP)
         {
-            UnityEngine.Debug.Log(((object)"Could not find MusicPlayer!"));
+            UnityEngine.Debug.Log("Could not find MusicPlayer!");
         }
         else
         {
             // Starting an event stops the previous instance with a fade-out and releases it, so at
             // most one transition sound is held at a time.
-            if ((object)FMODevent != null)
+            if (FMODevent != null)
             {
                 FMODevent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
                 FMODevent.release();
@@ -138,7 +138,7 @@ public class FinalBossControl : MonoBehaviour
 
     public virtual void Start()
     {
-        if (!(bool)(UnityEngine.Object)cm)
+        if (!(bool)cm)
             cm = CombatManager.GetInstance();
         Vector3 angles;
         // On start, the background camera's pitch is forced to 359 degrees. Both phase camera
@@ -148,7 +148,7 @@ public class FinalBossControl : MonoBehaviour
         angles.x = num;
         cm.BattleBgCamMover.transform.localEulerAngles = angles;
         // Registering for player deaths is what routes SM_PlayerCharacterDied to this object.
-        cm.AddPlayerDeathListener(((UnityEngine.Component)this).gameObject);
+        cm.AddPlayerDeathListener(this.gameObject);
     }
 
     /// <summary>
@@ -157,19 +157,19 @@ public class FinalBossControl : MonoBehaviour
     public virtual void SM_PlayerCharacterDied(PlayerCharacter c)
     {
         map = Game.GetMap();
-        if ((bool)(UnityEngine.Object)map)
+        if ((bool)map)
             map.AddCachedCharacter(c);
     }
 
     private void Log(string s)
     {
-        Log(s, (GameObject)null);
+        Log(s, null);
     }
 
     private void Log(string s, GameObject g)
     {
         if (DEBUG_Log)
-            UnityEngine.Debug.Log(((object)s), (UnityEngine.Object)g);
+            UnityEngine.Debug.Log(s, g);
     }
 
     /// <summary>
@@ -194,7 +194,7 @@ public class FinalBossControl : MonoBehaviour
 
     public virtual void EndPhase03()
     {
-        UnityEngine.Debug.Log(((object)"YOU WIN!"));
+        UnityEngine.Debug.Log("YOU WIN!");
     }
 
     public virtual IEnumerator TriggerPhase03()
@@ -205,22 +205,22 @@ public class FinalBossControl : MonoBehaviour
         // A short wait after entering cinematic mode, before the sound and effects start.
         yield return new WaitForSeconds(0.1f);
         PlayEvent(FMOD_phaseTwoDeath_transition);
-        if ((bool)(UnityEngine.Object)bossHideExplosion03)
+        if ((bool)bossHideExplosion03)
             bossHideExplosion03.SetActive(true);
         // Every shake in the phase sequences uses phaseOneExplosionDelay as its duration, not just
         // the phase-one shakes.
         cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
-        if ((bool)(UnityEngine.Object)anim)
+        if ((bool)anim)
             anim.Play("FinalBoss_WallTiles_Phase03");
-        if ((bool)(UnityEngine.Object)floorAnim)
+        if ((bool)floorAnim)
             floorAnim.Play("FinalBoss_FloorTiles_Phase03");
         int num = 0;
         GameObject[] array = phase3Destroys;
         int length = array.Length;
         while (num < length)
         {
-            if ((bool)(UnityEngine.Object)array[num])
-                UnityEngine.Object.Destroy((UnityEngine.Object)array[num]);
+            if ((bool)array[num])
+                UnityEngine.Object.Destroy(array[num]);
             num++;
         }
         int num2 = 0;
@@ -230,7 +230,7 @@ public class FinalBossControl : MonoBehaviour
         {
             // Each melt runs as its own coroutine on this object, so it stops if this object is
             // disabled.
-            if ((bool)(UnityEngine.Object)array2[num2])
+            if ((bool)array2[num2])
                 StartCoroutine(array2[num2].SM_ApplyTexture());
             num2++;
         }
@@ -243,14 +243,14 @@ public class FinalBossControl : MonoBehaviour
             // The loop kills every live mob except the current boss form. Null and destroyed
             // entries are skipped. lastAttacker is cleared first, so DoDeath runs with no attacker
             // recorded.
-            if ((bool)(UnityEngine.Object)mobArray[num3])
-                if ((UnityEngine.Object)mobArray[num3] != (UnityEngine.Object)bossPhase2)
+            if ((bool)mobArray[num3])
+                if (mobArray[num3] != bossPhase2)
                 {
                     mobArray[num3].lastAttacker = null;
                     mobArray[num3].DoDeath();
                 }
                 else
-                    Log("NOT killing " + bossPhase2.GetName() + " alive status: " + bossPhase2.GetIsAlive(), (((UnityEngine.Component)bossPhase2)).gameObject);
+                    Log("NOT killing " + bossPhase2.GetName() + " alive status: " + bossPhase2.GetIsAlive(), bossPhase2.gameObject);
             num3++;
         }
         cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
@@ -262,7 +262,7 @@ public class FinalBossControl : MonoBehaviour
         onStart_TranslateTo.translateTo = p3_camPos;
         onStart_TranslateTo.doRotation = true;
         onStart_TranslateTo.rotateTo = new Vector3(p3_camRotX, 0, 0);
-        onStart_TranslateTo = ((UnityEngine.Component)cm.BattleUi).gameObject.AddComponent<OnStart_TranslateTo>();
+        onStart_TranslateTo = cm.BattleUi.gameObject.AddComponent<OnStart_TranslateTo>();
         onStart_TranslateTo.moveSpeed = p3_camSpeedMod;
         onStart_TranslateTo.translateTo = p3_camPos;
         onStart_TranslateTo.doRotation = true;
@@ -270,16 +270,16 @@ public class FinalBossControl : MonoBehaviour
         // The slots are moved onto the phase-three locators only after phase3deathdelay, so the
         // camera has started moving first. They are cleared right after the move.
         yield return new WaitForSeconds(phase3deathdelay);
-        ((UnityEngine.Component)cm.GetSlotByID(1)).transform.position = p3_slot1_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(2)).transform.position = p3_slot2_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(3)).transform.position = p3_slot3_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(4)).transform.position = p3_slot4_locator.transform.position;
+        cm.GetSlotByID(1).transform.position = p3_slot1_locator.transform.position;
+        cm.GetSlotByID(2).transform.position = p3_slot2_locator.transform.position;
+        cm.GetSlotByID(3).transform.position = p3_slot3_locator.transform.position;
+        cm.GetSlotByID(4).transform.position = p3_slot4_locator.transform.position;
         cm.GetSlotByID(1).Clear();
         cm.GetSlotByID(2).Clear();
         cm.GetSlotByID(3).Clear();
         cm.GetSlotByID(4).Clear();
         yield return new WaitForSeconds(0.1f);
-        if ((bool)(UnityEngine.Object)bossHideExplosionFinal)
+        if ((bool)bossHideExplosionFinal)
         {
             cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
             bossHideExplosionFinal.SetActive(true);
@@ -287,26 +287,26 @@ public class FinalBossControl : MonoBehaviour
         Log("2. hide bossPhase2");
         // The boss is made vulnerable again before it is hidden. If it has no EFFECT_Invulnerable,
         // this step is skipped.
-        EFFECT_Invulnerable eFFECT_Invulnerable = ((UnityEngine.Component)bossPhase2).gameObject.GetComponent(typeof(EFFECT_Invulnerable)) as EFFECT_Invulnerable;
-        if ((bool)(UnityEngine.Object)eFFECT_Invulnerable)
+        EFFECT_Invulnerable eFFECT_Invulnerable = bossPhase2.gameObject.GetComponent(typeof(EFFECT_Invulnerable)) as EFFECT_Invulnerable;
+        if ((bool)eFFECT_Invulnerable)
             eFFECT_Invulnerable.RemoveEffect();
         cm.HideMob(bossPhase2);
         // fauxCelebrateDelay is used twice in phase three: once before the claws start and once
         // after bossPhase3 joins.
         yield return new WaitForSeconds(fauxCelebrateDelay);
-        ((UnityEngine.Behaviour)leftClawAnim).enabled = true;
+        leftClawAnim.enabled = true;
         StartCoroutine(ClawImpactShake());
         yield return new WaitForSeconds(leftClawAnimDelay);
-        ((UnityEngine.Behaviour)rightClawAnim).enabled = true;
+        rightClawAnim.enabled = true;
         StartCoroutine(ClawImpactShake());
         yield return new WaitForSeconds(rightClawAnimDelay);
         Log("3. spawn bossPhase3_Prefab");
         bossPhase3 = cm.AddMob(bossPhase3_Prefab, 350, 0, -1);
-        Log("3.1 " + bossPhase3.GetName() + " joined combat", (((UnityEngine.Component)bossPhase3)).gameObject);
+        Log("3.1 " + bossPhase3.GetName() + " joined combat", bossPhase3.gameObject);
         yield return new WaitForSeconds(fauxCelebrateDelay);
-        if ((bool)(UnityEngine.Object)clawLeftPrefab)
+        if ((bool)clawLeftPrefab)
             clawLeft = cm.AddMob(clawLeftPrefab, 200, 2, -1);
-        if ((bool)(UnityEngine.Object)clawRightPrefab)
+        if ((bool)clawRightPrefab)
             clawRight = cm.AddMob(clawRightPrefab, 205, 1, -1);
         yield return new WaitForSeconds(finalFormDelay);
         // Combat is resumed only after every new mob has joined. The phase number is set last, so
@@ -342,14 +342,14 @@ public class FinalBossControl : MonoBehaviour
         {
             // The loop kills every live mob except the phase-one boss. lastAttacker is cleared
             // before DoDeath so no attacker is recorded.
-            if ((bool)(UnityEngine.Object)mobArray[num])
-                if ((UnityEngine.Object)mobArray[num] != (UnityEngine.Object)bossPhase1)
+            if ((bool)mobArray[num])
+                if (mobArray[num] != bossPhase1)
                 {
                     mobArray[num].lastAttacker = null;
                     mobArray[num].DoDeath();
                 }
                 else
-                    Log("NOT killing " + bossPhase1.GetName() + " alive status: " + bossPhase1.GetIsAlive(), (((UnityEngine.Component)bossPhase1)).gameObject);
+                    Log("NOT killing " + bossPhase1.GetName() + " alive status: " + bossPhase1.GetIsAlive(), bossPhase1.gameObject);
             num++;
         }
         // This is not null-checked, unlike the arrays below. The same holds for the panel
@@ -360,8 +360,8 @@ public class FinalBossControl : MonoBehaviour
         int length2 = array.Length;
         while (num2 < length2)
         {
-            if ((bool)(UnityEngine.Object)array[num2])
-                ((UnityEngine.Behaviour)array[num2]).enabled = true;
+            if ((bool)array[num2])
+                array[num2].enabled = true;
             num2++;
         }
         int num3 = 0;
@@ -369,14 +369,14 @@ public class FinalBossControl : MonoBehaviour
         int length3 = array2.Length;
         while (num3 < length3)
         {
-            if ((bool)(UnityEngine.Object)array2[num3])
+            if ((bool)array2[num3])
                 array2[num3].SetActive(true);
             num3++;
         }
-        if ((bool)(UnityEngine.Object)anim)
-            ((UnityEngine.Behaviour)anim).enabled = true;
-        if ((bool)(UnityEngine.Object)floorAnim)
-            ((UnityEngine.Behaviour)floorAnim).enabled = true;
+        if ((bool)anim)
+            anim.enabled = true;
+        if ((bool)floorAnim)
+            floorAnim.enabled = true;
         cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
         // The slots are cleared only after the explosions have had phaseOneExplosionDelay to play.
         yield return new WaitForSeconds(phaseOneExplosionDelay);
@@ -389,11 +389,11 @@ public class FinalBossControl : MonoBehaviour
         int length4 = array3.Length;
         while (num4 < length4)
         {
-            if ((bool)(UnityEngine.Object)array3[num4])
-                UnityEngine.Object.Destroy((UnityEngine.Object)array3[num4]);
+            if ((bool)array3[num4])
+                UnityEngine.Object.Destroy(array3[num4]);
             num4++;
         }
-        if ((bool)(UnityEngine.Object)bossHideExplosion)
+        if ((bool)bossHideExplosion)
         {
             cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
             bossHideExplosion.SetActive(true);
@@ -406,26 +406,26 @@ public class FinalBossControl : MonoBehaviour
         yield return new WaitForSeconds(0.05f);
         Log("3. spawn bossPhase2_Prefab");
         bossPhase2 = cm.AddMob(bossPhase2_Prefab, 350, 0, -1);
-        Log("3.1 " + bossPhase2.GetName() + " joined combat", (((UnityEngine.Component)bossPhase2)).gameObject);
+        Log("3.1 " + bossPhase2.GetName() + " joined combat", bossPhase2.gameObject);
         yield return new WaitForSeconds(0.1f);
         Log("4. destroy bossPhase1");
-        if ((bool)(UnityEngine.Object)bossPhase1)
-            UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)bossPhase1).gameObject);
+        if ((bool)bossPhase1)
+            UnityEngine.Object.Destroy(bossPhase1.gameObject);
         yield return new WaitForSeconds(0.1f);
         OnStart_TranslateTo onStart_TranslateTo = cm.BattleBgCamMover.AddComponent<OnStart_TranslateTo>();
         onStart_TranslateTo.moveSpeed = p2_camSpeedMod;
         onStart_TranslateTo.translateTo = p2_camPos;
         onStart_TranslateTo.doRotation = true;
         onStart_TranslateTo.rotateTo = new Vector3(p2_camRotX, 0, 0);
-        onStart_TranslateTo = ((UnityEngine.Component)cm.BattleUi).gameObject.AddComponent<OnStart_TranslateTo>();
+        onStart_TranslateTo = cm.BattleUi.gameObject.AddComponent<OnStart_TranslateTo>();
         onStart_TranslateTo.moveSpeed = p2_camSpeedMod;
         onStart_TranslateTo.translateTo = p2_camPos;
         onStart_TranslateTo.doRotation = true;
         onStart_TranslateTo.rotateTo = new Vector3(p2_camRotX, 0, 0);
-        ((UnityEngine.Component)cm.GetSlotByID(1)).transform.position = p2_slot1_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(2)).transform.position = p2_slot2_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(3)).transform.position = p2_slot3_locator.transform.position;
-        ((UnityEngine.Component)cm.GetSlotByID(4)).transform.position = p2_slot4_locator.transform.position;
+        cm.GetSlotByID(1).transform.position = p2_slot1_locator.transform.position;
+        cm.GetSlotByID(2).transform.position = p2_slot2_locator.transform.position;
+        cm.GetSlotByID(3).transform.position = p2_slot3_locator.transform.position;
+        cm.GetSlotByID(4).transform.position = p2_slot4_locator.transform.position;
         // Each panel explosion and shatter animation plays one panelBreakDelay before its cannon
         // is added. The last panel (D) gets its cannon after one more delay.
         yield return new WaitForSeconds(panelBreakDelay);
@@ -450,7 +450,7 @@ public class FinalBossControl : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         // The phase-two effect gets each cannon both as a named field and in its list. The list is
         // appended to, so calling this more than once would add the cannons again.
-        EFFECT_FinalBoss_Phase02 eFFECT_FinalBoss_Phase = ((UnityEngine.Component)bossPhase2).gameObject.GetComponent(typeof(EFFECT_FinalBoss_Phase02)) as EFFECT_FinalBoss_Phase02;
+        EFFECT_FinalBoss_Phase02 eFFECT_FinalBoss_Phase = bossPhase2.gameObject.GetComponent(typeof(EFFECT_FinalBoss_Phase02)) as EFFECT_FinalBoss_Phase02;
         eFFECT_FinalBoss_Phase.fireCannon = fireCannon;
         eFFECT_FinalBoss_Phase.chemicalCannon = chemCannon;
         eFFECT_FinalBoss_Phase.naniteCannon = naniteCannon;
@@ -492,7 +492,7 @@ public class FinalBossControl : MonoBehaviour
         // This passes the current speed back to SetCombatTimeSpeed.
         Game.SetCombatTimeSpeed(Game.GetCombatTimeSpeed());
         yield return new WaitForSeconds(1.0f);
-        UnityEngine.Debug.Log(((object)"Defeated Final Boss!"));
+        UnityEngine.Debug.Log("Defeated Final Boss!");
         // SetInCombat is called on the looked-up instance before EndFightWin starts.
         CombatManager.GetInstance().SetInCombat(true);
         cm.SetCombatCinematic(false);
@@ -505,7 +505,7 @@ public class FinalBossControl : MonoBehaviour
     /// </summary>
     public static FinalBossControl GetInstance()
     {
-        if ((UnityEngine.Object)_instance == (UnityEngine.Object)null)
+        if (_instance == null)
             _instance = ((FinalBossControl)UnityEngine.Object.FindObjectOfType(typeof(FinalBossControl)));
         return _instance;
     }

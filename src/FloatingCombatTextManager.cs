@@ -181,7 +181,7 @@ public class FloatingCombatTextManager : MonoBehaviour {
 	/// zero y scale lets the text's own Update grow it in.
 	/// </summary>
 	public virtual void CreatePopUpMessage(Character target, string message) {
-		floatingText = Instantiate(ft, target.transform.position, Quaternion.identity) as GameObject;
+		floatingText = Instantiate(ft, target.transform.position, Quaternion.identity);
 
 		if (!target.GetIsMob()) {
 			PlayerCharacter pc = target as PlayerCharacter;

@@ -207,11 +207,11 @@ public class FloatingTooltipController : MonoBehaviour
     {
         // Uses the right-hand offset unless the anchor is past xMax, then switches to the negative
         // offset so the tooltip flips to the other side.
-        float offset = (float)xOffset;
-        float offsetY = (float)yOffset;
+        float offset = xOffset;
+        float offsetY = yOffset;
         if (alignment.x > xMax)
         {
-            offset = (float)xOffsetNegative;
+            offset = xOffsetNegative;
         }   // Final if()
 
         float x = alignment.x + offset;

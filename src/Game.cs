@@ -279,7 +279,7 @@ public class Game
 
 	public virtual void RevealLootNode(NavNode n, InteractiveProp ip)
 	{
-		GameObject Marker = (GameObject)Instantiate(MiniMapLootMarker);
+		GameObject Marker = Instantiate(MiniMapLootMarker);
 		Marker.transform.position = n.transform.position;
 		MiniMap.GetInstance().AddTile(Marker);
 		Debug.Log("Revealed valuable item " + ip.gameObject + "!", ip.gameObject);
@@ -292,7 +292,7 @@ public class Game
 
 	public virtual void RevealObject(Transform t, Color c)
 	{
-		GameObject Marker = (GameObject)Instantiate(DebugMarker);
+		GameObject Marker = Instantiate(DebugMarker);
 		Marker.transform.GetChild(0).gameObject.GetComponent<Renderer>().material.SetColor("_TintColor", c);
 		Marker.transform.position = t.position;
 		MiniMap.GetInstance().AddTile(Marker);
@@ -433,7 +433,7 @@ public class Game
 				foreach (InventoryItem i in ci.items)
 				if (i)
 				{
-					b = (InventoryItem)Instantiate(i);
+					b = Instantiate(i);
 					b.name = i.name;
 					b.transform.SetParent(transform);
 
@@ -478,7 +478,7 @@ public class Game
 				foreach (InventoryItem i in ci.items)
 				if (i)
 				{
-					b = (InventoryItem)Instantiate(i);
+					b = Instantiate(i);
 					b.name = i.name;
 					b.transform.SetParent(transform);
 
@@ -550,7 +550,7 @@ public class Game
 			foreach (InventoryItem i2 in backerBundleItems)
 			if (i2)
 			{
-				b = (InventoryItem)Instantiate(i2);
+				b = Instantiate(i2);
 				b.name = i2.name;
 				b.transform.SetParent(transform);
 
@@ -1110,7 +1110,7 @@ public class Game
 
 		if (!game.Maps)
 		{
-			game.Maps = (MapList)Instantiate(game.MapListPrefab);
+			game.Maps = Instantiate(game.MapListPrefab);
 			game.Maps.transform.SetParent(game.transform);
 			game.Maps.name = "MapList";
 		}
@@ -1821,7 +1821,7 @@ public class Game
 		{
 			if (game.ChromaObject)
 			{
-				GameObject chroma = (GameObject)Instantiate(game.ChromaObject);
+				GameObject chroma = Instantiate(game.ChromaObject);
 				chroma.transform.SetParent(game.transform);
 				chroma.GetComponent<ChromaEffectControl>().Initialize();
 			}
@@ -1836,7 +1836,7 @@ public class Game
 		PlayerInfo result = (PlayerInfo)FindObjectOfType(typeof(PlayerInfo));
 		if (result == null)
 		{
-			result = (PlayerInfo)Instantiate(PlayerInfoPrefab);
+			result = Instantiate(PlayerInfoPrefab);
 			result.Party.GenerateNewPlayerParty();
 		}
 

@@ -25,7 +25,7 @@ public class GameplaySettings
     public virtual string GetIronmodeKey()
     {
         // Empty or null keys both come back as null, so callers test for null only.
-        return !(!string.IsNullOrEmpty(IronmodeKey) && IronmodeKey != string.Empty) ? (string) null : IronmodeKey;
+        return !(!string.IsNullOrEmpty(IronmodeKey) && IronmodeKey != string.Empty) ? null : IronmodeKey;
     }
 
     public virtual void SetIronmodeKey(string s)

@@ -194,13 +194,13 @@ public class HACK_Ability_HammerThrow : Ability
 		// wait one frame, then set go.
 		if (isInitial == expectedInitial)
 		{
-			particle = UnityEngine.Object.Instantiate(HACK_particleBounce, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+			particle = UnityEngine.Object.Instantiate(HACK_particleBounce, new Vector3(0f, 0f, 0f), Quaternion.identity);
 			particleScript = particle.GetComponent<VPsyker_Bolt>();
 			particleScript.targetPos = _target.myHitFx.transform.position;
 		}
 		else
 		{
-			particle = UnityEngine.Object.Instantiate(HACK_particleBounce, startPos, Quaternion.identity) as GameObject;
+			particle = UnityEngine.Object.Instantiate(HACK_particleBounce, startPos, Quaternion.identity);
 			particleScript = particle.GetComponent<VPsyker_Bolt>();
 			particleScript.startPos = startPos;
 			particleScript.targetPos = _target.myHitFx.transform.position;

@@ -62,10 +62,10 @@ public class HACK_Ability_Heal : Ability
 		{
 			// Skips null and dead entries; a strictly lower fraction is needed, so on a tie the
 			// first one in the array is kept.
-			if ((bool)character && character.GetIsAlive() && !((float)character.hP_current / ((float)character.hP_max * 1f) >= num))
+			if ((bool)character && character.GetIsAlive() && !(character.hP_current / (character.hP_max * 1f) >= num))
 			{
 				_target = character;
-				num = (float)character.hP_current / ((float)character.hP_max * 1f);
+				num = character.hP_current / (character.hP_max * 1f);
 			}
 		}
 	}

@@ -62,7 +62,7 @@ public class HACK_Ability_Smash : Ability
 			// The particle is optional; damage is dealt even when none is assigned.
 			if ((bool)HACK_particle)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(HACK_particle) as GameObject;
+				GameObject gameObject = UnityEngine.Object.Instantiate(HACK_particle);
 				gameObject.transform.position = _target.myHitFx.transform.position;
 			}
 			int num = UnityEngine.Random.Range(HACK_dmgMin, HACK_dmgMax + 1);

@@ -58,7 +58,7 @@ public class HACK_Ability_Stun : Ability
 		{
 			if ((bool)HACK_particle)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(HACK_particle) as GameObject;
+				GameObject gameObject = UnityEngine.Object.Instantiate(HACK_particle);
 				gameObject.transform.position = _target.myHitFx.transform.position;
 			}
 			// A new component is added on each successful cast, so repeat stuns stack components

@@ -58,7 +58,7 @@ public class HACK_MA_Shoot : MobAbility_Combat
             // The max is raised by 1 so that HACK_dmgMax is reachable. With defaults of 1 and 2,
             // damage is 1 or 2.
             var damage = UnityEngine.Random.Range( HACK_dmgMin, HACK_dmgMax + 1 ); // int is inclusive of min, exclusive of max
-            InflictDamage( target, mob, (float) damage, 0, true, true );
+            InflictDamage( target, mob, damage, 0, true, true );
             DoScreenShake( 0.01f, 1 );
         }
         else
@@ -97,11 +97,11 @@ public class HACK_MA_Shoot : MobAbility_Combat
 		var shootPos = chosenBone.transform.position;
 		
 		if ( particleMuzzle ) {
-			var muzzle = (GameObject) GameObject.Instantiate( particleMuzzle );
+			var muzzle = GameObject.Instantiate(particleMuzzle);
 			muzzle.transform.position = shootPos;
 			
 			if ( muzzleFollowBone ) {
-				var FT = muzzle.GetComponent<FollowTransform>() as FollowTransform;
+				var FT = muzzle.GetComponent<FollowTransform>();
 				if ( FT && chosenBone )
 					FT.targetTransform = chosenBone.transform;
 			}
@@ -110,11 +110,11 @@ public class HACK_MA_Shoot : MobAbility_Combat
 		GameObject shot = null;
 		
 		if ( particleShot )
-			shot = (GameObject) GameObject.Instantiate ( particleShot, shootPos, Quaternion.identity );
+			shot = GameObject.Instantiate(particleShot, shootPos, Quaternion.identity);
 		else
 			shot = (GameObject) Instantiate(Resources.Load( "Prefabs/EFX/Effects/Enemies/Plop/Plop_Shot"), shootPos, Quaternion.identity );
 		
-		var bc = shot.GetComponent<BoltControl>() as BoltControl;
+		var bc = shot.GetComponent<BoltControl>();
 		bc.startPos = shootPos;
 		bc.targetPos = new Vector3(0, 0.1f, 0);
 		bc.explosionCount = 0;

@@ -81,41 +81,41 @@ public class HackMap : MonoBehaviour
 
   public virtual void DEBUG_AutoConnect()
   {
-    Debug.Log((object) "DEBUG auto connectng");
+    Debug.Log("DEBUG auto connectng");
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.DEBUG_AutoConnect();
     }
   }
 
   public virtual void DEBUG_DestroyConnections()
   {
-    Debug.Log((object) "DEBUG destroying visual connection components");
+    Debug.Log("DEBUG destroying visual connection components");
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.DEBUG_DestroyRoute();
     }
   }
 
   public virtual void DEBUG_BreakAllConnections()
   {
-    Debug.Log((object) "DEBUG break all connections");
+    Debug.Log("DEBUG break all connections");
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.DEBUG_BreakAllConnections();
     }
   }
 
   public virtual void DEBUG_DrawConnections()
   {
-    Debug.Log((object) "DEBUG drawing connections");
+    Debug.Log("DEBUG drawing connections");
     this.DEBUG_DestroyConnections();
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
       {
         hackNode.revealed = true;
         hackNode.RefreshRoutes();
@@ -123,7 +123,7 @@ public class HackMap : MonoBehaviour
     }
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.revealed = false;
     }
   }
@@ -135,9 +135,9 @@ public class HackMap : MonoBehaviour
 
   public virtual void PlaySound(string s)
   {
-    if ((UnityEngine.Object) this.MP == (UnityEngine.Object) null)
+    if (MP == null)
       this.MP = MusicPlayer.GetInstance();
-    if (!((UnityEngine.Object) this.MP != (UnityEngine.Object) null))
+    if (!(MP != null))
       return;
     this.MP.PlayUiPreset(s);
   }
@@ -151,15 +151,15 @@ public class HackMap : MonoBehaviour
     if (this.allNodes == null || this.allNodes.Count == 0)
     {
       // Passing true includes inactive children, so hidden nodes are still indexed.
-      this.allNodes = ((IEnumerable<HackNode>) this.gameObject.GetComponentsInChildren<HackNode>(true)).ToList<HackNode>();
+      this.allNodes = this.gameObject.GetComponentsInChildren<HackNode>(true).ToList<HackNode>();
       int nodeIndex = 0;
       foreach (HackNode hackNode in this.allNodes)
       {
-        if ((UnityEngine.Object) hackNode)
+        if (hackNode)
         {
           // Names nodes HackNode_0, HackNode_1 and so on in hierarchy order, with a type suffix;
           // generic nodes get no suffix.
-          hackNode.gameObject.name = RuntimeServices.op_Addition("HackNode_", (object) nodeIndex);
+          hackNode.gameObject.name = RuntimeServices.op_Addition("HackNode_", nodeIndex);
           ++nodeIndex;
           HackNode.HackNodeType nodeType = hackNode.NodeType;
           if (nodeType == HackNode.HackNodeType.Core)
@@ -204,7 +204,7 @@ public class HackMap : MonoBehaviour
           }
         }
         // This runs outside the null check above, so a null entry here would throw.
-        if ((UnityEngine.Object) hackNode.clearMarker == (UnityEngine.Object) null)
+        if (hackNode.clearMarker == null)
         {
           GameObject gameObject = Object.Instantiate<GameObject>(this.clearedPrefab);
           gameObject.transform.SetParent(hackNode.transform);
@@ -234,8 +234,8 @@ public class HackMap : MonoBehaviour
   {
     foreach (GameObject gameObject in this.marks)
     {
-      if ((UnityEngine.Object) gameObject != (UnityEngine.Object) null)
-        Object.Destroy((UnityEngine.Object) gameObject);
+      if (gameObject != null)
+        Object.Destroy(gameObject);
     }
     // Replaced rather than cleared, with destroyed entries skipped.
     this.marks = new List<GameObject>();
@@ -260,7 +260,7 @@ public class HackMap : MonoBehaviour
     this.DEBUG_RefreshRoutes = false;
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.RefreshRoutes();
     }
   }
@@ -270,7 +270,7 @@ public class HackMap : MonoBehaviour
     // Uses allNodes directly, so GetNodes must have run first; Awake does that.
     foreach (HackNode hackNode in this.allNodes)
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.gameObject.SetActive(false);
     }
   }
@@ -279,7 +279,7 @@ public class HackMap : MonoBehaviour
   {
     foreach (HackNode hackNode in this.allNodes)
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.Reveal();
     }
   }
@@ -288,7 +288,7 @@ public class HackMap : MonoBehaviour
   {
     foreach (HackNode hackNode in this.allNodes)
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.Discover();
     }
   }
@@ -318,12 +318,12 @@ public class HackMap : MonoBehaviour
     // Created once, outside the loop, so lower passes keep earlier candidates. Any candidate at
     // all ends the search straight away.
     List<HackNode> candidates = new List<HackNode>();
-    HackNode hackNode = (HackNode) null;
-    for (; (UnityEngine.Object) hackNode == (UnityEngine.Object) null && minLevel > -1; --minLevel)
+    HackNode hackNode = null;
+    for (; hackNode == null && minLevel > -1; --minLevel)
     {
       foreach (HackNode node in list)
       {
-        if ((UnityEngine.Object) node != (UnityEngine.Object) null && (int) node.GetSecurityLevel() >= minLevel)
+        if (node != null && node.GetSecurityLevel() >= minLevel)
           candidates.Add(node);
       }
       if (candidates.Count > 0)
@@ -337,9 +337,9 @@ public class HackMap : MonoBehaviour
 
   public virtual void HighlightNode(HackNode t)
   {
-    if (!(bool)(UnityEngine.Object) t)
+    if (!(bool)t)
       return;
-    if ((bool) (UnityEngine.Object) this.highlight)
+    if ((bool)highlight)
     {
       // Undiscovered nodes show the default security colour so the highlight does not reveal their
       // level.
@@ -361,7 +361,7 @@ public class HackMap : MonoBehaviour
 
   public virtual void ClearHighlight()
   {
-    if (!(bool) (UnityEngine.Object) this.highlight)
+    if (!(bool)highlight)
       return;
     this.highlight.gameObject.SetActive(false);
   }
@@ -371,7 +371,7 @@ public class HackMap : MonoBehaviour
     this.ClearHighlight();
     foreach (HackNode hackNode in this.allNodes)
     {
-      if ((UnityEngine.Object) hackNode)
+      if (hackNode)
         hackNode.HideRouteHighlight();
     }
   }
@@ -409,10 +409,10 @@ public class HackMap : MonoBehaviour
     int nodeSeed = (int) this.UseMapSeed();
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((bool) (UnityEngine.Object) hackNode)
+      if ((bool)hackNode)
       {
-        hackNode.InitSecurityLevel((float) nodeSeed, mission.GetDifficultyMod());
-        HackingControl._instance.SetEncounterForNode(difficulty, this.hackTheme, hackNode, (float) nodeSeed);
+        hackNode.InitSecurityLevel(nodeSeed, mission.GetDifficultyMod());
+        HackingControl._instance.SetEncounterForNode(difficulty, this.hackTheme, hackNode, nodeSeed);
         nodeSeed += 100;
       }
     }
@@ -437,7 +437,7 @@ public class HackMap : MonoBehaviour
   {
     foreach (HackNode hackNode in this.GetNodes())
     {
-      if ((bool) (UnityEngine.Object) hackNode)
+      if ((bool)hackNode)
         hackNode.ClearCheck(this.UseMapSeed());
     }
   }
@@ -455,7 +455,7 @@ public class HackMap : MonoBehaviour
       foreach (DataJack dataJack in jacks)
       {
         this.UseMapSeed();
-        if ((UnityEngine.Object) dataJack && this.Nodes_Ports.Count > 0)
+        if (dataJack && this.Nodes_Ports.Count > 0)
         {
           index = Random.Range(0, this.Nodes_Ports.Count);
           this.Nodes_Ports[index].AddDataJack(dataJack);
@@ -501,9 +501,9 @@ public class HackMap : MonoBehaviour
 
   public virtual void AddCore(Room c)
   {
-    if ((bool) (UnityEngine.Object) this.Node_CPU)
+    if ((bool)Node_CPU)
       this.Node_CPU.AddCore(c);
     else
-      Debug.Log((object) "No Core node was found in the hackmap!");
+      Debug.Log("No Core node was found in the hackmap!");
   }
 }

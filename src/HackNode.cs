@@ -473,19 +473,19 @@ public class HackNode : MonoBehaviour
 			switch (NodeType)
 			{
 				case HackNodeType.Core:
-				myEvent = Instantiate(HackingControl._instance.HackingEvent_Core) as EventTrigger_HackNode;
+				myEvent = Instantiate(HackingControl._instance.HackingEvent_Core);
 				break;
 
 				case HackNodeType.Data:
-				myEvent = Instantiate(HackingControl._instance.HackingEvent_Data) as EventTrigger_HackNode;
+				myEvent = Instantiate(HackingControl._instance.HackingEvent_Data);
 				break;
 
 				case HackNodeType.Port:
-				myEvent = Instantiate(HackingControl._instance.HackingEvent_Port) as EventTrigger_HackNode;
+				myEvent = Instantiate(HackingControl._instance.HackingEvent_Port);
 				break;
 
 				case HackNodeType.Security:
-				myEvent = Instantiate(HackingControl._instance.HackingEvent_Security) as EventTrigger_HackNode;
+				myEvent = Instantiate(HackingControl._instance.HackingEvent_Security);
 				//Point the event effects at this node's trap and security door after creation
 
 				EventEffect_DisarmTraps disarmFX = myEvent.gameObject.GetComponentInChildren<EventEffect_DisarmTraps>();
@@ -498,7 +498,7 @@ public class HackNode : MonoBehaviour
 				break;
 
 				case HackNodeType.Control:
-				myEvent = Instantiate(HackingControl._instance.HackingEvent_Control) as EventTrigger_HackNode;
+				myEvent = Instantiate(HackingControl._instance.HackingEvent_Control);
 				break;
 			}
 		}

@@ -61,17 +61,17 @@ public class HackerHasteController : MonoBehaviour
       // shown.
       angles.z = this.coreRotationZ;
       this.core.transform.localEulerAngles = angles;
-      yield return (object) new WaitForSeconds(this.tickDelay);
-      this.coreRotationZ -= (float) this.tockRotationAmount;
+      yield return new WaitForSeconds(this.tickDelay);
+      this.coreRotationZ -= tockRotationAmount;
       ++tock;
     }
-    yield return (object) new WaitForSeconds(this.tockDelay);
+    yield return new WaitForSeconds(this.tockDelay);
     // The field is negated, so the default -1000 gives a spin speed of +1000 on z.
-    this.spinner.SpinSpeed = new Vector3(0f, 0f, (float) -this.spinner_fastSpeed);
+    this.spinner.SpinSpeed = new Vector3(0f, 0f, -this.spinner_fastSpeed);
     this.ringParticle.startSpeed = this.ring_startSpeed;
-    this.ringParticle.emissionRate = (float) this.ring_fastRate;
-    this.handParticle.emissionRate = (float) this.hand_fasteRate;
-    yield return (object) new WaitForSeconds(this.goFastTime);
+    this.ringParticle.emissionRate = ring_fastRate;
+    this.handParticle.emissionRate = hand_fasteRate;
+    yield return new WaitForSeconds(this.goFastTime);
     this.StartCoroutine(this.EndEffect());
   }
 
@@ -82,8 +82,8 @@ public class HackerHasteController : MonoBehaviour
     this.ringParticle.emissionRate = 0f;
     this.handParticle.emissionRate = 0f;
     this.handBarParticle.emissionRate = 0f;
-    yield return (object) new WaitForSeconds(this.destroyDelay);
-    Object.Destroy((Object) this.gameObject);
+    yield return new WaitForSeconds(this.destroyDelay);
+    Object.Destroy(gameObject);
   }
 
   public virtual void Main()

@@ -89,7 +89,7 @@ public class HackerSpell : MonoBehaviour
 	/// </summary>
 	public virtual void Init()
 	{
-		particle = Object.Instantiate(myParticle, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		particle = Object.Instantiate(myParticle, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		particle.transform.parent = transform;
 		particle.transform.position = pathPoints[step].transform.position;
 		fromPoint = pathPoints[step].transform.position;
@@ -135,7 +135,7 @@ public class HackerSpell : MonoBehaviour
 			{
 				// The end effect is spawned at the last path point, not at the particle's current
 				// position.
-				GameObject gameObject = Object.Instantiate(endPathParticle, pathPoints[pathPoints.Length - 1].transform.position, Quaternion.identity) as GameObject;
+				GameObject gameObject = Object.Instantiate(endPathParticle, pathPoints[pathPoints.Length - 1].transform.position, Quaternion.identity);
 				gameObject.transform.parent = transform;
 			}
 		}

@@ -996,7 +996,7 @@ public class HackingControl : MonoBehaviour
 
         mapCrashed = false;
 
-        hackmap = (HackMap) Instantiate(HACKMAPS[UnityEngine.Random.Range(0, HACKMAPS.Length)]);
+        hackmap = Instantiate(HACKMAPS[UnityEngine.Random.Range(0, HACKMAPS.Length)]);
         hackmap.transform.SetParent(navScrollRect.viewport.transform);
         navScrollRect.content = hackmap.transform as RectTransform;
         hackmap.transform.localPosition = Vector3.zero;

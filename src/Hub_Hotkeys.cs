@@ -70,7 +70,7 @@ public class Hub_Hotkeys : MonoBehaviour
         // least as long.
         for (int i = 0; i < HotkeyString.Length; i++)
         {
-            if (HotkeyString[i] == (string)null || HotkeyString[i] == string.Empty)
+            if (HotkeyString[i] == null || HotkeyString[i] == string.Empty)
             {
                 Debug.LogWarning("MenuHotkey needs a hot key string!");
             }
@@ -147,7 +147,7 @@ public class Hub_Hotkeys : MonoBehaviour
         {
             int i = 0;
             GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i < num; i++)
+            for (int num = array.Length; i < num; i++)
             {
                 array[i].SetActive(false);
             }
@@ -171,7 +171,7 @@ public class Hub_Hotkeys : MonoBehaviour
         {
             int i2 = 0;
             GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i2 < num; i2++)
+            for (int num = array.Length; i2 < num; i2++)
             {
                 array[i2].SetActive(false);
             }
@@ -197,7 +197,7 @@ public class Hub_Hotkeys : MonoBehaviour
         {
             int i = 0;
             GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i < num; i++)
+            for (int num = array.Length; i < num; i++)
             {
                 array[i].SetActive(true);
             }

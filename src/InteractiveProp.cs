@@ -531,18 +531,18 @@ public class InteractiveProp : MonoBehaviour
 		// from the -1 sentinel.
 		InteractiveRange = TempRange;
 		if (RangeOverride != -1)
-			InteractiveRange = (float)(RangeOverride);
+			InteractiveRange = RangeOverride;
 
 		AddListener(this);
 
 		if (!context)
 		{
-			context = gameObject.GetComponent<ContextualCursor>() as ContextualCursor;
+			context = gameObject.GetComponent<ContextualCursor>();
 		}
 
 		if (!lootContainer)
 		{
-			lootContainer = gameObject.GetComponent<LootContainer>() as LootContainer;
+			lootContainer = gameObject.GetComponent<LootContainer>();
 		}
 	}
 	

@@ -360,7 +360,7 @@ public class InventoryItem : MonoBehaviour
     //Text display functions
     public virtual string GetMainStatText()
     {
-        return GetMainStatText((Character)null);
+        return GetMainStatText(null);
     }
 
     /// <summary>

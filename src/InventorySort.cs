@@ -271,23 +271,23 @@ public class InventorySort : MonoBehaviour {
                     iw = item as Item_Weapon;
                     if (iw != null) {
                         if (iw.Category == Item_Weapon.WeaponCategory.Pistol) {
-                            w_pistols.Add(iw as InventoryItem);
+                            w_pistols.Add(iw);
                         } else if (iw.Category == Item_Weapon.WeaponCategory.SMG) {
-                            w_smgs.Add(iw as InventoryItem);
+                            w_smgs.Add(iw);
                         } else if (iw.Category == Item_Weapon.WeaponCategory.Shotgun) {
-                            w_shotguns.Add(iw as InventoryItem);
+                            w_shotguns.Add(iw);
                         } else if (iw.Category == Item_Weapon.WeaponCategory.Rifle) {
-                            w_rifles.Add(iw as InventoryItem);
+                            w_rifles.Add(iw);
                         } else if (iw.Category == Item_Weapon.WeaponCategory.Heavy) {
-                            w_heavy.Add(iw as InventoryItem);
+                            w_heavy.Add(iw);
                         } else if (iw.Category == Item_Weapon.WeaponCategory.Melee) {
-                            w_melee.Add(iw as InventoryItem);
+                            w_melee.Add(iw);
                         } else {
                             // Categories not named above still count as weapons and go to the end
                             // of the weapon block.
-                            w_other.Add(iw as InventoryItem);
+                            w_other.Add(iw);
                         }
-                        scratchList.Add(iw as InventoryItem);
+                        scratchList.Add(iw);
                     }
                 }
             }
@@ -324,13 +324,13 @@ public class InventorySort : MonoBehaviour {
                     ia = item as Item_Armor;
                     if (ia != null) {
                         if (ia.Category == Item_Armor.ArmorCategory.Lite) {
-                            a_lites.Add(ia as InventoryItem);
+                            a_lites.Add(ia);
                         } else if (ia.Category == Item_Armor.ArmorCategory.Medium) {
-                            a_mediums.Add(ia as InventoryItem);
+                            a_mediums.Add(ia);
                         } else if (ia.Category == Item_Armor.ArmorCategory.Heavy) {
-                            a_heavies.Add(ia as InventoryItem);
+                            a_heavies.Add(ia);
                         }
-                        scratchList.Add(ia as InventoryItem);
+                        scratchList.Add(ia);
                     }
                 }
             }
@@ -357,13 +357,13 @@ public class InventorySort : MonoBehaviour {
                     ish = item as Item_Shield;
                     if (ish != null) {
                         if (ish.Category == Item_Shield.ShieldCategory.Lite) {
-                            s_lites.Add(ish as InventoryItem);
+                            s_lites.Add(ish);
                         } else if (ish.Category == Item_Shield.ShieldCategory.Medium) {
-                            s_mediums.Add(ish as InventoryItem);
+                            s_mediums.Add(ish);
                         } else if (ish.Category == Item_Shield.ShieldCategory.Heavy) {
-                            s_heavies.Add(ish as InventoryItem);
+                            s_heavies.Add(ish);
                         }
-                        scratchList.Add(ish as InventoryItem);
+                        scratchList.Add(ish);
                     }
                 }
             }

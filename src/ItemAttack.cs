@@ -102,7 +102,7 @@ public class ItemAttack : Ability
             yield return StartCoroutine(DoPartyCleanse());
         // Runs after the grenade branch, so an item with both a grenade flag and a required name
         // skips the plain grenade and instead kills the matching target and its neighbours.
-        if (FLAG_TargetMustHaveName != string.Empty && (bool)(Object)_target)
+        if (FLAG_TargetMustHaveName != string.Empty && (bool)_target)
             yield return StartCoroutine(DoNamedAttack());
         if (FLAG_Summon != string.Empty)
         {
@@ -112,10 +112,10 @@ public class ItemAttack : Ability
             Character spawned = CombatManagerScript.AddNpc(summon, (_caster.GetTu() + 5), true);
             if (CastSound != string.Empty) PlaySound(CastSound);
             yield return null;
-            if ((bool)(Object)spawned)
+            if ((bool)spawned)
             {
                 EFFECT_ModHealth component = spawned.gameObject.GetComponent<EFFECT_ModHealth>();
-                if ((bool)(Object)component)
+                if ((bool)component)
                 {
                     // Caps the summon's health penalty at -0.9 so that a spawned summon keeps at
                     // least a tenth of its health.
@@ -148,7 +148,7 @@ public class ItemAttack : Ability
         int damage = itemDamage;
         // Cast to int, so fractions are cut off: 7 damage with a 0.3 modifier shows 9, not 9.1.
         if (_casterDmgMod != 0)
-            damage = (int)(damage + (float)damage * _casterDmgMod);
+            damage = (int)(damage + damage * _casterDmgMod);
         tooltip.text_hit.text = GetHitString(GetHitChance());
         if (FLAG_Grenade)
         {
@@ -177,7 +177,7 @@ public class ItemAttack : Ability
         {
             if (!summon)
                 summon = (GameObject)Resources.Load(RuntimeServices.op_Addition("Prefabs/ItemSummons/", FLAG_Summon));
-            if ((bool)(Object)summon)
+            if ((bool)summon)
             {
                 tooltip.text_special.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Summon a ", summon.GetComponent<Character>().GetName()), ".");
             }
@@ -427,7 +427,7 @@ public class ItemAttack : Ability
         {
             if (FLAG_PurgeTargetBuffs > 0)
                 target_center.PurgeBuffs(FLAG_PurgeTargetBuffs);
-            damage = (float)itemDamage;
+            damage = itemDamage;
             damage += damage * _casterDmgMod;
             InflictDamage(target_center, _caster, damage, true, true, true);
 
@@ -447,7 +447,7 @@ public class ItemAttack : Ability
             {
                 if (FLAG_PurgeTargetBuffs > 0)
                     target_left.PurgeBuffs(FLAG_PurgeTargetBuffs);
-                damage = (float)itemDamage;
+                damage = itemDamage;
                 // Adjacent damage is scaled before the caster modifier. Example: itemDamage 20,
                 // adjacent mod 0.5, caster mod 0.2 gives 20 * 0.5 = 10, then 10 + 2 = 12.
                 damage *= Grenade_AdjacentDmgMod;
@@ -467,7 +467,7 @@ public class ItemAttack : Ability
         {
             if (FLAG_PurgeTargetBuffs > 0)
                 target_right.PurgeBuffs(FLAG_PurgeTargetBuffs);
-            damage = (float)itemDamage;
+            damage = itemDamage;
             damage *= Grenade_AdjacentDmgMod;
             damage += damage * _casterDmgMod;
             InflictDamage(target_right, _caster, damage, true, true, true);

@@ -620,7 +620,7 @@ public class ItemGenerator : MonoBehaviour
 
     public virtual InventoryItem GetRepairKit()
     {
-        return (InventoryItem)GameObject.Instantiate(repairKit);
+        return GameObject.Instantiate(repairKit);
     }
 
     public virtual void GiveVoidEssence(PlayerInventory pi, Character c)
@@ -630,7 +630,7 @@ public class ItemGenerator : MonoBehaviour
         // stored on the item.
         if (VoidEssence != null && pi != null && !pi.HasTagInStashOrInventory(VoidEssence.Tags[0]) && c != null)
         {
-            InventoryItem I = (InventoryItem)GameObject.Instantiate(VoidEssence);
+            InventoryItem I = GameObject.Instantiate(VoidEssence);
             if (I != null)
             {
                 I.GenericString_B = c.GetName();
@@ -645,7 +645,7 @@ public class ItemGenerator : MonoBehaviour
     {
         if (ForceEssence != null && pi != null && !pi.HasTagInStashOrInventory(ForceEssence.Tags[0]) && c != null)
         {
-            InventoryItem I = (InventoryItem)GameObject.Instantiate(ForceEssence);
+            InventoryItem I = GameObject.Instantiate(ForceEssence);
             if (I != null)
             {
                 I.GenericString_B = c.GetName();
@@ -661,7 +661,7 @@ public class ItemGenerator : MonoBehaviour
         // Unlike the essences, this one has no duplicate check, so every call grants another copy.
         if (ChaoticHaiku != null && pi != null && c != null)
         {
-            InventoryItem I = (InventoryItem)GameObject.Instantiate(ChaoticHaiku);
+            InventoryItem I = GameObject.Instantiate(ChaoticHaiku);
             if (I != null)
             {
                 I.GenericString_B = c.GetName();
@@ -808,7 +808,7 @@ public class ItemGenerator : MonoBehaviour
             }
             else
             {
-                I = ((InventoryItem)GameObject.Instantiate(LootPool[UnityEngine.Random.Range(0, LootPool.Count)])).GetComponent<InventoryItem>();
+                I = GameObject.Instantiate(LootPool[UnityEngine.Random.Range(0, LootPool.Count)]).GetComponent<InventoryItem>();
             }
             // Reseeds between rolls so each slot draws a fresh value.
             UnityEngine.Random.seed += 1;
@@ -913,7 +913,7 @@ public class ItemGenerator : MonoBehaviour
     {
         if (DEBUG_MakeThisExactItem)
         {
-            InventoryItem I = (InventoryItem)GameObject.Instantiate(DEBUG_MakeThisExactItem);
+            InventoryItem I = GameObject.Instantiate(DEBUG_MakeThisExactItem);
 
             I.name = DEBUG_MakeThisExactItem.name;
 
@@ -1140,7 +1140,7 @@ public class ItemGenerator : MonoBehaviour
 
     private InventoryItem iGenerateNPCAccessory(Faction f)
     {
-        InventoryItem Accessory = (InventoryItem)GameObject.Instantiate(NPCAccessoryPrefab);
+        InventoryItem Accessory = GameObject.Instantiate(NPCAccessoryPrefab);
         Accessory.DisplayName = f.GetDisplayNameShort() + " ID Badge";
 
         return Accessory;
@@ -1639,7 +1639,7 @@ public class ItemGenerator : MonoBehaviour
         // Returns a new instance rather than the prefab, or null with a log message when the id is
         // unknown.
         if (JunkItemsDic.ContainsKey(id))
-            I = ((InventoryItem)GameObject.Instantiate(JunkItemsDic[id])).GetComponent<InventoryItem>();
+            I = GameObject.Instantiate(JunkItemsDic[id]).GetComponent<InventoryItem>();
         else
             Debug.Log("GetJunkItem_ById could not find item of type with id of: " + id);
 

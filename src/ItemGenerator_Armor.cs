@@ -638,7 +638,7 @@ private InventoryItem iGenerateArmor(Item_Armor.ArmorCategory cat, int level, In
 		}
 		
 		if(pCharacters.Count > 0)
-			player = pCharacters[Random.Range(0, pCharacters.Count)] as PlayerCharacter;
+			player = pCharacters[Random.Range(0, pCharacters.Count)];
 		else
 			player = Game.GetPlayerInfo().Party.GetRandomPartyMember();
 		

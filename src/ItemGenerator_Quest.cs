@@ -76,7 +76,7 @@ public class ItemGenerator_Quest : MonoBehaviour
         {
             // Instantiates a copy so callers never modify the cached resource asset; the cast
             // assumes the prefab carries an InventoryItem.
-            item = (InventoryItem)MonoBehaviour.Instantiate(UniqueItems[id]).GetComponent<InventoryItem>();
+            item = MonoBehaviour.Instantiate(UniqueItems[id]).GetComponent<InventoryItem>();
         }
         else
         {

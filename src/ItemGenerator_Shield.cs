@@ -318,7 +318,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 {
                     item_Shield.RequiredLevel += 10;
                 }
-                Debug.Log((object)("Scaled UNIQUE_LEGENDARY item to level " + item_Shield.RequiredLevel));
+                Debug.Log("Scaled UNIQUE_LEGENDARY item to level " + item_Shield.RequiredLevel);
             }
         }
         // A throwaway shield at the new level supplies fresh stats. Only reduction, capacity and a
@@ -430,7 +430,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         if (itemUpgrade == null)
         {
-            Debug.Log((object)("Could not find upgrade for item: " + item + " with name of " + name));
+            Debug.Log("Could not find upgrade for item: " + item + " with name of " + name);
             itemUpgrade = DEBUG_Upgrade;
         }
         return itemUpgrade;
@@ -529,7 +529,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             }
             if (result == null)
             {
-                Debug.Log((object)("Failed to recreate item upgrade on: " + shield + " using manTag: " + shield.ManufacturerTag + " index: " + index));
+                Debug.Log("Failed to recreate item upgrade on: " + shield + " using manTag: " + shield.ManufacturerTag + " index: " + index);
             }
         }
         return result;
@@ -716,7 +716,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         int num = (int)item_Shield.Rarity;
         // Sell value is retail cost times 5% per rarity step above zero, plus BaseSellValue. For
         // example, retail 200 with rarity index 2 gives 200*0.15 + 5 = 35.
-        item_Shield.SellValue = (int)(IG.GetRetailCostForItem(level) * ((float)(num + 1) * 0.05f) + (float)BaseSellValue);
+        item_Shield.SellValue = (int)(IG.GetRetailCostForItem(level) * ((num + 1) * 0.05f) + BaseSellValue);
         if (item_Shield.SellValue < 1)
         {
             item_Shield.SellValue = 1;
@@ -778,7 +778,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         // The gate roll is Range(1,100) on ints, so 1..99. Each level adds 5% to the chance,
         // capped at 100, so from level 20 the gate always passes.
         int num = UnityEngine.Random.Range(1, 100);
-        float num2 = (float)lvl * chance_elemental;
+        float num2 = lvl * chance_elemental;
         if (num2 > chance_elementalCap)
         {
             num2 = chance_elementalCap;
@@ -821,7 +821,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             // Elements are tried in a fixed order: energy, fire, cryo, chemical, nanite, void.
             // Each has its own per-level chance and cap, and rolling stops once num4 slots are
             // filled. This means earlier elements are favoured and Common shields get at most one.
-            float num7 = chance_energy * (float)lvl;
+            float num7 = chance_energy * lvl;
             if (num7 > chance_energyCap)
             {
                 num7 = chance_energyCap;
@@ -836,7 +836,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_fire * (float)lvl;
+            num7 = chance_fire * lvl;
             if (num7 > chance_fireCap)
             {
                 num7 = chance_fireCap;
@@ -851,7 +851,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_cryo * (float)lvl;
+            num7 = chance_cryo * lvl;
             if (num7 > chance_cryoCap)
             {
                 num7 = chance_cryoCap;
@@ -866,7 +866,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_chemical * (float)lvl;
+            num7 = chance_chemical * lvl;
             if (num7 > chance_chemicalCap)
             {
                 num7 = chance_chemicalCap;
@@ -881,7 +881,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_nanite * (float)lvl;
+            num7 = chance_nanite * lvl;
             if (num7 > chance_naniteCap)
             {
                 num7 = chance_naniteCap;
@@ -896,7 +896,7 @@ public class ItemGenerator_Shield : MonoBehaviour
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_void * (float)lvl;
+            num7 = chance_void * lvl;
             if (num7 > chance_voidCap)
             {
                 num7 = chance_voidCap;
@@ -941,7 +941,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         if (!flag)
         {
-            Debug.Log((object)("Could not find upgrade on table: " + table + " for item: " + shield));
+            Debug.Log("Could not find upgrade on table: " + table + " for item: " + shield);
         }
         return result;
     }
@@ -983,7 +983,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             if (manufacturer == null)
             {
                 manufacturer = PickManufacturer(manufacturerList);
-                Debug.LogError((object)("Could not find manufacturer " + FORCE_Manufacturer + " for item " + shield), shield.gameObject);
+                Debug.LogError("Could not find manufacturer " + FORCE_Manufacturer + " for item " + shield, shield.gameObject);
             }
             FORCE_Manufacturer = string.Empty;
         }
@@ -1029,8 +1029,8 @@ public class ItemGenerator_Shield : MonoBehaviour
         // Base damage is raised by absorbModifier * level / level cap. For example, modifier 1 at
         // half the cap gives +50%. It is never less than 1.
         int num = LevelScaling.CalculateDamageMean(level);
-        float num2 = absorbModifier / (float)CharacterLeveling.GetLevelCap() * (float)level;
-        num = (int)((float)num + (float)num * num2);
+        float num2 = absorbModifier / CharacterLeveling.GetLevelCap() * level;
+        num = (int)(num + num * num2);
         if (num < 1)
         {
             num = 1;
@@ -1150,7 +1150,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         // Damage reduction is the protection fraction times the scaled damage, rounded up. For
         // example, 0.35 * 57 = 19.95 becomes 20.
-        shield.DamageReduction = Mathf.Ceil(num3 * (float)num);
+        shield.DamageReduction = Mathf.Ceil(num3 * num);
         return result;
     }
 
@@ -1179,11 +1179,11 @@ public class ItemGenerator_Shield : MonoBehaviour
         int num3 = ODDS_Rare;
         // Treasure find scales Rare, Epic and Legendary weights by (1 + find), truncated to int.
         // For example, find 0.5 turns Rare 900 into 1350. Common and Uncommon are not scaled.
-        num3 = (int)((float)num3 + (float)num3 * Game.GetPlayerInfo().Party.GetTreasureFind());
+        num3 = (int)(num3 + num3 * Game.GetPlayerInfo().Party.GetTreasureFind());
         int num4 = ODDS_Epic;
-        num4 = (int)((float)num4 + (float)num4 * Game.GetPlayerInfo().Party.GetTreasureFind());
+        num4 = (int)(num4 + num4 * Game.GetPlayerInfo().Party.GetTreasureFind());
         int num5 = ODDS_Legendary;
-        num5 = (int)((float)num5 + (float)num5 * Game.GetPlayerInfo().Party.GetTreasureFind());
+        num5 = (int)(num5 + num5 * Game.GetPlayerInfo().Party.GetTreasureFind());
         ODDS_Sum = num + num2 + num3 + num4 + num5;
         // Roll is in [0, ODDS_Sum). The legendary band includes both ends, so it takes num5 + 1
         // values; every later band starts above the previous top. With 9000/9000/900/90/9 and no
@@ -1239,11 +1239,11 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         // Drop rates are cumulative over every roll since Awake reset DEBUG_rollCount. The
         // per-rarity drop counters themselves are never reset here.
-        DEBUG_legendary_dropRate = DEBUG_legendary_drops / (float)DEBUG_rollCount;
-        DEBUG_epic_dropRate = DEBUG_epic_drops / (float)DEBUG_rollCount;
-        DEBUG_rare_dropRate = DEBUG_rare_drops / (float)DEBUG_rollCount;
-        DEBUG_uncommon_dropRate = DEBUG_uncommon_drops / (float)DEBUG_rollCount;
-        DEBUG_common_dropRate = DEBUG_common_drops / (float)DEBUG_rollCount;
+        DEBUG_legendary_dropRate = DEBUG_legendary_drops / DEBUG_rollCount;
+        DEBUG_epic_dropRate = DEBUG_epic_drops / DEBUG_rollCount;
+        DEBUG_rare_dropRate = DEBUG_rare_drops / DEBUG_rollCount;
+        DEBUG_uncommon_dropRate = DEBUG_uncommon_drops / DEBUG_rollCount;
+        DEBUG_common_dropRate = DEBUG_common_drops / DEBUG_rollCount;
         return result;
     }
 
@@ -1333,7 +1333,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         else
         {
-            Debug.Log((object)("GetUniqueItem_ById could not find item with id of: " + id));
+            Debug.Log("GetUniqueItem_ById could not find item with id of: " + id);
         }
         return result;
     }
@@ -1342,12 +1342,12 @@ public class ItemGenerator_Shield : MonoBehaviour
     {
         // Cached after the first scene search; the search is repeated only once the cached object
         // is null or destroyed.
-        if ((UnityEngine.Object)_instance == (UnityEngine.Object)null)
+        if (_instance == null)
         {
             _instance = (ItemGenerator_Shield)UnityEngine.Object.FindObjectOfType(typeof(ItemGenerator_Shield));
-            if ((UnityEngine.Object)_instance == (UnityEngine.Object)null)
+            if (_instance == null)
             {
-                Debug.LogError((object)"ItemGenerator_Shield.GetInstance(): No ItemGenerator_Shield component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
+                Debug.LogError("ItemGenerator_Shield.GetInstance(): No ItemGenerator_Shield component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
             }
         }
         return _instance;

@@ -70,7 +70,7 @@ public class ItemGenerator_Unique : MonoBehaviour
 		// Returns a new copy, so callers can change it without touching the indexed template. An
 		// unknown id logs and returns null.
 		if (UniqueItems.ContainsKey (id))
-			item = Instantiate (UniqueItems [id]).GetComponent<InventoryItem> () as InventoryItem;
+			item = Instantiate (UniqueItems [id]).GetComponent<InventoryItem> ();
 		else
 			Debug.Log ("GetUniqueItem_ById could not find item of type " + type + " with id of: " + id);
 		

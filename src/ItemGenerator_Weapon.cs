@@ -304,7 +304,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
     private string FORCE_Color = string.Empty;
     private InventoryItem.RarityCategory FORCE_Quality = InventoryItem.RarityCategory.Null;
     private string FORCE_Name = string.Empty;
-    public string UniqueItemPath = (string)null;
+    public string UniqueItemPath = null;
     protected Dictionary<int, InventoryItem> UniqueItems = new Dictionary<int, InventoryItem>();
     public InventoryItem[] WeaponItems;
     [NonSerialized]
@@ -964,7 +964,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         // spread around wepMod is not symmetric. Pistol deviation is 0, so a Pistol gets min ==
         // max == wepMod before the later adjustments.
         int dmgMin = (int) (wepMod - (wepMod * res.GetDamageDeviation(w.Category)));
-        dmgMin = (int) Mathf.Round((float) dmgMin);
+        dmgMin = (int) Mathf.Round(dmgMin);
         if (dmgMin < 1)
         {
             dmgMin = 1;
@@ -979,7 +979,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
 
         int dmgMax = (int) (wepMod + (wepMod * res.GetDamageDeviation(w.Category)));
-        dmgMax = (int) Mathf.Round((float) dmgMax);
+        dmgMax = (int) Mathf.Round(dmgMax);
         if (dmgMax < 1)
         {
             dmgMax = 1;
@@ -1027,7 +1027,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         w.elementType = ElementType.Physical;
         if (doElementalGen == true && w.Rarity != InventoryItem.RarityCategory.Common)
         {
-            w = res.GenerateElemental(w, (float) levelmod);
+            w = res.GenerateElemental(w, levelmod);
         }
 
         // The upgrade order is fixed: base table, then manufacturer, then affix, epic and
@@ -1121,7 +1121,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
             // 10 the thresholds are energy 25, fire 20, chemical 15, nanite 10, void 5, so a roll
             // of 3 becomes Void and a roll of 22 becomes Energy. A roll at or above every
             // threshold stays Physical.
-            float randTot = UnityEngine.Random.Range((float) 0, 100f);
+            float randTot = UnityEngine.Random.Range(0, 100f);
             gen = chance_energy * lvl;
             if (gen > chance_energyCap)
             {
@@ -2353,7 +2353,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
         // Returns a fresh random share from 0 up to the category's deviation on every call.
         // Callers that need min and max get two independent rolls.
-        num = UnityEngine.Random.Range((float) 0, num);
+        num = UnityEngine.Random.Range(0, num);
         return num;
     }
 	
@@ -2628,7 +2628,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     protected virtual void IndexUniqueItems()
     {
-        if (UniqueItemPath != (string) null)
+        if (UniqueItemPath != null)
         {
             UniqueItems = new Dictionary<int, InventoryItem>();
             if (WeaponItems == null)
@@ -2659,7 +2659,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         {
             // Returns a new instance. The indexed prefab is never handed out directly.
             Item_Weapon weapon =
-                ((InventoryItem) Instantiate(UniqueItems[id])).GetComponent<Item_Weapon>();
+                Instantiate(UniqueItems[id]).GetComponent<Item_Weapon>();
             weapon2 = weapon;
         }
         else

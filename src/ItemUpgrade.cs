@@ -104,7 +104,7 @@ public partial class ItemUpgrade : MonoBehaviour
 		// With a mod of zero or less the cost is always 5, whatever the rarity.
 		if (this.UnlockItemCostMod > 0f)
 		{
-			num += (int)(Mathf.Round(item.SellValue * this.UnlockItemCostMod) + Mathf.Round((float)ItemGenerator.GetInstance().GetRetailCostForItem(item.GenLevel) * this.UnlockItemCostMod));
+			num += (int)(Mathf.Round(item.SellValue * this.UnlockItemCostMod) + Mathf.Round(ItemGenerator.GetInstance().GetRetailCostForItem(item.GenLevel) * this.UnlockItemCostMod));
 			InventoryItem.RarityCategory rarity = item.Rarity;
 			if (rarity != InventoryItem.RarityCategory.Common)
 			{
@@ -116,22 +116,22 @@ public partial class ItemUpgrade : MonoBehaviour
 						{
 							// Legendary ends at 2.5 times the sum, Epic at double; other rarities
 							// keep the sum unchanged.
-							num = (int)((float)num + Mathf.Round((float)num * 1.5f));
+							num = (int)(num + Mathf.Round(num * 1.5f));
 						}
 					}
 					else
 					{
-						num = (int)((float)num + Mathf.Round((float)num * 1f));
+						num = (int)(num + Mathf.Round(num * 1f));
 					}
 				}
 				else
 				{
-					num = (int)((float)num + Mathf.Round((float)num * 0.5f));
+					num = (int)(num + Mathf.Round(num * 0.5f));
 				}
 			}
 			else
 			{
-				num = (int)((float)num * 0.5f);
+				num = (int)(num * 0.5f);
 				// Common is halved but never below 5.
 				if (num < 5)
 				{

@@ -151,7 +151,7 @@ public class Item_Accessory : InventoryItem {
 
         if(CombatAbility)
         {
-            ((Ability)CombatAbility).Init();
+            CombatAbility.Init();
 
             CombatAbility.ItemEvent_OnCombatStart(t);
 		}

@@ -127,7 +127,7 @@ public class Item_Weapon : InventoryItem
 	public virtual float GetAverageDamage()
 	{
 		// Rounds the midpoint up, e.g. damage 3 to 6 gives 4.5, shown as 5.
-		return Mathf.Ceil(((float)this.DamageMin + (float)this.DamageMax) / 2f);
+		return Mathf.Ceil((DamageMin + (float)this.DamageMax) / 2f);
 	}
 
 	public virtual void SetElementType(ElementType t)
@@ -290,8 +290,8 @@ public class Item_Weapon : InventoryItem
 		{
 			// Integer division runs before rounding, so the per-shot value is truncated: 10 damage
 			// over 3 shots shows 3, not 3.33.
-			float num = (float)Mathf.Round((float)(this.DamageMin / this.ShotCount));
-			float num2 = (float)Mathf.Round((float)(this.DamageMax / this.ShotCount));
+			float num = (float)Mathf.Round(this.DamageMin / this.ShotCount);
+			float num2 = (float)Mathf.Round(this.DamageMax / this.ShotCount);
 			// Per-shot damage is shown as at least 1 even when the total is smaller than the shot
 			// count.
 			if (num < 1f)
@@ -349,7 +349,7 @@ public class Item_Weapon : InventoryItem
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nCritical Chance : ", Mathf.Abs(this.CriticalChance)), "%"));
 		}
 		// Average damage per TU, rounded to two decimals: damage 4 to 8 at 5 TU gives 6 / 5 = 1.2.
-		float num2 = ((float)this.DamageMin + (float)this.DamageMax) / 2f / ((float)this.TUCost * 1f);
+		float num2 = (DamageMin + (float)this.DamageMax) / 2f / (TUCost * 1f);
 		num2 *= 100f;
 		num2 = (float)Mathf.Round(num2);
 		num2 /= 100f;

@@ -83,10 +83,10 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         this.CalculateFloors();
         // Default ramp: 4.1 / 30 ≈ 0.137 extra mean multiplier per level. From the second
         // playthrough on, it is 2 / 30 ≈ 0.067.
-        this.mobDamageBooster = this.CALC_rampDamage / (float)this.CALC_overThisManyLevels;
+        this.mobDamageBooster = this.CALC_rampDamage / CALC_overThisManyLevels;
         if ((bool)Game.GetPlayerInfo() && Game.GetPlayerInfo().GetPlaythroughIndex() >= 2)
         {
-            this.mobDamageBooster = this.CALC_rampDamageNGPlus / (float)this.CALC_overThisManyLevels;
+            this.mobDamageBooster = this.CALC_rampDamageNGPlus / CALC_overThisManyLevels;
         }
         // Copies the inspector toggles into the statics other code reads.
         LevelScaling.DEBUG_MobHealth = this.DEBUG_Show_MobHealth;
@@ -128,7 +128,7 @@ public class LevelScaling : UnityEngine.MonoBehaviour
             result = 0;
         else
         {
-            float scaled = r + (float)(lvl - 1) * (r * (float)(capMod - 1)) / LevelScaling.MobResistanceLevelCap;
+            float scaled = r + (lvl - 1) * (r * (capMod - 1)) / LevelScaling.MobResistanceLevelCap;
             // Rounded to two decimals.
             scaled = UnityEngine.Mathf.Round(scaled * 100f) / 100f;
             result = scaled;
@@ -200,7 +200,7 @@ public class LevelScaling : UnityEngine.MonoBehaviour
     int iCalculatePlayerHp(int level)
     {
         this.Calculate(level);
-        return (int)((float)this.Mean * this.playerHpModifier);
+        return (int)(Mean * this.playerHpModifier);
     }
 
     public static MobAbility_Combat AdjustMobAbilityStats(int level, MobAbility_Combat ability)
@@ -222,12 +222,12 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         }
         // Example, level 10 with the default ramp: 10 + 10·(0.1·10) = 20. Then 20 + 20·(1 + 1.367)
         // = 67.3, which truncates to 67. Min is 60 and max is 73 after ±10% and truncation.
-        this.Mean = (int)((float)this.MobBaseDmg + (float)this.MobBaseDmg * (this.mobDamageLevelMod * (float)level));
+        this.Mean = (int)(MobBaseDmg + MobBaseDmg * (this.mobDamageLevelMod * level));
         // These members are shared state, so Calculate and the other callers overwrite Mean,
         // DmgMin and DmgMax.
-        this.Mean = (int)((float)this.Mean + (float)this.Mean * (this.CALC_baseDamage + this.mobDamageBooster * (float)level));
-        this.DmgMin = (int)((float)this.Mean - (float)this.Mean * this.mobDamageRangeMod);
-        this.DmgMax = (int)((float)this.Mean + (float)this.Mean * this.mobDamageRangeMod);
+        this.Mean = (int)(Mean + Mean * (this.CALC_baseDamage + this.mobDamageBooster * level));
+        this.DmgMin = (int)(Mean - Mean * this.mobDamageRangeMod);
+        this.DmgMax = (int)(Mean + Mean * this.mobDamageRangeMod);
         if ((bool)ability)
         {
             if (ability.isHacking == flag)
@@ -323,7 +323,7 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         }
         // Example, level 7 on the first playthrough: weapon mean 45.6 × 2 = 91.2. Then 91.2 +
         // 91.2·0.91 = 174.2, which rounds to 174.
-        float hp = baseHp + baseHp * (this.mobHpLevelBoost * (float)level);
+        float hp = baseHp + baseHp * (this.mobHpLevelBoost * level);
         return UnityEngine.Mathf.Round(hp);
     }
 
@@ -350,23 +350,23 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         {
             // level / 5 is already integer division, so Floor does nothing here. Example, level 7:
             // floor (2,3), step 2, gives (2 + 0.2·2)·19 = 45.6.
-            tierStart = (int)(UnityEngine.Mathf.Floor((float)(level / 5)) * 5f);
+            tierStart = (int)(UnityEngine.Mathf.Floor(level / 5) * 5f);
             step = level - tierStart;
-            dmg = (floor.x + (floor.y - floor.x) / 5f * (float)step) * LevelScaling.playerBaseDmg;
+            dmg = (floor.x + (floor.y - floor.x) / 5f * step) * LevelScaling.playerBaseDmg;
         }
         else if (level > 29 && level <= 59)
         {
-            tierStart = (int)(UnityEngine.Mathf.Floor((float)(level / 10)) * 10f);
+            tierStart = (int)(UnityEngine.Mathf.Floor(level / 10) * 10f);
             step = level - tierStart;
             // In later bands each step adds a flat 0.1 to the floor's low value, and the high
             // value is unused.
-            dmg = (floor.x + 0.1f * (float)step) * LevelScaling.playerBaseDmgNGPlus;
+            dmg = (floor.x + 0.1f * step) * LevelScaling.playerBaseDmgNGPlus;
         }
         else
         {
-            tierStart = (int)(UnityEngine.Mathf.Floor((float)(level / 10)) * 10f);
+            tierStart = (int)(UnityEngine.Mathf.Floor(level / 10) * 10f);
             step = level - tierStart;
-            dmg = (floor.x + 0.1f * (float)step) * LevelScaling.playerBaseDmgNGPlusPlus;
+            dmg = (floor.x + 0.1f * step) * LevelScaling.playerBaseDmgNGPlusPlus;
         }
         result = dmg;
         // Damage is never below 1.
@@ -386,15 +386,15 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         {
             // In constant mode r is ignored, and the reduction is 70% of the weapon mean, halved
             // on negative difficulty. There is no minimum of 1 in this branch.
-            reduction = (int)((float)meanDmg * this.mobShieldConstant);
+            reduction = (int)(meanDmg * this.mobShieldConstant);
             if (Game.GetDifficulty() < 0)
             {
-                reduction = (int)((float)reduction * 0.5f);
+                reduction = (int)(reduction * 0.5f);
             }
         }
         else
         {
-            reduction = (int)((float)meanDmg * r);
+            reduction = (int)(meanDmg * r);
             if (reduction < 1)
             {
                 reduction = 1;
@@ -485,9 +485,9 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         {
             level = 1;
         }
-        this.Mean = (int)((float)this.MobBaseDmg + (float)this.MobBaseDmg * (this.mobDamageLevelMod * (float)level));
-        this.DmgMin = (int)((float)this.Mean - (float)this.Mean * this.mobDamageRangeMod);
-        this.DmgMax = (int)((float)this.Mean + (float)this.Mean * this.mobDamageRangeMod);
+        this.Mean = (int)(MobBaseDmg + MobBaseDmg * (this.mobDamageLevelMod * level));
+        this.DmgMin = (int)(Mean - Mean * this.mobDamageRangeMod);
+        this.DmgMax = (int)(Mean + Mean * this.mobDamageRangeMod);
     }
 
     public static int GetTrapDamage(int level)

@@ -43,7 +43,7 @@ public class LootTable : ScriptableObject
 		InventoryItem tempItem;
 		foreach (var item in Loot)
 		{
-			ii = item as InventoryItem;
+			ii = item;
 			if (ii)
 			{
 				tempItem = Instantiate(ii);
@@ -318,7 +318,7 @@ public class LootTable : ScriptableObject
 
 		for (int i = maxNum; i > 0; i--)
 		{
-			float prob = (float)samplesLeft / (float)i;
+			float prob = samplesLeft / (float)i;
 			Random.seed++;
 			if (Random.value < prob)
 				retList[--samplesLeft] = i - 1;

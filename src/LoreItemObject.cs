@@ -121,7 +121,7 @@ public class LoreItemObject : MonoBehaviour
 						getClickParticle.SetActive(true);
 						UI_SOUND("levelup");
 					}
-					RandomAuctionLoot g = (RandomAuctionLoot) Instantiate(auctionPrefab);
+					RandomAuctionLoot g = Instantiate(auctionPrefab);
 					g.owner = loreObject.corp;
 					g.ratingMax = 5;
 					g.ratingMin = 5;

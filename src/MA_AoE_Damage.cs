@@ -23,7 +23,7 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 	{
 		bool primaryHit;
 		// The primary hit roll always happens, whatever requiresHitPrimary is set to.
-		primaryHit = this.CombatManagerScript.HitCheck(this.mob, this.target, (float)this._hitMod);
+		primaryHit = this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod);
 		if (primaryHit)
 		{
 			this.HitTarget(this.target, this.mob);
@@ -112,7 +112,7 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 				{
 					// Each splash target gets its own hit roll, using the same hit modifier as the
 					// primary.
-					hitCheckResult = (this.CombatManagerScript.HitCheck(this.mob, current, (float)this._hitMod));
+					hitCheckResult = (this.CombatManagerScript.HitCheck(this.mob, current, _hitMod));
 					UnityRuntimeServices.Update(enumerator, current);
 					if (hitCheckResult)
 					{

@@ -55,8 +55,8 @@ public class MA_Apply_DoT : MA_Shoot_Generic
 				// bonus is added. For example, a roll of 10 with DoT_DmgMod 1.5 gives 15, and a
 				// caster mod of 0.2 makes it 18.
 				damage = ((float)UnityEngine.Random.Range(this.dmgMin, this.dmgMax));
-				damage *= (float)this.DoT_DmgMod;
-				damage += (float)damage * (float)this._casterDmgMod;
+				damage *= DoT_DmgMod;
+				damage += (float)damage * _casterDmgMod;
 			}
 			// The damage is never lower than 1.
 			if (!(damage >= 1)) damage = 1;
@@ -71,25 +71,25 @@ public class MA_Apply_DoT : MA_Shoot_Generic
 				if (SelectedDot && SelectedDot.internal_name == (c.GetName() + "_" + 
 					this.DoT_internalName))
 				{
-					if ((bool)this.stacksDamage) damage += ((float)SelectedDot.damage);
-					stacks = (int)((float)stacks + ((Effect)SelectedDot).GetStackCount());
+					if (stacksDamage) damage += SelectedDot.damage;
+					stacks = (int)((float)stacks + SelectedDot.GetStackCount());
 					SelectedDot.RemoveEffect();
 				}
 			}
 			// All matched effects have been removed, so a single new effect carries the summed
 			// damage and stacks. Its duration starts again from DoT_Duration.
-			MA_EFFECT_DoT dot = (MA_EFFECT_DoT)t.gameObject.AddComponent<MA_EFFECT_DoT>();
+			MA_EFFECT_DoT dot = t.gameObject.AddComponent<MA_EFFECT_DoT>();
 			dot.display_name = (this.Dot_displayName);
 			dot.elementType = (this.DamageType);
 			dot.internal_name = ((c.GetName() + "_") + 
 				this.DoT_internalName);
 			dot.isDebuff = (true);
-			dot.Init(t, c, (float)damage, (int)this.DoT_Duration);
-			((Effect)dot).SetStackCount((int)stacks);
+			dot.Init(t, c, (float)damage, DoT_Duration);
+			dot.SetStackCount(stacks);
 			t.UpdateTab();
 			if (this.DoT_BattleIconParticle != null)
 			{
-				StartCoroutine(((Effect)dot).SpawnParticle(this.DoT_BattleIconParticle, t.GetBattleIcon()));
+				StartCoroutine(dot.SpawnParticle(this.DoT_BattleIconParticle, t.GetBattleIcon()));
 			}
 		}
 	}

@@ -96,7 +96,7 @@ public class MA_BadProto_AoE : MobAbility_Combat
 				
 				// Each player rolls to hit separately; shield damage is applied whether it hit or
 				// missed.
-				if (CombatManagerScript.HitCheck (mob, target, (float)_hitMod) == hits) {
+				if (CombatManagerScript.HitCheck (mob, target, _hitMod) == hits) {
 					float damage = UnityEngine.Random.Range (dmgMin, dmgMax);
 					damage *= _dmgMod;
 					// Caster modifier scales the already-multiplied damage: 100 with dmgMod 1.2
@@ -119,7 +119,7 @@ public class MA_BadProto_AoE : MobAbility_Combat
 	void DoGatherParticle()
 	{
 		if (gatherBone && gatherParticle) {
-			gather = Instantiate (gatherParticle, gatherBone.transform.position, Quaternion.identity) as GameObject;
+			gather = Instantiate (gatherParticle, gatherBone.transform.position, Quaternion.identity);
 			FollowTransform followScript = gather.GetComponent<FollowTransform> ();
 			if (followScript)
 				followScript.targetTransform = gatherBone.transform;
@@ -132,7 +132,7 @@ public class MA_BadProto_AoE : MobAbility_Combat
 			Destroy (gather);
 		
 		if (shootMuzzle) {
-			GameObject muzzle = Instantiate (shootMuzzle) as GameObject;
+			GameObject muzzle = Instantiate (shootMuzzle);
 			muzzle.transform.position = shootBone.transform.position;
 			FollowTransform followScript = muzzle.GetComponent<FollowTransform> ();
 			if (followScript)
@@ -140,7 +140,7 @@ public class MA_BadProto_AoE : MobAbility_Combat
 		}
 		
 		if (shootParticle)
-			particle = Instantiate (shootParticle, shootBone.transform.position, Quaternion.identity) as GameObject;
+			particle = Instantiate (shootParticle, shootBone.transform.position, Quaternion.identity);
 	}
 
 	public override void SM_Stunned()

@@ -154,7 +154,7 @@ public class MA_BadProto_Shoot : MobAbility_Combat {
 	private void DoGatherParticle(){
 		
 		if(gatherBone && gatherParticle){
-			gather = (GameObject)Instantiate(gatherParticle, gatherBone.transform.position, Quaternion.identity);
+			gather = Instantiate(gatherParticle, gatherBone.transform.position, Quaternion.identity);
 			
 			FollowTransform followTransform = gather.GetComponent<FollowTransform>();
 			if (followTransform) followTransform.targetTransform = gatherBone.transform;
@@ -171,7 +171,7 @@ public class MA_BadProto_Shoot : MobAbility_Combat {
 
 		if(shootMuzzle){
 
-			GameObject go = (GameObject)Instantiate (shootMuzzle);
+			GameObject go = Instantiate(shootMuzzle);
 			go.transform.position = shootBone.transform.position;
 
 			FollowTransform followTransform = go.GetComponent<FollowTransform>();
@@ -179,7 +179,7 @@ public class MA_BadProto_Shoot : MobAbility_Combat {
 		}
 
 		if (shootParticle) {
-			particle = (GameObject)Instantiate(shootParticle, shootBone.transform.position, Quaternion.identity);
+			particle = Instantiate(shootParticle, shootBone.transform.position, Quaternion.identity);
 
 			BoltControl bc = particle.GetComponent<BoltControl>();
 

@@ -59,7 +59,7 @@ public class MA_BlindingMist_CleanerBot_Omega : MobAbility_Combat
 		}
 		// A new mist is spawned under the mister on every call, with its local transform reset so
 		// it sits at the nozzle.
-		GameObject tempMist = (GameObject)Instantiate(this.mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+		GameObject tempMist = Instantiate(this.mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		tempMist.transform.parent = this.myMister.transform;
 		tempMist.transform.localPosition = Vector3.zero;
 		tempMist.transform.localEulerAngles = Vector3.zero;

@@ -107,15 +107,15 @@ public class MA_Boost : MobAbility_Combat
 	/// </summary>
 	public override void SetStats()
 	{
-		this._cooldown = (int)this.boostCooldown;
+		this._cooldown = boostCooldown;
 		this._animString = ("castAttack");
 		this.TargetsOpponents = (false);
-		if ((bool)this.TargetsSelfOnly)
+		if (TargetsSelfOnly)
 		{
 			this.TargetsAllAllies = false;
 			this.TargetsAlly = false;
 		}
-		if ((bool)this.TargetsAllAllies)
+		if (TargetsAllAllies)
 		{
 			this.TargetsSelfOnly = (false);
 		}
@@ -133,7 +133,7 @@ public class MA_Boost : MobAbility_Combat
 		if (this.OPT_CastHealthMin > 0)
 		{
 			Character c = this.gameObject.GetComponent<Character>();
-			if (c.GetHealth() < c.GetMaxHealth() * (float)this.OPT_CastHealthMin)
+			if (c.GetHealth() < c.GetMaxHealth() * OPT_CastHealthMin)
 			{
 				return false;
 			}
@@ -149,7 +149,7 @@ public class MA_Boost : MobAbility_Combat
 		}
 		// A non-stacking boost is blocked while any candidate target already has an effect with
 		// the same internal name.
-		if (this.boostInternalName != string.Empty && !(bool)this.boostCanStack)
+		if (this.boostInternalName != string.Empty && !boostCanStack)
 		{
 			Character[] allys = this.CombatManagerScript.GetMobArray();
 			Effect[] gos = null;
@@ -157,7 +157,7 @@ public class MA_Boost : MobAbility_Combat
 			{
 				if (allys[i])
 				{
-					if ((bool)this.TargetsSelfOnly && allys[i] != this._caster)
+					if (TargetsSelfOnly && allys[i] != this._caster)
 					{
 						continue;
 					}
@@ -193,7 +193,7 @@ public class MA_Boost : MobAbility_Combat
 					this.CreateMobAbilityMessage((this._caster.GetName() + " " +
 						 this.customCastMessage), 2);
 				}
-				if ((bool)this.TargetsAlly)
+				if (TargetsAlly)
 				{
 					this.CreateMobAbilityMessage((this._caster.GetName() + " uses " +
 						 this._abilityName + " on " +
@@ -213,14 +213,14 @@ public class MA_Boost : MobAbility_Combat
 			this.DoAbilityAnimation();
 			// Without the animation trigger, the cast particle fires after a fixed delay.
 			// Otherwise CastEvent spawns it.
-			if (!(bool)this.useAnimTrigger)
+			if (!useAnimTrigger)
 			{
-				yield return new WaitForSeconds((float)this.animTriggerTime);
+				yield return new WaitForSeconds(animTriggerTime);
 				this.DoCastParticle();
 			}
-			yield return new WaitForSeconds((float)this.boostCastDelay);
+			yield return new WaitForSeconds(boostCastDelay);
 		}
-		if ((bool)this.TargetsAllAllies)
+		if (TargetsAllAllies)
 		{
 			// The target list is filled only if it is empty. The caster is added only when
 			// IncludeCaster is set.
@@ -231,9 +231,9 @@ public class MA_Boost : MobAbility_Combat
 				{
 					if ((bool)allMobs[i])
 					{
-						if ((Character)allMobs[i] == this._caster)
+						if (allMobs[i] == this._caster)
 						{
-							if ((bool)this.IncludeCaster)
+							if (IncludeCaster)
 							{
 								this._targets.Add(allMobs[i]);
 							}
@@ -285,7 +285,7 @@ public class MA_Boost : MobAbility_Combat
 		{
 			// For a barrier, the amount is a fraction of max health. For example, 0.25 of 120
 			// gives 30.
-			amt = Mathf.Round(tar.GetMaxHealth() * (float)this.boostAmount);
+			amt = Mathf.Round(tar.GetMaxHealth() * boostAmount);
 		}
 		Effect[] effects = null;
 		// A non-stacking boost replaces any existing effect with the same internal name.
@@ -293,7 +293,7 @@ public class MA_Boost : MobAbility_Combat
 		{
 			if (this.boostInternalName != string.Empty)
 			{
-				effects = (Effect[])tar.gameObject.GetComponentsInChildren<Effect>(true);
+				effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
 				Effect[] array = effects;
 				foreach (Effect line in array)
 				{
@@ -304,9 +304,9 @@ public class MA_Boost : MobAbility_Combat
 				}
 			}
 		}
-		else if ((bool)this.stacksCombine && this.boostInternalName != string.Empty)
+		else if (stacksCombine && this.boostInternalName != string.Empty)
 		{
-			effects = (Effect[])tar.gameObject.GetComponentsInChildren<Effect>(true);
+			effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
 			Effect[] array2 = effects;
 			foreach (Effect effect2 in array2)
 			{
@@ -356,7 +356,7 @@ public class MA_Boost : MobAbility_Combat
 		{
 			if (OPT_BarrierDmgBoost > 0 && effect as EFFECT_Barrier)
 			{
-				((EFFECT_Barrier)effect as EFFECT_Barrier).dmgBoost = (float)this.OPT_BarrierDmgBoost;
+				((EFFECT_Barrier)effect).dmgBoost = OPT_BarrierDmgBoost;
 			}
 			if (this.Boost == MA_Boost.BoostType.ElementalResist)
 			{
@@ -395,7 +395,7 @@ public class MA_Boost : MobAbility_Combat
 					effect.Resist_Void = amt;
 				}
 			}
-			effect.Init(tar, this._caster, (float)amt, (int)this.boostDuration);
+			effect.Init(tar, this._caster, (float)amt, boostDuration);
 			// A duration of -1 or below marks the effect as persistent.
 			if (this.boostDuration <= -1)
 			{
@@ -415,7 +415,7 @@ public class MA_Boost : MobAbility_Combat
 			{
 				effect.internal_name = (this.boostInternalName);
 			}
-			if ((bool)this.doEffectMessage && this.effectMessage != string.Empty)
+			if (doEffectMessage && this.effectMessage != string.Empty)
 			{
 				this.CombatManagerScript.CreatePopUpMessageFloating(tar, this.effectMessage);
 			}
@@ -423,13 +423,13 @@ public class MA_Boost : MobAbility_Combat
 			{
 				effect.SpawnParticle(this.boostParticle);
 			}
-			if ((bool)this.doEmbiggen)
+			if (doEmbiggen)
 			{
-				ScaleOverTime embiggen = (ScaleOverTime)tar.gameObject.AddComponent<ScaleOverTime>();
-				embiggen.percent = (float)this.embiggenPercent;
-				embiggen.scaleSpeed = (float)this.embiggenSpeed;
+				ScaleOverTime embiggen = tar.gameObject.AddComponent<ScaleOverTime>();
+				embiggen.percent = embiggenPercent;
+				embiggen.scaleSpeed = embiggenSpeed;
 				// With attachToEffect set, the scaling component is handed to the effect.
-				if ((bool)this.attachToEffect)
+				if (attachToEffect)
 				{
 					effect.AddScaleOverTime(embiggen);
 				}
@@ -460,7 +460,7 @@ public class MA_Boost : MobAbility_Combat
 	public override void CastEvent()
 	{
 		MA_Boost @this = this;
-		if (!(bool)this.useAnimTrigger)
+		if (!useAnimTrigger)
 		{
 			return;
 		}

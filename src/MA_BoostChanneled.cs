@@ -138,7 +138,7 @@ public class MA_BoostChanneled : MobAbility_Combat
                 {
                     foreach (var tar in _targets)
                     {
-                        var chara = tar as Character;
+                        var chara = tar;
                         if (chara)
                         {
                             // An empty onlyAffects list means every ally target gets the boost;
@@ -177,7 +177,7 @@ public class MA_BoostChanneled : MobAbility_Combat
                 {
                     // Destroyed Unity components compare false even while the list still holds a
                     // reference to them, so this test finds effects that were removed elsewhere.
-                    Effect ef = eff as Effect;
+                    Effect ef = eff;
                     if (ef)
                     {
                         valid = true;
@@ -252,7 +252,7 @@ public class MA_BoostChanneled : MobAbility_Combat
 
         foreach (var eff in effects)
         {
-            Effect ef = eff as Effect;
+            Effect ef = eff;
             if (ef)
             {
                 if (boostEndedParticle && ef.target)

@@ -63,7 +63,7 @@ public class MA_Buzzsaw_Daddy : MobAbility_Combat
 		yield return new WaitForSeconds (0.5f);
 		
 		// Check for miss
-		if ( CombatManagerScript.HitCheck ( mob, target, (float) _hitMod ) == hit )
+		if ( CombatManagerScript.HitCheck ( mob, target, _hitMod) == hit )
 		{
 			float damage = Random.Range ( dmgMin, dmgMax );
 

@@ -85,7 +85,7 @@ public class MA_CausticMist_CleanerBot : MobAbility_Combat
 		}
 		// Each spray spawns a new mist parented to the mister, with its local position, rotation
 		// and scale reset.
-		GameObject tempMist = (GameObject)Instantiate(this.mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+		GameObject tempMist = Instantiate(this.mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		tempMist.transform.parent = this.myMister.transform;
 		tempMist.transform.localPosition = Vector3.zero;
 		tempMist.transform.localEulerAngles = Vector3.zero;

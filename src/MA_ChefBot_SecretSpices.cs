@@ -53,7 +53,7 @@ public class MA_ChefBot_SecretSpices : MobAbility_Combat
 			Character target = array[i];
 			base._target = target;
 			// Each target rolls its own hit check, so some may be hit while others show MISS.
-			if (this.CombatManagerScript.HitCheck(this.mob, this._target, (float)base._hitMod) == shouldHit)
+			if (this.CombatManagerScript.HitCheck(this.mob, this._target, _hitMod) == shouldHit)
 			{
 				for (int debuffAmount = Mathf.Abs((int)this.spicesHitReduction) / this.blindAmount; debuffAmount > 0; debuffAmount--)
 				{
@@ -78,7 +78,7 @@ public class MA_ChefBot_SecretSpices : MobAbility_Combat
 	{
 		if (this.spiceParticle)
 		{
-			GameObject tempFx = (GameObject)Instantiate(this.spiceParticle, this._caster.myHitFx.transform.position, Quaternion.identity);
+			GameObject tempFx = Instantiate(this.spiceParticle, this._caster.myHitFx.transform.position, Quaternion.identity);
 		}
 	}
 

@@ -84,7 +84,7 @@ public class MA_Command : MobAbility_Combat {
 					// The gather effect is parented to the bone so it follows the caster while
 					// channeling. It is destroyed on completion, death or interrupt.
 					if(gatherBone && channel_particle){
-					gather = Instantiate(channel_particle, gatherBone.transform.position, Quaternion.identity) as GameObject;
+					gather = Instantiate(channel_particle, gatherBone.transform.position, Quaternion.identity);
 					gather.transform.parent = gatherBone.transform;
 					gather.transform.localPosition = Vector3.zero;
 					gather.transform.localScale = Vector3.one;

@@ -96,7 +96,7 @@ public class MA_ConeToss_CopBotHelper : MobAbility_Combat
 		{
 			// A fresh cone is made per attach, so flipping tossDirection in ThrowCone affects only
 			// this instance.
-			myCone = ((GameObject)Instantiate(myConePrefab));
+			myCone = Instantiate(myConePrefab);
 			myCone.transform.parent = myConeBone.transform;
 		    myCone.transform.localPosition = Vector3.zero;
 			myCone.transform.localScale = Vector3.one;

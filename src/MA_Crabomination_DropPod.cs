@@ -100,7 +100,7 @@ public class MA_Crabomination_DropPod : MobAbility_Combat
 		if ( podParticle )
 		{
 			// A podParticle also needs podLocation set, or this line throws.
-			GameObject particle = Instantiate ( podParticle, podLocation.transform.position, Quaternion.identity ) as GameObject;
+			GameObject particle = Instantiate ( podParticle, podLocation.transform.position, Quaternion.identity );
 			
 			BoltControl boltControl = particle.GetComponent <BoltControl> ();
 			// Adds a BoltControl when the prefab has none, so any particle can fly.

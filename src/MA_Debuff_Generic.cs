@@ -364,10 +364,10 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 				{
 					if (debuffThreatBoost > 0 && (bool)_caster && (bool)t)
 					{
-						Debug.Log(this + " boosted threat on " + t + " by " + _caster.GetMobBattleAi().GetThreatForTarget(t) * debuffThreatBoost as object);
+						Debug.Log(this + " boosted threat on " + t + " by " + _caster.GetMobBattleAi().GetThreatForTarget(t) * debuffThreatBoost);
 						// The extra threat is proportional to the caster's current threat on this
 						// target, truncated to an int.
-						_caster.AddThreat(t, (int)((float)_caster.GetMobBattleAi().GetThreatForTarget(t) * debuffThreatBoost));
+						_caster.AddThreat(t, (int)(_caster.GetMobBattleAi().GetThreatForTarget(t) * debuffThreatBoost));
 					}
 
 					neweffect.Init(t, _caster, amount, debuffDuration);

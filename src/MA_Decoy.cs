@@ -135,7 +135,7 @@ public class MA_Decoy : MobAbility_Combat
 
 					if (teleportParticle)
 					{
-						GameObject teleportParticleInstance = Instantiate(teleportParticle) as GameObject;
+						GameObject teleportParticleInstance = Instantiate(teleportParticle);
 						teleportParticleInstance.transform.parent = CombatManagerScript.BattleBox.transform;
 						teleportParticleInstance.transform.position = newChar.transform.position;
 					}

@@ -116,7 +116,7 @@ public class MA_DeployHelpers_Extra_TrashBot : MobAbility_Combat
 		
 		//Spawn at the correct slot and rotate
 		GameObject helper = null;
-		helper = Instantiate(stuntHelper, spawnBone.transform.position, Quaternion.identity) as GameObject;
+		helper = Instantiate(stuntHelper, spawnBone.transform.position, Quaternion.identity);
 		helper.transform.localScale = new Vector3(0.15f,0.15f,0.15f);
 		
 		Quaternion localRotation = helper.transform.localRotation;

@@ -142,7 +142,7 @@ public class MA_DeployHelpers_TrashBot : MobAbility_Combat
     private void DoAttackParticle(Vector3 startPos)
     {
         GameObject attack = null;
-        attack = (GameObject)GameObject.Instantiate(attackParticle, startPos, Quaternion.identity);
+        attack = GameObject.Instantiate(attackParticle, startPos, Quaternion.identity);
         BoltControl boltC = attack.GetComponent<BoltControl>();
         boltC.startPos = startPos;
         // The bolt always aims at the fixed point (0, 0.1, 0), not at the target.

@@ -90,7 +90,7 @@ public class MA_EFFECT_PowerDrain : Effect
 				}
 				
 				// The caster regains the total drained from all players.
-				if (restoreShields && c > 0) {target.RestoreShields((float)(c),false);}
+				if (restoreShields && c > 0) {target.RestoreShields(c, false);}
 				
 				return 1;
 			}

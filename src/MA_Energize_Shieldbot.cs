@@ -20,7 +20,7 @@ public class MA_Energize_Shieldbot : MobAbility_Combat {
 		foreach (Transform ui in myBones)
 		{
 			if(ui.name == "EnergizeFX") {				
-				myEyeChargeEffect = ui.gameObject.GetComponent<ParticleSystem>() as ParticleSystem;
+				myEyeChargeEffect = ui.gameObject.GetComponent<ParticleSystem>();
 				// The charge particle starts hidden until DoEyeCharge turns it on.
 				myEyeChargeEffect.gameObject.SetActive (false);
 				break;
@@ -39,7 +39,7 @@ public class MA_Energize_Shieldbot : MobAbility_Combat {
 		ParticleManagerScript.DoEnemyShield (mob);
 		yield return new WaitForSeconds (0.1f);
 		ParticleManagerScript.DoEnemyShield (mob);
-		mob.RestoreShields ((float)_restoreAmount, false);
+		mob.RestoreShields (_restoreAmount, false);
 		mob.UpdateTab ();
 		StartCoroutine(Complete(0.1f));
 	}

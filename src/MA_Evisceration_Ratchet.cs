@@ -50,7 +50,7 @@ public partial class MA_Evisceration_Ratchet : MobAbility_Combat
 		
 		// Damage is scaled by _dmgMod, then increased by _casterDmgMod as a fraction. Example: a
 		// roll of 10 with _dmgMod 1.5 and _casterDmgMod 0.2 gives 15 + 3 = 18.
-		if (CombatManagerScript.HitCheck (mob,target, (float)_hitMod) == hit) {
+		if (CombatManagerScript.HitCheck (mob,target, _hitMod) == hit) {
 			damage = Random.Range (dmgMin, dmgMax);
 			damage *= _dmgMod;
 			damage += (damage * _casterDmgMod);
@@ -82,7 +82,7 @@ public partial class MA_Evisceration_Ratchet : MobAbility_Combat
             // The hit check, damage and effects below all apply to this new target.
             target = CombatManagerScript.GetRandomPlayer(target);
 
-            if (CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+            if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
             {
                 damage = Random.Range(dmgMin, dmgMax);
                 damage *= _dmgMod;

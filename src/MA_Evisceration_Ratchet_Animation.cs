@@ -18,7 +18,7 @@ public partial class MA_Evisceration_Ratchet : MobAbility_Combat
 
 		if (myParticle)
 		{
-			GameObject newFX = Instantiate (myParticle) as GameObject;
+			GameObject newFX = Instantiate (myParticle);
 			FollowTransform fol = newFX.GetComponent<FollowTransform>();
 			if (fol)
 			{

@@ -108,7 +108,7 @@ public class MA_FixerBot_Heal : MobAbility_Combat
 		target.UpdateTab();
 		if(healParticle)
 		{
-		GameObject particle = (GameObject)Instantiate (healParticle);
+		GameObject particle = Instantiate(healParticle);
 		particle.transform.parent = target.myHitFx.transform;
 		particle.transform.localPosition = Vector3.zero;
 		particle.transform.localScale = Vector3.one;
@@ -129,7 +129,7 @@ public class MA_FixerBot_Heal : MobAbility_Combat
 			GameObject so = spark;
 			Destroy(so);		
 			}
-		spark = (GameObject)Instantiate(sparkParticle);
+		spark = Instantiate(sparkParticle);
 					// A phase other than 0 to 2, or an unset anchor, leaves the spark unparented
 					// at the local origin.
 					switch (phase)

@@ -63,7 +63,7 @@ public class MA_Flamer : MobAbility_Combat
 			if (players[i])
 			{
 				//get Character reference from target slot
-				target = players[i] as Character;
+				target = players[i];
 
 				//Check both possible miss chance from target as well as attacker
 				//and whether attack bypasses THIS miss chance

@@ -18,12 +18,12 @@ public class MA_Gorzilla_Obliterate : MobAbility_Combat
     public UnityEngine.ParticleSystem gather;
     public UnityEngine.ParticleSystem[] channelParticles;
     public UnityEngine.ParticleSystem[] doomLazors;
-    public float startChargeDelay = (float)1;
+    public float startChargeDelay = 1;
     private float delay;
-    public float obliterateDelay = (float)1;
-    public float obliterateDamageDelay = (float)1;
-    public float obliteratePostDelay = (float)1;
-    public float obliterateShake = (float)1;
+    public float obliterateDelay = 1;
+    public float obliterateDamageDelay = 1;
+    public float obliteratePostDelay = 1;
+    public float obliterateShake = 1;
     public float completeDelay = 0.10F;
     public MobCombatAnimController mcac;
     private UnityEngine.Animator anim;

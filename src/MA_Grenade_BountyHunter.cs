@@ -46,7 +46,7 @@ public class MA_Grenade_BountyHunter : MobAbility_Combat {
 		// some heroes and miss others.
 		foreach(PlayerCharacter o in (CombatManagerScript.playerArray)) {
 			if(o != null) {
-				target = o as Character;
+				target = o;
 				if(CombatManagerScript.HitCheck(mob, target, 0) == hit) {
 					float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
 					damage *= _dmgMod;
@@ -71,7 +71,7 @@ public class MA_Grenade_BountyHunter : MobAbility_Combat {
 	public virtual void DoGrenade (GameObject spawn) {
 		if(!IsActive) return;
 		
-		 GameObject myShot = Instantiate (myShootEffect, spawn.transform.position, Quaternion.identity) as GameObject;
+		 GameObject myShot = Instantiate (myShootEffect, spawn.transform.position, Quaternion.identity);
 		 ShotController myShotController = myShot.GetComponent<ShotController>();
 		 myShotController.startPos = spawn.transform.position;
 		 // Shots always fly to shootTarget, not to the struck hero.

@@ -30,7 +30,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 		if (this.isInitOk != flag)
 		{
 			this.isInitOk = true;
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_Intro);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_Intro);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
@@ -58,39 +58,39 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 		this.HitTarget(this.target, this.mob);
 		if (this.postDelay > 0f)
 		{
-			yield return (object)new WaitForSeconds(this.postDelay);
+			yield return new WaitForSeconds(this.postDelay);
 		}
 		// Each branch destroys the previous overlay first so only one tutorial overlay is ever
 		// alive in the battlebox.
 		if (this.phase == 0)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_HP_Damage);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_HP_Damage);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
 		}
 		else if (this.phase == 1)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_MP_Damage);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_MP_Damage);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
 		}
 		else if (this.phase >= 2)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			if ((UnityEngine.Object)this._caster != (UnityEngine.Object)null && this._caster.GetIsAlive() == flag)
+			if (_caster != null && this._caster.GetIsAlive() == flag)
 			{
 				// Immortality is cleared so the caster at 1 HP can now be finished off.
 				this._caster.isImmortal = false;
@@ -102,7 +102,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 					this.DoShout(0);
 					// Zeroed after the shout so later hits from this ability deal no damage.
 					this._dmgMod = 0;
-					yield return (object)new WaitForSeconds(this.shoutOutExecuteDelay);
+					yield return new WaitForSeconds(this.shoutOutExecuteDelay);
 				}
 			}
 		}
@@ -135,12 +135,12 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 		else
 		{
 			// Phase 1 scales off the player's stored HACK_MP key rather than the target's health.
-			num = (float)Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
+			num = Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
 			if ((double)num < 1.0)
 			{
 				num = 1f;
 			}
-			if ((double)((float)Game.GetPlayerInfo().GetKey("HACK_MP") - num) < 1.0)
+			if ((double)(Game.GetPlayerInfo().GetKey("HACK_MP") - num) < 1.0)
 			{
 				num = 0f;
 			}

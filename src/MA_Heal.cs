@@ -40,12 +40,12 @@ public class MA_Heal : MobAbility_Combat
 		}
 		foreach (Character character in mobArray)
 		{
-			if ((UnityEngine.Object)character != (UnityEngine.Object)this._caster)
+			if (character != _caster)
 			{
 				// Ratio of current to max HP; a max of 0 yields NaN or infinity, which fails the
 				// threshold test.
 				float num = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
-				if ((double)num <= (double)this.healThreshold)
+				if ((double)num <= healThreshold)
 				{
 					flag2 = true;
 				}
@@ -65,7 +65,7 @@ public class MA_Heal : MobAbility_Combat
 				foreach (Character character in mobArray)
 				{
 					// The named ally must also be someone other than the caster and at or below the threshold.
-					if ((bool)(UnityEngine.Object)character && (UnityEngine.Object)character != (UnityEngine.Object)this._caster && (double)((float)character.GetCurrentHp() / (float)character.GetMaxHealth()) <= (double)this.healThreshold && this.validTargets_InternalNames.Contains(character.InternalName))
+					if ((bool)character && character != _caster && (double)((float)character.GetCurrentHp() / (float)character.GetMaxHealth()) <= healThreshold && this.validTargets_InternalNames.Contains(character.InternalName))
 					{
 						flag3 = true;
 						break;
@@ -73,7 +73,7 @@ public class MA_Heal : MobAbility_Combat
 				}
 				if (!flag3)
 				{
-					Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition((object)this, " no valid ally names found to heal"));
+					Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition(this, " no valid ally names found to heal"));
 					return false;
 				}
 			}
@@ -89,14 +89,14 @@ public class MA_Heal : MobAbility_Combat
 		Character[] allies = this.CombatManagerScript.GetMobArray();
 		foreach (Character character in allies)
 		{
-			if ((UnityEngine.Object)character != (UnityEngine.Object)this._caster)
+			if (character != _caster)
 			{
 				float num1 = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
 				float num2 = (float)character.GetMaxHealth() - (float)character.GetCurrentHp();
-				if ((double)num1 <= (double)this.healThreshold && (this.validTargets_InternalNames.Count == 0 || this.validTargets_InternalNames.Contains(character.InternalName)))
+				if ((double)num1 <= healThreshold && (this.validTargets_InternalNames.Count == 0 || this.validTargets_InternalNames.Contains(character.InternalName)))
 				{
 					// Uses <=, so on equal HP lost the later ally in the mob array wins.
-					if ((float)this.hpLost <= num2)
+					if (hpLost <= num2)
 					{
 						this.target = character;
 						this.hpLost = (int)num2;
@@ -117,11 +117,11 @@ public class MA_Heal : MobAbility_Combat
 			{
 				this.CreateMobAbilityMessage(Boo.Lang.Runtime.RuntimeServices.op_Addition(this._caster.GetName(), this.castMessage), 1f);
 			}
-			yield return (object)new WaitForSeconds(1f);
+			yield return new WaitForSeconds(1f);
 		}
 		this.PlayCastSound();
 		this.DoAbilityAnimation();
-		yield return (object)new WaitForSeconds(this.castingDelay);
+		yield return new WaitForSeconds(this.castingDelay);
 		// A heal-over-time skips the instant heal unless hotHealsImmediately, in which case the
 		// first tick lands now as well.
 		if (this.healOverTime)
@@ -144,7 +144,7 @@ public class MA_Heal : MobAbility_Combat
 			effectHeal.caster = this._caster;
 			// The effect name is built from the caster object, so two casters give distinct effect
 			// names.
-			effectHeal.internal_name = Boo.Lang.Runtime.RuntimeServices.op_Addition((object)this._caster, "_HOT");
+			effectHeal.internal_name = Boo.Lang.Runtime.RuntimeServices.op_Addition(_caster, "_HOT");
 			if (this.hotDisplayName != string.Empty)
 			{
 				effectHeal.display_name = this.hotDisplayName;
@@ -155,34 +155,34 @@ public class MA_Heal : MobAbility_Combat
 			}
 			effectHeal.duration = this.hotDuration;
 			effectHeal.heal = this.healAmount;
-			if ((bool)(UnityEngine.Object)this.healParticle)
+			if ((bool)healParticle)
 			{
 				effectHeal.SpawnParticle(this.healParticle);
 			}
 		}
-		else if ((bool)(UnityEngine.Object)this.healParticle)
+		else if ((bool)healParticle)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.healParticle);
+			GameObject gameObject = UnityEngine.Object.Instantiate(this.healParticle);
 			gameObject.transform.parent = this.target.myHitFx.transform;
 			gameObject.transform.localPosition = Vector3.zero;
 			gameObject.transform.localScale = Vector3.one;
 		}
 		this.target.UpdateTab();
-		yield return (object)new WaitForSeconds(0.1f);
+		yield return new WaitForSeconds(0.1f);
 		this.StartCoroutine(this.Complete(0.1f));
 		yield break;
 	}
 
 	private void DoCastParticle()
 	{
-		if ((bool)(UnityEngine.Object)this.castParticle)
+		if ((bool)castParticle)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.castParticle);
+			GameObject gameObject = UnityEngine.Object.Instantiate(this.castParticle);
 			gameObject.transform.parent = this.CombatManagerScript.BattleBox.transform;
-			if ((bool)(UnityEngine.Object)this.castBone)
+			if ((bool)castBone)
 			{
 				FollowTransform followTransform = gameObject.GetComponent<FollowTransform>();
-				if ((bool)(UnityEngine.Object)followTransform)
+				if ((bool)followTransform)
 				{
 					followTransform.targetTransform = this.castBone;
 					// When the particle follows the cast bone it needs no fixed position, so the

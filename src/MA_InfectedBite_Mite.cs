@@ -67,13 +67,13 @@ public class MA_InfectedBite_Mite : MobAbility_Combat
 	/// restarts.
 	/// </summary>
 	private void ApplyEffect( Character target, int amount ) {
-		var DOT = target.gameObject.GetComponent<EFFECT_Infection_Mite>() as EFFECT_Infection_Mite;
+		var DOT = target.gameObject.GetComponent<EFFECT_Infection_Mite>();
 		if ( DOT != null ) {
 			DOT.RemoveEffect();
-			DOT = target.gameObject.AddComponent<EFFECT_Infection_Mite>() as EFFECT_Infection_Mite;
+			DOT = target.gameObject.AddComponent<EFFECT_Infection_Mite>();
 		}
 		else
-			DOT = target.gameObject.AddComponent<EFFECT_Infection_Mite>() as EFFECT_Infection_Mite;
+			DOT = target.gameObject.AddComponent<EFFECT_Infection_Mite>();
 		// Init the effect
 		DOT.Init ( target, mob, amount * bleed_dmgMod, _duration );
 	}

@@ -37,7 +37,7 @@ public partial class MA_Injection_Ratchet : MobAbility_Combat
 		yield return new WaitForSeconds (0.8f);
 		
 		
-		if (CombatManagerScript.HitCheck (mob,target, (float)_hitMod) == hit) {
+		if (CombatManagerScript.HitCheck (mob,target, _hitMod) == hit) {
 			float damage = Random.Range (dmgMin, dmgMax);
 			damage *= _dmgMod;
 			damage += (damage * _casterDmgMod);

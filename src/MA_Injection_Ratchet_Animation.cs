@@ -16,7 +16,7 @@ public partial class MA_Injection_Ratchet : MobAbility_Combat
 
 		if (castParticle)
 		{
-			GameObject newFX = Instantiate (castParticle) as GameObject;
+			GameObject newFX = Instantiate (castParticle);
 			newFX.transform.parent = myNeedle.transform;
 			newFX.transform.localScale = Vector3.one;
 			newFX.transform.localPosition = Vector3.zero;

@@ -38,11 +38,11 @@ public class MA_ItemToss : MobAbility_Combat
 	{
 		this.PlayCastSound();
 		this.DoAbilityAnimation();
-		yield return (object) new WaitForSeconds(this.attachDelay);
+		yield return new WaitForSeconds(this.attachDelay);
 		this.DoAttachItem();
-		yield return (object) new WaitForSeconds(this.throwDelay);
+		yield return new WaitForSeconds(this.throwDelay);
 		this.DoThrowItem();
-		yield return (object) new WaitForSeconds(this.damageDelay);
+		yield return new WaitForSeconds(this.damageDelay);
 		this.FinishAttack();
 	}
 
@@ -50,7 +50,7 @@ public class MA_ItemToss : MobAbility_Combat
 	{
 		bool flag = true;
 		// A miss still completes the ability, so the turn always ends.
-		if (this.CombatManagerScript.HitCheck(this.mob, this.target, (float) this._hitMod) == flag)
+		if (this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod) == flag)
 		{
 			// Roll of 1 to 100 inclusive, so shockChance 100 always shocks and 0 never does.
 			if (this.shockChance > 0 && UnityEngine.Random.Range(1, 101) <= this.shockChance)
@@ -66,7 +66,7 @@ public class MA_ItemToss : MobAbility_Combat
 			{
 				this.ApplyShieldDamage(this.target);
 			}
-			if ((double) this.impactShake > 0.0)
+			if (impactShake > 0.0)
 			{
 				this.DoScreenShake(this.impactShake, 1f);
 			}
@@ -81,9 +81,9 @@ public class MA_ItemToss : MobAbility_Combat
 	private void DoAttachItem()
 	{
 		// With no prefab or bone no item is created, and DoThrowItem then does nothing.
-		if ((UnityEngine.Object) this.myItemPrefab != (UnityEngine.Object) null && (UnityEngine.Object) this.myItemBone != (UnityEngine.Object) null)
+		if (myItemPrefab != null && myItemBone != null)
 		{
-			this.myItem = (GameObject) UnityEngine.Object.Instantiate(this.myItemPrefab);
+			this.myItem = UnityEngine.Object.Instantiate(this.myItemPrefab);
 			this.myItem.transform.parent = this.myItemBone.transform;
 			this.myItem.transform.localPosition = Vector3.zero;
 			this.myItem.transform.localScale = Vector3.one;
@@ -93,10 +93,10 @@ public class MA_ItemToss : MobAbility_Combat
 
 	private void DoThrowItem()
 	{
-		if ((UnityEngine.Object) this.myItem != (UnityEngine.Object) null)
+		if (myItem != null)
 		{
 			ConeTossController coneTossController = this.myItem.GetComponent<ConeTossController>();
-			if (!(bool) (UnityEngine.Object) coneTossController)
+			if (!(bool)coneTossController)
 			{
 				coneTossController = this.myItem.AddComponent<ConeTossController>();
 			}

@@ -75,7 +75,7 @@ public class MA_KnifeToss_Chefbot : MobAbility_Combat
 		yield return new WaitForSeconds(0.4f);
 		base.DoAbilityAnimation();
 		yield return new WaitForSeconds(0.8f);
-		if (this.CombatManagerScript.HitCheck(this.mob, this.target, (float)base._hitMod) == shouldHit)
+		if (this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod) == shouldHit)
 		{
 			// Example: a roll of 10 with _dmgMod 1 and _casterDmgMod 0.5 gives 10 + 5 = 15 hit
 			// damage. The bleed is then 15 * 0.2 = 3 per turn.
@@ -146,7 +146,7 @@ public class MA_KnifeToss_Chefbot : MobAbility_Combat
 		}
 		if (this.myKnifePrefab != null && this.myKnifeBone != null)
 		{
-			this.myKnife = (GameObject)Instantiate(this.myKnifePrefab);
+			this.myKnife = Instantiate(this.myKnifePrefab);
 			this.myKnife.transform.parent = this.myKnifeBone.transform;
 			this.myKnife.transform.localPosition = Vector3.zero;
 			this.myKnife.transform.localScale = Vector3.one;
@@ -165,7 +165,7 @@ public class MA_KnifeToss_Chefbot : MobAbility_Combat
 			KnifeTossController krc = this.myKnife.GetComponent <KnifeTossController>();
 			// A parent on the positive x side throws the other way, so the knife's x direction is
 			// mirrored.
-			if (0f < (float)this.transform.parent.transform.localPosition.x)
+			if (0f < transform.parent.transform.localPosition.x)
 			{
 				krc.tossDirection.x = -krc.tossDirection.x;
 			}

@@ -48,7 +48,7 @@ public class MA_Leap : MA_Melee_Generic
 					break;
 				}
 			}
-			BattleIcon[] actualIcons = ((BattleIcon[])(icons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[]));
+			BattleIcon[] actualIcons = icons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
 			// The first sorted entry is taken as the next to act; the comment above ties this to
 			// highest TU.
 			BattleIcon[] sortedIcons = CombatManagerScript.BI_Sort(actualIcons);
@@ -101,7 +101,7 @@ public class MA_Leap : MA_Melee_Generic
 					break;
 				}
 			}
-			BattleIcon[] actualIcons = ((BattleIcon[])(icons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[]));
+			BattleIcon[] actualIcons = icons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
 			BattleIcon[] sortedIcons = CombatManagerScript.BI_Sort(actualIcons);
 			
 			nextCharacter = sortedIcons[0].character;

@@ -71,7 +71,7 @@ public class MA_MarkTarget : MobAbility_Combat
 	{
 		if (CastParticle)
 		{
-			GameObject go = Instantiate(CastParticle, _caster.myHitFx.transform.position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(CastParticle, _caster.myHitFx.transform.position, Quaternion.identity);
 			go.transform.position = _caster.myHitFx.transform.position;
 		}
 	}

@@ -62,7 +62,7 @@ public class MA_Melee02_Chefbot : MobAbility_Combat
 		{
 			// Only one roll is made. On a hit, damage is the min/max roll scaled by the ability
 			// modifier and then the caster modifier.
-			if (this.CombatManagerScript.HitCheck(this._caster, this.target, (float)this._hitMod))
+			if (this.CombatManagerScript.HitCheck(this._caster, this.target, _hitMod))
 			{
 				float damage = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
 				damage *= this._dmgMod;

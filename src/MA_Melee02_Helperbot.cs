@@ -35,7 +35,7 @@ public class MA_Melee02_Helperbot : MobAbility_Combat
         yield return new UnityEngine.WaitForSeconds(0.4f);
         DoAbilityAnimation();
         yield return new UnityEngine.WaitForSeconds(0.5f);
-        if (CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+        if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
         {
             float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
             damage *= _dmgMod;

@@ -33,7 +33,7 @@ public class MA_Melee_Helperbot : MobAbility_Combat
         DoAbilityAnimation();
         yield return new UnityEngine.WaitForSeconds(0.5f);
         // The damage roll is skipped on a miss, and only a MISS popup is shown.
-        if (CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+        if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
         {
             float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
             damage *= _dmgMod;

@@ -451,7 +451,7 @@ public class MA_Shoot_Crabby : MobAbility_Combat
 		}
 		// Spawned at the origin, then parented to the bone and zeroed locally below, so it ends up
 		// on the bone rather than at the spawn point.
-		GameObject shotEffect = Instantiate(myShootEffect, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject shotEffect = Instantiate(myShootEffect, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		SFE_LaserController laser = shotEffect.GetComponent<SFE_LaserController>();
 		laser.startPos = spawn.transform.position;
 		laser.targetPos = new Vector3(0f, 0.1f, 0f);

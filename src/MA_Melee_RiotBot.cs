@@ -77,7 +77,7 @@ public class MA_Melee_RiotBot : MobAbility_Combat
 	{
 		// Adds a fresh EFFECT_Stun component on each stun, and it costs the target _tuPenalty turn
 		// units.
-		EFFECT_Stun obj = (EFFECT_Stun)target.gameObject.AddComponent<EFFECT_Stun>();
+		EFFECT_Stun obj = target.gameObject.AddComponent<EFFECT_Stun>();
 		obj.Init(target, mob, _tuPenalty); 
 	}
 	

@@ -25,7 +25,7 @@ public class MA_Mist_CleanerBot : MobAbility_Combat
 	/// </summary>
 	override public void FindLinks()
 	{
-		Component[] transforms = (Component[])GetComponentsInChildren (typeof(Transform));
+		Component[] transforms = GetComponentsInChildren(typeof(Transform));
 		foreach (Transform tr in transforms) {
 			if (tr.name == "SprayFX") {
 				myMister = tr.gameObject;
@@ -83,7 +83,7 @@ public class MA_Mist_CleanerBot : MobAbility_Combat
 
 		// The mist is parented under the mister with a reset local transform and activated in case
 		// the prefab is saved inactive.
-		GameObject pre = Instantiate(mistPrefab,new Vector3(0,0,0), Quaternion.identity) as GameObject;	
+		GameObject pre = Instantiate(mistPrefab,new Vector3(0,0,0), Quaternion.identity);	
 		pre.transform.parent = myMister.transform;
 		pre.transform.localPosition = Vector3.zero;
 		pre.transform.localEulerAngles = Vector3.zero;

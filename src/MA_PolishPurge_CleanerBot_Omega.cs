@@ -102,7 +102,7 @@ public class MA_PolishPurge_CleanerBot_Omega : MobAbility_Combat
 		{
 			return;
 		}
-		GameObject mistEffect = UnityEngine.Object.Instantiate(mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject mistEffect = UnityEngine.Object.Instantiate(mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		mistEffect.transform.parent = myBrush.transform;
 		mistEffect.transform.localPosition = Vector3.zero;
 		mistEffect.transform.localEulerAngles = Vector3.zero;

@@ -104,7 +104,7 @@ public class MA_Polish_CleanerBot : MobAbility_Combat
 		}
 		// The mist is parented to the brush and zeroed locally, so the spawn position passed here
 		// does not matter.
-		GameObject mistEffect = UnityEngine.Object.Instantiate(mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject mistEffect = UnityEngine.Object.Instantiate(mistPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		mistEffect.transform.parent = myBrush.transform;
 		mistEffect.transform.localPosition = Vector3.zero;
 		mistEffect.transform.localEulerAngles = Vector3.zero;

@@ -179,7 +179,7 @@ public class MA_RiggoBot_LaserBarrage : MobAbility_Combat
 					{
 						if ((bool)array[j] && array[j].effectType == EffectType.Shock)
 						{
-							_critChance = ((Effect)array[j]).GetStackCount() * shockBoostsCrit;
+							_critChance = array[j].GetStackCount() * shockBoostsCrit;
 							break;
 						}
 					}

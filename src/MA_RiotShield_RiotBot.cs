@@ -45,12 +45,12 @@ public class MA_RiotShield_RiotBot : MobAbility_Combat {
 	void ApplyEffect (Character target) {
 		// A target holds only one EFFECT_Guard. An existing one is removed and a fresh one added,
 		// so recasting restarts the duration with the new charge list.
-		EFFECT_Guard effect = target.gameObject.GetComponent<EFFECT_Guard>() as EFFECT_Guard;
+		EFFECT_Guard effect = target.gameObject.GetComponent<EFFECT_Guard>();
 		if (effect != null) {
 			effect.RemoveEffect ();
-			effect = target.gameObject.AddComponent<EFFECT_Guard>() as EFFECT_Guard;
+			effect = target.gameObject.AddComponent<EFFECT_Guard>();
 		} else {
-			effect = target.gameObject.AddComponent<EFFECT_Guard>() as EFFECT_Guard;
+			effect = target.gameObject.AddComponent<EFFECT_Guard>();
 		}
 		effect.Init (myCharges, target, _duration);
 	}
@@ -61,9 +61,9 @@ public class MA_RiotShield_RiotBot : MobAbility_Combat {
 		// spawning then.
 		if (IsActive == false) { return; }
 		if (particleBone && particle) {
-			GameObject particleEffect = Object.Instantiate (particle) as GameObject;
+			GameObject particleEffect = Object.Instantiate (particle);
 			particleEffect.transform.position = particleBone.transform.position;
-			FollowTransform follow = particleEffect.GetComponent<FollowTransform>() as FollowTransform;
+			FollowTransform follow = particleEffect.GetComponent<FollowTransform>();
 			if (follow) {
 				follow.targetTransform = particleBone.transform;
 			}

@@ -39,7 +39,7 @@ public class MA_Scan_Docbot : MobAbility_Combat
 	
 		yield return new WaitForSeconds(0.9f);
 		// Only the hit roll gates the effect; _dmgMod is 0, so this ability deals no damage.
-		if(CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+		if(CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
 		{
 			ApplyEffect();
 		}else{

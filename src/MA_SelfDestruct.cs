@@ -64,7 +64,7 @@ public class MA_SelfDestruct : MobAbility_Combat
 		}
 		// Set before the effect is added.
 		_caster.ignoreAfflicted = true;
-		sd = ((Component)_caster).gameObject.AddComponent<EFFECT_SelfDestruct>();
+		sd = _caster.gameObject.AddComponent<EFFECT_SelfDestruct>();
 		sd.RareSelected(null);
 		sd.activatedOnStart = true;
 		sd.dmgPercent = dmgPercent;
@@ -91,7 +91,7 @@ public class MA_SelfDestruct : MobAbility_Combat
 		if (!_caster)
 		{
 			// May be called before _caster is assigned, so it is looked up on this object.
-			_caster = ((Component)this).gameObject.GetComponent<Character>();
+			_caster = this.gameObject.GetComponent<Character>();
 		}
 		int result;
 		if (!(availableAt <= 0f) && !(_caster.GetHealth() / _caster.GetMaxHealth() <= availableAt))

@@ -38,9 +38,9 @@ using System.Collections;
 	public override void ShieldEvent () {
 		if (IsActive == false) { return; }
 		if (particleBone && particle) {
-			GameObject particleEffect = Object.Instantiate (particle) as GameObject;
+			GameObject particleEffect = Object.Instantiate (particle);
 			particleEffect.transform.position = particleBone.transform.position;
-			FollowTransform follow = particleEffect.GetComponent<FollowTransform>() as FollowTransform;
+			FollowTransform follow = particleEffect.GetComponent<FollowTransform>();
 			if (follow) {
 				follow.targetTransform = particleBone.transform;
 			}

@@ -101,7 +101,7 @@ public class MA_Shoot_BountyHunter : MobAbility_Combat
         
 		// Projectile starts at the spawn bone but flies toward shootTarget, which stays at the
 		// origin unless set elsewhere.
-		GameObject newObj = Instantiate(myShootEffect, spawn.transform.position, Quaternion.identity) as GameObject;
+		GameObject newObj = Instantiate(myShootEffect, spawn.transform.position, Quaternion.identity);
 	
 		ShotController newProjectile = newObj.GetComponent<ShotController>();
 		

@@ -43,7 +43,7 @@ public class MA_Shoot_Docbot : MobAbility_Combat
 		DoAbilityAnimation();
 	
 		yield return new WaitForSeconds(0.9f);
-		if(CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+		if(CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
 		{
 			// Worked example: roll 20, _dmgMod 0.5 gives 10; with _casterDmgMod 0.2 that becomes
 			// 12.

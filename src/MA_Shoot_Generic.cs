@@ -283,7 +283,7 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		if(!castBone) castBone = mob.myHitFx;
 		if (castBone)
 		{
-			pp = MonoBehaviour.Instantiate(castParticle, castBone.transform.position, Quaternion.identity) as GameObject;
+			pp = MonoBehaviour.Instantiate(castParticle, castBone.transform.position, Quaternion.identity);
 			pp.transform.SetParent(CombatManagerScript.BattleBox.transform);
 			// The particle is parented to the battle box but tracks the bone, so it keeps up with
 			// the moving mob.
@@ -358,7 +358,7 @@ public class MA_Shoot_Generic : MobAbility_Combat
 		{
 			//spawn particle
 			GameObject pp = null;
-			if (particleShot) pp = Instantiate(particleShot,pos,Quaternion.identity) as GameObject;
+			if (particleShot) pp = Instantiate(particleShot,pos,Quaternion.identity);
 			else pp = Instantiate(Resources.Load("Prefabs/EFX/Effects/Enemies/Plop/Plop_Shot"),pos,Quaternion.identity) as GameObject;
 			
 			var bc = pp.GetComponent<BoltControl>();

@@ -7,15 +7,15 @@ public class MA_Shoot_Helperbot : MobAbility_Combat
     public MA_Shoot_Helperbot()
     {
         // Resources.Load paths, so these prefabs have to sit under a Resources folder.
-        myShootEffect = (string)"Prefabs/EFX/Effects/Enemies/Plop/PlopLaser";
-        muzzleEffect = (string)"Prefabs/EFX/Effects/Enemies/Plop/PlopShootFlash";
+        myShootEffect = "Prefabs/EFX/Effects/Enemies/Plop/PlopLaser";
+        muzzleEffect = "Prefabs/EFX/Effects/Enemies/Plop/PlopShootFlash";
     }
 
     public override void SetStats()
     {
-        _abilityName = (string)"Shoot";
+        _abilityName = "Shoot";
         _cooldown = 0;
-        _animString = (string)"rangedAttack";
+        _animString = "rangedAttack";
         _tuCost = 100;
         _dmgMod = (float)0.50;
     }
@@ -43,7 +43,7 @@ public class MA_Shoot_Helperbot : MobAbility_Combat
         // A longer wait than the slaps, 0.9 against 0.5 seconds, gives the ranged animation time
         // before the hit is resolved.
         yield return new UnityEngine.WaitForSeconds(0.9f);
-        if (CombatManagerScript.HitCheck(mob, target, (float)_hitMod) == hit)
+        if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hit)
         {
             float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
             damage *= _dmgMod;
@@ -76,19 +76,19 @@ public class MA_Shoot_Helperbot : MobAbility_Combat
         }
         // Spawned at the origin, then re-parented and zeroed locally so that it sits on the spawn
         // bone.
-        UnityEngine.GameObject laserEffectObj = UnityEngine.Object.Instantiate((UnityEngine.Object)UnityEngine.Resources.Load(myShootEffect), new UnityEngine.Vector3((float)0, (float)0, (float)0), UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
+        UnityEngine.GameObject laserEffectObj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(myShootEffect), new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
         SFE_LaserController laser = laserEffectObj.GetComponent<SFE_LaserController>();
         // startPos is a world position taken before parenting; targetPos is a fixed small vector.
         laser.startPos = spawn.transform.position;
-        laser.targetPos = new UnityEngine.Vector3((float)0, (float)0.10, (float)0);
+        laser.targetPos = new UnityEngine.Vector3(0, (float)0.10, 0);
         laserEffectObj.transform.parent = spawn.transform;
         laserEffectObj.transform.localPosition = UnityEngine.Vector3.zero;
-        laserEffectObj.transform.localScale = new UnityEngine.Vector3((float)1, (float)1, (float)1);
+        laserEffectObj.transform.localScale = new UnityEngine.Vector3(1, 1, 1);
         // The muzzle flash is parented to the bone, so it follows the eye while it plays.
-        UnityEngine.GameObject instance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)UnityEngine.Resources.Load(muzzleEffect), spawn.transform.position, UnityEngine.Quaternion.identity);
+        UnityEngine.GameObject instance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(muzzleEffect), spawn.transform.position, UnityEngine.Quaternion.identity);
         instance.transform.parent = spawn.transform;
         instance.transform.localPosition = UnityEngine.Vector3.zero;
-        instance.transform.localScale = new UnityEngine.Vector3((float)1, (float)1, (float)1);
-        instance.transform.localEulerAngles = new UnityEngine.Vector3((float)0, (float)0, (float)0);
+        instance.transform.localScale = new UnityEngine.Vector3(1, 1, 1);
+        instance.transform.localEulerAngles = new UnityEngine.Vector3(0, 0, 0);
     }
 }

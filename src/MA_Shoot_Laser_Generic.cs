@@ -95,7 +95,7 @@ public class MA_Shoot_Laser_Generic : MobAbility_Combat {
 		
 		// Without an assigned prefab the effect is loaded from Resources by path each shot.
 		if (shootParticle) muzzleExplode = 
-			Instantiate(shootParticle, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+			Instantiate(shootParticle, new Vector3(0,0,0), Quaternion.identity);
 		else muzzleExplode =
 			(GameObject)Instantiate(Resources.Load(myShootEffect), new Vector3(0,0,0), Quaternion.identity);
 		
@@ -116,7 +116,7 @@ public class MA_Shoot_Laser_Generic : MobAbility_Combat {
 		GameObject muzzleFlash = null;
 		
 		if (muzzleParticle) muzzleFlash = 
-			Instantiate(muzzleParticle, spawn.transform.position, Quaternion.identity) as GameObject;
+			Instantiate(muzzleParticle, spawn.transform.position, Quaternion.identity);
 		else muzzleFlash =
 			(GameObject)Instantiate(Resources.Load(muzzleEffect), spawn.transform.position, Quaternion.identity);
 		

@@ -78,7 +78,7 @@ public class MA_Shoot_Multi_Generic : MobAbility_Combat
             FollowTransform ft = null;
             if (myShootBone)
             {
-                pre = Instantiate(preShootParticle, myShootBone.transform.position, Quaternion.identity) as GameObject;
+                pre = Instantiate(preShootParticle, myShootBone.transform.position, Quaternion.identity);
                 ft = pre.GetComponent<FollowTransform>();
                 if (ft)
                     ft.targetTransform = myShootBone.transform;
@@ -87,7 +87,7 @@ public class MA_Shoot_Multi_Generic : MobAbility_Combat
 
             if (myShootBoneAlt)
             {
-                pre = Instantiate(preShootParticle, myShootBoneAlt.transform.position, Quaternion.identity) as GameObject;
+                pre = Instantiate(preShootParticle, myShootBoneAlt.transform.position, Quaternion.identity);
                 ft = pre.GetComponent<FollowTransform>();
                 if (ft)
                     ft.targetTransform = myShootBoneAlt.transform;
@@ -194,7 +194,7 @@ public class MA_Shoot_Multi_Generic : MobAbility_Combat
 
         if (impactParticle)
         {
-            GameObject ip = Instantiate(impactParticle) as GameObject;
+            GameObject ip = Instantiate(impactParticle);
             CombatManagerScript.AddToBattlebox(ip);
         }
     
@@ -233,7 +233,7 @@ public class MA_Shoot_Multi_Generic : MobAbility_Combat
 			GameObject go = null;
 
 			if (particleShot && startPos != new Vector3(-1, -1, -1))
-				go = Instantiate(particleShot, startPos, Quaternion.identity) as GameObject;
+				go = Instantiate(particleShot, startPos, Quaternion.identity);
 
 
 			if (perShotEvent != string.Empty)

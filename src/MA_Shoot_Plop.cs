@@ -58,7 +58,7 @@ public class MA_Shoot_Plop : MobAbility_Combat
 		// Loads the shot prefab once on first use and keeps it for later shots.
 		if(!myEyeLaserEffectGameObject)
 			myEyeLaserEffectGameObject = (GameObject)Resources.Load("Prefabs/EFX/Effects/Enemies/Plop/Plop_Shot");
-		effect = Instantiate(myEyeLaserEffectGameObject, startPos, Quaternion.identity) as GameObject;
+		effect = Instantiate(myEyeLaserEffectGameObject, startPos, Quaternion.identity);
 		// Parented to BattleBox so the bolt lives in battle space rather than on the caster.
 		effect.transform.parent = CombatManagerScript.BattleBox.transform;
 		
@@ -66,7 +66,7 @@ public class MA_Shoot_Plop : MobAbility_Combat
 		
 		// The muzzle effect is optional and is only spawned when a prefab has been assigned.
 		if(muzzleEffectGameObject){
-			effect = (GameObject)Instantiate(muzzleEffectGameObject, myEye.transform.position, Quaternion.identity);
+			effect = Instantiate(muzzleEffectGameObject, myEye.transform.position, Quaternion.identity);
 			effect.GetComponent<FollowTransform>().targetTransform = myEye.transform;
 		}
 			

@@ -74,7 +74,7 @@ public class MA_Shoot_Wobblybot : MobAbility_Combat
 		if(!IsActive)
 			return;
 		
-		GameObject shootEffect = Instantiate(myShootEffect, new Vector3(0,0,0), Quaternion.identity) as GameObject;
+		GameObject shootEffect = Instantiate(myShootEffect, new Vector3(0,0,0), Quaternion.identity);
 		SFE_LaserController laser = shootEffect.GetComponent<SFE_LaserController>();
 
 		laser.startPos = spawn.transform.position;
@@ -85,7 +85,7 @@ public class MA_Shoot_Wobblybot : MobAbility_Combat
 		shootEffect.transform.localPosition = Vector3.zero;
 		shootEffect.transform.localScale = new Vector3(1,1,1);
 		
-		GameObject fx = (GameObject)Instantiate(muzzleEffect, spawn.transform.position, Quaternion.identity); 
+		GameObject fx = Instantiate(muzzleEffect, spawn.transform.position, Quaternion.identity); 
 		fx.transform.SetParent(spawn.transform);
 		fx.transform.localPosition = Vector3.zero; 
 		fx.transform.localScale = new Vector3(1,1,1);

@@ -74,7 +74,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 		{
 			if ( t != null )
 			{
-				target = t as Character;
+				target = t;
 				
 				// Check for miss
 				if ( CombatManagerScript.HitCheck ( mob, target, 0 ) == hit )
@@ -112,7 +112,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 		{
 			if ( t != null )
 			{
-				target = t as Character;
+				target = t;
 				
 				// Check for miss
 				if ( CombatManagerScript.HitCheck ( mob, target, 0 ) == hit )
@@ -165,7 +165,7 @@ public class MA_Spew_InfectedCrabby : MobAbility_Combat
 		int plopTu		= plop.GetTu ();
 		int plopSlot	= plop.GetSlotId ();
 		
-		GameObject cloud = Instantiate ( sporeCloudEffect, plop.transform.position, Quaternion.identity ) as GameObject;
+		GameObject cloud = Instantiate ( sporeCloudEffect, plop.transform.position, Quaternion.identity );
 
 		if ( plop.DisplayName == "Lost Plop" )
 		{

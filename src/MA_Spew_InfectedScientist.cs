@@ -63,7 +63,7 @@ public class MA_Spew_InfectedScientist : MobAbility_Combat
 			{
 				// target is overwritten per hero, leaving the last hero hit or missed in place
 				// after the loop.
-				this.target = (array[i] as Character);
+				this.target = array[i];
 				// Hit modifier is fixed at 0 for every hero.
 				if (CombatManagerScript.HitCheck(this.mob, this.target, 0f) == isHit)
 				{

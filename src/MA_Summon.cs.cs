@@ -235,7 +235,7 @@ public class MA_Summon : MobAbility_Combat
 					else if (doTeleport && teleportParticle)
 					{
 						PlaySound(summonTeleportSound,who);
-						var tele_portal = Instantiate(teleportParticle) as GameObject;
+						var tele_portal = Instantiate(teleportParticle);
 						tele_portal.transform.parent = CombatManagerScript.BattleBox.transform;
 						tele_portal.transform.position = who.transform.position;
 						// WarpIn turns the mob back on once its width starts at zero.
@@ -414,7 +414,7 @@ public class MA_Summon : MobAbility_Combat
 	{
 		if (castParticle)
 		{
-			var p = Instantiate(castParticle) as GameObject;
+			var p = Instantiate(castParticle);
 			p.transform.parent = CombatManagerScript.BattleBox.transform;			
 			if (castBone) 
 			{

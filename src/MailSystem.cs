@@ -194,7 +194,7 @@ public class MailSystem : MonoBehaviour {
 						// container's plane whatever its prefab offset.
 						int zPos = 0;
 						Vector3 pos = uiItemPurchase_New.transform.localPosition;
-						pos.z = (float)zPos;
+						pos.z = zPos;
 						uiItemPurchase_New.transform.localPosition = pos;
 						uiItemPurchase_New.DoStatCompare = false; 
 						uiItemPurchase_New.tooltipTag = "Right-click to loot";
@@ -239,7 +239,7 @@ public class MailSystem : MonoBehaviour {
 					mailItem.gameObject.transform.localScale = Vector3.one;
 					int zPos = 0;
 					Vector3 pos2 = mailItem.gameObject.transform.localPosition;
-					pos2.z = (float)zPos;
+					pos2.z = zPos;
 					mailItem.gameObject.transform.localPosition = pos2;
 				}
 			}
@@ -323,7 +323,7 @@ public class MailSystem : MonoBehaviour {
 				item.transform.localScale = Vector3.one;
 				int zPos = 0;
 				Vector3 pos3 = item.transform.localPosition;
-				pos3.z = (float)zPos;
+				pos3.z = zPos;
 				item.transform.localPosition = pos3;
 			}
 		}
@@ -335,7 +335,7 @@ public class MailSystem : MonoBehaviour {
 		mailItem_New.gameObject.transform.localScale = Vector3.one;
 		int zPos2 = 0;
 		Vector3 pos4 = mailItem_New.gameObject.transform.localPosition;
-		pos4.z = (float)zPos2;
+		pos4.z = zPos2;
 		mailItem_New.gameObject.transform.localPosition = pos4;
 		mailItem_New.mailSystem = this;
 		mailItem_New.Refresh();
@@ -360,7 +360,7 @@ public class MailSystem : MonoBehaviour {
 				itemClone.transform.localScale = Vector3.one;
 				int zPos = 0;
 				Vector3 pos = itemClone.transform.localPosition;
-				pos.z = (float)zPos;
+				pos.z = zPos;
 				itemClone.transform.localPosition = pos;
 			}
 		}
@@ -373,7 +373,7 @@ public class MailSystem : MonoBehaviour {
 		mailItem_New.gameObject.transform.localScale = Vector3.one;
 		int zPos2 = 0;
 		Vector3 pos2 = mailItem_New.gameObject.transform.localPosition;
-		pos2.z = (float)zPos2;
+		pos2.z = zPos2;
 		mailItem_New.gameObject.transform.localPosition = pos2;
 		mailItem_New.mailSystem = this;
 		mailItem_New.Refresh();

@@ -648,7 +648,7 @@ public class MainScreen : MonoBehaviour
 			{
 				for (int keyIndex = 0; keyIndex < keys.Length - 1; keyIndex++)
 				{
-					if ((int)keys[keyIndex] != 0)
+					if (keys[keyIndex] != 0)
 					{
 						ChromaControl.KeyColorToBlack(keys[keyIndex], ChromaControl.GetBaseColor("colorA"), 0.5f, 0.1f);
 						yield return null;
@@ -832,7 +832,7 @@ public class MainScreen : MonoBehaviour
 		mission.RewardReputationPackage = new ReputationPackage();
 		mission.PenaltyReputationPackage = new ReputationPackage();
 		ReputationPackageData reputationPackageData = null;
-		if ((object)missionData.RewardReputationPackage != null)
+		if (missionData.RewardReputationPackage != null)
 		{
 			{
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(missionData.RewardReputationPackage);
@@ -852,7 +852,7 @@ public class MainScreen : MonoBehaviour
 				}
 			}
 		}
-		if ((object)missionData.PenaltyReputationPackage != null)
+		if (missionData.PenaltyReputationPackage != null)
 		{
 			{
 				IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(missionData.PenaltyReputationPackage);

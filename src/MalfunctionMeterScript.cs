@@ -156,7 +156,7 @@ public class MalfunctionMeterScript : MonoBehaviour
 		// At zero the ramp keeps its last fill amount.
 		if (displayAmount > 0)
 		{
-			ramp.fillAmount = (float)displayAmount / 100f;
+			ramp.fillAmount = displayAmount / 100f;
 		}
 	}
 

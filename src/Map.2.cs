@@ -73,7 +73,7 @@ public partial class Map : MonoBehaviour
 		{
 			// The reveal count is the fraction of all containers, rounded down but at least 1, so
 			// 10 containers at 0.25 gives 2 and 3 at 0.1 gives 1.
-			int num = (int)((float)propList.Count * amount);
+			int num = (int)(propList.Count * amount);
 
 			if(num < 1)
 			{
@@ -388,7 +388,7 @@ public partial class Map : MonoBehaviour
 				{
 					Room room = chosen.GetRoom();
 					
-					GameObject g = GameObject.Instantiate(RagnarokItems[randox]) as GameObject;
+					GameObject g = GameObject.Instantiate(RagnarokItems[randox]);
 
 					room.AddDiscoverListener (g);
 						

@@ -27,7 +27,7 @@ public partial class Map : MonoBehaviour
                 {
                     // breakAlarms acts as a fraction of all alarms, truncated toward zero. For
                     // example, 10 alarms at 0.25 gives 2.5, which becomes 2.
-                    int num = (int)((float)alarmControl.myAlarms.Count * breakAlarms);
+                    int num = (int)(alarmControl.myAlarms.Count * breakAlarms);
                     // Alarms are only broken when at least two come out of the fraction. A result
                     // of exactly 1 breaks nothing.
                     if (num > 1)

@@ -49,7 +49,7 @@ public partial class Map : MonoBehaviour {
 					NeutralRobotLocator location = candidates[Random.Range(0, candidates.Count)];
 					if (location)
 					{
-						GameObject x = Instantiate(craftingPrefab) as GameObject;
+						GameObject x = Instantiate(craftingPrefab);
 						x.transform.position = location.gameObject.transform.position;
 						x.gameObject.transform.SetParent(location.transform);
 						x.transform.localEulerAngles = Vector3.zero;
@@ -101,7 +101,7 @@ public partial class Map : MonoBehaviour {
 
 				if (prefab)
 				{
-					prefab = Instantiate(prefab) as MiniEvent;
+					prefab = Instantiate(prefab);
 					prefab.gameObject.transform.position = location.gameObject.transform.position;
 					prefab.gameObject.transform.localEulerAngles = location.gameObject.transform.localEulerAngles;
 				}
@@ -177,7 +177,7 @@ public partial class Map : MonoBehaviour {
 				// null -> There are no mini wall events that exist. Sad day.
 				if (prefab)
 				{
-					prefab = Instantiate(prefab) as MiniEvent;
+					prefab = Instantiate(prefab);
 					prefab.gameObject.transform.SetParent(location.transform.parent.transform);
 					prefab.gameObject.transform.position = location.gameObject.transform.position;
 					prefab.gameObject.transform.localEulerAngles = location.gameObject.transform.localEulerAngles;
@@ -253,7 +253,7 @@ public partial class Map : MonoBehaviour {
 				// null -> There are no terminal events that exist. Sad day.
 				if (prefab)
 				{
-					prefab = Instantiate(prefab) as MiniEvent;
+					prefab = Instantiate(prefab);
 					prefab.gameObject.transform.SetParent(location.transform.parent.transform);
 					prefab.gameObject.transform.position = location.gameObject.transform.position;
 					prefab.gameObject.transform.localEulerAngles = location.gameObject.transform.localEulerAngles;
@@ -329,7 +329,7 @@ public partial class Map : MonoBehaviour {
 			while (unsafeSpawnLocInRooms.Count > 0 && i > 0)
 			{
 				i--;
-				instance = Instantiate(dataJackPrefab) as DataJack;
+				instance = Instantiate(dataJackPrefab);
 				UseMapSeed();
 				r = Random.Range(0, unsafeSpawnLocInRooms.Count);
 				loc = unsafeSpawnLocInRooms[r];
@@ -350,7 +350,7 @@ public partial class Map : MonoBehaviour {
 			while (safeCountFinder.Count > 0 && i > 0)
 			{
 				i--;
-				instance = Instantiate(dataJackPrefab) as DataJack;
+				instance = Instantiate(dataJackPrefab);
 				UseMapSeed();
 				r = Random.Range(0, safeCountFinder.Count);
 				loc = safeCountFinder[r];
@@ -393,7 +393,7 @@ public partial class Map : MonoBehaviour {
 				foreach (FactionItemLocator i2 in FI_Locs) if (i2 && !i2.isWall && i2.valid_hotLootPreferred && !i2.isHatch) usableLocationsLocForKeyIncapacitation.Add(i2);
 
 				// Instantiate the prefab
-				GameObject safe = Instantiate(wallSafePrefab) as GameObject;
+				GameObject safe = Instantiate(wallSafePrefab);
 				// keyHolder is destroyed when a loot cache takes the key, or moved to a floor spot
 				// otherwise.
 				GameObject keyHolder = (safe.transform.Find("SAFE_KEY").gameObject);
@@ -497,7 +497,7 @@ public partial class Map : MonoBehaviour {
 										GameObject x = wallFillers[Random.Range(0, wallFillers.Count)];
 										if (x)
 										{
-											x = Instantiate(x, f.gameObject.transform.position, Quaternion.identity) as GameObject;
+											x = Instantiate(x, f.gameObject.transform.position, Quaternion.identity);
 											x.gameObject.transform.SetParent(f.transform.parent.transform);
 											x.gameObject.transform.position = f.gameObject.transform.position;
 											x.gameObject.transform.localEulerAngles = f.gameObject.transform.localEulerAngles;

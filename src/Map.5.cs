@@ -234,7 +234,7 @@ public partial class Map : MonoBehaviour
 				// A locked variant takes priority over a random pick from the room's group in the
 				// Atlas.
 				if (packedRoom.Properties.UseSpecificRoomVariant) {
-					spawnedRoom = Instantiate (packedRoom.Properties.UseSpecificRoomVariant) as GameObject;
+					spawnedRoom = Instantiate (packedRoom.Properties.UseSpecificRoomVariant);
 					UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
 				} else {
 					// When no variant is found the error is logged and the room is skipped.
@@ -243,7 +243,7 @@ public partial class Map : MonoBehaviour
 						UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
 						continue;
 					}
-					spawnedRoom = Instantiate (Atlas.GetInstance ().GetRoomVariant (packedRoom.PrefabGroupName)) as GameObject;
+					spawnedRoom = Instantiate (Atlas.GetInstance ().GetRoomVariant (packedRoom.PrefabGroupName));
 					UnityRuntimeServices.Update (packedRoom_enumerator, packedRoom);
 				}
 				spawnedRoom.transform.SetParent (transform, true);

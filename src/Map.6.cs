@@ -171,7 +171,7 @@ public partial class Map : MonoBehaviour
 			NavNode navNode = (NavNode)(current = ((!(current is NavNode)) ? RuntimeServices.Coerce(current, typeof(NavNode)) : current));
 			// Same as FindNodesInRadius, except that nodes whose component is disabled are also
 			// excluded.
-			if (!(navNode == null) && (bool)navNode.enabled && !(UnityEngine.Vector3.Distance(position, navNode.transform.position) > radius))
+			if (!(navNode == null) && navNode.enabled && !(UnityEngine.Vector3.Distance(position, navNode.transform.position) > radius))
 			{
 				list.Add(navNode);
 				UnityRuntimeServices.Update(enumerator, navNode);
@@ -331,7 +331,7 @@ public partial class Map : MonoBehaviour
 	private bool CanPack(Room[] rooms)
 	{
 		bool result = true;
-		if (((global::System.Array)rooms).Length <= 0)
+		if (rooms.Length <= 0)
 		{
 			Debug.LogError("No rooms found!");
 			result = false;
@@ -339,7 +339,7 @@ public partial class Map : MonoBehaviour
 		int i;
 		int num = 0;
 		Room[] array = rooms;
-		for (int length = ((global::System.Array)array).Length; num < length; num++)
+		for (int length = array.Length; num < length; num++)
 		{
 			// A Room on a grandchild or deeper has a parent other than the map, and it is reported
 			// as nested.
@@ -358,7 +358,7 @@ public partial class Map : MonoBehaviour
 		// caught by the parent check above instead.
 		for (i = 0; i < base.transform.childCount; i++)
 		{
-			if (((global::System.Array)base.transform.GetChild(i).GetComponents<Room>()).Length > 1)
+			if (base.transform.GetChild(i).GetComponents<Room>().Length > 1)
 			{
 				Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Found multiple room components in ", base.transform.GetChild(i).gameObject.name), ". Please make sure there is no more than one Room component in each of the Map's child gameobjects."));
 				result = false;

@@ -245,7 +245,7 @@ public partial class Map : MonoBehaviour
   /// </summary>
   public virtual void OverrideAlarmLevelTo(int i)
   {
-    this.AlarmLevel = (float) i;
+    this.AlarmLevel = i;
   }
 
   /// <summary>
@@ -366,7 +366,7 @@ public partial class Map : MonoBehaviour
     foreach (PlayerCharacter playerCharacter in Game.GetPlayerInfo().Party.GetAllCharacters_Living())
     {
       if (playerCharacter != null)
-        instance.ApplySyndrome("VOID_CORRUPTION", (Character) playerCharacter, false, 1);
+        instance.ApplySyndrome("VOID_CORRUPTION", playerCharacter, false, 1);
     }
     if (this.mp == null)
       this.mp = MusicPlayer.GetInstance();
@@ -438,7 +438,7 @@ public partial class Map : MonoBehaviour
     foreach (PlayerCharacter playerCharacter in Game.GetPlayerInfo().Party.GetAllCharacters_Living())
     {
       if (playerCharacter != null)
-        syndromeManager.ApplySyndrome("VOID_CORRUPTION", (Character) playerCharacter, false, 1);
+        syndromeManager.ApplySyndrome("VOID_CORRUPTION", playerCharacter, false, 1);
     }
     if (this.mp == null)
       this.mp = MusicPlayer.GetInstance();

@@ -118,7 +118,7 @@ public class MapTheme : ScriptableObject {
 				if ( alarmEvents_level1 != null ) {
 					if ( alarmEvents_level1.Count > 0 ) {
 						index = UnityEngine.Random.Range(0, alarmEvents_level1.Count);
-						te = m.AddTriggeredEvent_InProgress( alarmEvents_level1[index].@event, alarmEvents_level1[index].triggerTime, "AlarmEvent_01_" + index, (Faction)null );
+						te = m.AddTriggeredEvent_InProgress( alarmEvents_level1[index].@event, alarmEvents_level1[index].triggerTime, "AlarmEvent_01_" + index, null);
 						if ( te != null ) te.bypassThreats = alarmEvents_level1[index].bypassThreats;
 					}
 				}
@@ -127,7 +127,7 @@ public class MapTheme : ScriptableObject {
 				if ( alarmEvents_level2 != null ) {
 					if ( alarmEvents_level2.Count > 0 ) {
 						index = UnityEngine.Random.Range(0, alarmEvents_level2.Count);
-						te = m.AddTriggeredEvent_InProgress( alarmEvents_level2[index].@event, alarmEvents_level2[index].triggerTime, "AlarmEvent_02_" + index, (Faction)null );
+						te = m.AddTriggeredEvent_InProgress( alarmEvents_level2[index].@event, alarmEvents_level2[index].triggerTime, "AlarmEvent_02_" + index, null);
 						if ( te != null ) te.bypassThreats = alarmEvents_level2[index].bypassThreats;
 					}
 				}
@@ -136,7 +136,7 @@ public class MapTheme : ScriptableObject {
 				if ( alarmEvents_level3 != null ) {
 					if ( alarmEvents_level3.Count > 0 ) {
 						index = UnityEngine.Random.Range(0, alarmEvents_level3.Count);
-						te = m.AddTriggeredEvent_InProgress( alarmEvents_level3[index].@event, alarmEvents_level3[index].triggerTime, "AlarmEvent_03_" + index, (Faction)null );
+						te = m.AddTriggeredEvent_InProgress( alarmEvents_level3[index].@event, alarmEvents_level3[index].triggerTime, "AlarmEvent_03_" + index, null);
 						if ( te != null ) te.bypassThreats = alarmEvents_level3[index].bypassThreats;
 					}
 				}

@@ -75,7 +75,7 @@ public class MasterLootTable : MonoBehaviour
 
 		for (int i = maxNum; i > 0; i--)
 		{
-			float prob = (float)samplesLeft / (float)i;
+			float prob = samplesLeft / (float)i;
 			if (Random.value < prob)
 				retList[--samplesLeft] = i-1;
 			if (samplesLeft == 0)

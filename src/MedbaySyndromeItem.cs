@@ -69,7 +69,7 @@ public class MedBaySyndromeItem : MonoBehaviour
 					// The percentage shown is current health over max health, not the amount
 					// restored.
 					tooltip.title = "Restore " + Mathf.Round(character.GetHealth() / character.GetMaxHealth() * 100f) + "% Health";
-					cost = (int)Mathf.Round((float)medbay.PartialRestoreAmount(character) * medbay.woundCost);
+					cost = (int)Mathf.Round(medbay.PartialRestoreAmount(character) * medbay.woundCost);
 				}
 				else
 				{

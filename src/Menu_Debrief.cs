@@ -93,7 +93,7 @@ public class Menu_Debrief : SCMenu
 				array[i].SetActive(false);
 			}
 		}
-		if ((bool)(UnityEngine.Object)anim)
+		if ((bool)anim)
 		{
 			anim.enabled = false;
 		}
@@ -169,7 +169,7 @@ public class Menu_Debrief : SCMenu
 					Syndrome[] array = components;
 					for (int length = array.Length; j < length; j++)
 					{
-						if ((bool)(UnityEngine.Object)array[j])
+						if ((bool)array[j])
 						{
 							// Each syndrome may return text, which is added to the mission's
 							// debriefing. This must happen before Refresh, because Refresh reads
@@ -248,7 +248,7 @@ public class Menu_Debrief : SCMenu
 			missionTitleText.text = _mission.Name;
 			// The hacking panel is tinted only when the main panel is assigned. hackingDebrief
 			// itself is never null-checked here.
-			if ((bool)(UnityEngine.Object)panel)
+			if ((bool)panel)
 			{
 				if (missionWin)
 				{
@@ -279,7 +279,7 @@ public class Menu_Debrief : SCMenu
 				MissionObjective missionObjective = (MissionObjective)current;
 				// Alternative objectives only add story text. Their pay and experience are added
 				// further down, and only when the mission failed.
-				if ((bool)(UnityEngine.Object)missionObjective && missionObjective.isAlternative)
+				if ((bool)missionObjective && missionObjective.isAlternative)
 				{
 					if (missionObjective.IsComplete())
 					{
@@ -350,7 +350,7 @@ public class Menu_Debrief : SCMenu
 						current3 = RuntimeServices.Coerce(current3, typeof(MissionObjective));
 					}
 					missionObjective3 = (MissionObjective)current3;
-					if ((bool)(UnityEngine.Object)missionObjective3 && missionObjective3.IsComplete())
+					if ((bool)missionObjective3 && missionObjective3.IsComplete())
 					{
 						num6 += missionObjective3.CredReward;
 						UnityRuntimeServices.Update(enumerator3, missionObjective3);
@@ -377,7 +377,7 @@ public class Menu_Debrief : SCMenu
 					MissionObjective missionObjective4 = (MissionObjective)current4;
 					// On a failure, only completed alternative or bonus objectives pay. A total of
 					// 0 is shown in red.
-					if ((bool)(UnityEngine.Object)missionObjective4 && (missionObjective4.isAlternative || missionObjective4.isBonus) && missionObjective4.IsComplete())
+					if ((bool)missionObjective4 && (missionObjective4.isAlternative || missionObjective4.isBonus) && missionObjective4.IsComplete())
 					{
 						num7 += missionObjective4.CredReward;
 						UnityRuntimeServices.Update(enumerator4, missionObjective4);
@@ -432,7 +432,7 @@ public class Menu_Debrief : SCMenu
 					// to white at the end of the loop.
 					if (!playerCharacter.GetIsAlive())
 					{
-						uICharacter_Debrief.BattleImage.color = new Color32((byte)128, (byte)0, (byte)0, (byte)255);
+						uICharacter_Debrief.BattleImage.color = new Color32(128, 0, 0, 255);
 						uICharacter_Debrief.AddCharacter(playerCharacter, 0);
 						UnityRuntimeServices.Update(enumerator5, playerCharacter);
 						continue;
@@ -458,7 +458,7 @@ public class Menu_Debrief : SCMenu
 								current6 = RuntimeServices.Coerce(current6, typeof(MissionObjective));
 							}
 							MissionObjective missionObjective5 = (MissionObjective)current6;
-							if ((bool)(UnityEngine.Object)missionObjective5 && missionObjective5.isAlternative && missionObjective5.IsComplete())
+							if ((bool)missionObjective5 && missionObjective5.isAlternative && missionObjective5.IsComplete())
 							{
 								num8 = (int)(num8 + missionObjective5.XpReward);
 								UnityRuntimeServices.Update(enumerator6, missionObjective5);
@@ -552,7 +552,7 @@ public class Menu_Debrief : SCMenu
 				array[i].SetActive(true);
 			}
 		}
-		if ((bool)(UnityEngine.Object)anim)
+		if ((bool)anim)
 		{
 			anim.enabled = false;
 		}
@@ -601,12 +601,12 @@ public class Menu_Debrief : SCMenu
 			// The autosave runs after rewards, favor and away characters are updated, so the saved
 			// state already includes them.
 			Game.DoAutoSave();
-			if (EyeXCheck.UsingEyeTracking() && (bool)(UnityEngine.Object)eyexControls)
+			if (EyeXCheck.UsingEyeTracking() && (bool)eyexControls)
 			{
 				eyexControls.SetActive(true);
 				EyeXCheck.SetEyeXLock(false);
 			}
-			if ((bool)(UnityEngine.Object)anim)
+			if ((bool)anim)
 			{
 				// With an animator, the screen waits 0.25 seconds for the exit animation before it
 				// hides itself and enters the hub.

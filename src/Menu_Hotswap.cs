@@ -472,15 +472,15 @@ public class Menu_Hotswap : SCMenu
         Stat_CR.text = RuntimeServices.op_Addition(
             RuntimeServices.op_Addition(
                 RuntimeServices.op_Addition(PI.GetKey("HACK_CR").ToString(), " ( "),
-                HC.GetRating(PI.GetKey("HACK_CR"), (float)lvl)), "% )");
+                HC.GetRating(PI.GetKey("HACK_CR"), lvl)), "% )");
         Stat_EV.text = RuntimeServices.op_Addition(
             RuntimeServices.op_Addition(
                 RuntimeServices.op_Addition(PI.GetKey("HACK_EV").ToString(), " ( "),
-                HC.GetRating(PI.GetKey("HACK_EV"), (float)lvl)), "% )");
+                HC.GetRating(PI.GetKey("HACK_EV"), lvl)), "% )");
         Stat_DR.text = RuntimeServices.op_Addition(
             RuntimeServices.op_Addition(
                 RuntimeServices.op_Addition(PI.GetKey("HACK_DR").ToString(), " ( "),
-                HC.GetRating(PI.GetKey("HACK_DR"), (float)lvl)), "% )");
+                HC.GetRating(PI.GetKey("HACK_DR"), lvl)), "% )");
 
         // PC is reloaded from PlayerInfo each refresh, so slot icons follow the current hack
         // program.

@@ -83,7 +83,7 @@ public class Menu_Medbay : Menu_Vendor
     /// syndrome, then a grey NONE row only if neither was added.
     /// </summary>
     public virtual void CheckSyndromesOn(Character c) {
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         this.syndromeHeader.text = RuntimeServices.op_Addition("Status Effects on ", c.GetName());
@@ -239,7 +239,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public override void OnEnable() {
         base.OnEnable();
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         // Each difficulty step adds 20% to costs. Difficulties below 0 give a negative value,
@@ -359,7 +359,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public virtual void reviveCharacter() {
         var self_ = this;
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         var maxHealth = this._activeCharacter.GetMaxHealth();
@@ -404,7 +404,7 @@ public class Menu_Medbay : Menu_Vendor
     public virtual int CalculateCureAllCost(bool isMission) {
         var permanentSyndromesOnly = true;
         this.cureAllCost = 0;
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         List<PlayerCharacter> characters = null;
@@ -418,7 +418,7 @@ public class Menu_Medbay : Menu_Vendor
             if (((bool)character)) {
                 var components = character.gameObject.GetComponents<Syndrome>();
                 foreach (var ui in components) {
-                    if ((bool)(ui && !ui.isBoon && ui.internal_name != "DEATH" && ui.isPermanent == permanentSyndromesOnly)) {
+                    if (ui && !ui.isBoon && ui.internal_name != "DEATH" && ui.isPermanent == permanentSyndromesOnly) {
                         this.cureAllCost += this.GetCleanseCost(ui, character.GetLevel());
                         Debug.Log("Cleansing " + ui + " adds " + this.GetCleanseCost(ui, character.GetLevel()) + " to total cost...");
                     }
@@ -432,7 +432,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public virtual void CureAllStatusEffects() {
         var self_ = this;
-        if ((bool)(!this._playerInventory)) {
+        if (!this._playerInventory) {
             this._playerInventory = Game.GetPlayerInfo().Inventory;
         }
         // Charges the cost from the last CalculateCureAllCost, then recalculates, which after the
@@ -503,7 +503,7 @@ public class Menu_Medbay : Menu_Vendor
             newCharPanel.reviveTooltip = this.reviveTooltip;
             // Dead characters' portraits are tinted dark red.
             if (!character.GetIsAlive()) {
-                ((Graphic)newCharPanel.BattleImage).color = new Color32(128, 0, 0, 255);
+                newCharPanel.BattleImage.color = new Color32(128, 0, 0, 255);
             }
             newCharPanel.Refresh();
             if (!firstCharSelected) {
@@ -513,7 +513,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         this.CalculateCureAllCost(false);
         if ((bool)activeCharacter) {
-            this.setActiveCharacter((PlayerCharacter)activeCharacter);
+            this.setActiveCharacter(activeCharacter);
         }
     }
     public override void clearCharaterGrid() {
@@ -523,7 +523,7 @@ public class Menu_Medbay : Menu_Vendor
         if (index != 0) {
             for (var i = 0; i < index; ++i) {
                 var child = this.characterGrid.transform.GetChild(i);
-                UnityEngine.Object.Destroy(((Component)child).gameObject);
+                UnityEngine.Object.Destroy(child.gameObject);
             }
         }
     }

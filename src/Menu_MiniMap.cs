@@ -46,7 +46,7 @@ public class Menu_MiniMap : SCMenu
         this.MapName.text = RuntimeServices.op_Addition(Game.GetMission().GetMap().GetDisplayName(), this.miniMap.GetLevelName());
         // PercentDiscovered is a fraction, scaled to a whole percent. For example 0.456 shows "46%
         // Explored".
-        this.PercentExplored.text = RuntimeServices.op_Addition((object)Mathf.Round(Game.GetMission().GetMap().PercentDiscovered() * 100), "% Explored");
+        this.PercentExplored.text = RuntimeServices.op_Addition(Mathf.Round(Game.GetMission().GetMap().PercentDiscovered() * 100), "% Explored");
     }
     public override void Update() {
         if (Input.GetMouseButtonDown(0)) { // LMB

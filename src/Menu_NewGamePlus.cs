@@ -106,7 +106,7 @@ public class Menu_NewGamePlus : SCMenu {
 		DIFF_challenge.SetActive(true);
 		DIFF_hardcore.SetActive(true);
 		PlayerInfoData playerInfoData = _selectedData.GetSaveData().PlayerInfoData as PlayerInfoData;
-		GameplaySettings gameplaySettings = playerInfoData.Settings as GameplaySettings;
+		GameplaySettings gameplaySettings = playerInfoData.Settings;
 		ironmodeToggle.isOn = gameplaySettings.Ironmode;
 		// Called here so the overwrite warning and main.NGIronmode match the save's ironmode flag
 		// before the panel is shown.

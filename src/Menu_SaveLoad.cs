@@ -88,7 +88,7 @@ public class Menu_SaveLoad : SCMenu
 	public virtual bool SaveDataFound()
 	{
 		List<SaveData> saveData = GetSaveData();
-		return ((int)(saveData.Count <= 0 ? 0 : 1)) != 0;
+		return (saveData.Count <= 0 ? 0 : 1) != 0;
 	}
 
 	public override void Awake()
@@ -103,7 +103,7 @@ public class Menu_SaveLoad : SCMenu
 		// 0 gives "Save00.sc".
 		if (PlayerPrefs.GetInt("PREF_SaveNumber") > 999999)
 		{
-			menuSaveLoad.SetSaveNumber((int)0);
+			menuSaveLoad.SetSaveNumber(0);
 		}
 		else
 		{
@@ -123,7 +123,7 @@ public class Menu_SaveLoad : SCMenu
 		PlayerCharacter hero = Game.GetPlayerInfo().Party.GetHero();
 		saveTextString = ((!hero))
 			? ("Crawler")
-			: ((string)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(((Character)hero).GetName(), ", Level "), hero.GetLevel()), " "), hero.Class.DisplayName));
+			: RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(hero.GetName(), ", Level "), hero.GetLevel()), " "), hero.Class.DisplayName);
 		infoText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", saveTextString), "</color>\n"), DateTime.Now.ToString()), "\nSAVE "), saveNumber + 1);
 		StartCoroutine(menuSaveLoad.AutoSelectInput());
 	}
@@ -135,7 +135,7 @@ public class Menu_SaveLoad : SCMenu
 		yield return null;
 		saveInputText.OnSelect(null);
 		saveInputText.ActivateInputField();
-		((UnityEngine.UI.Selectable)saveInputText).Select();
+		saveInputText.Select();
 	}
 
 	private void Hide_NewSave()
@@ -169,17 +169,17 @@ public class Menu_SaveLoad : SCMenu
 		Menu_SaveLoad menuSaveLoad = this;
 		if (!pi)
 		{
-			Debug.LogError((object)"GAME : Could not create end game save - no playerinfo");
+			Debug.LogError("GAME : Could not create end game save - no playerinfo");
 			return;
 		}
 		if (!pi.Party)
 		{
-			Debug.LogError((object)"GAME : Could not create end game save - no party found");
+			Debug.LogError("GAME : Could not create end game save - no party found");
 			return;
 		}
 		if (!pi.Party.GetHero())
 		{
-			Debug.LogError((object)"GAME : Could not create end game save - no hero found");
+			Debug.LogError("GAME : Could not create end game save - no hero found");
 			return;
 		}
 		// The counter is incremented before the name is built, so the label and the file share the
@@ -192,8 +192,8 @@ public class Menu_SaveLoad : SCMenu
 			text = RuntimeServices.op_Addition(text, " +");
 		}
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(" ", saveNumber));
-		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(((Character)pi.Party.GetHero()).GetName(), ", Level "), pi.Party.GetHero().GetLevel()), " "), pi.Party.GetHero().Class.DisplayName);
-		text2 = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
+		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(pi.Party.GetHero().GetName(), ", Level "), pi.Party.GetHero().GetLevel()), " "), pi.Party.GetHero().Class.DisplayName);
+		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
 		// PlaythroughIndex is capped at 3. PLAYTHROUGH_KEY is written only from 3 onward, and the
 		// save's FLAG_Complete is 2 on the third playthrough and 1 otherwise.
 		pi.PlaythroughIndex = pi.PlaythroughIndex + 1;
@@ -244,7 +244,7 @@ public class Menu_SaveLoad : SCMenu
 		{
 			text2 = "Crawler Crew";
 		}
-		text2 = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
+		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
 		SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
 		if (Game.GetPlayerInfo().HasKey("PLAYTHROUGH_KEY"))
 		{
@@ -283,25 +283,25 @@ public class Menu_SaveLoad : SCMenu
 		{
 			text2 = "Crawler Crew";
 		}
-		text2 = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
+		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
 		SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
 		PlayerControl instance = PlayerControl.GetInstance();
-		saveData.isMissionSave = (int)1;
+		saveData.isMissionSave = 1;
 		if (Game.GetMission().StaticMission)
 		{
-			saveData.isStaticMission = (int)1;
+			saveData.isStaticMission = 1;
 		}
 		else
 		{
-			saveData.isStaticMission = (int)0;
+			saveData.isStaticMission = 0;
 		}
-		saveData.onMissionText = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>ON MISSION : ", Game.GetMission().Name), "</color>");
+		saveData.onMissionText = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>ON MISSION : ", Game.GetMission().Name), "</color>");
 		saveData.MISSION_DisplayName = Game.GetMission().Name;
 		saveData.MISSION_InternalName = Game.GetMission().InternalName;
 		saveData.MISSION_Seed = Game.GetMission().GetOriginalMissionSeed();
-		saveData.MISSION_PlayPositionX = ((Component)instance).transform.position.x;
-		saveData.MISSION_PlayPositionY = ((Component)instance).transform.position.y;
-		saveData.MISSION_PlayPositionZ = ((Component)instance).transform.position.z;
+		saveData.MISSION_PlayPositionX = instance.transform.position.x;
+		saveData.MISSION_PlayPositionY = instance.transform.position.y;
+		saveData.MISSION_PlayPositionZ = instance.transform.position.z;
 		saveData.MISSION_Data = Game.GetMission().Serialize();
 		saveData.MISSION_MapData = Game.GetMap().Serialize();
 		Game.ExecutingMissionSave = false;
@@ -316,8 +316,8 @@ public class Menu_SaveLoad : SCMenu
 		menuSaveLoad.IncrementSaveNumber();
 		PlayerInfo playerInfo = Game.GetPlayerInfo();
 		string text = RuntimeServices.op_Addition("SAVE ", saveNumber);
-		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(((Character)playerInfo.Party.GetHero()).GetName(), ", Level "), playerInfo.Party.GetHero().GetLevel()), " "), playerInfo.Party.GetHero().Class.DisplayName);
-		text2 = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
+		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerInfo.Party.GetHero().GetName(), ", Level "), playerInfo.Party.GetHero().GetLevel()), " "), playerInfo.Party.GetHero().Class.DisplayName);
+		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
 		// The playthrough key is removed before SaveData is built, so the new save carries no
 		// completion flag and stays visible in the list.
 		playerInfo.Progression.RemoveKey("PLAYTHROUGH_KEY");
@@ -356,15 +356,15 @@ public class Menu_SaveLoad : SCMenu
 	private void ClearGrid()
 	{
 		UISaveData _current;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((IEnumerable)(_uiSaveDatas));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_uiSaveDatas);
 		while (enumerator.MoveNext())
 		{
-			_current = (UISaveData)((object)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData))));
+			_current = (UISaveData)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData)));
 			{
 				if ((bool)_current)
 				{
-					Object.Destroy((Object)((Component)_current).gameObject);
-					UnityRuntimeServices.Update(enumerator, (object)(_current));
+					Object.Destroy(_current.gameObject);
+					UnityRuntimeServices.Update(enumerator, _current);
 				}
 			}
 		}
@@ -425,7 +425,7 @@ public class Menu_SaveLoad : SCMenu
 				AutoSave = null;
 				if ((bool)UIAutoSave)
 				{
-					Object.Destroy((Object)((Component)UIAutoSave).gameObject);
+					Object.Destroy(UIAutoSave.gameObject);
 				}
 			}
 			if (AutoSave != null)
@@ -434,35 +434,35 @@ public class Menu_SaveLoad : SCMenu
 				// UIAutoSave widget left from an earlier refresh is reparented and reused.
 				if (AutoSave.Version == Game.GetVersion())
 				{
-					UIAutoSave = (UISaveData)Object.Instantiate<UISaveData>(SaveDataPrefab);
+					UIAutoSave = Object.Instantiate<UISaveData>(SaveDataPrefab);
 					UIAutoSave.SetSaveData(AutoSave);
 					UIAutoSave.HideDeleteButton();
 				}
 				if ((bool)UIAutoSave)
 				{
-					((Component)UIAutoSave).transform.SetParent(((Component)SaveDataGrid).transform, false);
+					UIAutoSave.transform.SetParent(SaveDataGrid.transform, false);
 					_uiSaveDatas.Add(UIAutoSave);
-					((Component)UIAutoSave).gameObject.AddComponent<UISaveDataMenuLink>().SetMenu(this);
+					UIAutoSave.gameObject.AddComponent<UISaveDataMenuLink>().SetMenu(this);
 					// The colour tag is wrapped around the current text on every refresh, so a
 					// reused widget collects nested tags.
-					UIAutoSave.Name.text = (string)RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", UIAutoSave.Name.text), "</color>");
+					UIAutoSave.Name.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", UIAutoSave.Name.text), "</color>");
 				}
 			}
 		}
-		if ((int)saveData.Count > 0)
+		if (saveData.Count > 0)
 		{
 			var ironmodeSaveFound = false;
 			for (var i = saveData.Count - 1; i > -1; i--)
 			{
 				if (!RuntimeServices.EqualityOperator(saveData[i], null) && Game.VersionCheck(saveData[i].Version) == condition)
 				{
-					if (_inSaveMode && (string)saveData[i].Name == "AUTOSAVE")
+					if (_inSaveMode && saveData[i].Name == "AUTOSAVE")
 					{
 						continue;
 					}
 					// Saves with FLAG_Complete of 1 or more are hidden from the list, which covers
 					// end-game and new-game-plus saves.
-					if ((int)saveData[i].FLAG_Complete != (int)0 && (int)saveData[i].FLAG_Complete >= 1)
+					if (saveData[i].FLAG_Complete != 0 && saveData[i].FLAG_Complete >= 1)
 					{
 						continue;
 					}
@@ -484,55 +484,55 @@ public class Menu_SaveLoad : SCMenu
 						ironmodeSaveFound = true;
 						Game.SetIronmodeSave(saveData[i]);
 					}
-					uISaveData = (UISaveData)Object.Instantiate<UISaveData>(SaveDataPrefab);
+					uISaveData = Object.Instantiate<UISaveData>(SaveDataPrefab);
 					uISaveData.SetSaveData(saveData[i]);
 					uISaveData.isEmpty = false;
 					uISaveData.saveMenu = this;
 				}
 				// uISaveData is not reset on each pass, so when an entry is skipped the previous
 				// widget is added again to the grid and to _uiSaveDatas.
-				if ((UnityEngine.Object)uISaveData != (UnityEngine.Object)null)
+				if (uISaveData != null)
 				{
-					((Component)uISaveData).transform.SetParent(((Component)SaveDataGrid).transform, false);
+					uISaveData.transform.SetParent(SaveDataGrid.transform, false);
 					_uiSaveDatas.Add(uISaveData);
-					((Component)uISaveData).gameObject.AddComponent<UISaveDataMenuLink>().SetMenu(this);
+					uISaveData.gameObject.AddComponent<UISaveDataMenuLink>().SetMenu(this);
 					uISaveData.saveMenu = this;
 				}
 			}
 		}
 		UISaveData iSaveData;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((IEnumerable)(_uiSaveDatas));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_uiSaveDatas);
 		while (enumerator.MoveNext())
 		{
-			iSaveData = (UISaveData)((object)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData))));
+			iSaveData = (UISaveData)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData)));
 			{
 				if ((bool)iSaveData)
 				{
 					iSaveData.OnDeselect();
-					UnityRuntimeServices.Update(enumerator, (object)(iSaveData));
+					UnityRuntimeServices.Update(enumerator, iSaveData);
 					// Ironmode saves are moved to the top of the grid, or just below the autosave
 					// when one is shown.
 					if (iSaveData.isIronmode)
 					{
 						if ((bool)UIAutoSave)
 						{
-							((Component)iSaveData).transform.SetSiblingIndex((int)1);
-							UnityRuntimeServices.Update(enumerator, (object)(iSaveData));
+							iSaveData.transform.SetSiblingIndex(1);
+							UnityRuntimeServices.Update(enumerator, iSaveData);
 						}
 						else
 						{
-							((Component)iSaveData).transform.SetAsFirstSibling();
-							UnityRuntimeServices.Update(enumerator, (object)(iSaveData));
+							iSaveData.transform.SetAsFirstSibling();
+							UnityRuntimeServices.Update(enumerator, iSaveData);
 						}
 					}
 				}
 			}
 		}
-		((UnityEngine.Behaviour)SaveDataGrid).enabled = false;
-		((UnityEngine.Behaviour)SaveDataGrid).enabled = true;
+		SaveDataGrid.enabled = false;
+		SaveDataGrid.enabled = true;
 		if (!_selectedData && (bool)SaveButton)
 		{
-			((Component)SaveButton).gameObject.SetActive(false);
+			SaveButton.gameObject.SetActive(false);
 		}
 	}
 
@@ -547,7 +547,7 @@ public class Menu_SaveLoad : SCMenu
 			DeleteSavePanel.SetActive(true);
 			if ((bool)SaveButton)
 			{
-				((Component)SaveButton).gameObject.SetActive(false);
+				SaveButton.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -561,13 +561,13 @@ public class Menu_SaveLoad : SCMenu
 		}
 		if ((bool)_selectedData)
 		{
-			Object.Destroy((Object)((Component)_selectedData).gameObject);
+			Object.Destroy(_selectedData.gameObject);
 			HideHighlight();
 		}
 		_selectedData = null;
 		if ((bool)SaveButton)
 		{
-			((Component)SaveButton).gameObject.SetActive(false);
+			SaveButton.gameObject.SetActive(false);
 		}
 		Refresh();
 	}
@@ -601,7 +601,7 @@ public class Menu_SaveLoad : SCMenu
 		}
 		if ((bool)_selectedData)
 		{
-			Object.Destroy((Object)((Component)_selectedData).gameObject);
+			Object.Destroy(_selectedData.gameObject);
 			HideHighlight();
 		}
 		menuSaveLoad.Create_OverwriteSave(name, location, dataPath);
@@ -686,7 +686,7 @@ public class Menu_SaveLoad : SCMenu
 					menuSaveLoad.SetSaveNumber(d.saveNumber);
 				}
 				d.dataPath = RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/"), fileInfo.Name);
-				if ((string)d.Name != "AUTOSAVE")
+				if (d.Name != "AUTOSAVE")
 				{
 					saveDataAsList.Add(d);
 				}
@@ -716,13 +716,13 @@ public class Menu_SaveLoad : SCMenu
 	private string DataPath(int index)
 	{
 		// Example: index 7 gives "SaveGame/Save07.sc" and index 123 gives "SaveGame/Save123.sc".
-		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/Save"), TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(string.Empty, index), 2)), ".sc");
+		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/Save"), TextFormatter.AddLeadingZeroes(RuntimeServices.op_Addition(string.Empty, index), 2)), ".sc");
 	}
 
 	private string DataPathNG(int index)
 	{
 		// New-game-plus saves use the "NGSave" prefix, for example "SaveGame/NGSave08.sc".
-		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/NGSave"), TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(string.Empty, index), 2)), ".sc");
+		return RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(SavePath, "/NGSave"), TextFormatter.AddLeadingZeroes(RuntimeServices.op_Addition(string.Empty, index), 2)), ".sc");
 	}
 
 	public virtual void EnterSaveMode()
@@ -731,11 +731,11 @@ public class Menu_SaveLoad : SCMenu
 		Menu_SaveLoad menuSaveLoad = this;
 		if ((bool)LoadButton)
 		{
-			((Component)LoadButton).gameObject.SetActive(false);
+			LoadButton.gameObject.SetActive(false);
 		}
 		if ((bool)SaveButton)
 		{
-			((Component)SaveButton).gameObject.SetActive(false);
+			SaveButton.gameObject.SetActive(false);
 		}
 		if ((bool)newSaveBtn)
 		{
@@ -756,9 +756,9 @@ public class Menu_SaveLoad : SCMenu
 		Refresh();
 		if ((bool)UIAutoSave)
 		{
-			((Component)UIAutoSave).gameObject.SetActive(false);
+			UIAutoSave.gameObject.SetActive(false);
 		}
-		if ((bool)this && ((Component)this).gameObject.activeInHierarchy)
+		if ((bool)this && this.gameObject.activeInHierarchy)
 		{
 			StartCoroutine(menuSaveLoad.RefreshScrollbar());
 		}
@@ -770,11 +770,11 @@ public class Menu_SaveLoad : SCMenu
 		Menu_SaveLoad menuSaveLoad = this;
 		if ((bool)LoadButton)
 		{
-			((Component)LoadButton).gameObject.SetActive(false);
+			LoadButton.gameObject.SetActive(false);
 		}
 		if ((bool)SaveButton)
 		{
-			((Component)SaveButton).gameObject.SetActive(false);
+			SaveButton.gameObject.SetActive(false);
 		}
 		if ((bool)newSaveBtn)
 		{
@@ -791,26 +791,26 @@ public class Menu_SaveLoad : SCMenu
 		Refresh();
 		if ((bool)UIAutoSave)
 		{
-			((Component)UIAutoSave).gameObject.SetActive(true);
+			UIAutoSave.gameObject.SetActive(true);
 		}
 		if (isHub && Game.GetPlayerInfo().Settings.Ironmode == condition && (bool)UIAutoSave)
 		{
-			((Component)UIAutoSave).gameObject.SetActive(false);
+			UIAutoSave.gameObject.SetActive(false);
 		}
 		UISaveData _current;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((IEnumerable)(_uiSaveDatas));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_uiSaveDatas);
 		while (enumerator.MoveNext())
 		{
-			_current = (UISaveData)((object)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData))));
+			_current = (UISaveData)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData)));
 			{
 				if ((bool)_current)
 				{
 					_current.OnDeselect();
-					UnityRuntimeServices.Update(enumerator, (object)(_current));
+					UnityRuntimeServices.Update(enumerator, _current);
 				}
 			}
 		}
-		if ((bool)this && ((Component)this).gameObject.activeInHierarchy)
+		if ((bool)this && this.gameObject.activeInHierarchy)
 		{
 			StartCoroutine(menuSaveLoad.RefreshScrollbar());
 		}
@@ -818,7 +818,7 @@ public class Menu_SaveLoad : SCMenu
 
 	private IEnumerator RefreshScrollbar()
 	{
-		if (((Component)this).gameObject.activeInHierarchy)
+		if (this.gameObject.activeInHierarchy)
 		{
 			// The scroll value is set one frame later so the rebuilt content size is used. A value
 			// of 1 scrolls to the top.
@@ -836,15 +836,15 @@ public class Menu_SaveLoad : SCMenu
 		Menu_SaveLoad menuSaveLoad = this;
 		_selectedData = data;
 		UISaveData _current;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((IEnumerable)(_uiSaveDatas));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_uiSaveDatas);
 		while (enumerator.MoveNext())
 		{
-			_current = (UISaveData)((object)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData))));
+			_current = (UISaveData)(enumerator.Current is UISaveData ? enumerator.Current : RuntimeServices.Coerce(enumerator.Current, typeof(UISaveData)));
 			{
-				if ((bool)_current && (UnityEngine.Object)_current != (UnityEngine.Object)data)
+				if ((bool)_current && _current != data)
 				{
 					_current.OnDeselect();
-					UnityRuntimeServices.Update(enumerator, (object)(_current));
+					UnityRuntimeServices.Update(enumerator, _current);
 				}
 			}
 		}
@@ -860,21 +860,21 @@ public class Menu_SaveLoad : SCMenu
 			{
 				if ((bool)SaveButton)
 				{
-					((Component)SaveButton).gameObject.SetActive(true);
-					((UnityEngine.UI.Selectable)SaveButton).interactable = true;
+					SaveButton.gameObject.SetActive(true);
+					SaveButton.interactable = true;
 				}
 			}
 			else if ((bool)SaveButton)
 			{
-				((Component)SaveButton).gameObject.SetActive(false);
+				SaveButton.gameObject.SetActive(false);
 			}
 		}
 		else if (!_inSaveMode && (bool)LoadButton)
 		{
-			((Component)LoadButton).gameObject.SetActive(true);
-			((UnityEngine.UI.Selectable)LoadButton).interactable = true;
+			LoadButton.gameObject.SetActive(true);
+			LoadButton.interactable = true;
 		}
-		if (((Component)this).gameObject.activeInHierarchy)
+		if (this.gameObject.activeInHierarchy)
 		{
 			StartCoroutine(menuSaveLoad.HighlightData(data));
 		}
@@ -891,7 +891,7 @@ public class Menu_SaveLoad : SCMenu
 			Highlight.SetActive(true);
 			if ((bool)data)
 			{
-				Highlight.transform.position = ((Component)data).gameObject.transform.position;
+				Highlight.transform.position = data.gameObject.transform.position;
 			}
 		}
 		else
@@ -899,7 +899,7 @@ public class Menu_SaveLoad : SCMenu
 			Highlight.SetActive(false);
 			if ((bool)SaveButton)
 			{
-				((Component)SaveButton).gameObject.SetActive(true);
+				SaveButton.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -914,11 +914,11 @@ public class Menu_SaveLoad : SCMenu
 		_selectedData = null;
 		if ((bool)LoadButton)
 		{
-			((UnityEngine.UI.Selectable)LoadButton).interactable = false;
+			LoadButton.interactable = false;
 		}
 		if ((bool)SaveButton)
 		{
-			((UnityEngine.UI.Selectable)SaveButton).interactable = false;
+			SaveButton.interactable = false;
 		}
 	}
 
@@ -936,7 +936,7 @@ public class Menu_SaveLoad : SCMenu
 			// written.
 			int num = _selectedData.GetSaveData().saveNumber;
 			string dataPath = _selectedData.GetSaveData().dataPath;
-			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes((string)RuntimeServices.op_Addition(num, string.Empty), 2));
+			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes(RuntimeServices.op_Addition(num, string.Empty), 2));
 			string text2 = _selectedData.SaveText.text;
 			if (text2 == string.Empty)
 			{
@@ -972,13 +972,13 @@ public class Menu_SaveLoad : SCMenu
 			Animator fadeAnimator = fadeCanvas.GetComponent<Animator>();
 			if ((bool)fadeAnimator)
 			{
-				((UnityEngine.Behaviour)fadeAnimator).enabled = false;
+				fadeAnimator.enabled = false;
 			}
 		}
 		// The old PlayerInfo object is destroyed before the save data is read. The save data comes
 		// from the widget, so the read still works.
-		GameObject oldInfo = ((Component)Game.GetPlayerInfo()).gameObject;
-		Object.Destroy((Object)(oldInfo));
+		GameObject oldInfo = Game.GetPlayerInfo().gameObject;
+		Object.Destroy(oldInfo);
 		SaveData saveData = _selectedData.GetSaveData();
 		PlayerInfo newPlayerInfo = PlayerInfo.LoadFrom(saveData.PlayerInfoData, isHub);
 		Game.SetPlayerInfo(newPlayerInfo);

@@ -233,7 +233,7 @@ public class Menu_Vendor : SCMenu {
 		List<PlayerCharacter> allCharacters = Game.GetPlayerInfo().Party.AllCharacters;
 		
 		foreach(PlayerCharacter curr in allCharacters){
-			UIUpgrade_CharacterGear currGear = (UIUpgrade_CharacterGear)Instantiate(gearPanel);
+			UIUpgrade_CharacterGear currGear = Instantiate(gearPanel);
 			currGear.setCharacter(curr);
 			currGear.transform.SetParent(characterGrid.transform, false);
 			currGear.itemTooltip = itemTooltip;

@@ -21,7 +21,7 @@ public class MiniMapMarker : MonoBehaviour
 	public virtual void Start()
 	{
 		minimap = MiniMap.GetInstance();
-		if ((bool)(UnityEngine.Object)minimap)
+		if ((bool)minimap)
 		{
 			if (attachToMiniMapOnStart)
 			{
@@ -48,7 +48,7 @@ public class MiniMapMarker : MonoBehaviour
 	public virtual void MiniMapMarker_Show()
 	{
 		// Markers that are not yet discovered stay hidden even when shown.
-		if ((bool)(UnityEngine.Object)marker && discovered)
+		if ((bool)marker && discovered)
 		{
 			marker.SetActive(true);
 		}
@@ -56,7 +56,7 @@ public class MiniMapMarker : MonoBehaviour
 
 	public virtual void MiniMapMarker_Hide()
 	{
-		if ((bool)(UnityEngine.Object)marker)
+		if ((bool)marker)
 		{
 			marker.SetActive(false);
 		}

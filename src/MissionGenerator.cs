@@ -528,7 +528,7 @@ public class MissionGenerator : MonoBehaviour {
             if (PI.GetPlaythroughIndex() >= 3)
                 maxDiff += 10;
             // E.g. first playthrough, difficulty 15: scale = lerp(1, 0.5, 0.5) = 0.75.
-            playerLevelMod = Mathf.Lerp(1, 0.5f, (float)missionDiff/ maxDiff);
+            playerLevelMod = Mathf.Lerp(1, 0.5f, missionDiff / maxDiff);
         }
 
         // Difficulty is clamped to at least 1 above; a negative result is clamped to 0.

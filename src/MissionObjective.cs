@@ -197,30 +197,30 @@ public class MissionObjective : MonoBehaviour
 		// default. Together they cover -2..4 with no change at 0.
 		case -2:
 			XpReward += XpReward * -0.2f;
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.1f);
+			CredReward = (int)(CredReward + CredReward * -0.1f);
 			break;
 		case -1:
 			XpReward += XpReward * -0.1f;
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.05f);
+			CredReward = (int)(CredReward + CredReward * -0.05f);
 			break;
 		default:
 			switch (difficultyMod)
 			{
 			case 1:
 				XpReward += XpReward * 0.05f;
-				CredReward = (int)((float)CredReward + (float)CredReward * 0.05f);
+				CredReward = (int)(CredReward + CredReward * 0.05f);
 				break;
 			case 2:
 				XpReward += XpReward * 0.1f;
-				CredReward = (int)((float)CredReward + (float)CredReward * 0.1f);
+				CredReward = (int)(CredReward + CredReward * 0.1f);
 				break;
 			case 3:
 				XpReward += XpReward * 0.15f;
-				CredReward = (int)((float)CredReward + (float)CredReward * 0.15f);
+				CredReward = (int)(CredReward + CredReward * 0.15f);
 				break;
 			case 4:
 				XpReward += XpReward * 0.25f;
-				CredReward = (int)((float)CredReward + (float)CredReward * 0.25f);
+				CredReward = (int)(CredReward + CredReward * 0.25f);
 				break;
 			}
 			break;
@@ -455,13 +455,13 @@ public class MissionObjective : MonoBehaviour
 	protected virtual void ListenToExitDoors()
 	{
 		// Inactive doors are included too, so doors enabled later still notify this objective.
-		ExitDoor[] componentsInChildren = ((Component)Game.GetMap()).gameObject.GetComponentsInChildren<ExitDoor>(true);
+		ExitDoor[] componentsInChildren = Game.GetMap().gameObject.GetComponentsInChildren<ExitDoor>(true);
 		int num = 0;
 		ExitDoor[] array = componentsInChildren;
 		InteractiveProp interactiveProp = default(InteractiveProp);
 		for (int length = array.Length; num < length; num++)
 		{
-			interactiveProp = ((Component)array[num]).GetComponent<InteractiveProp>();
+			interactiveProp = array[num].GetComponent<InteractiveProp>();
 			if (interactiveProp != null)
 			{
 				interactiveProp.AddListener(this);
@@ -639,7 +639,7 @@ public class MissionObjective : MonoBehaviour
 			// Props already used are kept; only unused ones are destroyed with their GameObjects.
 			if ((bool)objectiveProp && !objectiveProp.isUsed)
 			{
-				global::UnityEngine.Object.Destroy(((Component)objectiveProp).gameObject);
+				global::UnityEngine.Object.Destroy(objectiveProp.gameObject);
 			}
 		}
 	}

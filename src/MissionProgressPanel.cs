@@ -72,7 +72,7 @@ public class MissionProgressPanel : MonoBehaviour
 			mission = Game.GetMission();
 		}
 		mission.SetPanel(this);
-		if ((UnityEngine.Object)mission != (UnityEngine.Object)null && mission.GetPrimaryObjective().GetObjectiveType() != MissionObjective.PrimaryObjectiveType.HackingOnly)
+		if (mission != null && mission.GetPrimaryObjective().GetObjectiveType() != MissionObjective.PrimaryObjectiveType.HackingOnly)
 		{
 			HackingControl.GetInstance().HideObjectiveDisplay();
 		}

@@ -261,10 +261,10 @@ foreach (TriggeredEvent t in TriggeredEvents) {
 		if(!t.byPassSpawn) {
 			// Unless byPassSpawn is set, the event is a prefab that is instantiated; otherwise the
 			// referenced object is used directly.
-			g = (GameObject)Instantiate(t.@event);
+			g = Instantiate(t.@event);
 		} else {
 			if(t.@event) {
-				g =(GameObject)t.@event;
+				g = t.@event;
 			}
 		}
 		Vector3 pos = g.transform.localPosition;
@@ -475,12 +475,12 @@ public virtual void Reward(PlayerInfo playerInfo) {
 
 foreach(PlayerCharacter pc in playerInfo.Party.SelectedCharacters) {
 	if (pc != null && !pc.isNPC && !pc.isMerc && pc.GetIsAlive()) {
-	pc.AdjustCurrentXp((float)GetRewardXpFor(pc, RewardXP)); // main reward
+	pc.AdjustCurrentXp(GetRewardXpFor(pc, RewardXP)); // main reward
 	foreach (var item in GetObjectives())
         {
             if (item && item.IsComplete())
             {
-			pc.AdjustCurrentXp((float)GetRewardXpFor(pc, (int)item.XpReward));
+			pc.AdjustCurrentXp(GetRewardXpFor(pc, (int)item.XpReward));
             }
         }
 }

@@ -338,7 +338,7 @@ public class MobAbility_Combat : MonoBehaviour
 									break;
 							}
 							
-							FMODeventParam.setValue((float)mobPosParam);
+							FMODeventParam.setValue(mobPosParam);
 						}
 					}
 				}
@@ -396,7 +396,7 @@ public class MobAbility_Combat : MonoBehaviour
 						break;
 						}
 						
-						FMODeventParam.setValue((float)mobPosParam);
+						FMODeventParam.setValue(mobPosParam);
 					}
 				}
 
@@ -458,7 +458,7 @@ public class MobAbility_Combat : MonoBehaviour
 							break;
 						}
 
-						positionParam.setValue((float)mobPosParam);
+						positionParam.setValue(mobPosParam);
 					}
 				}
 			}
@@ -655,11 +655,11 @@ public class MobAbility_Combat : MonoBehaviour
 
 	public virtual void UpdateMobSlots(){
 
-				m0 = GameObject.Find ("Slot0").GetComponentInChildren<Character> () as Character;
-				m1 = GameObject.Find ("Slot1").GetComponentInChildren<Character> () as Character;
-				m2 = GameObject.Find ("Slot2").GetComponentInChildren<Character> () as Character;
-				m3 = GameObject.Find ("Slot3").GetComponentInChildren<Character> () as Character;
-				m4 = GameObject.Find ("Slot4").GetComponentInChildren<Character> () as Character;
+				m0 = GameObject.Find ("Slot0").GetComponentInChildren<Character> ();
+				m1 = GameObject.Find ("Slot1").GetComponentInChildren<Character> ();
+				m2 = GameObject.Find ("Slot2").GetComponentInChildren<Character> ();
+				m3 = GameObject.Find ("Slot3").GetComponentInChildren<Character> ();
+				m4 = GameObject.Find ("Slot4").GetComponentInChildren<Character> ();
 		
 	}
 	
@@ -891,7 +891,7 @@ public class MobAbility_Combat : MonoBehaviour
 			critThreshold = 0f;
 		}
 
-		critThreshold += (float)critChance;
+		critThreshold += critChance;
 
 		if (critRoll <= critThreshold && target != null) {
 
@@ -1257,7 +1257,7 @@ public class MobAbility_Combat : MonoBehaviour
 
 				if (tempEvent != null) {
 					tempEvent.getParameter("rapidfire", out wFMODeventParam);
-					if (wFMODeventParam != null) wFMODeventParam.setValue((float)rapidfire);
+					if (wFMODeventParam != null) wFMODeventParam.setValue(rapidfire);
 					
 					tempEvent.setVolume( MP.EffectVolume );
 					FMODevents.Add(tempEvent);

@@ -243,10 +243,10 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 			}
 		}
 
-		int difficulty = (int) Game.GetPlayerInfo().Settings.Difficulty;
+		int difficulty = Game.GetPlayerInfo().Settings.Difficulty;
 		// Only difficulty 1 and 2 set a boost range. Values 3 to 5 pass the check below but add 0
 		// to every room.
-		difficulty = (int) UnityEngine.Mathf.Clamp(difficulty, 0, 5);
+		difficulty = UnityEngine.Mathf.Clamp(difficulty, 0, 5);
 		if (difficulty > 0)
 		{
 			int minCoreThreatBoost = 0;
@@ -837,7 +837,7 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 			}
 
 			// A copy is returned, so callers can change it without altering the loaded asset.
-			e = UnityEngine.Object.Instantiate(bestEncounters[(UnityEngine.Random.Range(0, bestEncounters.Count))]) as EncounterGroup;
+			e = UnityEngine.Object.Instantiate(bestEncounters[(UnityEngine.Random.Range(0, bestEncounters.Count))]);
 			seed = seed + 1;
 			UnityEngine.Random.seed = (int) seed;
 		}
@@ -887,7 +887,7 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 		}
 		else
 		{
-			UnityEngine.GameObject enemyGO = UnityEngine.Object.Instantiate(encounter.ExploreModeGameObject(), node.transform.position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
+			UnityEngine.GameObject enemyGO = UnityEngine.Object.Instantiate(encounter.ExploreModeGameObject(), node.transform.position, UnityEngine.Quaternion.identity);
 			Character enemyChar = enemyGO.GetComponent<Character>();
 			// This name becomes the MobTag used by save, load and Defeated, so the suffix must
 			// keep names unique within a map.
@@ -956,10 +956,10 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public static MobPlacer GetInstance()
 	{
-		if ((UnityEngine.Object)MobPlacer._instance == (UnityEngine.Object)null)
+		if (_instance == null)
 		{
 			MobPlacer._instance = (MobPlacer)UnityEngine.Object.FindObjectOfType(typeof(MobPlacer));
-			if ((UnityEngine.Object)MobPlacer._instance == (UnityEngine.Object)null)
+			if (_instance == null)
 			{
 				UnityEngine.Debug.LogError("MobPlacer.GetInstance(): No MobPlacer component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
 			}

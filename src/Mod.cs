@@ -273,7 +273,7 @@ public class Mod : MonoBehaviour {
 					posFlag=1;
 					break;
 				}
-				posit.setValue((float)posFlag);
+				posit.setValue(posFlag);
 			}
 		}
 		

@@ -113,7 +113,7 @@ public class Mod_OnEvent_Buff : Mod
                 onEventMod.Item = _item;
             }
             else
-                Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object) this, " "), (object) gameObject), " failed to create an _onEventMod for item "), (object) ite), ": "), _item.GetDisplayName()), " ("), (object) _item.gameObject), ")"), _item.gameObject);
+                Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " "), gameObject), " failed to create an _onEventMod for item "), ite), ": "), _item.GetDisplayName()), " ("), _item.gameObject), ")"), _item.gameObject);
         }
     }
 
@@ -152,7 +152,7 @@ public class Mod_OnEvent_Buff : Mod
             component.SetStackCount(num);
             component.amount = num;
             component.display_name = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayName, " "), TextFormatter.IntToNumeral(num));
-            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Maximum attacks increased by ", (object) component.amount), ". Stacks up to "), (object) buff_stackAmountMax), " times.");
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Maximum attacks increased by ", component.amount), ". Stacks up to "), buff_stackAmountMax), " times.");
             component.display_nameShort = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayNameShort, " "), TextFormatter.IntToNumeral(num));
         }
         else
@@ -190,13 +190,13 @@ public class Mod_OnEvent_Buff : Mod
             {
                 if (target.gameObject.GetComponent<EFFECT_Burn>() == null)
                 {
-                    Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object) this, " requires Burn on target and "), (object) target), " is NOT burning"), target.gameObject);
+                    Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " requires Burn on target and "), target), " is NOT burning"), target.gameObject);
                     return;
                 }
             }
             else
             {
-                Debug.Log(RuntimeServices.op_Addition((object) this, " requires Burn on target and no target was found!"));
+                Debug.Log(RuntimeServices.op_Addition(this, " requires Burn on target and no target was found!"));
                 return;
             }
         }
@@ -250,10 +250,10 @@ public class Mod_OnEvent_Buff : Mod
             if (component)
                 component.ApplyRegen(target, tempItem.GetOwnerCombatClone(), buff_amount);
             else
-                Debug.Log(RuntimeServices.op_Addition("no abil to use found on ", (object) tempItem.GetOwner()), tempItem.GetOwner());
+                Debug.Log(RuntimeServices.op_Addition("no abil to use found on ", tempItem.GetOwner()), tempItem.GetOwner());
         }
         else
-            Debug.Log(RuntimeServices.op_Addition("Could not find owner of ", (object) tempItem), tempItem.gameObject);
+            Debug.Log(RuntimeServices.op_Addition("Could not find owner of ", tempItem), tempItem.gameObject);
     }
 
     public override void Event_OnDealDamage(
@@ -406,12 +406,12 @@ public class Mod_OnEvent_Buff : Mod
         // logged and skipped.
         bool flag = true;
         if (!c)
-            Debug.Log(RuntimeServices.op_Addition((object) c, " is null"));
+            Debug.Log(RuntimeServices.op_Addition(c, " is null"));
         else if (!c.GetIsAlive())
-            Debug.Log(RuntimeServices.op_Addition((object) c, " is dead"));
+            Debug.Log(RuntimeServices.op_Addition(c, " is dead"));
         else if (REQ_Stealth == flag && c.gameObject.GetComponent<EFFECT_Stealth>() == null)
         {
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object) this, " requires Stealth on caster and "), (object) c), " is NOT Stealthed"), c.gameObject);
+            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " requires Stealth on caster and "), c), " is NOT Stealthed"), c.gameObject);
         }
         else
         {

@@ -217,7 +217,7 @@ public class Mod_OnEvent_Debuff : Mod
 				{
 					abil.ApplyBurn(tmob, tempItem.GetOwnerCombatClone(), dmg / 3, 3);
 					tmob.SetDamageSource(debuff_displayName);
-					tmob.TakeDamage(tempItem.GetOwnerCombatClone(), (float)dmg, ElementType);
+					tmob.TakeDamage(tempItem.GetOwnerCombatClone(), dmg, ElementType);
 				}
 			}
 		}
@@ -250,7 +250,7 @@ public class Mod_OnEvent_Debuff : Mod
 				{
 					abil.ApplyCorrupt(tmob, tempItem.GetOwnerCombatClone());
 					tmob.SetDamageSource(debuff_displayName);
-					tmob.TakeDamage(tempItem.GetOwnerCombatClone(), (float)dmg, ElementType);
+					tmob.TakeDamage(tempItem.GetOwnerCombatClone(), dmg, ElementType);
 				}
 			}
 		}

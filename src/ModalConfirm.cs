@@ -68,7 +68,7 @@ public class ModalConfirm : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if (b && ignoreIfInactive && !((UnityEngine.UI.Selectable)b).interactable)
+        if (b && ignoreIfInactive && !b.interactable)
         {
             return;
         }

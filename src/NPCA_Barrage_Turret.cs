@@ -102,7 +102,7 @@ public class NPCA_Barrage_Turret : MobAbility_Combat
 		particleSlerp.Listener = gameObject;
 		particleSlerp.targetCharacter = _target;
 		particleSlerp.tagPhrase = "TURRENTBARRAGE";
-		((Component)particleSlerp).gameObject.transform.parent = CombatManagerScript.BattleBox.transform;
+		particleSlerp.gameObject.transform.parent = CombatManagerScript.BattleBox.transform;
 		particleSlerp.SetBounce();
 	}
 	public override IEnumerator  Execute (){

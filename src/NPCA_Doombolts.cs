@@ -83,7 +83,7 @@ public class NPCA_Doombolts : MobAbility_Combat
 		// EndEffect.
 		if(!attackParticle)
 		{
-			GameObject _particle = (GameObject)Instantiate(p_attack, spawnPoint, Quaternion.identity);
+			GameObject _particle = Instantiate(p_attack, spawnPoint, Quaternion.identity);
 			attackParticle = _particle.GetComponent<SlerpControl>();
 			attackParticle.Listener = gameObject;
 		}
@@ -127,7 +127,7 @@ public class NPCA_Doombolts : MobAbility_Combat
 			if(slerp.isHit)
 			{
 				// DO DAMAGE TO NEW VICTIM!
-				GameObject _impact = (GameObject)Instantiate(p_impact, victim.myHitFx.transform.position, Quaternion.identity);
+				GameObject _impact = Instantiate(p_impact, victim.myHitFx.transform.position, Quaternion.identity);
 				
 				// ADD DAMAGE AND APPLY IT TO NEW VICTIM
 				DoScreenShake(0.01f,2);

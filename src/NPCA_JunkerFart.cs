@@ -34,7 +34,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 
 	public override void Start()
 	{
-		if ((bool)(effectNameOverride != string.Empty))
+		if (effectNameOverride != string.Empty)
 		{
 			_abilityName = effectNameOverride;
 		}
@@ -52,18 +52,18 @@ public class NPCA_JunkerFart : MobAbility_Combat
 		{
 			// Looked up lazily because the master may be assigned after construction; a null
 			// master throws here.
-			_passiveEffect = ((_master as Component).gameObject as GameObject).GetComponent<PASSIVE_EngineerJunk>();
+			_passiveEffect = _master.gameObject.GetComponent<PASSIVE_EngineerJunk>();
 		}
 		if (!init)
 		{
-			((MobAbility_Combat)this).SM_Init();
+			this.SM_Init();
 			init = true;
 		}
 		StartCoroutine(CropDust());
 		// Waits roughly the length of the CropDust sequence before completing, so Complete does
 		// not depend on CropDust having finished.
-		yield return (object)new WaitForSeconds(1.8f);
-		StartCoroutine(((MobAbility_Combat)this).Complete(0.1f));
+		yield return new WaitForSeconds(1.8f);
+		StartCoroutine(this.Complete(0.1f));
 	}
 
 	public virtual IEnumerator CropDust()
@@ -83,19 +83,19 @@ public class NPCA_JunkerFart : MobAbility_Combat
 		}
 		// Range(0, 100) gives 0..99, so this branch is taken for 51 of 100 rolls; it picks the
 		// particle, the sound pan and the sweep direction together.
-		if ((float)UnityEngine.Random.Range(0, 100) <= 50f)
+		if (UnityEngine.Random.Range(0, 100) <= 50f)
 		{
-			particle = (GameObject)UnityEngine.Object.Instantiate(attackParticle_a, new Vector3((float)2, (float)0, 1.8f), Quaternion.identity);
-			((MobAbility_Combat)this).PlayPositionalFMODEvent(attackSound, null, "side", 1f);
-			((MobAbility_Combat)this).MobsRightToLeft(true);
+			particle = UnityEngine.Object.Instantiate(attackParticle_a, new Vector3(2, 0, 1.8f), Quaternion.identity);
+			this.PlayPositionalFMODEvent(attackSound, null, "side", 1f);
+			this.MobsRightToLeft(true);
 		}
 		else
 		{
-			particle = (GameObject)UnityEngine.Object.Instantiate(attackParticle_b, new Vector3((float)2, (float)0, 1.8f), Quaternion.identity);
-			((MobAbility_Combat)this).PlayPositionalFMODEvent(attackSound, null, "side", 0f);
-			((MobAbility_Combat)this).MobsLeftToRight(true);
+			particle = UnityEngine.Object.Instantiate(attackParticle_b, new Vector3(2, 0, 1.8f), Quaternion.identity);
+			this.PlayPositionalFMODEvent(attackSound, null, "side", 0f);
+			this.MobsLeftToRight(true);
 		}
-		yield return (object)new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(0.3f);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_targets);
 		while (enumerator.MoveNext())
 		{
@@ -113,14 +113,14 @@ public class NPCA_JunkerFart : MobAbility_Combat
 				UnityRuntimeServices.Update(enumerator, character);
 				if (_target.GetIsAlive() == trueVal)
 				{
-					if ((bool)CombatManagerScript.HitCheck(_master, _target, 0f))
+					if (CombatManagerScript.HitCheck(_master, _target, 0f))
 					{
 						// Example: roll 10, _dmgMod 1.5, _casterDmgMod 0.2 gives 15, then 15 + 3 =
 						// 18.
 						float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
 						damage *= _dmgMod;
 						damage += damage * _casterDmgMod;
-						bool isCrit = ((MobAbility_Combat)this).InflictDamage(_target, _caster, damage, _critChance, false, false);
+						bool isCrit = this.InflictDamage(_target, _caster, damage, _critChance, false, false);
 						if ((bool)reference)
 						{
 							reference.TrackDamageSpecial(_master, damage, isCrit, _target);
@@ -129,7 +129,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 						// target.
 						if ((bool)_target && _target.GetIsAlive() == trueVal)
 						{
-							EFFECT_JunkerCorrosion corrosionEffect = ((_target as Component).gameObject as GameObject).GetComponent<EFFECT_JunkerCorrosion>();
+							EFFECT_JunkerCorrosion corrosionEffect = _target.gameObject.GetComponent<EFFECT_JunkerCorrosion>();
 							if ((bool)corrosionEffect)
 							{
 								// Removing the old effect first keeps at most one corrosion per
@@ -146,7 +146,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 							{
 								damage = 1f;
 							}
-							corrosionEffect = ((_target as Component).gameObject as GameObject).AddComponent<EFFECT_JunkerCorrosion>();
+							corrosionEffect = _target.gameObject.AddComponent<EFFECT_JunkerCorrosion>();
 							if (effectNameOverride != string.Empty)
 							{
 								corrosionEffect.display_name = effectNameOverride;
@@ -164,7 +164,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 							}
 							if ((bool)fartParticle)
 							{
-								((Effect)corrosionEffect).SpawnParticle(fartParticle);
+								corrosionEffect.SpawnParticle(fartParticle);
 							}
 						}
 					}
@@ -175,7 +175,7 @@ public class NPCA_JunkerFart : MobAbility_Combat
 				}
 			}
 			// The delay runs for every entry, including dead or non-character ones.
-			yield return (object)new WaitForSeconds(0.3f);
+			yield return new WaitForSeconds(0.3f);
 		}
 	}
 }

@@ -37,18 +37,18 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
 
     public override IEnumerator Execute()
     {
-        ((MobAbility_Combat)this).SM_Init();
+        this.SM_Init();
         // direc flips on each particle spawn, so the sound pans to the opposite side from the
         // particle about to be spawned.
         if (direc)
         {
-            ((MobAbility_Combat)this).PlayPositionalFMODEvent("event:/abilities/engineer/junker_taunt", null, "side", 1f);
+            this.PlayPositionalFMODEvent("event:/abilities/engineer/junker_taunt", null, "side", 1f);
         }
         else
         {
-            ((MobAbility_Combat)this).PlayPositionalFMODEvent("event:/abilities/engineer/junker_taunt", null, "side", 0f);
+            this.PlayPositionalFMODEvent("event:/abilities/engineer/junker_taunt", null, "side", 0f);
         }
-        yield return (object)new WaitForSeconds(0.1f);
+        yield return new WaitForSeconds(0.1f);
         DoAttackParticle();
         // Integer Range excludes the upper bound, so rando is 1..5 and every case is reachable.
         int rando = UnityEngine.Random.Range(1, 6);
@@ -56,29 +56,29 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
         switch (rando)
         {
             case 1:
-                ((MobAbility_Combat)this).CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Nyaanyaanyaanyaanyaaanyaanyaa!!! "), 1f);
+                this.CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Nyaanyaanyaanyaanyaaanyaanyaa!!! "), 1f);
                 break;
             case 2:
-                ((MobAbility_Combat)this).CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Wheeeeeeeeeeeeeeeeeeeeeeeeeeeee! "), 1f);
+                this.CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Wheeeeeeeeeeeeeeeeeeeeeeeeeeeee! "), 1f);
                 break;
             case 3:
-                ((MobAbility_Combat)this).CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Whooooooooooooooooooooooooooooo! "), 1f);
+                this.CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Whooooooooooooooooooooooooooooo! "), 1f);
                 break;
             case 4:
-                ((MobAbility_Combat)this).CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Hehehehehehehehehehehehhehehehe! "), 1f);
+                this.CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Hehehehehehehehehehehehhehehehe! "), 1f);
                 break;
             case 5:
-                ((MobAbility_Combat)this).CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Neeenerneeenerneeenerneeener!!!! "), 1f);
+                this.CreateMobAbilityMessage(RuntimeServices.op_Addition(_caster.GetName(), ": Neeenerneeenerneeenerneeener!!!! "), 1f);
                 break;
 
         }
 
         // boomDelay lets the shout show before the explosion; the default is half a second.
-        yield return (object)new WaitForSeconds(boomDelay);
+        yield return new WaitForSeconds(boomDelay);
         if ((bool)reference)
         {
-            ((Ability)reference).DoScreenShake(0.04f, 2f);
-            ((Ability)reference).PlaySound("event:/abilities/soldier/betty_xpl", "final", 1f);
+            reference.DoScreenShake(0.04f, 2f);
+            reference.PlaySound("event:/abilities/soldier/betty_xpl", "final", 1f);
         }
         // The explosion spawns where the taunt particle sits, so it must run before that particle
         // is destroyed.
@@ -93,12 +93,12 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
         // _caster may not be set yet; it is needed for the death steps below.
         if (!_caster)
         {
-            _caster = ((Component)this).gameObject.GetComponent<Character>();
+            _caster = this.gameObject.GetComponent<Character>();
         }
         Character[] mobs = CombatManager.GetInstance().GetMobArray();
         int i = 0;
         Character[] mobList = mobs;
-        int count = ((System.Array)mobList).Length;
+        int count = mobList.Length;
         while (i < count)
         {
             // Without a reference, no mob takes explosion damage, and the junker still dies.
@@ -108,10 +108,10 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
             }
             i++;
         }
-        ((MobAbility_Combat)this).SM_Init();
+        this.SM_Init();
         if (!_caster)
         {
-            _caster = ((Component)this).gameObject.GetComponent<Character>();
+            _caster = this.gameObject.GetComponent<Character>();
         }
         // Reports the death before DoNpcDeath, while the junker is still alive.
         if ((bool)reference)
@@ -120,7 +120,7 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
         }
         if ((bool)_caster && _caster.GetIsAlive())
         {
-            EFFECT_SpecialDelivery specialDelivery = (((Component)_caster).gameObject as GameObject).GetComponent<EFFECT_SpecialDelivery>();
+            EFFECT_SpecialDelivery specialDelivery = _caster.gameObject.GetComponent<EFFECT_SpecialDelivery>();
             if ((bool)specialDelivery)
             {
                 specialDelivery.TargetDied(_caster);
@@ -129,7 +129,7 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
             }
         }
         // This runs whether or not _caster was found; a missing caster throws here.
-        StartCoroutine(((MobAbility_Combat)this)._caster.DoNpcDeath());
+        StartCoroutine(this._caster.DoNpcDeath());
     }
 
    private void DoAttackParticle()
@@ -141,11 +141,11 @@ public class NPCA_JunkerTaunt : MobAbility_Combat
 		// Spawns alternate between x = 2 and x = -2 on each call.
 		if (direc)
 		{
-			particle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Junker/Junker_TauntParticle_02"), new Vector3((float)2, (float)0, 1.8f), Quaternion.identity);
+			particle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Junker/Junker_TauntParticle_02"), new Vector3(2, 0, 1.8f), Quaternion.identity);
 		}
 		else
 		{
-			particle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Junker/Junker_TauntParticle_01"), new Vector3((float)(-2), (float)0, 1.8f), Quaternion.identity);
+			particle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Junker/Junker_TauntParticle_01"), new Vector3(-2, 0, 1.8f), Quaternion.identity);
 		}
 		direc = !direc;
 	}

@@ -49,7 +49,7 @@ public class NPCA_ShadowMaw : MobAbility_Combat{
         // make an effect at the target
         if(p_bite && _target)
         {
-            var fx = Instantiate(p_bite, _target.myHitFx.transform.position, Quaternion.identity) as GameObject;
+            var fx = Instantiate(p_bite, _target.myHitFx.transform.position, Quaternion.identity);
             PlaySound("event:/abilities/void_psyker/cannibalize", _target);
         }
         // make a call for hitCheck
@@ -67,7 +67,7 @@ public class NPCA_ShadowMaw : MobAbility_Combat{
             {
                 // Collected before removal, so the loop only sees the debuffs that existed before
                 // this bite.
-                var _effects = _target.gameObject.GetComponents<EFFECT_ModResistance>() as EFFECT_ModResistance[];
+                var _effects = _target.gameObject.GetComponents<EFFECT_ModResistance>();
                 
                 if(voidDebuff != 0)
                 {

@@ -198,7 +198,7 @@ public class NPCA_Shoot_Turret : MobAbility_Combat
 
 		//Spawn FX
 		if (particle_impact) {
-			GameObject tempB = (GameObject)Instantiate (particle_impact, s.transform.position, Quaternion.identity);
+			GameObject tempB = Instantiate(particle_impact, s.transform.position, Quaternion.identity);
 			tempB.transform.parent = CombatManagerScript.BattleBox.transform;
 		}
 

@@ -65,7 +65,7 @@ public class NavNode : MonoBehaviour
 			{
 				if (_miniMapTile == null)
 				{
-					GameObject t = (GameObject)Object.Instantiate(Game.GetMiniMap().TilePrefab, transform.position, transform.rotation);
+					GameObject t = Object.Instantiate(Game.GetMiniMap().TilePrefab, transform.position, transform.rotation);
 					_miniMapTile = t.GetComponent<MiniMapMarker>();
 					
 					if (_miniMapTile == null)
@@ -566,7 +566,7 @@ public class NavNode : MonoBehaviour
 			{
 				if (!links[0] || !links[0].useMiniMapTile)
 				{
-					temp = (GameObject)Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
+					temp = Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
 					dir = new Vector3(1.0f, 0.0f, 0.0f);
 
 					temp.transform.parent = Game.GetMiniMap().TileContainer.transform;
@@ -581,7 +581,7 @@ public class NavNode : MonoBehaviour
 
 				if (!links[1] || !links[1].useMiniMapTile)
 				{
-					temp = (GameObject)Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
+					temp = Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
 					dir = new Vector3(-1.0f, 0.0f, 0.0f);
 
 					temp.transform.parent = Game.GetMiniMap().TileContainer.transform;
@@ -594,7 +594,7 @@ public class NavNode : MonoBehaviour
 
 				if (!links[2] || !links[2].useMiniMapTile)
 				{
-					temp = (GameObject)Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
+					temp = Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
 					dir = new Vector3(0.0f, 0.0f, 1.0f);
 
 					temp.transform.parent = Game.GetMiniMap().TileContainer.transform;
@@ -603,7 +603,7 @@ public class NavNode : MonoBehaviour
 
 				if (!links[3] || !links[3].useMiniMapTile)
 				{
-					temp = (GameObject)Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
+					temp = Object.Instantiate(Game.GetMiniMap().WallPrefab, this.transform.position, Quaternion.identity);
 					dir = new Vector3(0.0f, 0.0f, -1.0f);
 
 					temp.transform.parent = Game.GetMiniMap().TileContainer.transform;
@@ -892,7 +892,7 @@ public class NavNode : MonoBehaviour
 				DoorPrefab = otherNode.DoorPrefab;
 		}
 		
-		Door d = (Door)Object.Instantiate(DoorPrefab, transform.position, transform.rotation);
+		Door d = Object.Instantiate(DoorPrefab, transform.position, transform.rotation);
 		Vector3 linkDir = (otherNode.transform.position - transform.position).normalized;
 		d.transform.position = transform.position + linkDir * (Vector3.Distance(otherNode.transform.position, this.transform.position) / 2);
 		d.transform.LookAt(new Vector3(this.transform.position.x, d.transform.position.y, this.transform.position.z));

@@ -32,7 +32,7 @@ public class NeutralRobotLocator : MonoBehaviour
 		if(test)
 			DestroyImmediate(test.gameObject);
 
-		test = UnityEngine.Object.Instantiate(DEBUG_TestThisItem) as GameObject;
+		test = UnityEngine.Object.Instantiate(DEBUG_TestThisItem);
 
 		if(transform.parent)
 			test.transform.SetParent(transform.parent.transform);

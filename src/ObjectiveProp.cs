@@ -45,7 +45,7 @@ public class ObjectiveProp : RandomProp
 			if(Game.GetMission())
 				UnityEngine.Random.seed = (int)Game.GetMission().GetOriginalMissionSeed();
 
-			GameObject prop = Instantiate (potentialProps[UnityEngine.Random.Range(0, potentialProps.Length)], transform.position, Quaternion.identity) as GameObject;
+			GameObject prop = Instantiate (potentialProps[UnityEngine.Random.Range(0, potentialProps.Length)], transform.position, Quaternion.identity);
 			PlaceObjectiveProp(prop);
 		}
 	}

@@ -243,9 +243,9 @@ public class Objective_Assassinate : MissionObjective
 		targetData.MobTag = "OBJECTIVE_BOUNTY_" + _mission.GetOriginalMissionSeed();
 		targetData.IsAlive = true;
 
-		_targetMarker = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab) as ObjectiveMarker;
+		_targetMarker = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab);
 		_targetEncounter.SetMyMarker(_targetMarker.gameObject);
-		FollowTransform ft = _targetMarker.gameObject.AddComponent<FollowTransform>() as FollowTransform;
+		FollowTransform ft = _targetMarker.gameObject.AddComponent<FollowTransform>();
 		ft.targetTransform = _targetEncounter.transform;
 		Game.GetMiniMap().AddTile(_targetMarker.gameObject);
 		// The marker starts hidden and becomes visible once the player shares a room with the

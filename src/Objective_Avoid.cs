@@ -141,7 +141,7 @@ public class Objective_Avoid : MissionObjective
 	
 	private void SpawnInteractive(Map map)
 	{
-		QuestProp obj = Object.Instantiate(_targetInteractivePrefab) as QuestProp;
+		QuestProp obj = Object.Instantiate(_targetInteractivePrefab);
 		InteractiveProp prop = obj.GetComponent<InteractiveProp>();
 		if (prop != null)
 		{
@@ -177,7 +177,7 @@ public class Objective_Avoid : MissionObjective
 		
 		// This reads _targetInteractive, which is assigned only when the instantiated prop has an
 		// InteractiveProp component.
-		ObjectiveMarker mapTile = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab) as ObjectiveMarker;
+		ObjectiveMarker mapTile = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab);
 		mapTile.transform.position = _targetInteractive.transform.position;
 		Vector3 tilePosition = mapTile.transform.position;
 		// The marker is raised 3 units above the prop it marks.
@@ -231,7 +231,7 @@ public class Objective_Avoid : MissionObjective
 			encounter.Encounter.name = "Avoid Encounter";
 			encounter.Encounter.transform.parent = this.transform;
 			
-			encounter.Marker = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab) as ObjectiveMarker;
+			encounter.Marker = Object.Instantiate(Game.GetMiniMap().ObjectiveMarkerPrefab);
 			encounter.Marker.transform.parent = this.transform;
 			encounter.Marker.transform.position = encounter.Encounter.transform.position;
 			Vector3 markerPosition = encounter.Marker.transform.position;

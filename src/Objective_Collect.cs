@@ -95,7 +95,7 @@ public class Objective_Collect : MissionObjective
                 // target.
                 InventoryItem inventoryItem = Game.GetPlayerInfo().Inventory.GetItemWithTag(itemData.itemTag);
                 UnityRuntimeServices.Update(enumerator, itemData);
-                if ((UnityEngine.Object)inventoryItem)
+                if (inventoryItem)
                 {
                     itemData.item = inventoryItem;
                     UnityRuntimeServices.Update(enumerator, itemData);
@@ -105,17 +105,17 @@ public class Objective_Collect : MissionObjective
                         InventoryItem targetItem = (InventoryItem)RuntimeServices.Coerce(enumerator2.Current, typeof(InventoryItem));
                         // Only the first target carrying this tag is replaced; the break after the
                         // container loop ends the target search as well.
-                        if ((UnityEngine.Object)targetItem && targetItem.HasTag(itemData.itemTag))
+                        if (targetItem && targetItem.HasTag(itemData.itemTag))
                         {
                             System.Collections.IEnumerator enumerator3 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetContainers);
                             while (enumerator3.MoveNext())
                             {
                                 LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(enumerator3.Current, typeof(LootContainer));
-                                if ((UnityEngine.Object)lootContainer && lootContainer.HasItem(targetItem))
+                                if (lootContainer && lootContainer.HasItem(targetItem))
                                 {
                                     InteractiveProp interactiveProp = lootContainer.gameObject.GetComponent<InteractiveProp>();
                                     UnityRuntimeServices.Update(enumerator3, lootContainer);
-                                    if ((UnityEngine.Object)interactiveProp)
+                                    if (interactiveProp)
                                     {
                                         // The container's contents are already in the player's
                                         // hands, so its map marker is removed.
@@ -147,10 +147,10 @@ public class Objective_Collect : MissionObjective
         // Runs backwards so that RemoveAt does not shift entries that are still to be checked.
         for (int j = TargetItems.Count - 1; j >= 0; j--)
         {
-            if ((UnityEngine.Object)TargetItems[j] == (UnityEngine.Object)(null))
+            if (TargetItems[j] == null)
             {
                 TargetItems.RemoveAt(j);
-                UnityEngine.Debug.Log((System.Object)"Removed null entry from TargetItems", (UnityEngine.Object)(this.gameObject));
+                UnityEngine.Debug.Log("Removed null entry from TargetItems", this.gameObject);
             }
         }
     }
@@ -178,15 +178,15 @@ public class Objective_Collect : MissionObjective
         // Items with a random cred mod are rolled once here, so every copy spawned later shares
         // the same mod.
         RandomCredLoot credLoot = _targetItemPrefab.GetComponent<RandomCredLoot>();
-        if ((UnityEngine.Object)credLoot)
+        if (credLoot)
         {
             credLoot.SetSeed(this.objectiveSeed);
-            if ((UnityEngine.Object)prerolledItem)
+            if (prerolledItem)
             {
                 // A new roll replaces any earlier one, so only one pre-rolled instance exists.
                 UnityEngine.Object.Destroy(prerolledItem.gameObject);
             }
-            prerolledItem = (InventoryItem)UnityEngine.Object.Instantiate(_targetItemPrefab);
+            prerolledItem = UnityEngine.Object.Instantiate(_targetItemPrefab);
             credLoot = prerolledItem.gameObject.GetComponent<RandomCredLoot>();
             credLoot.ApplyMod();
             // From here on the pre-rolled instance is the template for the copies made in
@@ -298,11 +298,11 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(enumerator.Current, typeof(LootContainer));
-            if ((UnityEngine.Object)lootContainer)
+            if (lootContainer)
             {
                 InteractiveProp interactiveProp = lootContainer.gameObject.GetComponent<InteractiveProp>();
                 UnityRuntimeServices.Update(enumerator, lootContainer);
-                if ((UnityEngine.Object)interactiveProp)
+                if (interactiveProp)
                 {
                     interactiveProp.RevealMarker();
                 }
@@ -331,7 +331,7 @@ public class Objective_Collect : MissionObjective
             ObjectiveProp objectiveProp = (ObjectiveProp)RuntimeServices.Coerce(enumerator.Current, typeof(ObjectiveProp));
             // Containers in the player's spawn room are left out, so no item starts next to the
             // player.
-            if (objectiveProp.ObjectiveCategory == ObjectiveProp.ObjectivePropCategories.Container && (UnityEngine.Object)objectiveProp.GetRoom() != (UnityEngine.Object)(playerSpawnRoom))
+            if (objectiveProp.ObjectiveCategory == ObjectiveProp.ObjectivePropCategories.Container && objectiveProp.GetRoom() != playerSpawnRoom)
             {
                 validPropsList.Add(objectiveProp);
                 UnityRuntimeServices.Update(enumerator, objectiveProp);
@@ -341,8 +341,8 @@ public class Objective_Collect : MissionObjective
         // than the count shown.
         if (validPropsList.Count < _numberToCollect)
         {
-            UnityEngine.Debug.LogError((System.Object)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Collect Objective [", this), "] ran out of valid ObjectiveProps to place quest items in!  It only found ["), validPropsList.Count), "] out of ["), _numberToCollect), "] needed."));
-            UnityEngine.Debug.LogError((System.Object)"Forcing numberToCollect to match valid props count");
+            UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Collect Objective [", this), "] ran out of valid ObjectiveProps to place quest items in!  It only found ["), validPropsList.Count), "] out of ["), _numberToCollect), "] needed."));
+            UnityEngine.Debug.LogError("Forcing numberToCollect to match valid props count");
             _numberToCollect = validPropsList.Count;
         }
         System.Collections.Generic.List<Room> containerRooms = new System.Collections.Generic.List<Room>();
@@ -361,7 +361,7 @@ public class Objective_Collect : MissionObjective
             {
                 Room room = lootContainer.GetRoom();
                 InventoryItem inventoryItem = null;
-                if ((UnityEngine.Object)_targetItemPrefab)
+                if (_targetItemPrefab)
                 {
                     inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefab);
                 }
@@ -369,7 +369,7 @@ public class Objective_Collect : MissionObjective
                 {
                     // Needs _targetItemPrefabs to hold at least _numberToCollect entries when no
                     // single prefab is set.
-                    inventoryItem = (InventoryItem)UnityEngine.Object.Instantiate(_targetItemPrefabs[num]);
+                    inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefabs[num]);
                 }
                 lootContainer.UseForQuestItems();
                 lootContainer.AddItem(inventoryItem);
@@ -393,7 +393,7 @@ public class Objective_Collect : MissionObjective
             }
             else
             {
-                UnityEngine.Debug.LogError((System.Object)RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chose container: ", validPropsList[index].gameObject.name), " but it has no LootContainer component!"));
+                UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chose container: ", validPropsList[index].gameObject.name), " but it has no LootContainer component!"));
                 validPropsList.RemoveAt(index);
             }
         }
@@ -408,7 +408,7 @@ public class Objective_Collect : MissionObjective
         while (enumerator2.MoveNext())
         {
             Room containerRoom = (Room)RuntimeServices.Coerce(enumerator2.Current, typeof(Room));
-            containerRoom.AdjustThreatLevel((float)(UnityEngine.Random.Range(this.target_increase_min, this.target_increase_max + 1)));
+            containerRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.target_increase_min, this.target_increase_max + 1));
             UnityRuntimeServices.Update(enumerator2, containerRoom);
             UnityEngine.Random.seed = ((int)(this.seed));
             this.seed += 1;
@@ -441,7 +441,7 @@ public class Objective_Collect : MissionObjective
                 Room otherContainerRoom = (Room)RuntimeServices.Coerce(enumerator5.Current, typeof(Room));
                 // This check repeats the exclusion above; a null linkedRoom is skipped by the test
                 // below.
-                if ((UnityEngine.Object)linkedRoom == (UnityEngine.Object)(otherContainerRoom))
+                if (linkedRoom == otherContainerRoom)
                 {
                     linkedRoom = null;
                     UnityRuntimeServices.Update(enumerator4, linkedRoom);
@@ -450,7 +450,7 @@ public class Objective_Collect : MissionObjective
             }
             if ((bool)linkedRoom)
             {
-                linkedRoom.AdjustThreatLevel((float)(UnityEngine.Random.Range(this.adjacent_increase_min, this.adjacent_increase_max + 1)));
+                linkedRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.adjacent_increase_min, this.adjacent_increase_max + 1));
                 UnityRuntimeServices.Update(enumerator4, linkedRoom);
                 UnityEngine.Random.seed = ((int)(this.seed));
                 this.seed += 1;
@@ -472,7 +472,7 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((UnityEngine.Object)inventoryItem)
+            if (inventoryItem)
             {
                 if (Game.GetPlayerInfo().Inventory.Contains(inventoryItem))
                 {
@@ -533,7 +533,7 @@ public class Objective_Collect : MissionObjective
             {
                 InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
                 // Discarding any single target item fails the whole objective.
-                if ((UnityEngine.Object)(inventoryItem) != (UnityEngine.Object)(null) && inventoryItem.IsDiscarded())
+                if (inventoryItem != null && inventoryItem.IsDiscarded())
                 {
                     _isFailed = true;
                 }
@@ -607,7 +607,7 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((UnityEngine.Object)(inventoryItem) != (UnityEngine.Object)(null))
+            if (inventoryItem != null)
             {
                 if (Game.GetPlayerInfo().Inventory.Contains(inventoryItem))
                 {

@@ -357,7 +357,7 @@ public class Objective_Escort : Objective_Interact
 				
 				ExitDoor[] exitDoors = FindObjectsOfType<ExitDoor>();
 				foreach (ExitDoor exitDoor in exitDoors) {
-					foreach ( Room room in ((Door)exitDoor).GetRooms() ) {
+					foreach ( Room room in exitDoor.GetRooms() ) {
 						EncounterGroup mobGroup = MobChartControl.GetInstance().GetMobFor(Game.GetMap().Theme, (int)(room.GetThreat()+ChaseMob_ThreatMod) );
 						MobPlacer.SpawnEncounter(mobGroup, room.GetRandomDoorNode());
 					}

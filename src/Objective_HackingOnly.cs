@@ -55,13 +55,13 @@ public class Objective_HackingOnly : MissionObjective
 		{
 		case "CRASH":
 			// Crash pays the most: between 2.5 and 3.5 times the base.
-			CredReward = (int)((float)CredReward * UnityEngine.Random.Range(2.5f, 3.5f));
+			CredReward = (int)(CredReward * UnityEngine.Random.Range(2.5f, 3.5f));
 			break;
 		case "UPLOAD":
-			CredReward = (int)((float)CredReward * UnityEngine.Random.Range(0.9f, 1.1f));
+			CredReward = (int)(CredReward * UnityEngine.Random.Range(0.9f, 1.1f));
 			break;
 		case "DOWNLOAD":
-			CredReward = (int)((float)CredReward * UnityEngine.Random.Range(0.9f, 1.1f));
+			CredReward = (int)(CredReward * UnityEngine.Random.Range(0.9f, 1.1f));
 			break;
 		case "BREACH":
 			// Breach pay has no random roll. The fraction of security nodes required is 0.2 per
@@ -73,15 +73,15 @@ public class Objective_HackingOnly : MissionObjective
 			}
 			else
 			{
-				breachAmount = 0.2f * (float)m.GetDifficultyMod();
+				breachAmount = 0.2f * m.GetDifficultyMod();
 			}
 			// The clamp matters at mod 6 or above (6 × 0.2 = 1.2 becomes 1). At or below zero, 0.2
 			// is already set.
 			breachAmount = Mathf.Clamp(breachAmount, 0.2f, 1f);
-			CredReward = (int)((float)CredReward + (float)CredReward * breachAmount);
+			CredReward = (int)(CredReward + CredReward * breachAmount);
 			break;
 		case "HUNT":
-			CredReward = (int)((float)CredReward * UnityEngine.Random.Range(1.5f, 2f));
+			CredReward = (int)(CredReward * UnityEngine.Random.Range(1.5f, 2f));
 			break;
 		}
 		ModifyReward();
@@ -101,25 +101,25 @@ public class Objective_HackingOnly : MissionObjective
 		switch (difficultyMod)
 		{
 		case -2:
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.3f);
+			CredReward = (int)(CredReward + CredReward * -0.3f);
 			break;
 		case -1:
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.2f);
+			CredReward = (int)(CredReward + CredReward * -0.2f);
 			break;
 		case 0:
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.15f);
+			CredReward = (int)(CredReward + CredReward * -0.15f);
 			break;
 		case 1:
-			CredReward = (int)((float)CredReward + (float)CredReward * -0.1f);
+			CredReward = (int)(CredReward + CredReward * -0.1f);
 			break;
 		case 2:
-			CredReward = (int)((float)CredReward + (float)CredReward * 0.05f);
+			CredReward = (int)(CredReward + CredReward * 0.05f);
 			break;
 		case 3:
-			CredReward = (int)((float)CredReward + (float)CredReward * 0.15f);
+			CredReward = (int)(CredReward + CredReward * 0.15f);
 			break;
 		case 4:
-			CredReward = (int)((float)CredReward + (float)CredReward * 0.3f);
+			CredReward = (int)(CredReward + CredReward * 0.3f);
 			break;
 		}
 		// Integer division truncates toward zero, rounding the pay down to a multiple of 10 (1365
@@ -323,7 +323,7 @@ public class Objective_HackingOnly : MissionObjective
 			// is raised to 2.
 			if (ObjectiveAmountNeeded >= 2)
 			{
-				ObjectiveAmountNeeded = (int)((float)ObjectiveAmountNeeded * breachAmount);
+				ObjectiveAmountNeeded = (int)(ObjectiveAmountNeeded * breachAmount);
 				if (ObjectiveAmountNeeded < 2)
 				{
 					ObjectiveAmountNeeded = 2;

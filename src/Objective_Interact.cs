@@ -55,7 +55,7 @@ public class Objective_Interact : MissionObjective
 	public override void InitReward( Mission m )
 	{        
 		// Interact should reward more the more of them are required
-		XpReward = 0.15f + (((float)_numberToInteractWith) * 0.005f);
+		XpReward = 0.15f + (_numberToInteractWith * 0.005f);
 		CredReward = ItemGenerator.GetInstance().GetRetailCostForItem(m.GetEffectiveDifficulty());		
 		// Enrich credit pool by adding another small random chunk
 		CredReward = CredReward + ( 5 * Random.Range( 0, MAX_INTERACTIONS + 1 ) );
@@ -450,7 +450,7 @@ public class Objective_Interact : MissionObjective
 		
 		foreach (InteractiveProp terminal in _targetInteractives)
 		{
-			GameObject eventGO = Object.Instantiate(@event) as GameObject;
+			GameObject eventGO = Object.Instantiate(@event);
 			eventGO.transform.parent = terminal.transform;
 			eventGO.transform.localPosition = Vector3.zero;
 			

@@ -63,7 +63,7 @@ public class OnEnable_SetActive : MonoBehaviour
                 else if (gameObject.activeInHierarchy != setTo)
                     gameObject.SetActive(setTo);
                 // The wait follows each present target only, so null entries cost no time.
-                if ((double) delay > 0.0) yield return new WaitForSeconds(delay);
+                if (delay > 0.0) yield return new WaitForSeconds(delay);
             }
 
             num++;

@@ -76,6 +76,6 @@ public class OnEventMod : Mod
     /// </summary>
     public override float Event_IncomingDeath(InventoryItem ite, Character victim, Character attacker)
     {
-        return (UnityEngine.Object)this.Reference == (UnityEngine.Object)null ? 0.0f : this.Reference.Event_IncomingDeath(ite, victim, attacker);
+        return Reference == null ? 0.0f : this.Reference.Event_IncomingDeath(ite, victim, attacker);
     }
 }

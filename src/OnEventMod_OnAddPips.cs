@@ -6,7 +6,7 @@ public class OnEventMod_OnAddPips : OnEventMod
 {
     public override void Event_OnAddPips(InventoryItem item, Character target, float pips)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnAddPips(item, target, pips);
     }

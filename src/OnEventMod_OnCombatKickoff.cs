@@ -6,7 +6,7 @@ public class OnEventMod_OnCombatKickoff : OnEventMod
 {
     public override void Event_OnCombatKickoff(InventoryItem item, Character target)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnCombatKickoff(item, target);
     }

@@ -6,7 +6,7 @@ public class OnEventMod_OnCombatStart : OnEventMod
 {
     public override void Event_OnCombatStart(InventoryItem item, Character target)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnCombatStart(item, target);
     }

@@ -9,7 +9,7 @@ public class OnEventMod_OnCrit : OnEventMod
     /// </summary>
     public override void Event_OnCrit(Character target, float damage)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnCrit(this.Item, target, damage);
     }

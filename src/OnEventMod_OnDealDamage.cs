@@ -6,7 +6,7 @@ public class OnEventMod_OnDealDamage : OnEventMod
 {
     public override void Event_OnDealDamage(InventoryItem ite, Character victim, float damage, bool isCritical, ElementType type)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnDealDamage(ite, victim, damage, isCritical, type);
     }

@@ -15,19 +15,19 @@ public class OnEventMod_OnDebuffed : OnEventMod
     public override void Event_OnDebuffed(InventoryItem i, Character target, Effect effect)
     {
         bool flag = true;
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null) || !((UnityEngine.Object)effect != (UnityEngine.Object)null))
+        if (!(Reference != null) || !(effect != null))
             return;
         if (!effect.isDebuff)
             return;
         bool condition = false;
         // Only a positive TU cost change counts as a slow.
-        if (this.onSlow == flag && (UnityEngine.Object)(effect as EFFECT_ModTuCosts) != (UnityEngine.Object)null && (double)(effect as EFFECT_ModTuCosts).amount > 0.0)
+        if (this.onSlow == flag && effect as EFFECT_ModTuCosts != null && (effect as EFFECT_ModTuCosts).amount > 0.0)
             condition = true;
-        if (this.onBlind == flag && (UnityEngine.Object)(effect as EFFECT_ModHitChance) != (UnityEngine.Object)null && (effect as EFFECT_ModHitChance).effectType == EffectType.Blind)
+        if (this.onBlind == flag && effect as EFFECT_ModHitChance != null && (effect as EFFECT_ModHitChance).effectType == EffectType.Blind)
             condition = true;
         if (this.onBurn == flag && effect.effectType == EffectType.Burn)
         {
-            Debug.Log((object)"Incoming burn!");
+            Debug.Log("Incoming burn!");
             condition = true;
         }
         if (!condition)

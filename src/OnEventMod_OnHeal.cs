@@ -6,7 +6,7 @@ public class OnEventMod_OnHeal : OnEventMod
 {
     public override void Event_OnHeal(InventoryItem item, Character target, float heal)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnHeal(item, target, heal);
     }

@@ -6,7 +6,7 @@ public class OnEventMod_OnHit : OnEventMod
 {
     public override void Event_OnHit(Character target, float damage)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         // Passes this.Item, since this event signature has no item.
         this.Reference.Event_OnHit(this.Item, target, damage);

@@ -6,7 +6,7 @@ public class OnEventMod_OnMiss : OnEventMod
 {
     public override void Event_OnMiss(Character target, float damage, Ability a)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         // Passes this.Item along with the ability that missed.
         this.Reference.Event_OnMiss(this.Item, target, damage, a);

@@ -6,7 +6,7 @@ public class OnEventMod_OnReducePips : OnEventMod
 {
     public override void Event_OnReducePips(InventoryItem item, Character target, float pips)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnReducePips(item, target, pips);
     }

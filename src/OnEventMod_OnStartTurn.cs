@@ -6,7 +6,7 @@ public class OnEventMod_OnStartTurn : OnEventMod
 {
     public override void Event_StartTurn(InventoryItem item, Character target)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_StartTurn(item, target);
     }

@@ -6,7 +6,7 @@ public class OnEventMod_OnTakeShieldDamage : OnEventMod
 {
     public override void Event_OnTakeShieldDamage(InventoryItem item, Character target, Character victim, float damage, bool isCritical)
     {
-        if (!((UnityEngine.Object)this.Reference != (UnityEngine.Object)null))
+        if (!(Reference != null))
             return;
         this.Reference.Event_OnTakeShieldDamage(item, target, victim, damage, isCritical);
     }

@@ -49,7 +49,7 @@ public class OnMouseDownSendMessage : MonoBehaviour
         {
             gazeAware = gameObject.GetComponent<GazeAware>();
             if (!gazeAware)
-                gazeAware = (GazeAware) gameObject.AddComponent<GazeAware>();
+                gazeAware = gameObject.AddComponent<GazeAware>();
         }
     }
 

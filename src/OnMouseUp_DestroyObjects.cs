@@ -47,7 +47,7 @@ public class OnMouseUpAsButton_DestroyObjects : MonoBehaviour
         {
             gazeAware = gameObject.GetComponent<GazeAware>();
             if (!gazeAware)
-                gazeAware = (GazeAware) gameObject.AddComponent<GazeAware>();
+                gazeAware = gameObject.AddComponent<GazeAware>();
         }
     }
 
@@ -102,7 +102,7 @@ public class OnMouseUpAsButton_DestroyObjects : MonoBehaviour
         // Logged before the delay, so a save records the trigger even if the scene unloads before
         // destruction.
         LogTrigger();
-        if ((double) delay > 0.0) yield return new WaitForSeconds(delay);
+        if (delay > 0.0) yield return new WaitForSeconds(delay);
         var length = objects.Length;
         var i = 0;
         while (i < length)

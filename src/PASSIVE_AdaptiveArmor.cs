@@ -109,7 +109,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 			{
 				// Example: 200 max HP with HEAVY_hpBoost 0.1 adds 20 max HP and heals 20, and
 				// RemoveEffect takes the same 20 back.
-				boostApplied = (int)Mathf.Round((float)_caster.hP_max * HEAVY_hpBoost);
+				boostApplied = (int)Mathf.Round(_caster.hP_max * HEAVY_hpBoost);
 				_caster.hP_max += boostApplied;
 				_caster.RestoreHealth(boostApplied);
 			}
@@ -278,7 +278,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				// creating a second effect.
 				if (healEffect.internal_name == "Reconstruction")
 				{
-					healEffect.heal += Mathf.Round((float)damage * _critHeal);
+					healEffect.heal += Mathf.Round(damage * _critHeal);
 				}
 			}
 			else
@@ -288,7 +288,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				healEffect.internal_name = "Reconstruction";
 				healEffect.showAsBuff = true;
 				healEffect.target = _caster;
-				healEffect.heal = Mathf.Round((float)damage * _critHeal);
+				healEffect.heal = Mathf.Round(damage * _critHeal);
 				healEffect.duration = 1;
 				healEffect.display_description = "Heal " + healEffect.heal + " damage at the start of your turn. ";
 				StartCoroutine(healEffect.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Bolty/BoltyHeal_BattleIcon_Particle"), _caster.GetBattleIcon()));
@@ -296,7 +296,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				{
 					// Threat is added only when a new heal is created, not when an existing one
 					// grows.
-					reference.AddGenericThreat(_caster, (int)Mathf.Round((float)damage * _critHeal));
+					reference.AddGenericThreat(_caster, (int)Mathf.Round(damage * _critHeal));
 				}
 			}
 		}

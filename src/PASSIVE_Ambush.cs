@@ -77,7 +77,7 @@ public class PASSIVE_Ambush : Effect{
                 // If the effect is not yet applied, add it and set it up
                 if(_effect == null)
                 {
-                    _effect = item.gameObject.AddComponent<EFFECT_Ambush>() as EFFECT_Ambush;
+                    _effect = item.gameObject.AddComponent<EFFECT_Ambush>();
                     _effect.Init(this);
                 }
                 
@@ -159,10 +159,10 @@ public class PASSIVE_Ambush : Effect{
     {
         EFFECT_ComboPoint _comboFx=null;
         
-            _comboFx = t.gameObject.GetComponent<EFFECT_ComboPoint>() as EFFECT_ComboPoint;
+            _comboFx = t.gameObject.GetComponent<EFFECT_ComboPoint>();
             if(_comboFx == null)
             {
-                _comboFx = t.gameObject.AddComponent<EFFECT_ComboPoint>() as EFFECT_ComboPoint;
+                _comboFx = t.gameObject.AddComponent<EFFECT_ComboPoint>();
                 _comboFx.Init(caster);
             }
             

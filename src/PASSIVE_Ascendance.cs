@@ -74,7 +74,7 @@ public class PASSIVE_Ascendance : Effect
 		{
 			this.caster.UpdateDamageMod(-this.dmgStack);
 		}
-		stack += (float)a * this.dmgMod;
+		stack += a * this.dmgMod;
 		this.dmgStack = stack;
 		this.caster.UpdateDamageMod(this.dmgStack);
 	}
@@ -87,7 +87,7 @@ public class PASSIVE_Ascendance : Effect
 			this.isBuff = true;
 			this.display_name = "Ascendance";
 			this.display_description = "Your body roils with unstable Void Energy!\n";
-			this.display_description = this.display_description + "Damage dealt increased " + (object)Mathf.Round(this.dmgStack * (float)100) + "%.";
+			this.display_description = this.display_description + "Damage dealt increased " + Mathf.Round(this.dmgStack * 100) + "%.";
 		}
 		else
 		{

@@ -108,7 +108,7 @@ public class PASSIVE_ChaosModel : Effect
 		if (errorCount > 0)
 		{
 			// The boost scales linearly, so _dmgMod 0.05 with 4 errors gives +0.20.
-			dmgBoost = _dmgMod * (float)errorCount;
+			dmgBoost = _dmgMod * errorCount;
 			caster.UpdateDamageMod(dmgBoost);
 		}
 		else

@@ -147,14 +147,14 @@ public class PASSIVE_ChaoticGathering : Effect
 			this.isHidden = false;
 			this.isBuff = true;
 			this.display_name = "Chaotic Power";
-			this.display_description = "Damage dealt boosted " + (object)Mathf.Round(this.dmgStack * (float)100) + "% for 1 turn";
+			this.display_description = "Damage dealt boosted " + Mathf.Round(this.dmgStack * 100) + "% for 1 turn";
 			if (this.critStack <= 0f)
 			{
 				this.display_description = this.display_description + ".";
 			}
 			else
 			{
-				this.display_description = this.display_description + " Crit chance boosted " + (object)Mathf.Round(this.critStack * (float)100) + "% for 1 turn.";
+				this.display_description = this.display_description + " Crit chance boosted " + Mathf.Round(this.critStack * 100) + "% for 1 turn.";
 			}
 		}
 		else

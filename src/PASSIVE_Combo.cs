@@ -20,7 +20,7 @@ public class PASSIVE_Combo : MonoBehaviour {
 	{
 		EFFECT_ModDamageCaused _effect;
 		
-		_effect = character.gameObject.AddComponent<EFFECT_ModDamageCaused>() as EFFECT_ModDamageCaused;
+		_effect = character.gameObject.AddComponent<EFFECT_ModDamageCaused>();
         _effect.Init(character, character, effect_dmgMod, effect_duration);
         
 	}

@@ -123,7 +123,7 @@ public class PASSIVE_Prototype : MonoBehaviour
         var enumerator = UnityRuntimeServices.GetEnumerator(p.malfunctions);
         while (enumerator.MoveNext())
         {
-            mi = (MalfunctionItem)(MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
+            mi = (MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
             if (((mi) != null))
             {
                 // New items are created so this list shares no MalfunctionItem objects with the
@@ -159,7 +159,7 @@ public class PASSIVE_Prototype : MonoBehaviour
             var enumerator = UnityRuntimeServices.GetEnumerator(e.malfunctions);
             while (enumerator.MoveNext())
             {
-                mi = (MalfunctionItem)(MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
+                mi = (MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
                 if (((mi) != null))
                 {
                     mi2 = new MalfunctionItem();
@@ -423,7 +423,7 @@ public class PASSIVE_Prototype : MonoBehaviour
         cms.CreateMessage(character.GetName() + " has shutdown! ", (1));
         // EFFECT_SafetyOnSelfStun is used through the EFFECT_Stun type. The stun length comes from
         // malCheck, so malCheck must already be set when this runs.
-        EFFECT_Stun stun = (EFFECT_Stun)character.gameObject.AddComponent<EFFECT_SafetyOnSelfStun>();
+        EFFECT_Stun stun = character.gameObject.AddComponent<EFFECT_SafetyOnSelfStun>();
         if (stun != null)
         {
             stun.Init(character, character, malCheck.GetStunAmount());
@@ -479,7 +479,7 @@ public class PASSIVE_Prototype : MonoBehaviour
             var enumerator = UnityRuntimeServices.GetEnumerator(malfunctions);
             while (enumerator.MoveNext())
             {
-                mi = (MalfunctionItem)(MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
+                mi = (MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
                 if (((mi) != null))
                 {
                     malCheck.AddMalfunction_Display(mi.Title, mi.Description);

@@ -64,7 +64,7 @@ public class PASSIVE_PsiWeapons : Effect
 			this.isHidden = false;
 			this.isBuff = true;
 			this.display_name = "Psi Blade";
-			this.display_description = "Damage of next Strike boosted " + (object)Mathf.Round(this.dmgStack * (float)100) + "%";
+			this.display_description = "Damage of next Strike boosted " + Mathf.Round(this.dmgStack * 100) + "%";
 			if (this.abilityLevel >= 2)
 			{
 				this.display_description = this.display_description + " and drains shields";
@@ -134,7 +134,7 @@ public class PASSIVE_PsiWeapons : Effect
 		// energy at a dmgMod of 0.02 gives 0.1, not a running total.
 		self.Negate();
 		this.isEmpowered = true;
-		this.dmgStack = this.dmgStack + (float)a * this.dmgMod;
+		this.dmgStack = this.dmgStack + a * this.dmgMod;
 		self.Refresh();
 	}
 

@@ -50,7 +50,7 @@ public class PASSIVE_Relentless : Effect
 		}
 		
 		// The cast to int truncates. Example: heal 0.15 on 130 max health gives 19.
-		int hAmount = (int) ((float)heal * caster.GetMaxHealth());
+		int hAmount = (int) (heal * caster.GetMaxHealth());
 		
 		// Threat is added before the heal, and equals the heal amount.
 		if (reference)

@@ -115,7 +115,7 @@ public class PASSIVE_RollingThunder : MonoBehaviour {
 		}
 		
 		//remove the current version of the passive
-		var _effects = character.gameObject.GetComponents<EFFECT_ModCrit>() as EFFECT_ModCrit[];
+		var _effects = character.gameObject.GetComponents<EFFECT_ModCrit>();
 		foreach(var item in _effects)
 		{
 			if(item && item.internal_name == "CyberninjaRollingThunder")
@@ -139,7 +139,7 @@ public class PASSIVE_RollingThunder : MonoBehaviour {
         //The damage mods should be permanent, since if the character moves away
         // and comes back with rolling thunder then the dmg mods should stack
         // but it should be an infinite duration and removed at the end of combat
-        thunderEffect = character.gameObject.AddComponent<EFFECT_ModCrit>() as EFFECT_ModCrit;
+        thunderEffect = character.gameObject.AddComponent<EFFECT_ModCrit>();
         // assign it an internal name. This will allow us to find it and remove it if it's modded
         thunderEffect.internal_name = "CyberninjaRollingThunder";
         thunderEffect.display_name = "Rolling Thunder";

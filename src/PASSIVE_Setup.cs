@@ -91,10 +91,10 @@ public class PASSIVE_Setup : MonoBehaviour{
     {
         EFFECT_ComboPoint _comboFx=null;
         
-            _comboFx = target.gameObject.GetComponent<EFFECT_ComboPoint>() as EFFECT_ComboPoint;
+            _comboFx = target.gameObject.GetComponent<EFFECT_ComboPoint>();
             if(_comboFx == null)
             {
-                _comboFx = target.gameObject.AddComponent<EFFECT_ComboPoint>() as EFFECT_ComboPoint;
+                _comboFx = target.gameObject.AddComponent<EFFECT_ComboPoint>();
                 _comboFx.Init(caster);
             }
             

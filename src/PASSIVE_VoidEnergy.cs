@@ -188,8 +188,8 @@ public class PASSIVE_VoidEnergy : Effect
 			}
 			else
 			{
-				this.chaoticGatheringMin = (float)this.CG.cg_voidGain_min;
-				this.chaoticGatheringMax = (float)this.CG.cg_voidGain_max;
+				this.chaoticGatheringMin = CG.cg_voidGain_min;
+				this.chaoticGatheringMax = CG.cg_voidGain_max;
 				this.casterHas_ChaoticGathering = true;
 				this.CG.VE = this;
 			}
@@ -266,7 +266,7 @@ public class PASSIVE_VoidEnergy : Effect
 			this.myMeterScript.Open();
 		}
 		this.UpdateMeter();
-		return (float)0;
+		return 0;
 	}
 
 	public override void RemoveEffect()
@@ -433,12 +433,12 @@ public class PASSIVE_VoidEnergy : Effect
 			// Records the energy that OverloadDrain will later remove.
 			this.overloadAmount = energy;
 			float chance = 0f;
-			chance = Mathf.Floor((float)energy * this.overloadBase * ((float)energy * this.overloadBase));
+			chance = Mathf.Floor(energy * this.overloadBase * (energy * this.overloadBase));
 			if (this.criticalVoidEnergy > 0)
 			{
 				// Each check passed at 90 energy or more raises the chance by 20% of itself. With
 				// two such checks, 20 becomes 28.
-				chance = chance + chance * (0.2f * (float)this.criticalVoidEnergy);
+				chance = chance + chance * (0.2f * criticalVoidEnergy);
 			}
 			int randomNumber = UnityEngine.Random.Range(1, 101);
 			if (randomNumber <= chance)
@@ -447,7 +447,7 @@ public class PASSIVE_VoidEnergy : Effect
 				randomNumber = UnityEngine.Random.Range(1, 100);
 				// With base 0.032, 100 energy gives 3.2 squared, 10.24, floored to 10 out of the 1
 				// to 99 roll.
-				int criticalChance = (int)Mathf.Floor((float)energy * this.voidChanceCritical * ((float)energy * this.voidChanceCritical));
+				int criticalChance = (int)Mathf.Floor(energy * this.voidChanceCritical * (energy * this.voidChanceCritical));
 				if (randomNumber <= criticalChance)
 				{
 					outcome = 2;

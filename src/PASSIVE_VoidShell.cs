@@ -79,11 +79,11 @@ public class PASSIVE_VoidShell : MonoBehaviour
 		}
 		if (this.DEBUG_TEXT)
 		{
-			print("found VE: " + (object)this.voidEnergy);
+			print("found VE: " + voidEnergy);
 		}
 		// For example, 50 energy with a _triggerChance of 0.5 gives a threshold of 25, out of the
 		// 1 to 99 roll.
-		int threshold = (int)((float)this.voidEnergy * this._triggerChance);
+		int threshold = (int)(voidEnergy * this._triggerChance);
 		int roll = UnityEngine.Random.Range(1, 100);
 		if (roll <= threshold)
 		{

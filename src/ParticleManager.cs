@@ -90,7 +90,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
                 particle.transform.localScale = flipped;
             }
         }
-        if (((UnityEngine.Object)target.myHitFx != (UnityEngine.Object)null))
+        if ((target.myHitFx != null))
         {
             // The -0.1 z offset pulls the effect just in front of the hit bone so it draws over
             // the character.
@@ -128,7 +128,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
 
         if (s.AttackOnTarget)
         {
-            particle = (UnityEngine.Object.Instantiate(s.GetAttackParticle(), hitPos, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+            particle = UnityEngine.Object.Instantiate(s.GetAttackParticle(), hitPos, UnityEngine.Quaternion.identity);
             if (((bool)particle))
             {
                 particle.transform.SetParent(battleBox.transform);
@@ -150,7 +150,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
         else
         {
             // Dumb shit for cone trajectory to work properly wtf unity
-            particle = (UnityEngine.Object.Instantiate(s.GetAttackParticle(), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+            particle = UnityEngine.Object.Instantiate(s.GetAttackParticle(), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
             // The cone effect is reset to the origin with unit scale under battleBox. It is then
             // aimed at the hit bone through LookAt, when that component is present.
             particle.transform.SetParent(battleBox.transform);
@@ -183,7 +183,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
             return null;
         }
         #endregion
-        particle = (UnityEngine.Object.Instantiate(part, bone.transform.position, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+        particle = UnityEngine.Object.Instantiate(part, bone.transform.position, UnityEngine.Quaternion.identity);
         particle.transform.parent = bone.transform;						// Attach it to the target's body as a parent
         particle.transform.localPosition = UnityEngine.Vector3.zero;					// Just go ahead and zero it out for convenience
         particle.transform.localScale = new UnityEngine.Vector3(1, 1, 1);
@@ -314,7 +314,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
         if (hasShield != null && hasShield.CurrentCapacity <= 0)
             return;
         // Already did shield
-        if ((target.myShieldEffect != (UnityEngine.Object)null))
+        if ((target.myShieldEffect != null))
         {
             return;
         }
@@ -322,11 +322,11 @@ public class ParticleManager : UnityEngine.MonoBehaviour
         target.myShieldEffect = null;
         if (!((bool)shieldSphereObject))
             shieldSphereObject = (UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/EFX/shieldSphere_mesh");
-        particle = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(shieldSphereObject, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
+        particle = UnityEngine.Object.Instantiate(shieldSphereObject, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
 
         // Use Locator Instead of locating via name or some shit for speed
         PlaySound("event:/combat/enemy/shield_hit", target);
-        if (((target.myShieldFx != (UnityEngine.Object)null)))
+        if (((target.myShieldFx != null)))
         {
             particle.transform.parent = target.transform;
             particle.transform.position = target.myShieldFx.transform.position;
@@ -362,7 +362,7 @@ public class ParticleManager : UnityEngine.MonoBehaviour
             return;
         if (!((bool)playerShieldObject))
             playerShieldObject = (UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/EFX/playerShield");
-        playerShield = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(playerShieldObject, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
+        playerShield = UnityEngine.Object.Instantiate(playerShieldObject, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
         if (!((bool)battleCam))
             battleCam = UnityEngine.GameObject.Find("BattleBgCamera");
         if (((bool)battleCam))
@@ -386,16 +386,16 @@ public class ParticleManager : UnityEngine.MonoBehaviour
     {
         if ((UnityEngine.PlayerPrefs.HasKey("PREF_beautify") && UnityEngine.PlayerPrefs.GetInt("PREF_beautify") == 1))
             return;
-        if ((target.myShieldEffect != (UnityEngine.Object)null))
+        if ((target.myShieldEffect != null))
             UnityEngine.Object.Destroy(target.myShieldEffect);
         target.myShieldEffect = null;
         if ((!(bool)this.shieldShatter))
             this.shieldShatter = (UnityEngine.GameObject)UnityEngine.Resources.Load("Prefabs/EFX/Shield_Shatter_02");
-        particle = (UnityEngine.Object.Instantiate(this.shieldShatter, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity) as UnityEngine.GameObject);
+        particle = UnityEngine.Object.Instantiate(this.shieldShatter, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
 
         //Use Locator Instead of locating via name or some shit for speed
         PlaySound("event:/combat/enemy/shield_break", target);
-        if (((target.myShieldFx != (UnityEngine.Object)null)))
+        if (((target.myShieldFx != null)))
         {
             particle.transform.parent = target.transform;
             particle.transform.position = target.myShieldFx.transform.position;
@@ -421,10 +421,10 @@ public class ParticleManager : UnityEngine.MonoBehaviour
     /// </summary>
     public static ParticleManager GetInstance()
     {
-        if (((UnityEngine.Object)_instance == (UnityEngine.Object)null))
+        if ((_instance == null))
         {
             _instance = (ParticleManager)UnityEngine.Object.FindObjectOfType(typeof(ParticleManager));
-            if (((UnityEngine.Object)_instance == (UnityEngine.Object)null))
+            if ((_instance == null))
                 UnityEngine.Debug.LogError("ParticleManager.GetInstance(): No ParticleManager component found!  Make sure there's exactly one in the scene somewhere if it will be used!");
         }
         return _instance;

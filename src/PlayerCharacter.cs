@@ -299,7 +299,7 @@ public class PlayerCharacter : Character
 			// reached.
 			nextLevel = Game.CharacterLeveling().GetNextLevelXP(GetLevel ());
 			if (_currentXp >= nextLevel)
-				SetCurrentXp((float)_currentXp);
+				SetCurrentXp(_currentXp);
 			Game.GetPlayerInfo().ShowTpNotification();
 		}
 	}
@@ -434,7 +434,7 @@ public class PlayerCharacter : Character
 	}
 	public virtual float GetPercentageToNextLevelXP()
 	{
-		return (float)(_currentXp) / (float)(Game.CharacterLeveling().GetXpNeededForLevel(GetLevel() + 1));
+		return _currentXp / (float)(Game.CharacterLeveling().GetXpNeededForLevel(GetLevel() + 1));
 	}
 	public virtual int GetNextLevelXp(int currentLevel)
 	{

@@ -582,7 +582,7 @@ public class PlayerInfo : MonoBehaviour
 
 	public void CreateMail(List<InventoryItem> items, int credits, string message, string senderName, string subject, bool preserveOnFail)
 	{
-		MailItem mail = (MailItem)Instantiate(MailItemPrefab);
+		MailItem mail = Instantiate(MailItemPrefab);
 		// Mail that is not preserved on fail is tagged as mission mail, so DeleteMissionMail
 		// removes it.
 		mail.onMission = !preserveOnFail;
@@ -972,21 +972,21 @@ public class PlayerInfo : MonoBehaviour
 	{
 		if (HACK_instance == null)
 		{
-			HACK_instance = (PlayerCharacter)Instantiate(HACK_prefab);
+			HACK_instance = Instantiate(HACK_prefab);
 			HACK_instance.InitMobLeveling();
 			HACK_instance.transform.SetParent(transform);
 			HACK_instance.gameObject.name = "HACK_Player_Core";
 			InventoryItem newItem = null;
-			newItem = (InventoryItem)Instantiate(HACK_instance.Class.DefaultWeapon);
+			newItem = Instantiate(HACK_instance.Class.DefaultWeapon);
 			HACK_instance.Inventory.Equip(newItem, false, true);
 
-			newItem = (InventoryItem)Instantiate(HACK_instance.Class.DefaultArmor);
+			newItem = Instantiate(HACK_instance.Class.DefaultArmor);
 			HACK_instance.Inventory.Equip(newItem, false, true);
 
-			newItem = (InventoryItem)Instantiate(HACK_instance.Class.DefaultShield);
+			newItem = Instantiate(HACK_instance.Class.DefaultShield);
 			HACK_instance.Inventory.Equip(newItem, false, true);
 
-			newItem = (InventoryItem)Instantiate(HACK_instance.Class.DefaultAccessory);
+			newItem = Instantiate(HACK_instance.Class.DefaultAccessory);
 			HACK_instance.Inventory.Equip(newItem, false, true);
 		}
 		return HACK_instance;
@@ -1559,7 +1559,7 @@ public class PlayerInfo : MonoBehaviour
 	{
 		MailData mail = dataObject as MailData;
 
-		MailItem mailItem = (MailItem)Instantiate(MailItemPrefab);
+		MailItem mailItem = Instantiate(MailItemPrefab);
 
 		List<InventoryItem> items = new List<InventoryItem>();
 		foreach (object o in mail.ItemDatas)

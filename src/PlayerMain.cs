@@ -42,7 +42,7 @@ public class PlayerMain : MonoBehaviour
 			if (partyMembers[i] != null)
 			{
 				partyMembers[i].SetOwner(this);
-				(partyMembers[i] as Character).Init();
+				partyMembers[i].Init();
 				playerParty[i] = partyMembers[i].gameObject;
 				partySize++;
 			}
@@ -63,7 +63,7 @@ public class PlayerMain : MonoBehaviour
 				GameObject ui = UnityEngine.Object.Instantiate(playerTab);
 				ui.gameObject.transform.SetParent(playerTabGrid.gameObject.transform, false);
 				PlayerTabExplore script2 = ui.GetComponent<PlayerTabExplore>();
-				(script as Character).SetTab(script2);
+				script.SetTab(script2);
 				tabs[index] = script2;
 				index++;
 			}
@@ -102,7 +102,7 @@ public class PlayerMain : MonoBehaviour
 			if (entity != null)
 			{
 				PlayerCharacter component = entity.GetComponent<PlayerCharacter>();
-				if ((component as Character).GetIsAlive() == boolean)
+				if (component.GetIsAlive() == boolean)
 				{
 					num++;
 				}
@@ -159,7 +159,7 @@ public class PlayerMain : MonoBehaviour
 				PlayerTabExplore[] builtin = tabs;
 				for (int builtin2 = builtin.Length; i < builtin2; i++)
 				{
-					(builtin[i] as CharacterTab).Disable();
+					builtin[i].Disable();
 				}
 			}
 			else
@@ -168,7 +168,7 @@ public class PlayerMain : MonoBehaviour
 				PlayerTabExplore[] builtin3 = tabs;
 				for (int builtin4 = builtin3.Length; j < builtin4; j++)
 				{
-					(builtin3[j] as CharacterTab).Enable();
+					builtin3[j].Enable();
 				}
 			}
 		}
@@ -182,7 +182,7 @@ public class PlayerMain : MonoBehaviour
 			PlayerTabExplore[] builtin = tabs;
 			for (int builtin2 = builtin.Length; i < builtin2; i++)
 			{
-				(builtin[i] as CharacterTab).FadeIn();
+				builtin[i].FadeIn();
 			}
 		}
 		if (!playerTabsDisplayed)
@@ -191,7 +191,7 @@ public class PlayerMain : MonoBehaviour
 			PlayerTabExplore[] builtin3 = tabs;
 			for (int builtin4 = builtin3.Length; j < builtin4; j++)
 			{
-				(builtin3[j] as CharacterTab).FadeOut();
+				builtin3[j].FadeOut();
 			}
 		}
 	}

@@ -749,7 +749,7 @@ public class PlayerParty : MonoBehaviour
 		{
 			foreach(var spc in AllCharacters)
 			{
-				PlayerCharacter pc = spc as PlayerCharacter;
+				PlayerCharacter pc = spc;
 				if(pc)
 				{
 					InventoryItem item = null;
@@ -798,7 +798,7 @@ public class PlayerParty : MonoBehaviour
 	{
 		foreach(var spc in AllCharacters)
 		{
-			PlayerCharacter pc = spc as PlayerCharacter;
+			PlayerCharacter pc = spc;
 			if(pc)
 			{
 				InventoryItem item = null;
@@ -881,13 +881,13 @@ public class PlayerParty : MonoBehaviour
 		}
 		else
 		{
-			tempItem = Object.Instantiate(characterClass.DefaultWeapon) as Item_Weapon;
+			tempItem = Object.Instantiate(characterClass.DefaultWeapon);
 			character.Inventory.Equip(tempItem, false, true);
-			tempItem = Object.Instantiate(characterClass.DefaultArmor) as Item_Armor;
+			tempItem = Object.Instantiate(characterClass.DefaultArmor);
 			character.Inventory.Equip(tempItem, false, true);
-			tempItem = Object.Instantiate(characterClass.DefaultShield) as Item_Shield;
+			tempItem = Object.Instantiate(characterClass.DefaultShield);
 			character.Inventory.Equip(tempItem, false, true);
-			tempItem = Object.Instantiate(characterClass.DefaultAccessory) as Item_Accessory;
+			tempItem = Object.Instantiate(characterClass.DefaultAccessory);
 			character.Inventory.Equip(tempItem, false, true);
 		}
 
@@ -961,7 +961,7 @@ public class PlayerParty : MonoBehaviour
 		int i = 0;
 		foreach(var oi in saveData.SelectedCharacterIndices)
 		{
-			i = (int)oi;
+			i = oi;
 			if(i < 0 || i >= AllCharacters.Count) continue;
 			SelectedCharacters.Add(AllCharacters[i]);
 		}

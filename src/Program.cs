@@ -41,7 +41,7 @@ public class Program : Ability
 		{
 			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(_caster, " has dmg mod of "), Mathf.Round(_casterDmgMod * 100)), "%"));
 			// _casterDmgMod is a fraction; at 0.25, 6 becomes 7.5 and truncates to 7.
-			val = (int)((float)val + (float)val * _casterDmgMod);
+			val = (int)(val + val * _casterDmgMod);
 		}
 		int a = val;
 		// Damage never drops below 1, even for a zero or negative mod.

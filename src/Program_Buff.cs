@@ -84,12 +84,12 @@ public class Program_Buff : Program_Generic
 			// ambushCounter when it begins.
 			ambushCounter = counter;
 			StartCoroutine(DoShadowfallAttacks());
-			if ((UnityEngine.Object)refer != (UnityEngine.Object)null)
+			if (refer != null)
 			{
 				// Resetting the evade count on the effect ties it to a volley that has now fired.
 				refer.hackEvadeCount = 0;
 			}
-			result = PROG_atkDelay * (float)ambushCounter + 0.5f;
+			result = PROG_atkDelay * ambushCounter + 0.5f;
 		}
 		return result;
 	}
@@ -198,7 +198,7 @@ public class Program_Buff : Program_Generic
 				}
 				// The reduction uses _dmgModAlt, while the Security variant below uses _dmgMod.
 				// The result is clamped at 0. Example: cooldown 2 minus 3 gives 0.
-				int num2 = (int)((float)equippedAbilities[num].CooldownRemaining() - _dmgModAlt);
+				int num2 = (int)(equippedAbilities[num].CooldownRemaining() - _dmgModAlt);
 				if (num2 < 0)
 				{
 					num2 = 0;
@@ -256,15 +256,15 @@ public class Program_Buff : Program_Generic
 			if (num3 > 0)
 			{
 				EFFECT_ModCrit eFFECT_ModCrit2 = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
-				eFFECT_ModCrit2.Init(_caster, _caster, (float)num3 * _dmgMod, _duration + 1);
+				eFFECT_ModCrit2.Init(_caster, _caster, num3 * _dmgMod, _duration + 1);
 				eFFECT_ModCrit2.isBuff = true;
-				eFFECT_ModCrit2.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round((float)num3 * _dmgMod * 100f)) + "%.";
+				eFFECT_ModCrit2.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round(num3 * _dmgMod * 100f)) + "%.";
 				eFFECT_ModCrit2.elementType = ElementType.Deception;
 				eFFECT_ModCrit2.display_name = GetName() + " Crit";
 				EFFECT_ModDodge eFFECT_ModDodge2 = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
-				eFFECT_ModDodge2.Init(_caster, _caster, Mathf.Round((float)num3 * _dmgModAlt * 100f), _duration + 1);
+				eFFECT_ModDodge2.Init(_caster, _caster, Mathf.Round(num3 * _dmgModAlt * 100f), _duration + 1);
 				eFFECT_ModDodge2.isBuff = true;
-				eFFECT_ModDodge2.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round((float)num3 * _dmgModAlt * 100f)) + "%.";
+				eFFECT_ModDodge2.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round(num3 * _dmgModAlt * 100f)) + "%.";
 				eFFECT_ModDodge2.elementType = ElementType.Deception;
 				eFFECT_ModDodge2.display_name = GetName() + " Evade";
 				_caster.UpdateTab();
@@ -279,7 +279,7 @@ public class Program_Buff : Program_Generic
 			{
 				if ((bool)equippedAbilities2[num4] && equippedAbilities2[num4] != this && equippedAbilities2[num4].DamageType == ElementType.Security)
 				{
-					int num5 = (int)((float)equippedAbilities2[num4].CooldownRemaining() - _dmgMod);
+					int num5 = (int)(equippedAbilities2[num4].CooldownRemaining() - _dmgMod);
 					if (num5 < 0)
 					{
 						num5 = 0;

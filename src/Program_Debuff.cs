@@ -267,7 +267,7 @@ public class Program_Debuff : Program_Generic
 			eFFECT_Overwatch_Hacking.reference = this;
 			// Init gets _target while the component sits on t, so these must refer to the same
 			// character.
-			eFFECT_Overwatch_Hacking.Init(_target, _caster, (float)GetProgramDamage(_dmgMod) * 1f, _duration);
+			eFFECT_Overwatch_Hacking.Init(_target, _caster, GetProgramDamage(_dmgMod) * 1f, _duration);
 			eFFECT_Overwatch_Hacking.elementType = ElementType.Security;
 			t.DoFlinch();
 			t.UpdateTab();
@@ -302,7 +302,7 @@ public class Program_Debuff : Program_Generic
 			eFFECT_ModDodge2 = t.gameObject.AddComponent<EFFECT_ModDodge>();
 			// GetProgramDamage clamps to at least 1, so Torpor always lowers evasion by at least
 			// 1.
-			eFFECT_ModDodge2.Init(t, _caster, 0f - (float)GetProgramDamage(_dmgModAlt), _duration);
+			eFFECT_ModDodge2.Init(t, _caster, 0f - GetProgramDamage(_dmgModAlt), _duration);
 			eFFECT_ModDodge2.isDebuff = flag;
 			eFFECT_ModDodge2.internal_name = "TORPOR";
 			eFFECT_ModDodge2.display_name = GetName();

@@ -210,7 +210,7 @@ public class Program_Generic : Program
 				pointIndex = PROG_attackParticles.Length;
 			pointIndex--;
 
-			GameObject particle = (GameObject)Instantiate(PROG_attackParticles[pointIndex]);
+			GameObject particle = Instantiate(PROG_attackParticles[pointIndex]);
             particle.transform.SetParent(CombatManagerScript.BattleBox.transform);
 			particle.transform.localPosition = new Vector3 (0, 0, 0);
             if(PROG_attackSound != ""){
@@ -272,7 +272,7 @@ public class Program_Generic : Program
                         pointIndex = PROG_attackParticles.Length;
                     pointIndex--;
 
-                    GameObject particle = (GameObject) Instantiate(PROG_attackParticles[pointIndex]);
+                    GameObject particle = Instantiate(PROG_attackParticles[pointIndex]);
                     particle.transform.SetParent(CombatManagerScript.BattleBox.transform);
 
                     BoltControl bolt = particle.GetComponent<BoltControl>();

@@ -72,7 +72,7 @@ public class PuzzleListener : MonoBehaviour
 		if (steam)
 		{
 			// Emission is the average of levels times 100, e.g. all at 1 gives 100.
-			steam.emissionRate = (float)((B * 100 + C * 100 + D * 100 + E * 100) / 4);
+			steam.emissionRate = (B * 100 + C * 100 + D * 100 + E * 100) / 4;
 		}
 	}
 	
@@ -145,7 +145,7 @@ public class PuzzleListener : MonoBehaviour
 		if (steam)
 		{
 			// Divided by 40 rather than 4: all valves at 3 gives 1200 / 40 = 30.
-			steam.emissionRate = (float)((B * 100 + C * 100 + D * 100 + E * 100) / 40);
+			steam.emissionRate = (B * 100 + C * 100 + D * 100 + E * 100) / 40;
 		}
 		
 		CatalyzerSound ();

@@ -85,7 +85,7 @@ public class RandomGearLoot : MonoBehaviour
 				// inventory, the alternate item (or a random one) replaces it.
 				if (lootItem.Tags.Count>0 && (Game.GetPlayerInfo().Stash.HasTag(lootItem.Tags[0]) || Game.GetPlayerInfo().Inventory.HasTag(lootItem.Tags[0])))
 				{
-					if(uniqueAltItem!=null) newItem = (InventoryItem)Object.Instantiate(uniqueAltItem);
+					if(uniqueAltItem!=null) newItem = Object.Instantiate(uniqueAltItem);
 					else newItem = ItemGenerator.GetRandomItem(lev, Rarity);
 				}
 				else
@@ -119,7 +119,7 @@ public class RandomGearLoot : MonoBehaviour
 				// When every named legendary has dropped, falls through to normal random
 				// generation below.
 				if(namesThatArentDropped.Count>0)
-					newItem = (InventoryItem)Object.Instantiate(namesThatArentDropped[Random.Range(0,namesThatArentDropped.Count)]);
+					newItem = Object.Instantiate(namesThatArentDropped[Random.Range(0, namesThatArentDropped.Count)]);
 			}
 		}
 		if(newItem==null)

@@ -75,7 +75,7 @@ public class RandomProp : MonoBehaviour
 				// Reseeding makes the index pick independent of the roll above, so equal seeds
 				// give equal props.
 				UnityEngine.Random.seed = (int)seed;
-				GameObject prop = Instantiate (potentialProps[UnityEngine.Random.Range(0, potentialProps.Length)], transform.position, Quaternion.identity) as GameObject;
+				GameObject prop = Instantiate (potentialProps[UnityEngine.Random.Range(0, potentialProps.Length)], transform.position, Quaternion.identity);
 				PlaceProp(prop);
 			}
 			else

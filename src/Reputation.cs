@@ -229,7 +229,7 @@ public class ReputationPackage
 		}
 		
 		if (rep == null) {
-			rep = new FactionReputation (subjectFaction, (float)reputation);
+			rep = new FactionReputation (subjectFaction, reputation);
 			ReputationChanges.Add (rep);
 		} else {
 			rep.Reputation = reputation;

@@ -24,7 +24,7 @@ public class ScrollingUv_Scuderre_Chainsaw : MonoBehaviour
     public virtual void Start()
     {
         // Reading materials gives per-renderer copies, so the scrolling touches only this object.
-        if ((UnityEngine.Object)r)
+        if (r)
             matInstance = r.materials[matSlot];
     }
 
@@ -34,7 +34,7 @@ public class ScrollingUv_Scuderre_Chainsaw : MonoBehaviour
         // Offsets wrap into [0,1): at speed 0.5 and time 3.4 the offset is 0.7.
         float x = Time.time * scrollU % 1f;
         float y = Time.time * scrollV % 1f;
-        if (enableScrolling == flag && (UnityEngine.Object)matInstance)
+        if (enableScrolling == flag && matInstance)
         {
             matInstance.SetTextureOffset("_MainTex", new Vector2(x, y));
             matInstance.SetTextureOffset("_Illum", new Vector2(x, y));
@@ -47,7 +47,7 @@ public class ScrollingUv_Scuderre_Chainsaw : MonoBehaviour
         if (Game.IsQuitting)
             return;
         // The copied material is destroyed here, as the renderer does not free it.
-        if ((UnityEngine.Object)matInstance)
+        if (matInstance)
             UnityEngine.Object.DestroyImmediate(matInstance);
     }
 }

@@ -85,7 +85,7 @@ public class Secret_Door : MonoBehaviour
 			if (MakeMiniMapTile) {
 				NavNode mapNode;
 				if (!miniMapWall) {
-					miniMapWall = (GameObject)Instantiate(Game.GetMiniMap().WallPrefab, door.transform.position, Quaternion.identity);
+					miniMapWall = Instantiate(Game.GetMiniMap().WallPrefab, door.transform.position, Quaternion.identity);
 					miniMapWall.transform.position = door.transform.position;
 					float yaw = door.transform.localEulerAngles.y;
 					miniMapWall.transform.localEulerAngles = new Vector3(miniMapWall.transform.localEulerAngles.x, yaw, 
@@ -102,8 +102,8 @@ public class Secret_Door : MonoBehaviour
 		}
 
 		if (spawnsLootCrate && LootCrates.Count > 0) {
-			if (lootCrateLoc) myCrate = (GameObject)Instantiate(LootCrates[UnityEngine.Random.Range(0, LootCrates.Count)], lootCrateLoc.transform.position, Quaternion.identity);
-			else myCrate = (GameObject)Instantiate(LootCrates[UnityEngine.Random.Range(0, LootCrates.Count)], transform.position, Quaternion.identity);
+			if (lootCrateLoc) myCrate = Instantiate(LootCrates[UnityEngine.Random.Range(0, LootCrates.Count)], lootCrateLoc.transform.position, Quaternion.identity);
+			else myCrate = Instantiate(LootCrates[UnityEngine.Random.Range(0, LootCrates.Count)], transform.position, Quaternion.identity);
 			myCrate.SetActive(false);
 		}
 	}

@@ -31,7 +31,7 @@ public class Secret_DoorSpawner : MonoBehaviour
 
 	public virtual void SpawnSecretDoor(Map m) {
 		if (secretPrefab) {
-			door = (GameObject)Instantiate(secretPrefab, transform.position, Quaternion.identity);
+			door = Instantiate(secretPrefab, transform.position, Quaternion.identity);
 			door.transform.SetParent(gameObject.transform);
 			door.transform.localEulerAngles = Vector3.zero;
 			myDoor = door.GetComponent<Secret_Door>();
@@ -44,15 +44,15 @@ public class Secret_DoorSpawner : MonoBehaviour
 				me = ST.GetSecretDoorEventFor(myNode.GetRoom().Properties.RoomTheme);
 			}
 
-			if (me) myEvent = (GameObject)Instantiate(me, transform.position, Quaternion.identity);
+			if (me) myEvent = Instantiate(me, transform.position, Quaternion.identity);
 			else Debug.Log ("Secret door spawner: " + gameObject + " has no trigger event prefabs defined");
 		}
 
 		if (secretRoomPrefab && secretRoomLoc && secretDoorEventOverride) {
-			myRoom = (Room)Instantiate(secretRoomPrefab, secretRoomLoc.position, Quaternion.identity);
+			myRoom = Instantiate(secretRoomPrefab, secretRoomLoc.position, Quaternion.identity);
 			m.AddSecretRoom(myRoom);
 			myNode = m.FindNearestNodeTo(transform.position);
-			if (!secretPrefab || !myEvent) myEvent = (GameObject)Instantiate(secretDoorEventOverride, transform.position, Quaternion.identity);
+			if (!secretPrefab || !myEvent) myEvent = Instantiate(secretDoorEventOverride, transform.position, Quaternion.identity);
 			Transform exit = myEvent.transform.Find ("EXIT_EVENT");
 			if (exit) {
 				exit.SetParent(myRoom.transform.Find("EXIT_EVENT_HERE"));
@@ -65,7 +65,7 @@ public class Secret_DoorSpawner : MonoBehaviour
 	public virtual void DEBUG_SpawnSecretDoor () {
 		if (test) DestroyImmediate(test);
 		if (secretPrefab) {
-			test = (GameObject)Instantiate(secretPrefab, transform.position, Quaternion.identity);
+			test = Instantiate(secretPrefab, transform.position, Quaternion.identity);
 			test.transform.SetParent(gameObject.transform);
 			test.transform.localEulerAngles = Vector3.zero;
 		}else Debug.Log("No SecretPrefab defined to test!");

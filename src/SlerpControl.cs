@@ -154,7 +154,7 @@ public class SlerpControl : MonoBehaviour
 		var flag2 = (bool)completeParticle;
 		if (flag2)
 		{
-			GameObject impact = (GameObject)UnityEngine.Object.Instantiate(completeParticle, base.transform.position, Quaternion.identity);
+			GameObject impact = UnityEngine.Object.Instantiate(completeParticle, base.transform.position, Quaternion.identity);
 			// Impact effects are parented to the battle box, so CombatManager must exist when one
 			// is set.
 			impact.transform.parent = CombatManager.GetInstance().BattleBox.transform;

@@ -86,7 +86,7 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 		var flag = isHit;
 		if (flag)
 		{
-			explosion = (GameObject)UnityEngine.Object.Instantiate(myExplosionEffect, mySparkLoc.transform.position + explosionOffset, Quaternion.identity);
+			explosion = UnityEngine.Object.Instantiate(myExplosionEffect, mySparkLoc.transform.position + explosionOffset, Quaternion.identity);
 			explosion.transform.parent = GameObject.Find("BattleBox").transform;
 			explosion.transform.localEulerAngles = Vector3.zero;
 			Soldier_MarkTargetHandler marker = explosion.gameObject.GetComponent(typeof(Soldier_MarkTargetHandler)) as Soldier_MarkTargetHandler;

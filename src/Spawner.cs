@@ -70,7 +70,7 @@ public class Spawner : MonoBehaviour
 		var flag5 = (bool)@object && UnityEngine.Random.Range(1, 100) <= SpawnChance;
 		if (flag5)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
+			GameObject gameObject = UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
 			var flag6 = (bool)gameObject;
 			if (flag6)
 			{
@@ -92,7 +92,7 @@ public class Spawner : MonoBehaviour
 				}
 				int num = 0;
 				GameObject[] array = onSpawnDestroy;
-				for (int length = ((System.Array)array).Length; num < length; num++)
+				for (int length = array.Length; num < length; num++)
 				{
 					var flag10 = (bool)array[num];
 					if (flag10)
@@ -124,7 +124,7 @@ public class Spawner : MonoBehaviour
 		var flag3 = (bool)@object;
 		if (flag3)
 		{
-			helper = (GameObject)UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
+			helper = UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
 			var flag4 = inheritRotation;
 			if (flag4)
 			{

@@ -34,7 +34,7 @@ public class Spawner_JammedDoor : Spawner {
 			// chance 50, mod 2 gives 70. AlwaysSpawn forces a value too large to miss.
 			if ((Random.Range(1, 100) <= (SpawnChance + (SpawnChanceDifficultyBoost*Game.GetMission().GetDifficultyMod()))  ))
 			{
-				GameObject go = Instantiate (@object, this.transform.position, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate (@object, this.transform.position, Quaternion.identity);
 				
 				if ((inheritRotation))
 					go.transform.localEulerAngles = this.transform.localEulerAngles;

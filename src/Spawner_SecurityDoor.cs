@@ -27,7 +27,7 @@ public class Spawner_SecurityDoor : Spawner {
 			// difficulty boost.
 			if ((Random.Range(1, 100) <= (SpawnChance + (SpawnChanceDifficultyBoost*Game.GetMission().GetDifficultyMod())  )))
 			{
-				GameObject go = Instantiate (@object, this.transform.position, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate (@object, this.transform.position, Quaternion.identity);
 				
 				if ((inheritRotation))
 					go.transform.localEulerAngles = this.transform.localEulerAngles;

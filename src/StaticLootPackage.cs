@@ -67,7 +67,7 @@ public class StaticLootPackage : MonoBehaviour
 						{
 							// Cloning keeps the listed item unchanged so each container gets its
 							// own copy.
-							inventoryItem = (InventoryItem)UnityEngine.Object.Instantiate(inventoryItem2);
+							inventoryItem = UnityEngine.Object.Instantiate(inventoryItem2);
 							UnityScript.Lang.UnityRuntimeServices.Update(enumerator, inventoryItem2);
 							var flag9 = DEBUG_log;
 							if (flag9)

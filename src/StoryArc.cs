@@ -47,17 +47,17 @@ public class StoryArc : MonoBehaviour
 		{
 			// A choice past a leaf returns null, as does an out-of-range index after logging;
 			// SpawnNextEvent then fails on the null.
-			var flag2 = RuntimeServices.op_Equality(@event.NextEvents, null) || ((System.Array)@event.NextEvents).Length < 1;
+			var flag2 = RuntimeServices.op_Equality(@event.NextEvents, null) || @event.NextEvents.Length < 1;
 			if (flag2)
 			{
 				result = null;
 			}
 			else
 			{
-				var flag3 = results[0] < 0 || results[0] > ((System.Array)@event.NextEvents).Length - 1;
+				var flag3 = results[0] < 0 || results[0] > @event.NextEvents.Length - 1;
 				if (flag3)
 				{
-					UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Story Arc choice out of bounds for event [", @event), "].  Chose "), results[0]), " out of 0 through "), ((System.Array)@event.NextEvents).Length - 1), "."));
+					UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Story Arc choice out of bounds for event [", @event), "].  Chose "), results[0]), " out of 0 through "), @event.NextEvents.Length - 1), "."));
 				}
 				else
 				{

@@ -46,7 +46,7 @@ public class StoryArcDistributor : MonoBehaviour
 			var flag2 = storyArc.Themes.Count == 0;
 			if (flag2)
 			{
-				UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("STORYARC Warning! ", ((UnityEngine.Object)storyArc.gameObject).name), " has no Themes defined and will not be selected for use"));
+				UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("STORYARC Warning! ", storyArc.gameObject.name), " has no Themes defined and will not be selected for use"));
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, storyArc);
 			}
 			else
@@ -61,7 +61,7 @@ public class StoryArcDistributor : MonoBehaviour
 						current3 = RuntimeServices.Coerce(current3, typeof(MapTheme));
 					}
 					MapTheme mapTheme = (MapTheme)current3;
-					var flag3 = ((UnityEngine.Object)mapTheme == (UnityEngine.Object)theme);
+					var flag3 = (mapTheme == theme);
 					if (flag3)
 					{
 						list.Add(storyArc);

@@ -1399,7 +1399,7 @@ public class Storyteller : MonoBehaviour
                     }
                     return;
                 }
-                GameObject eventPrefab = (GameObject)Instantiate(validEvents[eventIndex], validNodes[nodeIndex].gameObject.transform.position, Quaternion.identity);
+                GameObject eventPrefab = Instantiate(validEvents[eventIndex], validNodes[nodeIndex].gameObject.transform.position, Quaternion.identity);
                 EventTrigger eventScript = eventPrefab.GetComponent<EventTrigger>();
                 // The instance is already created when this check fails. Placement then stops
                 // entirely, and the remaining inactive locations are cleared.
@@ -1466,7 +1466,7 @@ public class Storyteller : MonoBehaviour
         GameObject returnZ = null;
         GameObject eventPrefab;
 
-        eventPrefab = (GameObject)Instantiate(@event);
+        eventPrefab = Instantiate(@event);
 
         RandomProp[] Props = (RandomProp[])FindObjectsOfType(typeof(RandomProp));
 
@@ -1511,7 +1511,7 @@ public class Storyteller : MonoBehaviour
     /// </summary>
     public virtual void AddEventToObject(GameObject @object, string eventName)
     {
-        EventClass holder = (EventClass)@object.AddComponent(Types.GetType(eventName as string));
+        EventClass holder = (EventClass)@object.AddComponent(Types.GetType(eventName));
         holder.InitClass(this);
     }
 
@@ -1645,7 +1645,7 @@ public class Storyteller : MonoBehaviour
         {
             if (go != null)
             {
-                targetPC = (go as GameObject).GetComponent<PlayerCharacter>();
+                targetPC = go.GetComponent<PlayerCharacter>();
                 if (targetPC.GetIsAlive() == aliveFlag)
                     randomPlayerCharacter.Push(go);
             }
@@ -1710,7 +1710,7 @@ public class Storyteller : MonoBehaviour
         {
             if (go != null)
             {
-                targetPC = (go as GameObject).GetComponent<PlayerCharacter>();
+                targetPC = go.GetComponent<PlayerCharacter>();
                 if (targetPC.GetIsAlive() == aliveFlag)
                     randomPlayerCharacter.Push(go);
             }

@@ -60,7 +60,7 @@ public class SyndromeManager : MonoBehaviour {
                 sp.isPermanent = true;
                 // Grievous wounds skip the duplicate and protection checks in Apply, so they can
                 // pile up.
-                self.Apply(sp, (Character)pc);
+                self.Apply(sp, pc);
             }
         }
     }
@@ -137,7 +137,7 @@ public class SyndromeManager : MonoBehaviour {
                     var cpc = c as PlayerCharacter;
                     if (cpc) {
                         self.Apply(i, c, showMessage, stack);
-                        return self.Apply(i, (Character)Game.GetPlayerInfo().Party.GetPartyMember_ByClass(cpc.Class.InternalName), false, stack);
+                        return self.Apply(i, Game.GetPlayerInfo().Party.GetPartyMember_ByClass(cpc.Class.InternalName), false, stack);
                     }
                 } else return self.Apply(i, c, showMessage, stack);
                 return null;
@@ -158,7 +158,7 @@ public class SyndromeManager : MonoBehaviour {
     private Syndrome Apply(SyndromePrefab sp, Character c, bool showMessage, int stack) {
         var self = this;
         if (c && !sp.isGrievous) {
-            var syndromes1 = ((Component) c).gameObject.GetComponents<Syndrome>();
+            var syndromes1 = c.gameObject.GetComponents<Syndrome>();
             foreach (var s in syndromes1) {
                 if(!s) continue;
                 // An existing copy with stack 0 or less blocks reapplying the same syndrome.
@@ -182,7 +182,7 @@ public class SyndromeManager : MonoBehaviour {
 
         Syndrome returning;
         if (c) {
-            var s = ((Component) c).gameObject.AddComponent<Syndrome>();
+            var s = c.gameObject.AddComponent<Syndrome>();
 
             s.display_name = sp.display_name;
             s.display_description = sp.display_description.Replace("<BRK>", "\n");
@@ -244,7 +244,7 @@ public class SyndromeManager : MonoBehaviour {
     }
     
     private void AddictCheck (SyndromePrefab sp, Character c) {
-			  var syndromes1 = ((Component) c).gameObject.GetComponents<Syndrome>();
+			  var syndromes1 = c.gameObject.GetComponents<Syndrome>();
 
 			  if (sp.internal_name == "ZERK") {
         foreach (var s in syndromes1) {
@@ -277,7 +277,7 @@ public class SyndromeManager : MonoBehaviour {
     public virtual void CureAllSyndromesOn(Character t, bool preserveBoons){
         const bool b = true;
         if (!t) return;
-        var syndromes1 = ((Component) t).gameObject.GetComponents<Syndrome>();
+        var syndromes1 = t.gameObject.GetComponents<Syndrome>();
         foreach (var s in syndromes1) {
             if(!s) continue;
             // Boons survive only when preserveBoons is true. Everything else is cleansed.

@@ -131,7 +131,7 @@ public class TRAP_Gas : Trap
 					gasVolume.gameObject.transform.localScale.x, 
 					gasVolume.gameObject.transform.localScale.y, 
 					gasVolume.gameObject.transform.localScale.z);
-				boxCollider.center = new Vector3(0, (float)(gasVolume.gameObject.transform.localScale.y / 2), (float)0);
+				boxCollider.center = new Vector3(0, (float)(gasVolume.gameObject.transform.localScale.y / 2), 0);
 				// The collider stays off until the trap triggers.
 				boxCollider.enabled = false;
 			}
@@ -363,7 +363,7 @@ public class TRAP_Gas : Trap
 			if ((bool)fogVolume)
 			{
 				// Visibility falls from its base value toward 100 as the gas thickens.
-				fogVolume.Visibility = Mathf.Lerp(Visibility, (float)100, currentAlpha);
+				fogVolume.Visibility = Mathf.Lerp(Visibility, 100, currentAlpha);
 			}
 			if ((bool)particleVolume)
 			{
@@ -388,7 +388,7 @@ public class TRAP_Gas : Trap
 			}
 			if ((bool)fogVolume)
 			{
-				fogVolume.Visibility = Mathf.Lerp(Visibility, (float)100, currentAlpha);
+				fogVolume.Visibility = Mathf.Lerp(Visibility, 100, currentAlpha);
 			}
 			if ((bool)particleVolume)
 			{
@@ -483,7 +483,7 @@ public class TRAP_Gas : Trap
 			myGasColor.a = 0;
 			if ((bool)fogMaterial)
 			{
-				fogMaterial.SetFloat("_ColorStrength", (float)0);
+				fogMaterial.SetFloat("_ColorStrength", 0);
 			}
 			DestroyGasTrap();
 		}

@@ -80,7 +80,7 @@ public class TRAP_SpawnMob : Trap
 			base.StartCoroutine(this.SpawnEncounter());
 			if (this.boostRoomThreatBy > 0 && this.room)
 			{
-				this.room.AdjustThreatLevel((float)this.boostRoomThreatBy);
+				this.room.AdjustThreatLevel(boostRoomThreatBy);
 			}
 		}
 	}

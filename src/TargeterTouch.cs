@@ -80,7 +80,7 @@ public class TargeterTouch : MonoBehaviour
         scale.y = 0f;
         this.inner.transform.localScale = scale;
         // Destroys the whole reticle object, not just the inner part, once it reaches zero.
-        Object.Destroy((Object) this.gameObject);
+        Object.Destroy(gameObject);
       }
     }
   }

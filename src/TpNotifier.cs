@@ -33,17 +33,17 @@ public class TpNotifier : MonoBehaviour
         {
             return;
         }
-        if ((bool)(Object)(CombatManager.GetInstance()) && CombatManager.GetInstance().GetInCombat() == inCombatI)
+        if ((bool)CombatManager.GetInstance() && CombatManager.GetInstance().GetInCombat() == inCombatI)
         {
             IsActive = false;
         }
-        else if ((bool)(Object)PlayerControl.GetInstance() && PlayerControl.IsLocked())
+        else if ((bool)PlayerControl.GetInstance() && PlayerControl.IsLocked())
         {
             IsActive = false;
         }
         else
         {
-            if ((bool)(Object)notifier)
+            if ((bool)notifier)
             {
                 notifier.SetActive(true);
             }
@@ -57,14 +57,14 @@ public class TpNotifier : MonoBehaviour
     public virtual void Update()
     {
         bool inEvent = true;
-        if (IsActive && (bool)(Object)pc && pc.GetInEvent() == inEvent)
+        if (IsActive && (bool)pc && pc.GetInEvent() == inEvent)
         {
             Hide();
         }
     }
     public virtual void Hide()
     {
-        if ((bool)(Object)notifier)
+        if ((bool)notifier)
         {
             notifier.SetActive(false);
         }
@@ -96,9 +96,9 @@ public class TpNotifier : MonoBehaviour
     public virtual void PointCheck()
     {
         activeCharacter = null;
-        if ((bool)(Object)(Game.GetInstance()))
+        if ((bool)Game.GetInstance())
         {
-            if ((bool)(Object)(Game.GetPlayerInfo()) && (bool)(Object)(Game.GetPlayerInfo().Party))
+            if ((bool)Game.GetPlayerInfo() && (bool)Game.GetPlayerInfo().Party)
             {
                 if (SceneManager.GetActiveScene().name == "StarCrawlers_Mission")
                 {
@@ -108,16 +108,16 @@ public class TpNotifier : MonoBehaviour
                         {
                             object item = enumerator.Current;
                             PlayerCharacter p = item as PlayerCharacter;
-                            if ((bool)(Object)p && p.Abilities._unspentPoints > 0)
+                            if ((bool)p && p.Abilities._unspentPoints > 0)
                             {
                                 activeCharacter = p;
                                 Show();
                                 // The context panel and its text appear only when the
                                 // PREF_PermLook preference exists and equals 1.
-                                if (PlayerPrefs.HasKey("PREF_PermLook") && PlayerPrefs.GetInt("PREF_PermLook") == 1 && (bool)(Object)context)
+                                if (PlayerPrefs.HasKey("PREF_PermLook") && PlayerPrefs.GetInt("PREF_PermLook") == 1 && (bool)context)
                                 {
                                     context.SetActive(true);
-                                    if ((bool)(Object)contextText)
+                                    if ((bool)contextText)
                                     {
                                         contextText.text = "You have unspent Ability Points";
                                     }
@@ -137,7 +137,7 @@ public class TpNotifier : MonoBehaviour
                         {
                             object item = enumerator.Current;
                             PlayerCharacter p = item as PlayerCharacter;
-                            if ((bool)(Object)p && p.Abilities._unspentPoints > 0)
+                            if ((bool)p && p.Abilities._unspentPoints > 0)
                             {
                                 activeCharacter = p;
                                 Show();
@@ -148,10 +148,10 @@ public class TpNotifier : MonoBehaviour
                                 {
                                     if (PlayerPrefs.GetInt("PREF_PermLook") == 1)
                                     {
-                                        if ((bool)(Object)context)
+                                        if ((bool)context)
                                         {
                                             context.SetActive(true);
-                                            if ((bool)(Object)contextText)
+                                            if ((bool)contextText)
                                             {
                                                 contextText.text = "You have unspent Ability Points";
                                             }
@@ -159,7 +159,7 @@ public class TpNotifier : MonoBehaviour
                                     }
                                     else
                                     {
-                                        if ((bool)(Object)context)
+                                        if ((bool)context)
                                         {
                                             context.SetActive(false);
                                         }
@@ -167,7 +167,7 @@ public class TpNotifier : MonoBehaviour
                                 }
                                 else
                                 {
-                                    if ((bool)(Object)context)
+                                    if ((bool)context)
                                     {
                                         context.SetActive(false);
                                     }
@@ -189,9 +189,9 @@ public class TpNotifier : MonoBehaviour
     /// </summary>
     public static  TpNotifier GetInstance()
     {
-        if ((Object)_instance == (Object)null)
+        if (_instance == null)
         {
-            _instance = (TpNotifier)(Object)UnityEngine.Object.FindObjectOfType(typeof(TpNotifier));
+            _instance = (TpNotifier)UnityEngine.Object.FindObjectOfType(typeof(TpNotifier));
         }
         return _instance;
     }

@@ -133,7 +133,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     }
     public virtual void Hide()
     {
-        if ((bool)(Object)display)
+        if ((bool)display)
         {
             isActive = false;
             display.SetActive(false);
@@ -152,12 +152,12 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
             {
                 object item = enumerator.Current;
                 CharacterTracker i = item as CharacterTracker;
-                if (i != null && (bool)(Object)display && (Object)i.Player == (Object)c)
+                if (i != null && (bool)display && i.Player == c)
                 {
                     found = true;
                     display.SetActive(true);
                     // The panel is rebuilt whenever the label is assigned.
-                    if ((bool)(Object)d_character)
+                    if ((bool)d_character)
                     {
                         d_character.text = "<color=#72caee>" + i.Player.GetName() + ", Level " +
                         i.Player.GetLevel() + " " + i.Player.Class.DisplayName + "</color>";
@@ -184,7 +184,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                 {
                     object item = enumerator.Current;
                     PlayerCharacter P = item as PlayerCharacter;
-                    if ((bool)(Object)P)
+                    if ((bool)P)
                     {
                         NewEntry(P);
                     }
@@ -213,7 +213,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     private void ShowCharacter(int i)
     {
-        if ((bool)(Object)(Game.GetPlayerInfo()) && (bool)(Object)(Game.GetPlayerInfo().Party) &&
+        if ((bool)Game.GetPlayerInfo() && (bool)Game.GetPlayerInfo().Party &&
         Game.GetPlayerInfo().Party.AllCharacters.Count > 0)
         {
             Show(Game.GetPlayerInfo().Party.AllCharacters[i]);
@@ -237,7 +237,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     private void SetCurrent(PlayerCharacter c)
     {
-        if (!(bool)(Object)c)
+        if (!(bool)c)
         {
             return;
         }
@@ -246,7 +246,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
             return;
         }
         bool found = false;
-        if ((bool)(Object)c)
+        if ((bool)c)
         {
             {
                 System.Collections.IEnumerator enumerator = characters.GetEnumerator();
@@ -254,7 +254,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                 {
                     object item = enumerator.Current;
                     CharacterTracker i = item as CharacterTracker;
-                    if (i != null && (bool)(Object)i.Player && (bool)(Object)i.Player.Class && i.Player.Class.InternalName ==
+                    if (i != null && (bool)i.Player && (bool)i.Player.Class && i.Player.Class.InternalName ==
                     c.Class.InternalName)
                     {
                         cur = i;
@@ -277,11 +277,11 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public virtual void Button_TeamView()
     {
-        if ((bool)(Object)teamViewText)
+        if ((bool)teamViewText)
         {
             teamViewText.text = "<color=#feaf35>No Data Available</color>";
             int grandTotal = 0;
-            if (totalMissionDamage > 0 && (bool)(Object)Game.GetPlayerInfo() && Game.GetPlayerInfo().Party.SelectedCharacters != null)
+            if (totalMissionDamage > 0 && (bool)Game.GetPlayerInfo() && Game.GetPlayerInfo().Party.SelectedCharacters != null)
             {
                 teamViewText.text = "<color=#72caee>Total Mission Damage : " +
                 totalMissionDamage + "</color>";
@@ -335,11 +335,11 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public virtual void Button_BattleView()
     {
-        if ((bool)(Object)battleViewText)
+        if ((bool)battleViewText)
         {
             battleViewText.text = "<color=#feaf35>No Data Available</color>";
             int grandTotal = 0;
-            if (totalBattleDamage > 0 && (bool)(Object)Game.GetPlayerInfo() && Game.GetPlayerInfo().Party.SelectedCharacters != null)
+            if (totalBattleDamage > 0 && (bool)Game.GetPlayerInfo() && Game.GetPlayerInfo().Party.SelectedCharacters != null)
             {
                 battleViewText.text = "<color=#72caee>Total Battle Damage : " +
                 totalBattleDamage + "</color>";
@@ -387,7 +387,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
             {
                 object item = enumerator.Current;
                 CharacterTracker i = item as CharacterTracker;
-                if (i != null && (bool)(Object)display && i == cur)
+                if (i != null && (bool)display && i == cur)
                 {
                     if (!string.IsNullOrEmpty(d_character.text))
                     {
@@ -417,7 +417,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public virtual void Track_DPS_For(PlayerCharacter c, float d, bool isCrit, Ability ability, Character target)
     {
-        if (!(bool)(Object)c)
+        if (!(bool)c)
         {
             return;
         }
@@ -448,7 +448,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
             totalMissionDamage += d;
             totalBattleDamage += d;
             cur.Dmg_Per = cur.Dmg_Mis / totalMissionDamage;
-            if ((bool)(Object)ability)
+            if ((bool)ability)
             {
                 bool abilityFound = false;
                 {
@@ -490,7 +490,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public virtual void Track_TU_For(PlayerCharacter c, int a)
     {
-        if (!(bool)(Object)c)
+        if (!(bool)c)
         {
             return;
         }
@@ -514,7 +514,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public virtual void Track_Hit_For(PlayerCharacter c, bool isHit)
     {
-        if (!(bool)(Object)c)
+        if (!(bool)c)
         {
             return;
         }
@@ -547,7 +547,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     private bool TrackingCharacter(PlayerCharacter c)
     {
-        if ((bool)(Object)c)
+        if ((bool)c)
         {
             if (c.isNPC || c.isHackProgram)
             {
@@ -566,7 +566,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                             entry.Player = c;
                             return true;
                         }
-                        if ((bool)(Object)entry.Player)
+                        if ((bool)entry.Player)
                         {
                             if (!entry.Player.Class)
                             {
@@ -598,7 +598,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
             {
                 object item = enumerator.Current;
                 PlayerCharacter p = item as PlayerCharacter;
-                if ((bool)(Object)p && p.Class.InternalName == cl)
+                if ((bool)p && p.Class.InternalName == cl)
                 {
                     Debug.Log("Creating a new entry for " + p.Class.InternalName);
                     NewEntry(p);
@@ -613,7 +613,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     private void NewEntry(PlayerCharacter c)
     {
-        if (!(bool)(Object)c)
+        if (!(bool)c)
         {
             return;
         }
@@ -680,9 +680,9 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// </summary>
     public static  Tracker GetInstance()
     {
-        if ((Object)_instance == (Object)null)
+        if (_instance == null)
         {
-            _instance = (Tracker)(Object)UnityEngine.Object.FindObjectOfType(typeof(Tracker));
+            _instance = (Tracker)UnityEngine.Object.FindObjectOfType(typeof(Tracker));
         }
         return _instance;
     }

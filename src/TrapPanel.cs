@@ -102,7 +102,7 @@ public class TrapPanel : MonoBehaviour {
 
 	//instantiate the sparks prefab, then play broken animation
 	private void DoSparks(){
-		GameObject g = Instantiate(sparkParticle) as GameObject;
+		GameObject g = Instantiate(sparkParticle);
 		g.transform.SetParent(transform);
 		g.transform.position = myInterface.transform.position;
 		g.transform.localEulerAngles = new Vector3(0,0,0);
@@ -200,7 +200,7 @@ public class TrapPanel : MonoBehaviour {
 
 				if (useEyeXIcon) {
 					if (!eyeXicon) {
-						eyeXicon = Instantiate ((GameObject)Resources.Load ("Prefabs/UI/Cursors/EyeXIconPrefab"), transform.position, Quaternion.identity) as GameObject;
+						eyeXicon = Instantiate ((GameObject)Resources.Load ("Prefabs/UI/Cursors/EyeXIconPrefab"), transform.position, Quaternion.identity);
 						eyeXicon.transform.SetParent (gameObject.transform);
 						eyeXicon.transform.localScale = Vector3.one;
 						eyeXicon.transform.localPosition = Vector3.zero + gameObject.GetComponent<BoxCollider> ().center;

@@ -187,7 +187,7 @@ public class TrapProp : MonoBehaviour
 		// assignedTrap is null, so this block is skipped.
 		if (TrapToSpawn != Trap.TrapType.Laser && DisarmEvent && assignedTrap) //we have to disarm these through a separate way, anything but laser doesnd't have ui, so the player character sets the "disarm" state for these traps.
 		{
-			GameObject disarmEvent = GameObject.Instantiate(DisarmEvent) as GameObject;
+			GameObject disarmEvent = GameObject.Instantiate(DisarmEvent);
 			disarmEvent.transform.parent = assignedTrap.transform;
 			disarmEvent.transform.localPosition = Vector3.zero;
 			disarmEvent.GetComponent<TrapDisarmHook>().Init(assignedTrap.GetComponent<Trap>());
@@ -319,7 +319,7 @@ public class TrapProp : MonoBehaviour
 				// becomes trap_SpawnMob.mesh.
 				if(mesh.name == "helper_mesh" && mesh.childCount > 0 && helper.spawnMesh)
 				{
-					newSpawnObj = GameObject.Instantiate(helper.spawnMesh) as GameObject;
+					newSpawnObj = GameObject.Instantiate(helper.spawnMesh);
 					newSpawnObj.name = "SpawnMob_mesh";
 					newSpawnObj.transform.parent = assignedTrap.transform;
 					newSpawnObj.transform.localPosition = mesh.localPosition;
@@ -331,7 +331,7 @@ public class TrapProp : MonoBehaviour
 				
 				if(mesh.name == "helper_particle" && helper.spawnParticle)
 				{
-					newSpawnObj = GameObject.Instantiate(helper.spawnParticle) as GameObject;
+					newSpawnObj = GameObject.Instantiate(helper.spawnParticle);
 					newSpawnObj.name = "SpawnMob_particle";
 					newSpawnObj.transform.parent = assignedTrap.transform;
 					newSpawnObj.transform.localPosition = mesh.localPosition;

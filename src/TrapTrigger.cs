@@ -53,7 +53,7 @@ public class TrapTrigger : MonoBehaviour
 
 	public virtual void SM_TrapTrigger()
 	{
-		if ((bool) TriggerOn_EnterNode) TriggerTrap();
+		if (TriggerOn_EnterNode) TriggerTrap();
 	}
 
 	public virtual void OnTriggerEnter(Collider other)
@@ -132,7 +132,7 @@ public class TrapTrigger : MonoBehaviour
 	{
 		// Needs press and release both on this object, input unlocked, an active trap, a disarm
 		// event and the player in reach.
-		if (_validMouseDown && !(PlayerControl.IsLocked()) && (bool) isActive && (bool) disarm_eventTrigger && PlayerIsWithinReach()) disarm_eventTrigger.Trigger();
+		if (_validMouseDown && !(PlayerControl.IsLocked()) && isActive && (bool) disarm_eventTrigger && PlayerIsWithinReach()) disarm_eventTrigger.Trigger();
 	}
 
 	public virtual void OnMouseUp()
@@ -181,11 +181,11 @@ public class TrapTrigger : MonoBehaviour
 		// A null party counts as empty, and destroyed entries are skipped.
 		for (int len = ((array != null) ? array.Length : 0); i < len; i++)
 		{
-			if ((bool)((UnityEngine.Object)array[i]))
+			if ((bool)array[i])
 			{
-				GameObject playerCharacter = (GameObject) array[i];
+				GameObject playerCharacter = array[i];
 				PlayerCharacter component = playerCharacter.GetComponent<PlayerCharacter>();
-				if (component.Class.InternalName.ToString() == className && ((Character)component).GetIsAlive() == b) return true;
+				if (component.Class.InternalName.ToString() == className && component.GetIsAlive() == b) return true;
 			}
 		}
 		return false;
@@ -195,10 +195,10 @@ public class TrapTrigger : MonoBehaviour
 	{
 		if (!(MP)) MP = MusicPlayer.GetInstance();
 		// Inactive triggers leave the cursor untouched at start.
-		if ((bool)isActive) UpdateCursor();
+		if (isActive) UpdateCursor();
 		InteractiveProp component = gameObject.GetComponent<InteractiveProp>();
 		// Stops the prop from being logged as destroyed when this trigger goes away.
-		if ((bool)((UnityEngine.Object)component)) component.ignoreDestructionLog = true;
+		if ((bool)component) component.ignoreDestructionLog = true;
 	}
 
 	public virtual void UpdateCursor()
@@ -217,6 +217,6 @@ public class TrapTrigger : MonoBehaviour
 	protected virtual bool PlayerIsWithinReach()
 	{
 		// Inclusive: a player exactly at disarm_range is in reach.
-		return ((!((double) Vector3.Distance(PlayerControl.GetInstance().transform.position, transform.position) <= (double) disarm_range)) ? false : true);
+		return ((!((double) Vector3.Distance(PlayerControl.GetInstance().transform.position, transform.position) <= disarm_range)) ? false : true);
 	}
 }

@@ -25,13 +25,13 @@ public class TrapTrigger_PressurePlate : TrapTrigger
 
 	public override void OnMouseUpAsButton()
 	{
-		if (_validMouseDown && !(PlayerControl.IsLocked()) && (bool) isActive && (bool) PlayerIsWithinReach()) SM_Disarmed();
+		if (_validMouseDown && !(PlayerControl.IsLocked()) && isActive && PlayerIsWithinReach()) SM_Disarmed();
 	}
 
 	public virtual void OnDestroy()
 	{
 		// Skipped during shutdown, where the material may already be gone.
-		if ((bool) Game.IsQuitting) return;
+		if (Game.IsQuitting) return;
 		if ((bool) myMaterial) UnityEngine.Object.DestroyImmediate(myMaterial);
 	}
 
@@ -48,7 +48,7 @@ public class TrapTrigger_PressurePlate : TrapTrigger
 	public override void SM_Disarmed()
 	{
 		// Counts toward the trap objective only when the plate was still active.
-		if ((bool) isActive && (bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
+		if (isActive && (bool) Game.GetMission()) Game.GetMission().AdjustObjectiveAmount("PAR_TRAP", 1);
 		if ((bool) MP && FMOD_disarmSound != string.Empty) MP.PlaySound(FMOD_disarmSound, gameObject);
 		isActive = false;
 		CursorManager.SetCursor(null);
@@ -58,7 +58,7 @@ public class TrapTrigger_PressurePlate : TrapTrigger
 		{
 			myMaterial.mainTexture = disarmed;
 			// Turns off the glow on shaders that have an emission colour.
-			if ((bool) myMaterial.HasProperty("_EmissionColor")) myMaterial.SetColor("_EmissionColor", Color.black);
+			if (myMaterial.HasProperty("_EmissionColor")) myMaterial.SetColor("_EmissionColor", Color.black);
 		}
 		base.SM_Disarmed();
 		// Only runs when no cursor was cached; a cursor already cached is left in place.

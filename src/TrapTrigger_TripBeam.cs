@@ -55,7 +55,7 @@ public class TrapTrigger_TripBeam : TrapTrigger
 	public override void Start()
 	{
 		base.Start();
-		if ((bool) triggerIsHidden)
+		if (triggerIsHidden)
 		{
 			// Uses the serialized particle array; it is only refreshed from children in reset or
 			// disarm.
@@ -63,7 +63,7 @@ public class TrapTrigger_TripBeam : TrapTrigger
 			int i = 0;
 			for (int len = ((array != null) ? array.Length : 0); i < len; i++)
 			{
-				((Component)array[i]).gameObject.SetActive(false);
+				array[i].gameObject.SetActive(false);
 			}
 			foreach (GameObject eye in myEyes)
 			{
@@ -90,7 +90,7 @@ public class TrapTrigger_TripBeam : TrapTrigger
 	public override void OnMouseUpAsButton()
 	{
 		// Hidden beams cannot be disarmed by clicking.
-		if (!(triggerIsHidden) && _validMouseDown && !(PlayerControl.IsLocked()) && (bool) isActive && (bool) PlayerIsWithinReach()) SM_Disarmed();
+		if (!(triggerIsHidden) && _validMouseDown && !(PlayerControl.IsLocked()) && isActive && PlayerIsWithinReach()) SM_Disarmed();
 	}
 
 	public override void SM_Disarmed()

@@ -62,7 +62,7 @@ public class Trap_CamRadiation : Trap_CameraGun
 			if (idleEvent != null)
 			{
 				idleEvent.setVolume(MP.GetEffectVolume());
-				FMOD.ATTRIBUTES_3D attributes = FMODUnity.RuntimeUtils.To3DAttributes(gameObject, (Rigidbody)null);
+				FMOD.ATTRIBUTES_3D attributes = FMODUnity.RuntimeUtils.To3DAttributes(gameObject, null);
 				idleEvent.set3DAttributes(attributes);
 				idleEvent.start();
 			}

@@ -150,8 +150,8 @@ public class Trap_CameraGun : Trap {
 		DoReset ();
 		// This needs at least one node. The marker from SpawnMaker must exist before DoReset,
 		// because DoReset touches myScanMarker.
-		LookingAtNode = (ScanNode)Nodes [0];
-		LookingAtNode.MyNavNode = (NavNode)Nodes [0].MyNavNode;
+		LookingAtNode = Nodes[0];
+		LookingAtNode.MyNavNode = Nodes[0].MyNavNode;
 		nodeCounter = 0;
 
 		//Set up some materials
@@ -188,11 +188,11 @@ public class Trap_CameraGun : Trap {
 		// The marker lives under this camera's parent and starts on node 0, so Nodes must not be
 		// empty when this runs.
 		GameObject marker = (GameObject)Instantiate (Resources.Load ("Prefabs/Traps/Cam/TrapPart_Cam_ScanMarker"), transform.position, Quaternion.identity);
-		myScanMarker = (Trap_CameraScanMarker)marker.GetComponent<Trap_CameraScanMarker> ();
+		myScanMarker = marker.GetComponent<Trap_CameraScanMarker>();
 		myScanMarker.myCamGun = this;
 		marker.transform.parent = this.transform.parent.transform;
 		marker.transform.position = Nodes [0].MyNavNode.transform.position;
-		myLight = (Light)marker.GetComponentInChildren<Light> ();
+		myLight = marker.GetComponentInChildren<Light>();
 		if (myLight)
 			cachedLightIntensity = myLight.intensity;
 		if(myEyeParticle)
@@ -238,7 +238,7 @@ public class Trap_CameraGun : Trap {
 		ToggleContextCursor (false);
 		State = TrapState.Destroyed;
 		myScanMarker.gameObject.SetActive (false);
-		GameObject swap = (GameObject)Instantiate (deathEffect, transform.position, Quaternion.identity);
+		GameObject swap = Instantiate(deathEffect, transform.position, Quaternion.identity);
 		isActive = false;
 		this.gameObject.SetActive (false);
 	}

@@ -172,14 +172,14 @@ public class TrashBossDemoParticleController : MonoBehaviour
     public virtual void SmokeRight()
     {
         // Spawns at the origin and then moves to a fixed world spot left of centre (x = -1).
-        GameObject gameObject = (UnityEngine.Object.Instantiate(TrashBoss_GroundSmoke, new Vector3(0, 0, 0), Quaternion.identity) as GameObject);
+        GameObject gameObject = UnityEngine.Object.Instantiate(TrashBoss_GroundSmoke, new Vector3(0, 0, 0), Quaternion.identity);
         gameObject.transform.position = new Vector3(-1, -0.64f, 0.1f);
     }
 
     public virtual void SmokeLeft()
     {
         // Mirror of SmokeRight, at x = +1.
-        GameObject gameObject = (UnityEngine.Object.Instantiate(TrashBoss_GroundSmoke, new Vector3(0, 0, 0), Quaternion.identity) as GameObject);
+        GameObject gameObject = UnityEngine.Object.Instantiate(TrashBoss_GroundSmoke, new Vector3(0, 0, 0), Quaternion.identity);
         gameObject.transform.position = new Vector3(1, -0.64f, 0.1f);
     }
 

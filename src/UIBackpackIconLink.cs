@@ -16,7 +16,7 @@ public class UIBackpackIconLink : MonoBehaviour
         if( (bool) Backpack )
             this.Backpack.OnBeginDragItem( item );
         else
-            Debug.LogWarning( (object) "Backpack was null!" );
+            Debug.LogWarning("Backpack was null!");
     }
 
     public virtual void OnEndDragUIItem( UIItem item )
@@ -24,7 +24,7 @@ public class UIBackpackIconLink : MonoBehaviour
         if( (bool) Backpack )
             this.Backpack.OnEndDragItem( item );
         else
-            Debug.LogWarning( (object) "Backpack was null!" );
+            Debug.LogWarning("Backpack was null!");
     }
 
     public virtual void OnPointerClickUIItem( PointerEventData data )
@@ -32,6 +32,6 @@ public class UIBackpackIconLink : MonoBehaviour
         if( (bool) Backpack )
             this.Backpack.OnClickItem( data );
         else
-            Debug.LogWarning( (object) "Backpack was null!" );
+            Debug.LogWarning("Backpack was null!");
     }
 }

@@ -40,8 +40,8 @@ public class UICharacter_Debrief : UICharacter
 	{
 		if (this.Character)
 		{
-			(quickHealBtn as UnityEngine.Component).gameObject.SetActive(true);
-			(quickReviveBtn as UnityEngine.Component).gameObject.SetActive(false);
+			quickHealBtn.gameObject.SetActive(true);
+			quickReviveBtn.gameObject.SetActive(false);
 			// Cost is stored so the pay button charges exactly the figure the tooltip shows.
 			quickHealCost = medbay.HealRestoreCost(this.Character);
 			if (tip)
@@ -55,8 +55,8 @@ public class UICharacter_Debrief : UICharacter
 	{
 		if (this.Character)
 		{
-			(quickHealBtn as UnityEngine.Component).gameObject.SetActive(false);
-			(quickReviveBtn as UnityEngine.Component).gameObject.SetActive(true);
+			quickHealBtn.gameObject.SetActive(false);
+			quickReviveBtn.gameObject.SetActive(true);
 			// Revive cost is given the current credits, so it is recomputed before paying in case
 			// credits changed.
 			quickReviveCost = medbay.getReviveCost(this.Character, Game.GetPlayerInfo().Inventory.GetCredits());
@@ -76,7 +76,7 @@ public class UICharacter_Debrief : UICharacter
 				Game.GetPlayerInfo().Inventory.AdjustCredits(-quickHealCost);
 				this.Character.RestoreHealth();
 				this.SetCharacter(this.Character);
-				(quickHealBtn as UnityEngine.Component).gameObject.SetActive(false);
+				quickHealBtn.gameObject.SetActive(false);
 				if (tip)
 				{
 					tip.Hide();
@@ -114,7 +114,7 @@ public class UICharacter_Debrief : UICharacter
 				{
 					SyndromeManager.GetInstance().ApplySyndrome("MISSING_PARTS", this.Character);
 				}
-				(quickReviveBtn as UnityEngine.Component).gameObject.SetActive(false);
+				quickReviveBtn.gameObject.SetActive(false);
 				if (tip)
 				{
 					tip.Hide();
@@ -148,7 +148,7 @@ public class UICharacter_Debrief : UICharacter
 	}
 	public virtual void Start()
 	{
-		(MusicPlayer.GetInstance() as MusicPlayer).PlayUiSound("event:/ui/victory_popup");
+		MusicPlayer.GetInstance().PlayUiSound("event:/ui/victory_popup");
 	}
 	public virtual void AddCharacter(PlayerCharacter c, int xp)
 	{
@@ -165,16 +165,16 @@ public class UICharacter_Debrief : UICharacter
 		g_workingXp = g_character.GetCurrentXp();
 		// Target is absolute XP at the current level. Example: 80 current plus 50 gained gives
 		// 130.
-		g_targetXp = (int)((float)g_workingXp + (float)g_xpIncoming);
-		g_xpMod = (float)g_xpIncoming / updateSpeed;
+		g_targetXp = (int)(g_workingXp + g_xpIncoming);
+		g_xpMod = g_xpIncoming / updateSpeed;
 		if (g_startingLevel >= CharacterLeveling.GetLevelCap())
 		{
 			g_xpIncoming = 0;
 			g_xpToLevel = 0;
 			g_workingXp = 0;
-			(xpGainedText as UnityEngine.Component).gameObject.SetActive(false);
-			(xpTextBrief as UnityEngine.Component).gameObject.SetActive(false);
-			(XpBar as UnityEngine.Component).gameObject.SetActive(false);
+			xpGainedText.gameObject.SetActive(false);
+			xpTextBrief.gameObject.SetActive(false);
+			XpBar.gameObject.SetActive(false);
 			levelText.text = "LEVEL " + g_startingLevel;
 			_isUpdating = false;
 			_isComplete = true;
@@ -188,7 +188,7 @@ public class UICharacter_Debrief : UICharacter
 			{
 				// Bar fill is working XP over XP needed, in the range 0 to 1. Example: 80 of 100
 				// gives 0.8.
-				XpBar.size = (((float)1f * (float)g_workingXp) / ((float)1f * (float)g_xpToLevel));
+				XpBar.size = (((float)1f * g_workingXp) / ((float)1f * g_xpToLevel));
 			}
 			_isUpdating = true;
 		}
@@ -198,7 +198,7 @@ public class UICharacter_Debrief : UICharacter
 		if (_isUpdating && g_workingXp <= g_targetXp)
 		{
 			g_workingXp += g_xpMod * UnityEngine.Time.deltaTime;
-			(MusicPlayer.GetInstance() as MusicPlayer).PlayUiSound("event:/ui/victory_exp");
+			MusicPlayer.GetInstance().PlayUiSound("event:/ui/victory_exp");
 			// On crossing the threshold both working and target XP drop by the threshold, so the
 			// remainder carries into the next level. Example: 130 of 100 becomes 30 at the next
 			// level.
@@ -218,10 +218,10 @@ public class UICharacter_Debrief : UICharacter
 				g_workingXp = g_targetXp;
 				_isUpdating = false;
 			}
-			xpTextBrief.text = UnityEngine.Mathf.Round((float)g_workingXp) + " / " + g_xpToLevel;
+			xpTextBrief.text = UnityEngine.Mathf.Round(g_workingXp) + " / " + g_xpToLevel;
 			if ((XpBar != null))
 			{
-				XpBar.size = (((float)1f * (float)g_workingXp) / ((float)1f * (float)g_xpToLevel));
+				XpBar.size = (((float)1f * g_workingXp) / ((float)1f * g_xpToLevel));
 			}
 		}
 		// Complete skips the animation by snapping to the target on each frame.
@@ -235,7 +235,7 @@ public class UICharacter_Debrief : UICharacter
 		// Unity null check: skips the popup if this component has been destroyed.
 		if (this)
 		{
-			(MusicPlayer.GetInstance() as MusicPlayer).PlayUiSound("event:/ui/victory_levelup");
+			MusicPlayer.GetInstance().PlayUiSound("event:/ui/victory_levelup");
 			UnityEngine.GameObject go = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(levelupPanel);
 			// Parented without keeping world position, then only x is aligned to this card.
 			go.transform.SetParent(this.transform, false);

@@ -33,7 +33,7 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 		{
 			cost = medbayPanel.getReviveCost(selectedChar, playerInventory.GetCredits());
 			reviveTooltip.updateTooltip(selectedChar, cost);
-			(reviveTooltip as UnityEngine.Component).gameObject.SetActive(true);
+			reviveTooltip.gameObject.SetActive(true);
 		}
 	}
 	public virtual void hideTooltip()
@@ -41,14 +41,14 @@ public class UICharacter_Selectable : UICharacter, UnityEngine.EventSystems.IPoi
 		if (reviveTooltip != null)
 		{
 			reviveTooltip.clearTooltip();
-			(reviveTooltip as UnityEngine.Component).gameObject.SetActive(false);
+			reviveTooltip.gameObject.SetActive(false);
 		}
 	}
 	public virtual void contextAction()
 	{
 		Boolean active = true;
 		// Abilities refresh only while the reset-points button is visible in the hierarchy.
-		if ((medbayPanel.resetPointsButton as UnityEngine.Component).gameObject.activeInHierarchy == active)
+		if (medbayPanel.resetPointsButton.gameObject.activeInHierarchy == active)
 		{
 			medbayPanel.refreshAbilities();
 		}

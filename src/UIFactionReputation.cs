@@ -105,35 +105,35 @@ public class UIFactionReputation : UnityEngine.MonoBehaviour
 				// bar to 0.4. Zero hides both bars.
 				if (repVal > 0)
 				{
-					(slider_positive as UnityEngine.Component).gameObject.SetActive(true);
+					slider_positive.gameObject.SetActive(true);
 					slider_positive.fillAmount = repVal / 100f;
-					(slider_negative as UnityEngine.Component).gameObject.SetActive(false);
+					slider_negative.gameObject.SetActive(false);
 				}
 				else if (repVal < 0)
 				{
-					(slider_negative as UnityEngine.Component).gameObject.SetActive(true);
+					slider_negative.gameObject.SetActive(true);
 					slider_negative.fillAmount = System.Math.Abs(repVal) / 100f;
-					(slider_positive as UnityEngine.Component).gameObject.SetActive(false);
+					slider_positive.gameObject.SetActive(false);
 				}
 				else
 				{
-					(slider_positive as UnityEngine.Component).gameObject.SetActive(false);
-					(slider_negative as UnityEngine.Component).gameObject.SetActive(false);
+					slider_positive.gameObject.SetActive(false);
+					slider_negative.gameObject.SetActive(false);
 				}
 			}
 			if (ReputationValueText != null)
 			{
 				// Reputation is already an int; the floor changes nothing and the result is
 				// converted to text.
-				ReputationValueText.text = UnityEngine.Mathf.FloorToInt((float)_reputation.Reputation) + String.Empty;
+				ReputationValueText.text = UnityEngine.Mathf.FloorToInt(_reputation.Reputation) + String.Empty;
 				ReputationValueText.color = repCol;
 				ReputationValueText.enabled = true;
 			}
 			if (ReputationSlider != null)
 			{
-				ReputationSlider.value = (float)_reputation.Reputation;
+				ReputationSlider.value = _reputation.Reputation;
 				// The handle takes the reputation color so the slider matches the value text.
-				UnityEngine.UI.Image imgComp = (ReputationSlider.handleRect as UnityEngine.Component).GetComponent<UnityEngine.UI.Image>();
+				UnityEngine.UI.Image imgComp = ReputationSlider.handleRect.GetComponent<UnityEngine.UI.Image>();
 				if (imgComp != null)
 				{
 					imgComp.color = repCol;

@@ -1866,7 +1866,7 @@ public class UIItem : MonoBehaviour
                 if (_item.Type == InventoryItem.ItemType.Medkit && tooltipTag == string.Empty) { tooltipTag = "Right-click to heal this character"; }
                 //--Item is an enhancement that applies to a certain equipment type
                 Item_Enhancement iE = _item as Item_Enhancement;
-                if (iE as Item_Enhancement && tooltipTag == string.Empty) {
+                if (iE && tooltipTag == string.Empty) {
                     // Use only for an armor category item
                     if (iE.Use_ArmorCategory) { tooltipTag = "Right-click to enhance equipped " + iE.Req_ArmorCategory.ToString().ToLower() + " " + iE.AppliesTo.ToString().ToLower(); }
                     // Universal

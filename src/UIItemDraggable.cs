@@ -179,7 +179,7 @@ public class UIItemDraggable : UIItem, IPointerClickHandler, IBeginDragHandler, 
 
 			// The static activeDragItem is how OnDrop on the target slot finds the source slot.
 			activeDragItem = this;
-			_dragIcon = MonoBehaviour.Instantiate(DraggablePrefab) as UIItem;
+			_dragIcon = MonoBehaviour.Instantiate(DraggablePrefab);
 
 			if(!dragContainer)
 				dragContainer = GameObject.Find("dragContainer");

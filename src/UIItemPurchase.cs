@@ -100,7 +100,7 @@ public class UIItemPurchase : UIItem, IPointerClickHandler, IBeginDragHandler, I
 
 		else if(dragContainer && draggablePrefab != null && _item != null)
 		{
-			_purchaseIcon = MonoBehaviour.Instantiate(draggablePrefab) as UIItem;
+			_purchaseIcon = MonoBehaviour.Instantiate(draggablePrefab);
 
 			_purchaseIcon.SetItem(_item);
 			_purchaseIcon.transform.SetParent(dragContainer.transform, false);

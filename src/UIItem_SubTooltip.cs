@@ -25,7 +25,7 @@ public class UIItem_SubTooltip : UIItem_Tooltip
     public override void SetItem( InventoryItem item )
     {
         InventoryItem equippedItem = this.getEquippedItem( item );
-        if( item != (UnityEngine.Object) equippedItem )
+        if( item != equippedItem)
         {
             this._item = equippedItem;
             this.Refresh();
@@ -44,7 +44,7 @@ public class UIItem_SubTooltip : UIItem_Tooltip
     {
         InventoryItem.ItemType type = tooltipItem.Type;
         InventoryItem inventoryItem;
-        if( (UnityEngine.Object) this._activeCharacter != (UnityEngine.Object) null ) 
+        if(_activeCharacter != null) 
         {
             if( ((Enum)(object) type).ToString() == "Weapon" )
             {
@@ -68,7 +68,7 @@ public class UIItem_SubTooltip : UIItem_Tooltip
 
     public virtual void characterEquip()
     {
-        if( !((UnityEngine.Object) this.equipText != (UnityEngine.Object) null) )
+        if( !(equipText != null) )
             return;
         this.equipText.text = RuntimeServices.op_Addition( this._activeCharacter.DisplayName, " Currently Equipped:" );
     }

@@ -54,7 +54,7 @@ public class UIItem_Tooltip : UIItem
     {
         // Kept invisible until Check has finished positioning it over a frame, so the player never
         // sees it jump.
-        if( (bool) (UnityEngine.Object) this.canvasGroup )
+        if( (bool)canvasGroup)
             this.canvasGroup.alpha = 0f;
         this.ResetStatCompare();
         this.Align();
@@ -72,7 +72,7 @@ public class UIItem_Tooltip : UIItem
     /// </summary>
     public override void hideTooltip()
     {
-        if( (bool) (UnityEngine.Object) this.bgcontent )
+        if( (bool)bgcontent)
         {
             Vector2 pivot = this.bgcontent.pivot;
             pivot.x = 0f;
@@ -81,7 +81,7 @@ public class UIItem_Tooltip : UIItem
         this.specialCurrencySprite = null;
         this.specialCurrencyText = string.Empty;
         this.tooltipContent.SetActive( false );
-        if( (UnityEngine.Object) this.subTooltip != (UnityEngine.Object) null )
+        if(subTooltip != null)
             this.subTooltip.gameObject.SetActive( false );
     }
 
@@ -99,7 +99,7 @@ public class UIItem_Tooltip : UIItem
         localPosition = this.transform.localPosition;
         localPosition.z = 0f;
         this.transform.localPosition = localPosition;
-        if( (bool) (UnityEngine.Object) this._item && (bool) (UnityEngine.Object) this._item.uiItem )
+        if( (bool)_item && (bool)_item.uiItem)
         {
             localPosition = this.transform.localPosition;
             localPosition.x = this.transform.localPosition.x + this._item.uiItem.extraOffsetX;
@@ -118,28 +118,28 @@ public class UIItem_Tooltip : UIItem
     private IEnumerator Check()
     {
         // Characters that are not available get no tooltip at all.
-        if( (bool) (UnityEngine.Object) this._activeCharacter && !this._activeCharacter.GetAvailable() )
+        if( (bool)_activeCharacter && !this._activeCharacter.GetAvailable() )
         {
             this.hideTooltip();
             yield break;
         }
         this.tooltipContent.SetActive( true );
-        if( (UnityEngine.Object) this.subTooltip != (UnityEngine.Object) null )
+        if(subTooltip != null)
         {
             this.subTooltip.gameObject.SetActive( true );
             this.subTooltip.SetItem( this._item );
             this.subTooltip.setCharacter( this._activeCharacter );
         }
-        if( (bool) (UnityEngine.Object) this._item && !this._item.GetIsCrated() )
+        if( (bool)_item && !this._item.GetIsCrated() )
         {
-            if( (bool) (UnityEngine.Object) this._item.uiItem )
+            if( (bool)_item.uiItem)
             {
-                if( (bool) (UnityEngine.Object) this._item.GetOwner() )
+                if( (bool)this._item.GetOwner())
                 {
                     PlayerCharacter owner = (object) this._item.GetOwner() as PlayerCharacter;
                     // Mercenaries and NPCs never get stat comparisons, and the flag on the icon
                     // stays cleared afterwards.
-                    if( (bool) (UnityEngine.Object) owner && ( owner.isMerc || owner.isNpc || owner.isNPC ) )
+                    if( (bool)owner && ( owner.isMerc || owner.isNpc || owner.isNPC ) )
                         this._item.uiItem.DoStatCompare = false;
                 }
                 if( this._item.uiItem.DoStatCompare )
@@ -151,16 +151,16 @@ public class UIItem_Tooltip : UIItem
         Vector3 localPosition = this.transform.localPosition;
         localPosition.z = 0f;
         this.transform.localPosition = localPosition;
-        if( (bool) (UnityEngine.Object) this.tooltipAnchor && (bool) (UnityEngine.Object) this._item && (bool) (UnityEngine.Object) this._item.uiItem )
+        if( (bool)tooltipAnchor && (bool)_item && (bool)_item.uiItem)
         {
             Vector3 position = this.transform.position;
             // An icon to the right of the anchor flips the tooltip to its left. Pivot x = 1 makes
             // the background grow leftward from that point.
             if( this._item.uiItem.transform.position.x > this.tooltipAnchor.transform.position.x )
             {
-                if( (bool) (UnityEngine.Object) this.posLeftLocator )
+                if( (bool)posLeftLocator)
                 {
-                    if( (bool) (UnityEngine.Object) this.bgcontent )
+                    if( (bool)bgcontent)
                     {
                         Vector2 pivot = this.bgcontent.pivot;
                         pivot.x = 1f;
@@ -175,9 +175,9 @@ public class UIItem_Tooltip : UIItem
                     this.transform.position = position;
                 }
             }
-            else if( (bool) (UnityEngine.Object) this.posRightLocator )
+            else if( (bool)posRightLocator)
             {
-                if( (bool) (UnityEngine.Object) this.bgcontent )
+                if( (bool)bgcontent)
                 {
                     Vector2 pivot = this.bgcontent.pivot;
                     pivot.x = 0f;
@@ -200,7 +200,7 @@ public class UIItem_Tooltip : UIItem
         localPosition = this.transform.localPosition;
         localPosition.z = 0f;
         this.transform.localPosition = localPosition;
-        if( (bool) (UnityEngine.Object) this.tooltipAnchorY && (bool) (UnityEngine.Object) this.contentBottomLoc )
+        if( (bool)tooltipAnchorY && (bool)contentBottomLoc)
         {
             // Example: bottom at -3, anchor at 0, yBuffer -0.5. Then -3.5 < 0, diff is -3, and y
             // rises by 3.5.
@@ -215,7 +215,7 @@ public class UIItem_Tooltip : UIItem
             localPosition.z = 0f;
             this.transform.localPosition = localPosition;
         }
-        if( (bool) (UnityEngine.Object) this.canvasGroup )
+        if( (bool)canvasGroup)
             this.canvasGroup.alpha = 1f;
     }
 
@@ -225,7 +225,7 @@ public class UIItem_Tooltip : UIItem
     /// </summary>
     public static UIItem_Tooltip GetInstance()
     {
-        if( (UnityEngine.Object) UIItem_Tooltip._instance == (UnityEngine.Object) null )
+        if(_instance == null)
             UIItem_Tooltip._instance = ( ( UIItem_Tooltip ) (  UnityEngine.Object.FindObjectOfType( typeof ( UIItem_Tooltip ) ) ) );
         return UIItem_Tooltip._instance;
     }

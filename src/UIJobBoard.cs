@@ -60,7 +60,7 @@ public class UIJobBoard : MonoBehaviour
 				else if(!isHackshop && m.GetPrimaryObjective().GetObjectiveType() == MissionObjective.PrimaryObjectiveType.HackingOnly)
 					continue;
 
-				listing	=	Instantiate(ListingPrefab) as UI_JobListing;
+				listing	=	Instantiate(ListingPrefab);
 				listing.setMission(m);
 
 				listing.transform.SetParent(ListingGrid.transform, false);
@@ -90,7 +90,7 @@ public class UIJobBoard : MonoBehaviour
 				else if(!isHackshop && m.GetPrimaryObjective().GetObjectiveType() == MissionObjective.PrimaryObjectiveType.HackingOnly)
 					continue;
 
-				listing = Instantiate(ListingPrefab) as UI_JobListing;
+				listing = Instantiate(ListingPrefab);
 				listing.setMission(m);
 				listing.transform.SetParent(ListingGrid.transform, false);
 				listing.Board = this;
@@ -101,7 +101,7 @@ public class UIJobBoard : MonoBehaviour
 		// The regular board offers skip-turn only once the progression index reaches 4.
 		if (!isHackshop && pi && pi.ProgressionIndex >= 4 && skipTurnPrefab)
 		{
-			listing = Instantiate(skipTurnPrefab) as UI_JobListing;
+			listing = Instantiate(skipTurnPrefab);
 			listing.setMission(null);
 			listing.transform.SetParent(ListingGrid.transform, false);
 			listing.Board = this;

@@ -16,6 +16,6 @@ public class UIStashIconLink : MonoBehaviour
         if( button == PointerEventData.InputButton.Left )
             return;
         if( button == PointerEventData.InputButton.Right && (bool) this.Stash )
-            this.Stash.DropFromStashToBackpack( ( BaseEventData ) data );
+            this.Stash.DropFromStashToBackpack(data);
     }
 }

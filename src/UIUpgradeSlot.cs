@@ -103,7 +103,7 @@ public class UIUpgradeSlot : MonoBehaviour
 	public virtual void SetItem(InventoryItem item)
 	{
 		if (!(bool) this._inventory)
-			this._inventory = (PlayerInventory) Game.GetPlayerInfo().Inventory;
+			this._inventory = Game.GetPlayerInfo().Inventory;
 		this._item = item;
 		if ((bool) this._item)
 			this.MP.PlayUiPreset("equip");
@@ -132,7 +132,7 @@ public class UIUpgradeSlot : MonoBehaviour
 			this.bg.sizeDelta = new Vector2(this.bg.rect.width, this.shortHeight);
 			if ((bool) this._item)
 			{
-				((Component) this.upgradeButton).gameObject.SetActive(true);
+				upgradeButton.gameObject.SetActive(true);
 				this.bg.sizeDelta = new Vector2(this.bg.rect.width, this.tallHeight);
 				if ((bool) this.credObj)
 					this.credObj.SetActive(true);
@@ -140,14 +140,14 @@ public class UIUpgradeSlot : MonoBehaviour
 					this.clearItemBtn.SetActive(true);
 			}
 			this.upgradeCostText.text = this._item.NextUpgradeCost().ToString();
-			((Component) this.upgradeCostText).gameObject.SetActive(true);
-			((Selectable) this.upgradeButton).interactable = true;
-			((Graphic) this.upgradeCostText).color = Color.white;
+			upgradeCostText.gameObject.SetActive(true);
+			upgradeButton.interactable = true;
+			upgradeCostText.color = Color.white;
 			this.upgradeCredIcon.SetActive(true);
 			if (this._item.GetUpgradeLevel() == this._item.MaxUpgradeLevel())
 			{
-				((Component) this.upgradeCostText).gameObject.SetActive(false);
-				((Selectable) this.upgradeButton).interactable = false;
+				upgradeCostText.gameObject.SetActive(false);
+				upgradeButton.interactable = false;
 				this.upgradeLeadText.text = "All Upgrades Active";
 				this.upgradeCredIcon.SetActive(false);
 			}
@@ -162,13 +162,13 @@ public class UIUpgradeSlot : MonoBehaviour
 			this.noCred.SetActive(false);
 			if (this._inventory.Credits < this._item.NextUpgradeCost())
 			{
-				((Component) this.upgradeButton).gameObject.SetActive(false);
+				upgradeButton.gameObject.SetActive(false);
 				this.noCred.SetActive(true);
 				this.noCredText.text = this._item.NextUpgradeCost().ToString();
 			}
 			if (this.itemTooltip != null)
 			{
-				((UIItem) this.itemTooltip).Refresh();
+				itemTooltip.Refresh();
 				this.itemTooltip.tooltipContent.SetActive(true);
 				this.itemTooltip.SetItem(this._item);
 			}
@@ -177,7 +177,7 @@ public class UIUpgradeSlot : MonoBehaviour
 			else
 			{
 				this.upgrade_none.SetActive(false);
-				this.nextUpgrade = (Transform) null;
+				this.nextUpgrade = null;
 				for (int index = 0; index < this._item.MaxUpgradeLevel(); ++index)
 				{
 					if (index < this._item.MaxUpgradeLevel())
@@ -263,14 +263,14 @@ public class UIUpgradeSlot : MonoBehaviour
 	public virtual void Clear()
 	{
 		this.ClearUpgradeText();
-		this._inventory = (PlayerInventory) null;
-		this._item = (InventoryItem) null;
+		this._inventory = null;
+		this._item = null;
 		this.upgradeCostText.text = string.Empty;
-		((UIItem) this.itemTooltip).Clear();
+		itemTooltip.Clear();
 		this.itemTooltip.tooltipContent.SetActive(false);
-		((Selectable) this.upgradeButton).interactable = true;
-		((Component) this.upgradeButton).gameObject.SetActive(false);
-		((Graphic) this.upgradeCostText).color = Color.white;
+		upgradeButton.interactable = true;
+		upgradeButton.gameObject.SetActive(false);
+		upgradeCostText.color = Color.white;
 		this.bankWidget.Clear();
 		this.upgradeCredIcon.SetActive(false);
 		if ((bool) this.credObj)

@@ -25,9 +25,9 @@ public class UIUpgrade_CharacterGear : MonoBehaviour
 
 	public virtual void setItems()
 	{
-		((UIItem) weaponSlot).SetItem((InventoryItem) _inventory.GetWeapon());
-		((UIItem) armorSlot).SetItem((InventoryItem) _inventory.GetArmor());
-		((UIItem) shieldSlot).SetItem((InventoryItem) _inventory.GetShield());
+		weaponSlot.SetItem(_inventory.GetWeapon());
+		armorSlot.SetItem(_inventory.GetArmor());
+		shieldSlot.SetItem(_inventory.GetShield());
 		weaponSlot.itemTooltip = itemTooltip;
 		armorSlot.itemTooltip = itemTooltip;
 		shieldSlot.itemTooltip = itemTooltip;
@@ -40,7 +40,7 @@ public class UIUpgrade_CharacterGear : MonoBehaviour
 		if (!(tooltipTag != string.Empty))
 			return;
 		itemTooltip.RightMousePrompt.text = tooltipTag;
-		((Component) itemTooltip.RightMousePrompt).gameObject.SetActive(true);
+		itemTooltip.RightMousePrompt.gameObject.SetActive(true);
 		weaponSlot.tooltipTag = tooltipTag;
 		armorSlot.tooltipTag = tooltipTag;
 		shieldSlot.tooltipTag = tooltipTag;

@@ -404,7 +404,7 @@ public class UIVendor : MonoBehaviour
 					if (specialCurrency == String.Empty)
 					{
 						// Truncates toward zero before the minMarkup floor is applied.
-						item.VendorMarkup = (int)((float)item.SellValue * priceMarkup);
+						item.VendorMarkup = (int)(item.SellValue * priceMarkup);
 						if (item.VendorMarkup < minMarkup)
 						{
 							item.VendorMarkup = minMarkup;

@@ -154,7 +154,7 @@ public class UI_CharacterStats : UICharacter
             {
                 // Only a PlayerCharacter has an experience modifier, so other characters skip this
                 // block and the shield and resistance texts are still filled.
-                var xpBoost = (Character as PlayerCharacter).GetExpMod();
+                var xpBoost = Character.GetExpMod();
                 mod = 0;
                 foreach (Syndrome s in ss)
                     if (s != null)

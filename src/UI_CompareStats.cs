@@ -26,7 +26,7 @@ public class UI_CompareStats : MonoBehaviour
         // Taken from the stat panel on every call, so whatever is assigned in the inspector is
         // replaced.
         this.Character = statPanel.Character;
-        if( !((UnityEngine.Object) item) ) return;
+        if( !item) return;
         // Saved before equipping, because equipping can move the item's transform. The item handed
         // back at the end is put under this parent.
         Transform transform = item.transform.parent;
@@ -34,53 +34,53 @@ public class UI_CompareStats : MonoBehaviour
         // The returned item is treated as the one displaced. The stats read below are the ones the
         // character would have with the hovered item.
         oldItem = this.Character.Inventory.Equip( item, true, true );
-        int num2 = (int)((Character) this.Character).GetMinDamage();
-        int num3 = (int)((Character) this.Character).GetMaxDamage();
-        int num4 = (int)((Character) this.Character).GetAttackSpeed();
-        int num5 = (int)((Character) this.Character).GetAccuracy();
+        int num2 = (int)Character.GetMinDamage();
+        int num3 = (int)Character.GetMaxDamage();
+        int num4 = (int)Character.GetAttackSpeed();
+        int num5 = (int)Character.GetAccuracy();
         // Crit is stored as a fraction and shown as a whole percent, e.g. 0.157 gives 16.
-        int num6 = (int) Mathf.Round( ((Character) this.Character).GetCritChance() * 100 );
-        int num7 = (int)((Character) this.Character).GetMaxHealth();
-        float num8 = ((Character) this.Character).GetDamageReduction();
-        int num9 = (int)((Character) this.Character).GetDodgeChance();
+        int num6 = (int) Mathf.Round(Character.GetCritChance() * 100 );
+        int num7 = (int)Character.GetMaxHealth();
+        float num8 = Character.GetDamageReduction();
+        int num9 = (int)Character.GetDodgeChance();
         Item_Shield shield = this.Character.Inventory.GetShield();
-        int num10 = (int)((Character) this.Character).GetShieldMaxCapacity();
+        int num10 = (int)Character.GetShieldMaxCapacity();
         int num11 = (int)shield.DamageReduction;
         // Equips the displaced item again, so every Get call after this returns the current stats.
         // The comparisons below rely on that.
         InventoryItem newItem = this.Character.Inventory.Equip( oldItem, true, true );
-        if( ((UnityEngine.Object) newItem) )
+        if(newItem)
             newItem.transform.parent = transform;
         // Each block changes only stats that differ. It shows the would-be value and uses upColor
         // unless the value is lower than the current one.
-        if( (UnityEngine.Object) statPanel.HealthText != (UnityEngine.Object) null && num7 != ((Character) this.Character).GetMaxHealth() )
+        if(statPanel.HealthText != null && num7 != Character.GetMaxHealth() )
         {
             statPanel.HealthText.text = num7.ToString();
             statPanel.HealthText.color = upColor;
             arrows[0].enabled = true;
-            if( num7 < ((Character) this.Character).GetMaxHealth() )
+            if( num7 < Character.GetMaxHealth() )
             {                
                 statPanel.HealthText.color = downColor;
                 arrows[0].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.damageText != (UnityEngine.Object) null && num3 != ((Character) this.Character).GetMaxDamage() )
+        if(statPanel.damageText != null && num3 != Character.GetMaxDamage() )
         {
             statPanel.damageText.text = RuntimeServices.op_Addition( RuntimeServices.op_Addition( num2, " - " ), num3 );
             statPanel.damageText.color = upColor;
             arrows[1].enabled = true;
-            if( num3 < ((Character) this.Character).GetMaxDamage() )
+            if( num3 < Character.GetMaxDamage() )
             {                
                 statPanel.damageText.color = downColor;
                 arrows[1].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.critText != (UnityEngine.Object) null && num6 != Mathf.Round( ((Character) this.Character).GetCritChance() * 100 ) )
+        if(statPanel.critText != null && num6 != Mathf.Round(Character.GetCritChance() * 100 ) )
         {
             statPanel.critText.text = RuntimeServices.op_Addition( num6, "%" );
             statPanel.critText.color = upColor;
             arrows[2].enabled = true;
-            if( num6 < Mathf.Round( ((Character) this.Character).GetCritChance() * 100 ) )
+            if( num6 < Mathf.Round(Character.GetCritChance() * 100 ) )
             {
                 statPanel.critText.color = downColor;
                 arrows[2].sprite = downArrow;
@@ -88,58 +88,58 @@ public class UI_CompareStats : MonoBehaviour
         }
         // Attack speed is in time units, so a larger value counts as worse. This is the only
         // comparison with the test reversed.
-        if( (UnityEngine.Object) statPanel.speedText != (UnityEngine.Object) null && num4 != ((Character) this.Character).GetAttackSpeed() )
+        if(statPanel.speedText != null && num4 != Character.GetAttackSpeed() )
         {
             statPanel.speedText.text = RuntimeServices.op_Addition( num4, " TU" );
             statPanel.speedText.color = upColor;
             arrows[3].enabled = true;
-            if( num4 > ((Character) this.Character).GetAttackSpeed() )
+            if( num4 > Character.GetAttackSpeed() )
             {
                 statPanel.speedText.color = downColor;
                 arrows[3].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.accuracyText != (UnityEngine.Object) null && num5 != ((Character) this.Character).GetAccuracy() )
+        if(statPanel.accuracyText != null && num5 != Character.GetAccuracy() )
         {
             statPanel.accuracyText.text = RuntimeServices.op_Addition( num5, "%" );
             statPanel.accuracyText.color = upColor;
             arrows[4].enabled = true;
-            if( num5 < ((Character) this.Character).GetAccuracy() )
+            if( num5 < Character.GetAccuracy() )
             {
                 statPanel.accuracyText.color = downColor;
                 arrows[4].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.reductionText != (UnityEngine.Object) null && num8 != ((Character) this.Character).GetDamageReduction() )
+        if(statPanel.reductionText != null && num8 != Character.GetDamageReduction() )
         {
             // num8 is a fraction here, so the value is scaled by 100 and rounded. For
             // example, 0.25 is shown as 25%.
             statPanel.reductionText.text = RuntimeServices.op_Addition( Mathf.Round( (float)( num8 * 100 ) ), "%" );
             statPanel.reductionText.color = upColor;
             arrows[5].enabled = true;
-            if( num8 < ((Character) this.Character).GetDamageReduction() )
+            if( num8 < Character.GetDamageReduction() )
             {
                 statPanel.reductionText.color = downColor;
                 arrows[5].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.dodgeText != (UnityEngine.Object) null && num9 != ((Character) this.Character).GetDodgeChance() )
+        if(statPanel.dodgeText != null && num9 != Character.GetDodgeChance() )
         {
             statPanel.dodgeText.text = RuntimeServices.op_Addition( num9, "%" );
             statPanel.dodgeText.color = upColor;
             arrows[6].enabled = true;
-            if( num9 < ((Character) this.Character).GetDodgeChance() )
+            if( num9 < Character.GetDodgeChance() )
             {
                 statPanel.dodgeText.color = downColor;
                 arrows[6].sprite = downArrow;
             }
         }
-        if( (UnityEngine.Object) statPanel.shieldchargeText != (UnityEngine.Object) null && num10 != ((Character) this.Character).GetShieldMaxCapacity() )
+        if(statPanel.shieldchargeText != null && num10 != Character.GetShieldMaxCapacity() )
         {
             statPanel.shieldchargeText.text = num10.ToString();
             statPanel.shieldchargeText.color = upColor;
             arrows[7].enabled = true;
-            if( num10 < ((Character) this.Character).GetShieldMaxCapacity() )
+            if( num10 < Character.GetShieldMaxCapacity() )
             {
                 statPanel.shieldchargeText.color = downColor;
                 arrows[7].sprite = downArrow;
@@ -147,7 +147,7 @@ public class UI_CompareStats : MonoBehaviour
         }
         // The last block returns early instead of nesting. An unchanged shield value leaves arrow
         // 8 hidden.
-        if( !( (UnityEngine.Object) statPanel.shieldText != (UnityEngine.Object) null ) || num11 == this.Character.Inventory.GetShield().DamageReduction )
+        if( !(statPanel.shieldText != null) || num11 == this.Character.Inventory.GetShield().DamageReduction )
             return;
         statPanel.shieldText.text = RuntimeServices.op_Addition( num11, " DMG" );
         statPanel.shieldText.color = upColor;

@@ -281,7 +281,7 @@ public class UI_EffectLongList : MonoBehaviour
 		bool truein = true;
 		foreach ( Effect effect in e ) 
 			if (effect && effect.display_name != string.Empty) {
-					instance = (UI_Effect_Long) Instantiate(EffectPrefab) as UI_Effect_Long;
+					instance = Instantiate(EffectPrefab);
 					// Parenting with world position kept can leave odd scale and depth, so scale
 					// and z are reset after.
 					instance.transform.SetParent(list, true);

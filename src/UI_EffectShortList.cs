@@ -60,7 +60,7 @@ public class UI_EffectShortList : UnityEngine.MonoBehaviour
 
         UnityEngine.Transform rectTrans = this.trans;
         UnityEngine.Vector3 localPos = rectTrans.localPosition;
-        rectTrans.localPosition = new UnityEngine.Vector3(localPos.x, localPos.y, (float)0);
+        rectTrans.localPosition = new UnityEngine.Vector3(localPos.x, localPos.y, 0);
 
 
         // Each pass appends in priority order: malfunction, armour, stealth, other visible

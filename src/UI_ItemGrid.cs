@@ -82,7 +82,7 @@ public class UI_ItemGrid : MonoBehaviour
 
         // Example: 25 items across 10 slots gives ceil(2.5) - 1 = 2, the last zero-based page.
         // With zero slots the division yields infinity.
-        float lastFloat = Mathf.CeilToInt(((float)items.Count) / ((float)_gridSlots.Count)) - 1;
+        float lastFloat = Mathf.CeilToInt(items.Count / ((float)_gridSlots.Count)) - 1;
         _lastPage = (int)lastFloat;
         
         _this.ClearGrid();

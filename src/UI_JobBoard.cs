@@ -34,7 +34,7 @@ public class UI_JobBoard : MonoBehaviour
 			{
 				UI_MissionListing listing = NewListing(mission);
 				_listings.Add(listing);
-				float num = listing.transform.localPosition.y + (float)(_listings.Count - 1) * -30f;
+				float num = listing.transform.localPosition.y + (_listings.Count - 1) * -30f;
 				Vector3 localPosition = listing.transform.localPosition;
 				localPosition.y = num;
 				listing.transform.localPosition = localPosition;
@@ -49,7 +49,7 @@ public class UI_JobBoard : MonoBehaviour
 	/// </summary>
 	public virtual void SetSelectedListing(UI_MissionListing missionListing)
 	{
-		if ((UnityEngine.Object)_selectedListing != (UnityEngine.Object)null)
+		if (_selectedListing != null)
 		{
 			_selectedListing.Deselect();
 		}
@@ -60,7 +60,7 @@ public class UI_JobBoard : MonoBehaviour
 	public virtual Mission SelectedMission()
 	{
 		Mission result = null;
-		if ((UnityEngine.Object)_selectedListing != (UnityEngine.Object)null)
+		if (_selectedListing != null)
 		{
 			result = _selectedListing.GetMission();
 		}

@@ -36,7 +36,7 @@ public class UI_MissionListing : MonoBehaviour
 	/// </summary>
 	public virtual void OnClick()
 	{
-		if ((UnityEngine.Object)_mission != (UnityEngine.Object)null)
+		if (_mission != null)
 		{
 			Board.SetSelectedListing(this);
 		}

@@ -149,7 +149,7 @@ public class UI_Options_Controls : MonoBehaviour
 		if(PlayerPrefs.GetInt("PREF_EYEX_freelook") == 1) 		eyeXfreelook_toggle.isOn = true; else eyeXfreelook_toggle.isOn = false;
 		
 		if(!PlayerPrefs.HasKey("PREF_EYEX_sensitivity")) PlayerPrefs.SetInt("PREF_EYEX_sensitivity", 3);
-		eyeXsensitvity_slider.value = (float)PlayerPrefs.GetInt("PREF_EYEX_sensitivity");
+		eyeXsensitvity_slider.value = PlayerPrefs.GetInt("PREF_EYEX_sensitivity");
 		eyeXsensitvity_text.text = PlayerPrefs.GetInt("PREF_EYEX_sensitivity").ToString();
 		
 		if(!PlayerPrefs.HasKey("PREF_EYEX_interact")) PlayerPrefs.SetInt("PREF_EYEX_interact", 1);
@@ -195,7 +195,7 @@ public class UI_Options_Controls : MonoBehaviour
 			intention = cInput.GetText(i);
 			binding	  = cInput.GetText(i, 1);
 			
-			UI_OptionsControlButton b	= Instantiate(keyButtonPrefab) as UI_OptionsControlButton;
+			UI_OptionsControlButton b	= Instantiate(keyButtonPrefab);
 								b.gameObject.transform.SetParent(buttonGrid.gameObject.transform);
 								b.setKey(intention, binding);
 								b.controlMenu = this;

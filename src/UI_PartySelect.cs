@@ -384,7 +384,7 @@ public class UI_PartySelect : SCMenu
         var BT_booleanToggleObject = true;
         if (Game.GetMission() && Game.GetMission().RequireItemTag!=string.Empty)
         {
-            if ((bool)Game.GetPlayerInfo().Inventory.HasTag(Game.GetMission().RequireItemTag) == false)
+            if (Game.GetPlayerInfo().Inventory.HasTag(Game.GetMission().RequireItemTag) == false)
             {
                 Debug.LogError("Mission was about to Start, but player does not have item with tag : " + Game.GetMission().RequireItemTag);
                 return;

@@ -55,7 +55,7 @@ public class UV_AnimatedTexture : UnityEngine.MonoBehaviour
     {
         if (Game.IsQuitting)
             return;
-        if (((UnityEngine.Object)mat != (UnityEngine.Object)null))
+        if ((mat != null))
             UnityEngine.Object.DestroyImmediate(mat);
     }
     public virtual void Main()

@@ -50,26 +50,26 @@ public class VoidMeterScript : MonoBehaviour{
 			// Ratio 0..1 blends low to medium. The later checks overwrite it, so the last matching
 			// band wins.
 			if(voidEnergy_display < myVoidEnergy.voidEnergyMax){
-				myLabel.color = Color.Lerp(lowColor , medColor , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myLabel.color = Color.Lerp(lowColor , medColor , voidEnergy_display / myVoidEnergy.voidEnergyMax );
 			}
 			if(voidEnergy_display >= myVoidEnergy.voidEnergyMax){
-				myLabel.color = Color.Lerp(medColor , highColor , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myLabel.color = Color.Lerp(medColor , highColor , voidEnergy_display / myVoidEnergy.voidEnergyMax );
 			}
 			// Top 15% band. With a max of 100, from 85 upward the label blends high to critical,
 			// which takes priority over the two bands above.
 			if(voidEnergy_display >= myVoidEnergy.voidEnergyMax - (myVoidEnergy.voidEnergyMax*0.15f) ){
-				myLabel.color = Color.Lerp(highColor , criticalColor , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myLabel.color = Color.Lerp(highColor , criticalColor , voidEnergy_display / myVoidEnergy.voidEnergyMax );
 			}
 			if(myParticle_rings){
 				// Emission runs from 1 at empty to 50 at full. A display above the max
 				// extrapolates no further, because the interpolation clamps its factor at 1.
-				myParticle_rings.startColor = Color.Lerp(lowColor , criticalColor , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
-				myParticle_rings.emissionRate = Mathf.Lerp(1 , 50 , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myParticle_rings.startColor = Color.Lerp(lowColor , criticalColor , voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myParticle_rings.emissionRate = Mathf.Lerp(1 , 50 , voidEnergy_display / myVoidEnergy.voidEnergyMax );
 			}
 			if(myParticle_shards){
-				myParticle_shards.startColor = Color.Lerp(lowColor , criticalColor , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
-				myParticle_shards.emissionRate = Mathf.Lerp(1 , 50 , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
-				myParticle_shards.startSpeed = Mathf.Lerp(1 , shardSpeedMax , (float)voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myParticle_shards.startColor = Color.Lerp(lowColor , criticalColor , voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myParticle_shards.emissionRate = Mathf.Lerp(1 , 50 , voidEnergy_display / myVoidEnergy.voidEnergyMax );
+				myParticle_shards.startSpeed = Mathf.Lerp(1 , shardSpeedMax , voidEnergy_display / myVoidEnergy.voidEnergyMax );
 			}
 		}
 	}
@@ -100,7 +100,7 @@ public class VoidMeterScript : MonoBehaviour{
 			}
 			myLabel.text = Mathf.Round(voidEnergy_display).ToString();
 			// Requires Init to have run first. A zero voidEnergyMax gives a non-finite fill.
-			myFillImage.fillAmount = (float)voidEnergy_display / myVoidEnergy.voidEnergyMax;
+			myFillImage.fillAmount = voidEnergy_display / myVoidEnergy.voidEnergyMax;
 		}
 	}
 

@@ -52,7 +52,7 @@ public class VoidPsyker_VoidEnergyGain_Controller : MonoBehaviour {
 			arc = UnityEngine.Random.Range(arcMin, arcMax);
 			// Range(1, 100) on ints returns 1..99, so values 1..49 flip the sign, 49 of 99 cases.
 			if (UnityEngine.Random.Range(1, 100) < 50)
-				arc = ((float) ( - arc));
+				arc = -arc;
 		}
 		
 		if (useRandomSpeed)
@@ -89,7 +89,7 @@ public class VoidPsyker_VoidEnergyGain_Controller : MonoBehaviour {
 					if (useRandomArc) {
 						arc = UnityEngine.Random.Range(arcMin, arcMax);
 						if (UnityEngine.Random.Range(1, 100) < 50)
-							arc = ((float) ( - arc));
+							arc = -arc;
 					}
 					
 					if (useRandomSpeed)

@@ -131,15 +131,15 @@ public class Ability_AegisMode : Ability
 		dmgMax = _casterWeapon.DamageMax;
 		// The ability multiplier is applied first, then the caster bonus on top. For example,
 		// DamageMin 10, _dmgMod 0.2 and _casterDmgMod 0.5 give 2, then 3.
-		dmgMin =(float) (dmgMin * _dmgMod);
-		dmgMax = (float)(dmgMax * _dmgMod);
-		dmgMin =(float) (dmgMin + dmgMin * _casterDmgMod);
-		dmgMax = (float)(dmgMax + dmgMax * _casterDmgMod);
+		dmgMin = dmgMin * _dmgMod;
+		dmgMax = dmgMax * _dmgMod;
+		dmgMin = dmgMin + dmgMin * _casterDmgMod;
+		dmgMax = dmgMax + dmgMax * _casterDmgMod;
 		hC = GetHitChance();
 		string hitString = GetHitString(hC);
 		tooltip.text_TU.text = num + " Time Units";
 		tooltip.text_title.text = _name;
-		tooltip.text_damage.text = UnityEngine.Mathf.Round((float)dmgMin).ToString() + " - " + UnityEngine.Mathf.Round((float)dmgMax).ToString();
+		tooltip.text_damage.text = UnityEngine.Mathf.Round(dmgMin).ToString() + " - " + UnityEngine.Mathf.Round(dmgMax).ToString();
 		tooltip.SetDamageHeader("DAMAGE PER ATTACK");
 		tooltip.text_hit.text = hitString;
 		tooltip.text_special.text = "Attack when enemies damage allies instead of you. Lasts until your next turn. ";
@@ -215,7 +215,7 @@ public class Ability_AegisMode : Ability
 		Character[] playerAndNpcArray = CombatManagerScript.GetPlayerAndNpcArray();
 		int num2 = 0;
 		Character[] array = playerAndNpcArray;
-		for(int i1 = (System.Int32)array.Length; num2 < i1; num2++)
+		for(int i1 = array.Length; num2 < i1; num2++)
 		{
 			Character character2 = array[num2];
 			if((bool)character2)
@@ -272,7 +272,7 @@ public class Ability_AegisMode : Ability
 		Character character;
 		int num = 0;
 		Character[] array = playerAndNpcArray;
-		for(int i1 = (System.Int32)array.Length; num < i1; num++)
+		for(int i1 = array.Length; num < i1; num++)
 		{
 			character = array[num];
 			if((bool)character)
@@ -306,7 +306,7 @@ public class Ability_AegisMode : Ability
 			EFFECT_ModDamageTaken ui;
 			int num2 = 0;
 			EFFECT_ModDamageTaken[] array = components;
-			for(int i1 = (System.Int32)array.Length; num2 < i1; num2++)
+			for(int i1 = array.Length; num2 < i1; num2++)
 			{
 				ui = array[num2];
 				if((bool)ui && ui.internal_name == "PROTO_AEGIS_MODE")

@@ -155,7 +155,7 @@ public GameObject p_cast;
 			// never stack across casts.
 			EffectEnded();
 			
-			var particle = Object.Instantiate(p_cast) as GameObject;
+			var particle = Object.Instantiate(p_cast);
 			particle.transform.parent = CombatManagerScript.BattleBox.transform; // for placement in scaled battel stage
 			
 			PlaySound("event:/abilities/hacker/hyperthread");

@@ -106,35 +106,35 @@ public class Mod_Various : Mod
     {
         if (!this.On_Miss)
             return;
-        this.Check(ite, (Character)RuntimeServices.Coerce(target, typeof(Character)), (Character)null, 0.0f, false);
+        this.Check(ite, (Character)RuntimeServices.Coerce(target, typeof(Character)), null, 0.0f, false);
     }
 
     public override void Event_OnCrit(InventoryItem ite, Character target, float damage)
     {
         if (!this.On_CauseCrit)
             return;
-        this.Check(ite, target, (Character)null, damage, true);
+        this.Check(ite, target, null, damage, true);
     }
 
     public override void Event_OnDodge(InventoryItem ite, Character target)
     {
         if (!this.On_Dodge)
             return;
-        this.Check(ite, target, (Character)null, 0.0f, false);
+        this.Check(ite, target, null, 0.0f, false);
     }
 
     public override void Event_OnTakeDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit, ElementType type)
     {
         if (!this.On_TakeDamage)
             return;
-        this.Check(ite, target, (Character)null, damage, isCrit);
+        this.Check(ite, target, null, damage, isCrit);
     }
 
     public override void Event_OnTakeShieldDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit)
     {
         if (!this.On_TakeShieldDamage)
             return;
-        this.Check(ite, target, (Character)null, damage, isCrit);
+        this.Check(ite, target, null, damage, isCrit);
     }
 
     /// <summary>
@@ -144,20 +144,20 @@ public class Mod_Various : Mod
     public override void Event_OnCombatStart(InventoryItem ite, Character target)
     {
         InventoryItem component = this.gameObject.GetComponent<InventoryItem>();
-        if ((UnityEngine.Object)component)
+        if (component)
             component.Mod_Exp = 0;
         if (!this.On_CombatStart)
             return;
         // No item or target is passed here, so Check falls back to this object's InventoryItem and
         // its owner.
-        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+        this.Check(null, null, null, 0.0f, false);
     }
 
     public override void Event_NewTurn()
     {
         if (!this.On_NewTurn)
             return;
-        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+        this.Check(null, null, null, 0.0f, false);
     }
 
     public override void Event_DeathBlow(InventoryItem ite, Character vic, Character att)
@@ -173,13 +173,13 @@ public class Mod_Various : Mod
     /// </summary>
     public virtual void Check(InventoryItem ite, Character vic, Character att, float dmg, bool isCrit)
     {
-        if ((UnityEngine.Object)ite == (UnityEngine.Object)null)
+        if (ite == null)
             ite = this.gameObject.GetComponent<InventoryItem>();
-        if (!((UnityEngine.Object)ite != (UnityEngine.Object)null) || !this.RollCheck(ite, (float)this.Chance))
+        if (!(ite != null) || !this.RollCheck(ite, Chance))
             return;
         this._item = ite;
         this.victim = vic;
-        if ((UnityEngine.Object)att == (UnityEngine.Object)null)
+        if (att == null)
             att = this._item.GetOwner();
         this.attacker = att;
         this.damage = dmg;
@@ -189,25 +189,25 @@ public class Mod_Various : Mod
         this.triggeredEffects = new List<Effect>();
         if (!this.ChooseRandomBuff)
         {
-            if ((double)this.healAmount > 0.0)
+            if (healAmount > 0.0)
                 this.DoHealing();
             if (this.accuracyBoost > 0)
                 this.DoAccBoost();
-            if ((double)this.dmgBoost > 0.0)
+            if (dmgBoost > 0.0)
                 this.DoDmgBoost();
             // dmgTaken, tuMod, expMod and threatMod fire on any nonzero value, so negatives are
             // allowed; the other buffs need a positive value.
-            if ((double)this.dmgTaken != 0.0)
+            if (dmgTaken != 0.0)
                 this.DoDmgTaken();
-            if ((double)this.dodgeMod > 0.0)
+            if (dodgeMod > 0.0)
                 this.DoDodge();
             if (this.tuMod != 0)
                 this.DoTuMod();
-            if ((double)this.expMod != 0.0)
+            if (expMod != 0.0)
                 this.DoExpMod(ite);
-            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+            if (critMod > 0.0 || critDmgMod > 0.0)
                 this.DoCritMod();
-            if ((double)this.threatMod != 0.0)
+            if (threatMod != 0.0)
                 this.DoThreat();
         }
         else
@@ -217,22 +217,22 @@ public class Mod_Various : Mod
             List<string> stringList = new List<string>();
             if (this.accuracyBoost > 0)
                 stringList.Add("ACC");
-            if ((double)this.healAmount > 0.0)
+            if (healAmount > 0.0)
                 stringList.Add("HEAL");
-            if ((double)this.dmgBoost > 0.0)
+            if (dmgBoost > 0.0)
                 stringList.Add("DMG");
-            if ((double)this.dmgTaken != 0.0)
+            if (dmgTaken != 0.0)
                 stringList.Add("DMGRES");
-            if ((double)this.dodgeMod > 0.0)
+            if (dodgeMod > 0.0)
                 stringList.Add("DODGE");
             if (this.tuMod != 0)
                 stringList.Add("TUMOD");
-            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+            if (critMod > 0.0 || critDmgMod > 0.0)
                 stringList.Add("CRIT");
             // Unlike the branch above, a negative expMod is never picked here.
-            if ((double)this.expMod > 0.0)
+            if (expMod > 0.0)
                 stringList.Add("EXP");
-            if ((double)this.threatMod != 0.0)
+            if (threatMod != 0.0)
                 stringList.Add("THREAT");
             // With no buffs configured, nothing happens and no aggregate is made.
             if (stringList.Count > 0)
@@ -270,15 +270,15 @@ public class Mod_Various : Mod
         // A duration of zero or less makes the aggregate last for the whole combat.
         if (this.aggDuration <= 0)
             efectAggregate.isPersistent = true;
-        IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)this.triggeredEffects);
+        IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(triggeredEffects);
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
             Effect effect = (Effect)RuntimeServices.Coerce(current, typeof(Effect));
-            if ((UnityEngine.Object)effect != (UnityEngine.Object)null)
+            if (effect != null)
             {
                 efectAggregate.AddEffect(effect);
-                UnityRuntimeServices.Update(enumerator, (object)effect);
+                UnityRuntimeServices.Update(enumerator, effect);
             }
         }
         // Init runs after all children are added, with the attacker as both source and target.
@@ -297,7 +297,7 @@ public class Mod_Various : Mod
         else
             effect.display_name = "Wisdom";
         // Example: an expMod of 0.25 is shown as "increased 25%".
-        effect.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Experience gained from combat increased ", (object)Mathf.Round(this.expMod * 100f)), "%.");
+        effect.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Experience gained from combat increased ", Mathf.Round(this.expMod * 100f)), "%.");
         effect.isPersistent = true;
         effect.showAsBuff = true;
         i.Mod_Exp = this.expMod;
@@ -330,16 +330,16 @@ public class Mod_Various : Mod
         {
             component2.isPersistent = true;
             if ((double)threatMod > 0.0)
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
             else
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_threat;
         component2.threatMod = threatMod;
         component2.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
-        if ((UnityEngine.Object)this.threatParticle != (UnityEngine.Object)null)
+        if (threatParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     private void DoDodge()
@@ -360,13 +360,13 @@ public class Mod_Various : Mod
         if (this.dodgeDuration <= 0)
         {
             component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", (object)amount), "% for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", amount), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_dodge;
         component2.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
-        if ((UnityEngine.Object)this.dodgeParticle != (UnityEngine.Object)null)
+        if (dodgeParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     /// <summary>
@@ -392,11 +392,11 @@ public class Mod_Various : Mod
         {
             component2.isPersistent = true;
             // This text shows the single boost, not the stacked total in num.
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", (object)Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_accuracy;
         component2.Init(this.attacker, this.attacker, num, this.accuracyDuration);
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     /// <summary>
@@ -421,13 +421,13 @@ public class Mod_Various : Mod
         if (this.dmgTakenDuration <= 0)
         {
             component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_dmgTaken;
         component2.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
-        if ((UnityEngine.Object)this.dmgTakenParticle != (UnityEngine.Object)null)
+        if (dmgTakenParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     private void DoDmgBoost()
@@ -448,13 +448,13 @@ public class Mod_Various : Mod
         if (this.dmgBoostDuration <= 0)
         {
             component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", (object)Mathf.Round(amount * 100f)), "% for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", Mathf.Round(amount * 100f)), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_dmgBoost;
         component2.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
-        if ((UnityEngine.Object)this.dmgBoostParticle != (UnityEngine.Object)null)
+        if (dmgBoostParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     /// <summary>
@@ -482,13 +482,13 @@ public class Mod_Various : Mod
         if (this.critModDuration <= 0)
         {
             component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_critMod;
         component2.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
-        if ((UnityEngine.Object)this.critModParticle != (UnityEngine.Object)null)
+        if (critModParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     /// <summary>
@@ -512,13 +512,13 @@ public class Mod_Various : Mod
         if (this.tuModDuration <= 0)
         {
             component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", (object)Mathf.Abs(num2)), " for the duration of combat. ");
+            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", Mathf.Abs(num2)), " for the duration of combat. ");
         }
         component2.display_name = this.effect_display_name_tuMod;
         component2.Init(this.attacker, this.attacker, num2, this.tuModDuration);
-        if ((UnityEngine.Object)this.tuModParticle != (UnityEngine.Object)null)
+        if (tuModParticle != null)
             this.StartCoroutine(component2.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        this.triggeredEffects.Add(component2);
     }
 
     /// <summary>
@@ -528,16 +528,16 @@ public class Mod_Various : Mod
     private void DoHealing()
     {
         int heal = 0;
-        heal = (double)this.healDuration <= 0.0 ? (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount) : (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount / this.healDuration);
+        heal = healDuration <= 0.0 ? (int)Mathf.Round(attacker.hP_max * this.healAmount) : (int)Mathf.Round(attacker.hP_max * this.healAmount / this.healDuration);
         if (heal <= 1)
             return;
         EFFECT_Heal[] components1 = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
-        EFFECT_Heal efectHeal1 = (EFFECT_Heal)null;
+        EFFECT_Heal efectHeal1 = null;
         foreach (EFFECT_Heal efectHeal2 in components1)
         {
             // Only a heal with the same tag and the same duration is merged into; then its amount
             // grows and Start is run again.
-            if ((UnityEngine.Object)efectHeal2 != (UnityEngine.Object)null && efectHeal2.internal_name == this.gameObject.name && efectHeal2.duration == this.healDuration)
+            if (efectHeal2 != null && efectHeal2.internal_name == this.gameObject.name && efectHeal2.duration == this.healDuration)
             {
                 efectHeal2.heal += heal;
                 efectHeal1 = efectHeal2;
@@ -545,7 +545,7 @@ public class Mod_Various : Mod
                 break;
             }
         }
-        if ((UnityEngine.Object)efectHeal1 != (UnityEngine.Object)null)
+        if (efectHeal1 != null)
             return;
         EFFECT_Heal component = this.attacker.gameObject.AddComponent<EFFECT_Heal>();
         component.target = this.attacker;
@@ -553,13 +553,13 @@ public class Mod_Various : Mod
         component.heal = heal;
         component.isBuff = true;
         component.display_name = this.effect_display_name_heal;
-        if ((UnityEngine.Object)this.healParticle != (UnityEngine.Object)null)
+        if (healParticle != null)
             this.StartCoroutine(component.SpawnParticle(this.healParticle, this.attacker.GetBattleIcon()));
         else
             this.StartCoroutine(component.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Bolty/BoltyHeal_BattleIcon_Particle"), this.attacker.GetBattleIcon()));
         // A duration of zero or less heals at once and stays out of the aggregate; otherwise it
         // becomes a timed effect that is listed.
-        if ((double)this.healDuration <= 0.0)
+        if (healDuration <= 0.0)
         {
             this.attacker.RestoreHealth(heal);
             this.StartCoroutine(component.IsTemporary());
@@ -567,7 +567,7 @@ public class Mod_Various : Mod
         else
         {
             component.duration = (int)this.healDuration;
-            this.triggeredEffects.Add((Effect)component);
+            this.triggeredEffects.Add(component);
         }
     }
 }
