@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_Burn : Effect 
 {
-	CombatManager bqx;
+	CombatManager cm;
 	public Ability reference;
 	public MobAbility_Combat mobReference;
 	public GameObject particleOverride;
@@ -25,8 +25,8 @@ public class EFFECT_Burn : Effect
 	/// </summary>
 	public override void Init (Character tar, Character cas, float dam, int dur)
 	{
-		if (!bqx)
-			bqx = CombatManager.GetInstance();
+		if (!cm)
+			cm = CombatManager.GetInstance();
 		duration = dur;
 		baseDuration = dur;
 		amount = Mathf.Ceil(dam);

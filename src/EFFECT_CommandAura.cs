@@ -5,7 +5,7 @@ using UnityEngine;
 [System.Serializable]
 public class EFFECT_CommandAura : Effect
 {
-	private CombatManager bqx;
+	private CombatManager cm;
 	public GameObject mobParticle;
 
 	public List<EFFECT_ModDamageCaused> effects;
@@ -46,11 +46,11 @@ public class EFFECT_CommandAura : Effect
 		this.target = tar;
 		this.caster = cas;
 		
-		if (!this.bqx)
+		if (!this.cm)
 		{
-			this.bqx = CombatManager.GetInstance();
+			this.cm = CombatManager.GetInstance();
 		}
-		if (this.bqx)
+		if (this.cm)
 		{
 			this.RefreshDamage();
 		}
@@ -104,7 +104,7 @@ public class EFFECT_CommandAura : Effect
 			this.dmgStack = 1f;
 
 		//Add damage boosted
-		Character[] charlist = this.bqx.GetMobArray();
+		Character[] charlist = this.cm.GetMobArray();
 		EFFECT_ModDamageCaused item;
 		foreach (Character x2 in charlist)
 		{

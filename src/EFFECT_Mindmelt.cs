@@ -6,7 +6,7 @@ using System.Collections;
 /// Nanite resistance further.
 /// </summary>
 public class EFFECT_Mindmelt : Effect {
-	int bqy;
+	int stackCount;
 	int baseDuration;
 	public float dMin;
 	public float dMax;
@@ -49,10 +49,10 @@ public class EFFECT_Mindmelt : Effect {
 	}
 	private void Refresh(){
 		display_name = "Virus: Mindmelt";
-		// The numeral in the name is capped at ten, and bqy itself is clamped to ten here.
-		if(bqy>0){
-			if(bqy>10) bqy=10;
-			display_name = display_name + " " + TextFormatter.IntToNumeral(bqy);
+		// The numeral in the name is capped at ten, and stackCount itself is clamped to ten here.
+		if(stackCount>0){
+			if(stackCount>10) stackCount=10;
+			display_name = display_name + " " + TextFormatter.IntToNumeral(stackCount);
 		}
 		
 		display_description = "Deals " + Mathf.Round(dMin) + " - " + Mathf.Round(dMax) + " damage each turn";
@@ -181,7 +181,7 @@ public class EFFECT_Mindmelt : Effect {
 		EFFECT_Mindmelt that=this;
 		duration = baseDuration;
 		resistMod=rMod;
-		bqy++;
+		stackCount++;
       	that.NegateResistStack();
 		resistStack-=resistMod;
 		target.ModResistance(ElementType.Nanite,resistStack);

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class EFFECT_Optimization: Effect {
-	int bqy;
+	int stackCount;
 	
 	int stackMax;
 	public Ability reference;
@@ -19,42 +19,42 @@ public class EFFECT_Optimization: Effect {
 	}
 	
 	void Refresh(){
-		display_name = "Optimization " + TextFormatter.IntToNumeral(bqy);
+		display_name = "Optimization " + TextFormatter.IntToNumeral(stackCount);
 		display_nameShort = display_name;
       // With amount 0.05 and 3 stacks, this shows a 15% damage boost.
-      if(bqy == 1) display_description = "Damage boosted " + Mathf.Round(amount*bqy*100)+ "%.\n"+ bqy +" stack. Loses 1 stack each turn. ";
-      else display_description = "Damage boosted " + Mathf.Round(amount*bqy*100) + "%.\n"+ bqy + " stacks. Loses 1 stack each turn. ";
+      if(stackCount == 1) display_description = "Damage boosted " + Mathf.Round(amount*stackCount*100)+ "%.\n"+ stackCount +" stack. Loses 1 stack each turn. ";
+      else display_description = "Damage boosted " + Mathf.Round(amount*stackCount*100) + "%.\n"+ stackCount + " stacks. Loses 1 stack each turn. ";
 	}
 	
 	public virtual void Init (Character tar, Character cas, float amo) {
 		amount = amo;
 		target = tar;
 		caster = cas;
-		bqy=1;
+		stackCount=1;
 		duration=1;
 		target.UpdateDamageMod(amount);
 	}
 	
 	/// <summary>
-	/// The full old bonus is removed and the new total applied, so the target holds only amount*bqy
+	/// The full old bonus is removed and the new total applied, so the target holds only amount*stackCount
 	/// however often it stacks.
 	/// </summary>
 	public override void Stack(){
 		EFFECT_Optimization that=this;
-		target.UpdateDamageMod(-(amount*bqy));
-		bqy++;
-		if(bqy>stackMax) bqy=stackMax;
-		target.UpdateDamageMod(amount*bqy);
+		target.UpdateDamageMod(-(amount*stackCount));
+		stackCount++;
+		if(stackCount>stackMax) stackCount=stackMax;
+		target.UpdateDamageMod(amount*stackCount);
       that.Refresh();
 	}
 	
 	public override void LoseStack(){
-      target.UpdateDamageMod(-(amount*bqy));
-      bqy--;
-      if(bqy>stackMax) bqy=stackMax;
+      target.UpdateDamageMod(-(amount*stackCount));
+      stackCount--;
+      if(stackCount>stackMax) stackCount=stackMax;
 		// At zero stacks no bonus is reapplied, so none remains on the target.
-		if(bqy<=0) bqy=0;
-		else target.UpdateDamageMod(amount*bqy);
+		if(stackCount<=0) stackCount=0;
+		else target.UpdateDamageMod(amount*stackCount);
 	}
 	
 	public override float EffectUpdate () {
@@ -65,7 +65,7 @@ public class EFFECT_Optimization: Effect {
 		EFFECT_Optimization that=this;
 		that.LoseStack();
 		
-      if(bqy<=0){
+      if(stackCount<=0){
 			if(!that.RefreshCheck()){
 				that.RemoveEffect();
 				return;
@@ -84,7 +84,7 @@ public class EFFECT_Optimization: Effect {
 	}
 	
 	public override void RemoveEffect () {
-		if(target) target.UpdateDamageMod(-(amount*bqy));
+		if(target) target.UpdateDamageMod(-(amount*stackCount));
 		Destroy (this);
 	}
 }

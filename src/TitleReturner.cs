@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class bfg : MonoBehaviour
+public class TitleReturner : MonoBehaviour
 {
-    public bfg()
+    public TitleReturner()
     {
     }
 
