@@ -46,7 +46,7 @@ public class MA_DeployHelpers_TrashBot : MobAbility_Combat
     {
         Component[] children = null;
         children = this.GetComponentsInChildren(typeof(Transform));
-        for (int ui = 0, _1 = children.Length; ui < _1; ui++)
+        for (int ui = 0, count = children.Length; ui < count; ui++)
         {
             if (((Transform)children[ui]).name == "StuntHelper_01")
                 helper01 = ((Transform)children[ui]).gameObject.GetComponent<Animator>();
@@ -122,7 +122,7 @@ public class MA_DeployHelpers_TrashBot : MobAbility_Combat
         // Every other ability on this mob is switched on and made selectable once the helpers are
         // out; this one is then excluded so it runs only once.
         MobAbility_Combat[] abilities = this.gameObject.GetComponents<MobAbility_Combat>();
-        for (int ui = 0, _1 = abilities.Length; ui < _1; ui++)
+        for (int ui = 0, count = abilities.Length; ui < count; ui++)
             if (abilities[ui] != this)
             {
                 abilities[ui].enabled = true;

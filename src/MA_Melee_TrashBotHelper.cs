@@ -18,7 +18,7 @@ public class MA_Melee_TrashBotHelper : MobAbility_Combat
     {
         Component[] children = null;
         children = this.GetComponentsInChildren(typeof(Transform));
-        for (int ui = 0, _1 = children.Length; ui < _1; ui++)
+        for (int ui = 0, count = children.Length; ui < count; ui++)
             if (((Transform)children[ui]).name == "MeleeSwipe")
             {
                 myMeleeEffect = ((Transform)children[ui]).gameObject;
