@@ -1,6 +1,6 @@
 public partial class CombatManager : UnityEngine.MonoBehaviour, CameraListener {
-	internal sealed partial class awl : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds> {
-		internal sealed partial class awm : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
+	internal sealed partial class BI_PushRoutine : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds> {
+		internal sealed partial class Enumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
 			public override bool MoveNext() {
 				switch (_state) {
 				case 1:
@@ -9,134 +9,134 @@ public partial class CombatManager : UnityEngine.MonoBehaviour, CameraListener {
 					// State 2 runs after a half-second pause. The lerp is reset and the start
 					// position stored before the target is set, so movement begins from the icon's
 					// current spot.
-					gvx.SetIsMoving(false);
-					gvx.ResetLerp();
-					gvx.StoreCurrentPosition();
-					gvx.SetTargetPosition(gwe);
-					gvx.SetIsMoving(true);
+					characterIcon.SetIsMoving(false);
+					characterIcon.ResetLerp();
+					characterIcon.StoreCurrentPosition();
+					characterIcon.SetTargetPosition(targetX);
+					characterIcon.SetIsMoving(true);
 					return Yield(3, new UnityEngine.WaitForSeconds(0.5f));
 				case 3:
-					gvy = gxe.BI_GetBattleIcons();
-					gww = 0;
-					gwx = gvy;
-					gwy = gwx.Length;
-					for (; gww < gwy; gww++) {
+					battleIcons = manager.BI_GetBattleIcons();
+					settleIndex = 0;
+					settleIcons = battleIcons;
+					settleCount = settleIcons.Length;
+					for (; settleIndex < settleCount; settleIndex++) {
 						// Once motion has had half a second, every icon is stopped and its
 						// position stored, so ShiftOver and the array refreshes see settled
 						// positions.
-						gwx[gww].SetIsMoving(false);
-						gwx[gww].ResetLerp();
-						gwx[gww].StoreCurrentPosition();
+						settleIcons[settleIndex].SetIsMoving(false);
+						settleIcons[settleIndex].ResetLerp();
+						settleIcons[settleIndex].StoreCurrentPosition();
 					}
-					gxe.StartCoroutine(gxe.ShiftOver(false));
-					gxe.UpdateMobArray();
-					gxe.UpdatePlayerArray();
+					manager.StartCoroutine(manager.ShiftOver(false));
+					manager.UpdateMobArray();
+					manager.UpdatePlayerArray();
 					YieldDefault(1);
 					return false;
 				}
-				if (!gxb) {
+				if (!character) {
 					return false;
 				}
 				// Entry on the first resume. Each Effect on the target can add to or subtract from
 				// the incoming daze; with a daze of 3 and effects returning -1 and -2, the total
 				// reaches 0 and the daze is cancelled.
-				gvu = gxb.gameObject.GetComponents<Effect>();
-				gvv = 0;
-				gwn = 0;
-				gwo = gvu;
-				gwp = gwo.Length;
-				for (; gwn < gwp; gwn++) {
-					gvv += gwo[gwn].IncomingDaze(gxc);
+				effects = character.gameObject.GetComponents<Effect>();
+				dazeModifier = 0;
+				effectIndex = 0;
+				loopEffects = effects;
+				effectCount = loopEffects.Length;
+				for (; effectIndex < effectCount; effectIndex++) {
+					dazeModifier += loopEffects[effectIndex].IncomingDaze(tuAmount);
 				}
-				gxc += gvv;
-				if (gxc <= 0) {
-					UnityEngine.MonoBehaviour.print("Daze negated on " + gxb + "!!!");
+				tuAmount += dazeModifier;
+				if (tuAmount <= 0) {
+					UnityEngine.MonoBehaviour.print("Daze negated on " + character + "!!!");
 					return false;
 				}
-				gvx = gxb.GetBattleIconScript();
-				gvy = gxe.BI_GetBattleIcons();
-				gvz = new UnityScript.Lang.Array();
-				gwa = new UnityScript.Lang.Array();
-				gwb = null;
-				gwc = -1;
-				gwd = null;
-				gwe = 0;
-				if (gxb.isMob) {
-					gwf = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/EFX/Effects/Other/Generic_DazeEffectParticle"), gxb.myHitFx.transform.position, UnityEngine.Quaternion.identity);
+				characterIcon = character.GetBattleIconScript();
+				battleIcons = manager.BI_GetBattleIcons();
+				filteredIcons = new UnityScript.Lang.Array();
+				passedIcons = new UnityScript.Lang.Array();
+				highestOtherIcon = null;
+				unusedIndex = -1;
+				icon = null;
+				targetX = 0;
+				if (character.isMob) {
+					dazeParticle = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/EFX/Effects/Other/Generic_DazeEffectParticle"), character.myHitFx.transform.position, UnityEngine.Quaternion.identity);
 				}
-				if (!gxd) {
-					gwq = 0;
-					gwr = gvy;
-					gws = gwr.Length;
-					for (; gwq < gws; gwq++) {
+				if (!isFast) {
+					passCheckIndex = 0;
+					passCheckIcons = battleIcons;
+					passCheckCount = passCheckIcons.Length;
+					for (; passCheckIndex < passCheckCount; passCheckIndex++) {
 						// Keeps only the other icons whose tu stays strictly above the dazed
 						// icon's new tu; these are the ones it has to pass along the bar.
-						if (gwr[gwq] == null || gwr[gwq] == gvx || gwr[gwq].tu <= gvx.tu + gxc) {
+						if (passCheckIcons[passCheckIndex] == null || passCheckIcons[passCheckIndex] == characterIcon || passCheckIcons[passCheckIndex].tu <= characterIcon.tu + tuAmount) {
 							continue;
 						}
-						gvz.Push(gwr[gwq]);
+						filteredIcons.Push(passCheckIcons[passCheckIndex]);
 					}
-					gwa = gvz;
-					gvy = (BattleIcon[])gvz.ToBuiltin(typeof(BattleIcon));
+					passedIcons = filteredIcons;
+					battleIcons = (BattleIcon[])filteredIcons.ToBuiltin(typeof(BattleIcon));
 				}
-				gwd = gxe.BI_GetHighestTu(gvy);
+				icon = manager.BI_GetHighestTu(battleIcons);
 				// If the dazed icon already holds the highest tu, only its value and display
 				// change, and no marker moves.
-				if (gwd == gvx) {
-					gvx.SetTu(gvx.tu + gxc);
-					gvx.UpdateTuDisplay();
+				if (icon == characterIcon) {
+					characterIcon.SetTu(characterIcon.tu + tuAmount);
+					characterIcon.UpdateTuDisplay();
 					return false;
 				}
-				if (gvx) {
-					gvx.SetTu(gvx.tu + gxc);
-					gvx.UpdateTuDisplay();
+				if (characterIcon) {
+					characterIcon.SetTu(characterIcon.tu + tuAmount);
+					characterIcon.UpdateTuDisplay();
 				}
-				// A true gxd updates tu only and skips the bar animation entirely.
-				if (gxd) {
+				// A true isFast updates tu only and skips the bar animation entirely.
+				if (isFast) {
 					YieldDefault(1);
 					return false;
 				}
 				// With no icon left to pass, the target x is set one slot beyond the highest-tu
 				// icon among all the others.
-				if (gwd == null || gwd == gvx) {
-					gvy = gxe.BI_GetBattleIcons();
-					gvz = new UnityScript.Lang.Array();
-					gwt = 0;
-					gwu = gvy;
-					gwv = gwu.Length;
-					for (; gwt < gwv; gwt++) {
-						if (gwu[gwt] == null || gwu[gwt] == gvx) {
+				if (icon == null || icon == characterIcon) {
+					battleIcons = manager.BI_GetBattleIcons();
+					filteredIcons = new UnityScript.Lang.Array();
+					otherCheckIndex = 0;
+					otherCheckIcons = battleIcons;
+					otherCheckCount = otherCheckIcons.Length;
+					for (; otherCheckIndex < otherCheckCount; otherCheckIndex++) {
+						if (otherCheckIcons[otherCheckIndex] == null || otherCheckIcons[otherCheckIndex] == characterIcon) {
 							continue;
 						}
-						gvz.Push(gwu[gwt]);
+						filteredIcons.Push(otherCheckIcons[otherCheckIndex]);
 					}
-					gvy = (BattleIcon[])gvz.ToBuiltin(typeof(BattleIcon));
-					gwb = gxe.BI_GetHighestTu(gvy);
+					battleIcons = (BattleIcon[])filteredIcons.ToBuiltin(typeof(BattleIcon));
+					highestOtherIcon = manager.BI_GetHighestTu(battleIcons);
 					// Target x is the anchor x plus the scaled width plus the buffer. With x =
 					// 100, width 50, scale 0.8 and buffer 10, the result is 150.
-					gwe = gwb.trans.anchoredPosition.x + gwb.trans.rect.width * gwb.waitingPosition_scale.x + gwb.xBuffer;
+					targetX = highestOtherIcon.trans.anchoredPosition.x + highestOtherIcon.trans.rect.width * highestOtherIcon.waitingPosition_scale.x + highestOtherIcon.xBuffer;
 				}
 				else {
-					gwj = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(gvz);
-					while (gwj.MoveNext()) {
-						gwi = gwj.Current;
-						gwd = gwi as BattleIcon;
-						UnityScript.Lang.UnityRuntimeServices.Update(gwj, gwi);
+					passedIconEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(filteredIcons);
+					while (passedIconEnumerator.MoveNext()) {
+						current = passedIconEnumerator.Current;
+						icon = current as BattleIcon;
+						UnityScript.Lang.UnityRuntimeServices.Update(passedIconEnumerator, current);
 						// Each passed icon is shifted one scaled slot width plus buffer to the
 						// right, opening a gap for the dazed marker.
-						gwz = gwd.trans.anchoredPosition.x + gwd.trans.rect.width * gwd.waitingPosition_scale.x + gwd.xBuffer;
-						gxa = gwd.trans.anchoredPosition;
-						gxa.x = gwz;
-						gwd.trans.anchoredPosition = gxa;
+						shiftedX = icon.trans.anchoredPosition.x + icon.trans.rect.width * icon.waitingPosition_scale.x + icon.xBuffer;
+						anchoredPosition = icon.trans.anchoredPosition;
+						anchoredPosition.x = shiftedX;
+						icon.trans.anchoredPosition = anchoredPosition;
 					}
 				}
-				gwk = gwa.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
-				if (gwk.Length > 0) {
-					gwl = gxe.BI_GetLowestTu(gwk);
-					if (gwl != gvx) {
+				passedBattleIcons = passedIcons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
+				if (passedBattleIcons.Length > 0) {
+					lowestPassedIcon = manager.BI_GetLowestTu(passedBattleIcons);
+					if (lowestPassedIcon != characterIcon) {
 						// When some icons were passed, the dazed marker lands one slot to the left
 						// of the lowest of them, overriding the value set above.
-						gwe = gwl.trans.anchoredPosition.x - (gwl.trans.rect.width * gwl.waitingPosition_scale.x + gwl.xBuffer);
+						targetX = lowestPassedIcon.trans.anchoredPosition.x - (lowestPassedIcon.trans.rect.width * lowestPassedIcon.waitingPosition_scale.x + lowestPassedIcon.xBuffer);
 					}
 				}
 				return Yield(2, new UnityEngine.WaitForSeconds(0.5f));
