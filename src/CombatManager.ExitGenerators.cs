@@ -8,9 +8,9 @@ using Object = UnityEngine.Object;
 
 public partial class CombatManager : MonoBehaviour, CameraListener
 {
-	internal sealed partial class avh : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed partial class EndFightLoseGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
-		internal sealed partial class avi : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+		internal sealed partial class EndFightLoseEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -25,12 +25,12 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 					default:
 						// The objective list and canvas delay are reset before the wiped check, so
 						// even a repeated call clears them.
-						gms.onVictoryCompleteTheseObjectives = new List<string>();
-						gms.BattleCanvasDelay = 0;
+						manager.onVictoryCompleteTheseObjectives = new List<string>();
+						manager.BattleCanvasDelay = 0;
 						// The wiped flag makes the defeat sequence run once. A second call after
 						// the party has already wiped ends at once, with no second fail report and
 						// no second victory dance.
-						if (gms.wiped)
+						if (manager.wiped)
 						{
 							return false;
 						}
@@ -40,25 +40,25 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 						}
 						// The flag is set before the fail report and the dances. This way anything
 						// those calls trigger sees the battle as already lost.
-						gms.wiped = true;
-						if (!gms.Hacking)
+						manager.wiped = true;
+						if (!manager.Hacking)
 						{
-							gms.MP().BattleFail();
+							manager.MP().BattleFail();
 						}
 						else
 						{
-							gms.MP().HackingBattleFail();
+							manager.MP().HackingBattleFail();
 						}
-						gmp = 0;
-						gmq = gms.mobArray;
-						gmr = gmq.Length;
-						for (; gmp < gmr; gmp++)
+						mobIndex = 0;
+						mobs = manager.mobArray;
+						mobSlotCount = mobs.Length;
+						for (; mobIndex < mobSlotCount; mobIndex++)
 						{
 							// mobArray holds nulls for empty slots, so each entry is checked
 							// before its AI is asked to dance.
-							if (gmq[gmp] != null)
+							if (mobs[mobIndex] != null)
 							{
-								gmq[gmp].GetMobBattleAi().DoVictoryDance();
+								mobs[mobIndex].GetMobBattleAi().DoVictoryDance();
 							}
 						}
 						// This one-second pause lets the victory dances play before the battle UI
@@ -66,44 +66,44 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 						return Yield(2, new WaitForSeconds(1f));
 				}
 
-				gms.ClearBattleUi();
-				gms.c1Tab.transform.parent.gameObject.SetActive(false);
-				gms.c2Tab.transform.parent.gameObject.SetActive(false);
-				gms.c3Tab.transform.parent.gameObject.SetActive(false);
-				gms.c4Tab.transform.parent.gameObject.SetActive(false);
-				if (gms.malMeter != null)
+				manager.ClearBattleUi();
+				manager.c1Tab.transform.parent.gameObject.SetActive(false);
+				manager.c2Tab.transform.parent.gameObject.SetActive(false);
+				manager.c3Tab.transform.parent.gameObject.SetActive(false);
+				manager.c4Tab.transform.parent.gameObject.SetActive(false);
+				if (manager.malMeter != null)
 				{
-					gms.malMeter.ForceClose();
+					manager.malMeter.ForceClose();
 				}
-				if (gms.voidMeter != null)
+				if (manager.voidMeter != null)
 				{
-					gms.voidMeter.ForceClose();
+					manager.voidMeter.ForceClose();
 				}
-				if (gms.forceMeter != null)
+				if (manager.forceMeter != null)
 				{
-					gms.forceMeter.ForceClose();
+					manager.forceMeter.ForceClose();
 				}
-				if (gms.junkMeter != null)
+				if (manager.junkMeter != null)
 				{
-					gms.junkMeter.ForceClose();
+					manager.junkMeter.ForceClose();
 				}
 				// The defeat is reported against the calling mob only when an explore-mode mob
 				// started the fight. Hacking battles go through HackComplete(false) instead of the
 				// party wipe coroutine.
-				if (gms.callingMob != null)
+				if (manager.callingMob != null)
 				{
-					Game.OnPlayerLoseCombat(gms.callingMob);
+					Game.OnPlayerLoseCombat(manager.callingMob);
 				}
-				if (!gms.Hacking)
+				if (!manager.Hacking)
 				{
-					gms.StartCoroutine(Game.OnPartyWipe());
+					manager.StartCoroutine(Game.OnPartyWipe());
 				}
 				else
 				{
-					gms.HackComplete(false);
+					manager.HackComplete(false);
 				}
 				// InCombat is cleared last, after the wipe or hack handling has been started.
-				gms.InCombat = false;
+				manager.InCombat = false;
 				YieldDefault(1);
 				return false;
 			}
@@ -317,7 +317,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	}
 
 	[Serializable]
-	internal sealed partial class avv : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed partial class ExecuteMobAbilityGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
 		internal MobAbility_Combat ability;
 
@@ -327,7 +327,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 		internal CombatManager manager;
 
-		public avv(MobAbility_Combat ability, Character caster, Character target, CombatManager self_)
+		public ExecuteMobAbilityGenerator(MobAbility_Combat ability, Character caster, Character target, CombatManager self_)
 		{
 			this.ability = ability;
 			this.caster = caster;
@@ -337,26 +337,26 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new avw(ability, caster, target, manager);
+			return new ExecuteMobAbilityEnumerator(ability, caster, target, manager);
 		}
 
 		[Serializable]
-		internal sealed partial class avw : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+		internal sealed partial class ExecuteMobAbilityEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
 		{
-			internal MobAbility_Combat gra;
+			internal MobAbility_Combat ability;
 
-			internal Character grb;
+			internal Character caster;
 
-			internal Character grc;
+			internal Character target;
 
-			internal CombatManager grd;
+			internal CombatManager manager;
 
-			public avw(MobAbility_Combat ability, Character caster, Character target, CombatManager self_)
+			public ExecuteMobAbilityEnumerator(MobAbility_Combat ability, Character caster, Character target, CombatManager self_)
 			{
-				gra = ability;
-				grb = caster;
-				grc = target;
-				grd = self_;
+				this.ability = ability;
+				this.caster = caster;
+				this.target = target;
+				manager = self_;
 			}
 		}
 	}
