@@ -3,9 +3,9 @@ using System.Collections;
 
 public partial class CombatManager
 {
-    internal sealed partial class aul
+    internal sealed partial class ResolveConfusedPlayerGenerator
     {
-        internal sealed partial class aum
+        internal sealed partial class ResolveConfusedPlayerEnumerator
         {
             /// <summary>
             /// Resumes at the stage stored in _state, so each Yield or YieldDefault number picks
@@ -19,46 +19,46 @@ public partial class CombatManager
                     case 1:
                         return false;
                     case 2:
-                        // ghb picks charmed over confused; the same flag later decides whether the
+                        // isCharm picks charmed over confused; the same flag later decides whether the
                         // target comes only from players or from any character.
-                        if (ghb) ghc.CreateMessage(ghc.activeCharacter.GetName() + " is charmed...", 1f); else ghc.CreateMessage(ghc.activeCharacter.GetName() + " is confused...", 1f);
-                        ggq = null;
-                        ggr = 0;
+                        if (isCharm) manager.CreateMessage(manager.activeCharacter.GetName() + " is charmed...", 1f); else manager.CreateMessage(manager.activeCharacter.GetName() + " is confused...", 1f);
+                        effects = null;
+                        effectDelay = 0;
                         // With no active character the effect pass is skipped, but CheckAlive
                         // still reads activeCharacter.
-                        if (ghc.activeCharacter)
+                        if (manager.activeCharacter)
                         {
-                            ggq = ghc.activeCharacter.gameObject.GetComponents<Effect>();
-                            ggy = 0;
+                            effects = manager.activeCharacter.gameObject.GetComponents<Effect>();
+                            effectIndex = 0;
                             // The effect array and its length are held in fields so the loop can
                             // stop partway through and go on from the same index on the next step.
-                            ggz = ggq;
-                            gha = ggz.Length;
+                            loopEffects = effects;
+                            effectCount = loopEffects.Length;
                             return UpdateEffects();
                         }
                         return CheckAlive();
                     case 3:
                         // Moves past the effect that just paused the turn, so it is not updated a
                         // second time.
-                        ggy++;
+                        effectIndex++;
                         return UpdateEffects();
                     case 4:
                         UnityEngine.MonoBehaviour.print("ACTIVE CHARACTER DIED WHILE STUNNED!");
-                        ghc.ActiveCharacterDied();
+                        manager.ActiveCharacterDied();
                         return false;
                     case 5:
                         return ChooseAbility();
                     case 6:
-                        ghc.ResetTuArrow();
-                        ghc.StartCoroutine(ghc.DoStunnedCharacterTurn(ghc.activeCharacter, ggw));
+                        manager.ResetTuArrow();
+                        manager.StartCoroutine(manager.DoStunnedCharacterTurn(manager.activeCharacter, tuCost));
                         return false;
                     case 7:
                         // A null target also leads to the stunned-turn path after one second,
                         // which stops the turn from stalling.
-                        if (ggx && ggx != ghc.activeCharacter)
+                        if (target && target != manager.activeCharacter)
                         {
-                            ggt.SetCasterAndTarget(ghc.activeCharacter, ggx);
-                            ghc.DoAbilityUse(ggt, ghc.activeCharacter, ggx, ggw);
+                            ability.SetCasterAndTarget(manager.activeCharacter, target);
+                            manager.DoAbilityUse(ability, manager.activeCharacter, target, tuCost);
                             // DoAbilityUse is expected to finish the turn; this coroutine only
                             // marks itself done.
                             YieldDefault(1);
@@ -66,16 +66,16 @@ public partial class CombatManager
                         }
                         return Yield(8, new UnityEngine.WaitForSeconds(1f));
                     case 8:
-                        ghc.ResetTuArrow();
-                        ghc.StartCoroutine(ghc.DoStunnedCharacterTurn(ghc.activeCharacter, ggw));
+                        manager.ResetTuArrow();
+                        manager.StartCoroutine(manager.DoStunnedCharacterTurn(manager.activeCharacter, tuCost));
                         YieldDefault(1);
                         return false;
                     default:
                         // First step of the turn: targeting is set to "resolving" and the turn
                         // pauses for combatSpeed seconds before the charmed or confused message
                         // appears.
-                        ghc.CombatTargetingScript.SetState("resolving");
-                        return Yield(2, new UnityEngine.WaitForSeconds(ghc.combatSpeed));
+                        manager.CombatTargetingScript.SetState("resolving");
+                        return Yield(2, new UnityEngine.WaitForSeconds(manager.combatSpeed));
                 }
             }
 
@@ -84,14 +84,14 @@ public partial class CombatManager
                 // An effect that returns a positive duration stops the loop and waits that many
                 // seconds. Zero or less, or a destroyed component, goes straight on to the next
                 // effect. For example, returns of 0, 1.5 and 0 give one wait of 1.5 seconds.
-                for (; ggy < gha; ggy++)
+                for (; effectIndex < effectCount; effectIndex++)
                 {
-                    if (ggz[ggy])
+                    if (loopEffects[effectIndex])
                     {
-                        ggr = ggz[ggy].EffectUpdate();
-                        if (ggr > 0)
+                        effectDelay = loopEffects[effectIndex].EffectUpdate();
+                        if (effectDelay > 0)
                         {
-                            return Yield(3, new UnityEngine.WaitForSeconds(ggr));
+                            return Yield(3, new UnityEngine.WaitForSeconds(effectDelay));
                         }
                     }
                 }
@@ -102,52 +102,52 @@ public partial class CombatManager
             {
                 // A character killed by its own effects hands over to ActiveCharacterDied after
                 // half a second, and the turn ends without an action.
-                if (!ghc.activeCharacter.GetIsAlive())
+                if (!manager.activeCharacter.GetIsAlive())
                 {
                     return Yield(4, new UnityEngine.WaitForSeconds(0.5f));
                 }
                 // DeathUpdate runs alongside this turn; the one-frame yield before stage 5 gives
                 // it a frame to start before the ability is chosen.
-                ghc.StartCoroutine(ghc.DeathUpdate());
+                manager.StartCoroutine(manager.DeathUpdate());
                 return YieldDefault(5);
             }
 
             private bool ChooseAbility()
             {
-                ggt = null;
-                ggu = ghc.activeCharacter.gameObject.GetComponent<Ability_Shoot>();
-                ggv = ghc.activeCharacter.gameObject.GetComponent<Ability_Strike>();
+                ability = null;
+                shoot = manager.activeCharacter.gameObject.GetComponent<Ability_Shoot>();
+                strike = manager.activeCharacter.gameObject.GetComponent<Ability_Strike>();
                 // The weapon's TU cost is the fallback. If the character has Shoot or Strike, that
                 // ability's own cost replaces it, and Shoot wins when both are present.
-                ggw = ghc.activeCharacter.Inventory.GetWeapon().TUCost;
-                ggx = null;
-                if (ggu)
+                tuCost = manager.activeCharacter.Inventory.GetWeapon().TUCost;
+                target = null;
+                if (shoot)
                 {
-                    ggt = ggu;
-                    ggt.SetCasterAndTarget(ghc.activeCharacter, null);
-                    ggw = ggu.GetTuCost();
+                    ability = shoot;
+                    ability.SetCasterAndTarget(manager.activeCharacter, null);
+                    tuCost = shoot.GetTuCost();
                 }
-                else if (ggv)
+                else if (strike)
                 {
-                    ggt = ggv;
-                    ggt.SetCasterAndTarget(ghc.activeCharacter, null);
-                    ggw = ggv.GetTuCost();
+                    ability = strike;
+                    ability.SetCasterAndTarget(manager.activeCharacter, null);
+                    tuCost = strike.GetTuCost();
                 }
                 else
                 {
                     // With no attack ability, the turn falls back to a stunned turn and still
                     // charges the weapon's TU cost.
-                    UnityEngine.Debug.LogError("Confused player " + ghc.activeCharacter + " has neither Strike or Shoot available on their gameobject - using Stun turn");
-                    ghc.CalculateTuPosition(ggw);
-                    return Yield(6, new UnityEngine.WaitForSeconds(ghc.combatSpeed));
+                    UnityEngine.Debug.LogError("Confused player " + manager.activeCharacter + " has neither Strike or Shoot available on their gameobject - using Stun turn");
+                    manager.CalculateTuPosition(tuCost);
+                    return Yield(6, new UnityEngine.WaitForSeconds(manager.combatSpeed));
                 }
                 // The TU arrow is placed before the wait, so it shows the cost while the message
                 // is on screen.
-                ghc.CalculateTuPosition(ggw);
-                if (ghb) ggx = ghc.GetRandomPlayer(ghc.activeCharacter); else ggx = ghc.GetRandomCharacter(ghc.activeCharacter);
+                manager.CalculateTuPosition(tuCost);
+                if (isCharm) target = manager.GetRandomPlayer(manager.activeCharacter); else target = manager.GetRandomCharacter(manager.activeCharacter);
                 // A random pick can return the actor itself; that case shows a message but no
                 // ability is used, and stage 7 falls through to a stunned turn.
-                if (!ggx || ggx == ghc.activeCharacter) ghc.CreateMessage(ghc.activeCharacter.GetName() + " takes no action...", 2f); else ghc.CreateMessage(ghc.activeCharacter.GetName() + " attacks " + ggx.GetName() + "!", 2f);
+                if (!target || target == manager.activeCharacter) manager.CreateMessage(manager.activeCharacter.GetName() + " takes no action...", 2f); else manager.CreateMessage(manager.activeCharacter.GetName() + " attacks " + target.GetName() + "!", 2f);
                 return Yield(7, new UnityEngine.WaitForSeconds(1f));
             }
         }
@@ -450,49 +450,49 @@ public partial class CombatManager
     }
 
     [Serializable]
-    internal sealed partial class avb : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed partial class BeginCombatGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
-        internal CombatManager gio;
-        public avb(CombatManager self_) => gio = self_;
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new CombatManager.avb.avc(gio);
+        internal CombatManager manager;
+        public BeginCombatGenerator(CombatManager self_) => manager = self_;
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new CombatManager.BeginCombatGenerator.BeginCombatEnumerator(manager);
         [Serializable]
-        internal sealed partial class avc : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class BeginCombatEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
         {
-            internal UnityEngine.GameObject gip;
-            internal Character giq;
-            internal UnityEngine.Transform[] gir;
-            internal UnityEngine.Transform gis;
-            internal Character git;
-            internal Ability giu;
-            internal System.Collections.IEnumerator giv;
-            internal Character giw;
-            internal Ability[] gix;
-            internal Ability giy;
-            internal System.Collections.IEnumerator giz;
-            internal UnityEngine.GameObject gja;
-            internal Character gjb;
-            internal InventoryItem gjc;
-            internal InventoryItem gjd;
-            internal float gje;
-            internal EFFECT_ModTuCosts gjf;
-            internal System.Collections.IEnumerator gjg;
-            internal int gjh;
-            internal Character[] gji;
-            internal int gjj;
-            internal int gjk;
-            internal UnityEngine.Transform[] gjl;
-            internal int gjm;
-            internal int gjn;
-            internal Ability[] gjo;
-            internal int gjp;
-            internal int gjq;
-            internal Ability[] gjr;
-            internal int gjs;
-            internal int gjt;
-            internal Character[] gju;
-            internal int gjv;
-            internal CombatManager gjw;
-            public avc(CombatManager self_) => gjw = self_;
+            internal UnityEngine.GameObject contextText;
+            internal Character a_mob;
+            internal UnityEngine.Transform[] comps;
+            internal UnityEngine.Transform comp;
+            internal Character a_character;
+            internal Ability a_ability;
+            internal System.Collections.IEnumerator partyEnumerator;
+            internal Character a_passiveCharacter;
+            internal Ability[] passiveAbilities;
+            internal Ability a_passiveAbility;
+            internal System.Collections.IEnumerator passivePartyEnumerator;
+            internal UnityEngine.GameObject tutorialHoMax;
+            internal Character a_player;
+            internal InventoryItem a_item;
+            internal InventoryItem itemA;
+            internal float randomCost;
+            internal EFFECT_ModTuCosts swiftnessEffect;
+            internal System.Collections.IEnumerator gearEnumerator;
+            internal int mobIndex;
+            internal Character[] mobs;
+            internal int mobSlotCount;
+            internal int compIndex;
+            internal UnityEngine.Transform[] loopComps;
+            internal int compCount;
+            internal int abilityIndex;
+            internal Ability[] equippedAbilities;
+            internal int abilityCount;
+            internal int passiveAbilityIndex;
+            internal Ability[] loopPassiveAbilities;
+            internal int passiveAbilityCount;
+            internal int playerIndex;
+            internal Character[] players;
+            internal int playerSlotCount;
+            internal CombatManager manager;
+            public BeginCombatEnumerator(CombatManager self_) => manager = self_;
         }
     }
 }
