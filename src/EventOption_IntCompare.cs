@@ -17,31 +17,31 @@ public class EventOption_IntCompare : EventOption
         // Link lines leave from the right edge of the box, half of the 21 × scale width, and go to
         // the target's left edge.
         Gizmos.DrawWireCube(transform.position, new Vector3(transform.localScale.x * 21f, 64f, 1f));
-        Vector3 vector = default(Vector3);
-        Vector3 vector2 = default(Vector3);
+        Vector3 lineStart = default(Vector3);
+        Vector3 lineEnd = default(Vector3);
         if (onGreater != null)
         {
-            vector = transform.position;
-            vector.x = transform.position.x + transform.localScale.x * 10.5f;
-            vector2 = onGreater.transform.position;
-            vector2.x = onGreater.transform.position.x - onGreater.transform.localScale.x * 10.5f;
-            this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
+            lineStart = transform.position;
+            lineStart.x = transform.position.x + transform.localScale.x * 10.5f;
+            lineEnd = onGreater.transform.position;
+            lineEnd.x = onGreater.transform.position.x - onGreater.transform.localScale.x * 10.5f;
+            this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
         }
         if (onEqual != null)
         {
-            vector = transform.position;
-            vector.x = transform.position.x + transform.localScale.x * 10.5f;
-            vector2 = onEqual.transform.position;
-            vector2.x = onEqual.transform.position.x - onEqual.transform.localScale.x * 10.5f;
-            this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
+            lineStart = transform.position;
+            lineStart.x = transform.position.x + transform.localScale.x * 10.5f;
+            lineEnd = onEqual.transform.position;
+            lineEnd.x = onEqual.transform.position.x - onEqual.transform.localScale.x * 10.5f;
+            this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
         }
         if (onLesser != null)
         {
-            vector = transform.position;
-            vector.x = transform.position.x + transform.localScale.x * 10.5f;
-            vector2 = onLesser.transform.position;
-            vector2.x = onLesser.transform.position.x - onLesser.transform.localScale.x * 10.5f;
-            this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
+            lineStart = transform.position;
+            lineStart.x = transform.position.x + transform.localScale.x * 10.5f;
+            lineEnd = onLesser.transform.position;
+            lineEnd.x = onLesser.transform.position.x - onLesser.transform.localScale.x * 10.5f;
+            this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
         }
     }
 

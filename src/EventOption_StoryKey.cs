@@ -80,8 +80,8 @@ public class EventOption_StoryKey : EventOption
 					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ifValidated_turnOff);
 					while (enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						EventOption eventOption = (EventOption)(((!(obj is EventOption)) ? RuntimeServices.Coerce(obj, typeof(EventOption)) : obj));
+						object item = enumerator.Current;
+						EventOption eventOption = (EventOption)(((!(item is EventOption)) ? RuntimeServices.Coerce(item, typeof(EventOption)) : item));
 						if ((bool)eventOption)
 						{
 							eventOption.SetIsActive(false);

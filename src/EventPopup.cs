@@ -19,11 +19,10 @@ public class EventPopup : MonoBehaviour
 
 	public virtual void SetObjectiveText(string title, string descrip, bool complete)
 	{
-		bool flag = true;
 		objective_container.SetActive(true);
 		objective_title.text = title;
 		objective_body.text = descrip;
-		if (complete == flag)
+		if (complete == true)
 		{
 			objective_image.sprite = objective_complete;
 		}
@@ -116,7 +115,6 @@ public class EventPopup : MonoBehaviour
 
 	public virtual void FACT_Show(Faction bossFaction, string filter, string description, EventClass caller, List<Faction> exclude)
 	{
-		bool flag = true;
 		EventPopup eventPopup = this;
 		faction_callingEvent = caller;
 		if (bossFaction)
@@ -132,16 +130,15 @@ public class EventPopup : MonoBehaviour
 		show_enemies = false;
 		show_friendly = false;
 		show_allies = false;
-		string a = filter;
-		if (a == "enemies")
+		if (filter == "enemies")
 		{
 			show_enemies = true;
 		}
-		else if (a == "friends")
+		else if (filter == "friends")
 		{
 			show_friendly = true;
 		}
-		else if (a == "allies")
+		else if (filter == "allies")
 		{
 			show_allies = true;
 		}
@@ -150,33 +147,33 @@ public class EventPopup : MonoBehaviour
 		List<FactionReputation> list = new List<FactionReputation>(FactionManager.GetInstance().GetReputations());
 		// Icons from a previous showing are destroyed first, so repeated calls never stack
 		// duplicates in the grid.
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(icons);
-		while (enumerator.MoveNext())
+		IEnumerator oldIconEnumerator = UnityRuntimeServices.GetEnumerator(icons);
+		while (oldIconEnumerator.MoveNext())
 		{
-			var obj = enumerator.Current;
-			if (!(obj is UIFactionReputation))
+			var item = oldIconEnumerator.Current;
+			if (!(item is UIFactionReputation))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(UIFactionReputation));
+				item = RuntimeServices.Coerce(item, typeof(UIFactionReputation));
 			}
 
-			var uifactionReputation = (UIFactionReputation)obj;
-			if (uifactionReputation)
+			var oldIcon = (UIFactionReputation)item;
+			if (oldIcon)
 			{
-				Destroy(uifactionReputation.gameObject);
-				UnityRuntimeServices.Update(enumerator, uifactionReputation);
+				Destroy(oldIcon.gameObject);
+				UnityRuntimeServices.Update(oldIconEnumerator, oldIcon);
 			}
 		}
 		icons = new List<UIFactionReputation>();
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
-		while (enumerator2.MoveNext())
+		IEnumerator reputationEnumerator = UnityRuntimeServices.GetEnumerator(list);
+		while (reputationEnumerator.MoveNext())
 		{
-			var obj2 = enumerator2.Current;
-			if (!(obj2 is FactionReputation))
+			var item = reputationEnumerator.Current;
+			if (!(item is FactionReputation))
 			{
-				obj2 = RuntimeServices.Coerce(obj2, typeof(FactionReputation));
+				item = RuntimeServices.Coerce(item, typeof(FactionReputation));
 			}
 
-			var factionReputation = (FactionReputation)obj2;
+			var factionReputation = (FactionReputation)item;
 			if (factionReputation != null)
 			{
 				// Excluded factions are skipped before any other test, so an excluded faction
@@ -186,9 +183,9 @@ public class EventPopup : MonoBehaviour
 					continue;
 				}
 				// Only minor factions get icons; major ones are never listed.
-				if (factionReputation.faction.isMinor == flag)
+				if (factionReputation.faction.isMinor == true)
 				{
-					UIFactionReputation uifactionReputation2 = null;
+					UIFactionReputation icon = null;
 					// With no boss faction, a minor faction is listed if it has no parent, or if
 					// its parent has not been discovered yet.
 					if (bossFaction == null)
@@ -197,56 +194,56 @@ public class EventPopup : MonoBehaviour
 						{
 							if (!factionReputation.faction.partOf.GetIsDiscovered())
 							{
-								uifactionReputation2 = eventPopup.MakeIcon(factionReputation.Reputation);
-								UnityRuntimeServices.Update(enumerator2, factionReputation);
+								icon = eventPopup.MakeIcon(factionReputation.Reputation);
+								UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
 							}
 						}
 						else
 						{
-							uifactionReputation2 = eventPopup.MakeIcon(factionReputation.Reputation);
-							UnityRuntimeServices.Update(enumerator2, factionReputation);
+							icon = eventPopup.MakeIcon(factionReputation.Reputation);
+							UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
 						}
 					}
 					// With a boss faction, only minor factions belonging to that boss are listed,
 					// and only for the two configured factions; any other boss yields no icons.
 					if (bossFaction == FACT_UFP && factionReputation.faction.partOf && factionReputation.faction.partOf == FACT_UFP)
 					{
-						uifactionReputation2 = eventPopup.MakeIcon(factionReputation.Reputation);
-						UnityRuntimeServices.Update(enumerator2, factionReputation);
+						icon = eventPopup.MakeIcon(factionReputation.Reputation);
+						UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
 					}
 					if (bossFaction == FACT_Accord && factionReputation.faction.partOf && factionReputation.faction.partOf == FACT_Accord)
 					{
-						uifactionReputation2 = eventPopup.MakeIcon(factionReputation.Reputation);
-						UnityRuntimeServices.Update(enumerator2, factionReputation);
+						icon = eventPopup.MakeIcon(factionReputation.Reputation);
+						UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
 					}
 					// MakeIcon returns null when the reputation does not match the active filter,
 					// so only matching factions are parented into the grid.
-					if (uifactionReputation2)
+					if (icon)
 					{
-						icons.Add(uifactionReputation2);
-						uifactionReputation2.SetReputation(factionReputation);
-						UnityRuntimeServices.Update(enumerator2, factionReputation);
-						uifactionReputation2.gameObject.name = factionReputation.faction.GetDisplayName();
-						UnityRuntimeServices.Update(enumerator2, factionReputation);
-						uifactionReputation2.eventPopup = this;
-						uifactionReputation2.transform.SetParent(faction_grid, false);
+						icons.Add(icon);
+						icon.SetReputation(factionReputation);
+						UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
+						icon.gameObject.name = factionReputation.faction.GetDisplayName();
+						UnityRuntimeServices.Update(reputationEnumerator, factionReputation);
+						icon.eventPopup = this;
+						icon.transform.SetParent(faction_grid, false);
 					}
 				}
 			}
 		}
 		// The picker opens if at least one icon was made; otherwise control passes to the fail
 		// event, if one is set.
-		IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(icons);
-		while (enumerator3.MoveNext())
+		IEnumerator newIconEnumerator = UnityRuntimeServices.GetEnumerator(icons);
+		while (newIconEnumerator.MoveNext())
 		{
-			var obj3 = enumerator3.Current;
-			if (!(obj3 is UIFactionReputation))
+			var item = newIconEnumerator.Current;
+			if (!(item is UIFactionReputation))
 			{
-				obj3 = RuntimeServices.Coerce(obj3, typeof(UIFactionReputation));
+				item = RuntimeServices.Coerce(item, typeof(UIFactionReputation));
 			}
 
-			var uifactionReputation3 = (UIFactionReputation)obj3;
-			if (uifactionReputation3 != null)
+			var newIcon = (UIFactionReputation)item;
+			if (newIcon != null)
 			{
 				FACT_ShowFactionDisplay(true);
 				return;
@@ -493,8 +490,7 @@ public class EventPopup : MonoBehaviour
 
 	private void SetEyeXComponents(bool f)
 	{
-		ActivatableButton[] array = EYEX_button;
-		foreach (ActivatableButton activatableButton in array)
+		foreach (ActivatableButton activatableButton in EYEX_button)
 		{
 			if (activatableButton)
 			{
@@ -548,8 +544,7 @@ public class EventPopup : MonoBehaviour
 		// OnDisable turns them back on.
 		if (HUBhotkeys != null)
 		{
-			MenuHotkey[] array = HUBhotkeys;
-			foreach (MenuHotkey menuHotkey in array)
+			foreach (MenuHotkey menuHotkey in HUBhotkeys)
 			{
 				if (menuHotkey)
 				{
@@ -590,9 +585,9 @@ public class EventPopup : MonoBehaviour
 		image_characterAnim.enabled = false;
 		// Parks the character image well off-screen before hiding it, so it does not flash at its
 		// old position when shown next.
-		int num = -1500;
+		int offScreenX = -1500;
 		Vector3 localPosition = image_character.gameObject.transform.localPosition;
-		localPosition.x = num;
+		localPosition.x = offScreenX;
 		image_character.gameObject.transform.localPosition = localPosition;
 		image_character.gameObject.SetActive(false);
 		com.SetActive(false);
@@ -700,7 +695,6 @@ public class EventPopup : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		EventPopup eventPopup = this;
 		if (brokeInput)
 		{
@@ -722,7 +716,7 @@ public class EventPopup : MonoBehaviour
 			doOutro = false;
 			eventPopup.OutroImages();
 		}
-		if (inEventHacking == flag)
+		if (inEventHacking == true)
 		{
 			// Each bar moves toward its target at hackingFillSpeedMod per second and is clamped so
 			// it never overshoots; e.g. at speed 1 a drop from 1.0 to 0.25 takes about 0.75
@@ -786,37 +780,36 @@ public class EventPopup : MonoBehaviour
 			return;
 		}
 		// Slot 0 and unknown ids send choice code 0.
-		int num = 0;
+		int choiceCode = 0;
 		switch (id)
 		{
 		case 0:
 			break;
 		case 1:
-			num = choiceCode_1;
+			choiceCode = choiceCode_1;
 			break;
 		case 2:
-			num = choiceCode_2;
+			choiceCode = choiceCode_2;
 			break;
 		case 3:
-			num = choiceCode_3;
+			choiceCode = choiceCode_3;
 			break;
 		case 4:
-			num = choiceCode_4;
+			choiceCode = choiceCode_4;
 			break;
 		case 5:
-			num = choiceCode_5;
+			choiceCode = choiceCode_5;
 			break;
 		default:
-			num = 0;
+			choiceCode = 0;
 			break;
 		}
 		MP.PlayUiPreset("clickHud");
-		@event.Parent_ChoiceMade(num);
+		@event.Parent_ChoiceMade(choiceCode);
 	}
 
 	public virtual void SetText(int id, string @string, int code)
 	{
-		bool flag = true;
 		Text text = null;
 		switch (id)
 		{
@@ -835,7 +828,7 @@ public class EventPopup : MonoBehaviour
 				{
 					HC = HackingControl.GetInstance();
 				}
-				if (HC.PlayerIsHacking == flag)
+				if (HC.PlayerIsHacking == true)
 				{
 					if (HC.GetCurrentNode() != null)
 					{
@@ -932,16 +925,15 @@ public class EventPopup : MonoBehaviour
 		// Unknown colour names leave the current colour unchanged.
 		if (color != null && text != null)
 		{
-			string text2 = color;
-			if (text2 == "orange")
+			if (color == "orange")
 			{
 				text.color = new Color(1f, 0.65f, 0.3f, 1f);
 			}
-			else if (text2 == "white")
+			else if (color == "white")
 			{
 				text.color = new Color(1f, 1f, 1f, 1f);
 			}
-			else if (text2 == "blue")
+			else if (color == "blue")
 			{
 				text.color = new Color(0.3f, 0.8f, 1f, 1f);
 			}
@@ -1003,10 +995,9 @@ public class EventPopup : MonoBehaviour
 				}
 				else
 				{
-					GameObject gameObject = currentImage;
-					if ((bool)gameObject)
+					if ((bool)currentImage)
 					{
-						Destroy(gameObject);
+						Destroy(currentImage);
 					}
 					currentImage = Instantiate(image, new Vector3(-1500, 0, 0), Quaternion.identity);
 					currentImage.name = image.name;
@@ -1057,12 +1048,10 @@ public class EventPopup : MonoBehaviour
 
 	public virtual void OnDisable()
 	{
-		bool flag = true;
 		ChromaControl.Reset();
 		if (HUBhotkeys != null)
 		{
-			MenuHotkey[] array = HUBhotkeys;
-			foreach (MenuHotkey menuHotkey in array)
+			foreach (MenuHotkey menuHotkey in HUBhotkeys)
 			{
 				if (menuHotkey)
 				{
@@ -1082,16 +1071,15 @@ public class EventPopup : MonoBehaviour
 		// Coroutines such as the typer and shakes are stopped, so none keep running while the
 		// popup is hidden.
 		StopAllCoroutines();
-		GameObject gameObject = currentImage;
-		if (gameObject)
+		if (currentImage)
 		{
-			Destroy(gameObject);
+			Destroy(currentImage);
 		}
-		if ((bool)copiedText && copiedText.activeInHierarchy == flag)
+		if ((bool)copiedText && copiedText.activeInHierarchy == true)
 		{
 			copiedText.SetActive(false);
 		}
-		if ((bool)brokeInput && brokeInput.activeInHierarchy == flag)
+		if ((bool)brokeInput && brokeInput.activeInHierarchy == true)
 		{
 			brokeInput.SetActive(false);
 		}

@@ -196,9 +196,9 @@ public class EventTrigger : MonoBehaviour
         if (gameObject)
         {
             conditions = gameObject.GetComponentsInChildren<TriggerCondition>(true);
-            for (int i1 = 0, conditions_len = conditions.Length; i1 < conditions_len; i1++)
+            for (int i = 0, conditions_len = conditions.Length; i < conditions_len; i++)
             {
-                TriggerCondition ui = conditions[i1];
+                TriggerCondition ui = conditions[i];
                 ui.Activate();
             }
         }

@@ -90,18 +90,17 @@ public class FinalBossControl : MonoBehaviour
             BombletControl.GetInstance().DestroyAllBombs();
         if (!(bool)cm)
             cm = CombatManager.GetInstance();
-        ScorchParticle[] array;
+        ScorchParticle[] scorches;
         if (cm)
         {
-            array = cm.GetBattleBox().GetComponentsInChildren<ScorchParticle>();
-            int num = 0;
-            ScorchParticle[] array2 = array;
-            int length = array2.Length;
-            while (num < length)
+            scorches = cm.GetBattleBox().GetComponentsInChildren<ScorchParticle>();
+            int i = 0;
+            int length = scorches.Length;
+            while (i < length)
             {
-                if ((bool)array2[num])
-                    UnityEngine.Object.Destroy(array2[num].gameObject);
-                num++;
+                if ((bool)scorches[i])
+                    UnityEngine.Object.Destroy(scorches[i].gameObject);
+                i++;
             }
         }
     }
@@ -143,9 +142,9 @@ public class FinalBossControl : MonoBehaviour
         Vector3 angles;
         // On start, the background camera's pitch is forced to 359 degrees. Both phase camera
         // moves rotate from this value.
-        int num = 359;
+        int pitch = 359;
         angles = cm.BattleBgCamMover.transform.localEulerAngles;
-        angles.x = num;
+        angles.x = pitch;
         cm.BattleBgCamMover.transform.localEulerAngles = angles;
         // Registering for player deaths is what routes SM_PlayerCharacterDied to this object.
         cm.AddPlayerDeathListener(this.gameObject);
@@ -214,44 +213,42 @@ public class FinalBossControl : MonoBehaviour
             anim.Play("FinalBoss_WallTiles_Phase03");
         if ((bool)floorAnim)
             floorAnim.Play("FinalBoss_FloorTiles_Phase03");
-        int num = 0;
-        GameObject[] array = phase3Destroys;
-        int length = array.Length;
-        while (num < length)
+        int destroyIndex = 0;
+        int destroyCount = phase3Destroys.Length;
+        while (destroyIndex < destroyCount)
         {
-            if ((bool)array[num])
-                UnityEngine.Object.Destroy(array[num]);
-            num++;
+            if ((bool)phase3Destroys[destroyIndex])
+                UnityEngine.Object.Destroy(phase3Destroys[destroyIndex]);
+            destroyIndex++;
         }
-        int num2 = 0;
-        MobDeathMelt[] array2 = phase3Melts;
-        int length2 = array2.Length;
-        while (num2 < length2)
+        int meltIndex = 0;
+        int meltCount = phase3Melts.Length;
+        while (meltIndex < meltCount)
         {
             // Each melt runs as its own coroutine on this object, so it stops if this object is
             // disabled.
-            if ((bool)array2[num2])
-                StartCoroutine(array2[num2].SM_ApplyTexture());
-            num2++;
+            if ((bool)phase3Melts[meltIndex])
+                StartCoroutine(phase3Melts[meltIndex].SM_ApplyTexture());
+            meltIndex++;
         }
         Log("1. Kill all mobs that are not final boss");
-        int num3 = 0;
+        int mobIndex = 0;
         Character[] mobArray = cm.GetMobArray();
-        int length3 = mobArray.Length;
-        while (num3 < length3)
+        int mobCount = mobArray.Length;
+        while (mobIndex < mobCount)
         {
             // The loop kills every live mob except the current boss form. Null and destroyed
             // entries are skipped. lastAttacker is cleared first, so DoDeath runs with no attacker
             // recorded.
-            if ((bool)mobArray[num3])
-                if (mobArray[num3] != bossPhase2)
+            if ((bool)mobArray[mobIndex])
+                if (mobArray[mobIndex] != bossPhase2)
                 {
-                    mobArray[num3].lastAttacker = null;
-                    mobArray[num3].DoDeath();
+                    mobArray[mobIndex].lastAttacker = null;
+                    mobArray[mobIndex].DoDeath();
                 }
                 else
                     Log("NOT killing " + bossPhase2.GetName() + " alive status: " + bossPhase2.GetIsAlive(), bossPhase2.gameObject);
-            num3++;
+            mobIndex++;
         }
         cm.DoScreenShake(phaseOneScreenShakePower, phaseOneExplosionDelay);
         // The background camera and the battle UI each get their own OnStart_TranslateTo with the
@@ -335,43 +332,41 @@ public class FinalBossControl : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         PlayEvent(FMOD_phaseOneDeath_transition);
         Log("1. Kill all mobs that are not final boss");
-        int num = 0;
+        int mobIndex = 0;
         Character[] mobArray = cm.GetMobArray();
-        int length = mobArray.Length;
-        while (num < length)
+        int mobCount = mobArray.Length;
+        while (mobIndex < mobCount)
         {
             // The loop kills every live mob except the phase-one boss. lastAttacker is cleared
             // before DoDeath so no attacker is recorded.
-            if ((bool)mobArray[num])
-                if (mobArray[num] != bossPhase1)
+            if ((bool)mobArray[mobIndex])
+                if (mobArray[mobIndex] != bossPhase1)
                 {
-                    mobArray[num].lastAttacker = null;
-                    mobArray[num].DoDeath();
+                    mobArray[mobIndex].lastAttacker = null;
+                    mobArray[mobIndex].DoDeath();
                 }
                 else
                     Log("NOT killing " + bossPhase1.GetName() + " alive status: " + bossPhase1.GetIsAlive(), bossPhase1.gameObject);
-            num++;
+            mobIndex++;
         }
         // This is not null-checked, unlike the arrays below. The same holds for the panel
         // explosions and anim further down.
         phaseOneExplosions.SetActive(true);
-        int num2 = 0;
-        Animator[] array = explosionAnimators;
-        int length2 = array.Length;
-        while (num2 < length2)
+        int animatorIndex = 0;
+        int animatorCount = explosionAnimators.Length;
+        while (animatorIndex < animatorCount)
         {
-            if ((bool)array[num2])
-                array[num2].enabled = true;
-            num2++;
+            if ((bool)explosionAnimators[animatorIndex])
+                explosionAnimators[animatorIndex].enabled = true;
+            animatorIndex++;
         }
-        int num3 = 0;
-        GameObject[] array2 = phaseOneEnables;
-        int length3 = array2.Length;
-        while (num3 < length3)
+        int enableIndex = 0;
+        int enableCount = phaseOneEnables.Length;
+        while (enableIndex < enableCount)
         {
-            if ((bool)array2[num3])
-                array2[num3].SetActive(true);
-            num3++;
+            if ((bool)phaseOneEnables[enableIndex])
+                phaseOneEnables[enableIndex].SetActive(true);
+            enableIndex++;
         }
         if ((bool)anim)
             anim.enabled = true;
@@ -384,14 +379,13 @@ public class FinalBossControl : MonoBehaviour
         cm.GetSlotByID(2).Clear();
         cm.GetSlotByID(3).Clear();
         cm.GetSlotByID(4).Clear();
-        int num4 = 0;
-        GameObject[] array3 = phaseOneDestruction;
-        int length4 = array3.Length;
-        while (num4 < length4)
+        int destructionIndex = 0;
+        int destructionCount = phaseOneDestruction.Length;
+        while (destructionIndex < destructionCount)
         {
-            if ((bool)array3[num4])
-                UnityEngine.Object.Destroy(array3[num4]);
-            num4++;
+            if ((bool)phaseOneDestruction[destructionIndex])
+                UnityEngine.Object.Destroy(phaseOneDestruction[destructionIndex]);
+            destructionIndex++;
         }
         if ((bool)bossHideExplosion)
         {
