@@ -51,11 +51,11 @@ public class HACK_Ability_HammerThrow : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = GetTuCost();
+		int tuCost = GetTuCost();
 		dmgMin = HACK_dmgMin;
 		dmgMax = HACK_dmgMax;
 		string hitString = GetHitString(HACK_hitChance);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
 		tooltip.SetDamageHeader("DAMAGE PER TARGET");
@@ -63,7 +63,7 @@ public class HACK_Ability_HammerThrow : Ability
 		tooltip.text_special.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Strike all target programs and generate ", HACK_alarm), " alarm");
 		tooltipCreated = tooltip;
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 
 	/// <summary>
@@ -75,10 +75,9 @@ public class HACK_Ability_HammerThrow : Ability
 		CombatTargetingScript.ClearElipseArray();
 		UpdateMobSlots();
 		validTargets = new UnityScript.Lang.Array();
-		Character[] array = null;
-		array = CombatManagerScript.GetMobArray();
-		Character[] array2 = array;
-		foreach (Character character in array2)
+		Character[] mobs = null;
+		mobs = CombatManagerScript.GetMobArray();
+		foreach (Character character in mobs)
 		{
 			if (character != _lastTarget)
 			{
@@ -129,8 +128,7 @@ public class HACK_Ability_HammerThrow : Ability
 		// Capped to the valid target count; with 2 other mobs and _targetMax 4, at most 2 bounces
 		// land.
 		int hitMax = _targetMax;
-		int num3 = 0;
-		hitCount = num3;
+		hitCount = 0;
 		if (validTargets.length < hitMax)
 		{
 			hitMax = validTargets.length;
@@ -172,8 +170,7 @@ public class HACK_Ability_HammerThrow : Ability
 				{
 					DoAbility_Miss(_target, damage);
 				}
-				int num4 = hitCount + 1;
-				hitCount = num4;
+				hitCount = hitCount + 1;
 			}
 			_lastTarget = _target;
 			// Removing the picked entry keeps each mob to at most one bounce and makes the loop

@@ -39,33 +39,32 @@ public class HACK_Ability_Heal : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = GetTuCost();
+		int tuCost = GetTuCost();
 		dmgMin = HACK_healMin;
 		dmgMax = HACK_healMax;
 		string hitString = GetHitString(100);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("RESTORE ", HACK_healMin), " - "), HACK_healMax);
 		tooltip.SetDamageHeader("HITPOINTS");
 		tooltip.text_special.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Restore health to the weakest program and generate ", HACK_alarm), " alarm");
 		tooltipCreated = tooltip;
-		return num;
+		return tuCost;
 	}
 
 	private void SetHealTarget()
 	{
 		Character[] playerArray = CombatManagerScript.GetPlayerArray();
 		// Starts above 1.0 so a character at full health can still be picked when no one is hurt.
-		float num = 1.1f;
-		Character[] array = playerArray;
-		foreach (Character character in array)
+		float lowestHealthFraction = 1.1f;
+		foreach (Character character in playerArray)
 		{
 			// Skips null and dead entries; a strictly lower fraction is needed, so on a tie the
 			// first one in the array is kept.
-			if ((bool)character && character.GetIsAlive() && !(character.hP_current / (character.hP_max * 1f) >= num))
+			if ((bool)character && character.GetIsAlive() && !(character.hP_current / (character.hP_max * 1f) >= lowestHealthFraction))
 			{
 				_target = character;
-				num = character.hP_current / (character.hP_max * 1f);
+				lowestHealthFraction = character.hP_current / (character.hP_max * 1f);
 			}
 		}
 	}

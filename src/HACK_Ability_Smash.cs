@@ -40,18 +40,18 @@ public class HACK_Ability_Smash : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = GetTuCost();
+		int tuCost = GetTuCost();
 		dmgMin = HACK_dmgMin;
 		dmgMax = HACK_dmgMax;
 		string hitString = GetHitString(HACK_hitChance);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
 		tooltip.text_hit.text = hitString;
 		tooltip.text_special.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Crush the target program and generate ", HACK_alarm), " alarm");
 		tooltipCreated = tooltip;
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 
 	public override System.Collections.IEnumerator Execute()
@@ -65,8 +65,8 @@ public class HACK_Ability_Smash : Ability
 				GameObject gameObject = UnityEngine.Object.Instantiate(HACK_particle);
 				gameObject.transform.position = _target.myHitFx.transform.position;
 			}
-			int num = UnityEngine.Random.Range(HACK_dmgMin, HACK_dmgMax + 1);
-			InflictDamage(_target, _caster, num, true, true, true);
+			int damage = UnityEngine.Random.Range(HACK_dmgMin, HACK_dmgMax + 1);
+			InflictDamage(_target, _caster, damage, true, true, true);
 			DoScreenShake(0.01f, 1f);
 		}
 		else

@@ -39,9 +39,9 @@ public class HACK_Ability_Stun : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = GetTuCost();
+		int tuCost = GetTuCost();
 		string hitString = GetHitString(HACK_hitChance);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("STUN FOR ", HACK_stun), " TIME UNITS");
 		tooltip.text_hit.text = hitString;
@@ -49,7 +49,7 @@ public class HACK_Ability_Stun : Ability
 		tooltip.text_special.text = "Stun the target program";
 		tooltipCreated = tooltip;
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 
 	public override System.Collections.IEnumerator Execute()

@@ -39,14 +39,14 @@ public class HACK_Ability_Tranquility : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = GetTuCost();
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		int tuCost = GetTuCost();
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("REDUCE ALARM BY ", HACK_alarmMin), " - "), HACK_alarmMax);
 		tooltip.SetDamageHeader("INFLICT 1 DAMAGE");
 		tooltip.text_special.text = "Damage a random enemy and reduce the alarm level";
 		tooltipCreated = tooltip;
-		return num;
+		return tuCost;
 	}
 
 	public override System.Collections.IEnumerator Execute()

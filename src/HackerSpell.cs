@@ -59,9 +59,8 @@ public class HackerSpell : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		bool flag = true;
 		debugTimer += Time.deltaTime;
-		if (isPathActive == flag)
+		if (isPathActive == true)
 		{
 			lerp += Time.deltaTime * pathSpeedMod;
 			if (!(lerp <= 1f))
@@ -73,7 +72,7 @@ public class HackerSpell : MonoBehaviour
 		}
 		// doDestroy starts out true, so by default emission is cut at once and the object is
 		// destroyed after destroyTime seconds, whatever the path is doing.
-		if (doDestroy == flag)
+		if (doDestroy == true)
 		{
 			myParticleSystem.emissionRate = 0f;
 			timer += Time.deltaTime;

@@ -20,8 +20,8 @@ public class HubLoader : MonoBehaviour
         if (!this.isLoadingScene)
         {
             this.isLoadingScene = true;
-            CameraFader instance = CameraFader.GetInstance();
-            instance.FadeOut();
+            CameraFader cameraFader = CameraFader.GetInstance();
+            cameraFader.FadeOut();
             yield return(new WaitForSeconds(1));
             // Uses the literal scene name, not HubSceneName, so changing that field does not
             // affect this path.
@@ -37,8 +37,8 @@ public class HubLoader : MonoBehaviour
             // Called explicitly after the async load only when the engine message has not already
             // run hub setup for this load.
             if (!this.hubSetupDone) this.OnLevelWasLoaded(1);
-            MusicPlayer instance2 = MusicPlayer.GetInstance();
-            instance2.OnLevelWasLoaded(1);
+            MusicPlayer musicPlayer = MusicPlayer.GetInstance();
+            musicPlayer.OnLevelWasLoaded(1);
             this.isLoadingScene = false;
         }
     }
@@ -89,10 +89,10 @@ public class HubLoader : MonoBehaviour
                 PlayerInfo playerInfo = Game.GetPlayerInfo();
                 playerInfo.OnLevelWasLoaded(1);
             }
-            CameraFader instance = CameraFader.GetInstance();
-            instance.FadeIn();
-            HubControl instance2 = HubControl.GetInstance();
-            instance2.PlayerReturnedFromMission();
+            CameraFader cameraFader = CameraFader.GetInstance();
+            cameraFader.FadeIn();
+            HubControl hubControl = HubControl.GetInstance();
+            hubControl.PlayerReturnedFromMission();
             if (Game.GetMission())
             {
                 if ((Game.GetMission().Status == Mission.MissionStatus.Passed))

@@ -146,10 +146,9 @@ public class Hub_Hotkeys : MonoBehaviour
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
             int i = 0;
-            GameObject[] array = disabledGO;
-            for (int num = array.Length; i < num; i++)
+            for (int count = disabledGO.Length; i < count; i++)
             {
-                array[i].SetActive(false);
+                disabledGO[i].SetActive(false);
             }
         }
     }
@@ -169,11 +168,10 @@ public class Hub_Hotkeys : MonoBehaviour
         }
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
-            int i2 = 0;
-            GameObject[] array = disabledGO;
-            for (int num = array.Length; i2 < num; i2++)
+            int disabledIndex = 0;
+            for (int count = disabledGO.Length; disabledIndex < count; disabledIndex++)
             {
-                array[i2].SetActive(false);
+                disabledGO[disabledIndex].SetActive(false);
             }
         }
     }
@@ -196,10 +194,9 @@ public class Hub_Hotkeys : MonoBehaviour
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
             int i = 0;
-            GameObject[] array = disabledGO;
-            for (int num = array.Length; i < num; i++)
+            for (int count = disabledGO.Length; i < count; i++)
             {
-                array[i].SetActive(true);
+                disabledGO[i].SetActive(true);
             }
         }
     }
