@@ -141,8 +141,8 @@ public class IconGenerator_Armor : MonoBehaviour
 
 	private Sprite[] GetSprites(string c)
 	{
-		Sprite[] array = null;
-		array = new Sprite[4];
+		Sprite[] sprites = null;
+		sprites = new Sprite[4];
 		SpriteBatch_Armor spriteBatch_Armor = null;
 		SpriteBatch_Armor[] batches = null;
 		// Any category other than the three listed leaves batches null, and the loop below throws.
@@ -181,9 +181,9 @@ public class IconGenerator_Armor : MonoBehaviour
 		SpriteBatch_Armor[] candidates = matches.ToBuiltin(typeof(SpriteBatch_Armor)) as SpriteBatch_Armor[];
 		// No matching batch leaves candidates empty, and indexing it throws.
 		spriteBatch_Armor = candidates[UnityEngine.Random.Range(0, candidates.Length)];
-		array[0] = spriteBatch_Armor.parts_0[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_0.Length)];
-		array[1] = spriteBatch_Armor.parts_1[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_1.Length)];
-		array[2] = spriteBatch_Armor.parts_2[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_2.Length)];
+		sprites[0] = spriteBatch_Armor.parts_0[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_0.Length)];
+		sprites[1] = spriteBatch_Armor.parts_1[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_1.Length)];
+		sprites[2] = spriteBatch_Armor.parts_2[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_2.Length)];
 		// parts_0 to parts_2 must be non-empty, but parts_3 may be empty, which leaves slot 3
 		// null.
 		if (spriteBatch_Armor.parts_3.Length >= 1)
@@ -192,14 +192,14 @@ public class IconGenerator_Armor : MonoBehaviour
 			// higher values make attachments rarer.
 			if (UnityEngine.Random.Range(1, 101) >= attachChance)
 			{
-				array[3] = spriteBatch_Armor.parts_3[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_3.Length)];
+				sprites[3] = spriteBatch_Armor.parts_3[UnityEngine.Random.Range(0, spriteBatch_Armor.parts_3.Length)];
 			}
 			else
 			{
-				array[3] = null;
+				sprites[3] = null;
 			}
 		}
-		return array;
+		return sprites;
 	}
 
 	public virtual void Main()

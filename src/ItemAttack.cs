@@ -276,23 +276,23 @@ public class ItemAttack : Ability
     {
         if (!t) return;
        
-        bool flag = false;
+        bool killed = false;
 
         // A target that matches both by internal name and by tag gets DoDeath twice; the "no
         // effect" message appears only when neither matches.
         if (t.InternalName == FLAG_TargetMustHaveName)
         {
             t.DoDeath();
-            flag = true;
+            killed = true;
         }
 
         if (t.HasTag(FLAG_TargetMustHaveName))
         {
             t.DoDeath();
-            flag = true;
+            killed = true;
         }
 
-        if (!flag)
+        if (!killed)
             CreateMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(ItemDisplayName, " has no effect on "), t.GetName()), "!"), 1f);
    
     }
@@ -410,7 +410,6 @@ public class ItemAttack : Ability
 
     void GrenadeAttack()
     {
-        bool flag = true;
 
         DoScreenShake(0.01f, 1f);
         // Neighbours are captured before the 2.2 second toss, so one that died in the meantime is
@@ -423,7 +422,7 @@ public class ItemAttack : Ability
         float damage = 0;
         // Hit chance is rolled separately for the centre and for each neighbour, so neighbours can
         // be hit even when the centre misses.
-        if (CombatManagerScript.HitCheck(_caster, target_center, 0.0f) == flag)
+        if (CombatManagerScript.HitCheck(_caster, target_center, 0.0f) == true)
         {
             if (FLAG_PurgeTargetBuffs > 0)
                 target_center.PurgeBuffs(FLAG_PurgeTargetBuffs);
@@ -443,7 +442,7 @@ public class ItemAttack : Ability
         
         if (target_left != null)
         {
-            if (CombatManagerScript.HitCheck(_caster, target_left, 0.0f) == flag)
+            if (CombatManagerScript.HitCheck(_caster, target_left, 0.0f) == true)
             {
                 if (FLAG_PurgeTargetBuffs > 0)
                     target_left.PurgeBuffs(FLAG_PurgeTargetBuffs);
@@ -463,7 +462,7 @@ public class ItemAttack : Ability
         if (target_right == null)
             return;
         
-        if (CombatManagerScript.HitCheck(_caster, target_right, 0.0f) == flag)
+        if (CombatManagerScript.HitCheck(_caster, target_right, 0.0f) == true)
         {
             if (FLAG_PurgeTargetBuffs > 0)
                 target_right.PurgeBuffs(FLAG_PurgeTargetBuffs);

@@ -50,8 +50,7 @@ public class JunkMeterScript : MonoBehaviour
 	{
 		GetInstance();
 		canvasRenderer.SetAlpha(0f);
-		GameObject[] array = mySlots;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in mySlots)
 		{
 			gameObject.SetActive(value: false);
 		}
@@ -66,8 +65,7 @@ public class JunkMeterScript : MonoBehaviour
 		myJunk = script;
 		junk = myJunk.junk;
 		canvasRenderer.SetAlpha(1f);
-		GameObject[] array = mySlots;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in mySlots)
 		{
 			gameObject.SetActive(value: true);
 		}

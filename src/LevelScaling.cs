@@ -215,7 +215,6 @@ public class LevelScaling : UnityEngine.MonoBehaviour
 
     MobAbility_Combat iAdjustMobAbilityStats(int level, MobAbility_Combat ability)
     {
-        bool flag = true;
         if (level < 1)
         {
             level = 1;
@@ -230,7 +229,7 @@ public class LevelScaling : UnityEngine.MonoBehaviour
         this.DmgMax = (int)(Mean + Mean * this.mobDamageRangeMod);
         if ((bool)ability)
         {
-            if (ability.isHacking == flag)
+            if (ability.isHacking == true)
             {
                 if (level < 1)
                 {
@@ -240,7 +239,7 @@ public class LevelScaling : UnityEngine.MonoBehaviour
                 // masking it is scaled by 0.1 and then raised to at least 1.
                 ability.dmgMin = level * this.HACK_DmgConst;
                 ability.dmgMax = level * this.HACK_DmgConst;
-                if (ability.dealMaskingDamage == flag)
+                if (ability.dealMaskingDamage == true)
                 {
                     ability.dmgMin = ability.dmgMin * this.HACK_MaskingMod;
                     ability.dmgMax = ability.dmgMax * this.HACK_MaskingMod;
