@@ -100,11 +100,11 @@ public partial class ItemUpgrade : MonoBehaviour
 	/// </summary>
 	public virtual int GetUnlockCost(InventoryItem item)
 	{
-		int num = 5;
+		int unlockCost = 5;
 		// With a mod of zero or less the cost is always 5, whatever the rarity.
 		if (this.UnlockItemCostMod > 0f)
 		{
-			num += (int)(Mathf.Round(item.SellValue * this.UnlockItemCostMod) + Mathf.Round(ItemGenerator.GetInstance().GetRetailCostForItem(item.GenLevel) * this.UnlockItemCostMod));
+			unlockCost += (int)(Mathf.Round(item.SellValue * this.UnlockItemCostMod) + Mathf.Round(ItemGenerator.GetInstance().GetRetailCostForItem(item.GenLevel) * this.UnlockItemCostMod));
 			InventoryItem.RarityCategory rarity = item.Rarity;
 			if (rarity != InventoryItem.RarityCategory.Common)
 			{
@@ -116,30 +116,30 @@ public partial class ItemUpgrade : MonoBehaviour
 						{
 							// Legendary ends at 2.5 times the sum, Epic at double; other rarities
 							// keep the sum unchanged.
-							num = (int)(num + Mathf.Round(num * 1.5f));
+							unlockCost = (int)(unlockCost + Mathf.Round(unlockCost * 1.5f));
 						}
 					}
 					else
 					{
-						num = (int)(num + Mathf.Round(num * 1f));
+						unlockCost = (int)(unlockCost + Mathf.Round(unlockCost * 1f));
 					}
 				}
 				else
 				{
-					num = (int)(num + Mathf.Round(num * 0.5f));
+					unlockCost = (int)(unlockCost + Mathf.Round(unlockCost * 0.5f));
 				}
 			}
 			else
 			{
-				num = (int)(num * 0.5f);
+				unlockCost = (int)(unlockCost * 0.5f);
 				// Common is halved but never below 5.
-				if (num < 5)
+				if (unlockCost < 5)
 				{
-					num = 5;
+					unlockCost = 5;
 				}
 			}
 		}
-		return num;
+		return unlockCost;
 	}
 
 	public virtual string GetDescription()
@@ -214,14 +214,13 @@ public partial class ItemUpgrade : MonoBehaviour
 	{
 		if (this.myMods != null && this.myMods.Length > 0)
 		{
-			int num = 0;
-			Mod[] array = this.myMods;
-			int num2 = array.Length;
-			while (num < num2)
+			int i = 0;
+			int count = this.myMods.Length;
+			while (i < count)
 			{
-				Mod mod = array[num];
+				Mod mod = this.myMods[i];
 				mod.Activate(ite);
-				num++;
+				i++;
 			}
 		}
 	}
@@ -230,14 +229,13 @@ public partial class ItemUpgrade : MonoBehaviour
 	{
 		if (this.myMods != null && this.myMods.Length > 0)
 		{
-			int num = 0;
-			Mod[] array = this.myMods;
-			int num2 = array.Length;
-			while (num < num2)
+			int i = 0;
+			int count = this.myMods.Length;
+			while (i < count)
 			{
-				Mod mod = array[num];
+				Mod mod = this.myMods[i];
 				mod.OnLoad(ite);
-				num++;
+				i++;
 			}
 		}
 	}
@@ -247,27 +245,25 @@ public partial class ItemUpgrade : MonoBehaviour
 	/// </summary>
 	public virtual void OnEquip(InventoryItem ite)
 	{
-		int num = 0;
-		Mod[] array = this.myMods;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = this.myMods.Length;
+		while (i < count)
 		{
-			Mod mod = array[num];
+			Mod mod = this.myMods[i];
 			mod.OnEquip(ite);
-			num++;
+			i++;
 		}
 	}
 
 	public virtual void OnUnequip(InventoryItem ite)
 	{
-		int num = 0;
-		Mod[] array = this.myMods;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = this.myMods.Length;
+		while (i < count)
 		{
-			Mod mod = array[num];
+			Mod mod = this.myMods[i];
 			mod.OnUnequip(ite);
-			num++;
+			i++;
 		}
 	}
 }

@@ -9,43 +9,40 @@ public class ItemUpgrade_General : ItemUpgrade
 	/// </summary>
 	public override void Activate(InventoryItem ite)
 	{
-		int num = 0;
-		Mod[] array = this.myMods;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = this.myMods.Length;
+		while (i < count)
 		{
-			Mod mod = array[num];
+			Mod mod = this.myMods[i];
 			mod._owner = this._owner;
 			mod.Activate(ite);
-			num++;
+			i++;
 		}
 	}
 
 	public override void OnEquip(InventoryItem ite)
 	{
-		int num = 0;
-		Mod[] array = this.myMods;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = this.myMods.Length;
+		while (i < count)
 		{
-			Mod mod = array[num];
+			Mod mod = this.myMods[i];
 			mod._owner = this._owner;
 			mod.OnEquip(ite);
-			num++;
+			i++;
 		}
 	}
 
 	public override void OnUnequip(InventoryItem ite)
 	{
-		int num = 0;
-		Mod[] array = this.myMods;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = this.myMods.Length;
+		while (i < count)
 		{
-			Mod mod = array[num];
+			Mod mod = this.myMods[i];
 			mod._owner = this._owner;
 			mod.OnUnequip(ite);
-			num++;
+			i++;
 		}
 		// The owner is cleared only after the mods have run their unequip logic with it.
 		this._owner = null;

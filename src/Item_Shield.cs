@@ -417,13 +417,13 @@ public class Item_Shield : InventoryItem
     /// </summary>
     public virtual int RemovePips(int pips)
     {
-        int num = 0;
+        int removed = 0;
         if (this.CurrentCapacity > 0 && this._owner != null)
         {
-            num = pips;
+            removed = pips;
             if (this.CurrentCapacity - pips < 0)
             {
-                num += this.CurrentCapacity - pips;
+                removed += this.CurrentCapacity - pips;
             }
             this.CurrentCapacity -= pips;
             // The clamp also keeps current charges at or below the maximum.
@@ -442,17 +442,16 @@ public class Item_Shield : InventoryItem
                         EFFECT_ModDamageTaken[] components = this._owner
                             .gameObject
                             .GetComponents<EFFECT_ModDamageTaken>();
-                        EFFECT_ModDamageTaken[] array = components;
-                        for (int i = 0; i < array.Length; i++)
+                        for (int i = 0; i < components.Length; i++)
                         {
                             // If the owner already has a guard effect, no second one is stacked,
                             // so repeated breaks do not compound it.
                             if (
-                                (bool)array[i]
-                                && array[i].internal_name == "SHIELD_GUARD"
+                                (bool)components[i]
+                                && components[i].internal_name == "SHIELD_GUARD"
                             )
                             {
-                                return num;
+                                return removed;
                             }
                         }
                         EFFECT_ModDamageTaken guardEffect = this._owner
@@ -470,7 +469,7 @@ public class Item_Shield : InventoryItem
                 }
             }
         }
-        return num;
+        return removed;
     }
 
 
@@ -538,8 +537,7 @@ public class Item_Shield : InventoryItem
     /// </summary>
     private void CheckDamageReduction(Character o)
     {
-        bool flag = true;
-        if ((bool)o && (o.GetIsMob() == flag || o.GetIsNpc() == flag))
+        if ((bool)o && (o.GetIsMob() == true || o.GetIsNpc() == true))
         {
             return;
         }
@@ -549,8 +547,8 @@ public class Item_Shield : InventoryItem
             {
                 this.RequiredLevel = 1;
             }
-            int num = LevelScaling.CalculateDamageMeanScaled(this.RequiredLevel);
-            this.DamageReduction = Mathf.Ceil(this.DamageReduction * num);
+            int damageMean = LevelScaling.CalculateDamageMeanScaled(this.RequiredLevel);
+            this.DamageReduction = Mathf.Ceil(this.DamageReduction * damageMean);
         }
     }
 

@@ -278,37 +278,37 @@ public class Item_Weapon : InventoryItem
 		{
 			c = this._owner;
 		}
-		string text2 = string.Empty;
+		string elementSuffix = string.Empty;
 		if (this.elementType != ElementType.Physical)
 		{
 			// The color tag opened here is closed at the end only for the same non-physical
 			// condition.
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=", TextFormatter.GetElementColorString(this.elementType)), ">"));
-			text2 = RuntimeServices.op_Addition(" ", this.elementType.ToString());
+			elementSuffix = RuntimeServices.op_Addition(" ", this.elementType.ToString());
 		}
 		if (this.ShotCount > 1)
 		{
 			// Integer division runs before rounding, so the per-shot value is truncated: 10 damage
 			// over 3 shots shows 3, not 3.33.
-			float num = (float)Mathf.Round(this.DamageMin / this.ShotCount);
-			float num2 = (float)Mathf.Round(this.DamageMax / this.ShotCount);
+			float shotDamageMin = (float)Mathf.Round(this.DamageMin / this.ShotCount);
+			float shotDamageMax = (float)Mathf.Round(this.DamageMax / this.ShotCount);
 			// Per-shot damage is shown as at least 1 even when the total is smaller than the shot
 			// count.
-			if (num < 1f)
+			if (shotDamageMin < 1f)
 			{
-				num = 1f;
+				shotDamageMin = 1f;
 			}
-			if (num2 < 1f)
+			if (shotDamageMax < 1f)
 			{
-				num2 = 1f;
+				shotDamageMax = 1f;
 			}
-			if (num != num2)
+			if (shotDamageMin != shotDamageMax)
 			{
-				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas((int)num), " - "), TextFormatter.AddCommas((int)num2)), text2), " Damage "));
+				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas((int)shotDamageMin), " - "), TextFormatter.AddCommas((int)shotDamageMax)), elementSuffix), " Damage "));
 			}
 			else
 			{
-				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas((int)num), text2), " Damage "));
+				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas((int)shotDamageMin), elementSuffix), " Damage "));
 			}
 			if (this.Category == Item_Weapon.WeaponCategory.Melee)
 			{
@@ -321,11 +321,11 @@ public class Item_Weapon : InventoryItem
 		}
 		else if (this.DamageMin != this.DamageMax)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas(this.DamageMin), " - "), TextFormatter.AddCommas(this.DamageMax)), text2), " Damage "));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas(this.DamageMin), " - "), TextFormatter.AddCommas(this.DamageMax)), elementSuffix), " Damage "));
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas(this.DamageMin), text2), " Damage "));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(TextFormatter.AddCommas(this.DamageMin), elementSuffix), " Damage "));
 		}
 		if (this.elementType != ElementType.Physical)
 		{
@@ -340,8 +340,8 @@ public class Item_Weapon : InventoryItem
 		// Accuracy is clamped to 0 to 100 for display only; the stored value is unchanged.
 		if (this.Accuracy != 0)
 		{
-			int num = (int)Mathf.Clamp(this.Accuracy, 0f, 100f);
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("Accuracy : ", num), "% "));
+			int accuracy = (int)Mathf.Clamp(this.Accuracy, 0f, 100f);
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("Accuracy : ", accuracy), "% "));
 		}
 		if (this.CriticalChance != 0)
 		{
@@ -349,11 +349,11 @@ public class Item_Weapon : InventoryItem
 			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nCritical Chance : ", Mathf.Abs(this.CriticalChance)), "%"));
 		}
 		// Average damage per TU, rounded to two decimals: damage 4 to 8 at 5 TU gives 6 / 5 = 1.2.
-		float num2 = (DamageMin + (float)this.DamageMax) / 2f / (TUCost * 1f);
-		num2 *= 100f;
-		num2 = (float)Mathf.Round(num2);
-		num2 /= 100f;
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nSpeed : ", this.TUCost), " TU ("), num2), " damage per TU) "), base.GetSubStatText()));
+		float damagePerTu = (DamageMin + (float)this.DamageMax) / 2f / (TUCost * 1f);
+		damagePerTu *= 100f;
+		damagePerTu = (float)Mathf.Round(damagePerTu);
+		damagePerTu /= 100f;
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\nSpeed : ", this.TUCost), " TU ("), damagePerTu), " damage per TU) "), base.GetSubStatText()));
 		return text;
 	}
 
@@ -364,8 +364,8 @@ public class Item_Weapon : InventoryItem
 		if (this.Accuracy != 0)
 		{
 			text = RuntimeServices.op_Addition(text, "\n");
-			int num = (int)Mathf.Clamp(this.Accuracy, 0f, 100f);
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(num, "% Accuracy"));
+			int accuracy = (int)Mathf.Clamp(this.Accuracy, 0f, 100f);
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(accuracy, "% Accuracy"));
 		}
 		if (this.CriticalChance != 0)
 		{
