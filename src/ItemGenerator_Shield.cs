@@ -352,39 +352,38 @@ public class ItemGenerator_Shield : MonoBehaviour
     private string GetName(Item_Shield shield)
     {
         ItemTemplate_Shield itemTemplate_Shield = null;
-        ItemTemplate_Shield[] array = null;
+        ItemTemplate_Shield[] templates = null;
         InventoryItem.RarityCategory rarity = shield.Rarity;
         Item_Shield.ShieldCategory category = shield.Category;
         switch (category)
         {
             case Item_Shield.ShieldCategory.Lite:
-                array = Templates_Shield_Lite;
+                templates = Templates_Shield_Lite;
                 break;
             case Item_Shield.ShieldCategory.Medium:
-                array = Templates_Shield_Medium;
+                templates = Templates_Shield_Medium;
                 break;
             case Item_Shield.ShieldCategory.Heavy:
-                array = Templates_Shield_Heavy;
+                templates = Templates_Shield_Heavy;
                 break;
         }
-        ItemTemplate_Shield[] array2 = array;
-        UnityScript.Lang.Array array3 = new UnityScript.Lang.Array();
-        foreach (ItemTemplate_Shield itemTemplate_Shield2 in array2)
+        UnityScript.Lang.Array matchList = new UnityScript.Lang.Array();
+        foreach (ItemTemplate_Shield template in templates)
         {
-            itemTemplate_Shield = itemTemplate_Shield2;
+            itemTemplate_Shield = template;
             InventoryItem.RarityCategory[] rarities = itemTemplate_Shield.rarities;
             foreach (InventoryItem.RarityCategory rarityCategory in rarities)
             {
                 if (rarityCategory == shield.Rarity)
                 {
-                    array3.Push(itemTemplate_Shield);
+                    matchList.Push(itemTemplate_Shield);
                 }
             }
         }
-        ItemTemplate_Shield[] array4 = array3.ToBuiltin(typeof(ItemTemplate_Shield)) as ItemTemplate_Shield[];
+        ItemTemplate_Shield[] matches = matchList.ToBuiltin(typeof(ItemTemplate_Shield)) as ItemTemplate_Shield[];
         // Picks a template whose rarity list contains the shield's rarity. A template that lists
         // the rarity twice is twice as likely.
-        itemTemplate_Shield = array4[UnityEngine.Random.Range(0, array4.Length)];
+        itemTemplate_Shield = matches[UnityEngine.Random.Range(0, matches.Length)];
         return itemTemplate_Shield.names[UnityEngine.Random.Range(0, itemTemplate_Shield.names.Length)];
     }
 
@@ -393,8 +392,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         ItemUpgrade itemUpgrade = null;
         Item_Shield item_Shield = item as Item_Shield;
         Manufacturer[] manufacturers = IG.GetManufacturers();
-        Manufacturer[] array = manufacturers;
-        foreach (Manufacturer manufacturer in array)
+        foreach (Manufacturer manufacturer in manufacturers)
         {
             // The item's own manufacturer is searched first, then each table group in slot order.
             // DEBUG_Upgrade is the last fallback, so callers always get the fallback rather than
@@ -439,8 +437,7 @@ public class ItemGenerator_Shield : MonoBehaviour
     private ItemUpgrade SearchTables(UpgradeTable[] t, string name)
     {
         ItemUpgrade itemUpgrade = null;
-        UpgradeTable[] array = t;
-        foreach (UpgradeTable upgradeTable in array)
+        foreach (UpgradeTable upgradeTable in t)
         {
             if ((bool)upgradeTable)
             {
@@ -461,7 +458,7 @@ public class ItemGenerator_Shield : MonoBehaviour
 
     private ItemUpgrade iRegenerateUpgrade(InventoryItem item, int index, int upgradeSlot)
     {
-        UpgradeTable[] array = null;
+        UpgradeTable[] tables = null;
         ItemUpgrade itemUpgrade = null;
         Item_Shield shield = item as Item_Shield;
         switch (upgradeSlot)
@@ -469,25 +466,24 @@ public class ItemGenerator_Shield : MonoBehaviour
             // Slot 1 is the manufacturer upgrade. The other slots map to table groups in the order
             // GenerateUpgrade was applied.
             case 0:
-                array = Base_UpgradeTables;
+                tables = Base_UpgradeTables;
                 break;
             case 1:
                 itemUpgrade = iRegenerateUpgrade_Manufacturer(shield, index);
                 break;
             case 2:
-                array = Affix_UpgradeTables;
+                tables = Affix_UpgradeTables;
                 break;
             case 3:
-                array = Epic_UpgradeTables;
+                tables = Epic_UpgradeTables;
                 break;
             case 4:
-                array = Legendary_UpgradeTables;
+                tables = Legendary_UpgradeTables;
                 break;
         }
-        if (array != null)
+        if (tables != null)
         {
-            UpgradeTable[] array2 = array;
-            foreach (UpgradeTable upgradeTable in array2)
+            foreach (UpgradeTable upgradeTable in tables)
             {
                 if (shield.Category == upgradeTable.Shield_Category)
                 {
@@ -637,7 +633,6 @@ public class ItemGenerator_Shield : MonoBehaviour
             item_Shield.Category = FORCE_Type;
         }
         DEBUG_lastShieldCatUsed = cat;
-        bool flag = true;
         item_Shield.RequiredLevel = level;
         // A rarity is always rolled first, even when an override follows, so the random sequence,
         // and so seed replays, stay aligned whether or not a rarity is passed in.
@@ -646,7 +641,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         {
             item_Shield.Rarity = rarity;
         }
-        if (MakeSpecificRarity == flag)
+        if (MakeSpecificRarity == true)
         {
             item_Shield.Rarity = SpecificRarity;
             // Outside the editor the SpecificRarity toggle applies to a single shield and then
@@ -713,10 +708,10 @@ public class ItemGenerator_Shield : MonoBehaviour
         // is scaled as level 14. Sell value below uses the raw level.
         item_Shield = itemGenerator_Shield.GenerateAbsorption(item_Shield, level + rarityLevelMod);
         item_Shield = itemGenerator_Shield.GenerateResistances(item_Shield, level + rarityLevelMod);
-        int num = (int)item_Shield.Rarity;
+        int rarityIndex = (int)item_Shield.Rarity;
         // Sell value is retail cost times 5% per rarity step above zero, plus BaseSellValue. For
         // example, retail 200 with rarity index 2 gives 200*0.15 + 5 = 35.
-        item_Shield.SellValue = (int)(IG.GetRetailCostForItem(level) * ((num + 1) * 0.05f) + BaseSellValue);
+        item_Shield.SellValue = (int)(IG.GetRetailCostForItem(level) * ((rarityIndex + 1) * 0.05f) + BaseSellValue);
         if (item_Shield.SellValue < 1)
         {
             item_Shield.SellValue = 1;
@@ -731,7 +726,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             {
                 // Uncommon shields get an affix only on the bonus roll; Rare and above always get
                 // one.
-                if (itemGenerator_Shield.CheckForBonusUpgrade() == flag)
+                if (itemGenerator_Shield.CheckForBonusUpgrade() == true)
                 {
                     item_Shield = itemGenerator_Shield.GenerateUpgrade(item_Shield, Affix_UpgradeTables);
                 }
@@ -758,7 +753,7 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         // When the debug filter deletes the shield, destruction is deferred by Unity, so the same
         // object is still returned to the caller.
-        if (DEBUG_DeleteUnless == flag)
+        if (DEBUG_DeleteUnless == true)
         {
             if (item_Shield.Rarity != DEBUG_RarityIs)
             {
@@ -777,134 +772,134 @@ public class ItemGenerator_Shield : MonoBehaviour
     {
         // The gate roll is Range(1,100) on ints, so 1..99. Each level adds 5% to the chance,
         // capped at 100, so from level 20 the gate always passes.
-        int num = UnityEngine.Random.Range(1, 100);
-        float num2 = lvl * chance_elemental;
-        if (num2 > chance_elementalCap)
+        int gateRoll = UnityEngine.Random.Range(1, 100);
+        float elementalChance = lvl * chance_elemental;
+        if (elementalChance > chance_elementalCap)
         {
-            num2 = chance_elementalCap;
+            elementalChance = chance_elementalCap;
         }
-        if (num <= num2)
+        if (gateRoll <= elementalChance)
         {
-            // num3 is the base resistance value, num4 the most element slots this rarity may fill,
-            // and num5 the slots filled so far.
-            float num3 = 0f;
-            int num4 = 0;
-            int num5 = 0;
+            // baseResist is the base resistance value, maxSlots the most element slots this rarity may fill,
+            // and filledSlots the slots filled so far.
+            float baseResist = 0f;
+            int maxSlots = 0;
+            int filledSlots = 0;
             InventoryItem.RarityCategory rarity = shield.Rarity;
             switch (rarity)
             {
                 case InventoryItem.RarityCategory.Common:
-                    num3 = Resist_Base_Common;
-                    num4 = 1;
+                    baseResist = Resist_Base_Common;
+                    maxSlots = 1;
                     break;
                 case InventoryItem.RarityCategory.Uncommon:
-                    num3 = Resist_Base_Uncommon;
-                    num4 = 2;
+                    baseResist = Resist_Base_Uncommon;
+                    maxSlots = 2;
                     break;
                 case InventoryItem.RarityCategory.Rare:
-                    num3 = Resist_Base_Rare;
-                    num4 = 3;
+                    baseResist = Resist_Base_Rare;
+                    maxSlots = 3;
                     break;
                 case InventoryItem.RarityCategory.Epic:
-                    num3 = Resist_Base_Epic;
-                    num4 = 5;
+                    baseResist = Resist_Base_Epic;
+                    maxSlots = 5;
                     break;
                 case InventoryItem.RarityCategory.Legendary:
-                    num3 = Resist_Base_Legendary;
-                    num4 = 5;
+                    baseResist = Resist_Base_Legendary;
+                    maxSlots = 5;
                     break;
             }
             // Every element that hits gets the same scaled value, computed once. The level is
             // clamped into 1..level cap before scaling.
-            float num6 = LevelScaling.ScaleResistance(num3, ResistModCap, Mathf.Clamp(lvl, 1, CharacterLeveling.GetLevelCap()), null, ElementType.Null);
+            float scaledResist = LevelScaling.ScaleResistance(baseResist, ResistModCap, Mathf.Clamp(lvl, 1, CharacterLeveling.GetLevelCap()), null, ElementType.Null);
             float roll = UnityEngine.Random.Range(0f, 100f);
             // Elements are tried in a fixed order: energy, fire, cryo, chemical, nanite, void.
-            // Each has its own per-level chance and cap, and rolling stops once num4 slots are
+            // Each has its own per-level chance and cap, and rolling stops once maxSlots slots are
             // filled. This means earlier elements are favoured and Common shields get at most one.
-            float num7 = chance_energy * lvl;
-            if (num7 > chance_energyCap)
+            float elementChance = chance_energy * lvl;
+            if (elementChance > chance_energyCap)
             {
-                num7 = chance_energyCap;
+                elementChance = chance_energyCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Energy = num6;
+                filledSlots++;
+                shield.Resist_Energy = scaledResist;
             }
-            if (num5 >= num4)
+            if (filledSlots >= maxSlots)
             {
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_fire * lvl;
-            if (num7 > chance_fireCap)
+            elementChance = chance_fire * lvl;
+            if (elementChance > chance_fireCap)
             {
-                num7 = chance_fireCap;
+                elementChance = chance_fireCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Fire = num6;
+                filledSlots++;
+                shield.Resist_Fire = scaledResist;
             }
-            if (num5 >= num4)
+            if (filledSlots >= maxSlots)
             {
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_cryo * lvl;
-            if (num7 > chance_cryoCap)
+            elementChance = chance_cryo * lvl;
+            if (elementChance > chance_cryoCap)
             {
-                num7 = chance_cryoCap;
+                elementChance = chance_cryoCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Cryo = num6;
+                filledSlots++;
+                shield.Resist_Cryo = scaledResist;
             }
-            if (num5 >= num4)
+            if (filledSlots >= maxSlots)
             {
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_chemical * lvl;
-            if (num7 > chance_chemicalCap)
+            elementChance = chance_chemical * lvl;
+            if (elementChance > chance_chemicalCap)
             {
-                num7 = chance_chemicalCap;
+                elementChance = chance_chemicalCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Chemical = num6;
+                filledSlots++;
+                shield.Resist_Chemical = scaledResist;
             }
-            if (num5 >= num4)
+            if (filledSlots >= maxSlots)
             {
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_nanite * lvl;
-            if (num7 > chance_naniteCap)
+            elementChance = chance_nanite * lvl;
+            if (elementChance > chance_naniteCap)
             {
-                num7 = chance_naniteCap;
+                elementChance = chance_naniteCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Nanite = num6;
+                filledSlots++;
+                shield.Resist_Nanite = scaledResist;
             }
-            if (num5 >= num4)
+            if (filledSlots >= maxSlots)
             {
                 return shield;
             }
             roll = UnityEngine.Random.Range(0f, 100f);
-            num7 = chance_void * lvl;
-            if (num7 > chance_voidCap)
+            elementChance = chance_void * lvl;
+            if (elementChance > chance_voidCap)
             {
-                num7 = chance_voidCap;
+                elementChance = chance_voidCap;
             }
-            if (roll < num7)
+            if (roll < elementChance)
             {
-                num5++;
-                shield.Resist_Void = num6;
+                filledSlots++;
+                shield.Resist_Void = scaledResist;
             }
         }
         return shield;
@@ -913,33 +908,31 @@ public class ItemGenerator_Shield : MonoBehaviour
     private Item_Shield GenerateUpgrade(Item_Shield shield, UpgradeTable[] table)
     {
         Item_Shield result = shield;
-        bool flag = false;
-        UpgradeTable[] array = table;
+        bool upgradeAdded = false;
         // Only the first table whose category matches the shield is used.
-        foreach (UpgradeTable upgradeTable in array)
+        foreach (UpgradeTable upgradeTable in table)
         {
             if (shield.Category == upgradeTable.Shield_Category)
             {
-                int num = upgradeTable.GetUpgradeIndex(shield, shield.Rarity);
+                int upgradeIndex = upgradeTable.GetUpgradeIndex(shield, shield.Rarity);
                 // When a class is favoured and the drawn upgrade favours a different class, the
                 // index is redrawn for the favoured class. Upgrades favouring no class are kept.
                 if (FavorCharacterClass != CharacterClass.ClassName.Null)
                 {
-                    ItemUpgrade itemUpgrade = upgradeTable.SelectUpgrade(shield.Rarity, num);
+                    ItemUpgrade itemUpgrade = upgradeTable.SelectUpgrade(shield.Rarity, upgradeIndex);
                     if ((bool)itemUpgrade && itemUpgrade.FavorsClass != CharacterClass.ClassName.Null && itemUpgrade.FavorsClass != FavorCharacterClass)
                     {
-                        num = upgradeTable.GetUpgradeIndexFor(FavorCharacterClass, shield.Rarity, num);
+                        upgradeIndex = upgradeTable.GetUpgradeIndexFor(FavorCharacterClass, shield.Rarity, upgradeIndex);
                     }
                 }
-                Item_Shield item_Shield = shield;
                 // The index is stored with the upgrade so it can be rebuilt later through
                 // iRegenerateUpgrade.
-                item_Shield.AddUpgrade(upgradeTable.SelectUpgrade(shield.Rarity, num), num);
-                flag = true;
+                shield.AddUpgrade(upgradeTable.SelectUpgrade(shield.Rarity, upgradeIndex), upgradeIndex);
+                upgradeAdded = true;
                 break;
             }
         }
-        if (!flag)
+        if (!upgradeAdded)
         {
             Debug.Log("Could not find upgrade on table: " + table + " for item: " + shield);
         }
@@ -998,27 +991,27 @@ public class ItemGenerator_Shield : MonoBehaviour
     private Manufacturer PickManufacturer(ManufacturerList list)
     {
         Manufacturer result = null;
-        int num = 0;
-        int num2 = 0;
-        int num4 = 0;
-        for (; num < list.manufacturers.Length; num++)
+        int i = 0;
+        int total = 0;
+        int currentWeight = 0;
+        for (; i < list.manufacturers.Length; i++)
         {
-            num2 += list.manufacturers[num].weight;
+            total += list.manufacturers[i].weight;
         }
         // Roll in [0, total weight). Each band includes its upper end, so on a boundary the
         // earlier entry wins. For example, weights 10 and 10 give the first entry rolls 0..10 and
         // the second 11..19.
-        int num3 = UnityEngine.Random.Range(0, num2);
-        num = 0;
-        while (num < list.manufacturers.Length)
+        int roll = UnityEngine.Random.Range(0, total);
+        i = 0;
+        while (i < list.manufacturers.Length)
         {
-            if (num3 >= num4 && num3 <= num4 + list.manufacturers[num].weight)
+            if (roll >= currentWeight && roll <= currentWeight + list.manufacturers[i].weight)
             {
-                result = list.manufacturers[num].manufacturer;
+                result = list.manufacturers[i].manufacturer;
                 break;
             }
-            num4 += list.manufacturers[num].weight;
-            num++;
+            currentWeight += list.manufacturers[i].weight;
+            i++;
         }
         return result;
     }
@@ -1028,35 +1021,35 @@ public class ItemGenerator_Shield : MonoBehaviour
         Item_Shield result = shield;
         // Base damage is raised by absorbModifier * level / level cap. For example, modifier 1 at
         // half the cap gives +50%. It is never less than 1.
-        int num = LevelScaling.CalculateDamageMean(level);
-        float num2 = absorbModifier / CharacterLeveling.GetLevelCap() * level;
-        num = (int)(num + num * num2);
-        if (num < 1)
+        int scaledDamage = LevelScaling.CalculateDamageMean(level);
+        float absorbBoost = absorbModifier / CharacterLeveling.GetLevelCap() * level;
+        scaledDamage = (int)(scaledDamage + scaledDamage * absorbBoost);
+        if (scaledDamage < 1)
         {
-            num = 1;
+            scaledDamage = 1;
         }
-        float num3 = 0f;
-        int num4 = 0;
+        float protection = 0f;
+        int capacity = 0;
         Item_Shield.ShieldCategory category = shield.Category;
         switch (category)
         {
             case Item_Shield.ShieldCategory.Lite:
                 // Protection fractions are drawn from the category's Vector2 range (x min, y max).
                 // Rare and higher then add a further random boost.
-                num3 = UnityEngine.Random.Range(Protection_Shield_Lite.x, Protection_Shield_Lite.y);
-                num4 = 5;
+                protection = UnityEngine.Random.Range(Protection_Shield_Lite.x, Protection_Shield_Lite.y);
+                capacity = 5;
                 break;
             case Item_Shield.ShieldCategory.Medium:
-                num3 = UnityEngine.Random.Range(Protection_Shield_Medium.x, Protection_Shield_Medium.y);
-                num4 = 4;
+                protection = UnityEngine.Random.Range(Protection_Shield_Medium.x, Protection_Shield_Medium.y);
+                capacity = 4;
                 break;
             case Item_Shield.ShieldCategory.Heavy:
-                num3 = UnityEngine.Random.Range(Protection_Shield_Heavy.x, Protection_Shield_Heavy.y);
-                num4 = 3;
+                protection = UnityEngine.Random.Range(Protection_Shield_Heavy.x, Protection_Shield_Heavy.y);
+                capacity = 3;
                 break;
         }
         // Capacity is fixed by category: Lite 5, Medium 4, Heavy 3. The shield starts full.
-        shield.MaxCapacity = num4;
+        shield.MaxCapacity = capacity;
         if (shield.MaxCapacity < 1)
         {
             shield.MaxCapacity = 1;
@@ -1066,22 +1059,20 @@ public class ItemGenerator_Shield : MonoBehaviour
         switch (rarity)
         {
             case InventoryItem.RarityCategory.Rare:
-                num3 += UnityEngine.Random.Range(Rare_Shield_Boost_Min, Rare_Shield_Boost_Max);
+                protection += UnityEngine.Random.Range(Rare_Shield_Boost_Min, Rare_Shield_Boost_Max);
                 break;
             case InventoryItem.RarityCategory.Epic:
-                num3 += UnityEngine.Random.Range(Epic_Shield_Boost_Min, Epic_Shield_Boost_Max);
+                protection += UnityEngine.Random.Range(Epic_Shield_Boost_Min, Epic_Shield_Boost_Max);
                 break;
             case InventoryItem.RarityCategory.Legendary:
-                num3 += UnityEngine.Random.Range(Legendary_Shield_Boost_Min, Legendary_Shield_Boost_Max);
+                protection += UnityEngine.Random.Range(Legendary_Shield_Boost_Min, Legendary_Shield_Boost_Max);
                 break;
         }
-        Item_Shield.ShieldCategory category2 = shield.Category;
-        switch (category2)
+        switch (shield.Category)
         {
             case Item_Shield.ShieldCategory.Medium:
             {
-                InventoryItem.RarityCategory rarity2 = shield.Rarity;
-                switch (rarity2)
+                switch (shield.Rarity)
                 {
                     case InventoryItem.RarityCategory.Common:
                         shield.Mod_ShieldPower = Shield_Medium_ShieldPower_Common;
@@ -1103,8 +1094,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             }
             case Item_Shield.ShieldCategory.Lite:
             {
-                InventoryItem.RarityCategory rarity3 = shield.Rarity;
-                switch (rarity3)
+                switch (shield.Rarity)
                 {
                     case InventoryItem.RarityCategory.Common:
                         shield.Mod_ShieldRegen = Shield_Light_ShieldRegen_Common;
@@ -1126,8 +1116,7 @@ public class ItemGenerator_Shield : MonoBehaviour
             }
             case Item_Shield.ShieldCategory.Heavy:
             {
-                InventoryItem.RarityCategory rarity4 = shield.Rarity;
-                switch (rarity4)
+                switch (shield.Rarity)
                 {
                     case InventoryItem.RarityCategory.Common:
                         shield.Mod_ShieldGuard = Shield_Heavy_ShieldGuard_Common;
@@ -1150,88 +1139,87 @@ public class ItemGenerator_Shield : MonoBehaviour
         }
         // Damage reduction is the protection fraction times the scaled damage, rounded up. For
         // example, 0.35 * 57 = 19.95 becomes 20.
-        shield.DamageReduction = Mathf.Ceil(num3 * num);
+        shield.DamageReduction = Mathf.Ceil(protection * scaledDamage);
         return result;
     }
 
     private InventoryItem.RarityCategory GetRandomRarity()
     {
-        bool flag = true;
         DEBUG_rollCount++;
         InventoryItem.RarityCategory result = default(InventoryItem.RarityCategory);
         ODDS_Sum = 0;
-        int num = ODDS_Common;
+        int commonOdds = ODDS_Common;
         // The Common weight drops by 100 per summed party level. For example, a summed level of 40
         // gives 9000 - 4000 = 5000. It never falls below 1 unless NoCommonCrap zeroes it.
-        num -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
-        if (num < 1)
+        commonOdds -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+        if (commonOdds < 1)
         {
-            num = 1;
+            commonOdds = 1;
         }
         // NoCommonCrap is one-shot. It zeroes the Common weight for this roll only and is cleared
         // here, so it must be set immediately before the call that reads it.
-        if (NoCommonCrap == flag)
+        if (NoCommonCrap == true)
         {
-            num = 0;
+            commonOdds = 0;
             NoCommonCrap = false;
         }
-        int num2 = ODDS_Uncommon;
-        int num3 = ODDS_Rare;
+        int uncommonOdds = ODDS_Uncommon;
+        int rareOdds = ODDS_Rare;
         // Treasure find scales Rare, Epic and Legendary weights by (1 + find), truncated to int.
         // For example, find 0.5 turns Rare 900 into 1350. Common and Uncommon are not scaled.
-        num3 = (int)(num3 + num3 * Game.GetPlayerInfo().Party.GetTreasureFind());
-        int num4 = ODDS_Epic;
-        num4 = (int)(num4 + num4 * Game.GetPlayerInfo().Party.GetTreasureFind());
-        int num5 = ODDS_Legendary;
-        num5 = (int)(num5 + num5 * Game.GetPlayerInfo().Party.GetTreasureFind());
-        ODDS_Sum = num + num2 + num3 + num4 + num5;
-        // Roll is in [0, ODDS_Sum). The legendary band includes both ends, so it takes num5 + 1
+        rareOdds = (int)(rareOdds + rareOdds * Game.GetPlayerInfo().Party.GetTreasureFind());
+        int epicOdds = ODDS_Epic;
+        epicOdds = (int)(epicOdds + epicOdds * Game.GetPlayerInfo().Party.GetTreasureFind());
+        int legendaryOdds = ODDS_Legendary;
+        legendaryOdds = (int)(legendaryOdds + legendaryOdds * Game.GetPlayerInfo().Party.GetTreasureFind());
+        ODDS_Sum = commonOdds + uncommonOdds + rareOdds + epicOdds + legendaryOdds;
+        // Roll is in [0, ODDS_Sum). The legendary band includes both ends, so it takes legendaryOdds + 1
         // values; every later band starts above the previous top. With 9000/9000/900/90/9 and no
         // treasure find or level nerf, the sum is 18999 and Common covers 9910..18998.
-        int num6 = UnityEngine.Random.Range(0, ODDS_Sum);
-        DEBUG_lastRoll = num6;
-        int num7 = 0;
+        int roll = UnityEngine.Random.Range(0, ODDS_Sum);
+        DEBUG_lastRoll = roll;
+        int bandStart = 0;
         // If no band matches, result keeps its default enum value rather than a drawn rarity.
-        if (num6 >= num7 && num6 <= num7 + num5)
+        if (roll >= bandStart && roll <= bandStart + legendaryOdds)
         {
             result = InventoryItem.RarityCategory.Legendary;
             DEBUG_legendary_drops++;
         }
         else
         {
-            num7 += num5;
-            if (num6 > num7 && num6 <= num7 + num4)
+            bandStart += legendaryOdds;
+            if (roll > bandStart && roll <= bandStart + epicOdds)
             {
                 result = InventoryItem.RarityCategory.Epic;
                 DEBUG_epic_drops++;
             }
             else
             {
-                num7 += num4;
-                if (num6 > num7 && num6 <= num7 + num3)
+                bandStart += epicOdds;
+                if (roll > bandStart && roll <= bandStart + rareOdds)
                 {
                     result = InventoryItem.RarityCategory.Rare;
                     DEBUG_rare_drops++;
                 }
                 else
                 {
-                    num7 += num3;
-                    if (num6 > num7 && num6 <= num7 + num2)
+                    bandStart += rareOdds;
+                    if (roll > bandStart && roll <= bandStart + uncommonOdds)
                     {
                         result = InventoryItem.RarityCategory.Uncommon;
                         DEBUG_uncommon_drops++;
                     }
                     else
                     {
-                        num7 += num2;
-                        if (num6 > num7 && num6 <= num7 + num)
+                        bandStart += uncommonOdds;
+                        if (roll > bandStart && roll <= bandStart + commonOdds)
                         {
                             result = InventoryItem.RarityCategory.Common;
                             DEBUG_common_drops++;
                         }
                         else
                         {
-                            num7 += num;
+                            bandStart += commonOdds;
                         }
                     }
                 }
