@@ -393,11 +393,11 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
             if (weapon.HasTag("UNIQUE_LEGENDARY"))
             {
-                int num2 = info.GetPlaythroughIndex();
+                int playthroughIndex = info.GetPlaythroughIndex();
                 // Unique legendaries ignore their stored level: 30 per playthrough plus 5, with 10
                 // more from index 3 upward. Index 3 gives 105.
-                weapon.RequiredLevel = (num2 * 30) + 5;
-                if (num2 >= 3)
+                weapon.RequiredLevel = (playthroughIndex * 30) + 5;
+                if (playthroughIndex >= 3)
                 {
                     weapon.RequiredLevel = weapon.RequiredLevel + 10;
                 }
@@ -405,7 +405,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
 
         GetInstance().SkipLegendaryTag = true;
-        Item_Weapon weapon2 =
+        Item_Weapon regenerated =
             (Item_Weapon) GenerateWeapon(weapon.Category, weapon.SubType,
                 weapon.RequiredLevel, weapon.Rarity);
         GetInstance().SkipLegendaryTag = false;
@@ -413,24 +413,24 @@ public class ItemGenerator_Weapon : MonoBehaviour
         // kept.
         if (weapon.SellValue < 0)
         {
-            weapon.SellValue = weapon2.SellValue;
+            weapon.SellValue = regenerated.SellValue;
         }
 
-        weapon.DamageMin = weapon2.DamageMin;
-        weapon.DamageMax = weapon2.DamageMax;
-        weapon.TUCost = weapon2.TUCost;
-        weapon.Mod_Aggression = weapon2.Mod_Aggression;
-        weapon.Mod_Initiative = weapon2.Mod_Initiative;
-        weapon.Mod_Zeroing = weapon2.Mod_Zeroing;
-        weapon.Mod_ShieldBreaker = weapon2.Mod_ShieldBreaker;
-        weapon.Mod_Hyperburst = weapon2.Mod_Hyperburst;
-        weapon.Mod_CritDamage = weapon2.Mod_CritDamage;
-        weapon.Mod_ArmorDestroy = weapon2.Mod_ArmorDestroy;
-        weapon.Mod_ArmorPierce = weapon2.Mod_ArmorPierce;
-        weapon.Mod_ShieldPierce = weapon2.Mod_ShieldPierce;
+        weapon.DamageMin = regenerated.DamageMin;
+        weapon.DamageMax = regenerated.DamageMax;
+        weapon.TUCost = regenerated.TUCost;
+        weapon.Mod_Aggression = regenerated.Mod_Aggression;
+        weapon.Mod_Initiative = regenerated.Mod_Initiative;
+        weapon.Mod_Zeroing = regenerated.Mod_Zeroing;
+        weapon.Mod_ShieldBreaker = regenerated.Mod_ShieldBreaker;
+        weapon.Mod_Hyperburst = regenerated.Mod_Hyperburst;
+        weapon.Mod_CritDamage = regenerated.Mod_CritDamage;
+        weapon.Mod_ArmorDestroy = regenerated.Mod_ArmorDestroy;
+        weapon.Mod_ArmorPierce = regenerated.Mod_ArmorPierce;
+        weapon.Mod_ShieldPierce = regenerated.Mod_ShieldPierce;
         // Only the temporary weapon object is removed. The passed item keeps its identity and
         // upgrades.
-        Destroy(weapon2.gameObject);
+        Destroy(regenerated.gameObject);
     }
 	
     private string GetAttackSound(Item_Weapon weapon)
@@ -463,17 +463,17 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
 		
         Array pool = new Array();
-        foreach (ItemTemplate_Weapon ts2 in ts)
+        foreach (ItemTemplate_Weapon candidate in ts)
         {
-            foreach (InventoryItem.RarityCategory r in ts2.rarities)
+            foreach (InventoryItem.RarityCategory r in candidate.rarities)
             {
                 if (r == weapon.Rarity)
                 {
-                    foreach (Item_Weapon.SubTypeCategory type in ts2.types)
+                    foreach (Item_Weapon.SubTypeCategory type in candidate.types)
                     {
                         if (type == weapon.SubType)
                         {
-                            pool.Push(ts2);
+                            pool.Push(candidate);
                         }
                     }
                 }
@@ -519,17 +519,17 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
 
         Array pool = new Array();
-        foreach (ItemTemplate_Weapon ts2 in ts)
+        foreach (ItemTemplate_Weapon candidate in ts)
         {
-            foreach (InventoryItem.RarityCategory r in ts2.rarities)
+            foreach (InventoryItem.RarityCategory r in candidate.rarities)
             {
                 if (r == weapon.Rarity)
                 {
-                    foreach (Item_Weapon.SubTypeCategory type in ts2.types)
+                    foreach (Item_Weapon.SubTypeCategory type in candidate.types)
                     {
                         if (type == weapon.SubType)
                         {
-                            pool.Push(ts2);
+                            pool.Push(candidate);
                         }
                     }
                 }
@@ -571,17 +571,17 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
 		
         Array pool = new Array();
-        foreach (ItemTemplate_Weapon ts2 in ts)
+        foreach (ItemTemplate_Weapon candidate in ts)
         {
-            foreach (InventoryItem.RarityCategory r in ts2.rarities)
+            foreach (InventoryItem.RarityCategory r in candidate.rarities)
             {
                 if (r == weapon.Rarity)
                 {
-                    foreach (Item_Weapon.SubTypeCategory type in ts2.types)
+                    foreach (Item_Weapon.SubTypeCategory type in candidate.types)
                     {
                         if (type == weapon.SubType)
                         {
-                            pool.Push(ts2);
+                            pool.Push(candidate);
                         }
                     }
                 }
@@ -605,7 +605,6 @@ public class ItemGenerator_Weapon : MonoBehaviour
     {
         ItemGenerator_Weapon weapon = this;
         ItemUpgrade upgrade = null;
-        Item_Weapon weapon2 = item as Item_Weapon;
         Manufacturer[] manufacturers = IG.GetManufacturers();
         // A manufacturer's own upgrades are checked first. The generic tables are then searched in
         // slot order, and DEBUG_Upgrade is the final fallback so callers get a non-null result
@@ -682,18 +681,17 @@ public class ItemGenerator_Weapon : MonoBehaviour
     {
         ItemGenerator_Weapon res = this;
         UpgradeTable[] upgradeTableArray = null;
-        ItemUpgrade upgrade3 = null;
+        ItemUpgrade upgrade = null;
         Item_Weapon weapon = item as Item_Weapon;
-        int num = upgradeSlot;
         // Slot numbers map to the generation order: 0 base, 1 manufacturer, 2 affix, 3 epic, 4
         // legendary. Any other slot returns null.
-        switch (num)
+        switch (upgradeSlot)
         {
             case 0:
                 upgradeTableArray = Base_UpgradeTables;
                 break;
             case 1:
-                upgrade3 = res.iRegenerateUpgrade_Manufacturer(weapon, index);
+                upgrade = res.iRegenerateUpgrade_Manufacturer(weapon, index);
                 break;
             case 2:
                 upgradeTableArray = Affix_UpgradeTables;
@@ -713,18 +711,18 @@ public class ItemGenerator_Weapon : MonoBehaviour
                 if (upgradeTable && ((weapon.Category == upgradeTable.Weapon_Category) &&
                                      (weapon.SubType == upgradeTable.Weapon_SubType)))
                 {
-                    upgrade3 = upgradeTable.SelectUpgrade(weapon.Rarity, index);
+                    upgrade = upgradeTable.SelectUpgrade(weapon.Rarity, index);
                     break;
                 }
             }
         }
 
-        return upgrade3;
+        return upgrade;
     }
 
     private ItemUpgrade iRegenerateUpgrade_Manufacturer(Item_Weapon weapon, object index)
     {
-        int num = (int) weapon.Rarity;
+        int rarity = (int) weapon.Rarity;
         ItemUpgrade upgrade = null;
         ManufacturerList list = null;
         Item_Weapon.WeaponCategory category = weapon.Category;
@@ -732,32 +730,32 @@ public class ItemGenerator_Weapon : MonoBehaviour
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
-                list = Manufacturers_Pistol[num];
+                list = Manufacturers_Pistol[rarity];
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                list = Manufacturers_SMG[num];
+                list = Manufacturers_SMG[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                list = Manufacturers_Rifle[num];
+                list = Manufacturers_Rifle[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                list = Manufacturers_Shotgun[num];
+                list = Manufacturers_Shotgun[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                list = Manufacturers_Heavy[num];
+                list = Manufacturers_Heavy[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                list = Manufacturers_Melee[num];
+                list = Manufacturers_Melee[rarity];
                 break;
         }
 
-        foreach (ManufacturerListItem item2 in list.manufacturers)
+        foreach (ManufacturerListItem manufacturerListItem in list.manufacturers)
         {
-            if (item2.manufacturer.ManufacturerTag == weapon.ManufacturerTag)
+            if (manufacturerListItem.manufacturer.ManufacturerTag == weapon.ManufacturerTag)
             {
                 // The manufacturer is found by tag within the list for the weapon's current
                 // rarity, so a rarity change after generation makes the lookup fail and log.
-                upgrade = item2.manufacturer.RegenerateUpgrade(weapon, RuntimeServices.UnboxInt32(index));
+                upgrade = manufacturerListItem.manufacturer.RegenerateUpgrade(weapon, RuntimeServices.UnboxInt32(index));
                 break;
             }
         }
@@ -904,7 +902,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
             // a random party member is picked instead, and the tag is still added.
             List<PlayerCharacter> characters =
                 !Game.GetMission() ? Game.GetPlayerInfo().Party.AllCharacters : Game.GetPlayerInfo().Party.GetSelectedCharacters();
-            List<PlayerCharacter> lst2 = new List<PlayerCharacter>();
+            List<PlayerCharacter> eligibleCharacters = new List<PlayerCharacter>();
             IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(characters);
             while (enumerator.MoveNext())
             {
@@ -913,15 +911,15 @@ public class ItemGenerator_Weapon : MonoBehaviour
                 {
                     if (!item.HasTag("LEGENDARY_WEAPON"))
                     {
-                        lst2.Add(item);
+                        eligibleCharacters.Add(item);
                         UnityRuntimeServices.Update(enumerator, item);
                     }
                 }
             }
 
-            if (lst2.Count > 0)
+            if (eligibleCharacters.Count > 0)
             {
-                character = lst2[UnityEngine.Random.Range(0, lst2.Count)];
+                character = eligibleCharacters[UnityEngine.Random.Range(0, eligibleCharacters.Count)];
             }
             else
             {
@@ -1230,64 +1228,64 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
         // The joins below only act on the names produced by the prefixes above. "Energon" names
         // are swapped to their fixed names first, so the later hyphen joins do not touch them.
-        string baseName2 = weapon.BaseName;
-        if (baseName2.Contains("Energon Blade"))
+        string baseName = weapon.BaseName;
+        if (baseName.Contains("Energon Blade"))
         {
-            baseName2 = baseName2.Replace("Energon Blade", "Vibroblade");
+            baseName = baseName.Replace("Energon Blade", "Vibroblade");
         }
 
-        if (baseName2.Contains("Energon Sword"))
+        if (baseName.Contains("Energon Sword"))
         {
-            baseName2 = baseName2.Replace("Energon Sword", "Powersword");
+            baseName = baseName.Replace("Energon Sword", "Powersword");
         }
 
-        if (baseName2.Contains("Energon Hammer"))
+        if (baseName.Contains("Energon Hammer"))
         {
-            baseName2 = baseName2.Replace("Energon Hammer", "Powerhammer");
+            baseName = baseName.Replace("Energon Hammer", "Powerhammer");
         }
 
         // The hyphenated prefixes fuse with the noun. "Scorch-Blade" becomes "Scorchblade".
-        if (baseName2.Contains("-Blade"))
+        if (baseName.Contains("-Blade"))
         {
-            baseName2 = baseName2.Replace("-Blade", "blade");
+            baseName = baseName.Replace("-Blade", "blade");
         }
 
-        if (baseName2.Contains("-Edge"))
+        if (baseName.Contains("-Edge"))
         {
-            baseName2 = baseName2.Replace("-Edge", "edge");
+            baseName = baseName.Replace("-Edge", "edge");
         }
 
-        if (baseName2.Contains("-Sword"))
+        if (baseName.Contains("-Sword"))
         {
-            baseName2 = baseName2.Replace("-Sword", "sword");
+            baseName = baseName.Replace("-Sword", "sword");
         }
 
-        if (baseName2.Contains("-Hammer"))
+        if (baseName.Contains("-Hammer"))
         {
-            baseName2 = baseName2.Replace("-Hammer", "hammer");
+            baseName = baseName.Replace("-Hammer", "hammer");
         }
 
-        if (baseName2.Contains("-Slicer"))
+        if (baseName.Contains("-Slicer"))
         {
-            baseName2 = baseName2.Replace("-Slicer", "slicer");
+            baseName = baseName.Replace("-Slicer", "slicer");
         }
 
-        if (baseName2.Contains("-Cutter"))
+        if (baseName.Contains("-Cutter"))
         {
-            baseName2 = baseName2.Replace("-Cutter", "cutter");
+            baseName = baseName.Replace("-Cutter", "cutter");
         }
 
-        if (baseName2.Contains("-Reaver"))
+        if (baseName.Contains("-Reaver"))
         {
-            baseName2 = baseName2.Replace("-Reaver", "reaver");
+            baseName = baseName.Replace("-Reaver", "reaver");
         }
 
-        if (baseName2.Contains("-Crusher"))
+        if (baseName.Contains("-Crusher"))
         {
-            baseName2 = baseName2.Replace("-Crusher", "crusher");
+            baseName = baseName.Replace("-Crusher", "crusher");
         }
 
-        weapon.BaseName = baseName2;
+        weapon.BaseName = baseName;
         return weapon;
     }
 	
@@ -1302,37 +1300,37 @@ public class ItemGenerator_Weapon : MonoBehaviour
             return item;
         }
 
-        bool flag = false;
-        foreach (UpgradeTable table2 in table)
+        bool upgradeAdded = false;
+        foreach (UpgradeTable upgradeTable in table)
         {
-            if (table2 && ((weapon.Category == table2.Weapon_Category) &&
-                           (weapon.SubType == table2.Weapon_SubType)))
+            if (upgradeTable && ((weapon.Category == upgradeTable.Weapon_Category) &&
+                           (weapon.SubType == upgradeTable.Weapon_SubType)))
             {
                 // Only the first table matching category and SubType is used. Later matching
                 // tables in the array are ignored.
-                int upgradeIndex = table2.GetUpgradeIndex(weapon, weapon.Rarity);
+                int upgradeIndex = upgradeTable.GetUpgradeIndex(weapon, weapon.Rarity);
                 if (FavorCharacterClass != CharacterClass.ClassName.Null)
                 {
-                    ItemUpgrade temp = table2.SelectUpgrade(weapon.Rarity, upgradeIndex);
+                    ItemUpgrade temp = upgradeTable.SelectUpgrade(weapon.Rarity, upgradeIndex);
                     // If a favoured class is set and the rolled upgrade favours a different class,
                     // the index is re-picked for the favoured class. Upgrades that favour no class
                     // are kept as they are.
                     if (temp && ((temp.FavorsClass != CharacterClass.ClassName.Null) &&
                                  (temp.FavorsClass != FavorCharacterClass)))
                     {
-                        upgradeIndex = table2.GetUpgradeIndexFor(FavorCharacterClass, weapon.Rarity, upgradeIndex);
+                        upgradeIndex = upgradeTable.GetUpgradeIndexFor(FavorCharacterClass, weapon.Rarity, upgradeIndex);
                     }
                 }
 
                 // The index is stored with the upgrade so iRegenerateUpgrade can rebuild the same
                 // upgrade from the same table.
-                weapon.AddUpgrade(table2.SelectUpgrade(weapon.Rarity, upgradeIndex), upgradeIndex);
-                flag = true;
+                weapon.AddUpgrade(upgradeTable.SelectUpgrade(weapon.Rarity, upgradeIndex), upgradeIndex);
+                upgradeAdded = true;
                 break;
             }
         }
 		
-        if (!flag)
+        if (!upgradeAdded)
         {
             Debug.Log("Could not find upgrade on table: " + table + " for item: " + weapon);
         }
@@ -1345,7 +1343,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         var weaponGenerator = this;
         // Manufacturer lists are indexed by rarity value, so each category array needs one entry
         // per rarity value in use.
-        int num = (int) weapon.Rarity;
+        int rarity = (int) weapon.Rarity;
         Item_Weapon item = weapon;
         ManufacturerList list = null;
         Item_Weapon.WeaponCategory category = weapon.Category;
@@ -1353,34 +1351,34 @@ public class ItemGenerator_Weapon : MonoBehaviour
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
-                list = Manufacturers_Pistol[num];
+                list = Manufacturers_Pistol[rarity];
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                list = Manufacturers_SMG[num];
+                list = Manufacturers_SMG[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                list = Manufacturers_Rifle[num];
+                list = Manufacturers_Rifle[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                list = Manufacturers_Shotgun[num];
+                list = Manufacturers_Shotgun[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                list = Manufacturers_Heavy[num];
+                list = Manufacturers_Heavy[rarity];
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                list = Manufacturers_Melee[num];
+                list = Manufacturers_Melee[rarity];
                 break;
         }
 
         Manufacturer man = null;
         if (FORCE_Manufacturer != string.Empty)
         {
-            foreach (ManufacturerListItem item2 in list.manufacturers)
+            foreach (ManufacturerListItem manufacturerListItem in list.manufacturers)
             {
-                if ((item2 != null) &&
-                    (item2.manufacturer.ManufacturerTag == FORCE_Manufacturer))
+                if ((manufacturerListItem != null) &&
+                    (manufacturerListItem.manufacturer.ManufacturerTag == FORCE_Manufacturer))
                 {
-                    man = item2.manufacturer;
+                    man = manufacturerListItem.manufacturer;
                     break;
                 }
             }
@@ -1410,26 +1408,26 @@ public class ItemGenerator_Weapon : MonoBehaviour
     private Manufacturer PickManufacturer(ManufacturerList list)
     {
         Manufacturer manufacturer = null;
-        int num = 0;
-        int num2 = 0;
+        int total = 0;
+        int currentWeight = 0;
         for (int i = 0; i < list.manufacturers.Length; i++)
         {
-            num += list.manufacturers[i].weight;
+            total += list.manufacturers[i].weight;
         }
 
         // Weighted pick over [0, total). Each slot test uses an inclusive upper bound, so a value
         // equal to a boundary goes to the earlier entry. With weights 10 and 10, values 0..10
         // select the first entry and 11..19 the second.
-        int value = UnityEngine.Random.Range(0, num);
+        int value = UnityEngine.Random.Range(0, total);
         for (int j = 0; j < list.manufacturers.Length; j++)
         {
-            if ((value >= num2) && (value <= (num2 + list.manufacturers[j].weight)))
+            if ((value >= currentWeight) && (value <= (currentWeight + list.manufacturers[j].weight)))
             {
                 manufacturer = list.manufacturers[j].manufacturer;
                 break;
             }
 
-            num2 += list.manufacturers[j].weight;
+            currentWeight += list.manufacturers[j].weight;
         }
 
         return manufacturer;
@@ -1478,52 +1476,51 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_Pistol(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
         // The enum values double as pick weights. Pistol weights are 99/100/101, roughly even
         // across subtypes.
-        PistolType basic = new PistolType();
-        var array = new[]
+        PistolType pickedType = new PistolType();
+        var types = new[]
         {
             ItemGenerator_Weapon.PistolType.Basic,
             ItemGenerator_Weapon.PistolType.Heavy,
             ItemGenerator_Weapon.PistolType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
             // The inclusive upper bound makes the boundary value belong to the earlier subtype,
             // giving it one extra chance out of the total.
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
         // The explicit subtype request is cleared after one use unless DEBUG_MakeSpecificSubtype
         // keeps it on. A forced subtype, checked next, takes precedence over it.
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.PistolType.Basic;
+                    pickedType = ItemGenerator_Weapon.PistolType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.PistolType.Heavy;
+                    pickedType = ItemGenerator_Weapon.PistolType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.PistolType.Multishot;
+                    pickedType = ItemGenerator_Weapon.PistolType.Multishot;
                     break;
             }
 
@@ -1538,13 +1535,13 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.PistolType.Basic;
+                    pickedType = ItemGenerator_Weapon.PistolType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.PistolType.Heavy;
+                    pickedType = ItemGenerator_Weapon.PistolType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.PistolType.Multishot;
+                    pickedType = ItemGenerator_Weapon.PistolType.Multishot;
                     break;
             }
         }
@@ -1552,8 +1549,7 @@ public class ItemGenerator_Weapon : MonoBehaviour
         // Range(float, float) can return the upper bound, so the cast can yield y. With x == y ==
         // 1 the shot count is always 1.
         weapon.ShotCount = (int) UnityEngine.Random.Range(Pistol_ShotCount.x, Pistol_ShotCount.y);
-        PistolType type = basic;
-        switch (type)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.PistolType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -1613,46 +1609,45 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_Rifle(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
-        RifleType basic = new RifleType();
-        var array = new[]
+        RifleType pickedType = new RifleType();
+        var types = new[]
         {
             ItemGenerator_Weapon.RifleType.Basic,
             ItemGenerator_Weapon.RifleType.Heavy,
             ItemGenerator_Weapon.RifleType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.RifleType.Basic;
+                    pickedType = ItemGenerator_Weapon.RifleType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.RifleType.Heavy;
+                    pickedType = ItemGenerator_Weapon.RifleType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.RifleType.Multishot;
+                    pickedType = ItemGenerator_Weapon.RifleType.Multishot;
                     break;
             }
 
@@ -1667,20 +1662,19 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.RifleType.Basic;
+                    pickedType = ItemGenerator_Weapon.RifleType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.RifleType.Heavy;
+                    pickedType = ItemGenerator_Weapon.RifleType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.RifleType.Multishot;
+                    pickedType = ItemGenerator_Weapon.RifleType.Multishot;
                     break;
             }
         }
 
         weapon.ShotCount = (int) UnityEngine.Random.Range(Rifle_ShotCount.x, Rifle_ShotCount.y);
-        RifleType type2 = basic;
-        switch (type2)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.RifleType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -1747,45 +1741,44 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_SMG(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
-        SMGType basic = new SMGType();
-        var array = new[]
+        SMGType pickedType = new SMGType();
+        var types = new[]
         {
             ItemGenerator_Weapon.SMGType.Basic, ItemGenerator_Weapon.SMGType.Heavy,
             ItemGenerator_Weapon.SMGType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.SMGType.Basic;
+                    pickedType = ItemGenerator_Weapon.SMGType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.SMGType.Heavy;
+                    pickedType = ItemGenerator_Weapon.SMGType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.SMGType.Multishot;
+                    pickedType = ItemGenerator_Weapon.SMGType.Multishot;
                     break;
             }
 
@@ -1800,20 +1793,19 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.SMGType.Basic;
+                    pickedType = ItemGenerator_Weapon.SMGType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.SMGType.Heavy;
+                    pickedType = ItemGenerator_Weapon.SMGType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.SMGType.Multishot;
+                    pickedType = ItemGenerator_Weapon.SMGType.Multishot;
                     break;
             }
         }
 
         weapon.ShotCount = (int) UnityEngine.Random.Range(SMG_ShotCount.x, SMG_ShotCount.y);
-        SMGType type2 = basic;
-        switch (type2)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.SMGType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -1872,45 +1864,44 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_Shotgun(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
-        ShotgunType basic = new ShotgunType();
-        var array = new[]
+        ShotgunType pickedType = new ShotgunType();
+        var types = new[]
         {
             ItemGenerator_Weapon.ShotgunType.Basic, ItemGenerator_Weapon.ShotgunType.Heavy,
             ItemGenerator_Weapon.ShotgunType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.ShotgunType.Basic;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.ShotgunType.Heavy;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.ShotgunType.Multishot;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Multishot;
                     break;
             }
 
@@ -1925,20 +1916,19 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.ShotgunType.Basic;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.ShotgunType.Heavy;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.ShotgunType.Multishot;
+                    pickedType = ItemGenerator_Weapon.ShotgunType.Multishot;
                     break;
             }
         }
 
         weapon.ShotCount = (int) UnityEngine.Random.Range(Shotgun_ShotCount.x, Shotgun_ShotCount.y);
-        ShotgunType type2 = basic;
-        switch (type2)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.ShotgunType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -1999,45 +1989,44 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_Heavy(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
-        HeavyType basic = new HeavyType();
-        var array = new[]
+        HeavyType pickedType = new HeavyType();
+        var types = new[]
         {
             ItemGenerator_Weapon.HeavyType.Basic, ItemGenerator_Weapon.HeavyType.Heavy,
             ItemGenerator_Weapon.HeavyType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.HeavyType.Basic;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.HeavyType.Heavy;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.HeavyType.Multishot;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Multishot;
                     break;
             }
 
@@ -2052,20 +2041,19 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.HeavyType.Basic;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.HeavyType.Heavy;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.HeavyType.Multishot;
+                    pickedType = ItemGenerator_Weapon.HeavyType.Multishot;
                     break;
             }
         }
 
         weapon.ShotCount = (int) UnityEngine.Random.Range(Heavy_ShotCount.x, Heavy_ShotCount.y);
-        HeavyType type2 = basic;
-        switch (type2)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.HeavyType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -2122,45 +2110,44 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     private Item_Weapon GenerateVariation_Melee(Item_Weapon weapon)
     {
-        bool flag = true;
         var weaponGenerator = this;
-        MeleeType basic = new MeleeType();
-        var array = new[]
+        MeleeType pickedType = new MeleeType();
+        var types = new[]
         {
             ItemGenerator_Weapon.MeleeType.Basic, ItemGenerator_Weapon.MeleeType.Heavy,
             ItemGenerator_Weapon.MeleeType.Multishot
         };
-        int num = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int total = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            num += (int) array[index];
+            total += (int) types[index];
         }
 
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        for (var index = 0; index < array.Length; ++index)
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        for (var index = 0; index < types.Length; ++index)
         {
-            if ((num2 >= num3) && (num2 <= (num3 + (int) array[index])))
+            if ((roll >= bandStart) && (roll <= (bandStart + (int) types[index])))
             {
-                basic = array[index];
+                pickedType = types[index];
                 break;
             }
 
-            num3 += (int) array[index];
+            bandStart += (int) types[index];
         }
 
-        if (MakeSpecificWeaponSubType == flag)
+        if (MakeSpecificWeaponSubType == true)
         {
             switch (MakeSpecificSubtype)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.MeleeType.Basic;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.MeleeType.Heavy;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.MeleeType.Multishot;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Multishot;
                     break;
             }
 
@@ -2175,20 +2162,19 @@ public class ItemGenerator_Weapon : MonoBehaviour
             switch (FORCE_SubType)
             {
                 case Item_Weapon.SubTypeCategory.Basic:
-                    basic = ItemGenerator_Weapon.MeleeType.Basic;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Basic;
                     break;
                 case Item_Weapon.SubTypeCategory.Heavy:
-                    basic = ItemGenerator_Weapon.MeleeType.Heavy;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Heavy;
                     break;
                 case Item_Weapon.SubTypeCategory.Multishot:
-                    basic = ItemGenerator_Weapon.MeleeType.Multishot;
+                    pickedType = ItemGenerator_Weapon.MeleeType.Multishot;
                     break;
             }
         }
 
         weapon.ShotCount = (int) UnityEngine.Random.Range(Melee_ShotCount.x, Melee_ShotCount.y);
-        MeleeType type2 = basic;
-        switch (type2)
+        switch (pickedType)
         {
             case ItemGenerator_Weapon.MeleeType.Basic:
                 weapon.SubType = Item_Weapon.SubTypeCategory.Basic;
@@ -2262,99 +2248,99 @@ public class ItemGenerator_Weapon : MonoBehaviour
 	
     private int GetWeaponCritical(Item_Weapon.WeaponCategory wepCat)
     {
-        float num = 0;
+        float critical = 0;
         Item_Weapon.WeaponCategory category = wepCat;
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
                 // The int Range excludes its max, so with IncreaseMax 2 the roll is 0 or 1. Pistol
                 // crit is therefore 5 or 7.5, which rounds to 8.
-                num = Pistol_CriticalBase + (UnityEngine.Random.Range(0, Pistol_CriticalIncreaseMax) * CriticalMod);
+                critical = Pistol_CriticalBase + (UnityEngine.Random.Range(0, Pistol_CriticalIncreaseMax) * CriticalMod);
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                num = SMG_CriticalBase + (UnityEngine.Random.Range(0, SMG_CriticalIncreaseMax) * CriticalMod);
+                critical = SMG_CriticalBase + (UnityEngine.Random.Range(0, SMG_CriticalIncreaseMax) * CriticalMod);
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                num = Rifle_CriticalBase + (UnityEngine.Random.Range(0, Rifle_CriticalIncreaseMax) * CriticalMod);
+                critical = Rifle_CriticalBase + (UnityEngine.Random.Range(0, Rifle_CriticalIncreaseMax) * CriticalMod);
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                num = Shotgun_CriticalBase +
+                critical = Shotgun_CriticalBase +
                       (UnityEngine.Random.Range(0, Shotgun_CriticalIncreaseMax) * CriticalMod);
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                num = Heavy_CriticalBase + (UnityEngine.Random.Range(0, Heavy_CriticalIncreaseMax) * CriticalMod);
+                critical = Heavy_CriticalBase + (UnityEngine.Random.Range(0, Heavy_CriticalIncreaseMax) * CriticalMod);
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                num = Melee_CriticalBase + (UnityEngine.Random.Range(0, Melee_CriticalIncreaseMax) * CriticalMod);
+                critical = Melee_CriticalBase + (UnityEngine.Random.Range(0, Melee_CriticalIncreaseMax) * CriticalMod);
                 break;
         }
 
-        num = Mathf.Round(num);
-        return (int) num;
+        critical = Mathf.Round(critical);
+        return (int) critical;
     }
 	
     private int GetWeaponAccuracy(Item_Weapon.WeaponCategory wepCat)
     {
-        int num = 0;
+        int accuracy = 0;
         Item_Weapon.WeaponCategory category = wepCat;
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
                 // AccuracyMod is never assigned here, so it stays at its default of 0 and every
                 // category gets exactly its base accuracy.
-                num = Pistol_AccuracyBase + (UnityEngine.Random.Range(0, Pistol_AccuracyIncreaseMax) * AccuracyMod);
+                accuracy = Pistol_AccuracyBase + (UnityEngine.Random.Range(0, Pistol_AccuracyIncreaseMax) * AccuracyMod);
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                num = SMG_AccuracyBase + (UnityEngine.Random.Range(0, SMG_AccuracyIncreaseMax) * AccuracyMod);
+                accuracy = SMG_AccuracyBase + (UnityEngine.Random.Range(0, SMG_AccuracyIncreaseMax) * AccuracyMod);
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                num = Rifle_AccuracyBase + (UnityEngine.Random.Range(0, Rifle_AccuracyIncreaseMax) * AccuracyMod);
+                accuracy = Rifle_AccuracyBase + (UnityEngine.Random.Range(0, Rifle_AccuracyIncreaseMax) * AccuracyMod);
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                num = Shotgun_AccuracyBase +
+                accuracy = Shotgun_AccuracyBase +
                       (UnityEngine.Random.Range(0, Shotgun_AccuracyIncreaseMax) * AccuracyMod);
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                num = Heavy_AccuracyBase + (UnityEngine.Random.Range(0, Heavy_AccuracyIncreaseMax) * AccuracyMod);
+                accuracy = Heavy_AccuracyBase + (UnityEngine.Random.Range(0, Heavy_AccuracyIncreaseMax) * AccuracyMod);
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                num = Melee_AccuracyBase + (UnityEngine.Random.Range(0, Melee_AccuracyIncreaseMax) * AccuracyMod);
+                accuracy = Melee_AccuracyBase + (UnityEngine.Random.Range(0, Melee_AccuracyIncreaseMax) * AccuracyMod);
                 break;
         }
 
-        return num;
+        return accuracy;
     }
 	
     private float GetDamageDeviation(Item_Weapon.WeaponCategory wepCat)
     {
-        float num = 0;
+        float deviation = 0;
         Item_Weapon.WeaponCategory category = wepCat;
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
-                num = Pistol_DmgDeviation;
+                deviation = Pistol_DmgDeviation;
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                num = SMG_DmgDeviation;
+                deviation = SMG_DmgDeviation;
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                num = Rifle_DmgDeviation;
+                deviation = Rifle_DmgDeviation;
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                num = Shotgun_DmgDeviation;
+                deviation = Shotgun_DmgDeviation;
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                num = Heavy_DmgDeviation;
+                deviation = Heavy_DmgDeviation;
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                num = Melee_DmgDeviation;
+                deviation = Melee_DmgDeviation;
                 break;
         }
 
         // Returns a fresh random share from 0 up to the category's deviation on every call.
         // Callers that need min and max get two independent rolls.
-        num = UnityEngine.Random.Range(0, num);
-        return num;
+        deviation = UnityEngine.Random.Range(0, deviation);
+        return deviation;
     }
 	
     private int GetTuCost(int tu, float mod)
@@ -2366,85 +2352,79 @@ public class ItemGenerator_Weapon : MonoBehaviour
 	
     private float GetWeaponGenMod(Item_Weapon.WeaponCategory wepCat)
     {
-        float num = 0;
+        float genMod = 0;
         Item_Weapon.WeaponCategory category = wepCat;
         switch (category)
         {
             case Item_Weapon.WeaponCategory.Pistol:
-                num = Pistol_Mod;
+                genMod = Pistol_Mod;
                 break;
             case Item_Weapon.WeaponCategory.SMG:
-                num = SMG_Mod;
+                genMod = SMG_Mod;
                 break;
             case Item_Weapon.WeaponCategory.Rifle:
-                num = Rifle_Mod;
+                genMod = Rifle_Mod;
                 break;
             case Item_Weapon.WeaponCategory.Shotgun:
-                num = Shotgun_Mod;
+                genMod = Shotgun_Mod;
                 break;
             case Item_Weapon.WeaponCategory.Heavy:
-                num = Heavy_Mod;
+                genMod = Heavy_Mod;
                 break;
             case Item_Weapon.WeaponCategory.Melee:
-                num = Melee_Mod;
+                genMod = Melee_Mod;
                 break;
         }
 
-        return num;
+        return genMod;
     }
 
     private Item_Weapon.WeaponCategory GetRandomWeaponCategory()
     {
         Item_Weapon.WeaponCategory category = new Item_Weapon.WeaponCategory();
-        int num = 0;
-        int oDDS_Pistol = ODDS_Pistol;
-        int oDDS_SMG = ODDS_SMG;
-        int oDDS_Rifle = ODDS_Rifle;
-        int oDDS_Melee = ODDS_Melee;
-        int oDDS_Shotgun = ODDS_Shotgun;
-        int oDDS_Heavy = ODDS_Heavy;
+        int total = 0;
         // Weighted category pick. Only the first bucket includes its lower bound. A roll landing
         // exactly on a later boundary goes to the earlier bucket, and anything outside every
         // bucket returns the enum default.
-        num = (oDDS_Pistol + oDDS_SMG) + oDDS_Rifle + oDDS_Melee + oDDS_Shotgun + oDDS_Heavy;
-        int num2 = UnityEngine.Random.Range(0, num);
-        int num3 = 0;
-        if ((num2 >= num3) && (num2 <= (num3 + oDDS_Pistol)))
+        total = (ODDS_Pistol + ODDS_SMG) + ODDS_Rifle + ODDS_Melee + ODDS_Shotgun + ODDS_Heavy;
+        int roll = UnityEngine.Random.Range(0, total);
+        int bandStart = 0;
+        if ((roll >= bandStart) && (roll <= (bandStart + ODDS_Pistol)))
         {
             category = Item_Weapon.WeaponCategory.Pistol;
         }
         else
         {
-            num3 += oDDS_Pistol;
-            if ((num2 > num3) && (num2 <= (num3 + oDDS_SMG)))
+            bandStart += ODDS_Pistol;
+            if ((roll > bandStart) && (roll <= (bandStart + ODDS_SMG)))
             {
                 category = Item_Weapon.WeaponCategory.SMG;
             }
             else
             {
-                num3 += oDDS_SMG;
-                if ((num2 > num3) && (num2 <= (num3 + oDDS_Rifle)))
+                bandStart += ODDS_SMG;
+                if ((roll > bandStart) && (roll <= (bandStart + ODDS_Rifle)))
                 {
                     category = Item_Weapon.WeaponCategory.Rifle;
                 }
                 else
                 {
-                    num3 += oDDS_Rifle;
-                    if ((num2 > num3) && (num2 <= (num3 + oDDS_Melee)))
+                    bandStart += ODDS_Rifle;
+                    if ((roll > bandStart) && (roll <= (bandStart + ODDS_Melee)))
                     {
                         category = Item_Weapon.WeaponCategory.Melee;
                     }
                     else
                     {
-                        num3 += oDDS_Melee;
-                        if ((num2 > num3) && (num2 <= (num3 + oDDS_Shotgun)))
+                        bandStart += ODDS_Melee;
+                        if ((roll > bandStart) && (roll <= (bandStart + ODDS_Shotgun)))
                         {
                             category = Item_Weapon.WeaponCategory.Shotgun;
                         }
                         else
                         {
-                            num3 += oDDS_Shotgun;
-                            if ((num2 > num3) && (num2 <= (num3 + oDDS_Heavy)))
+                            bandStart += ODDS_Shotgun;
+                            if ((roll > bandStart) && (roll <= (bandStart + ODDS_Heavy)))
                             {
                                 category = Item_Weapon.WeaponCategory.Heavy;
                             }
@@ -2459,73 +2439,72 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     public virtual InventoryItem.RarityCategory GetRandomRarity()
     {
-        bool flag = true;
         DEBUG_rollCount++;
         InventoryItem.RarityCategory category = new InventoryItem.RarityCategory();
         ODDS_Sum = 0;
-        int num = ODDS_Common;
+        int commonOdds = ODDS_Common;
         // Common odds shrink by 50 per summed party level, once per difficulty step reached. For a
         // sum of 20 on difficulty 2: 9000 - 3*1000 = 6000. The value never drops below 1.
-        num -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+        commonOdds -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
         if (Game.GetDifficulty() >= 1)
         {
-            num -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+            commonOdds -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
         }
 
         if (Game.GetDifficulty() >= 2)
         {
-            num -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+            commonOdds -= ODDS_CommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
         }
 
-        if (num < 1)
+        if (commonOdds < 1)
         {
-            num = 1;
+            commonOdds = 1;
         }
 
-        if (this.NoCommonCrap == flag)
+        if (this.NoCommonCrap == true)
         {
             // Zeroing this after the floor makes Common impossible for this roll only; the flag
             // then resets.
-            num = 0;
+            commonOdds = 0;
             NoCommonCrap = false;
         }
 
-        int num2 = ODDS_Uncommon;
+        int uncommonOdds = ODDS_Uncommon;
         // Uncommon odds are only reduced from difficulty 1 upward, unlike Common, which is always
         // reduced at least once.
         if (Game.GetDifficulty() >= 1)
         {
-            num2 -= ODDS_UncommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+            uncommonOdds -= ODDS_UncommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
         }
 
         if (Game.GetDifficulty() >= 2)
         {
-            num2 -= ODDS_UncommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
+            uncommonOdds -= ODDS_UncommonLevelNerf * Game.GetPlayerInfo().Party.SumLevel();
         }
 
-        if (num2 < 1)
+        if (uncommonOdds < 1)
         {
-            num2 = 1;
+            uncommonOdds = 1;
         }
 
-        int num3 = ODDS_Rare;
+        int rareOdds = ODDS_Rare;
         // Treasure find scales the Rare, Epic and Legendary weights proportionally. At 0.5, Rare
         // 900 becomes 1350.
-        num3 = (int) (num3 + (num3 * Game.GetPlayerInfo().Party.GetTreasureFind()));
+        rareOdds = (int) (rareOdds + (rareOdds * Game.GetPlayerInfo().Party.GetTreasureFind()));
 
-        int num4 = ODDS_Epic;
-        num4 = (int) (num4 + (num4 * Game.GetPlayerInfo().Party.GetTreasureFind()));
+        int epicOdds = ODDS_Epic;
+        epicOdds = (int) (epicOdds + (epicOdds * Game.GetPlayerInfo().Party.GetTreasureFind()));
 
-        int num5 = ODDS_Legendary;
-        num5 = (int) (num5 + (num5 * Game.GetPlayerInfo().Party.GetTreasureFind()));
+        int legendaryOdds = ODDS_Legendary;
+        legendaryOdds = (int) (legendaryOdds + (legendaryOdds * Game.GetPlayerInfo().Party.GetTreasureFind()));
 
-        ODDS_Sum = (((num + num2) + num3) + num4) + num5;
-        int num6 = UnityEngine.Random.Range(0, ODDS_Sum);
-        DEBUG_lastRoll = num6;
-        int num7 = 0;
+        ODDS_Sum = (((commonOdds + uncommonOdds) + rareOdds) + epicOdds) + legendaryOdds;
+        int roll = UnityEngine.Random.Range(0, ODDS_Sum);
+        DEBUG_lastRoll = roll;
+        int bandStart = 0;
         // Buckets are checked from Legendary down. The legendary bucket includes 0 and its upper
-        // boundary, so its real weight is one higher than num5.
-        if ((num6 >= num7) && (num6 <= (num7 + num5)))
+        // boundary, so its real weight is one higher than legendaryOdds.
+        if ((roll >= bandStart) && (roll <= (bandStart + legendaryOdds)))
         {
             category = InventoryItem.RarityCategory.Legendary;
             DEBUG_legendary_drops += 1f;
@@ -2534,32 +2513,32 @@ public class ItemGenerator_Weapon : MonoBehaviour
         }
         else
         {
-            num7 += num5;
-            if ((num6 > num7) && (num6 <= (num7 + num4)))
+            bandStart += legendaryOdds;
+            if ((roll > bandStart) && (roll <= (bandStart + epicOdds)))
             {
                 category = InventoryItem.RarityCategory.Epic;
                 DEBUG_epic_drops += 1f;
             }
             else
             {
-                num7 += num4;
-                if ((num6 > num7) && (num6 <= (num7 + num3)))
+                bandStart += epicOdds;
+                if ((roll > bandStart) && (roll <= (bandStart + rareOdds)))
                 {
                     category = InventoryItem.RarityCategory.Rare;
                     DEBUG_rare_drops += 1f;
                 }
                 else
                 {
-                    num7 += num3;
-                    if ((num6 > num7) && (num6 <= (num7 + num2)))
+                    bandStart += rareOdds;
+                    if ((roll > bandStart) && (roll <= (bandStart + uncommonOdds)))
                     {
                         category = InventoryItem.RarityCategory.Uncommon;
                         DEBUG_uncommon_drops += 1f;
                     }
                     else
                     {
-                        num7 += num2;
-                        if ((num6 > num7) && (num6 <= (num7 + num)))
+                        bandStart += uncommonOdds;
+                        if ((roll > bandStart) && (roll <= (bandStart + commonOdds)))
                         {
                             category = InventoryItem.RarityCategory.Common;
                             DEBUG_common_drops += 1f;
@@ -2580,28 +2559,28 @@ public class ItemGenerator_Weapon : MonoBehaviour
 	
     private int GetRarityLevelMod(InventoryItem.RarityCategory wepRarity)
     {
-        int num = 0;
+        int levelMod = 0;
         InventoryItem.RarityCategory category = wepRarity;
         switch (category)
         {
             case InventoryItem.RarityCategory.Legendary:
-                num = rarityMod_Legendary;
+                levelMod = rarityMod_Legendary;
                 break;
             case InventoryItem.RarityCategory.Epic:
-                num = rarityMod_Epic;
+                levelMod = rarityMod_Epic;
                 break;
             case InventoryItem.RarityCategory.Rare:
-                num = rarityMod_Rare;
+                levelMod = rarityMod_Rare;
                 break;
             case InventoryItem.RarityCategory.Uncommon:
-                num = rarityMod_Uncommon;
+                levelMod = rarityMod_Uncommon;
                 break;
             case InventoryItem.RarityCategory.Common:
-                num = rarityMod_Common;
+                levelMod = rarityMod_Common;
                 break;
         }
 
-        return num;
+        return levelMod;
     }
 	
     private InventoryItem iGenerateWeapon_FromSeed(Item_Weapon.WeaponCategory cat, int level, int seed,
@@ -2654,20 +2633,20 @@ public class ItemGenerator_Weapon : MonoBehaviour
 
     protected virtual Item_Weapon GetUniqueItem_ById(int id)
     {
-        Item_Weapon weapon2 = null;
+        Item_Weapon result = null;
         if (UniqueItems.ContainsKey(id))
         {
             // Returns a new instance. The indexed prefab is never handed out directly.
             Item_Weapon weapon =
                 Instantiate(UniqueItems[id]).GetComponent<Item_Weapon>();
-            weapon2 = weapon;
+            result = weapon;
         }
         else
         {
             Debug.Log("GetUniqueItem_ById could not find item with id of: " + id);
         }
 
-        return weapon2;
+        return result;
     }
 	
     public static ItemGenerator_Weapon GetInstance()
