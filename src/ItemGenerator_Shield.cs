@@ -325,15 +325,15 @@ public class ItemGenerator_Shield : MonoBehaviour
         // missing (negative) sell value are copied over, and then it is destroyed. Generating it
         // also clears any forces and the favoured class.
         SkipLegendaryTag = true;
-        Item_Shield item_Shield2 = (Item_Shield)iGenerateShield(item_Shield.Category, item_Shield.RequiredLevel, item_Shield.Rarity);
+        Item_Shield regenerated = (Item_Shield)iGenerateShield(item_Shield.Category, item_Shield.RequiredLevel, item_Shield.Rarity);
         SkipLegendaryTag = false;
         if (item_Shield.SellValue < 0)
         {
-            item_Shield.SellValue = item_Shield2.SellValue;
+            item_Shield.SellValue = regenerated.SellValue;
         }
-        item_Shield.DamageReduction = item_Shield2.DamageReduction;
-        item_Shield.MaxCapacity = item_Shield2.MaxCapacity;
-        UnityEngine.Object.Destroy(item_Shield2.gameObject);
+        item_Shield.DamageReduction = regenerated.DamageReduction;
+        item_Shield.MaxCapacity = regenerated.MaxCapacity;
+        UnityEngine.Object.Destroy(regenerated.gameObject);
     }
 
     private Sprite[] GetShieldSprites(Item_Shield i, Item_Shield.ShieldCategory type, InventoryItem.RarityCategory rarity)
