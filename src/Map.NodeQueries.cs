@@ -22,16 +22,16 @@ public partial class Map : MonoBehaviour
 			// An element that is not already a Room is converted through the Boo runtime rather
 			// than cast directly. The same pattern is repeated in every loop in this class.
 			Room room = (Room)(current = ((!(current is Room)) ? RuntimeServices.Coerce(current, typeof(Room)) : current));
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(room.GetNavNodes());
+			IEnumerator nodeEnumerator = UnityRuntimeServices.GetEnumerator(room.GetNavNodes());
 			UnityRuntimeServices.Update(enumerator, room);
-			while (enumerator2.MoveNext())
+			while (nodeEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				NavNode navNode = (NavNode)(current2 = ((!(current2 is NavNode)) ? RuntimeServices.Coerce(current2, typeof(NavNode)) : current2));
+				object currentNode = nodeEnumerator.Current;
+				NavNode navNode = (NavNode)(currentNode = ((!(currentNode is NavNode)) ? RuntimeServices.Coerce(currentNode, typeof(NavNode)) : currentNode));
 				if (!navNode.IsOccupied())
 				{
 					list.Add(navNode);
-					UnityRuntimeServices.Update(enumerator2, navNode);
+					UnityRuntimeServices.Update(nodeEnumerator, navNode);
 				}
 			}
 		}
@@ -46,8 +46,8 @@ public partial class Map : MonoBehaviour
 	public virtual float PercentDiscovered()
 	{
 		List<Room> rooms = GetRooms();
-		float num = rooms.Count;
-		float num2 = 0f;
+		float roomCount = rooms.Count;
+		float discoveredCount = 0f;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(rooms);
 		while (enumerator.MoveNext())
 		{
@@ -57,11 +57,11 @@ public partial class Map : MonoBehaviour
 			// destroyed are skipped here.
 			if ((bool)room && room.IsDiscovered())
 			{
-				num2 += 1f;
+				discoveredCount += 1f;
 			}
 		}
 		float result = 0f;
-		result = num2 / num;
+		result = discoveredCount / roomCount;
 		return result;
 	}
 
@@ -109,8 +109,8 @@ public partial class Map : MonoBehaviour
 	/// </summary>
 	public virtual int GetAverageThreat()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float roomCount = 0f;
+		float threatSum = 0f;
 		List<Room> rooms = GetRooms();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(rooms);
 		while (enumerator.MoveNext())
@@ -119,23 +119,23 @@ public partial class Map : MonoBehaviour
 			Room room = (Room)(current = ((!(current is Room)) ? RuntimeServices.Coerce(current, typeof(Room)) : current));
 			if (!(room.GetThreat() <= 0f))
 			{
-				num2 += room.GetThreat();
+				threatSum += room.GetThreat();
 				UnityRuntimeServices.Update(enumerator, room);
-				num += 1f;
+				roomCount += 1f;
 			}
 		}
-		if (!(num2 >= 0f))
+		if (!(threatSum >= 0f))
 		{
-			num2 = 1f;
+			threatSum = 1f;
 		}
 		// With no threatening rooms the count is forced to 1, so the division below cannot be by
 		// zero and the sum is returned as is.
-		if (!(num > 0f))
+		if (!(roomCount > 0f))
 		{
-			num = 1f;
+			roomCount = 1f;
 		}
 		// The cast truncates toward zero rather than rounding.
-		return (int)(num2 / num);
+		return (int)(threatSum / roomCount);
 	}
 
 	/// <summary>
@@ -196,7 +196,7 @@ public partial class Map : MonoBehaviour
 	public virtual NavNode FindNearestNodeTo(Vector3 position)
 	{
 		NavNode result = null;
-		float num = float.PositiveInfinity;
+		float nearestDistance = float.PositiveInfinity;
 		List<NavNode> navNodes = GetNavNodes();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(navNodes);
 		while (enumerator.MoveNext())
@@ -210,14 +210,14 @@ public partial class Map : MonoBehaviour
 			// Distances are rounded to whole units before comparing. Together with the strict
 			// less-than test, this means nodes within the same rounded distance keep the one found
 			// first. For example, nodes at 2.4 and 1.6 both round to 2, so the earlier one stays.
-			float num2 = UnityEngine.Mathf.Round(UnityEngine.Vector3.Distance(position, navNode.transform.position));
+			float distance = UnityEngine.Mathf.Round(UnityEngine.Vector3.Distance(position, navNode.transform.position));
 			UnityRuntimeServices.Update(enumerator, navNode);
 			// The null check lets the first live node be accepted whatever its distance.
-			if (num2 < num || result == null)
+			if (distance < nearestDistance || result == null)
 			{
 				result = navNode;
 				UnityRuntimeServices.Update(enumerator, navNode);
-				num = num2;
+				nearestDistance = distance;
 			}
 		}
 		return result;
@@ -231,7 +231,7 @@ public partial class Map : MonoBehaviour
 		NavNode result = null;
 		// The starting value of 0 never rejects a candidate, because the result == null check
 		// accepts the first unoccupied node regardless of distance.
-		float num = default(float);
+		float nearestDistance = default(float);
 		List<NavNode> navNodes = GetNavNodes();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(navNodes);
 		while (enumerator.MoveNext())
@@ -240,13 +240,13 @@ public partial class Map : MonoBehaviour
 			NavNode navNode = (NavNode)(current = ((!(current is NavNode)) ? RuntimeServices.Coerce(current, typeof(NavNode)) : current));
 			if (!(navNode == null) && !navNode.IsOccupied())
 			{
-				float num2 = UnityEngine.Vector3.Distance(position, navNode.transform.position);
+				float distance = UnityEngine.Vector3.Distance(position, navNode.transform.position);
 				UnityRuntimeServices.Update(enumerator, navNode);
-				if (num2 < num || result == null)
+				if (distance < nearestDistance || result == null)
 				{
 					result = navNode;
 					UnityRuntimeServices.Update(enumerator, navNode);
-					num = num2;
+					nearestDistance = distance;
 				}
 			}
 		}
@@ -278,19 +278,19 @@ public partial class Map : MonoBehaviour
 			// standing on.
 			List<NavNode> nodes = FindNodesInRadius(gO.transform.position, NavNode.NavNodeDimension * 0.5f);
 			NavNode navNode = null;
-			float num = float.PositiveInfinity;
+			float nearestDistance = float.PositiveInfinity;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(nodes);
 			while (enumerator.MoveNext())
 			{
 				object current = enumerator.Current;
-				NavNode navNode2 = (NavNode)(current = ((!(current is NavNode)) ? RuntimeServices.Coerce(current, typeof(NavNode)) : current));
-				float num2 = UnityEngine.Vector3.Distance(gO.transform.position, navNode2.transform.position);
-				UnityRuntimeServices.Update(enumerator, navNode2);
-				if (!(num2 >= num))
+				NavNode candidateNode = (NavNode)(current = ((!(current is NavNode)) ? RuntimeServices.Coerce(current, typeof(NavNode)) : current));
+				float distance = UnityEngine.Vector3.Distance(gO.transform.position, candidateNode.transform.position);
+				UnityRuntimeServices.Update(enumerator, candidateNode);
+				if (!(distance >= nearestDistance))
 				{
-					navNode = navNode2;
-					UnityRuntimeServices.Update(enumerator, navNode2);
-					num = num2;
+					navNode = candidateNode;
+					UnityRuntimeServices.Update(enumerator, candidateNode);
+					nearestDistance = distance;
 				}
 			}
 			if (navNode != null)
@@ -301,21 +301,21 @@ public partial class Map : MonoBehaviour
 		if (room == null)
 		{
 			List<Room> rooms = GetRooms();
-			float num = float.PositiveInfinity;
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(rooms);
-			while (enumerator2.MoveNext())
+			float nearestDistance = float.PositiveInfinity;
+			IEnumerator roomEnumerator = UnityRuntimeServices.GetEnumerator(rooms);
+			while (roomEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				Room room2 = (Room)(current2 = ((!(current2 is Room)) ? RuntimeServices.Coerce(current2, typeof(Room)) : current2));
+				object currentRoom = roomEnumerator.Current;
+				Room candidateRoom = (Room)(currentRoom = ((!(currentRoom is Room)) ? RuntimeServices.Coerce(currentRoom, typeof(Room)) : currentRoom));
 				// Distance is measured to the room's pivot, not to its bounds, so a large room can
 				// lose to a smaller room whose pivot is nearer.
-				float num2 = UnityEngine.Vector3.Distance(gO.transform.position, room2.transform.position);
-				UnityRuntimeServices.Update(enumerator2, room2);
-				if (!(num2 >= num))
+				float distance = UnityEngine.Vector3.Distance(gO.transform.position, candidateRoom.transform.position);
+				UnityRuntimeServices.Update(roomEnumerator, candidateRoom);
+				if (!(distance >= nearestDistance))
 				{
-					num = num2;
-					room = room2;
-					UnityRuntimeServices.Update(enumerator2, room2);
+					nearestDistance = distance;
+					room = candidateRoom;
+					UnityRuntimeServices.Update(roomEnumerator, candidateRoom);
 				}
 			}
 		}
@@ -337,20 +337,19 @@ public partial class Map : MonoBehaviour
 			result = false;
 		}
 		int i;
-		int num = 0;
-		Room[] array = rooms;
-		for (int length = array.Length; num < length; num++)
+		int roomIndex = 0;
+		for (int length = rooms.Length; roomIndex < length; roomIndex++)
 		{
 			// A Room on a grandchild or deeper has a parent other than the map, and it is reported
 			// as nested.
-			if (array[num].transform.parent != base.transform)
+			if (rooms[roomIndex].transform.parent != base.transform)
 			{
-				Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Found a nested Room component in ", array[num].gameObject.name), ", a child of "), array[num].transform.parent.gameObject.name), ". Please make sure there are no Room components on any of the Map's grandchildren gameobjects."));
+				Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Found a nested Room component in ", rooms[roomIndex].gameObject.name), ", a child of "), rooms[roomIndex].transform.parent.gameObject.name), ". Please make sure there are no Room components on any of the Map's grandchildren gameobjects."));
 				result = false;
 			}
-			if (array[num].PrefabGroupName == string.Empty || array[num].PrefabGroupName == null)
+			if (rooms[roomIndex].PrefabGroupName == string.Empty || rooms[roomIndex].PrefabGroupName == null)
 			{
-				Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Found a Room component with no PrefabGroupName set in ", array[num].gameObject.name), ". Please make sure all Room components have an appropriate PrefabGroupName."));
+				Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Found a Room component with no PrefabGroupName set in ", rooms[roomIndex].gameObject.name), ". Please make sure all Room components have an appropriate PrefabGroupName."));
 				result = false;
 			}
 		}
@@ -428,7 +427,7 @@ public partial class Map : MonoBehaviour
 	public virtual object Serialize()
 	{
 		// This flag is always true. The comparisons with it below are plain true tests.
-		bool flag = true;
+		bool isTrue = true;
 		MapData mapData = new MapData();
 		mapData.playerRotX = PlayerControl.PlayerCam.transform.localEulerAngles.x;
 		mapData.playerRotY = PlayerControl.GetInstance().transform.localEulerAngles.y;
@@ -445,203 +444,203 @@ public partial class Map : MonoBehaviour
 			}
 		}
 		mapData.LootContainers = new List<object>();
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(map_LootContainer);
-		while (enumerator2.MoveNext())
+		IEnumerator lootContainerEnumerator = UnityRuntimeServices.GetEnumerator(map_LootContainer);
+		while (lootContainerEnumerator.MoveNext())
 		{
-			object current2 = enumerator2.Current;
-			LootContainer lootContainer = (LootContainer)(current2 = ((!(current2 is LootContainer)) ? RuntimeServices.Coerce(current2, typeof(LootContainer)) : current2));
+			object currentLootContainer = lootContainerEnumerator.Current;
+			LootContainer lootContainer = (LootContainer)(currentLootContainer = ((!(currentLootContainer is LootContainer)) ? RuntimeServices.Coerce(currentLootContainer, typeof(LootContainer)) : currentLootContainer));
 			// Quest containers and containers marked to ignore logging are never saved. The others
 			// are saved only once they have been opened or disabled, so untouched containers keep
 			// their default state.
-			if ((bool)lootContainer && !lootContainer.isQuestContainer && !lootContainer.ignoreLogging && (lootContainer.WasOpened == flag || lootContainer.WasDisabled == flag))
+			if ((bool)lootContainer && !lootContainer.isQuestContainer && !lootContainer.ignoreLogging && (lootContainer.WasOpened == isTrue || lootContainer.WasDisabled == isTrue))
 			{
 				mapData.LootContainers.Add(lootContainer.Serialize());
-				UnityRuntimeServices.Update(enumerator2, lootContainer);
+				UnityRuntimeServices.Update(lootContainerEnumerator, lootContainer);
 			}
 		}
 		mapData.MobSpawnNodes = new List<object>();
-		IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(map_NavNode_SpawnMob);
-		while (enumerator3.MoveNext())
+		IEnumerator mobSpawnNodeEnumerator = UnityRuntimeServices.GetEnumerator(map_NavNode_SpawnMob);
+		while (mobSpawnNodeEnumerator.MoveNext())
 		{
-			object current3 = enumerator3.Current;
-			NavNode_SpawnMob navNode_SpawnMob = (NavNode_SpawnMob)(current3 = ((!(current3 is NavNode_SpawnMob)) ? RuntimeServices.Coerce(current3, typeof(NavNode_SpawnMob)) : current3));
+			object currentMobSpawnNode = mobSpawnNodeEnumerator.Current;
+			NavNode_SpawnMob navNode_SpawnMob = (NavNode_SpawnMob)(currentMobSpawnNode = ((!(currentMobSpawnNode is NavNode_SpawnMob)) ? RuntimeServices.Coerce(currentMobSpawnNode, typeof(NavNode_SpawnMob)) : currentMobSpawnNode));
 			if ((bool)navNode_SpawnMob && navNode_SpawnMob.ValidForSave())
 			{
 				mapData.MobSpawnNodes.Add(navNode_SpawnMob.Serialize());
-				UnityRuntimeServices.Update(enumerator3, navNode_SpawnMob);
+				UnityRuntimeServices.Update(mobSpawnNodeEnumerator, navNode_SpawnMob);
 			}
 		}
 		mapData.MobSpawnEffects = new List<object>();
-		IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(map_EventEffect_SpawnEncounter);
-		while (enumerator4.MoveNext())
+		IEnumerator mobSpawnEffectEnumerator = UnityRuntimeServices.GetEnumerator(map_EventEffect_SpawnEncounter);
+		while (mobSpawnEffectEnumerator.MoveNext())
 		{
-			object current4 = enumerator4.Current;
-			EventEffect_SpawnEncounter eventEffect_SpawnEncounter = (EventEffect_SpawnEncounter)(current4 = ((!(current4 is EventEffect_SpawnEncounter)) ? RuntimeServices.Coerce(current4, typeof(EventEffect_SpawnEncounter)) : current4));
+			object currentMobSpawnEffect = mobSpawnEffectEnumerator.Current;
+			EventEffect_SpawnEncounter eventEffect_SpawnEncounter = (EventEffect_SpawnEncounter)(currentMobSpawnEffect = ((!(currentMobSpawnEffect is EventEffect_SpawnEncounter)) ? RuntimeServices.Coerce(currentMobSpawnEffect, typeof(EventEffect_SpawnEncounter)) : currentMobSpawnEffect));
 			if ((bool)eventEffect_SpawnEncounter && eventEffect_SpawnEncounter.ValidForSave())
 			{
 				mapData.MobSpawnEffects.Add(eventEffect_SpawnEncounter.Serialize());
-				UnityRuntimeServices.Update(enumerator4, eventEffect_SpawnEncounter);
+				UnityRuntimeServices.Update(mobSpawnEffectEnumerator, eventEffect_SpawnEncounter);
 			}
 		}
 		mapData.DoorDatas = new List<object>();
-		IEnumerator enumerator5 = UnityRuntimeServices.GetEnumerator(doors);
-		while (enumerator5.MoveNext())
+		IEnumerator doorEnumerator = UnityRuntimeServices.GetEnumerator(doors);
+		while (doorEnumerator.MoveNext())
 		{
-			object current5 = enumerator5.Current;
-			Door door = (Door)(current5 = ((!(current5 is Door)) ? RuntimeServices.Coerce(current5, typeof(Door)) : current5));
+			object currentDoor = doorEnumerator.Current;
+			Door door = (Door)(currentDoor = ((!(currentDoor is Door)) ? RuntimeServices.Coerce(currentDoor, typeof(Door)) : currentDoor));
 			if ((bool)door)
 			{
 				mapData.DoorDatas.Add(door.Serialize());
-				UnityRuntimeServices.Update(enumerator5, door);
+				UnityRuntimeServices.Update(doorEnumerator, door);
 			}
 		}
 		mapData.EventTriggers = new List<object>();
-		IEnumerator enumerator6 = UnityRuntimeServices.GetEnumerator(map_EventTrigger);
-		while (enumerator6.MoveNext())
+		IEnumerator eventTriggerEnumerator = UnityRuntimeServices.GetEnumerator(map_EventTrigger);
+		while (eventTriggerEnumerator.MoveNext())
 		{
-			object current6 = enumerator6.Current;
-			EventTrigger eventTrigger = (EventTrigger)(current6 = ((!(current6 is EventTrigger)) ? RuntimeServices.Coerce(current6, typeof(EventTrigger)) : current6));
+			object currentEventTrigger = eventTriggerEnumerator.Current;
+			EventTrigger eventTrigger = (EventTrigger)(currentEventTrigger = ((!(currentEventTrigger is EventTrigger)) ? RuntimeServices.Coerce(currentEventTrigger, typeof(EventTrigger)) : currentEventTrigger));
 			// Only triggers whose state has changed are written.
 			if ((bool)eventTrigger && eventTrigger.wasModified)
 			{
 				mapData.EventTriggers.Add(eventTrigger.Serialize());
-				UnityRuntimeServices.Update(enumerator6, eventTrigger);
+				UnityRuntimeServices.Update(eventTriggerEnumerator, eventTrigger);
 			}
 		}
 		mapData.ButtonPresses = new List<object>();
-		object current7;
-		IEnumerator enumerator7 = UnityRuntimeServices.GetEnumerator(loggedButtons);
-		while (enumerator7.MoveNext())
+		object buttonPress;
+		IEnumerator buttonPressEnumerator = UnityRuntimeServices.GetEnumerator(loggedButtons);
+		while (buttonPressEnumerator.MoveNext())
 		{
-			current7 = enumerator7.Current;
+			buttonPress = buttonPressEnumerator.Current;
 			// Logged entries are stored as they are, skipping entries that convert to false, such
 			// as null.
-			if (RuntimeServices.ToBool(current7))
+			if (RuntimeServices.ToBool(buttonPress))
 			{
-				mapData.ButtonPresses.Add(current7);
-				UnityRuntimeServices.Update(enumerator7, current7);
+				mapData.ButtonPresses.Add(buttonPress);
+				UnityRuntimeServices.Update(buttonPressEnumerator, buttonPress);
 			}
 		}
 		mapData.ButtonPressesAlso = new List<object>();
-		object current8;
-		IEnumerator enumerator8 = UnityRuntimeServices.GetEnumerator(loggedButtonsAlso);
-		while (enumerator8.MoveNext())
+		object buttonPressAlso;
+		IEnumerator buttonPressAlsoEnumerator = UnityRuntimeServices.GetEnumerator(loggedButtonsAlso);
+		while (buttonPressAlsoEnumerator.MoveNext())
 		{
-			current8 = enumerator8.Current;
-			if (RuntimeServices.ToBool(current8))
+			buttonPressAlso = buttonPressAlsoEnumerator.Current;
+			if (RuntimeServices.ToBool(buttonPressAlso))
 			{
-				mapData.ButtonPressesAlso.Add(current8);
-				UnityRuntimeServices.Update(enumerator8, current8);
+				mapData.ButtonPressesAlso.Add(buttonPressAlso);
+				UnityRuntimeServices.Update(buttonPressAlsoEnumerator, buttonPressAlso);
 			}
 		}
 		mapData.ButtonDestroys = new List<object>();
-		object current9;
-		IEnumerator enumerator9 = UnityRuntimeServices.GetEnumerator(loggedButtonDestroys);
-		while (enumerator9.MoveNext())
+		object buttonDestroy;
+		IEnumerator buttonDestroyEnumerator = UnityRuntimeServices.GetEnumerator(loggedButtonDestroys);
+		while (buttonDestroyEnumerator.MoveNext())
 		{
-			current9 = enumerator9.Current;
-			if (RuntimeServices.ToBool(current9))
+			buttonDestroy = buttonDestroyEnumerator.Current;
+			if (RuntimeServices.ToBool(buttonDestroy))
 			{
-				mapData.ButtonDestroys.Add(current9);
-				UnityRuntimeServices.Update(enumerator9, current9);
+				mapData.ButtonDestroys.Add(buttonDestroy);
+				UnityRuntimeServices.Update(buttonDestroyEnumerator, buttonDestroy);
 			}
 		}
 		mapData.EventEffectTriggers = new List<object>();
-		object current10;
-		IEnumerator enumerator10 = UnityRuntimeServices.GetEnumerator(loggedTriggers);
-		while (enumerator10.MoveNext())
+		object loggedTrigger;
+		IEnumerator loggedTriggerEnumerator = UnityRuntimeServices.GetEnumerator(loggedTriggers);
+		while (loggedTriggerEnumerator.MoveNext())
 		{
-			current10 = enumerator10.Current;
-			if (RuntimeServices.ToBool(current10))
+			loggedTrigger = loggedTriggerEnumerator.Current;
+			if (RuntimeServices.ToBool(loggedTrigger))
 			{
-				mapData.EventEffectTriggers.Add(current10);
-				UnityRuntimeServices.Update(enumerator10, current10);
+				mapData.EventEffectTriggers.Add(loggedTrigger);
+				UnityRuntimeServices.Update(loggedTriggerEnumerator, loggedTrigger);
 			}
 		}
 		mapData.SecretPanels = new List<object>();
 		mapData.SecretButtons = new List<object>();
 		mapData.SecretDoors = new List<object>();
-		IEnumerator enumerator11 = UnityRuntimeServices.GetEnumerator(map_Secret_Panel);
-		while (enumerator11.MoveNext())
+		IEnumerator secretPanelEnumerator = UnityRuntimeServices.GetEnumerator(map_Secret_Panel);
+		while (secretPanelEnumerator.MoveNext())
 		{
-			object current11 = enumerator11.Current;
-			Secret_Panel secret_Panel = (Secret_Panel)(current11 = ((!(current11 is Secret_Panel)) ? RuntimeServices.Coerce(current11, typeof(Secret_Panel)) : current11));
+			object currentSecretPanel = secretPanelEnumerator.Current;
+			Secret_Panel secret_Panel = (Secret_Panel)(currentSecretPanel = ((!(currentSecretPanel is Secret_Panel)) ? RuntimeServices.Coerce(currentSecretPanel, typeof(Secret_Panel)) : currentSecretPanel));
 			if ((bool)secret_Panel)
 			{
 				mapData.SecretPanels.Add(secret_Panel.Serialize());
-				UnityRuntimeServices.Update(enumerator11, secret_Panel);
+				UnityRuntimeServices.Update(secretPanelEnumerator, secret_Panel);
 			}
 		}
-		IEnumerator enumerator12 = UnityRuntimeServices.GetEnumerator(map_Secret_Button);
-		while (enumerator12.MoveNext())
+		IEnumerator secretButtonEnumerator = UnityRuntimeServices.GetEnumerator(map_Secret_Button);
+		while (secretButtonEnumerator.MoveNext())
 		{
-			object current12 = enumerator12.Current;
-			Secret_Button secret_Button = (Secret_Button)(current12 = ((!(current12 is Secret_Button)) ? RuntimeServices.Coerce(current12, typeof(Secret_Button)) : current12));
+			object currentSecretButton = secretButtonEnumerator.Current;
+			Secret_Button secret_Button = (Secret_Button)(currentSecretButton = ((!(currentSecretButton is Secret_Button)) ? RuntimeServices.Coerce(currentSecretButton, typeof(Secret_Button)) : currentSecretButton));
 			if ((bool)secret_Button)
 			{
 				mapData.SecretButtons.Add(secret_Button.Serialize());
-				UnityRuntimeServices.Update(enumerator12, secret_Button);
+				UnityRuntimeServices.Update(secretButtonEnumerator, secret_Button);
 			}
 		}
-		IEnumerator enumerator13 = UnityRuntimeServices.GetEnumerator(map_Secret_Door);
-		while (enumerator13.MoveNext())
+		IEnumerator secretDoorEnumerator = UnityRuntimeServices.GetEnumerator(map_Secret_Door);
+		while (secretDoorEnumerator.MoveNext())
 		{
-			object current13 = enumerator13.Current;
-			Secret_Door secret_Door = (Secret_Door)(current13 = ((!(current13 is Secret_Door)) ? RuntimeServices.Coerce(current13, typeof(Secret_Door)) : current13));
+			object currentSecretDoor = secretDoorEnumerator.Current;
+			Secret_Door secret_Door = (Secret_Door)(currentSecretDoor = ((!(currentSecretDoor is Secret_Door)) ? RuntimeServices.Coerce(currentSecretDoor, typeof(Secret_Door)) : currentSecretDoor));
 			if ((bool)secret_Door)
 			{
 				mapData.SecretDoors.Add(secret_Door.Serialize());
-				UnityRuntimeServices.Update(enumerator13, secret_Door);
+				UnityRuntimeServices.Update(secretDoorEnumerator, secret_Door);
 			}
 		}
 		mapData.LoggedDestructions = new List<object>();
-		IEnumerator enumerator14 = UnityRuntimeServices.GetEnumerator(loggedDestructions);
-		while (enumerator14.MoveNext())
+		IEnumerator destructionEnumerator = UnityRuntimeServices.GetEnumerator(loggedDestructions);
+		while (destructionEnumerator.MoveNext())
 		{
-			object current14 = enumerator14.Current;
-			LoggedObject loggedObject = (LoggedObject)(current14 = ((!(current14 is LoggedObject)) ? RuntimeServices.Coerce(current14, typeof(LoggedObject)) : current14));
+			object currentDestruction = destructionEnumerator.Current;
+			LoggedObject loggedObject = (LoggedObject)(currentDestruction = ((!(currentDestruction is LoggedObject)) ? RuntimeServices.Coerce(currentDestruction, typeof(LoggedObject)) : currentDestruction));
 			// These entries are plain objects, so this is a reference null check rather than
 			// Unity's destroyed-object check.
 			if (loggedObject != null)
 			{
 				mapData.LoggedDestructions.Add(loggedObject);
-				UnityRuntimeServices.Update(enumerator14, loggedObject);
+				UnityRuntimeServices.Update(destructionEnumerator, loggedObject);
 			}
 		}
 		mapData.LoggedEventOptions = new List<object>();
-		IEnumerator enumerator15 = UnityRuntimeServices.GetEnumerator(loggedEventOptions);
-		while (enumerator15.MoveNext())
+		IEnumerator eventOptionEnumerator = UnityRuntimeServices.GetEnumerator(loggedEventOptions);
+		while (eventOptionEnumerator.MoveNext())
 		{
-			object current15 = enumerator15.Current;
-			LoggedObject loggedObject2 = (LoggedObject)(current15 = ((!(current15 is LoggedObject)) ? RuntimeServices.Coerce(current15, typeof(LoggedObject)) : current15));
-			if (loggedObject2 != null)
+			object currentEventOption = eventOptionEnumerator.Current;
+			LoggedObject loggedEventOption = (LoggedObject)(currentEventOption = ((!(currentEventOption is LoggedObject)) ? RuntimeServices.Coerce(currentEventOption, typeof(LoggedObject)) : currentEventOption));
+			if (loggedEventOption != null)
 			{
-				mapData.LoggedEventOptions.Add(loggedObject2);
-				UnityRuntimeServices.Update(enumerator15, loggedObject2);
+				mapData.LoggedEventOptions.Add(loggedEventOption);
+				UnityRuntimeServices.Update(eventOptionEnumerator, loggedEventOption);
 			}
 		}
 		mapData.Elevators = new List<object>();
-		IEnumerator enumerator16 = UnityRuntimeServices.GetEnumerator(map_Elevator);
-		while (enumerator16.MoveNext())
+		IEnumerator elevatorEnumerator = UnityRuntimeServices.GetEnumerator(map_Elevator);
+		while (elevatorEnumerator.MoveNext())
 		{
-			object current16 = enumerator16.Current;
-			ElevatorData elevatorData = (ElevatorData)(current16 = ((!(current16 is ElevatorData)) ? RuntimeServices.Coerce(current16, typeof(ElevatorData)) : current16));
+			object currentElevator = elevatorEnumerator.Current;
+			ElevatorData elevatorData = (ElevatorData)(currentElevator = ((!(currentElevator is ElevatorData)) ? RuntimeServices.Coerce(currentElevator, typeof(ElevatorData)) : currentElevator));
 			if (elevatorData != null)
 			{
 				mapData.Elevators.Add(elevatorData);
-				UnityRuntimeServices.Update(enumerator16, elevatorData);
+				UnityRuntimeServices.Update(elevatorEnumerator, elevatorData);
 			}
 		}
 		mapData.Puzzles = new List<object>();
-		IEnumerator enumerator17 = UnityRuntimeServices.GetEnumerator(map_Puzzle_SewerWater);
-		while (enumerator17.MoveNext())
+		IEnumerator puzzleEnumerator = UnityRuntimeServices.GetEnumerator(map_Puzzle_SewerWater);
+		while (puzzleEnumerator.MoveNext())
 		{
-			object current17 = enumerator17.Current;
-			Puzzle_SewerWater puzzle_SewerWater = (Puzzle_SewerWater)(current17 = ((!(current17 is Puzzle_SewerWater)) ? RuntimeServices.Coerce(current17, typeof(Puzzle_SewerWater)) : current17));
+			object currentPuzzle = puzzleEnumerator.Current;
+			Puzzle_SewerWater puzzle_SewerWater = (Puzzle_SewerWater)(currentPuzzle = ((!(currentPuzzle is Puzzle_SewerWater)) ? RuntimeServices.Coerce(currentPuzzle, typeof(Puzzle_SewerWater)) : currentPuzzle));
 			if ((bool)puzzle_SewerWater)
 			{
 				mapData.Puzzles.Add(puzzle_SewerWater.Serialize());
-				UnityRuntimeServices.Update(enumerator17, puzzle_SewerWater);
+				UnityRuntimeServices.Update(puzzleEnumerator, puzzle_SewerWater);
 			}
 		}
 		if (mapData.Puzzles.Count > 0)
@@ -649,15 +648,15 @@ public partial class Map : MonoBehaviour
 			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Saved data for ", mapData.Puzzles.Count), " puzzles"));
 		}
 		mapData.NavNodeBlockers = new List<object>();
-		IEnumerator enumerator18 = UnityRuntimeServices.GetEnumerator(map_NavNode_Blocker);
-		while (enumerator18.MoveNext())
+		IEnumerator blockerEnumerator = UnityRuntimeServices.GetEnumerator(map_NavNode_Blocker);
+		while (blockerEnumerator.MoveNext())
 		{
-			object current18 = enumerator18.Current;
-			NavNode_Blocker navNode_Blocker = (NavNode_Blocker)(current18 = ((!(current18 is NavNode_Blocker)) ? RuntimeServices.Coerce(current18, typeof(NavNode_Blocker)) : current18));
+			object currentBlocker = blockerEnumerator.Current;
+			NavNode_Blocker navNode_Blocker = (NavNode_Blocker)(currentBlocker = ((!(currentBlocker is NavNode_Blocker)) ? RuntimeServices.Coerce(currentBlocker, typeof(NavNode_Blocker)) : currentBlocker));
 			if ((bool)navNode_Blocker && navNode_Blocker.serialize)
 			{
 				mapData.NavNodeBlockers.Add(navNode_Blocker.Serialize());
-				UnityRuntimeServices.Update(enumerator18, navNode_Blocker);
+				UnityRuntimeServices.Update(blockerEnumerator, navNode_Blocker);
 			}
 		}
 		if (mapData.NavNodeBlockers.Count > 0)
@@ -667,8 +666,8 @@ public partial class Map : MonoBehaviour
 		// MobPlacer receives the partly filled data and its returned object replaces mapData. The
 		// alarm and upside-down fields are therefore set afterwards, so they end up in the
 		// returned object.
-		object obj = MobPlacer.GetInstance().Serialize(mapData);
-		mapData = (MapData)((!(obj is MapData)) ? RuntimeServices.Coerce(obj, typeof(MapData)) : obj);
+		object placedMapData = MobPlacer.GetInstance().Serialize(mapData);
+		mapData = (MapData)((!(placedMapData is MapData)) ? RuntimeServices.Coerce(placedMapData, typeof(MapData)) : placedMapData);
 		// Alarm fields are written only when this map has an alarm control. Otherwise they keep
 		// their MapData defaults.
 		if ((bool)alarmControl)
@@ -680,7 +679,7 @@ public partial class Map : MonoBehaviour
 		// MapData default.
 		if ((bool)UIView_ExploreMode.GetInstance())
 		{
-			if (UIView_ExploreMode.GetInstance().GetIsUpsideDownButtonActive() == flag)
+			if (UIView_ExploreMode.GetInstance().GetIsUpsideDownButtonActive() == isTrue)
 			{
 				mapData.UpsideDownState = 1;
 			}
