@@ -27,10 +27,10 @@ public partial class Map : MonoBehaviour
                 {
                     // breakAlarms acts as a fraction of all alarms, truncated toward zero. For
                     // example, 10 alarms at 0.25 gives 2.5, which becomes 2.
-                    int num = (int)(alarmControl.myAlarms.Count * breakAlarms);
+                    int alarmsToBreak = (int)(alarmControl.myAlarms.Count * breakAlarms);
                     // Alarms are only broken when at least two come out of the fraction. A result
                     // of exactly 1 breaks nothing.
-                    if (num > 1)
+                    if (alarmsToBreak > 1)
                     {
                         // Copying only the live alarms means a destroyed entry in myAlarms can
                         // never be picked and broken.
@@ -45,16 +45,16 @@ public partial class Map : MonoBehaviour
 
                         if (tempAlarms.Count > 0)
                         {
-                            while (num > 0)
+                            while (alarmsToBreak > 0)
                             {
-                                num--;
+                                alarmsToBreak--;
                                 // The seed is applied again before each pick, so the same map seed
                                 // always breaks the same alarms in the same order.
                                 UseMapSeed();
                                 int rand = Random.Range(0, tempAlarms.Count);
                                 tempAlarms[rand].Break(seed);
                                 // Removing the broken alarm stops the same alarm from being picked
-                                // twice. The loop also ends once the list is empty, even if num is
+                                // twice. The loop also ends once the list is empty, even if alarmsToBreak is
                                 // still above zero.
                                 tempAlarms.RemoveAt(rand);
                                 if (tempAlarms.Count <= 0)

@@ -73,20 +73,20 @@ public partial class Map : MonoBehaviour
 		{
 			// The reveal count is the fraction of all containers, rounded down but at least 1, so
 			// 10 containers at 0.25 gives 2 and 3 at 0.1 gives 1.
-			int num = (int)(propList.Count * amount);
+			int revealCount = (int)(propList.Count * amount);
 
-			if(num < 1)
+			if(revealCount < 1)
 			{
-				num = 1;
+				revealCount = 1;
 			}
 
 			int i = 0;
 			int propIndex = 0;
 
 			// Each revealed prop is removed from the list so it cannot be revealed twice; this
-			// relies on amount being no more than 1, otherwise num passes the list size and the
+			// relies on amount being no more than 1, otherwise revealCount passes the list size and the
 			// pick runs on an empty list.
-			while(i < num)
+			while(i < revealCount)
 			{
 				i++;
 				UseMapSeed();

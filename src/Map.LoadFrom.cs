@@ -22,9 +22,9 @@ public partial class Map : MonoBehaviour {
 		
 		int loaded = 0;
 		
-		foreach (object obj in data.Rooms) {
-			if (obj != null) {
-				RoomData roomData = obj as RoomData;
+		foreach (object entry in data.Rooms) {
+			if (entry != null) {
+				RoomData roomData = entry as RoomData;
 				foreach (Room room in GetRooms()) {
 					if (room) {
 						if (room.gameObject.name == roomData.roomName) {
@@ -41,9 +41,9 @@ public partial class Map : MonoBehaviour {
 			loaded = 0;
 			foreach (NavNode_SpawnMob spawner in map_NavNode_SpawnMob) {
 				if (spawner) {
-					foreach (object obj in data.MobSpawnNodes) {
-						if (obj != null) {
-							NavNode_SpawnMobData spawn = obj as NavNode_SpawnMobData;
+					foreach (object entry in data.MobSpawnNodes) {
+						if (entry != null) {
+							NavNode_SpawnMobData spawn = entry as NavNode_SpawnMobData;
 							if (spawn != null && spawn.objectName == spawner.gameObject.name) {
 								if (Mathf.Approximately(spawner.gameObject.transform.position.x, spawn.x)) {
 									if (Mathf.Approximately(spawner.gameObject.transform.position.y, spawn.y)) {
@@ -53,7 +53,7 @@ public partial class Map : MonoBehaviour {
 											// spawners scan fewer entries; this is only valid
 											// because the break right after stops the inner
 											// foreach before it advances on the modified list.
-											data.MobSpawnNodes.Remove(obj);
+											data.MobSpawnNodes.Remove(entry);
 											loaded++;
 											break;
 										}
@@ -71,15 +71,15 @@ public partial class Map : MonoBehaviour {
 			loaded = 0;
 			foreach (EventEffect_SpawnEncounter sEffect in map_EventEffect_SpawnEncounter) {
 				if (sEffect) {
-					foreach (object obj in data.MobSpawnEffects) {
-						if (obj != null) {
-							EventEffect_SpawnEncounterData sEffectData = obj as EventEffect_SpawnEncounterData;
+					foreach (object entry in data.MobSpawnEffects) {
+						if (entry != null) {
+							EventEffect_SpawnEncounterData sEffectData = entry as EventEffect_SpawnEncounterData;
 							if (sEffectData != null && sEffectData.objectName == sEffect.gameObject.name) {
 								if (Mathf.Approximately(sEffect.gameObject.transform.position.x, sEffectData.x)) {
 									if (Mathf.Approximately(sEffect.gameObject.transform.position.y, sEffectData.y)) {
 										if (Mathf.Approximately(sEffect.gameObject.transform.position.z, sEffectData.z)) {
 											sEffect.LoadFrom(sEffectData);
-											data.MobSpawnEffects.Remove(obj);
+											data.MobSpawnEffects.Remove(entry);
 											loaded++;
 											break;
 										}

@@ -86,9 +86,9 @@ public partial class Map : MonoBehaviour
 				var packedRoom = new PackedRoom (room.PrefabGroupName, room.Properties, room.Themes, room.transform.localPosition, room.transform.localRotation);
 				_packedRooms.Add (packedRoom);
 			}
-			var room_enumerator2 = UnityRuntimeServices.GetEnumerator (foundRooms);
-			while (room_enumerator2.MoveNext ()) {
-				Room room = (Room)room_enumerator2.Current;
+			var count_enumerator = UnityRuntimeServices.GetEnumerator (foundRooms);
+			while (count_enumerator.MoveNext ()) {
+				Room room = (Room)count_enumerator.Current;
 				if (room) {
 					if (room.isHallway) packedHallwayCount += 1; else packedRoomCount += 1;
 				}
@@ -119,9 +119,9 @@ public partial class Map : MonoBehaviour
 				if (room) room.Properties.UseSpecificRoomVariant = Atlas.GetInstance ().FindPrefabByName (room.gameObject.name);
 			}
 		} else {
-			var room_enumerator2 = UnityRuntimeServices.GetEnumerator (rooms);
-			while (room_enumerator2.MoveNext ()) {
-				Room room = (Room)room_enumerator2.Current;
+			var room_enumerator = UnityRuntimeServices.GetEnumerator (rooms);
+			while (room_enumerator.MoveNext ()) {
+				Room room = (Room)room_enumerator.Current;
 				if (room) room.Properties.UseSpecificRoomVariant = null;
 			}
 		}
@@ -347,9 +347,9 @@ public partial class Map : MonoBehaviour
 				if (room.IsAppropriateFor (objectiveType)) return true;
 			}
 		} else {
-			var room_enumerator2 = UnityRuntimeServices.GetEnumerator (_packedRooms);
-			while (room_enumerator2.MoveNext ()) {
-				PackedRoom room = (PackedRoom)room_enumerator2.Current;
+			var packedRoom_enumerator = UnityRuntimeServices.GetEnumerator (_packedRooms);
+			while (packedRoom_enumerator.MoveNext ()) {
+				PackedRoom room = (PackedRoom)packedRoom_enumerator.Current;
 				if (room.Properties.AppropriateObjectives.Contains (objectiveType)) return true;
 			}
 		}

@@ -234,8 +234,8 @@ public partial class Map : MonoBehaviour
   /// </summary>
   public virtual void AlarmSpawnReinforcements(int lvl, bool isSilent)
   {
-    bool flag = true;
-    if (this.GetMapTheme() != null && MobPlacer.GetInstance() != null && this.GetMapTheme().useAlarmLevel == flag)
+    bool isTrue = true;
+    if (this.GetMapTheme() != null && MobPlacer.GetInstance() != null && this.GetMapTheme().useAlarmLevel == isTrue)
       MobPlacer.GetInstance().AlarmSpawnReinforcements(lvl, Game.GetMission(), this, isSilent);
   }
 
@@ -265,8 +265,8 @@ public partial class Map : MonoBehaviour
   /// </summary>
   public virtual void AlarmLevelChanged(int a)
   {
-    bool flag = true;
-    if (this.GetMapTheme() == null || this.GetMapTheme().useAlarmLevel != flag)
+    bool isTrue = true;
+    if (this.GetMapTheme() == null || this.GetMapTheme().useAlarmLevel != isTrue)
       return;
     this.GetMapTheme().AlarmLevelChanged(a);
   }
@@ -322,7 +322,7 @@ public partial class Map : MonoBehaviour
   /// On a map without the void dimension the flag is forced to false and the music is left
   /// unchanged.
   /// </summary>
-  public virtual void SetPlayerUpsideDown(bool flag)
+  public virtual void SetPlayerUpsideDown(bool upsideDown)
   {
     if (!this.mapHasUpsideDown)
     {
@@ -330,7 +330,7 @@ public partial class Map : MonoBehaviour
     }
     else
     {
-      this.playerIsUpsideDown = flag;
+      this.playerIsUpsideDown = upsideDown;
       if (this.mp == null)
         this.mp = MusicPlayer.GetInstance();
       // Entering the void switches to the Cthulhu song; leaving it restores the normal map track.
@@ -626,9 +626,9 @@ public partial class Map : MonoBehaviour
     }
   }
 
-  public virtual void SetDestructionLogging(bool flag)
+  public virtual void SetDestructionLogging(bool allow)
   {
-    this.allowDestructionLogging = flag;
+    this.allowDestructionLogging = allow;
   }
 
   /// <summary>
@@ -641,28 +641,28 @@ public partial class Map : MonoBehaviour
       return;
     if (!Application.isPlaying)
       return;
-    foreach (LoggedObject loggedObject1 in this.loggedDestructions)
+    foreach (LoggedObject existing in this.loggedDestructions)
     {
-      if (loggedObject1 != null && loggedObject1.uniqueId == g.GetInstanceID())
+      if (existing != null && existing.uniqueId == g.GetInstanceID())
         return;
     }
-    LoggedObject loggedObject2 = new LoggedObject();
-    this.loggedDestructions.Add(loggedObject2);
-    loggedObject2.objectName = g.name;
+    LoggedObject loggedObject = new LoggedObject();
+    this.loggedDestructions.Add(loggedObject);
+    loggedObject.objectName = g.name;
     // c is not null-checked, so a null component throws here after the entry has already been
     // added.
-    loggedObject2.componentName = c.ToString();
-    loggedObject2.uniqueId = g.GetInstanceID();
-    loggedObject2.x = g.transform.position.x;
-    loggedObject2.y = g.transform.position.y;
-    loggedObject2.z = g.transform.position.z;
+    loggedObject.componentName = c.ToString();
+    loggedObject.uniqueId = g.GetInstanceID();
+    loggedObject.x = g.transform.position.x;
+    loggedObject.y = g.transform.position.y;
+    loggedObject.z = g.transform.position.z;
   }
 
   /// <summary>
   /// Option choices made while a mission is being loaded are not logged again. Unlike destructions
   /// there is no duplicate check, so each choice adds an entry.
   /// </summary>
-  public virtual void LogEventOption(EventOption g, bool flag)
+  public virtual void LogEventOption(EventOption g, bool isActive)
   {
     if (!Application.isPlaying)
       return;
@@ -675,7 +675,7 @@ public partial class Map : MonoBehaviour
     loggedObject.x = g.transform.position.x;
     loggedObject.y = g.transform.position.y;
     loggedObject.z = g.transform.position.z;
-    loggedObject.flag = flag;
+    loggedObject.flag = isActive;
     // This is the component's instance ID, not the GameObject's as in LogDestruction.
     loggedObject.uniqueId = g.GetInstanceID();
   }

@@ -47,7 +47,7 @@ public class MapHelper_RandomActivations : MonoBehaviour
 			if (max >= objects.Count) max = objects.Count - 1;
 			if (min < 0) min = 0;
 			
-			int num = Random.Range(min, max + 1);
+			int keepCount = Random.Range(min, max + 1);
 			seed += 1;
 			Random.seed = (int)this.seed;
 			
@@ -68,8 +68,8 @@ public class MapHelper_RandomActivations : MonoBehaviour
 				}
 			}
 			
-			// Keeps slots 1..num and destroys everything else, including slot 0.
-			while (n < num)
+			// Keeps slots 1..keepCount and destroys everything else, including slot 0.
+			while (n < keepCount)
 			{		
 				n++;
 				
