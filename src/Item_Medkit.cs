@@ -231,12 +231,12 @@ public class Item_Medkit : InventoryItem
     /// </summary>
     public virtual float GetHealAmount()
     {
-        int num = (int)Category;
+        int healPercent = (int)Category;
         if (GenericString_A != string.Empty)
-            num = int.Parse(GenericString_A);
-        float num2 = num * 1f;
-        num2 /= 100f;
-        return num2;
+            healPercent = int.Parse(GenericString_A);
+        float healAmount = healPercent * 1f;
+        healAmount /= 100f;
+        return healAmount;
     }
 
     /// <summary>

@@ -187,11 +187,11 @@ tiseed += 1;
 }
 int newseed = (int)tiseed;
 UnityEngine.Random.seed = newseed;
-bool flag = true;
+bool collided = true;
 int r_count = 0;
 int originalTime = t;
-while(flag) {
-flag = false;
+while(collided) {
+collided = false;
 
 foreach (TriggeredEvent i in TriggeredEvents) {
 	if(i != null) {
@@ -200,7 +200,7 @@ foreach (TriggeredEvent i in TriggeredEvents) {
 			tiseed += 1;
 			UnityEngine.Random.seed = (int)tiseed;
 			t += r;
-			flag = true;
+			collided = true;
 			r_count+=1;
 			break;
 	
@@ -627,14 +627,14 @@ foreach (var item in this.gameObject.GetComponents<MissionObjective>())
 UpdateStatus();
 }
 
-public virtual void CompleteObjective(string key, bool flag) {
+public virtual void CompleteObjective(string key, bool success) {
 if(key == string.Empty) return;
 foreach (var item in GetObjectives())
         {
             if (item && item.ObjectiveKey == key)
             {
                 item.isActive = true;
-				if(flag) {
+				if(success) {
 				item.Complete();
 				} else{
 				item.Fail();
@@ -643,9 +643,9 @@ foreach (var item in GetObjectives())
         }
 UpdateStatus();
 }
-public virtual void CompletePrimaryObjective(bool flag) {
+public virtual void CompletePrimaryObjective(bool success) {
 bool toggle = true;
-if(flag == toggle) {
+if(success == toggle) {
 PrimaryObjective.Complete();
 } else {
 PrimaryObjective.Fail();
@@ -658,35 +658,35 @@ PrimaryObjective.Fail();
 /// </summary>
 public virtual bool IsComplete() {
 
-bool flag = true;
+bool allComplete = true;
 
 foreach (var item in GetObjectives())
         {
             if (item && !item.isBonus && !item.isAlternative)
             {
 			if(!item.IsComplete()) {
-			flag = false;
+			allComplete = false;
 			break;
 			}
             }
         }
-return flag;
+return allComplete;
 }
 public virtual bool IsFailed() {
 
-bool flag = false;
+bool anyFailed = false;
 
 foreach (var item in GetObjectives())
         {
             if (item && !item.isBonus && !item.isAlternative) 
             {
 			if(item.IsFailed()) {
-			flag = true;
+			anyFailed = true;
 			break;
 			}
             }
         }
-return flag;
+return anyFailed;
 }
 
 public virtual void AddPrimaryObjective(MissionObjective objective) {

@@ -22,10 +22,9 @@ public class NavNode_EventEffectsListener : MonoBehaviour
 	/// </summary>
 	public virtual void SM_Enter(NavNode n)
 	{
-		NavNode_EventEffectsListener navNode_EventEffectsListener = this;
 		if (!triggered)
 		{
-			navNode_EventEffectsListener.ApplyEffects();
+			ApplyEffects();
 			if (!isRepeatable)
 			{
 				triggered = true;
@@ -39,14 +38,13 @@ public class NavNode_EventEffectsListener : MonoBehaviour
 		// does nothing.
 		if (effects.Length > 0)
 		{
-			int num = 0;
-			EventEffect[] array = effects;
-			int length = array.Length;
-			while (num < length)
+			int i = 0;
+			int length = effects.Length;
+			while (i < length)
 			{
-				array[num].TriggerEffect(null);
-				array[num].LogTrigger();
-				num++;
+				effects[i].TriggerEffect(null);
+				effects[i].LogTrigger();
+				i++;
 			}
 		}
 	}

@@ -97,15 +97,14 @@ public class PASSIVE_Ornery : Effect
         {
             var playerAndNpcArray = CombatManager.GetInstance().GetPlayerAndNpcArray();
             var i = 0;
-            var array = playerAndNpcArray;
-            var count = array.Length;
+            var count = playerAndNpcArray.Length;
             while (i < count)
             {
-                if (array[i])
+                if (playerAndNpcArray[i])
                 {
                     // Heals every player and NPC in the array, enemies included, by teamHeal of
                     // their own max health, cut down to a whole number.
-                    array[i].RestoreHealth((int)(array[i].GetMaxHealth() * teamHeal), display_name);
+                    playerAndNpcArray[i].RestoreHealth((int)(playerAndNpcArray[i].GetMaxHealth() * teamHeal), display_name);
                 }
 
                 i++;

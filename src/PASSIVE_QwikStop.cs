@@ -45,15 +45,14 @@ public class PASSIVE_QwikStop : MonoBehaviour
 
         master = gameObject.GetComponent<Character>();
         var playerArray = CombatManager.GetInstance().GetPlayerArray();
-        var array = playerArray;
-        var count = array.Length;
+        var count = playerArray.Length;
         // Buffs the player side only; empty slots are skipped.
         for (var i = 0; i < count; i++)
         {
-            if (array[i])
+            if (playerArray[i])
             {
-                var effectQwikStop = array[i].gameObject.AddComponent<EFFECT_QwikStop>();
-                effectQwikStop.target = array[i];
+                var effectQwikStop = playerArray[i].gameObject.AddComponent<EFFECT_QwikStop>();
+                effectQwikStop.target = playerArray[i];
                 effectQwikStop.caster = master;
                 effectQwikStop.acc = acc;
                 effectQwikStop.accMin = accMin;

@@ -71,14 +71,14 @@ public class PASSIVE_SummonBolty : MonoBehaviour
         return constructAi;
     }
 
-    public void SetAutoroboto(bool flag)
+    public void SetAutoroboto(bool isOn)
     {
-        Autoroboto = flag;
+        Autoroboto = isOn;
         // The flag is stored here too so a Bolty deployed later can read it; a live effect is
         // updated at once.
         if ((bool)boltyEffect)
         {
-            boltyEffect.Autoroboto = flag;
+            boltyEffect.Autoroboto = isOn;
         }
     }
 
@@ -87,14 +87,14 @@ public class PASSIVE_SummonBolty : MonoBehaviour
     /// </summary>
     public void SM_Init()
     {
-        var flag = true;
+        var isTrue = true;
         if (abilityLevel == 0)
         {
             return;
         }
 
         // Once Bolty is deployed, later inits leave the cached references unchanged.
-        if (_boltyDeploy == flag)
+        if (_boltyDeploy == isTrue)
         {
             return;
         }
@@ -141,11 +141,11 @@ public class PASSIVE_SummonBolty : MonoBehaviour
             _casterWeapon = _caster.Inventory.GetWeapon();
         }
 
-        var flag = true;
-        _boltyDeploy = flag;
+        var isTrue = true;
+        _boltyDeploy = isTrue;
         // A deploy right after ConstructEnded counts as a reactivation; the flag is cleared so the
         // next ordinary deploy shows the first-activation message.
-        if (boltyIsDead == flag)
+        if (boltyIsDead == isTrue)
         {
             boltyIsDead = false;
             cms.CreateMessage("Bolty has reactivated! ", 1f);
@@ -191,7 +191,7 @@ public class PASSIVE_SummonBolty : MonoBehaviour
         }
 
         constructAi.Duration = 9999;
-        constructAi.IsPersistent = flag;
+        constructAi.IsPersistent = isTrue;
         constructAi.boltyAbility_reference = this;
         constructAi.master = _caster;
         // EFFECT_Bolty is expected on the prefab and is not added when missing, so the lines after
@@ -255,8 +255,8 @@ public class PASSIVE_SummonBolty : MonoBehaviour
             _casterWeapon = _caster.Inventory.GetWeapon();
         }
 
-        var flag = true;
-        _boltyDeploy = flag;
+        var isTrue = true;
+        _boltyDeploy = isTrue;
         boltyIsDead = false;
         // Builds Bolty outside AddNpc, so the steps that call normally does are repeated here by
         // hand: AI init message, Init, SetInventory and parenting under BB_Players.
@@ -298,7 +298,7 @@ public class PASSIVE_SummonBolty : MonoBehaviour
         }
 
         constructAi.Duration = 9999;
-        constructAi.IsPersistent = flag;
+        constructAi.IsPersistent = isTrue;
         constructAi.boltyAbility_reference = this;
         constructAi.master = _caster;
         boltyEffect = construct.gameObject.GetComponent<EFFECT_Bolty>();

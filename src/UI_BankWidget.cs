@@ -26,9 +26,9 @@ public class UI_BankWidget : SCMenu
 	{
 		if (creditText != null && Game.GetPlayerInfo() && Game.GetPlayerInfo().Inventory)
 		{
-			int num = Game.GetPlayerInfo().Inventory.Credits;
+			int credits = Game.GetPlayerInfo().Inventory.Credits;
 			// Balances of 999,999 or more are capped in the display so the text keeps its width.
-			if (num >= 999999) creditText.text = "999,999+"; else creditText.text = TextFormatter.AddCommas(num);
+			if (credits >= 999999) creditText.text = "999,999+"; else creditText.text = TextFormatter.AddCommas(credits);
 		}
 	}
 	public virtual void Show(int amount)

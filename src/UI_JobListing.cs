@@ -41,16 +41,16 @@ public class UI_JobListing : MonoBehaviour
 	{
 		if (isSkipTurn) return;
 		if (!mission) return;
-		int num = Game.GetPlayerInfo().Party.HighestLevel();
+		int partyLevel = Game.GetPlayerInfo().Party.HighestLevel();
 		int effectiveDifficulty = mission.EffectiveDifficulty;
-		int num2 = 0;
+		int levelGap = 0;
 		// The gap is difficulty minus party level in both branches when difficulty is not
 		// negative; Abs changes the result only for a negative difficulty.
-		if (num >= effectiveDifficulty) num2 = Mathf.Abs(effectiveDifficulty) - num;
-		if (num < effectiveDifficulty) num2 = effectiveDifficulty - num;
+		if (partyLevel >= effectiveDifficulty) levelGap = Mathf.Abs(effectiveDifficulty) - partyLevel;
+		if (partyLevel < effectiveDifficulty) levelGap = effectiveDifficulty - partyLevel;
 		// The gap is clamped to -2..4 so it always lands on one of the colour cases in the
 		// fallback switch below.
-		num2 = Mathf.Clamp(num2, -2, 4);
+		levelGap = Mathf.Clamp(levelGap, -2, 4);
 		// A named danger rating takes priority over the level gap; the gap colours are used only
 		// when the rating is empty.
 		if (mission.DangerRating != string.Empty)
@@ -86,8 +86,7 @@ public class UI_JobListing : MonoBehaviour
 		}
 		else
 		{
-			int num3 = num2;
-			switch (num3)
+			switch (levelGap)
 			{
 				case -2:
 				Name.text = "<color=grey>";

@@ -16,8 +16,7 @@ public class UI_OptionsControlButton : MonoBehaviour
 		// _keyName keeps the raw binding name for cInput; the local name is changed only for
 		// display.
 		_keyName = name;
-		string s = name;
-		switch (s)
+		switch (name)
 		{
 			case "Mouse1":
 			name = "Mouse1 (RMB)";
@@ -60,8 +59,7 @@ public class UI_OptionsControlButton : MonoBehaviour
 		if (keyDisplay)
 		{
 			keyDisplay.text = key;
-			string s2 = key;
-			switch (s2)
+			switch (key)
 			{
 				case "Mouse1":
 				keyDisplay.text = "Right Mouse Button";
@@ -82,24 +80,21 @@ public class UI_OptionsControlButton : MonoBehaviour
 	}
 	public virtual void OnEnable()
 	{
-		int num = 0;
 		Vector3 v = gameObject.transform.localPosition;
-		float z;
 		// The z offset is zeroed and the scale reset each time the object is enabled, so a layout
 		// parent cannot leave the button misplaced.
-		v.z = z = num;
-		Vector3 v2;
-		gameObject.transform.localPosition = v2 = v;
+		v.z = 0;
+		gameObject.transform.localPosition = v;
 		gameObject.transform.localScale = Vector3.one;
 	}
 	public virtual System.Collections.IEnumerator waitforKey()
 	{
-		bool flag = true;
+		bool isTrue = true;
 		bool keypress = false;
 		float elapsedTime = 0.001f;
 		// The loop ends only through yield break once a key is pressed; elapsedTime is counted but
 		// never used to time out.
-		while (keypress != flag)
+		while (keypress != isTrue)
 		{
 			if (Input.anyKeyDown)
 			{
