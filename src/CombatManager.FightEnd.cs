@@ -18,11 +18,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     {
         BattleIcon[] battleIconScripts = BI_GetBattleIcons();
         {
-            BattleIcon[] tempVar = battleIconScripts;
-            int tempVar2 = 0;
-            for (; (tempVar2 < tempVar.Length); tempVar2++)
+            int i = 0;
+            for (; (i < battleIconScripts.Length); i++)
             {
-                BattleIcon ui = tempVar[tempVar2];
+                BattleIcon ui = battleIconScripts[i];
                 if (ui)
                     ui.FightOverWin();
             }
@@ -44,11 +43,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             junkMeter.ForceClose();
         }
         {
-            FadeCanvasGroup[] tempVar_1 = canvasGroupElements;
-            int tempVar2_1 = 0;
-            for (; (tempVar2_1 < tempVar_1.Length); tempVar2_1++)
+            int i = 0;
+            for (; (i < canvasGroupElements.Length); i++)
             {
-                FadeCanvasGroup uaa = tempVar_1[tempVar2_1];
+                FadeCanvasGroup uaa = canvasGroupElements[i];
                 if (uaa)
                     uaa.FadeOut();
             }
@@ -72,11 +70,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         fightOverFlee = true;
         fightOver = true;
         {
-            PlayerTab[] tempVar = cTabScripts;
-            int tempVar2 = 0;
-            for (; (tempVar2 < tempVar.Length); tempVar2++)
+            int i = 0;
+            for (; (i < cTabScripts.Length); i++)
             {
-                PlayerTab ui = tempVar[tempVar2];
+                PlayerTab ui = cTabScripts[i];
                 if (ui != null)
                     ui.CombatOver();
             }
@@ -111,11 +108,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             Transform[] trans = BattleBox.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar_1 = trans;
-                int tempVar2_1 = 0;
-                for (; (tempVar2_1 < tempVar_1.Length); tempVar2_1++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform uaa = tempVar_1[tempVar2_1];
+                    Transform uaa = trans[i];
                     if (uaa != null)
                     {
                         uaa.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
@@ -125,23 +121,22 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             }
         }
         {
-            IEnumerator tempVar_2 = UnityRuntimeServices.GetEnumerator(Game.GetPlayerInfo().Party.GetSelectedCharacters_Living());
-            while (tempVar_2.MoveNext())
+            IEnumerator livingEnumerator = UnityRuntimeServices.GetEnumerator(Game.GetPlayerInfo().Party.GetSelectedCharacters_Living());
+            while (livingEnumerator.MoveNext())
             {
-                object tempVar_3 = tempVar_2.Current;
-                if ((!(tempVar_3 is Character)))
-                    tempVar_3 = RuntimeServices.Coerce(tempVar_3, typeof(Character));
-                Character c = ((Character)(tempVar_3));
+                object currentLiving = livingEnumerator.Current;
+                if ((!(currentLiving is Character)))
+                    currentLiving = RuntimeServices.Coerce(currentLiving, typeof(Character));
+                Character c = ((Character)(currentLiving));
                 if (c)
                 {
                     Ability[] abilities = c.gameObject.GetComponentsInChildren<Ability>();
-                    UnityRuntimeServices.Update(tempVar_2, c);
+                    UnityRuntimeServices.Update(livingEnumerator, c);
                     {
-                        Ability[] tempVar_4 = abilities;
-                        int tempVar2_2 = 0;
-                        for (; (tempVar2_2 < tempVar_4.Length); tempVar2_2++)
+                        int i = 0;
+                        for (; (i < abilities.Length); i++)
                         {
-                            Ability uab = tempVar_4[tempVar2_2];
+                            Ability uab = abilities[i];
                             if (uab)
                                 uab.CombatOver();
                         }
@@ -153,11 +148,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             Transform[] trans = playerInfo.gameObject.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar_4 = trans;
-                int tempVar2_2 = 0;
-                for (; (tempVar2_2 < tempVar_4.Length); tempVar2_2++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform uac = tempVar_4[tempVar2_2];
+                    Transform uac = trans[i];
                     if (uac)
                         uac.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
@@ -185,34 +179,34 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             c4.CopyTo(_originalCharacters[3]);
         }
         {
-            IEnumerator tempVar_5 = UnityRuntimeServices.GetEnumerator(characterScripts);
-            while (tempVar_5.MoveNext())
+            IEnumerator scriptEnumerator = UnityRuntimeServices.GetEnumerator(characterScripts);
+            while (scriptEnumerator.MoveNext())
             {
-                object tempVar_6 = tempVar_5.Current;
-                if ((!(tempVar_6 is PlayerCharacter)))
-                    tempVar_6 = RuntimeServices.Coerce(tempVar_6, typeof(PlayerCharacter));
-                PlayerCharacter pChar = ((PlayerCharacter)(tempVar_6));
+                object currentScript = scriptEnumerator.Current;
+                if ((!(currentScript is PlayerCharacter)))
+                    currentScript = RuntimeServices.Coerce(currentScript, typeof(PlayerCharacter));
+                PlayerCharacter pChar = ((PlayerCharacter)(currentScript));
                 if ((pChar && pChar.isMerc))
                 {
                     Game.GetPlayerInfo().Party.MercExitCombat(pChar);
-                    UnityRuntimeServices.Update(tempVar_5, pChar);
+                    UnityRuntimeServices.Update(scriptEnumerator, pChar);
                 }
             }
         }
         {
-            IEnumerator tempVar_7 = UnityRuntimeServices.GetEnumerator(_originalCharacters);
-            while (tempVar_7.MoveNext())
+            IEnumerator originalEnumerator = UnityRuntimeServices.GetEnumerator(_originalCharacters);
+            while (originalEnumerator.MoveNext())
             {
-                object tempVar_8 = tempVar_7.Current;
-                if ((!(tempVar_8 is PlayerCharacter)))
-                    tempVar_8 = RuntimeServices.Coerce(tempVar_8, typeof(PlayerCharacter));
-                PlayerCharacter oc = ((PlayerCharacter)(tempVar_8));
+                object currentOriginal = originalEnumerator.Current;
+                if ((!(currentOriginal is PlayerCharacter)))
+                    currentOriginal = RuntimeServices.Coerce(currentOriginal, typeof(PlayerCharacter));
+                PlayerCharacter oc = ((PlayerCharacter)(currentOriginal));
                 if (oc)
                 {
                     oc.Inventory.SetOwner(oc);
-                    UnityRuntimeServices.Update(tempVar_7, oc);
+                    UnityRuntimeServices.Update(originalEnumerator, oc);
                     oc.Abilities.ResetCooldowns();
-                    UnityRuntimeServices.Update(tempVar_7, oc);
+                    UnityRuntimeServices.Update(originalEnumerator, oc);
                 }
             }
         }
@@ -267,11 +261,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         fightOverWin = true;
         fightOver = true;
         {
-            PlayerTab[] tempVar = cTabScripts;
-            int tempVar2 = 0;
-            for (; (tempVar2 < tempVar.Length); tempVar2++)
+            int i = 0;
+            for (; (i < cTabScripts.Length); i++)
             {
-                PlayerTab ui = tempVar[tempVar2];
+                PlayerTab ui = cTabScripts[i];
                 if (ui != null)
                     ui.CombatOver();
             }
@@ -307,11 +300,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             trans = BattleBox.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar_1 = trans;
-                int tempVar2_1 = 0;
-                for (; (tempVar2_1 < tempVar_1.Length); tempVar2_1++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform uaa = tempVar_1[tempVar2_1];
+                    Transform uaa = trans[i];
                     if (uaa)
                     {
                         uaa.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
@@ -321,23 +313,22 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             }
         }
         {
-            IEnumerator tempVar_2 = UnityRuntimeServices.GetEnumerator(Game.GetPlayerInfo().Party.GetSelectedCharacters_Living());
-            while (tempVar_2.MoveNext())
+            IEnumerator livingEnumerator = UnityRuntimeServices.GetEnumerator(Game.GetPlayerInfo().Party.GetSelectedCharacters_Living());
+            while (livingEnumerator.MoveNext())
             {
-                object tempVar_3 = tempVar_2.Current;
-                if ((!(tempVar_3 is Character)))
-                    tempVar_3 = RuntimeServices.Coerce(tempVar_3, typeof(Character));
-                Character c = ((Character)(tempVar_3));
+                object currentLiving = livingEnumerator.Current;
+                if ((!(currentLiving is Character)))
+                    currentLiving = RuntimeServices.Coerce(currentLiving, typeof(Character));
+                Character c = ((Character)(currentLiving));
                 if (c)
                 {
                     Ability[] abilities = c.gameObject.GetComponentsInChildren<Ability>();
-                    UnityRuntimeServices.Update(tempVar_2, c);
+                    UnityRuntimeServices.Update(livingEnumerator, c);
                     {
-                        Ability[] tempVar_4 = abilities;
-                        int tempVar2_2 = 0;
-                        for (; (tempVar2_2 < tempVar_4.Length); tempVar2_2++)
+                        int i = 0;
+                        for (; (i < abilities.Length); i++)
                         {
-                            Ability uab = tempVar_4[tempVar2_2];
+                            Ability uab = abilities[i];
                             if (uab)
                                 uab.CombatOver();
                         }
@@ -349,11 +340,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             trans = playerInfo.gameObject.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar_4 = trans;
-                int tempVar2_2 = 0;
-                for (; (tempVar2_2 < tempVar_4.Length); tempVar2_2++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform uac = tempVar_4[tempVar2_2];
+                    Transform uac = trans[i];
                     if (uac)
                         uac.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
@@ -396,17 +386,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                 c4.CopyTo(_originalCharacters[3]);
             }
             {
-                IEnumerator tempVar_5 = UnityRuntimeServices.GetEnumerator(characterScripts);
-                while (tempVar_5.MoveNext())
+                IEnumerator scriptEnumerator = UnityRuntimeServices.GetEnumerator(characterScripts);
+                while (scriptEnumerator.MoveNext())
                 {
-                    object tempVar_6 = tempVar_5.Current;
-                    if ((!(tempVar_6 is PlayerCharacter)))
-                        tempVar_6 = RuntimeServices.Coerce(tempVar_6, typeof(PlayerCharacter));
-                    PlayerCharacter pChar = ((PlayerCharacter)(tempVar_6));
+                    object currentScript = scriptEnumerator.Current;
+                    if ((!(currentScript is PlayerCharacter)))
+                        currentScript = RuntimeServices.Coerce(currentScript, typeof(PlayerCharacter));
+                    PlayerCharacter pChar = ((PlayerCharacter)(currentScript));
                     if ((pChar && pChar.isMerc))
                     {
                         Game.GetPlayerInfo().Party.MercExitCombat(pChar);
-                        UnityRuntimeServices.Update(tempVar_5, pChar);
+                        UnityRuntimeServices.Update(scriptEnumerator, pChar);
                     }
                 }
             }
@@ -418,20 +408,20 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             List<PlayerCharacter> derpCharacters = new List<PlayerCharacter>();
             List<float> derpXp = new List<float>();
             {
-                IEnumerator tempVar_7 = UnityRuntimeServices.GetEnumerator(_originalCharacters);
-                while (tempVar_7.MoveNext())
+                IEnumerator originalEnumerator = UnityRuntimeServices.GetEnumerator(_originalCharacters);
+                while (originalEnumerator.MoveNext())
                 {
-                    object tempVar_8 = tempVar_7.Current;
-                    if ((!(tempVar_8 is PlayerCharacter)))
-                        tempVar_8 = RuntimeServices.Coerce(tempVar_8, typeof(PlayerCharacter));
-                    PlayerCharacter oc = ((PlayerCharacter)(tempVar_8));
+                    object currentOriginal = originalEnumerator.Current;
+                    if ((!(currentOriginal is PlayerCharacter)))
+                        currentOriginal = RuntimeServices.Coerce(currentOriginal, typeof(PlayerCharacter));
+                    PlayerCharacter oc = ((PlayerCharacter)(currentOriginal));
                     if (oc)
                     {
                         if ((oc.GetIsAlive() == true))
                         {
                             float xp = xpReward;
                             int pLevel = oc.GetLevel();
-                            UnityRuntimeServices.Update(tempVar_7, oc);
+                            UnityRuntimeServices.Update(originalEnumerator, oc);
                             int mLevel = Game.GetMission().MobLevel;
                             // A mission mob level below 1 is treated as 1, so the level gap is
                             // never taken against zero or a negative level.
@@ -441,50 +431,49 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                             float xpMod_penalty = 0.25f;
                             // Level gap scales XP: above the mob level each level costs 25% of the
                             // base reward, below it each level adds 10%, capped at 4 levels either
-                            // way. Example: base 100, player 7, mob 4 gives diff 3, num = -75, so
-                            // xp = 25; player 2, mob 6 gives diff 4, num = 40, xp = 140.
+                            // way. Example: base 100, player 7, mob 4 gives diff 3, xpAdjustment = -75, so
+                            // xp = 25; player 2, mob 6 gives diff 4, xpAdjustment = 40, xp = 140.
                             float xpMod_bonus = 0.1f;
-                            int num = 0;
+                            int xpAdjustment = 0;
                             if ((pLevel > mLevel))
                             {
                                 diff = pLevel - mLevel;
                                 diff = Mathf.Clamp(diff, 0, 4);
                                 // The cast to int truncates toward zero, so a penalty of -37.5
                                 // becomes -37 and a bonus of 12.9 becomes 12.
-                                num = (int)((diff * xpMod_penalty) * -xp);
+                                xpAdjustment = (int)((diff * xpMod_penalty) * -xp);
                             }
                             if ((pLevel < mLevel))
                             {
                                 diff = mLevel - pLevel;
                                 diff = Mathf.Clamp(diff, 0, 4);
-                                num = (int)((diff * xpMod_bonus) * xp);
+                                xpAdjustment = (int)((diff * xpMod_bonus) * xp);
                             }
-                            xp = xp + num;
+                            xp = xp + xpAdjustment;
                             float xpBooster = 0;
                             {
-                                IEnumerator tempVar_9 = UnityRuntimeServices.GetEnumerator(oc.Inventory.GetEquippedGear());
-                                UnityRuntimeServices.Update(tempVar_7, oc);
-                                while (tempVar_9.MoveNext())
+                                IEnumerator gearEnumerator = UnityRuntimeServices.GetEnumerator(oc.Inventory.GetEquippedGear());
+                                UnityRuntimeServices.Update(originalEnumerator, oc);
+                                while (gearEnumerator.MoveNext())
                                 {
-                                    object tempVar_10 = tempVar_9.Current;
-                                    if ((!(tempVar_10 is InventoryItem)))
-                                        tempVar_10 = RuntimeServices.Coerce(tempVar_10, typeof(InventoryItem));
-                                    InventoryItem i = ((InventoryItem)(tempVar_10));
+                                    object currentGear = gearEnumerator.Current;
+                                    if ((!(currentGear is InventoryItem)))
+                                        currentGear = RuntimeServices.Coerce(currentGear, typeof(InventoryItem));
+                                    InventoryItem i = ((InventoryItem)(currentGear));
                                     if (i)
                                     {
                                         xpBooster = (xpBooster + i.Mod_Exp);
-                                        UnityRuntimeServices.Update(tempVar_9, i);
+                                        UnityRuntimeServices.Update(gearEnumerator, i);
                                     }
                                 }
                             }
                             Syndrome[] ss = oc.gameObject.GetComponents<Syndrome>();
-                            UnityRuntimeServices.Update(tempVar_7, oc);
+                            UnityRuntimeServices.Update(originalEnumerator, oc);
                             {
-                                Syndrome[] tempVar_11 = ss;
-                                int tempVar2_2 = 0;
-                                for (; (tempVar2_2 < tempVar_11.Length); tempVar2_2++)
+                                int i = 0;
+                                for (; (i < ss.Length); i++)
                                 {
-                                    Syndrome syn = tempVar_11[tempVar2_2];
+                                    Syndrome syn = ss[i];
                                     if (syn)
                                         xpBooster = (xpBooster + syn.Mod_Exp);
                                 }
@@ -504,7 +493,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                                 xp = 1;
                             }
                             derpCharacters.Add(oc);
-                            UnityRuntimeServices.Update(tempVar_7, oc);
+                            UnityRuntimeServices.Update(originalEnumerator, oc);
                             // Characters at the level cap are still listed in the summary but
                             // receive 0 XP.
                             if (oc.GetLevel() >= CharacterLeveling.GetLevelCap())
@@ -515,9 +504,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener
                         else
                         {
                             oc.Inventory.SetOwner(oc);
-                            UnityRuntimeServices.Update(tempVar_7, oc);
+                            UnityRuntimeServices.Update(originalEnumerator, oc);
                             oc.Abilities.ResetCooldowns();
-                            UnityRuntimeServices.Update(tempVar_7, oc);
+                            UnityRuntimeServices.Update(originalEnumerator, oc);
                         }
                     }
                 }
@@ -586,17 +575,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         else if (Hacking)
         {
             {
-                IEnumerator tempVar_12 = UnityRuntimeServices.GetEnumerator(_originalCharacters);
-                while (tempVar_12.MoveNext())
+                IEnumerator originalEnumerator = UnityRuntimeServices.GetEnumerator(_originalCharacters);
+                while (originalEnumerator.MoveNext())
                 {
-                    object tempVar_13 = tempVar_12.Current;
-                    if ((!(tempVar_13 is PlayerCharacter)))
-                        tempVar_13 = RuntimeServices.Coerce(tempVar_13, typeof(PlayerCharacter));
-                    PlayerCharacter oc = ((PlayerCharacter)(tempVar_13));
+                    object currentOriginal = originalEnumerator.Current;
+                    if ((!(currentOriginal is PlayerCharacter)))
+                        currentOriginal = RuntimeServices.Coerce(currentOriginal, typeof(PlayerCharacter));
+                    PlayerCharacter oc = ((PlayerCharacter)(currentOriginal));
                     if (oc != null)
                     {
                         oc.Abilities.ResetCooldowns();
-                        UnityRuntimeServices.Update(tempVar_12, oc);
+                        UnityRuntimeServices.Update(originalEnumerator, oc);
                     }
                 }
             }
@@ -607,17 +596,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         if ((onVictoryCompleteTheseObjectives.Count > 0))
         {
             {
-                IEnumerator tempVar_14 = UnityRuntimeServices.GetEnumerator(onVictoryCompleteTheseObjectives);
-                while (tempVar_14.MoveNext())
+                IEnumerator objectiveEnumerator = UnityRuntimeServices.GetEnumerator(onVictoryCompleteTheseObjectives);
+                while (objectiveEnumerator.MoveNext())
                 {
-                    object tempVar_15 = tempVar_14.Current;
-                    if ((!(tempVar_15 is string)))
-                        tempVar_15 = RuntimeServices.Coerce(tempVar_15, typeof(string));
-                    string ss = ((string)(tempVar_15));
+                    object currentObjective = objectiveEnumerator.Current;
+                    if ((!(currentObjective is string)))
+                        currentObjective = RuntimeServices.Coerce(currentObjective, typeof(string));
+                    string ss = ((string)(currentObjective));
                     if ((!String.IsNullOrEmpty(ss)))
                     {
                         Game.GetMission().CompleteObjective(ss, true);
-                        UnityRuntimeServices.Update(tempVar_14, ss);
+                        UnityRuntimeServices.Update(objectiveEnumerator, ss);
                     }
                 }
             }
@@ -634,14 +623,14 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     
     private void HackComplete(Boolean status)
     {
-        Boolean flag = true;
+        Boolean isTrue = true;
         if (HC)
         {
             // A deck that is fleeing counts as neither a win nor a fail. It only clears wiped, so
             // a later EndFightLose is not blocked by its wiped guard.
-            if (HackingControl.IsDeckFleeing == flag)
+            if (HackingControl.IsDeckFleeing == isTrue)
                 wiped = false;
-            else if (status == flag)
+            else if (status == isTrue)
                 HC.SM_HackWin();
             else
                 HC.SM_HackFail();
@@ -651,13 +640,13 @@ public partial class CombatManager : MonoBehaviour, CameraListener
     
     public virtual void BattleOutroComplete()
     {
-        Boolean flag = true;
+        Boolean isTrue = true;
         inCombatMode = false;
         CameraFader.GetInstance().FadeOut(this, 0.01f);
         ChromaControl.Reset();
         // For hacking fights the loot and exploration flow is skipped entirely here.
         // HackComplete's callers and ExitCombat handle the rest.
-        if (Hacking == flag)
+        if (Hacking == isTrue)
             return;
         // After a flee or an auto-battle, loot is emptied both from the combat package and from
         // any container already holding one, so nothing can be collected.
@@ -718,19 +707,19 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             if ((lc))
             {
                 InventoryItem i;
-                IEnumerator tempVar_1 = UnityRuntimeServices.GetEnumerator(lp.Items);
-                while (tempVar_1.MoveNext())
+                IEnumerator itemEnumerator = UnityRuntimeServices.GetEnumerator(lp.Items);
+                while (itemEnumerator.MoveNext())
                 {
-                    object tempVar_2 = tempVar_1.Current;
-                    if ((!(tempVar_2 is InventoryItem)))
-                        tempVar_2 = RuntimeServices.Coerce(tempVar_2, typeof(InventoryItem));
-                    i = ((InventoryItem)(tempVar_2));
+                    object currentItem = itemEnumerator.Current;
+                    if ((!(currentItem is InventoryItem)))
+                        currentItem = RuntimeServices.Coerce(currentItem, typeof(InventoryItem));
+                    i = ((InventoryItem)(currentItem));
                     if ((i))
                     {
                         Debug.Log(("added " + i) + " to cache");
-                        UnityRuntimeServices.Update(tempVar_1, i);
+                        UnityRuntimeServices.Update(itemEnumerator, i);
                         lc.AddItem(i);
-                        UnityRuntimeServices.Update(tempVar_1, i);
+                        UnityRuntimeServices.Update(itemEnumerator, i);
                     }
                 }
             }
@@ -785,11 +774,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             Transform[] trans = BattleBox.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar = trans;
-                int tempVar2 = 0;
-                for (; (tempVar2 < tempVar.Length); tempVar2++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform ui = tempVar[tempVar2];
+                    Transform ui = trans[i];
                     if (ui)
                     {
                         ui.gameObject.SendMessage("RemoveEffect", SendMessageOptions.DontRequireReceiver);
@@ -802,11 +790,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         {
             Transform[] trans = playerInfo.gameObject.GetComponentsInChildren<Transform>();
             {
-                Transform[] tempVar_1 = trans;
-                int tempVar2_1 = 0;
-                for (; (tempVar2_1 < tempVar_1.Length); tempVar2_1++)
+                int i = 0;
+                for (; (i < trans.Length); i++)
                 {
-                    Transform uaa = tempVar_1[tempVar2_1];
+                    Transform uaa = trans[i];
                     if (uaa)
                         uaa.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);
                 }
@@ -833,17 +820,17 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             c4.CopyTo(_originalCharacters[3]);
         }
         {
-            IEnumerator tempVar_2 = UnityRuntimeServices.GetEnumerator(_originalCharacters);
-            while (tempVar_2.MoveNext())
+            IEnumerator originalEnumerator = UnityRuntimeServices.GetEnumerator(_originalCharacters);
+            while (originalEnumerator.MoveNext())
             {
-                object tempVar_3 = tempVar_2.Current;
-                if ((!(tempVar_3 is PlayerCharacter)))
-                    tempVar_3 = RuntimeServices.Coerce(tempVar_3, typeof(PlayerCharacter));
-                PlayerCharacter oc = ((PlayerCharacter)(tempVar_3));
+                object currentOriginal = originalEnumerator.Current;
+                if ((!(currentOriginal is PlayerCharacter)))
+                    currentOriginal = RuntimeServices.Coerce(currentOriginal, typeof(PlayerCharacter));
+                PlayerCharacter oc = ((PlayerCharacter)(currentOriginal));
                 if (oc != null)
                 {
                     oc.Abilities.ResetCooldowns();
-                    UnityRuntimeServices.Update(tempVar_2, oc);
+                    UnityRuntimeServices.Update(originalEnumerator, oc);
                 }
             }
         }
@@ -868,11 +855,11 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         else
             MP().HackingBattleFail();
         {
-            Character[] tempVar = mobArray;
-            int tempVar2 = 0;
-            for (; (tempVar2 < tempVar.Length); tempVar2++)
+            Character[] mobs = mobArray;
+            int i = 0;
+            for (; (i < mobs.Length); i++)
             {
-                Character a = tempVar[tempVar2];
+                Character a = mobs[i];
                 if (a)
                     a.GetMobBattleAi().DoVictoryDance();
             }
@@ -905,7 +892,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
     public virtual IEnumerator ExitCombat()
     {
-        Boolean flag = true;
+        Boolean isTrue = true;
         // exitingCombat stops overlapping exits. It is set before the yield so a second coroutine
         // started in the same frame returns straight away.
         if ((!exitingCombat))
@@ -926,7 +913,7 @@ public partial class CombatManager : MonoBehaviour, CameraListener
             }
             // A hacking fight with a controller goes back to its hacking state instead of explore.
             // A hacking flag with no HC falls through to the explore path.
-            if ((Hacking == flag && (HC != null)))
+            if ((Hacking == isTrue && (HC != null)))
             {
                 Hacking = false;
                 HACK_aiGroup = null;
@@ -957,11 +944,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
         // The true argument includes inactive icons, so hidden battle icons are destroyed as well.
         BattleIcon[] a = BattleUIPanel.GetComponentsInChildren<BattleIcon>(true);
         {
-            BattleIcon[] tempVar = a;
-            int tempVar2 = 0;
-            for (; (tempVar2 < tempVar.Length); tempVar2++)
+            int i = 0;
+            for (; (i < a.Length); i++)
             {
-                BattleIcon ui = tempVar[tempVar2];
+                BattleIcon ui = a[i];
                 if ((bool)(ui))
                 {
                     UnityEngine.Object.Destroy(ui.gameObject);
