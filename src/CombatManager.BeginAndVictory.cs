@@ -310,8 +310,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 
 			if (playerInfo != null)
 			{
-				var comps2 = playerInfo.GetComponentsInChildren<Transform>();
-				foreach (Transform comp in comps2)
+				var comps = playerInfo.GetComponentsInChildren<Transform>();
+				foreach (Transform comp in comps)
 				{
 					if (comp)
 						comp.gameObject.SendMessage("SM_CombatOver", SendMessageOptions.DontRequireReceiver);

@@ -242,15 +242,15 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 			// Mobs on the right side of the field, with a positive local x, get a negated x scale
 			// so they face the other way.
 			if (battleObject.transform.parent.transform.localPosition.x > 0) {
-				Vector3 fliptemp2 = battleObject.transform.localScale;
-				fliptemp2.x = -fliptemp2.x;
-				battleObject.transform.localScale = fliptemp2;
+				Vector3 flipScale = battleObject.transform.localScale;
+				flipScale.x = -flipScale.x;
+				battleObject.transform.localScale = flipScale;
 			}
 		} else {
 			if (battleObject.transform.localPosition.x > 0) {
-				Vector3 fliptemp2 = battleObject.transform.localScale;
-				fliptemp2.x = -fliptemp2.x;
-				battleObject.transform.localScale = fliptemp2;
+				Vector3 flipScale = battleObject.transform.localScale;
+				flipScale.x = -flipScale.x;
+				battleObject.transform.localScale = flipScale;
 			}
 		}
 		

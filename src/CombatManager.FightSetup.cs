@@ -218,9 +218,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			c = c_loopVar;
 			if (c)
 			{
-				foreach (InventoryItem item_loopVar in c.Inventory.GetEquippedGear())
+				foreach (InventoryItem ii in c.Inventory.GetEquippedGear())
 				{
-					InventoryItem ii = item_loopVar;
 					if (ii)
 					{
 						foreach (Character cc_loopVar in clones)
@@ -276,9 +275,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 			if (c)
 			{
 				tAgg = 0;
-				foreach (InventoryItem item_loopVar in c.Inventory.GetEquippedGear())
+				foreach (InventoryItem ii in c.Inventory.GetEquippedGear())
 				{
-					InventoryItem ii = item_loopVar;
 					if (ii && ii.Mod_Aggression > 0)
 					{
 						tAgg += ii.Mod_Aggression;
@@ -683,9 +681,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 				
 				if (ees.Count > 0)
 				{
-					foreach (ExploreModeEffect ee_loopVar in ees)
+					foreach (ExploreModeEffect ee in ees)
 					{
-						ExploreModeEffect ee = ee_loopVar;
 						
 						if (ee)
 							ee.CombatExecute(cs);
@@ -937,9 +934,8 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 							 )
 							 	dupes.Add(mobArray[j]);
 					
-					foreach (Character dupeVar in dupes)
+					foreach (Character dupe in dupes)
 					{
-						Character dupe = dupeVar;
 						if (dupe)
 						{
 							StartCoroutine(dupe.DoMobDeploy());

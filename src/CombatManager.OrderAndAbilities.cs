@@ -289,10 +289,10 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 		return new SetupIconsGenerator(this).GetEnumerator();
 	}
 
-	public virtual void  SetLayerRecursively(GameObject obj, int newLayer)
+	public virtual void  SetLayerRecursively(GameObject go, int newLayer)
 	{
-		obj.layer = newLayer;
-		foreach (Transform child in obj.transform)
+		go.layer = newLayer;
+		foreach (Transform child in go.transform)
 		{
 			SetLayerRecursively(child.gameObject, newLayer);
 		}

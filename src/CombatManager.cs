@@ -320,9 +320,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener
 	Ability_Flee fleeAbility;
 	public GameObject fadeToBlack;
 	
-	public virtual void ToggleFleeOverlay (bool flag)
+	public virtual void ToggleFleeOverlay (bool show)
 	{
-		fleeConfirmOverlay.SetActive(flag);
+		fleeConfirmOverlay.SetActive(show);
 	}
 
 	public virtual int GetFleeStunDuration ()

@@ -26,9 +26,8 @@ public class EFFECT_Backlash : Effect
 	
 	public override void Start()
 	{
-		var _this_1 = this;
 		elementType = ElementType.Void;
-		_this_1.Refresh();
+		Refresh();
 		base.Start();
 	}
 	
@@ -114,7 +113,6 @@ public class EFFECT_Backlash : Effect
 	
 	public override float EffectUpdate()
 	{
-		var _this_2 = this;
 		// Each linked copy lives only while its partner copy exists; losing the partner ends this
 		// one on its next update.
 		if ( !casterVersion )
@@ -160,7 +158,7 @@ public class EFFECT_Backlash : Effect
 			RemoveEffect();
 			return _effectDelay;
 		}
-		_this_2.Refresh();
+		Refresh();
 		return _effectDelay;
 	}
 	
