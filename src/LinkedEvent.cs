@@ -25,22 +25,21 @@ public class LinkedEvent : MonoBehaviour
 		}
 		if (!RuntimeServices.EqualityOperator(myEventEffects, null) && myEventEffects.Length > 0)
 		{
-			int num = 0;
-			EventEffect[] array = myEventEffects;
-			int length = array.Length;
+			int i = 0;
+			int length = myEventEffects.Length;
 			for (;;)
 			{
-				if (num >= length)
+				if (i >= length)
 				{
 					break;
 				}
-				EventEffect eventEffect = array[num];
+				EventEffect eventEffect = myEventEffects[i];
 				// Null slots in the effects array are skipped.
 				if (eventEffect != null)
 				{
 					eventEffect.SetTarget(gameObject);
 				}
-				num++;
+				i++;
 			}
 		}
 	}

@@ -361,8 +361,8 @@ public class LootContainer : MonoBehaviour
 			{
 				if (item)
 				{
-					EventEffect_GiveInventoryItem component2 = (item.GetComponent<EventEffect_GiveInventoryItem>());
-					if (component2) component2.SM_SetLootPackage(this._lootPackage);
+					EventEffect_GiveInventoryItem giveItemEffect = (item.GetComponent<EventEffect_GiveInventoryItem>());
+					if (giveItemEffect) giveItemEffect.SM_SetLootPackage(this._lootPackage);
 					else
 					{
 						item.SendMessage("SM_SetLootPackage", this._lootPackage, UnityEngine.SendMessageOptions.DontRequireReceiver);

@@ -102,12 +102,12 @@ public class MA_AoE_Damage : MA_Shoot_Generic
 			IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator(picked));
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is Character))
+				object item = enumerator.Current;
+				if (!(item is Character))
 				{
-					obj = (Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Character)));
+					item = (Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(Character)));
 				}
-				Character current = (Character)obj;
+				Character current = (Character)item;
 				if (current != null)
 				{
 					// Each splash target gets its own hit roll, using the same hit modifier as the

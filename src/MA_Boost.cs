@@ -162,10 +162,9 @@ public class MA_Boost : MobAbility_Combat
 						continue;
 					}
 					gos = allys[i].gameObject.GetComponents<Effect>();
-					Effect[] array = gos;
-					for (int j = 0; j < array.Length; j++)
+					for (int j = 0; j < gos.Length; j++)
 					{
-						Effect e = array[j];
+						Effect e = gos[j];
 						if (e && e.internal_name == this.boostInternalName)
 						{
 							return false;
@@ -248,12 +247,12 @@ public class MA_Boost : MobAbility_Combat
 			IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator(this._targets));
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is Character))
+				object item = enumerator.Current;
+				if (!(item is Character))
 				{
-					obj = (Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Character)));
+					item = (Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(Character)));
 				}
-				Character value = (Character)obj;
+				Character value = (Character)item;
 				if (value != null)
 				{
 					this.ApplyEffect(value);
@@ -294,8 +293,7 @@ public class MA_Boost : MobAbility_Combat
 			if (this.boostInternalName != string.Empty)
 			{
 				effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
-				Effect[] array = effects;
-				foreach (Effect line in array)
+				foreach (Effect line in effects)
 				{
 					if (line.internal_name == this.boostInternalName)
 					{
@@ -307,13 +305,12 @@ public class MA_Boost : MobAbility_Combat
 		else if (stacksCombine && this.boostInternalName != string.Empty)
 		{
 			effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
-			Effect[] array2 = effects;
-			foreach (Effect effect2 in array2)
+			foreach (Effect stackedEffect in effects)
 			{
-				if (effect2.internal_name == this.boostInternalName)
+				if (stackedEffect.internal_name == this.boostInternalName)
 				{
-					amt += effect2.amount;
-					effect2.RemoveEffect();
+					amt += stackedEffect.amount;
+					stackedEffect.RemoveEffect();
 				}
 			}
 		}

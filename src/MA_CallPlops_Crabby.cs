@@ -71,16 +71,16 @@ public class MA_CallPlops_Crabby : MobAbility_Combat
 		//orient bug at the right or left pos, duh
 		if(target.gameObject.transform.parent.transform.localPosition.x > 0)
 		{
-			float num = 1.5f;
+			float edgeX = 1.5f;
 			Vector3 pos = target.gameObject.transform.localPosition;
-			pos.x = num;
+			pos.x = edgeX;
 			target.gameObject.transform.localPosition = pos;
 		}
 		else
 		{
-			float num = -1.5f;
+			float edgeX = -1.5f;
 			Vector3 pos = target.gameObject.transform.localPosition;
-			pos.x = num;
+			pos.x = edgeX;
 			target.gameObject.transform.localPosition = pos;
 		}
 	}

@@ -47,10 +47,9 @@ public class MA_ChefBot_SecretSpices : MobAbility_Combat
 		// it ends as the last entry.
 		Character[] targets = this.CombatManagerScript.GetPlayerAndNpcArray();
 		bool hitTarget = false;
-		Character[] array = targets;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < targets.Length; i++)
 		{
-			Character target = array[i];
+			Character target = targets[i];
 			base._target = target;
 			// Each target rolls its own hit check, so some may be hit while others show MISS.
 			if (this.CombatManagerScript.HitCheck(this.mob, this._target, _hitMod) == shouldHit)

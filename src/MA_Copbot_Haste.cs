@@ -45,11 +45,10 @@ public class MA_Copbot_Haste : MobAbility_Combat
 		{
 			Character mob;
 			int i = 0;
-			Character[] array = mobs;
-			int length = array.Length;
+			int length = mobs.Length;
 			while (i < length)
 			{
-				mob = array[i];
+				mob = mobs[i];
 				if (mob != _caster)
 				{
 					int tu = mob.GetTu();
@@ -75,11 +74,10 @@ public class MA_Copbot_Haste : MobAbility_Combat
 		Character[] allies = CombatManagerScript.GetMobArray();
 		int i = 0;
 		Character ally;
-		Character[] array = allies;
-		int length = array.Length;
+		int length = allies.Length;
 		while (i < length)
 		{
-			ally = array[i];
+			ally = allies[i];
 			if (ally != _caster)
 			{
 				StartCoroutine(CombatManagerScript.BI_Pull(ally, tuPull));

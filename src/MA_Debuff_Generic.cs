@@ -96,10 +96,9 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 			}
 			targetsWithDebuff = 0;
 			Character[] characters = CombatManagerScript.GetPlayerAndNpcArray();
-			Character[] array = characters;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < characters.Length; i++)
 			{
-				Character character = array[i];
+				Character character = characters[i];
 				if (character && character.HasEffect(debuffInternalName))
 				{
 					targetsWithDebuff++;
@@ -121,9 +120,9 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 		
 		if (clearDebuffOnDeath)
 		{
-			foreach (Effect effect0 in effects)
+			foreach (Effect appliedEffect in effects)
 			{
-				effect = effect0;
+				effect = appliedEffect;
 				if (effect)
 				{
 					effect.RemoveEffect();
@@ -142,8 +141,8 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 	/// </summary>
 	public override bool CanBeUsedOn(Character t)
 	{
-		bool flag = true;
-		if ((debuffIsUnique == flag && t != null) && debuffInternalName != "MUST BE DEFINED")
+		bool isUnique = true;
+		if ((debuffIsUnique == isUnique && t != null) && debuffInternalName != "MUST BE DEFINED")
 		{
 			List<Effect> debuffs = t.GetDebuffs();
 			foreach (Effect eff in debuffs)
@@ -162,7 +161,7 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 
 	public override IEnumerator Execute()
 	{
-		var flag = true;
+		var shouldHit = true;
 
 		if (doMessage)
 		{
@@ -195,10 +194,9 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 		if (targetsAllPlayers)
 		{
 			var characters = CombatManagerScript.GetPlayerAndNpcArray();
-			Character[] array = characters;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < characters.Length; i++)
 			{
-				Character cha = array[i];
+				Character cha = characters[i];
 				if ((bool)cha && !cha.GetIsVanish())
 				{
 					targets.Add(cha);
@@ -210,12 +208,12 @@ public class MA_Debuff_Generic : MobAbility_Combat {
 			targets.Add(target);
 		}
 
-		foreach (Character cha1 in targets)
+		foreach (Character cha in targets)
 		{
-			Character character = cha1;
+			Character character = cha;
 			if ((bool)character)
 			{
-				if (CombatManagerScript.HitCheck(mob, character, _hitMod) == flag)
+				if (CombatManagerScript.HitCheck(mob, character, _hitMod) == shouldHit)
 				{
 					if (dealDamage)
 					{

@@ -46,8 +46,7 @@ public class MA_Explode_Red_Shroom : MobAbility_Combat
 		yield return new WaitForSeconds(1f);
 		// Every hero takes twice a rolled damage and a fresh stun, with no hit check.
 		PlayerCharacter[] playerCharacterArray = (PlayerCharacter[])CombatManagerScript.GetPlayerArray();
-		PlayerCharacter[] array = playerCharacterArray;
-		foreach (PlayerCharacter playerCharacter in array)
+		foreach (PlayerCharacter playerCharacter in playerCharacterArray)
 		{
 			float damage = Random.Range(dmgMin, dmgMax);
 			damage *= _dmgMod;

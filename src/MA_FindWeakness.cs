@@ -36,16 +36,15 @@ public class MA_FindWeakness : MobAbility_Combat
 
 	public override IEnumerator Execute()
 	{
-		var flag = true;
+		var shouldHit = true;
 		Character[] characters = CombatManagerScript.GetPlayerAndNpcArray();
 		// Starting at infinity means the first non-null character always becomes the target. On
 		// ties, the earliest character in the array wins.
 		float lowest = float.PositiveInfinity;
 
-		Character[] array = characters;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < characters.Length; i++)
 		{
-			Character ch = array[i];
+			Character ch = characters[i];
 			if ((bool)ch)
 			{
 				if (ch.GetHealth() < lowest)
@@ -64,13 +63,12 @@ public class MA_FindWeakness : MobAbility_Combat
 		DoAbilityAnimation();
 		yield return new WaitForSeconds(attackDelay);
 		Character[] allies = CombatManagerScript.GetMobArray();
-		if (CombatManagerScript.HitCheck(mob, target, _hitMod) == flag)
+		if (CombatManagerScript.HitCheck(mob, target, _hitMod) == shouldHit)
 		{
 			CreateMobAbilityMessage("The enemy is drawn to " + _target.GetName() + "!", 1f);
-			Character[] array1 = allies;
-			for (int j = 0; j < array1.Length; j++)
+			for (int j = 0; j < allies.Length; j++)
 			{
-				Character cha = array1[j];
+				Character cha = allies[j];
 				if ((bool)cha)
 				{
 					// The threat added is the caster's max health times threatMod, truncated, e.g.
@@ -98,9 +96,8 @@ public class MA_FindWeakness : MobAbility_Combat
 				castFrom = _caster.myHitFx.transform;
 			}
 
-			var _obj = Instantiate(castParticle, castFrom.position, Quaternion.identity);
-			GameObject obj = _obj;
-			obj.transform.position = castFrom.position;
+			var particle = Instantiate(castParticle, castFrom.position, Quaternion.identity);
+			particle.transform.position = castFrom.position;
 		}
 
 		return;

@@ -26,8 +26,8 @@ public class MA_Hack_Multi : MA_Shoot_Generic
 
 	private Character FindSnack()
 	{
-		Character[] array = CombatManagerScript.GetMobArray();
-		foreach (Character character in array)
+		Character[] mobs = CombatManagerScript.GetMobArray();
+		foreach (Character character in mobs)
 		{
 			// Returns the first mob in array order at or below 30% health, not the weakest one.
 			if ((bool)character && character != _caster && character.GetHealth() / character.GetMaxHealth() <= 0.3f)
