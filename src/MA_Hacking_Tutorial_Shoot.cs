@@ -24,10 +24,10 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 
 	public override void SM_Init()
 	{
-		bool flag = true;
+		bool initialized = true;
 		base.SM_Init();
 		// Guards against a second SM_Init spawning a second intro overlay.
-		if (this.isInitOk != flag)
+		if (this.isInitOk != initialized)
 		{
 			this.isInitOk = true;
 			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_Intro);
@@ -39,7 +39,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 
 	protected override IEnumerator Resolve()
 	{
-		bool flag = true;
+		bool alive = true;
 		// Must be set before HitTarget, which reads DamageType and dealMaskingDamage for this hit.
 		if (this.phase == 1)
 		{
@@ -90,7 +90,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 			{
 				UnityEngine.Object.Destroy(tut);
 			}
-			if (_caster != null && this._caster.GetIsAlive() == flag)
+			if (_caster != null && this._caster.GetIsAlive() == alive)
 			{
 				// Immortality is cleared so the caster at 1 HP can now be finished off.
 				this._caster.isImmortal = false;
@@ -117,35 +117,35 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 	/// </summary>
 	protected override void HitTarget(Character t, Character c)
 	{
-		float num = 0f;
+		float damage = 0f;
 		if (this.phase != 1)
 		{
-			num = (float)t.GetHealth() * this.dmgFlatMod;
-			if ((double)num < 1.0)
+			damage = (float)t.GetHealth() * this.dmgFlatMod;
+			if ((double)damage < 1.0)
 			{
-				num = 1f;
+				damage = 1f;
 			}
 			// Skips the hit entirely when it would leave less than 1, e.g. 1 HP gives 1 damage and
 			// 0 remaining, so 0 is dealt instead.
-			if ((double)((float)t.GetHealth() - num) < 1.0)
+			if ((double)((float)t.GetHealth() - damage) < 1.0)
 			{
-				num = 0f;
+				damage = 0f;
 			}
 		}
 		else
 		{
 			// Phase 1 scales off the player's stored HACK_MP key rather than the target's health.
-			num = Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
-			if ((double)num < 1.0)
+			damage = Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
+			if ((double)damage < 1.0)
 			{
-				num = 1f;
+				damage = 1f;
 			}
-			if ((double)(Game.GetPlayerInfo().GetKey("HACK_MP") - num) < 1.0)
+			if ((double)(Game.GetPlayerInfo().GetKey("HACK_MP") - damage) < 1.0)
 			{
-				num = 0f;
+				damage = 0f;
 			}
 		}
-		this.InflictDamage(t, c, num, 0, false, false);
+		this.InflictDamage(t, c, damage, 0, false, false);
 		if (this.impactShake > 0f)
 		{
 			this.DoScreenShake(this.impactShake, 1f);

@@ -29,9 +29,9 @@ public class MA_Heal : MobAbility_Combat
 
 	public override bool CheckAvailability()
 	{
-		bool flag1 = false;
+		bool available = false;
 		Character[] mobArray = this.CombatManagerScript.GetMobArray();
-		bool flag2 = false;
+		bool anyInjured = false;
 		// The caster may be unset when availability is checked before execution, so it is looked
 		// up on this GameObject.
 		if (!(bool)this._caster)
@@ -44,16 +44,16 @@ public class MA_Heal : MobAbility_Combat
 			{
 				// Ratio of current to max HP; a max of 0 yields NaN or infinity, which fails the
 				// threshold test.
-				float num = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
-				if ((double)num <= healThreshold)
+				float hpRatio = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
+				if ((double)hpRatio <= healThreshold)
 				{
-					flag2 = true;
+					anyInjured = true;
 				}
 			}
 		}
-		if (!flag2)
+		if (!anyInjured)
 		{
-			flag1 = false;
+			available = false;
 		}
 		else
 		{
@@ -61,25 +61,25 @@ public class MA_Heal : MobAbility_Combat
 			// must carry a listed InternalName.
 			if (this.validTargets_InternalNames.Count > 0)
 			{
-				bool flag3 = false;
+				bool namedAllyFound = false;
 				foreach (Character character in mobArray)
 				{
 					// The named ally must also be someone other than the caster and at or below the threshold.
 					if ((bool)character && character != _caster && (double)((float)character.GetCurrentHp() / (float)character.GetMaxHealth()) <= healThreshold && this.validTargets_InternalNames.Contains(character.InternalName))
 					{
-						flag3 = true;
+						namedAllyFound = true;
 						break;
 					}
 				}
-				if (!flag3)
+				if (!namedAllyFound)
 				{
 					Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition(this, " no valid ally names found to heal"));
 					return false;
 				}
 			}
-			flag1 = true;
+			available = true;
 		}
-		return flag1;
+		return available;
 	}
 
 	public override IEnumerator Execute()
@@ -91,15 +91,15 @@ public class MA_Heal : MobAbility_Combat
 		{
 			if (character != _caster)
 			{
-				float num1 = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
-				float num2 = (float)character.GetMaxHealth() - (float)character.GetCurrentHp();
-				if ((double)num1 <= healThreshold && (this.validTargets_InternalNames.Count == 0 || this.validTargets_InternalNames.Contains(character.InternalName)))
+				float hpRatio = (float)character.GetCurrentHp() / (float)character.GetMaxHealth();
+				float missingHp = (float)character.GetMaxHealth() - (float)character.GetCurrentHp();
+				if ((double)hpRatio <= healThreshold && (this.validTargets_InternalNames.Count == 0 || this.validTargets_InternalNames.Contains(character.InternalName)))
 				{
 					// Uses <=, so on equal HP lost the later ally in the mob array wins.
-					if (hpLost <= num2)
+					if (hpLost <= missingHp)
 					{
 						this.target = character;
-						this.hpLost = (int)num2;
+						this.hpLost = (int)missingHp;
 						// Heal is a share of max HP, e.g. max 200 with healPercentage 0.25 gives
 						// 50.
 						this.healAmount = (int)((float)character.GetMaxHealth() * this.healPercentage);

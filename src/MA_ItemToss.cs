@@ -48,20 +48,20 @@ public class MA_ItemToss : MobAbility_Combat
 
 	public override void FinishAttack()
 	{
-		bool flag = true;
+		bool shouldHit = true;
 		// A miss still completes the ability, so the turn always ends.
-		if (this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod) == flag)
+		if (this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod) == shouldHit)
 		{
 			// Roll of 1 to 100 inclusive, so shockChance 100 always shocks and 0 never does.
 			if (this.shockChance > 0 && UnityEngine.Random.Range(1, 101) <= this.shockChance)
 			{
 				this.ApplyShock(this.target, this.mob);
 			}
-			float num = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
-			float amount = num * this._dmgMod;
+			float roll = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
+			float amount = roll * this._dmgMod;
 			// Caster modifier adds on top, e.g. base 10 with _casterDmgMod 0.5 gives 15.
-			float num1 = amount + amount * this._casterDmgMod;
-			this.InflictDamage(this.target, this.mob, num1, this._critChance, false, false);
+			float damage = amount + amount * this._casterDmgMod;
+			this.InflictDamage(this.target, this.mob, damage, this._critChance, false, false);
 			if (this.doShieldDamage)
 			{
 				this.ApplyShieldDamage(this.target);

@@ -27,12 +27,11 @@ public class MA_Melee02_Chefbot : MobAbility_Combat
 		Component[] components = null;
 		components = base.GetComponentsInChildren(typeof(Transform));
 		int i = 0;
-		Component[] array = components;
-		int num = array.Length;
+		int length = components.Length;
 		Transform ts;
-		while (i < num)
+		while (i < length)
 		{
-			ts = (Transform)array[i];
+			ts = (Transform)components[i];
 			if (ts.name == "MeleeEffect")
 			{
 				myMeleeEffect = ts.gameObject;

@@ -343,11 +343,11 @@ public class MA_Shell_InfectedCrabby : MobAbility_Combat
 		self.SporeShieldToggle(false);
 	}
 
-	private void SporeShieldToggle(bool flag)
+	private void SporeShieldToggle(bool isActive)
 	{
-		sporeShell_isActive = flag;
-		sporeShell_particle_A.enableEmission = flag;
-		sporeShell_particle_B.enableEmission = flag;
+		sporeShell_isActive = isActive;
+		sporeShell_particle_A.enableEmission = isActive;
+		sporeShell_particle_B.enableEmission = isActive;
 	}
 
 	public override void DoEyeCharge(int numFlag)

@@ -29,12 +29,11 @@ public class MA_Melee_InfectedScientist : MobAbility_Combat
 		Component[] componentsInChildren = null;
 		componentsInChildren = this.GetComponentsInChildren(typeof(Transform));
 		int i = 0;
-		Component[] array2 = componentsInChildren;
-		for (int length = array2.Length; i < length; i++)
+		for (int length = componentsInChildren.Length; i < length; i++)
 		{
-			if (array2[i].name == "Melee")
+			if (componentsInChildren[i].name == "Melee")
 			{
-				this.myMeleeEffect = array2[i].gameObject;
+				this.myMeleeEffect = componentsInChildren[i].gameObject;
 				this.myMeleeEffect.SetActive(false);
 			}
 		}

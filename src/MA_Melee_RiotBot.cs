@@ -77,8 +77,8 @@ public class MA_Melee_RiotBot : MobAbility_Combat
 	{
 		// Adds a fresh EFFECT_Stun component on each stun, and it costs the target _tuPenalty turn
 		// units.
-		EFFECT_Stun obj = target.gameObject.AddComponent<EFFECT_Stun>();
-		obj.Init(target, mob, _tuPenalty); 
+		EFFECT_Stun stun = target.gameObject.AddComponent<EFFECT_Stun>();
+		stun.Init(target, mob, _tuPenalty); 
 	}
 	
 	public override IEnumerator DoMeleeSwipeEffect()
