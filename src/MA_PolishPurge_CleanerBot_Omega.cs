@@ -29,11 +29,10 @@ public class MA_PolishPurge_CleanerBot_Omega : MobAbility_Combat
 		int debuffs = 0;
 		int i = 0;
 		Character mob;
-		Character[] array = mobs;
-		int length = array.Length;
+		int length = mobs.Length;
 		while (i < length)
 		{
-			mob = array[i];
+			mob = mobs[i];
 			if (mob)
 			{
 				debuffs += mob.GetDebuffs().Count;
@@ -49,11 +48,10 @@ public class MA_PolishPurge_CleanerBot_Omega : MobAbility_Combat
 		_targets = new List<Character>();
 		int i = 0;
 		Character mob;
-		Character[] array = mobs;
-		int length = array.Length;
+		int length = mobs.Length;
 		while (i < length)
 		{
-			mob = array[i];
+			mob = mobs[i];
 			if (mob && mob.GetDebuffs().Count > 0)
 			{
 				_targets.Add(mob);
@@ -70,10 +68,10 @@ public class MA_PolishPurge_CleanerBot_Omega : MobAbility_Combat
 		else
 		{
 			_target = _targets[UnityEngine.Random.Range(0, _targets.Count)];
-			List<Effect> debuffs2 = _target.GetDebuffs();
+			List<Effect> targetDebuffs = _target.GetDebuffs();
 			// The debuff is chosen before the waits, so it is read and purged after the animation
 			// even if its state changed meanwhile.
-			Effect debuff = debuffs2[UnityEngine.Random.Range(0, debuffs2.Count)];
+			Effect debuff = targetDebuffs[UnityEngine.Random.Range(0, targetDebuffs.Count)];
 			CreateMobAbilityMessage(_caster.GetName() + " uses " + _abilityName + " on " + _target.GetName(), 2f);
 			yield return new WaitForSeconds(0.5f);
 			PlayCastSound();

@@ -53,24 +53,23 @@ public class MA_Polish_CleanerBot : MobAbility_Combat
 		// Range with int arguments excludes the upper bound, so rando is 1 to 5 and the final else
 		// is never reached.
 		int rando = UnityEngine.Random.Range(1, 6);
-		int num = rando;
-		if (num == 1)
+		if (rando == 1)
 		{
 			CreateMobAbilityMessage(_target.GetName() + " sparkles with cleanliness!", 1f);
 		}
-		else if (num == 2)
+		else if (rando == 2)
 		{
 			CreateMobAbilityMessage(_target.GetName() + " has been polished", 1f);
 		}
-		else if (num == 3)
+		else if (rando == 3)
 		{
 			CreateMobAbilityMessage(_target.GetName() + " is much cleaner", 1f);
 		}
-		else if (num == 4)
+		else if (rando == 4)
 		{
 			CreateMobAbilityMessage(_target.GetName() + " is shined to perfection!", 1f);
 		}
-		else if (num == 5)
+		else if (rando == 5)
 		{
 			CreateMobAbilityMessage(_target.GetName() + " looks less grubby", 1f);
 		}

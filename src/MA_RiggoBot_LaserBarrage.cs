@@ -74,20 +74,19 @@ public class MA_RiggoBot_LaserBarrage : MobAbility_Combat
 	{
 		Component[] componentsInChildren = null;
 		componentsInChildren = GetComponentsInChildren(typeof(Transform));
-		int num = 0;
-		Component[] array = componentsInChildren;
-		int length = array.Length;
-		while (num < length)
+		int i = 0;
+		int length = componentsInChildren.Length;
+		while (i < length)
 		{
-			if (((Transform)array[num]).name == "ChestLasers_FX")
+			if (((Transform)componentsInChildren[i]).name == "ChestLasers_FX")
 			{
-				barrageBone = ((Transform)array[num]).gameObject;
+				barrageBone = ((Transform)componentsInChildren[i]).gameObject;
 			}
-			if (((Transform)array[num]).name == "Head")
+			if (((Transform)componentsInChildren[i]).name == "Head")
 			{
-				gatherBone = ((Transform)array[num]).gameObject;
+				gatherBone = ((Transform)componentsInChildren[i]).gameObject;
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -163,9 +162,9 @@ public class MA_RiggoBot_LaserBarrage : MobAbility_Combat
 			}
 			if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hitResult)
 			{
-				float num = UnityEngine.Random.Range(dmgMin, dmgMax);
-				num *= _dmgMod;
-				num += num * _casterDmgMod;
+				float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
+				damage *= _dmgMod;
+				damage += damage * _casterDmgMod;
 				// The crit chance is rebuilt per shot from the current target's first shock
 				// effect, e.g. 3 stacks with shockBoostsCrit 5 gives 15. A target with no shock
 				// gets 0, not the base crit chance.
@@ -174,17 +173,16 @@ public class MA_RiggoBot_LaserBarrage : MobAbility_Combat
 					_critChance = 0;
 					EFFECT_ModResistance[] components = target.gameObject.GetComponents<EFFECT_ModResistance>();
 					int j = 0;
-					EFFECT_ModResistance[] array = components;
-					for (int length = array.Length; j < length; j++)
+					for (int length = components.Length; j < length; j++)
 					{
-						if ((bool)array[j] && array[j].effectType == EffectType.Shock)
+						if ((bool)components[j] && components[j].effectType == EffectType.Shock)
 						{
-							_critChance = array[j].GetStackCount() * shockBoostsCrit;
+							_critChance = components[j].GetStackCount() * shockBoostsCrit;
 							break;
 						}
 					}
 				}
-				InflictDamage(target, mob, num, _critChance, false, false);
+				InflictDamage(target, mob, damage, _critChance, false, false);
 				ApplyShieldDamage(target);
 			}
 			else

@@ -49,10 +49,10 @@ public class MA_RiggoBot_VoidBlast : MobAbility_Combat
 		yield return new WaitForSeconds(DamageDelay);
 		if (CombatManagerScript.HitCheck(mob, target, _hitMod) == hitResult)
 		{
-			float num = UnityEngine.Random.Range(dmgMin, dmgMax);
-			num *= _dmgMod;
-			num += num * _casterDmgMod;
-			InflictDamage(target, mob, num, _critChance, false, false);
+			float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
+			damage *= _dmgMod;
+			damage += damage * _casterDmgMod;
+			InflictDamage(target, mob, damage, _critChance, false, false);
 			ApplyShieldDamage(target);
 			// Range(0, 101) with ints excludes 101, so a stunChance of 100 always stuns and 50
 			// succeeds on 51 of 101 rolls.

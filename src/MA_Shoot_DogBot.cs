@@ -73,8 +73,8 @@ public class MA_Shoot_DogBot : MobAbility_Combat
 				
 		// The shot starts at the weapon bone, raised 0.02 on y, and flies toward a fixed point in
 		// front of the camera plane.
-		GameObject obj = Instantiate(Resources.Load(myShootEffect), spawn.transform.position, Quaternion.identity) as GameObject;
-		ShotController controller = obj.GetComponent<ShotController>();
+		GameObject shot = Instantiate(Resources.Load(myShootEffect), spawn.transform.position, Quaternion.identity) as GameObject;
+		ShotController controller = shot.GetComponent<ShotController>();
 		controller.startPos = spawn.transform.position;
 		controller.startPos.y += 0.02f;
 		controller.targetPos = shootTarget;

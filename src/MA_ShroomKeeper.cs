@@ -16,13 +16,12 @@ public class MA_ShroomKeeper : MobAbility_Combat
 	public virtual IEnumerator SM_Died()
 	{
 		Character[] mobArray = CombatManagerScript.GetMobArray();
-		Character[] array = mobArray;
 		int j = 0;
-		int length = array.Length;
+		int length = mobArray.Length;
 		while (j < length)
 		{
 			yield return new WaitForSeconds(0.1f);
-			array[j].gameObject.SendMessage("SM_ScientistDied", SendMessageOptions.DontRequireReceiver);
+			mobArray[j].gameObject.SendMessage("SM_ScientistDied", SendMessageOptions.DontRequireReceiver);
 			j++;
 		}
 	}

@@ -32,13 +32,12 @@ public class MA_Spew_InfectedScientist : MobAbility_Combat
 		Component[] componentsInChildren = null;
 		componentsInChildren = this.GetComponentsInChildren(typeof(Transform));
 		int i = 0;
-		Component[] array2 = componentsInChildren;
-		for (int length = array2.Length; i < length; i++)
+		for (int length = componentsInChildren.Length; i < length; i++)
 		{
 			// Stops at the first child named Mouth.
-			if (array2[i].name == "Mouth")
+			if (componentsInChildren[i].name == "Mouth")
 			{
-				this.myShootBone = array2[i].gameObject;
+				this.myShootBone = componentsInChildren[i].gameObject;
 				break;
 			}
 		}
@@ -56,14 +55,13 @@ public class MA_Spew_InfectedScientist : MobAbility_Combat
 		this.DoAbilityAnimation();
 		yield return new WaitForSeconds(1.1f);
 		PlayerCharacter[] playerCharacterArray = (PlayerCharacter[])CombatManagerScript.GetPlayerArray();
-		PlayerCharacter[] array = playerCharacterArray;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < playerCharacterArray.Length; i++)
 		{
-			if (array[i] != null)
+			if (playerCharacterArray[i] != null)
 			{
 				// target is overwritten per hero, leaving the last hero hit or missed in place
 				// after the loop.
-				this.target = array[i];
+				this.target = playerCharacterArray[i];
 				// Hit modifier is fixed at 0 for every hero.
 				if (CombatManagerScript.HitCheck(this.mob, this.target, 0f) == isHit)
 				{

@@ -104,8 +104,8 @@ public class MA_SummonShrooms: MobAbility_Combat
 					
 					// Range with int arguments excludes the max, so ts falls between 5 and 245 in
 					// steps of 5.
-					double num = UnityEngine.Random.Range(tuRange_min, tuRange_max);
-					var ts = (int)num;
+					double tuRoll = UnityEngine.Random.Range(tuRange_min, tuRange_max);
+					var ts = (int)tuRoll;
 					ts = ts * 5;
 					
 					mob = CombatManagerScript.AddMob(mobToSummon, ts, -1);
@@ -119,7 +119,7 @@ public class MA_SummonShrooms: MobAbility_Combat
 					yield return new WaitForSeconds(0.5f);
 					mob.gameObject.SetActive(true);
 					
-					GameObject obj = Instantiate(sporeCloudEffect, mob.transform.position, Quaternion.identity);
+					GameObject cloud = Instantiate(sporeCloudEffect, mob.transform.position, Quaternion.identity);
 					// Tells the minion which scientist summoned it; minions without that handler
 					// ignore the message.
 					mob.gameObject.SendMessage("SM_SetScientist", _caster, SendMessageOptions.DontRequireReceiver);
@@ -137,39 +137,39 @@ public class MA_SummonShrooms: MobAbility_Combat
 	{
 		// The shot is spawned at a fixed point near the origin and then flies down onto the target
 		// position.
-		var obj = Instantiate(sporeShotEffect, new Vector3(0, 2, 0), Quaternion.identity);
-		obj.GetComponent<SporeShot>().Land(target.transform.position);
+		var shot = Instantiate(sporeShotEffect, new Vector3(0, 2, 0), Quaternion.identity);
+		shot.GetComponent<SporeShot>().Land(target.transform.position);
 	}
 
 	public virtual void Spore(int id)
 	{
 		if (!IsActive) return;	
 		
-		var obj = Instantiate(sporeShotEffect, this.transform.position, Quaternion.identity);
+		var shot = Instantiate(sporeShotEffect, this.transform.position, Quaternion.identity);
 		
 		// Ids 1 to 4 choose a spawn point; any other id leaves the shot at the caster's position.
 		switch (id)
 		{
 			case 1:
-				obj.transform.position = sporeLoc_1.transform.position;
+				shot.transform.position = sporeLoc_1.transform.position;
 			break;
 
 			case 2:
-				obj.transform.position = sporeLoc_2.transform.position;
+				shot.transform.position = sporeLoc_2.transform.position;
 			break;
 			
 			case 3:
-				obj.transform.position = sporeLoc_3.transform.position;
+				shot.transform.position = sporeLoc_3.transform.position;
 			break;
 			
 			case 4:
-				obj.transform.position = sporeLoc_4.transform.position;
+				shot.transform.position = sporeLoc_4.transform.position;
 			break;
 			
 			default:
 			break;
 		}	
-		obj.GetComponent<SporeShot>().Launch(id);
+		shot.GetComponent<SporeShot>().Launch(id);
 		
 	}
 }
