@@ -261,10 +261,10 @@ public class MainScreen : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(loadMenu.GetSaveData());
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is SaveData))
-					obj = RuntimeServices.Coerce(obj, typeof(SaveData));
-				SaveData saveData = (SaveData)obj;
+				object item = enumerator.Current;
+				if (!(item is SaveData))
+					item = RuntimeServices.Coerce(item, typeof(SaveData));
+				SaveData saveData = (SaveData)item;
 				if (saveData != null)
 				{
 					if (saveData.FLAG_Complete != 0)
@@ -557,10 +557,10 @@ public class MainScreen : MonoBehaviour
 					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(loadMenu.GetSaveData());
 					while (enumerator.MoveNext())
 					{
-						object obj = enumerator.Current;
-						if (!(obj is SaveData))
-							obj = RuntimeServices.Coerce(obj, typeof(SaveData));
-						SaveData saveData = (SaveData)obj;
+						object item = enumerator.Current;
+						if (!(item is SaveData))
+							item = RuntimeServices.Coerce(item, typeof(SaveData));
+						SaveData saveData = (SaveData)item;
 						if (saveData != null)
 						{
 							if (saveData.FLAG_Complete != 0)
@@ -600,14 +600,14 @@ public class MainScreen : MonoBehaviour
 							// the continue save, for example "medic:Ana".
 							System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(new StringBuilder().Append(Application.persistentDataPath).Append("/SaveGame/SCP.txt").ToString());
 							{
-								IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(playerPartyData.Characters);
-								while (enumerator2.MoveNext())
+								IEnumerator characterEnumerator = UnityRuntimeServices.GetEnumerator(playerPartyData.Characters);
+								while (characterEnumerator.MoveNext())
 								{
-									object current = enumerator2.Current;
+									object current = characterEnumerator.Current;
 									if (!RuntimeServices.EqualityOperator(current, null))
 									{
 										playerCharacterData = (current as PlayerCharacterData);
-										UnityRuntimeServices.Update(enumerator2, current);
+										UnityRuntimeServices.Update(characterEnumerator, current);
 										if (!RuntimeServices.EqualityOperator(playerCharacterData, null) && !RuntimeServices.EqualityOperator(streamWriter, null))
 										{
 											streamWriter.WriteLine(new StringBuilder().Append(new StringBuilder().Append(playerCharacterData.ClassInternalName).Append(":").ToString()).Append(playerCharacterData.DisplayName).ToString());
@@ -838,12 +838,12 @@ public class MainScreen : MonoBehaviour
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(missionData.RewardReputationPackage);
 				while (enumerator.MoveNext())
 				{
-					object obj;
-					obj = enumerator.Current;
-					if (RuntimeServices.ToBool(obj))
+					object item;
+					item = enumerator.Current;
+					if (RuntimeServices.ToBool(item))
 					{
-						reputationPackageData = (obj as ReputationPackageData);
-						UnityRuntimeServices.Update(enumerator, obj);
+						reputationPackageData = (item as ReputationPackageData);
+						UnityRuntimeServices.Update(enumerator, item);
 						if (reputationPackageData != null)
 						{
 							mission.RewardReputationPackage.AddChange(factionManager.GetFactionByInternalName(reputationPackageData.faction), reputationPackageData.amount);
@@ -855,15 +855,15 @@ public class MainScreen : MonoBehaviour
 		if (missionData.PenaltyReputationPackage != null)
 		{
 			{
-				IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(missionData.PenaltyReputationPackage);
-				while (enumerator2.MoveNext())
+				IEnumerator penaltyEnumerator = UnityRuntimeServices.GetEnumerator(missionData.PenaltyReputationPackage);
+				while (penaltyEnumerator.MoveNext())
 				{
-					object obj2;
-					obj2 = enumerator2.Current;
-					if (RuntimeServices.ToBool(obj2))
+					object item;
+					item = penaltyEnumerator.Current;
+					if (RuntimeServices.ToBool(item))
 					{
-						reputationPackageData = (obj2 as ReputationPackageData);
-						UnityRuntimeServices.Update(enumerator2, obj2);
+						reputationPackageData = (item as ReputationPackageData);
+						UnityRuntimeServices.Update(penaltyEnumerator, item);
 						if (reputationPackageData != null)
 						{
 							mission.PenaltyReputationPackage.AddChange(factionManager.GetFactionByInternalName(reputationPackageData.faction), reputationPackageData.amount);

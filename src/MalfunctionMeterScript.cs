@@ -78,8 +78,7 @@ public class MalfunctionMeterScript : MonoBehaviour
 	/// </summary>
 	public virtual void UpdateMalfunctions()
 	{
-		GameObject[] array = malIcons;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in malIcons)
 		{
 			if ((bool)gameObject)
 			{

@@ -177,10 +177,10 @@ public class Menu_Hotswap : SCMenu
     /// ====================================
     private void ClearProgramGrid()
     {
-        foreach (GameObject obj in progItems)
-            if (obj)
+        foreach (GameObject progItem in progItems)
+            if (progItem)
             {
-                Destroy(obj);
+                Destroy(progItem);
             }
 
         // A fresh list replaces the old one, so references to destroyed objects are dropped.
