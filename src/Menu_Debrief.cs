@@ -87,10 +87,9 @@ public class Menu_Debrief : SCMenu
 		if (!RuntimeServices.EqualityOperator(goToDisable, null))
 		{
 			int i = 0;
-			GameObject[] array = goToDisable;
-			for (int length = array.Length; i < length; i++)
+			for (int length = goToDisable.Length; i < length; i++)
 			{
-				array[i].SetActive(false);
+				goToDisable[i].SetActive(false);
 			}
 		}
 		if ((bool)anim)
@@ -166,15 +165,14 @@ public class Menu_Debrief : SCMenu
 					Syndrome[] components = playerCharacter.gameObject.GetComponents<Syndrome>();
 					UnityRuntimeServices.Update(enumerator, playerCharacter);
 					int j = 0;
-					Syndrome[] array = components;
-					for (int length = array.Length; j < length; j++)
+					for (int length = components.Length; j < length; j++)
 					{
-						if ((bool)array[j])
+						if ((bool)components[j])
 						{
 							// Each syndrome may return text, which is added to the mission's
 							// debriefing. This must happen before Refresh, because Refresh reads
 							// Debriefing() to build the screen.
-							string text = array[j].OnMissionComplete(mission, missionWin);
+							string text = components[j].OnMissionComplete(mission, missionWin);
 							if (text != string.Empty)
 							{
 								mission.AppendDebriefing = RuntimeServices.op_Addition(mission.AppendDebriefing, text);
@@ -195,41 +193,41 @@ public class Menu_Debrief : SCMenu
 				// step above.
 				if (Game.GetDifficulty() <= 1)
 				{
-					IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(PI.Party.AllCharacters);
-					while (enumerator2.MoveNext())
+					IEnumerator allCharactersEnumerator = UnityRuntimeServices.GetEnumerator(PI.Party.AllCharacters);
+					while (allCharactersEnumerator.MoveNext())
 					{
-						object current2 = enumerator2.Current;
-						if (!(current2 is PlayerCharacter))
+						object current = allCharactersEnumerator.Current;
+						if (!(current is PlayerCharacter))
 						{
-							current2 = RuntimeServices.Coerce(current2, typeof(PlayerCharacter));
+							current = RuntimeServices.Coerce(current, typeof(PlayerCharacter));
 						}
-						PlayerCharacter playerCharacter2 = (PlayerCharacter)current2;
-						if (playerCharacter2 && playerCharacter2.GetIsAlive() && !PI.Party.SelectedCharacters.Contains(playerCharacter2) && playerCharacter2.GetHealth() < playerCharacter2.GetMaxHealth())
+						PlayerCharacter playerCharacter = (PlayerCharacter)current;
+						if (playerCharacter && playerCharacter.GetIsAlive() && !PI.Party.SelectedCharacters.Contains(playerCharacter) && playerCharacter.GetHealth() < playerCharacter.GetMaxHealth())
 						{
 							if (PopupMessage.GetInstance())
 							{
-								PopupMessage.GetInstance().ShowMessage(RuntimeServices.op_Addition(playerCharacter2.GetName(), " has recovered health"));
-								UnityRuntimeServices.Update(enumerator2, playerCharacter2);
+								PopupMessage.GetInstance().ShowMessage(RuntimeServices.op_Addition(playerCharacter.GetName(), " has recovered health"));
+								UnityRuntimeServices.Update(allCharactersEnumerator, playerCharacter);
 							}
-							playerCharacter2.hP_current = playerCharacter2.hP_max;
-							UnityRuntimeServices.Update(enumerator2, playerCharacter2);
+							playerCharacter.hP_current = playerCharacter.hP_max;
+							UnityRuntimeServices.Update(allCharactersEnumerator, playerCharacter);
 						}
 					}
 				}
 			}
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(_profileList);
-			while (enumerator3.MoveNext())
+			IEnumerator profileEnumerator = UnityRuntimeServices.GetEnumerator(_profileList);
+			while (profileEnumerator.MoveNext())
 			{
-				object current3 = enumerator3.Current;
-				if (!(current3 is UICharacter_Debrief))
+				object current = profileEnumerator.Current;
+				if (!(current is UICharacter_Debrief))
 				{
-					current3 = RuntimeServices.Coerce(current3, typeof(UICharacter_Debrief));
+					current = RuntimeServices.Coerce(current, typeof(UICharacter_Debrief));
 				}
-				UICharacter_Debrief uICharacter_Debrief = (UICharacter_Debrief)current3;
+				UICharacter_Debrief uICharacter_Debrief = (UICharacter_Debrief)current;
 				// Any profile cards left from an earlier display are finished before Refresh
 				// clears and rebuilds them.
 				uICharacter_Debrief.Complete();
-				UnityRuntimeServices.Update(enumerator3, uICharacter_Debrief);
+				UnityRuntimeServices.Update(profileEnumerator, uICharacter_Debrief);
 			}
 		}
 		Refresh();
@@ -237,7 +235,7 @@ public class Menu_Debrief : SCMenu
 
 	public override void Refresh()
 	{
-		bool flag = true;
+		bool wasUnmasked = true;
 		Menu_Debrief menu_Debrief = this;
 		if (_mission != null)
 		{
@@ -296,39 +294,39 @@ public class Menu_Debrief : SCMenu
 					}
 				}
 			}
-			MissionObjective missionObjective2;
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(objectives);
-			while (enumerator2.MoveNext())
+			MissionObjective bonusObjective;
+			IEnumerator bonusEnumerator = UnityRuntimeServices.GetEnumerator(objectives);
+			while (bonusEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is MissionObjective))
+				object current = bonusEnumerator.Current;
+				if (!(current is MissionObjective))
 				{
-					current2 = RuntimeServices.Coerce(current2, typeof(MissionObjective));
+					current = RuntimeServices.Coerce(current, typeof(MissionObjective));
 				}
-				missionObjective2 = (MissionObjective)current2;
+				bonusObjective = (MissionObjective)current;
 				// A bonus objective is committed as complete or failed only when it has debrief
 				// text for that outcome. Its reputation text is added in either case.
-				if (!(missionObjective2 == null) && missionObjective2.isBonus)
+				if (!(bonusObjective == null) && bonusObjective.isBonus)
 				{
-					if (missionObjective2.IsComplete())
+					if (bonusObjective.IsComplete())
 					{
-						if (missionObjective2._debriefing_win != string.Empty)
+						if (bonusObjective._debriefing_win != string.Empty)
 						{
-							debriefText.text = RuntimeServices.op_Addition(debriefText.text, RuntimeServices.op_Addition("\n<color=#feaf35>• BONUS : </color>", missionObjective2._debriefing_win.Replace("<BRK>", "\n")));
-							UnityRuntimeServices.Update(enumerator2, missionObjective2);
-							missionObjective2.Commit_Complete();
-							UnityRuntimeServices.Update(enumerator2, missionObjective2);
+							debriefText.text = RuntimeServices.op_Addition(debriefText.text, RuntimeServices.op_Addition("\n<color=#feaf35>• BONUS : </color>", bonusObjective._debriefing_win.Replace("<BRK>", "\n")));
+							UnityRuntimeServices.Update(bonusEnumerator, bonusObjective);
+							bonusObjective.Commit_Complete();
+							UnityRuntimeServices.Update(bonusEnumerator, bonusObjective);
 						}
 					}
-					else if (missionObjective2._debriefing_fail != string.Empty)
+					else if (bonusObjective._debriefing_fail != string.Empty)
 					{
-						debriefText.text = RuntimeServices.op_Addition(debriefText.text, RuntimeServices.op_Addition("\n<color=red>• FAILED : </color>", missionObjective2._debriefing_fail.Replace("<BRK>", "\n")));
-						UnityRuntimeServices.Update(enumerator2, missionObjective2);
-						missionObjective2.Commit_Failed();
-						UnityRuntimeServices.Update(enumerator2, missionObjective2);
+						debriefText.text = RuntimeServices.op_Addition(debriefText.text, RuntimeServices.op_Addition("\n<color=red>• FAILED : </color>", bonusObjective._debriefing_fail.Replace("<BRK>", "\n")));
+						UnityRuntimeServices.Update(bonusEnumerator, bonusObjective);
+						bonusObjective.Commit_Failed();
+						UnityRuntimeServices.Update(bonusEnumerator, bonusObjective);
 					}
-					text = RuntimeServices.op_Addition(text, missionObjective2.GetBonusRepText());
-					UnityRuntimeServices.Update(enumerator2, missionObjective2);
+					text = RuntimeServices.op_Addition(text, bonusObjective.GetBonusRepText());
+					UnityRuntimeServices.Update(bonusEnumerator, bonusObjective);
 				}
 			}
 			if (missionWin)
@@ -339,24 +337,24 @@ public class Menu_Debrief : SCMenu
 				reputationText.text = menu_Debrief.GetReputationChanges(_mission.RewardReputationPackage);
 				// On a win, pay is the sum of CredReward for every completed objective. For
 				// example, objectives worth 500 and 200, both complete, show 700.
-				int num6 = 0;
-				MissionObjective missionObjective3;
-				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(objectives);
-				while (enumerator3.MoveNext())
+				int pay = 0;
+				MissionObjective paidObjective;
+				IEnumerator payEnumerator = UnityRuntimeServices.GetEnumerator(objectives);
+				while (payEnumerator.MoveNext())
 				{
-					object current3 = enumerator3.Current;
-					if (!(current3 is MissionObjective))
+					object current = payEnumerator.Current;
+					if (!(current is MissionObjective))
 					{
-						current3 = RuntimeServices.Coerce(current3, typeof(MissionObjective));
+						current = RuntimeServices.Coerce(current, typeof(MissionObjective));
 					}
-					missionObjective3 = (MissionObjective)current3;
-					if ((bool)missionObjective3 && missionObjective3.IsComplete())
+					paidObjective = (MissionObjective)current;
+					if ((bool)paidObjective && paidObjective.IsComplete())
 					{
-						num6 += missionObjective3.CredReward;
-						UnityRuntimeServices.Update(enumerator3, missionObjective3);
+						pay += paidObjective.CredReward;
+						UnityRuntimeServices.Update(payEnumerator, paidObjective);
 					}
 				}
-				paymentText.text = num6.ToString();
+				paymentText.text = pay.ToString();
 				AchievementControl.AddMissionWin();
 			}
 			else
@@ -365,35 +363,35 @@ public class Menu_Debrief : SCMenu
 				glowBot.color = Color.red;
 				titleText.text = "MISSION FAILED";
 				reputationText.text = menu_Debrief.GetReputationChanges(_mission.PenaltyReputationPackage);
-				int num7 = 0;
-				IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(objectives);
-				while (enumerator4.MoveNext())
+				int pay = 0;
+				IEnumerator payEnumerator = UnityRuntimeServices.GetEnumerator(objectives);
+				while (payEnumerator.MoveNext())
 				{
-					object current4 = enumerator4.Current;
-					if (!(current4 is MissionObjective))
+					object current = payEnumerator.Current;
+					if (!(current is MissionObjective))
 					{
-						current4 = RuntimeServices.Coerce(current4, typeof(MissionObjective));
+						current = RuntimeServices.Coerce(current, typeof(MissionObjective));
 					}
-					MissionObjective missionObjective4 = (MissionObjective)current4;
+					MissionObjective paidObjective = (MissionObjective)current;
 					// On a failure, only completed alternative or bonus objectives pay. A total of
 					// 0 is shown in red.
-					if ((bool)missionObjective4 && (missionObjective4.isAlternative || missionObjective4.isBonus) && missionObjective4.IsComplete())
+					if ((bool)paidObjective && (paidObjective.isAlternative || paidObjective.isBonus) && paidObjective.IsComplete())
 					{
-						num7 += missionObjective4.CredReward;
-						UnityRuntimeServices.Update(enumerator4, missionObjective4);
+						pay += paidObjective.CredReward;
+						UnityRuntimeServices.Update(payEnumerator, paidObjective);
 					}
 				}
-				if (num7 == 0)
+				if (pay == 0)
 				{
-					paymentText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#d03536>", num7), "</color>");
+					paymentText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#d03536>", pay), "</color>");
 				}
 				else
 				{
-					paymentText.text = num7.ToString();
+					paymentText.text = pay.ToString();
 				}
 				// A failed mission whose hack was unmasked also shows -5 with the target faction,
 				// as long as that faction exists.
-				if (_mission.HackWasUnMasked == flag && _mission.GetTargetFaction() != null)
+				if (_mission.HackWasUnMasked == wasUnmasked && _mission.GetTargetFaction() != null)
 				{
 					reputationText.text = RuntimeServices.op_Addition(reputationText.text, RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#d03536>-5 ", _mission.GetTargetFaction().GetDisplayName()), "</color>"));
 				}
@@ -405,15 +403,15 @@ public class Menu_Debrief : SCMenu
 			if (_mission.GetPrimaryObjective().GetObjectiveType() != MissionObjective.PrimaryObjectiveType.HackingOnly)
 			{
 				hackingDebrief.gameObject.SetActive(false);
-				IEnumerator enumerator5 = UnityRuntimeServices.GetEnumerator(_activeParty);
-				while (enumerator5.MoveNext())
+				IEnumerator partyEnumerator = UnityRuntimeServices.GetEnumerator(_activeParty);
+				while (partyEnumerator.MoveNext())
 				{
-					object current5 = enumerator5.Current;
-					if (!(current5 is PlayerCharacter))
+					object current = partyEnumerator.Current;
+					if (!(current is PlayerCharacter))
 					{
-						current5 = RuntimeServices.Coerce(current5, typeof(PlayerCharacter));
+						current = RuntimeServices.Coerce(current, typeof(PlayerCharacter));
 					}
-					PlayerCharacter playerCharacter = (PlayerCharacter)current5;
+					PlayerCharacter playerCharacter = (PlayerCharacter)current;
 					if (!playerCharacter)
 					{
 						continue;
@@ -426,7 +424,7 @@ public class Menu_Debrief : SCMenu
 					uICharacter_Debrief.medbay = medbay;
 					uICharacter_Debrief.isMissionDebrief = true;
 					uICharacter_Debrief.SetCharacter(playerCharacter);
-					UnityRuntimeServices.Update(enumerator5, playerCharacter);
+					UnityRuntimeServices.Update(partyEnumerator, playerCharacter);
 					uICharacter_Debrief.transform.SetParent(characterGrid.transform, false);
 					// Dead members get a dark red portrait and 0 XP. The continue skips the reset
 					// to white at the end of the loop.
@@ -434,7 +432,7 @@ public class Menu_Debrief : SCMenu
 					{
 						uICharacter_Debrief.BattleImage.color = new Color32(128, 0, 0, 255);
 						uICharacter_Debrief.AddCharacter(playerCharacter, 0);
-						UnityRuntimeServices.Update(enumerator5, playerCharacter);
+						UnityRuntimeServices.Update(partyEnumerator, playerCharacter);
 						continue;
 					}
 					if (missionWin)
@@ -442,37 +440,37 @@ public class Menu_Debrief : SCMenu
 						// A win gives mission XP plus bonus XP, each passed through GetRewardXpFor
 						// for this character.
 						uICharacter_Debrief.AddCharacter(playerCharacter, _mission.GetRewardXpFor(playerCharacter, _mission.RewardXP) + _mission.GetRewardXpFor(playerCharacter, _mission.GetBonusXp()));
-						UnityRuntimeServices.Update(enumerator5, playerCharacter);
+						UnityRuntimeServices.Update(partyEnumerator, playerCharacter);
 					}
 					else
 					{
 						// A failure gives only the XP from completed alternative objectives,
 						// passed through GetRewardXpFor for this character.
-						int num8 = 0;
-						IEnumerator enumerator6 = UnityRuntimeServices.GetEnumerator(objectives);
-						while (enumerator6.MoveNext())
+						int xp = 0;
+						IEnumerator xpEnumerator = UnityRuntimeServices.GetEnumerator(objectives);
+						while (xpEnumerator.MoveNext())
 						{
-							object current6 = enumerator6.Current;
-							if (!(current6 is MissionObjective))
+							object currentObjective = xpEnumerator.Current;
+							if (!(currentObjective is MissionObjective))
 							{
-								current6 = RuntimeServices.Coerce(current6, typeof(MissionObjective));
+								currentObjective = RuntimeServices.Coerce(currentObjective, typeof(MissionObjective));
 							}
-							MissionObjective missionObjective5 = (MissionObjective)current6;
-							if ((bool)missionObjective5 && missionObjective5.isAlternative && missionObjective5.IsComplete())
+							MissionObjective xpObjective = (MissionObjective)currentObjective;
+							if ((bool)xpObjective && xpObjective.isAlternative && xpObjective.IsComplete())
 							{
-								num8 = (int)(num8 + missionObjective5.XpReward);
-								UnityRuntimeServices.Update(enumerator6, missionObjective5);
+								xp = (int)(xp + xpObjective.XpReward);
+								UnityRuntimeServices.Update(xpEnumerator, xpObjective);
 							}
 						}
-						if (num8 > 0)
+						if (xp > 0)
 						{
-							uICharacter_Debrief.AddCharacter(playerCharacter, _mission.GetRewardXpFor(playerCharacter, num8));
-							UnityRuntimeServices.Update(enumerator5, playerCharacter);
+							uICharacter_Debrief.AddCharacter(playerCharacter, _mission.GetRewardXpFor(playerCharacter, xp));
+							UnityRuntimeServices.Update(partyEnumerator, playerCharacter);
 						}
 						else
 						{
 							uICharacter_Debrief.AddCharacter(playerCharacter, 0);
-							UnityRuntimeServices.Update(enumerator5, playerCharacter);
+							UnityRuntimeServices.Update(partyEnumerator, playerCharacter);
 						}
 					}
 					uICharacter_Debrief.BattleImage.color = Color.white;
@@ -546,10 +544,9 @@ public class Menu_Debrief : SCMenu
 		if (!RuntimeServices.EqualityOperator(goToDisable, null))
 		{
 			int i = 0;
-			GameObject[] array = goToDisable;
-			for (int length = array.Length; i < length; i++)
+			for (int length = goToDisable.Length; i < length; i++)
 			{
-				array[i].SetActive(true);
+				goToDisable[i].SetActive(true);
 			}
 		}
 		if ((bool)anim)
@@ -638,7 +635,7 @@ public class Menu_Debrief : SCMenu
 		string text = string.Empty;
 		List<FactionReputation> reputationChanges = reputationPackage.ReputationChanges;
 		FactionReputation fRep;
-		string text5;
+		string colorHex;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(reputationChanges);
 		while (enumerator.MoveNext())
 		{
@@ -650,18 +647,18 @@ public class Menu_Debrief : SCMenu
 			fRep = (FactionReputation)current;
 			if (fRep != null)
 			{
-				text5 = "FFFFFF";
+				colorHex = "FFFFFF";
 				if (fRep.Reputation < 0)
 				{
-					text5 = "d03536";
+					colorHex = "d03536";
 				}
 				else if (fRep.Reputation > 0)
 				{
-					text5 = "76ed39";
+					colorHex = "76ed39";
 				}
 				if (fRep.Reputation != 0)
 				{
-					text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", text5), ">"), TextFormatter.SignedNumber(fRep.Reputation)));
+					text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", colorHex), ">"), TextFormatter.SignedNumber(fRep.Reputation)));
 					UnityRuntimeServices.Update(enumerator, fRep);
 					text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(" ", fRep.faction.Name), "</color>"), "\n"));
 					UnityRuntimeServices.Update(enumerator, fRep);
