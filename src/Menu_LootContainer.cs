@@ -62,13 +62,12 @@ public class Menu_LootContainer : SCMenu
 	{
 		ClearLayout();
 		PlayerControl.SetIsLocked(true);
-		GameObject[] array = GameObjectsToDisable;
 		int index = 0;
-		int length = array.Length;
+		int length = GameObjectsToDisable.Length;
 		while (index < length)
 		{
-			if ((bool)array[index])
-				array[index].SetActive(false);
+			if ((bool)GameObjectsToDisable[index])
+				GameObjectsToDisable[index].SetActive(false);
 			index++;
 		}
 
@@ -141,13 +140,12 @@ public class Menu_LootContainer : SCMenu
 		}
 
 		looted = new List<InventoryItem>();
-		GameObject[] array = GameObjectsToDisable;
 		int index = 0;
-		int length = array.Length;
+		int length = GameObjectsToDisable.Length;
 		while (index < length)
 		{
-			if ((bool)array[index])
-				array[index].SetActive(true);
+			if ((bool)GameObjectsToDisable[index])
+				GameObjectsToDisable[index].SetActive(true);
 			index++;
 		}
 
@@ -317,13 +315,12 @@ public class Menu_LootContainer : SCMenu
 	public virtual void AttemptAutoLoot()
 	{
 		MusicPlayer.GetInstance().PlayUiSound("event:/ui/take_all");
-		GameObject[] array = GameObjectsToDisable;
 		int index = 0;
-		int length = array.Length;
+		int length = GameObjectsToDisable.Length;
 		while (index < length)
 		{
 			// Unlike Show and Hide, this loop has no null check, so every entry must be assigned.
-			array[index].SetActive(false);
+			GameObjectsToDisable[index].SetActive(false);
 			index++;
 		}
 

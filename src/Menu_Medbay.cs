@@ -95,11 +95,10 @@ public class Menu_Medbay : Menu_Vendor
             }
         }
         this.syndromeItems = new List<MedBaySyndromeItem>();
-        Syndrome[] array = c.gameObject.GetComponents<Syndrome>();
+        Syndrome[] syndromes = c.gameObject.GetComponents<Syndrome>();
         List<Syndrome> list = new List<Syndrome>();
-        Syndrome[] array2 = array;
-        for (int i2 = 0; i2 < array2.Length; i2++) {
-            Syndrome ui = array2[i2];
+        for (int i = 0; i < syndromes.Length; i++) {
+            Syndrome ui = syndromes[i];
             // Boons and CHEAT_DEATH are never listed, so they cannot be purged here.
             if ((bool)ui && !ui.isBoon && ui.internal_name != "CHEAT_DEATH") {
                 list.Add(ui);
@@ -123,17 +122,17 @@ public class Menu_Medbay : Menu_Vendor
             this.syndromeItems.Add(medBaySyndromeItem);
         }
         if (list.Count > 0) {
-            foreach (Syndrome syndrome2 in list) {
-                if ((bool)syndrome2) {
+            foreach (Syndrome syndrome in list) {
+                if ((bool)syndrome) {
                     medBaySyndromeItem = UnityEngine.Object.Instantiate(this.syndromeItemPrefab);
-                    if (syndrome2.internal_name == "DEATH") {
-                        medBaySyndromeItem.SetText("<size=18>" + syndrome2.GetDisplayName() + "</size>\n" + syndrome2.GetDisplayDescription());
+                    if (syndrome.internal_name == "DEATH") {
+                        medBaySyndromeItem.SetText("<size=18>" + syndrome.GetDisplayName() + "</size>\n" + syndrome.GetDisplayDescription());
                     } else {
-                        medBaySyndromeItem.SetText("<color=#feaf35><size=18>" + syndrome2.GetDisplayName() + "</size></color>\n" + syndrome2.GetDisplayDescription());
+                        medBaySyndromeItem.SetText("<color=#feaf35><size=18>" + syndrome.GetDisplayName() + "</size></color>\n" + syndrome.GetDisplayDescription());
                     }
                     medBaySyndromeItem.character = c;
                     medBaySyndromeItem.medbay = this;
-                    medBaySyndromeItem.syndrome = syndrome2;
+                    medBaySyndromeItem.syndrome = syndrome;
                     medBaySyndromeItem.gameObject.transform.SetParent(this.syndromeList.transform);
                     medBaySyndromeItem.gameObject.transform.localPosition = Vector3.zero;
                     medBaySyndromeItem.gameObject.transform.localScale = Vector3.one;
@@ -206,13 +205,13 @@ public class Menu_Medbay : Menu_Vendor
     /// gives 20, and with diffMod 0.4 gives (int)28.0 = 28. The result is clamped to at least 0.
     /// </summary>
     public virtual int HealRestoreCost(Character c) {
-        int num = 0;
-        num = (int)Mathf.Round(this.woundCost * (c.GetMaxHealth() - c.GetHealth()));
-        num = (int)(num + num * this.diffMod);
-        if (num < 0) {
-            num = 0;
+        int cost = 0;
+        cost = (int)Mathf.Round(this.woundCost * (c.GetMaxHealth() - c.GetHealth()));
+        cost = (int)(cost + cost * this.diffMod);
+        if (cost < 0) {
+            cost = 0;
         }
-        return Mathf.RoundToInt(num);
+        return Mathf.RoundToInt(cost);
     }
     /// <summary>
     /// Counts how many woundCost steps the current credits cover, rounded up. For example 3 credits

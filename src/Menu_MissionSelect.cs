@@ -191,13 +191,13 @@ public class Menu_MissionSelect : SCMenu
 		}
 		StaticMissions = new List<Mission>();
 		APL = p.Party.HighestLevel();
-		foreach (Mission item2 in staticMissions)
+		foreach (Mission staticMission in staticMissions)
 		{
-			if (item2 == null)
+			if (staticMission == null)
 			{
 				continue;
 			}
-			mission = Instantiate(item2, Vector3.zero, Quaternion.identity);
+			mission = Instantiate(staticMission, Vector3.zero, Quaternion.identity);
 			mission.GenMissionSeed();
 			mission.gameObject.transform.parent = transform;
 			// Shifts the base difficulty by 30 per playthrough past the first, so playthrough

@@ -328,7 +328,7 @@ public class Menu_NewGamePlus : SCMenu {
 
 	public override int IntParseFast(string value)
 	{
-		int num = 0;
+		int result = 0;
 		for (int i = 0; i < value.Length; i++)
 		{
 			char c = value[i];
@@ -336,10 +336,10 @@ public class Menu_NewGamePlus : SCMenu {
 			// skipped. For example, "v1.2a3" gives 123. Long inputs can overflow int.
 			if (!(char.GetNumericValue(c) < 0))
 			{
-				num = (int)(10 * num + char.GetNumericValue(c));
+				result = (int)(10 * result + char.GetNumericValue(c));
 			}
 		}
-		return num;
+		return result;
 	}
 
 	public override List<SaveData> GetSaveData()
@@ -353,8 +353,7 @@ public class Menu_NewGamePlus : SCMenu {
 		}
 		FileInfo[] filesAtPath = Serializer.FilesAtPath(SavePath, ".sc");
 		filesAtPath = filesAtPath.OrderBy((FileInfo f) => f.CreationTime).ToArray();
-		FileInfo[] array = filesAtPath;
-		foreach (FileInfo file in array)
+		foreach (FileInfo file in filesAtPath)
 		{
 			if (file != null)
 			{

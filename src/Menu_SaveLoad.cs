@@ -192,8 +192,8 @@ public class Menu_SaveLoad : SCMenu
 			text = RuntimeServices.op_Addition(text, " +");
 		}
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(" ", saveNumber));
-		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(pi.Party.GetHero().GetName(), ", Level "), pi.Party.GetHero().GetLevel()), " "), pi.Party.GetHero().Class.DisplayName);
-		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
+		string location = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(pi.Party.GetHero().GetName(), ", Level "), pi.Party.GetHero().GetLevel()), " "), pi.Party.GetHero().Class.DisplayName);
+		location = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", location), "</color>");
 		// PlaythroughIndex is capped at 3. PLAYTHROUGH_KEY is written only from 3 onward, and the
 		// save's FLAG_Complete is 2 on the third playthrough and 1 otherwise.
 		pi.PlaythroughIndex = pi.PlaythroughIndex + 1;
@@ -206,7 +206,7 @@ public class Menu_SaveLoad : SCMenu
 		{
 			pi.SetKey("PLAYTHROUGH_KEY", playthroughIndex);
 		}
-		SaveData saveData = new SaveData(pi, text2, text);
+		SaveData saveData = new SaveData(pi, location, text);
 		saveData.FLAG_Complete = 1;
 		if (pi.GetPlaythroughIndex() == 3)
 		{
@@ -239,13 +239,13 @@ public class Menu_SaveLoad : SCMenu
 		// Unlike DataPath, this label has no zero padding: number 7 gives "SAVE 7" and the file
 		// "Save07.sc".
 		string text = RuntimeServices.op_Addition("SAVE ", saveNumber);
-		string text2 = saveTextString;
-		if (text2 == string.Empty)
+		string location = saveTextString;
+		if (location == string.Empty)
 		{
-			text2 = "Crawler Crew";
+			location = "Crawler Crew";
 		}
-		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
-		SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
+		location = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", location), "</color>");
+		SaveData saveData = new SaveData(Game.GetPlayerInfo(), location, text);
 		if (Game.GetPlayerInfo().HasKey("PLAYTHROUGH_KEY"))
 		{
 			saveData.FLAG_Complete = Game.GetPlayerInfo().Progression.GetKey("PLAYTHROUGH_KEY");
@@ -278,13 +278,13 @@ public class Menu_SaveLoad : SCMenu
 			return;
 		}
 		string text = RuntimeServices.op_Addition("SAVE ", saveNumber);
-		string text2 = saveTextString;
-		if (text2 == string.Empty)
+		string location = saveTextString;
+		if (location == string.Empty)
 		{
-			text2 = "Crawler Crew";
+			location = "Crawler Crew";
 		}
-		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", text2), "</color>");
-		SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
+		location = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", location), "</color>");
+		SaveData saveData = new SaveData(Game.GetPlayerInfo(), location, text);
 		PlayerControl instance = PlayerControl.GetInstance();
 		saveData.isMissionSave = 1;
 		if (Game.GetMission().StaticMission)
@@ -316,12 +316,12 @@ public class Menu_SaveLoad : SCMenu
 		menuSaveLoad.IncrementSaveNumber();
 		PlayerInfo playerInfo = Game.GetPlayerInfo();
 		string text = RuntimeServices.op_Addition("SAVE ", saveNumber);
-		string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerInfo.Party.GetHero().GetName(), ", Level "), playerInfo.Party.GetHero().GetLevel()), " "), playerInfo.Party.GetHero().Class.DisplayName);
-		text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", text2), "</color>");
+		string location = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerInfo.Party.GetHero().GetName(), ", Level "), playerInfo.Party.GetHero().GetLevel()), " "), playerInfo.Party.GetHero().Class.DisplayName);
+		location = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#feaf35>", location), "</color>");
 		// The playthrough key is removed before SaveData is built, so the new save carries no
 		// completion flag and stays visible in the list.
 		playerInfo.Progression.RemoveKey("PLAYTHROUGH_KEY");
-		SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
+		SaveData saveData = new SaveData(Game.GetPlayerInfo(), location, text);
 		PlayerPrefs.SetString("lastSave", menuSaveLoad.DataPath(saveNumber));
 		PlayerPrefs.Save();
 		Serializer.Save(saveData, menuSaveLoad.DataPath(saveNumber));
@@ -611,7 +611,7 @@ public class Menu_SaveLoad : SCMenu
 	{
 		Menu_SaveLoad menuSaveLoad = this;
 		menuSaveLoad.ShowSaveGameMessage();
-		// Arguments are passed as (location, name), matching the (text2, text) order used by the
+		// Arguments are passed as (location, name), matching the (location, text) order used by the
 		// other SaveData constructor calls.
 		SaveData saveData = new SaveData(Game.GetPlayerInfo(), location, name);
 		if (Game.GetPlayerInfo().HasKey("PLAYTHROUGH_KEY"))
@@ -934,15 +934,15 @@ public class Menu_SaveLoad : SCMenu
 		{
 			// The slot number and path come from the selected save's file, so that file is the one
 			// written.
-			int num = _selectedData.GetSaveData().saveNumber;
+			int slotNumber = _selectedData.GetSaveData().saveNumber;
 			string dataPath = _selectedData.GetSaveData().dataPath;
-			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes(RuntimeServices.op_Addition(num, string.Empty), 2));
-			string text2 = _selectedData.SaveText.text;
-			if (text2 == string.Empty)
+			string text = RuntimeServices.op_Addition("SAVE ", TextFormatter.AddLeadingZeroes(RuntimeServices.op_Addition(slotNumber, string.Empty), 2));
+			string location = _selectedData.SaveText.text;
+			if (location == string.Empty)
 			{
-				text2 = "Space Station";
+				location = "Space Station";
 			}
-			SaveData saveData = new SaveData(Game.GetPlayerInfo(), text2, text);
+			SaveData saveData = new SaveData(Game.GetPlayerInfo(), location, text);
 			if (Game.GetPlayerInfo().HasKey("PLAYTHROUGH_KEY"))
 			{
 				saveData.FLAG_Complete = Game.GetPlayerInfo().Progression.GetKey("PLAYTHROUGH_KEY");
