@@ -168,9 +168,9 @@ public class MiniMap : MonoBehaviour
 			_camera.transform.position = PlayerControl.GetInstance().transform.position;
 			// The camera hovers 1000 units above the player and keeps the player's horizontal
 			// position.
-			float num = _camera.transform.position.y + 1000f;
+			float hoverY = _camera.transform.position.y + 1000f;
 			Vector3 position = _camera.transform.position;
-			position.y = num;
+			position.y = hoverY;
 			_camera.transform.position = position;
 			_camera.enabled = true;
 			MusicPlayer.GetInstance().PlayUiSound("event:/ui/map_activate");
@@ -209,9 +209,9 @@ public class MiniMap : MonoBehaviour
 				ping.SetActive(false);
 				// The ping is dropped onto the y = 0 plane under the clicked screen point.
 				ping.transform.position = _camera.ScreenToWorldPoint(to);
-				int num = 0;
+				int groundY = 0;
 				Vector3 position = ping.transform.position;
-				position.y = num;
+				position.y = groundY;
 				ping.transform.position = position;
 				ping.SetActive(true);
 			}
@@ -272,9 +272,9 @@ public class MiniMap : MonoBehaviour
 			{
 				ping.SetActive(false);
 				ping.transform.position = _camera.ScreenToWorldPoint(p);
-				int num = 0;
+				int groundY = 0;
 				Vector3 position = ping.transform.position;
-				position.y = num;
+				position.y = groundY;
 				ping.transform.position = position;
 				ping.SetActive(true);
 			}

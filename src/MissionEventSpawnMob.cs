@@ -106,12 +106,12 @@ public class NavNode_SpawnMob : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(spawnedEncounters);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			if (!(obj is Enemy_AI_Explore))
+			object item = enumerator.Current;
+			if (!(item is Enemy_AI_Explore))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(Enemy_AI_Explore));
+				item = RuntimeServices.Coerce(item, typeof(Enemy_AI_Explore));
 			}
-			Enemy_AI_Explore enemy_AI_Explore = (Enemy_AI_Explore)obj;
+			Enemy_AI_Explore enemy_AI_Explore = (Enemy_AI_Explore)item;
 			if ((bool)enemy_AI_Explore)
 			{
 				navNode_SpawnMobData.spawns.Add(enemy_AI_Explore.Serialize());
@@ -128,23 +128,23 @@ public class NavNode_SpawnMob : MonoBehaviour
 	public virtual void LoadFrom(NavNode_SpawnMobData data)
 	{
 		NavNode_SpawnMob spawner = this;
-		bool flag = false;
+		bool anySpawned = false;
 		if (data.spawns != null)
 		{
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(data.spawns);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.ToBool(obj))
+				object spawnData = enumerator.Current;
+				if (RuntimeServices.ToBool(spawnData))
 				{
 					Enemy_AI_Explore enemy_AI_Explore = spawner.DoSpawn();
 					if ((bool)enemy_AI_Explore)
 					{
-						enemy_AI_Explore.LoadFrom(obj as Enemy_AI_ExploreData);
-						UnityRuntimeServices.Update(enumerator, obj);
+						enemy_AI_Explore.LoadFrom(spawnData as Enemy_AI_ExploreData);
+						UnityRuntimeServices.Update(enumerator, spawnData);
 						if ((bool)enemy_AI_Explore)
 						{
-							flag = true;
+							anySpawned = true;
 						}
 					}
 				}
@@ -154,7 +154,7 @@ public class NavNode_SpawnMob : MonoBehaviour
 		// A loaded spawner counts as fired, so room discovery will not spawn again unless
 		// IsRepeatable is set.
 		triggered = true;
-		if (!flag)
+		if (!anySpawned)
 		{
 			isActive = false;
 			gameObject.SetActive(false);
@@ -260,12 +260,12 @@ public class NavNode_SpawnMob : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(onSpawn_destroy);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is GameObject))
+				object item = enumerator.Current;
+				if (!(item is GameObject))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+					item = RuntimeServices.Coerce(item, typeof(GameObject));
 				}
-				GameObject gameObject = (GameObject)obj;
+				GameObject gameObject = (GameObject)item;
 				if ((bool)gameObject)
 				{
 					UnityEngine.Object.Destroy(gameObject);

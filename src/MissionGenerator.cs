@@ -45,7 +45,7 @@ public class MissionGenerator : MonoBehaviour {
         mission = m;
     }
 
-    public virtual void SetAllowRandomMissions(bool flag)
+    public virtual void SetAllowRandomMissions(bool allow)
     {
 
     }
@@ -403,11 +403,11 @@ public class MissionGenerator : MonoBehaviour {
         
         List<MissionObjective.PrimaryObjectiveType> intersection = new List<MissionObjective.PrimaryObjectiveType>();
         // Only objectives the assigner can run for and the target can be run against are eligible.
-        foreach (MissionObjective.PrimaryObjectiveType obj in assigningWeights)
+        foreach (MissionObjective.PrimaryObjectiveType objectiveType in assigningWeights)
         {
-            if (targetWeights.Contains(obj))
+            if (targetWeights.Contains(objectiveType))
             {
-                intersection.Add(obj);
+                intersection.Add(objectiveType);
             }
         }
 

@@ -31,8 +31,8 @@ public class MissionLogEntry
 		MapDisplayName = mission.GetMap().DisplayName;
 		EmployerName = mission.AssigningFaction.Name;
 		EmployerInternal = mission.AssigningFaction.Internal;
-		var flag = (bool)mission.TargetFaction;
-		if (flag)
+		var hasTarget = (bool)mission.TargetFaction;
+		if (hasTarget)
 		{
 			TargetName = mission.TargetFaction.Name;
 			TargetInternal = mission.TargetFaction.Internal;

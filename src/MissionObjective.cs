@@ -190,7 +190,7 @@ public class MissionObjective : MonoBehaviour
 		// A null _mission still throws here, since Game.GetMission() may not supply one. Other
 		// values than -2..4 (including 0) leave both rewards unscaled before the doubling below.
 		int difficultyMod = _mission.DifficultyMod;
-		float num = XpReward;
+		float originalXp = XpReward;
 		switch (difficultyMod)
 		{
 		// The penalty cases are matched first, and the bonus cases sit in a nested switch under
@@ -285,10 +285,10 @@ public class MissionObjective : MonoBehaviour
 	public virtual string ArticleWord()
 	{
 		string text = "a ";
-		string text2 = SubjectWord();
+		string subject = SubjectWord();
 		// The choice goes by the first letter only, so words like "hour" or "unit" get the wrong
 		// article.
-		if (text2.StartsWith("a") || text2.StartsWith("e") || text2.StartsWith("i") || text2.StartsWith("o") || text2.StartsWith("u") || text2.StartsWith("A") || text2.StartsWith("E") || text2.StartsWith("I") || text2.StartsWith("O") || text2.StartsWith("U"))
+		if (subject.StartsWith("a") || subject.StartsWith("e") || subject.StartsWith("i") || subject.StartsWith("o") || subject.StartsWith("u") || subject.StartsWith("A") || subject.StartsWith("E") || subject.StartsWith("I") || subject.StartsWith("O") || subject.StartsWith("U"))
 		{
 			text = "an ";
 		}
@@ -456,12 +456,11 @@ public class MissionObjective : MonoBehaviour
 	{
 		// Inactive doors are included too, so doors enabled later still notify this objective.
 		ExitDoor[] componentsInChildren = Game.GetMap().gameObject.GetComponentsInChildren<ExitDoor>(true);
-		int num = 0;
-		ExitDoor[] array = componentsInChildren;
+		int i = 0;
 		InteractiveProp interactiveProp = default(InteractiveProp);
-		for (int length = array.Length; num < length; num++)
+		for (int length = componentsInChildren.Length; i < length; i++)
 		{
-			interactiveProp = array[num].GetComponent<InteractiveProp>();
+			interactiveProp = componentsInChildren[i].GetComponent<InteractiveProp>();
 			if (interactiveProp != null)
 			{
 				interactiveProp.AddListener(this);
@@ -500,7 +499,7 @@ public class MissionObjective : MonoBehaviour
 				// The chained objective completes only when every listed key that exists in the
 				// mission is complete. Empty keys and keys the mission lacks are ignored, and an
 				// empty list always allows it.
-				bool flag = true;
+				bool allCompleted = true;
 				if (IfAlsoCompleted.Count > 0)
 				{
 					string text = default(string);
@@ -509,11 +508,11 @@ public class MissionObjective : MonoBehaviour
 						text = item;
 						if (!string.IsNullOrEmpty(text) && _mission.HasObjective(text) && !_mission.GetObjective(text).IsComplete())
 						{
-							flag = false;
+							allCompleted = false;
 						}
 					}
 				}
-				if (flag)
+				if (allCompleted)
 				{
 					// The chained objective is revealed before it is completed, so a hidden one
 					// still shows up as done.
@@ -525,27 +524,27 @@ public class MissionObjective : MonoBehaviour
 			// objectives that exist. It does not undo their progress.
 			if (OnComplete_Deactivate.Count > 0)
 			{
-				string text2 = default(string);
-				foreach (string item2 in OnComplete_Deactivate)
+				string text = default(string);
+				foreach (string item in OnComplete_Deactivate)
 				{
-					text2 = item2;
-					if (!string.IsNullOrEmpty(text2) && _mission.HasObjective(text2))
+					text = item;
+					if (!string.IsNullOrEmpty(text) && _mission.HasObjective(text))
 					{
-						_mission.GetObjective(text2).isActive = false;
+						_mission.GetObjective(text).isActive = false;
 					}
 				}
 			}
 			if (OnComplete_Activate.Count > 0)
 			{
-				string text3 = default(string);
-				foreach (string item3 in OnComplete_Activate)
+				string text = default(string);
+				foreach (string item in OnComplete_Activate)
 				{
-					text3 = item3;
-					if (!string.IsNullOrEmpty(text3))
+					text = item;
+					if (!string.IsNullOrEmpty(text))
 					{
 						// Unlike deactivation, keys are passed on without a HasObjective check, so
 						// the mission decides what an unknown key does.
-						_mission.ActivateObjective(text3);
+						_mission.ActivateObjective(text);
 					}
 				}
 			}

@@ -66,7 +66,7 @@ public class MissionProgressPanel : MonoBehaviour
 	/// </summary>
 	public virtual void UpdateObjectiveDisplay()
 	{
-		bool flag = true;
+		bool marked = true;
 		if (!mission)
 		{
 			mission = Game.GetMission();
@@ -115,11 +115,11 @@ public class MissionProgressPanel : MonoBehaviour
 				item.checkbox.sprite = spriteProgress;
 			}
 			// Failed objectives never get the BONUS or ALT prefix.
-			if (objective.isBonus == flag && !objective.IsFailed())
+			if (objective.isBonus == marked && !objective.IsFailed())
 			{
 				item.objectiveText.text = RuntimeServices.op_Addition(item.objectiveText.text, RuntimeServices.op_Addition("<color=#feaf35>BONUS : </color>", objective.GetProgressText())).ToString();
 			}
-			else if (objective.isAlternative == flag && !objective.IsFailed())
+			else if (objective.isAlternative == marked && !objective.IsFailed())
 			{
 				item.objectiveText.text = RuntimeServices.op_Addition(item.objectiveText.text, RuntimeServices.op_Addition("<color=#feaf35>ALT : </color>", objective.GetProgressText())).ToString();
 			}
