@@ -709,8 +709,8 @@ public class MobAbility_Combat : MonoBehaviour
 		mob.mobAnimControllerScript.SetTrigger( trig );
 	}
 
-	public virtual void SetBool( string @bool , bool flag ){
-		if (mob && mob.mobAnimControllerScript) mob.mobAnimControllerScript.SetBool(@bool , flag);
+	public virtual void SetBool( string @bool , bool value ){
+		if (mob && mob.mobAnimControllerScript) mob.mobAnimControllerScript.SetBool(@bool , value);
 	}
 	
 	public virtual void SetAnimState( string state ){
@@ -998,10 +998,9 @@ public class MobAbility_Combat : MonoBehaviour
 		componentsInChildren = target.gameObject.GetComponentsInChildren(typeof(Transform));
 		
 		int i = 0;
-		Component[] array = componentsInChildren;
-		for (int length = array.Length; i < length; i++){
-			if (((Transform)array[i]).name==boneName){
-				return ((Transform)array[i]).gameObject;
+		for (int length = componentsInChildren.Length; i < length; i++){
+			if (((Transform)componentsInChildren[i]).name==boneName){
+				return ((Transform)componentsInChildren[i]).gameObject;
 			}
 		}
 		return null;

@@ -203,11 +203,11 @@ public class MobCombatAnimController : MonoBehaviour {
 		}
 	}
 	
-	public virtual void  SetBool ( string @bool, bool flag  )
+	public virtual void  SetBool ( string @bool, bool value  )
 	{
 		foreach (Animator a in this.anims )
 		{
-            if ( a ) a.SetBool(@bool, flag);
+            if ( a ) a.SetBool(@bool, value);
 		}
 	}
 	

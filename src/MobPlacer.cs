@@ -95,10 +95,10 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 			{
 				for (enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(data.MobPlacerData); enumerator.MoveNext();)
 				{
-					object item2 = enumerator.Current;
-					if (!(item2 is Enemy_AI_ExploreData))
-						item2 = Boo.Lang.Runtime.RuntimeServices.Coerce(item2, typeof(Enemy_AI_ExploreData));
-					mapEnemyData = ((Enemy_AI_ExploreData)(item2));
+					object mapEnemyObj = enumerator.Current;
+					if (!(mapEnemyObj is Enemy_AI_ExploreData))
+						mapEnemyObj = Boo.Lang.Runtime.RuntimeServices.Coerce(mapEnemyObj, typeof(Enemy_AI_ExploreData));
+					mapEnemyData = ((Enemy_AI_ExploreData)(mapEnemyObj));
 					// With duplicate tags, only the first saved match is applied, because of the
 					// break below.
 					if ((mapEnemyData != null)
@@ -331,12 +331,12 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 			System.Collections.Generic.List<NavNode> validNodes = new System.Collections.Generic.List<NavNode>();
 	
 			NavNode node;
-			for (System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(spawnNodes); enumerator2.MoveNext();)
+			for (System.Collections.IEnumerator nodeEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(spawnNodes); nodeEnumerator.MoveNext();)
 			{
-				object item2 = enumerator2.Current;
-				if (!(item2 is NavNode))
-					item2 = Boo.Lang.Runtime.RuntimeServices.Coerce(item2, typeof(NavNode));
-				node = ((NavNode)(item2));
+				object nodeObj = nodeEnumerator.Current;
+				if (!(nodeObj is NavNode))
+					nodeObj = Boo.Lang.Runtime.RuntimeServices.Coerce(nodeObj, typeof(NavNode));
+				node = ((NavNode)(nodeObj));
 				// Nodes that can hold a door, or that are already occupied, are left out so that
 				// reinforcements do not block doors or stack on other mobs.
 				if ((bool)node
@@ -344,7 +344,7 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 					&& !node.IsOccupied())
 				{
 					validNodes.Add(node);
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, node);
+					UnityScript.Lang.UnityRuntimeServices.Update(nodeEnumerator, node);
 				}
 			}
 
@@ -487,15 +487,15 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 
 				System.Collections.Generic.List<NavNode> validNodes = new System.Collections.Generic.List<NavNode>();
 				NavNode node;
-				for (System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(spawnNodes); enumerator2.MoveNext();) {
-					object nodeObj = enumerator2.Current;
+				for (System.Collections.IEnumerator nodeEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(spawnNodes); nodeEnumerator.MoveNext();) {
+					object nodeObj = nodeEnumerator.Current;
 					if (!(nodeObj is NavNode)) {
 						nodeObj = Boo.Lang.Runtime.RuntimeServices.Coerce(nodeObj, typeof(NavNode));
 					}
 					node = ((NavNode)(nodeObj));
 					if ((bool)node && !node.CanHaveDoor() && !node.IsOccupied()) {
 						validNodes.Add(node);
-						UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, node);
+						UnityScript.Lang.UnityRuntimeServices.Update(nodeEnumerator, node);
 					}
 				}
 

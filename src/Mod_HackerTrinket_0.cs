@@ -37,33 +37,32 @@ public class Mod_HackerTrinket_0 : Mod
 				{
 					// GenericString_A is the confuse chance and GenericString_B the charm chance,
 					// both in percent; int.Parse throws on non-numeric text.
-					int num = int.Parse(ite.GenericString_A);
-					int num2 = int.Parse(ite.GenericString_B);
+					int confuseChance = int.Parse(ite.GenericString_A);
+					int charmChance = int.Parse(ite.GenericString_B);
 					Character[] mobArray = CombatManager.GetInstance().GetMobArray();
-					int num3 = 0;
-					Character[] array = mobArray;
-					int num4 = array.Length;
-					while (num3 < num4)
+					int i = 0;
+					int length = mobArray.Length;
+					while (i < length)
 					{
-						if (array[num3])
+						if (mobArray[i])
 						{
 							// The global Unity seed is advanced around each roll, which also
 							// changes random results elsewhere.
 							Random.seed++;
 							// Range(1, 101) yields 1 to 100, so a value of N means an N percent
 							// chance.
-							if (Random.Range(1, 101) <= num2)
+							if (Random.Range(1, 101) <= charmChance)
 							{
-								this.CharmTarget(array[num3], target);
+								this.CharmTarget(mobArray[i], target);
 								Random.seed++;
 							}
-							else if (Random.Range(1, 101) <= num)
+							else if (Random.Range(1, 101) <= confuseChance)
 							{
-								this.ConfuseTarget(array[num3], target);
+								this.ConfuseTarget(mobArray[i], target);
 								Random.seed++;
 							}
 						}
-						num3++;
+						i++;
 					}
 				}
 			}
@@ -75,18 +74,17 @@ public class Mod_HackerTrinket_0 : Mod
 		if (target)
 		{
 			GameObject gameObject = ParticleManager.GetInstance().CreateParticleByPath("Prefabs/EFX/Effects/Abilities/Hacker/Scramble/Hacker_Scramble", target, false);
-			Component[] array = null;
-			array = target.gameObject.GetComponentsInChildren(typeof(Transform));
-			Component[] array2 = array;
-			int num = array2.Length;
-			for (int i = 0; i < num; i++)
+			Component[] transforms = null;
+			transforms = target.gameObject.GetComponentsInChildren(typeof(Transform));
+			int length = transforms.Length;
+			for (int i = 0; i < length; i++)
 			{
 				// The effect is placed just in front of the first "Head" transform; without one it
 				// stays where it was spawned.
-				if ((array2[i] as Transform).name == "Head")
+				if ((transforms[i] as Transform).name == "Head")
 				{
-					GameObject gameObject2 = (array2[i] as Transform).gameObject;
-					gameObject.transform.position = gameObject2.transform.position + new Vector3(0f, 0f, -0.1f);
+					GameObject headBone = (transforms[i] as Transform).gameObject;
+					gameObject.transform.position = headBone.transform.position + new Vector3(0f, 0f, -0.1f);
 					break;
 				}
 			}
@@ -108,24 +106,23 @@ public class Mod_HackerTrinket_0 : Mod
 			eFFECT_Confusion.Init(target, caster, 1, true);
 			base.PlaySound("event:/abilities/hacker/root_hack", target);
 			GameObject gameObject = ParticleManager.GetInstance().CreateParticleByPath("Prefabs/EFX/Effects/Abilities/Hacker/RootHack/Hacker_charmedEffect", target, false);
-			Component[] array = null;
-			array = target.gameObject.GetComponentsInChildren(typeof(Transform));
-			Component[] array2 = array;
-			int num = array2.Length;
-			GameObject gameObject2 = null;
-			for (int i = 0; i < num; i++)
+			Component[] transforms = null;
+			transforms = target.gameObject.GetComponentsInChildren(typeof(Transform));
+			int length = transforms.Length;
+			GameObject headBone = null;
+			for (int i = 0; i < length; i++)
 			{
-				if ((array2[i] as Transform).name == "Head")
+				if ((transforms[i] as Transform).name == "Head")
 				{
-					gameObject2 = (array2[i] as Transform).gameObject;
-					gameObject.transform.parent = gameObject2.transform;
+					headBone = (transforms[i] as Transform).gameObject;
+					gameObject.transform.parent = headBone.transform;
 					gameObject.transform.localPosition = Vector3.zero;
 					gameObject.transform.localScale = Vector3.one;
 					break;
 				}
 			}
 			// If no "Head" bone exists, the follow bone is null and the particle is not parented.
-			gameObject.GetComponent<RootHackEffectController>().myFollowBone = gameObject2;
+			gameObject.GetComponent<RootHackEffectController>().myFollowBone = headBone;
 			if (target.SpeechBubble)
 			{
 				target.SpeechBubble.ShowIcon("Heart", 1f);
