@@ -137,23 +137,23 @@ public class Mod_OnEvent_Buff : Mod
             return;
         if (!target.GetIsAlive())
             return;
-        int num = 1;
+        int stackCount = 1;
         EFFECT_ModWeaponAttacks component = target.gameObject.GetComponent<EFFECT_ModWeaponAttacks>();
         if (component)
         {
             // The stack count is cast to int and clamped to buff_stackAmountMax, so a fractional
             // cap is truncated.
-            num = component.GetStackCount() + 1;
-            if (num > buff_stackAmountMax)
-                num = (int) buff_stackAmountMax;
+            stackCount = component.GetStackCount() + 1;
+            if (stackCount > buff_stackAmountMax)
+                stackCount = (int) buff_stackAmountMax;
             itemWeapon.ShotCount = itemWeapon.ShotCount + 1;
             if (itemWeapon.ShotCount > component.resetAmount + buff_stackAmountMax)
                 itemWeapon.ShotCount = (int) (component.resetAmount + buff_stackAmountMax);
-            component.SetStackCount(num);
-            component.amount = num;
-            component.display_name = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayName, " "), TextFormatter.IntToNumeral(num));
+            component.SetStackCount(stackCount);
+            component.amount = stackCount;
+            component.display_name = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayName, " "), TextFormatter.IntToNumeral(stackCount));
             component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Maximum attacks increased by ", component.amount), ". Stacks up to "), buff_stackAmountMax), " times.");
-            component.display_nameShort = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayNameShort, " "), TextFormatter.IntToNumeral(num));
+            component.display_nameShort = RuntimeServices.op_Addition(RuntimeServices.op_Addition(buff_displayNameShort, " "), TextFormatter.IntToNumeral(stackCount));
         }
         else
         {
@@ -164,9 +164,9 @@ public class Mod_OnEvent_Buff : Mod
             component.item = itemWeapon;
             // The base is recorded before the increment, so it holds the un-buffed shot count.
             component.resetAmount = itemWeapon.ShotCount;
-            num = 1;
-            component.amount = num;
-            component.SetStackCount(num);
+            stackCount = 1;
+            component.amount = stackCount;
+            component.SetStackCount(stackCount);
             component.display_name = RuntimeServices.op_Addition(buff_displayName, " I");
             component.display_nameShort = RuntimeServices.op_Addition(buff_displayNameShort, " I");
             itemWeapon.ShotCount = itemWeapon.ShotCount + 1;
@@ -177,14 +177,14 @@ public class Mod_OnEvent_Buff : Mod
     {
         // REQ_Burn and the legendary flags are compared against this true value, so each test only
         // asks whether the flag is set.
-        bool flag = true;
+        bool isSet = true;
         Mod_OnEvent_Buff modOnEventBuff = this;
         if (!OnCrit || !ClassCheck(item) || !RollCheck(item, Chance))
             return;
         tempItem = item;
         // With REQ_Burn set, the buff is dropped unless the crit target is present and already
         // burning.
-        if (REQ_Burn == flag)
+        if (REQ_Burn == isSet)
         {
             if (target)
             {
@@ -202,9 +202,9 @@ public class Mod_OnEvent_Buff : Mod
         }
         // The legendary options replace the normal buff: max attacks comes first, then free
         // attack, and TriggerBuff runs only when neither is set.
-        if (BUFF_LEGENDARY_MaxAttacks == flag)
+        if (BUFF_LEGENDARY_MaxAttacks == isSet)
             modOnEventBuff.BuffMaxAttacks(item, item.GetOwnerCombatClone());
-        else if (BUFF_LEGENDARY_FreeAttack == flag)
+        else if (BUFF_LEGENDARY_FreeAttack == isSet)
             BuffFreeAttack(item, item.GetOwnerCombatClone());
         else
             modOnEventBuff.TriggerBuff(item.GetOwnerCombatClone());
@@ -365,10 +365,10 @@ public class Mod_OnEvent_Buff : Mod
                     SyndromeManager.GetInstance().ApplySyndrome("CHEAT_DEATH", item.GetOwnerCombatClone());
                     // buff_amount is a fraction of max health with a minimum of 1. For example,
                     // 0.25 of 80 gives 20.
-                    float num = victim.GetMaxHealth() * buff_amount;
-                    if (num < 1)
-                        num = 1;
-                    return num;
+                    float health = victim.GetMaxHealth() * buff_amount;
+                    if (health < 1)
+                        health = 1;
+                    return health;
                 }
                 return 0;
             }
@@ -388,12 +388,11 @@ public class Mod_OnEvent_Buff : Mod
             if (!CM)
                 CM = CombatManager.GetInstance();
             Character[] characterArray = CM.GetPlayerAndNpcArray();
-            int num = 0;
-            Character[] characterArray2 = characterArray;
-            for (int index = characterArray2.Length; num < index; ++num)
+            int i = 0;
+            for (int index = characterArray.Length; i < index; ++i)
             {
-                if (characterArray2[num])
-                    modOnEventBuff.DoBuff(characterArray2[num]);
+                if (characterArray[i])
+                    modOnEventBuff.DoBuff(characterArray[i]);
             }
         }
         else
@@ -404,12 +403,12 @@ public class Mod_OnEvent_Buff : Mod
     {
         // REQ_Stealth is compared against this true value. Null, dead and unstealthed targets are
         // logged and skipped.
-        bool flag = true;
+        bool isSet = true;
         if (!c)
             Debug.Log(RuntimeServices.op_Addition(c, " is null"));
         else if (!c.GetIsAlive())
             Debug.Log(RuntimeServices.op_Addition(c, " is dead"));
-        else if (REQ_Stealth == flag && c.gameObject.GetComponent<EFFECT_Stealth>() == null)
+        else if (REQ_Stealth == isSet && c.gameObject.GetComponent<EFFECT_Stealth>() == null)
         {
             Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " requires Stealth on caster and "), c), " is NOT Stealthed"), c.gameObject);
         }
@@ -430,55 +429,53 @@ public class Mod_OnEvent_Buff : Mod
                         character.GetBattleIcon().SetBattleSprite(owner.GetBattleSprite());
                     }
                     Character[] mobArray = CombatManager.GetInstance().GetMobArray();
-                    int num = 0;
-                    Character[] characterArray = mobArray;
-                    for (int index = characterArray.Length; num < index; ++num)
+                    int i = 0;
+                    for (int index = mobArray.Length; i < index; ++i)
                     {
-                        if (characterArray[num] && characterArray[num].GetMobBattleAi())
-                            characterArray[num].GetMobBattleAi().SetThreatFor(character, characterArray[num].GetMobBattleAi().GetThreatForTarget(c));
+                        if (mobArray[i] && mobArray[i].GetMobBattleAi())
+                            mobArray[i].GetMobBattleAi().SetThreatFor(character, mobArray[i].GetMobBattleAi().GetThreatForTarget(c));
                     }
                 }
             }
-            // num1 is the amount actually applied. When stacking, it adds the amounts of existing
+            // appliedAmount is the amount actually applied. When stacking, it adds the amounts of existing
             // effects with the same internal name, clamped to buff_stackAmountMax. For example,
             // 0.1 on top of 0.2 with a cap of 0.25 gives 0.25.
-            float num1 = buff_amount;
-            Effect effect1 = null;
+            float appliedAmount = buff_amount;
+            Effect effect = null;
             if (buff_internalName != string.Empty)
             {
                 Effect[] components = c.gameObject.GetComponents<Effect>();
-                int num = 0;
-                Effect[] effectArray = components;
-                for (int index = effectArray.Length; num < index; ++num)
+                int i = 0;
+                for (int index = components.Length; i < index; ++i)
                 {
-                    if (effectArray[num] && effectArray[num].internal_name != string.Empty && effectArray[num].internal_name == buff_internalName)
+                    if (components[i] && components[i].internal_name != string.Empty && components[i].internal_name == buff_internalName)
                     {
                         if (buff_stacks)
                         {
-                            num1 += effectArray[num].amount;
+                            appliedAmount += components[i].amount;
                             // For negative amounts the cap is a floor: totals at or below it are
                             // raised to it. For example, -0.1 plus -0.2 with a cap of -0.25 gives
                             // -0.25.
                             if (buff_amount > 0)
                             {
-                                if (num1 >= buff_stackAmountMax)
-                                    num1 = buff_stackAmountMax;
+                                if (appliedAmount >= buff_stackAmountMax)
+                                    appliedAmount = buff_stackAmountMax;
                             }
-                            else if (buff_amount < 0 && num1 <= buff_stackAmountMax)
-                                num1 = buff_stackAmountMax;
+                            else if (buff_amount < 0 && appliedAmount <= buff_stackAmountMax)
+                                appliedAmount = buff_stackAmountMax;
                         }
                         // Old effects with the same name are removed whether or not they stack, so
                         // the new one replaces them.
-                        effectArray[num].RemoveEffect();
+                        components[i].RemoveEffect();
                     }
                 }
             }
             if (GAIN_Stealth)
             {
-                // Stealth is initialised on its own here and is never used for effect1's later
-                // Init, because effect1 is overwritten or left only in the regeneration branch.
+                // Stealth is initialised on its own here and is never used for effect's later
+                // Init, because effect is overwritten or left only in the regeneration branch.
                 EFFECT_Stealth effectStealth = c.gameObject.AddComponent<EFFECT_Stealth>();
-                effect1 = effectStealth;
+                effect = effectStealth;
                 effectStealth.caster = c;
                 effectStealth.target = c;
                 effectStealth.ignoreDamageFirstTurn = true;
@@ -497,34 +494,32 @@ public class Mod_OnEvent_Buff : Mod
                 {
                     Character[] playerArray = CombatManager.GetInstance().GetPlayerArray();
                     Character character = null;
-                    int num = 0;
-                    Character[] characterArray = playerArray;
-                    for (int index = characterArray.Length; num < index; ++num)
+                    int i = 0;
+                    for (int index = playerArray.Length; i < index; ++i)
                     {
-                        if (characterArray[num] && characterArray[num].GetIsAlive())
+                        if (playerArray[i] && playerArray[i].GetIsAlive())
                         {
-                            if (characterArray[num].GetHealth() < characterArray[num].GetMaxHealth())
+                            if (playerArray[i].GetHealth() < playerArray[i].GetMaxHealth())
                             {
                                 if (!character)
-                                    character = characterArray[num];
-                                else if (characterArray[num].GetHealth() < character.GetHealth())
-                                    character = characterArray[num];
+                                    character = playerArray[i];
+                                else if (playerArray[i].GetHealth() < character.GetHealth())
+                                    character = playerArray[i];
                             }
                         }
                     }
                     if (!character)
                     {
-                        Character[] characterArray1 = CombatManager.GetInstance().GetPlayerAndNpcArray();
-                        int num3 = 0;
-                        Character[] characterArray2 = characterArray1;
-                        for (int index = characterArray2.Length; num3 < index; ++num3)
+                        Character[] playerAndNpcArray = CombatManager.GetInstance().GetPlayerAndNpcArray();
+                        int j = 0;
+                        for (int index = playerAndNpcArray.Length; j < index; ++j)
                         {
-                            if (characterArray2[num3] && characterArray2[num3].GetIsAlive() && characterArray2[num3].GetHealth() < characterArray2[num3].GetMaxHealth())
+                            if (playerAndNpcArray[j] && playerAndNpcArray[j].GetIsAlive() && playerAndNpcArray[j].GetHealth() < playerAndNpcArray[j].GetMaxHealth())
                             {
                                 if (!character)
-                                    character = characterArray2[num3];
-                                else if (characterArray2[num3].GetHealth() < character.GetHealth())
-                                    character = characterArray2[num3];
+                                    character = playerAndNpcArray[j];
+                                else if (playerAndNpcArray[j].GetHealth() < character.GetHealth())
+                                    character = playerAndNpcArray[j];
                             }
                         }
                     }
@@ -536,69 +531,69 @@ public class Mod_OnEvent_Buff : Mod
             else
             {
                 // Barriers only come from elemental-damage triggers and are sized as damage taken
-                // times num1. For example, 40 damage times 0.5 gives a barrier of 20.
+                // times appliedAmount. For example, 40 damage times 0.5 gives a barrier of 20.
                 if (GAIN_Barrier && OnTakeElementalDamage != ElementType.Null)
-                    CreateBarrierOn(c, (int) (incomingDamage * num1));
-                // When several stat flags are set, only the last effect added is kept in effect1
+                    CreateBarrierOn(c, (int) (incomingDamage * appliedAmount));
+                // When several stat flags are set, only the last effect added is kept in effect
                 // and initialised. Earlier ones stay on the character uninitialised.
                 if (BUFF_Hit)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModHitChance>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModHitChance>();
                 if (BUFF_TuCosts)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModTuCosts>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModTuCosts>();
                 if (BUFF_Crit)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModCrit>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModCrit>();
                 if (BUFF_Dodge)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModDodge>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModDodge>();
                 if (BUFF_Threat)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ThreatBoost>();
+                    effect = c.gameObject.AddComponent<EFFECT_ThreatBoost>();
                 if (BUFF_DmgTaken)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModDamageTaken>();
                 if (BUFF_DmgDealt)
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+                    effect = c.gameObject.AddComponent<EFFECT_ModDamageCaused>();
                 if (BUFF_Resistance)
                 {
-                    effect1 = c.gameObject.AddComponent<EFFECT_ModResistance>();
-                    (effect1 as EFFECT_ModResistance).ModResistanceTo(ElementType, num1);
+                    effect = c.gameObject.AddComponent<EFFECT_ModResistance>();
+                    (effect as EFFECT_ModResistance).ModResistanceTo(ElementType, appliedAmount);
                 }
                 if (REGEN_Shield)
                 {
                     // Instant gains destroy any stat effect added above, so they take precedence
                     // over the timed buffs.
-                    if (effect1)
-                        UnityEngine.Object.Destroy(effect1);
-                    // Uses the raw buff_amount, not the stacked num1.
+                    if (effect)
+                        UnityEngine.Object.Destroy(effect);
+                    // Uses the raw buff_amount, not the stacked appliedAmount.
                     c.Inventory.GetShield().RestorePip((int) buff_amount);
                     c.UpdateTab();
                 }
                 if (REGEN_Health)
                 {
-                    if (effect1)
-                        UnityEngine.Object.Destroy(effect1);
+                    if (effect)
+                        UnityEngine.Object.Destroy(effect);
                     // A fraction of max health, or of the incoming damage on elemental triggers,
                     // with a minimum of 1. For example, 0.1 of 75 truncates to 7.
-                    int num2 = (int) (c.GetMaxHealth() * num1);
+                    int healAmount = (int) (c.GetMaxHealth() * appliedAmount);
                     if (OnTakeElementalDamage != ElementType.Null)
-                        num2 = (int) (incomingDamage * num1);
-                    if (num2 < 1)
-                        num2 = 1;
-                    c.RestoreHealth(num2, buff_displayName);
+                        healAmount = (int) (incomingDamage * appliedAmount);
+                    if (healAmount < 1)
+                        healAmount = 1;
+                    c.RestoreHealth(healAmount, buff_displayName);
                     c.UpdateTab();
                 }
                 if (GAIN_VoidEnergy)
                 {
-                    if (effect1)
-                        UnityEngine.Object.Destroy(effect1);
+                    if (effect)
+                        UnityEngine.Object.Destroy(effect);
                     PASSIVE_VoidEnergy component = c.gameObject.GetComponent<PASSIVE_VoidEnergy>();
                     if (component)
-                        component.SM_AddVoidEnergy_Safe((int) num1);
+                        component.SM_AddVoidEnergy_Safe((int) appliedAmount);
                 }
                 if (GAIN_ForceEnergy)
                 {
-                    if (effect1)
-                        UnityEngine.Object.Destroy(effect1);
+                    if (effect)
+                        UnityEngine.Object.Destroy(effect);
                     PASSIVE_ForceEnergy component = c.gameObject.GetComponent<PASSIVE_ForceEnergy>();
                     if (component)
-                        component.SM_AddForceEnergy((int) num1);
+                        component.SM_AddForceEnergy((int) appliedAmount);
                 }
                 if (BUFF_TuInstant)
                 {
@@ -613,17 +608,17 @@ public class Mod_OnEvent_Buff : Mod
                     c.GetBattleIcon().AdjustTu((int) (Mathf.Round(c.Inventory.GetWeapon().TUCost / 5 * buff_amount) * 5));
                     c.GetBattleIcon().UpdateTuDisplay();
                 }
-                if (effect1)
+                if (effect)
                 {
                     // The internal name is copied so later triggers can find, stack and replace
                     // this effect.
-                    effect1.internal_name = buff_internalName;
+                    effect.internal_name = buff_internalName;
                     if (buff_displayName != string.Empty)
-                        effect1.display_name = buff_displayName;
+                        effect.display_name = buff_displayName;
                     if (buff_displayNameShort != string.Empty)
-                        effect1.display_nameShort = buff_displayNameShort;
-                    effect1.isPersistent = buff_isPersistent;
-                    effect1.Init(c, c, num1, buff_duration);
+                        effect.display_nameShort = buff_displayNameShort;
+                    effect.isPersistent = buff_isPersistent;
+                    effect.Init(c, c, appliedAmount, buff_duration);
                 }
             }
         }

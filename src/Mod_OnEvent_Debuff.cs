@@ -267,8 +267,8 @@ public class Mod_OnEvent_Debuff : Mod
 	}
 	void HealthDamageTarget(InventoryItem i, Character t)
 	{
-		var i2 = i as Item_Weapon;
-		if(!i2){return;}
+		var weapon = i as Item_Weapon;
+		if(!weapon){return;}
 		if(!t){return;}
 		if(!t.GetIsMob()){return;}
 		if(!t.GetIsAlive()){return;}
@@ -277,13 +277,13 @@ public class Mod_OnEvent_Debuff : Mod
 
 		t.SetDamageSource(debuff_displayName);
 		print(t+" takes "+Mathf.Round(t.GetMaxHealth() * debuff_amount)+" health damage");
-		t.TakeDamage(i2.GetOwnerCombatClone(), t.GetMaxHealth() * debuff_amount, false, false, false, i2.elementType);
+		t.TakeDamage(weapon.GetOwnerCombatClone(), t.GetMaxHealth() * debuff_amount, false, false, false, weapon.elementType);
 	}
 	void BleedTarget(InventoryItem i, Character t)
 	{
-		var i2 = i as Item_Weapon;
-		if(!i2){return;}
-		tempItem = i2;
+		var weapon = i as Item_Weapon;
+		if(!weapon){return;}
+		tempItem = weapon;
 		if(!t){return;}
 		if(!t.GetIsAlive()){return;}
 		if(!t.GetIsMob()){return;}
@@ -313,7 +313,7 @@ public class Mod_OnEvent_Debuff : Mod
 
 
 		var e = t.gameObject.AddComponent<EFFECT_Bleed>();
-		e.caster = i2.GetOwnerCombatClone();
+		e.caster = weapon.GetOwnerCombatClone();
 		e.target = t;
 		e.internal_name = "LEGENDARY_SLIVER_BLEED";
 		e.showAsDebuff = true;

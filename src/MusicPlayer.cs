@@ -973,9 +973,9 @@ public class MusicPlayer : MonoBehaviour
 	/// Entering battle silences ambience and explore but does not stop them. Leaving battle does
 	/// not bring volume back; the outro or hacking completion methods do that.
 	/// </summary>
-	public virtual void Set_InBattle (bool flag)
+	public virtual void Set_InBattle (bool value)
 	{
-		inBattle = flag;
+		inBattle = value;
 		
 		if(inBattle)
 		{

@@ -167,8 +167,8 @@ public class NPCA_Charger_ShieldCharge : MobAbility_Combat
 		dmgMax = _casterWeapon.DamageMax;
 		Character[] mobs = CombatManagerScript.GetMobArray();
 		int j = 0;
-		int len2 = mobs.Length;
-		for( ; j < len2; ++j ) {
+		int mobCount = mobs.Length;
+		for( ; j < mobCount; ++j ) {
 			if( mobs[ j ] ) {
 				_target = mobs[ j ];
 				float damage = Random.Range( dmgMin, dmgMax );
@@ -192,8 +192,8 @@ public class NPCA_Charger_ShieldCharge : MobAbility_Combat
 		if( level >= 3 ) {
 			Character[] npcs = CombatManagerScript.GetPlayerAndNpcArray();
 			int k = 0;
-			int len3 = npcs.Length;
-			for( ; k < len3; ++k ) {
+			int npcCount = npcs.Length;
+			for( ; k < npcCount; ++k ) {
 				if( npcs[ k ] && npcs[ k ] != _caster ) {
 					EFFECT_Summoned summonedAbility = ((EFFECT_Summoned)(npcs[ k ].gameObject.GetComponent( typeof( EFFECT_Summoned ) )));
 					// Only constructs tagged ENGINEER_CONSTRUCT are healed, and their Duration is
