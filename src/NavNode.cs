@@ -221,9 +221,9 @@ public class NavNode : MonoBehaviour
 		}
 
 
-		foreach (NavNode n2 in presetLinks)
+		foreach (NavNode link in presetLinks)
 		{
-			n = n2;
+			n = link;
 
 			// Skip if n is null
 			if (!n)
@@ -260,9 +260,9 @@ public class NavNode : MonoBehaviour
 		{
 			NavNode[] nodes = Cartographer.GetNavNodesArray();
 			
-			foreach (NavNode n2 in nodes)
+			foreach (NavNode node in nodes)
 			{
-				n = n2;
+				n = node;
 
 				// Skip if n is null
 				if (n == this || n == null)
@@ -366,9 +366,9 @@ public class NavNode : MonoBehaviour
 		{
 			List<NavNode> allNodes = _room.GetNavNodes();
 		
-			foreach (NavNode n2 in allNodes)
+			foreach (NavNode node in allNodes)
 			{
-				n = n2;
+				n = node;
 
 				// Skip if n is null
 				if (n == this || n == null)
@@ -613,12 +613,12 @@ public class NavNode : MonoBehaviour
 		}
 
 		// These extra objects are revealed even when useMiniMapTile is false.
-		foreach (GameObject obj in MiniMapEnables)
+		foreach (GameObject miniMapObject in MiniMapEnables)
 		{
 			
-			if (obj)
+			if (miniMapObject)
 			{
-				obj.SetActive(true);
+				miniMapObject.SetActive(true);
 			}
 		}
 	}
@@ -774,12 +774,12 @@ public class NavNode : MonoBehaviour
 	/// </summary>
 	private void DrawDoorCheck()
 	{
-		bool flag = true;
+		bool isInternal = true;
 
 		if (CanHaveDoor())
 		{
 			Gizmos.color = Color.green;
-			if (internalDoor == flag)
+			if (internalDoor == isInternal)
 				Gizmos.DrawSphere(transform.position, 6);
 			else
 				Gizmos.DrawSphere(transform.position, 12);
@@ -991,7 +991,7 @@ public class NavNode : MonoBehaviour
 	}
 
 	// Flags or unflags a node to block a certain direction of movement
-	public virtual void SetBlockedMovement_Enter(Vector3 worldDirection, bool flag)
+	public virtual void SetBlockedMovement_Enter(Vector3 worldDirection, bool blocked)
 	{
 		// What direction is this in respect to our node?
 		Vector3 localDir = transform.InverseTransformDirection(worldDirection);
@@ -999,19 +999,19 @@ public class NavNode : MonoBehaviour
 		Vector3 direc = localDir;
 		if (direc == new Vector3(1.0f, 0.0f, 0.0f))
 		{
-			Block_Move_Xpos = flag;
+			Block_Move_Xpos = blocked;
 		}
 		else if (direc == new Vector3(-1.0f, 0.0f, 0.0f))
 		{
-			Block_Move_Xneg = flag;
+			Block_Move_Xneg = blocked;
 		}
 		else if (direc == new Vector3(0.0f, 0.0f, 1.0f))
 		{
-			Block_Move_Zpos = flag;
+			Block_Move_Zpos = blocked;
 		}
 		else if (direc == new Vector3(0.0f, 0.0f, -1.0f))
 		{
-			Block_Move_Zneg = flag;
+			Block_Move_Zneg = blocked;
 		}
 	}
 
@@ -1104,14 +1104,14 @@ public class NavNode : MonoBehaviour
 		return spawnMob;
 	}
 	
-	public virtual void SetSpawnMob(bool flag)
+	public virtual void SetSpawnMob(bool value)
 	{
-		spawnMob = flag;
+		spawnMob = value;
 	}
 	///////////////////////////////////////////////////////////////////////////////////////////////
-	public virtual void BlockMob(bool flag)
+	public virtual void BlockMob(bool block)
 	{
-		FLAG_blockMobEnter = flag;
+		FLAG_blockMobEnter = block;
 	}
 	
 	public bool isOccupied = false;

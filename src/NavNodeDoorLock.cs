@@ -119,7 +119,7 @@ public class NavNode_DoorLock : MonoBehaviour
 
 	public virtual void OnDestroy()
 	{
-		bool flag = true;
+		bool isSet = true;
 		// Sets the flag so that SM_Unlock, called from here, does not run Destroy on an object
 		// that is already being destroyed.
 		if (!destroyed)
@@ -136,7 +136,7 @@ public class NavNode_DoorLock : MonoBehaviour
 		{
 			return;
 		}
-		if ((object)GetType() != null && Game.IsLeavingMission == flag)
+		if ((object)GetType() != null && Game.IsLeavingMission == isSet)
 		{
 			return;
 		}
@@ -165,12 +165,12 @@ public class NavNode_DoorLock : MonoBehaviour
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(MessageTargets);
 				while (enumerator.MoveNext())
 				{
-					object obj = enumerator.Current;
-					if (!(obj is GameObject))
+					object item = enumerator.Current;
+					if (!(item is GameObject))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+						item = RuntimeServices.Coerce(item, typeof(GameObject));
 					}
-					gameObject = (GameObject)obj;
+					gameObject = (GameObject)item;
 					if ((bool)gameObject)
 					{
 						gameObject.SendMessage(OnUnlockMessage, SendMessageOptions.DontRequireReceiver);
@@ -210,12 +210,12 @@ public class NavNode_DoorLock : MonoBehaviour
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(MessageTargets);
 				while (enumerator.MoveNext())
 				{
-					object obj = enumerator.Current;
-					if (!(obj is GameObject))
+					object item = enumerator.Current;
+					if (!(item is GameObject))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+						item = RuntimeServices.Coerce(item, typeof(GameObject));
 					}
-					gameObject = (GameObject)obj;
+					gameObject = (GameObject)item;
 					if ((bool)gameObject)
 					{
 						gameObject.SendMessage(OnLockMessage, SendMessageOptions.DontRequireReceiver);

@@ -36,9 +36,9 @@ public class NavNode_MobBlocker : MonoBehaviour
         }
     }
 
-    public virtual void SM_SetBlockNode(bool flag)
+    public virtual void SM_SetBlockNode(bool block)
     {
-        if (flag)
+        if (block)
         {
             nodeToBlock.FLAG_blockMobEnter = true;
         }
@@ -50,10 +50,10 @@ public class NavNode_MobBlocker : MonoBehaviour
 
     public virtual void OnDestroy()
     {
-        bool flag = true;
+        bool isSet = true;
         // Leaving or quitting skips both the destruction log and the unblock, so teardown does not
         // change node state.
-        if ((object)GetType() != null && (Game.IsLeavingMission == flag || Game.IsQuitting == flag))
+        if ((object)GetType() != null && (Game.IsLeavingMission == isSet || Game.IsQuitting == isSet))
         {
             return;
         }

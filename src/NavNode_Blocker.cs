@@ -95,9 +95,9 @@ public class NavNode_Blocker : MonoBehaviour
 			Destroy( mapMarker );
 	}
 
-	public virtual void SM_SetBlockNode( bool flag )
+	public virtual void SM_SetBlockNode( bool block )
 	{
-		if ( flag )
+		if ( block )
 			Block();
 		else
 			Unblock();
@@ -166,11 +166,11 @@ public class NavNode_Blocker : MonoBehaviour
 
 	public virtual void OnDestroy()
 	{
-		bool flag = true;
+		bool isSet = true;
 		// The node is left as it is when leaving a mission or quitting the game.
-		if ( typeof( Game ) != null && Game.IsLeavingMission == flag )
+		if ( typeof( Game ) != null && Game.IsLeavingMission == isSet )
 			return;
-		if ( typeof( Game ) != null && Game.IsQuitting == flag )
+		if ( typeof( Game ) != null && Game.IsQuitting == isSet )
 			return;
 
 		if ( typeof( Game ) != null && Game.GetMap() )

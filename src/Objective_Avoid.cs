@@ -141,8 +141,8 @@ public class Objective_Avoid : MissionObjective
 	
 	private void SpawnInteractive(Map map)
 	{
-		QuestProp obj = Object.Instantiate(_targetInteractivePrefab);
-		InteractiveProp prop = obj.GetComponent<InteractiveProp>();
+		QuestProp questProp = Object.Instantiate(_targetInteractivePrefab);
+		InteractiveProp prop = questProp.GetComponent<InteractiveProp>();
 		if (prop != null)
 		{
 			prop.AddListener(this);
@@ -170,7 +170,7 @@ public class Objective_Avoid : MissionObjective
 		{
 			// The chosen placeholder is locked so nothing else replaces the prop.
 			int index = Random.Range(0, candidateClosets.Count);
-			candidateClosets[index].PlaceProp(obj.gameObject);
+			candidateClosets[index].PlaceProp(questProp.gameObject);
 			candidateClosets[index].CanBeReplaced = false;
 			candidateClosets.RemoveAt(index);
 		}		

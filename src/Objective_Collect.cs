@@ -99,22 +99,22 @@ public class Objective_Collect : MissionObjective
                 {
                     itemData.item = inventoryItem;
                     UnityRuntimeServices.Update(enumerator, itemData);
-                    System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
-                    while (enumerator2.MoveNext())
+                    System.Collections.IEnumerator targetEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
+                    while (targetEnumerator.MoveNext())
                     {
-                        InventoryItem targetItem = (InventoryItem)RuntimeServices.Coerce(enumerator2.Current, typeof(InventoryItem));
+                        InventoryItem targetItem = (InventoryItem)RuntimeServices.Coerce(targetEnumerator.Current, typeof(InventoryItem));
                         // Only the first target carrying this tag is replaced; the break after the
                         // container loop ends the target search as well.
                         if (targetItem && targetItem.HasTag(itemData.itemTag))
                         {
-                            System.Collections.IEnumerator enumerator3 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetContainers);
-                            while (enumerator3.MoveNext())
+                            System.Collections.IEnumerator containerEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetContainers);
+                            while (containerEnumerator.MoveNext())
                             {
-                                LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(enumerator3.Current, typeof(LootContainer));
+                                LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(containerEnumerator.Current, typeof(LootContainer));
                                 if (lootContainer && lootContainer.HasItem(targetItem))
                                 {
                                     InteractiveProp interactiveProp = lootContainer.gameObject.GetComponent<InteractiveProp>();
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
                                     if (interactiveProp)
                                     {
                                         // The container's contents are already in the player's
@@ -124,14 +124,14 @@ public class Objective_Collect : MissionObjective
                                     // Removing from TargetItems while it is being enumerated only
                                     // works because the loop breaks right after.
                                     TargetItems.Remove(targetItem);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
                                     lootContainer.RemoveItem(targetItem);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
                                     lootContainer.Close();
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
                                     UnityEngine.Object.Destroy(targetItem.gameObject);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
                                     break;
                                 }
                             }
@@ -346,7 +346,7 @@ public class Objective_Collect : MissionObjective
             _numberToCollect = validPropsList.Count;
         }
         System.Collections.Generic.List<Room> containerRooms = new System.Collections.Generic.List<Room>();
-        for (int num = 0; num < _numberToCollect; num++)
+        for (int i = 0; i < _numberToCollect; i++)
         {
             // Only the first pick comes from objectiveSeed; after that, each pick comes from the
             // running seed, which is incremented.
@@ -369,7 +369,7 @@ public class Objective_Collect : MissionObjective
                 {
                     // Needs _targetItemPrefabs to hold at least _numberToCollect entries when no
                     // single prefab is set.
-                    inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefabs[num]);
+                    inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefabs[i]);
                 }
                 lootContainer.UseForQuestItems();
                 lootContainer.AddItem(inventoryItem);
@@ -379,10 +379,10 @@ public class Objective_Collect : MissionObjective
                 // The tag combines the loop index and the original mission seed, e.g.
                 // "OBJECTIVE_2_" followed by the seed, so it stays stable across saves of the same
                 // mission.
-                inventoryItem.AddTag(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", num), "_"), this._mission.GetOriginalMissionSeed()));
+                inventoryItem.AddTag(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", i), "_"), this._mission.GetOriginalMissionSeed()));
                 MissionObjectiveItemData missionObjectiveItemData = new MissionObjectiveItemData();
                 missionObjectiveItemData.item = inventoryItem;
-                missionObjectiveItemData.itemTag = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", num), "_"), this._mission.GetOriginalMissionSeed());
+                missionObjectiveItemData.itemTag = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", i), "_"), this._mission.GetOriginalMissionSeed());
                 MissionObjectiveItemDatas.Add(missionObjectiveItemData);
                 lootContainer.gameObject.GetComponent<InteractiveProp>().AddListener(this);
                 room.AddDiscoverListener(lootContainer.gameObject);
@@ -404,60 +404,60 @@ public class Objective_Collect : MissionObjective
         }
         // Each neighbour is gathered once, so a room next to two containers is raised only once.
         System.Collections.Generic.List<Room> linkedRooms = new System.Collections.Generic.List<Room>();
-        System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
-        while (enumerator2.MoveNext())
+        System.Collections.IEnumerator containerRoomEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
+        while (containerRoomEnumerator.MoveNext())
         {
-            Room containerRoom = (Room)RuntimeServices.Coerce(enumerator2.Current, typeof(Room));
+            Room containerRoom = (Room)RuntimeServices.Coerce(containerRoomEnumerator.Current, typeof(Room));
             containerRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.target_increase_min, this.target_increase_max + 1));
-            UnityRuntimeServices.Update(enumerator2, containerRoom);
+            UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
             UnityEngine.Random.seed = ((int)(this.seed));
             this.seed += 1;
             System.Collections.Generic.List<Room> connectedRooms = containerRoom.GetLinkedRooms();
-            UnityRuntimeServices.Update(enumerator2, containerRoom);
-            System.Collections.IEnumerator enumerator3 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(connectedRooms);
-            while (enumerator3.MoveNext())
+            UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
+            System.Collections.IEnumerator connectedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(connectedRooms);
+            while (connectedEnumerator.MoveNext())
             {
-                Room connectedRoom = (Room)RuntimeServices.Coerce(enumerator3.Current, typeof(Room));
+                Room connectedRoom = (Room)RuntimeServices.Coerce(connectedEnumerator.Current, typeof(Room));
                 // Container rooms are left out here because they already got the larger increase.
                 if (!linkedRooms.Contains(connectedRoom) && !containerRooms.Contains(connectedRoom))
                 {
                     linkedRooms.Add(connectedRoom);
-                    UnityRuntimeServices.Update(enumerator3, connectedRoom);
+                    UnityRuntimeServices.Update(connectedEnumerator, connectedRoom);
                 }
             }
             if (this.DEBUG_threatSpam)
             {
                 containerRoom.name = RuntimeServices.op_Addition(containerRoom.name, RuntimeServices.op_Addition("_PRI_THREAT_ ", containerRoom.GetThreat()));
-                UnityRuntimeServices.Update(enumerator2, containerRoom);
+                UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
             }
         }
-        System.Collections.IEnumerator enumerator4 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(linkedRooms);
-        while (enumerator4.MoveNext())
+        System.Collections.IEnumerator linkedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(linkedRooms);
+        while (linkedEnumerator.MoveNext())
         {
-            Room linkedRoom = (Room)RuntimeServices.Coerce(enumerator4.Current, typeof(Room));
-            System.Collections.IEnumerator enumerator5 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
-            while (enumerator5.MoveNext())
+            Room linkedRoom = (Room)RuntimeServices.Coerce(linkedEnumerator.Current, typeof(Room));
+            System.Collections.IEnumerator otherContainerEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
+            while (otherContainerEnumerator.MoveNext())
             {
-                Room otherContainerRoom = (Room)RuntimeServices.Coerce(enumerator5.Current, typeof(Room));
+                Room otherContainerRoom = (Room)RuntimeServices.Coerce(otherContainerEnumerator.Current, typeof(Room));
                 // This check repeats the exclusion above; a null linkedRoom is skipped by the test
                 // below.
                 if (linkedRoom == otherContainerRoom)
                 {
                     linkedRoom = null;
-                    UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                    UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                     break;
                 }
             }
             if ((bool)linkedRoom)
             {
                 linkedRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.adjacent_increase_min, this.adjacent_increase_max + 1));
-                UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                 UnityEngine.Random.seed = ((int)(this.seed));
                 this.seed += 1;
                 if (this.DEBUG_threatSpam)
                 {
                     linkedRoom.name = RuntimeServices.op_Addition(linkedRoom.name, RuntimeServices.op_Addition("_ADJ_THREAT_ ", linkedRoom.GetThreat()));
-                    UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                    UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                 }
             }
         }
@@ -493,7 +493,7 @@ public class Objective_Collect : MissionObjective
         // A failed objective never reports complete.
         if (!IsFailed())
         {
-            int num = 0;
+            int collected = 0;
             PlayerInventory inventory = Game.GetPlayerInfo().Inventory;
             System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
             while (enumerator.MoveNext())
@@ -501,14 +501,14 @@ public class Objective_Collect : MissionObjective
                 InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
                 if ((bool)inventoryItem && inventory.Contains(inventoryItem))
                 {
-                    num += 1;
+                    collected += 1;
                 }
             }
             // The cached count is read later by GetProgressText and Log.
-            this._numberCollected = num;
+            this._numberCollected = collected;
             // Compared against the number of items actually placed, not _numberToCollect, so a
             // container with no LootContainer does not block completion.
-            if (num >= TargetItems.Count)
+            if (collected >= TargetItems.Count)
             {
                 // The end event fires only on the first call that finds the objective complete.
                 if (!this._isComplete && !RuntimeServices.EqualityOperator(_endEvent, null))

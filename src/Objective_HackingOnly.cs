@@ -303,8 +303,8 @@ public class Objective_HackingOnly : MissionObjective
 				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(HackMap.instance.Nodes_Security);
 				while (enumerator.MoveNext())
 				{
-					object obj = enumerator.Current;
-					HackNode hackNode = (HackNode)RuntimeServices.Coerce(obj, typeof(HackNode));
+					object item = enumerator.Current;
+					HackNode hackNode = (HackNode)RuntimeServices.Coerce(item, typeof(HackNode));
 					if (hackNode != null && !hackNode.cleared)
 					{
 						BREACH_nodes.Add(hackNode);
@@ -410,8 +410,8 @@ public class Objective_HackingOnly : MissionObjective
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(BREACH_nodes);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				HackNode hackNode = (HackNode)RuntimeServices.Coerce(obj, typeof(HackNode));
+				object item = enumerator.Current;
+				HackNode hackNode = (HackNode)RuntimeServices.Coerce(item, typeof(HackNode));
 				// Breached nodes drop off the map as they are cleared; the list itself is never
 				// pruned.
 				if (hackNode != null && !hackNode.cleared)

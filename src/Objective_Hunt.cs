@@ -78,13 +78,13 @@ public class Objective_Hunt : MissionObjective
 	{
 		string text = string.Empty;
 		// A single roll picks one of three roughly equal phrasings.
-		float num = UnityEngine.Random.value;
-		if (num <= 0.33f)
+		float roll = UnityEngine.Random.value;
+		if (roll <= 0.33f)
 		{
 			text += TextFormatter.CapitalizeFirst(ArticleWord() + SubjectWord()) + " is hiding out at " + map.DisplayName + ", under " + targetFaction.Name + "'s care. ";
 			text += assigningFaction.Name + " needs a word with them, so bring 'em in.";
 		}
-		else if (num <= 0.66f)
+		else if (roll <= 0.66f)
 		{
 			text += assigningFaction.Name + " would like you to " + ActionWord() + " " + ArticleWord() + SubjectWord() + ". ";
 			text += targetFaction.Name + " has them stashed at " + map.DisplayName + ".  Go get them.";
@@ -101,7 +101,7 @@ public class Objective_Hunt : MissionObjective
 	public override string Debriefing(Faction assigningFaction, Faction targetFaction, Map map, bool passed, Mission m)
 	{
 		string text = string.Empty;
-		float num = UnityEngine.Random.value;
+		float roll = UnityEngine.Random.value;
 		if (passed)
 		{
 			// A preset debriefing text takes priority over the randomly chosen lines. The same
@@ -110,12 +110,12 @@ public class Objective_Hunt : MissionObjective
 			{
 				return _debriefing_win;
 			}
-			if (num <= 0.33f)
+			if (roll <= 0.33f)
 			{
 				// Text in square brackets is inline colour markup; [-] ends the colour.
 				text += "[72caee]" + assigningFaction.Name + ":[-] We're so glad to hear form " + ArticleWord() + SubjectWord() + ", crawler.  Many thanks.";
 			}
-			else if (num <= 0.66f)
+			else if (roll <= 0.66f)
 			{
 				text += "[72caee]" + assigningFaction.Name + ":[-] Much appreciated, crawler.";
 			}
@@ -131,11 +131,11 @@ public class Objective_Hunt : MissionObjective
 			{
 				return _debriefing_fail;
 			}
-			if (num <= 0.33f)
+			if (roll <= 0.33f)
 			{
 				text += "[72caee]" + assigningFaction.Name + ":[-] " + TextFormatter.CapitalizeFirst(ArticleWord() + SubjectWord()) + " must feel so lost out there, crawler.";
 			}
-			else if (num <= 0.66f)
+			else if (roll <= 0.66f)
 			{
 				text += "[72caee]" + assigningFaction.Name + ":[-] If your failure doesn't keep you up at night, maybe our bounty hunters will.";
 			}
@@ -201,10 +201,10 @@ public class Objective_Hunt : MissionObjective
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(room.GetLinkedRooms());
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			Room room2 = (Room)RuntimeServices.Coerce(obj, typeof(Room));
-			room2.AdjustThreatLevel(UnityEngine.Random.Range(adjacent_increase_min, adjacent_increase_max + 1));
-			UnityRuntimeServices.Update(enumerator, room2);
+			object item = enumerator.Current;
+			Room linkedRoom = (Room)RuntimeServices.Coerce(item, typeof(Room));
+			linkedRoom.AdjustThreatLevel(UnityEngine.Random.Range(adjacent_increase_min, adjacent_increase_max + 1));
+			UnityRuntimeServices.Update(enumerator, linkedRoom);
 		}
 	}
 
@@ -214,9 +214,9 @@ public class Objective_Hunt : MissionObjective
 		gameObject.transform.parent = base.transform;
 		_targetFoundEvent = gameObject.AddComponent<EventClass>();
 		_targetFoundEvent.mainText = SubjectWord() + " was hiding out in this room.";
-		GameObject gameObject2 = new GameObject("Option_Exit");
-		gameObject2.transform.parent = gameObject.transform;
-		EventOption_Default eventOption_Default = gameObject2.AddComponent<EventOption_Default>();
+		GameObject exitOption = new GameObject("Option_Exit");
+		exitOption.transform.parent = gameObject.transform;
+		EventOption_Default eventOption_Default = exitOption.AddComponent<EventOption_Default>();
 		eventOption_Default.mainText = "Head back to the ship.";
 		eventOption_Default.exitOnSelect = true;
 		// The found event has one option, and choosing it exits the event.
