@@ -52,10 +52,10 @@ public class OnEnable_SetActive : MonoBehaviour
     private IEnumerator SetTargets_Delay()
     {
         var length = targets.Length;
-        var num = 0;
-        while (num < length)
+        var i = 0;
+        while (i < length)
         {
-            GameObject gameObject = targets[num];
+            GameObject gameObject = targets[i];
             if (gameObject)
             {
                 if (destroyTargets)
@@ -66,7 +66,7 @@ public class OnEnable_SetActive : MonoBehaviour
                 if (delay > 0.0) yield return new WaitForSeconds(delay);
             }
 
-            num++;
+            i++;
         }
     }
 

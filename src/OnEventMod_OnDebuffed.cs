@@ -14,18 +14,18 @@ public class OnEventMod_OnDebuffed : OnEventMod
     /// </summary>
     public override void Event_OnDebuffed(InventoryItem i, Character target, Effect effect)
     {
-        bool flag = true;
+        bool isSet = true;
         if (!(Reference != null) || !(effect != null))
             return;
         if (!effect.isDebuff)
             return;
         bool condition = false;
         // Only a positive TU cost change counts as a slow.
-        if (this.onSlow == flag && effect as EFFECT_ModTuCosts != null && (effect as EFFECT_ModTuCosts).amount > 0.0)
+        if (this.onSlow == isSet && effect as EFFECT_ModTuCosts != null && (effect as EFFECT_ModTuCosts).amount > 0.0)
             condition = true;
-        if (this.onBlind == flag && effect as EFFECT_ModHitChance != null && (effect as EFFECT_ModHitChance).effectType == EffectType.Blind)
+        if (this.onBlind == isSet && effect as EFFECT_ModHitChance != null && (effect as EFFECT_ModHitChance).effectType == EffectType.Blind)
             condition = true;
-        if (this.onBurn == flag && effect.effectType == EffectType.Burn)
+        if (this.onBurn == isSet && effect.effectType == EffectType.Burn)
         {
             Debug.Log("Incoming burn!");
             condition = true;

@@ -218,11 +218,11 @@ public class PASSIVE_AdaptiveArmor : Effect
 
 	public override float IncomingAttack(Character attacker, float damage, ElementType type)
 	{
-		float num = 0f;
+		float damageMod = 0f;
 		float result;
 		if (abilityLevel == 0)
 		{
-			result = num;
+			result = damageMod;
 		}
 		else
 		{
@@ -230,23 +230,23 @@ public class PASSIVE_AdaptiveArmor : Effect
 			// reduction.
 			if (doHeavy)
 			{
-				num = 0f - Mathf.Round(HEAVY_dmgReduction * damage);
+				damageMod = 0f - Mathf.Round(HEAVY_dmgReduction * damage);
 			}
 			if (doLight && LIGHT_evadeChance > 0)
 			{
 				// Roll is 1 to 100 inclusive, so LIGHT_evadeChance is a straight percentage.
-				int num2 = UnityEngine.Random.Range(1, 101);
-				if (num2 <= LIGHT_evadeChance)
+				int roll = UnityEngine.Random.Range(1, 101);
+				if (roll <= LIGHT_evadeChance)
 				{
-					num = 0f - damage;
+					damageMod = 0f - damage;
 					cms.CreatePopUpMessageFloating(_caster, "EVADE!");
 				}
 			}
 			if (doMedium && MEDIUM_dmgReduction > 0f && !(_caster.GetHealthPercent() >= MEDIUM_hpThreshold))
 			{
-				num = 0f - Mathf.Round(MEDIUM_dmgReduction * damage);
+				damageMod = 0f - Mathf.Round(MEDIUM_dmgReduction * damage);
 			}
-			result = num;
+			result = damageMod;
 		}
 		return result;
 	}

@@ -41,8 +41,8 @@ public class PASSIVE_ChaosModel : Effect
 		{
 			// Returns a negative multiple of 5 from -5 down to -5 × stunMod, so stunMod 3 gives
 			// -5, -10 or -15.
-			int num = UnityEngine.Random.Range(1, stunMod + 1) * 5;
-			result = -num;
+			int stunAmount = UnityEngine.Random.Range(1, stunMod + 1) * 5;
+			result = -stunAmount;
 		}
 		return result;
 	}
@@ -76,9 +76,9 @@ public class PASSIVE_ChaosModel : Effect
 				{
 					// Each debuff is cleansed with the chance that one 1–100 roll does not exceed
 					// another, about half the time.
-					int num = UnityEngine.Random.Range(1, 101);
-					int num2 = UnityEngine.Random.Range(1, 101);
-					if (num2 <= num)
+					int roll = UnityEngine.Random.Range(1, 101);
+					int otherRoll = UnityEngine.Random.Range(1, 101);
+					if (otherRoll <= roll)
 					{
 						effect.Cleanse();
 						UnityRuntimeServices.Update(enumerator, effect);
@@ -158,14 +158,14 @@ public class PASSIVE_ChaosModel : Effect
 
 	public override void Shutdown()
 	{
-		bool flag = true;
+		bool alive = true;
 		PASSIVE_ChaosModel self = this;
 		if (abilityLevel <= 0)
 		{
 			return;
 		}
 		// At level 3, a live caster hits one random mob when it shuts down.
-		if (abilityLevel >= 3 && (bool)caster && caster.GetIsAlive() == flag && (bool)CombatManager.GetInstance() && (bool)reference)
+		if (abilityLevel >= 3 && (bool)caster && caster.GetIsAlive() == alive && (bool)CombatManager.GetInstance() && (bool)reference)
 		{
 			Character randomMob = CombatManager.GetInstance().GetRandomMob();
 			if ((bool)randomMob)
@@ -173,7 +173,7 @@ public class PASSIVE_ChaosModel : Effect
 				reference.ShutdownAttack(randomMob, caster);
 			}
 		}
-		if ((bool)caster && caster.GetIsAlive() == flag && dmgBoost > 0f)
+		if ((bool)caster && caster.GetIsAlive() == alive && dmgBoost > 0f)
 		{
 			print("CM: Negating boost on shutdown");
 			caster.UpdateDamageMod(0f - dmgBoost);

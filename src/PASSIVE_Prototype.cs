@@ -119,7 +119,7 @@ public class PASSIVE_Prototype : MonoBehaviour
         mal_RandomStealth = p.mal_RandomStealth;
         mal_CannibalizeCode = p.mal_CannibalizeCode;
         MalfunctionItem mi;
-        MalfunctionItem mi2;
+        MalfunctionItem copy;
         var enumerator = UnityRuntimeServices.GetEnumerator(p.malfunctions);
         while (enumerator.MoveNext())
         {
@@ -128,12 +128,12 @@ public class PASSIVE_Prototype : MonoBehaviour
             {
                 // New items are created so this list shares no MalfunctionItem objects with the
                 // source. Only Title and Description are copied.
-                mi2 = new MalfunctionItem();
-                mi2.Title = mi.Title;
+                copy = new MalfunctionItem();
+                copy.Title = mi.Title;
                 UnityRuntimeServices.Update(enumerator, mi);
-                mi2.Description = mi.Description;
+                copy.Description = mi.Description;
                 UnityRuntimeServices.Update(enumerator, mi);
-                malfunctions.Add(mi2);
+                malfunctions.Add(copy);
             }
         }
     }
@@ -155,19 +155,19 @@ public class PASSIVE_Prototype : MonoBehaviour
             mal_RandomStealth = e.mal_RandomStealth;
             mal_CannibalizeCode = e.mal_CannibalizeCode;
             MalfunctionItem mi;
-            MalfunctionItem mi2;
+            MalfunctionItem copy;
             var enumerator = UnityRuntimeServices.GetEnumerator(e.malfunctions);
             while (enumerator.MoveNext())
             {
                 mi = (MalfunctionItem)RuntimeServices.Coerce(enumerator.Current, typeof(MalfunctionItem));
                 if (((mi) != null))
                 {
-                    mi2 = new MalfunctionItem();
-                    mi2.Title = mi.Title;
+                    copy = new MalfunctionItem();
+                    copy.Title = mi.Title;
                     UnityRuntimeServices.Update(enumerator, mi);
-                    mi2.Description = mi.Description;
+                    copy.Description = mi.Description;
                     UnityRuntimeServices.Update(enumerator, mi);
-                    malfunctions.Add(mi2);
+                    malfunctions.Add(copy);
                 }
             }
         }
@@ -185,13 +185,13 @@ public class PASSIVE_Prototype : MonoBehaviour
 
     public new void AccumulateErrors()
     {
-        var flag = true;
+        var isSet = true;
         // The base error growth is added even when the character is missing or dead. The bonus
         // below needs a live character.
         Global_Malfunction += _baseErrorGen;
-        if (((character) && character.GetIsAlive() == flag))
+        if (((character) && character.GetIsAlive() == isSet))
         {
-            if (mal_CascadingErrors == flag)
+            if (mal_CascadingErrors == isSet)
             {
                 Global_Malfunction += 5;
                 Debug.Log("PROTO: Cascading Errors increased malfunction chance by 5%");
@@ -199,16 +199,16 @@ public class PASSIVE_Prototype : MonoBehaviour
             // The roll is compared with the base Global_Malfunction field, not the
             // GetGlobalMalfunction total. A roll of 0 passes even at zero chance. Stealth is only
             // added when none is present.
-            if (mal_RandomStealth == flag && UnityEngine.Random.Range(0, 101) <= Global_Malfunction)
+            if (mal_RandomStealth == isSet && UnityEngine.Random.Range(0, 101) <= Global_Malfunction)
             {
-                var e2 = character.gameObject.GetComponent<EFFECT_Stealth>();
-                if ((!e2))
+                var stealth = character.gameObject.GetComponent<EFFECT_Stealth>();
+                if ((!stealth))
                 {
                     Debug.Log("PROTO: Random Stealth put proto into stealth!");
-                    e2 = character.gameObject.AddComponent<EFFECT_Stealth>();
-                    e2.caster = character;
-                    e2.target = character;
-                    e2.Init();
+                    stealth = character.gameObject.AddComponent<EFFECT_Stealth>();
+                    stealth.caster = character;
+                    stealth.target = character;
+                    stealth.Init();
                 }
             }
         }
@@ -216,10 +216,10 @@ public class PASSIVE_Prototype : MonoBehaviour
 
     public new void SM_DeathBlow(Character victim)
     {
-        var flag = true;
+        var alive = true;
         // This heals 10% of max health rounded, so 84 max health gives 8.4, which becomes 8. The
         // roll uses the same 0..100 check against the base chance as Random Stealth.
-        if (mal_CannibalizeCode && UnityEngine.Random.Range(0, 101) <= Global_Malfunction && ((character) && character.GetIsAlive() == flag))
+        if (mal_CannibalizeCode && UnityEngine.Random.Range(0, 101) <= Global_Malfunction && ((character) && character.GetIsAlive() == alive))
         {
             Debug.Log("PROTO: Cannibalize Code healed proto for " + Mathf.Round(character.GetMaxHealth() * 0.1f));
             character.RestoreHealth((int)Mathf.Round(character.GetMaxHealth() * .1f), "Cannibalize Code");
@@ -266,7 +266,7 @@ public class PASSIVE_Prototype : MonoBehaviour
 
     public new IEnumerator SM_StartTurn()
     {
-        var flag = true;
+        var isSet = true;
         if (!isSafetyOn && ((character) && character.GetIsAlive()))
         {
             // The previous running total is removed before the grown total is applied, so the
@@ -290,7 +290,7 @@ public class PASSIVE_Prototype : MonoBehaviour
         }
         // Full Auto boosting runs whether or not the character is alive, unlike the Safety
         // Protocols block above. The coroutine waits one second before changing TU costs.
-        if (isFullAutoOn == flag)
+        if (isFullAutoOn == isSet)
         {
             yield return new WaitForSeconds(1);
             character.UpdateTuCostMod(-_tuBoostTotal);
@@ -302,11 +302,11 @@ public class PASSIVE_Prototype : MonoBehaviour
         {
             cms.CreateMessage(character.GetName() + " is growing stronger! ", (1));
         }
-        if (isSafetyOn == flag && isFullAutoOn == flag)
+        if (isSafetyOn == isSet && isFullAutoOn == isSet)
         {
             cms.CreateMessage(character.GetName() + " is gaining speed! ", (1));
         }
-        if (!isSafetyOn && isFullAutoOn == flag)
+        if (!isSafetyOn && isFullAutoOn == isSet)
         {
             cms.CreateMessage(character.GetName() + " is growing stronger and gaining speed! ", (1));
         }
@@ -332,11 +332,11 @@ public class PASSIVE_Prototype : MonoBehaviour
         AccumulateErrors();
     }
 
-    public new void Set_FullAuto(bool flag)
+    public new void Set_FullAuto(bool enable)
     {
-        var flag2 = true;
-        isFullAutoOn = flag;
-        if (isFullAutoOn == flag2)
+        var isSet = true;
+        isFullAutoOn = enable;
+        if (isFullAutoOn == isSet)
         {
             Malfunction_FullAuto = 0;
             _tuBoostTotal = 0;
@@ -367,9 +367,9 @@ public class PASSIVE_Prototype : MonoBehaviour
     {
     }
 
-    public new void Set_SafetyProtocols(bool flag)
+    public new void Set_SafetyProtocols(bool enable)
     {
-        var flag2 = true;
+        var isSet = true;
         if ((!character))
         {
             return;
@@ -378,7 +378,7 @@ public class PASSIVE_Prototype : MonoBehaviour
         {
             return;
         }
-        isSafetyOn = flag;
+        isSafetyOn = enable;
         if (!isSafetyOn)
         {
             Malfunction_SafetyProtocols = 0;
@@ -388,7 +388,7 @@ public class PASSIVE_Prototype : MonoBehaviour
             // at once through SM_StartTurn.
             StartCoroutine(SM_StartTurn());
         }
-        if (isSafetyOn == flag2)
+        if (isSafetyOn == isSet)
         {
             SafetyProtocol_Ref.PrototypeStunned();
             // The boosts are stripped while the totals are still known. With persist set, they are
@@ -583,7 +583,7 @@ public class PASSIVE_Prototype : MonoBehaviour
 
     public new bool MalfunctionResolution(Ability a, int error)
     {
-        var flag = true;
+        var isSet = true;
         if ((bool)a)
         {
             COREDUMP_crashCount += 1;
@@ -608,7 +608,7 @@ public class PASSIVE_Prototype : MonoBehaviour
             malCheck.target = character;
             malCheck.Init();
         }
-        if (malCheck.ShutdownCheck() == flag)
+        if (malCheck.ShutdownCheck() == isSet)
         {
             if ((bool)a)
                 a.PrototypeMalfunctionShutdown();

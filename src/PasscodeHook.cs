@@ -21,20 +21,20 @@ public class PasscodeHook : MonoBehaviour
 	public virtual void SM_SetPasscode(string code)
 	{
 		EventClass eventClass = gameObject.GetComponent<EventClass>();
-		EventOption[] array = eventClass.options;
-		int num = 0;
-		int length = array.Length;
+		EventOption[] options = eventClass.options;
+		int i = 0;
+		int length = options.Length;
 		for (;;)
 		{
-			if (num >= length)
+			if (i >= length)
 			{
 				break;
 			}
-			EventOption eventOption = array[num];
+			EventOption eventOption = options[i];
 			// Options without an SM_SetUnlockCode receiver are skipped rather than raising an
 			// error.
 			eventOption.SendMessage("SM_SetUnlockCode", code, SendMessageOptions.DontRequireReceiver);
-			num++;
+			i++;
 		}
 	}
 

@@ -24,18 +24,18 @@ public class PassphraseHook : MonoBehaviour
 	public virtual void SM_SetPasscode(string code)
 	{
 		EventClass eventClass = gameObject.GetComponent<EventClass>();
-		EventOption[] array = eventClass.options;
-		int num = 0;
-		int length = array.Length;
+		EventOption[] options = eventClass.options;
+		int i = 0;
+		int length = options.Length;
 		for (;;)
 		{
-			if (num >= length)
+			if (i >= length)
 			{
 				break;
 			}
-			EventOption eventOption = array[num];
+			EventOption eventOption = options[i];
 			eventOption.SendMessage("SM_SetUnlockCode", code, SendMessageOptions.DontRequireReceiver);
-			num++;
+			i++;
 		}
 	}
 
@@ -44,27 +44,27 @@ public class PassphraseHook : MonoBehaviour
 		EventClass eventClass = gameObject.GetComponent<EventClass>();
 		string text = string.Empty;
 		text = PassPhrase.GetWord(index);
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-		array.Push(text);
-		EventOption[] array2 = eventClass.options;
-		int num = 0;
-		int length = array2.Length;
+		UnityScript.Lang.Array usedWords = new UnityScript.Lang.Array();
+		usedWords.Push(text);
+		EventOption[] options = eventClass.options;
+		int i = 0;
+		int length = options.Length;
 		for (;;)
 		{
-			if (num >= length)
+			if (i >= length)
 			{
 				break;
 			}
-			EventOption eventOption = array2[num];
+			EventOption eventOption = options[i];
 			if (text != null)
 			{
 				eventOption.SendMessage("SM_SetUnlockCode", text, SendMessageOptions.DontRequireReceiver);
 			}
-			string wordExcluding = PassPhrase.GetWordExcluding(index, array);
+			string wordExcluding = PassPhrase.GetWordExcluding(index, usedWords);
 			eventOption.SendMessage("SM_SetOptionCode", wordExcluding, SendMessageOptions.DontRequireReceiver);
 			// Recording each word makes the next option's word distinct from it.
-			array.Push(wordExcluding);
-			num++;
+			usedWords.Push(wordExcluding);
+			i++;
 		}
 		(eventClass.options[UnityEngine.Random.Range(0, eventClass.options.Length)] as EventOption_StringCompare).SM_SetOptionCode(text);
 	}

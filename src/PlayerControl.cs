@@ -351,17 +351,17 @@ public class PlayerControl : MonoBehaviour
 	/// when empty) until it is switched off or blocked. A speed above zero overrides the walking
 	/// speed while the push lasts.
 	/// </summary>
-	public virtual void SetForcedMovement(bool flag, string direction, float overrideSpeed)
+	public virtual void SetForcedMovement(bool forced, string direction, float overrideSpeed)
 	{
-		forcedMovement = flag;
+		forcedMovement = forced;
 		forcedDirection = direction ?? string.Empty;
 
-		if (flag && overrideSpeed > 0)
+		if (forced && overrideSpeed > 0)
 		{
 			Mover.SetOverrideSpeed(overrideSpeed);
 			forcedSpeedSet = true;
 		}
-		else if (!flag && forcedSpeedSet)
+		else if (!forced && forcedSpeedSet)
 		{
 			Mover.ClearOverrideSpeed();
 			forcedSpeedSet = false;
@@ -399,10 +399,10 @@ public class PlayerControl : MonoBehaviour
 	/// Closing the event hands the player back to exploring when the event owned the state. An
 	/// event that asked to maintain the lock leaves the player locked; the flag is used up then.
 	/// </summary>
-	public virtual void EventToggle(bool flag)
+	public virtual void EventToggle(bool inEvent)
 	{
-		InEvent = flag;
-		if (flag) return;
+		InEvent = inEvent;
+		if (inEvent) return;
 		if (MaintainPlayerLock)
 		{
 			MaintainPlayerLock = false;
@@ -431,29 +431,29 @@ public class PlayerControl : MonoBehaviour
 	/// Stops the player walking (turning and looking still work), e.g. while an elevator carries
 	/// the player.
 	/// </summary>
-	public virtual void LockMovement(bool flag)
+	public virtual void LockMovement(bool locked)
 	{
-		movementLocked = flag;
+		movementLocked = locked;
 	}
 
 	/// <summary>
 	/// Set while a script relocates the player; the controller takes no input and handles no
 	/// arrival of its own until it is cleared.
 	/// </summary>
-	public virtual void SetIsBeingMoved(bool flag)
+	public virtual void SetIsBeingMoved(bool beingMoved)
 	{
-		isBeingMoved = flag;
-		if (flag) arrivalPending = false;
+		isBeingMoved = beingMoved;
+		if (beingMoved) arrivalPending = false;
 	}
 
-	public virtual void SetCinematicMode(bool flag)
+	public virtual void SetCinematicMode(bool cinematic)
 	{
-		cinematicMode = flag;
+		cinematicMode = cinematic;
 	}
 
-	public virtual void SetLooking(bool flag)
+	public virtual void SetLooking(bool looking)
 	{
-		isLooking = flag;
+		isLooking = looking;
 	}
 
 	public virtual bool IsMoving()
@@ -575,24 +575,24 @@ public class PlayerControl : MonoBehaviour
 
 	// ------------------------------------------------------------------ camera settings
 
-	public virtual void SetBloom(bool flag)
+	public virtual void SetBloom(bool enable)
 	{
-		if (bloom) bloom.enabled = flag;
+		if (bloom) bloom.enabled = enable;
 	}
 
 	/// <summary>
 	/// The fog shows only when the map has fog of its own to apply.
 	/// </summary>
-	public virtual void SetGlobalFog(bool flag)
+	public virtual void SetGlobalFog(bool enable)
 	{
 		if (!globalFog) return;
 		Map map = Game.GetMap();
-		globalFog.enabled = flag && map && map.SetFog(globalFog);
+		globalFog.enabled = enable && map && map.SetFog(globalFog);
 	}
 
-	public virtual void SetAntialias(bool flag)
+	public virtual void SetAntialias(bool enable)
 	{
-		if (antialias) antialias.enabled = flag;
+		if (antialias) antialias.enabled = enable;
 	}
 
 	public virtual void UpdateFoV(float fov)
