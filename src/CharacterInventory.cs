@@ -23,7 +23,6 @@ public class CharacterInventory : MonoBehaviour
 	/// </summary>
 	public virtual void SetOwner(Character owner)
 	{
-		CharacterInventory characterInventory = this;
 		_owner = owner;
 		SetItemOwner(_weapon, _owner);
 		SetItemOwner(_armor, _owner);
@@ -62,14 +61,13 @@ public class CharacterInventory : MonoBehaviour
 	/// </summary>
 	public virtual InventoryItem Equip(InventoryItem item, bool isPreview, bool isSilent)
 	{
-		CharacterInventory characterInventory = this;
 		// Uses Unity's object truth test, so a destroyed item counts as missing and yields null.
 		if (!(bool)item)
 		{
 			return null;
 		}
 		InventoryItem inventoryItem = null;
-		bool flag = false;
+		bool slotMatched = false;
 		// A locked inventory hands the item straight back and changes nothing, though the gear
 		// achievement check still runs.
 		if (isLocked)
@@ -83,29 +81,29 @@ public class CharacterInventory : MonoBehaviour
 			{
 				inventoryItem = GetWeapon();
 				_weapon = (item is Item_Weapon ? ((Item_Weapon)item) : null);
-				flag = true;
+				slotMatched = true;
 			}
 			else if (item.Type == InventoryItem.ItemType.Armor)
 			{
 				inventoryItem = GetArmor();
 				_armor = (item is Item_Armor ? ((Item_Armor)item) : null);
-				flag = true;
+				slotMatched = true;
 			}
 			else if (item.Type == InventoryItem.ItemType.Shield)
 			{
 				inventoryItem = GetShield();
 				_shield = (item is Item_Shield ? ((Item_Shield)item) : null);
-				flag = true;
+				slotMatched = true;
 			}
 			else if (item.Type == InventoryItem.ItemType.Accessory)
 			{
 				inventoryItem = GetAccessory();
 				_accessory = (item is Item_Accessory ? ((Item_Accessory)item) : null);
-				flag = true;
+				slotMatched = true;
 			}
 			// Only runs when the type matched a known slot; other types change nothing and return
 			// null.
-			if (flag) {
+			if (slotMatched) {
 				// The old item is unequipped before the new one is equipped so its effects are
 				// removed first.
 				if ((bool)inventoryItem) {
@@ -131,7 +129,7 @@ public class CharacterInventory : MonoBehaviour
 				if (!isPreview && !isSilent) MusicPlayer.GetInstance().PlayUiSound("event:/ui/hud_equip");
 			}
 		}
-		characterInventory.CheckEquipAchievements();
+		CheckEquipAchievements();
 		return inventoryItem;
 	}
 

@@ -89,11 +89,11 @@ public class CharacterLeveling : MonoBehaviour
 
     public virtual int GetNextLevelXP(int currentLevel)
     {
-        var num = 0;
+        var nextLevelXP = 0;
         // Out-of-range levels return 0 instead of throwing.
         if (currentLevel > 0 && currentLevel <= levelXpChart.Length)
-            num = levelXpChart[currentLevel - 1];
-        return num;
+            nextLevelXP = levelXpChart[currentLevel - 1];
+        return nextLevelXP;
     }
 
     /// <summary>
@@ -101,16 +101,16 @@ public class CharacterLeveling : MonoBehaviour
     /// </summary>
     public virtual int GetLevel(float currentXP)
     {
-        var num = 0;
+        var thresholdsReached = 0;
         for (var index = 0; index < levelXpChart.Length; index += 1)
         {
             if (currentXP >= levelXpChart[index])
-                num += 1;
+                thresholdsReached += 1;
             else
                 break;
         }
 
-        return num + 1;
+        return thresholdsReached + 1;
     }
 
     /// <summary>

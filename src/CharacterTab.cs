@@ -129,11 +129,11 @@ public class CharacterTab : UnityEngine.MonoBehaviour
 			}
 		}
 
-		var enumerator7 = _shieldPipIcons.GetEnumerator();
+		var enumerator = _shieldPipIcons.GetEnumerator();
 
-		while (enumerator7.MoveNext())
+		while (enumerator.MoveNext())
 		{
-			ShieldPipIcon icon = enumerator7.Current;
+			ShieldPipIcon icon = enumerator.Current;
 
 			if (icon)
 			{
@@ -427,12 +427,12 @@ public class CharacterTab : UnityEngine.MonoBehaviour
 		return returnValue;
 	}
 
-	public virtual void SetBarrier(bool flag)
+	public virtual void SetBarrier(bool active)
 	{
 		if (isHacking && barrierHack)
-			barrierHack.SetActive(flag);
+			barrierHack.SetActive(active);
 		else if (barrier)
-			barrier.SetActive(flag);
+			barrier.SetActive(active);
 	}
 
 	/// <summary>

@@ -46,20 +46,18 @@ public class CoffeeMachine : MonoBehaviour
 
     public virtual void Start()
     {
-        CoffeeMachine coffeeMachine1 = this;
         if (!(bool)MP)
             MP = MusicPlayer.GetInstance();
         if (!(bool)IP)
             IP = this.gameObject.GetComponent<InteractiveProp>();
-        StartCoroutine(coffeeMachine1.Init());
+        StartCoroutine(Init());
     }
 
     public virtual void Update()
     {
-        bool flag = true;
-        if (isLive == flag)
+        if (isLive)
         {
-            if (doSignOn == flag)
+            if (doSignOn)
             {
                 // lerp counts seconds, so a full fade takes one second whatever the frame rate;
                 // with deltaTime 0.02 it ends after 50 frames.
@@ -82,7 +80,7 @@ public class CoffeeMachine : MonoBehaviour
             }
             // Both fades share lerp, so starting one while the other runs continues from the
             // current count rather than from zero.
-            if (doSignOff == flag)
+            if (doSignOff)
             {
                 lerp += Time.deltaTime;
                 tempColor = Color.Lerp(onColor, offColor, lerp);

@@ -73,17 +73,16 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	protected virtual void OnPlayerCharacterDied(PlayerCharacter character, PlayerCharacter[] players, Character[] mobs, Character[] npcs)
 	{
-		bool flag = true;
-		PlayerCharacter[] array = players;
-		foreach (Character character2 in array)
+		bool allPlayersDead = true;
+		foreach (Character player in players)
 		{
-			if (character2.GetIsAlive())
+			if (player.GetIsAlive())
 			{
-				flag = false;
+				allPlayersDead = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allPlayersDead)
 		{
 			_combatStatus = CombatStatus.Lost;
 		}
@@ -95,17 +94,16 @@ public class CombatController : MonoBehaviour
 	protected virtual void OnMobDied(Character character, PlayerCharacter[] players, Character[] mobs, Character[] npcs)
 	{
 		_xpReward += GetXpForMob(character);
-		bool flag = true;
-		Character[] array = mobs;
-		foreach (Character character2 in array)
+		bool allMobsDead = true;
+		foreach (Character mob in mobs)
 		{
-			if (character2.GetIsAlive())
+			if (mob.GetIsAlive())
 			{
-				flag = false;
+				allMobsDead = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allMobsDead)
 		{
 			_combatStatus = CombatStatus.Won;
 		}
@@ -129,32 +127,32 @@ public class CombatController : MonoBehaviour
 		}
 		else
 		{
-			int num = CharacterLeveling.GetInstance().GetNextLevelXP(mob._mobLevel);
-			if (num < 1)
+			int xp = CharacterLeveling.GetInstance().GetNextLevelXP(mob._mobLevel);
+			if (xp < 1)
 			{
-				num = 1;
+				xp = 1;
 			}
-			num = (int)(num * mobXpBase);
-			num = (int)(num + num * mob.MobXPMod);
+			xp = (int)(xp * mobXpBase);
+			xp = (int)(xp + xp * mob.MobXPMod);
 			float a = 1f;
 			if ((bool)PI)
 			{
 				// From the third playthrough the scale gets 10 more, so level-based reductions
 				// reach the 0.5 floor more slowly. Mathf.Lerp clamps, so mobs at or above the
 				// scale get half XP.
-				float num2 = 30 * PI.GetPlaythroughIndex();
+				float levelScale = 30 * PI.GetPlaythroughIndex();
 				if (PI.GetPlaythroughIndex() >= 3)
 				{
-					num2 += 10f;
+					levelScale += 10f;
 				}
-				a = Mathf.Lerp(1f, 0.5f, mob._mobLevel / num2);
+				a = Mathf.Lerp(1f, 0.5f, mob._mobLevel / levelScale);
 			}
-			num = (int)(num * a);
-			if (num < 1)
+			xp = (int)(xp * a);
+			if (xp < 1)
 			{
-				num = 1;
+				xp = 1;
 			}
-			result = num;
+			result = xp;
 		}
 		return result;
 	}

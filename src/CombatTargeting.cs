@@ -82,9 +82,9 @@ public class CombatTargeting : MonoBehaviour {
 	[NonSerialized]
 	static CombatTargeting _instance = null;
 
-	public void SetHotswapInspect(bool flag) {
-		SetOptionsMode(flag);
-		isHackingHotswap = flag;
+	public void SetHotswapInspect(bool isInspecting) {
+		SetOptionsMode(isInspecting);
+		isHackingHotswap = isInspecting;
 	}
 
 	public void BTN_CancelHotswapMenu() {
@@ -139,12 +139,12 @@ public class CombatTargeting : MonoBehaviour {
 		return false;
 	}
 
-	public void SetIgnoreMouseUp(bool flag) {
-		ignoreMouseup = flag;
+	public void SetIgnoreMouseUp(bool ignore) {
+		ignoreMouseup = ignore;
 	}
 
-	public void SetOptionsMode(bool flag) {
-		optionsMode = flag;
+	public void SetOptionsMode(bool isOn) {
+		optionsMode = isOn;
 	}
 
 	public bool GetIsEyeXTargeting() {
@@ -389,12 +389,12 @@ public class CombatTargeting : MonoBehaviour {
 		}
 	}
 
-	public void UpdateMobArray(Character[] array) {
-		mobArray = array;
+	public void UpdateMobArray(Character[] mobs) {
+		mobArray = mobs;
 	}
 
-	public void SetState(string flag) {
-		state = flag;
+	public void SetState(string newState) {
+		state = newState;
 	}
 
 	public string GetState() {
@@ -432,17 +432,17 @@ public class CombatTargeting : MonoBehaviour {
 		keyTarget = null;
 	}
 
-	public void ToggleMobColliders(bool flag) {
+	public void ToggleMobColliders(bool isOn) {
 		mobArray = CombatManagerScript.GetMobArray();
-		doUpdate = flag;
+		doUpdate = isOn;
 	}
 
-	public void ToggleMobColliders(Character ignore, bool flag) {
+	public void ToggleMobColliders(Character ignore, bool isOn) {
 		mobArray = CombatManagerScript.GetMobArray();
 		foreach(Character c in mobArray) {
 			if (c && c != ignore) {
 				Collider co = c.gameObject.GetComponent<Collider>();
-				if (co) co.enabled = flag;
+				if (co) co.enabled = isOn;
 			}
 		}
 	}

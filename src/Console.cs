@@ -89,8 +89,7 @@ public class Console : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
-		if (doPulse == flag)
+		if (doPulse)
 		{
 			// Pulse wins over flicker. Turning on pulse switches flicker off every frame.
 			doFlicker = false;
@@ -110,7 +109,7 @@ public class Console : MonoBehaviour
 			displayColor.a = tempIntensity;
 			Refresh();
 		}
-		if (doFlicker != flag)
+		if (!doFlicker)
 		{
 			return;
 		}
@@ -159,9 +158,8 @@ public class Console : MonoBehaviour
 
 	public virtual void OnDestroy()
 	{
-		bool flag = true;
 		// The materials are not destroyed when leaving or quitting.
-		if ((object)GetType() != null && (Game.IsLeavingMission == flag || Game.IsQuitting == flag))
+		if ((object)GetType() != null && (Game.IsLeavingMission || Game.IsQuitting))
 		{
 			return;
 		}
