@@ -74,9 +74,9 @@ public class Door : MonoBehaviour
 	}
 
     //audio control for shield barrier
-	private void ToggleShieldBarrierAudio(bool flag)
+	private void ToggleShieldBarrierAudio(bool isOn)
     {
-        if (flag)
+        if (isOn)
         {
             if (!MP) MP = MusicPlayer.GetInstance();
             if (MP != null)
@@ -574,15 +574,15 @@ public class Door : MonoBehaviour
         return islock;
     }
 
-    public virtual void SetDoorLock(bool flag)
+    public virtual void SetDoorLock(bool locked)
     {
-        SetDoorLock(flag, false);
+        SetDoorLock(locked, false);
     }
     
-    public virtual void SetDoorLock(bool flag, bool showBarrier)
+    public virtual void SetDoorLock(bool locked, bool showBarrier)
     {
-        isLocked = flag;
-        if (flag)
+        isLocked = locked;
+        if (locked)
         {
             lastColor = Light1.color;
             Light1.color = LightLockedColor;

@@ -79,14 +79,14 @@ public class EFFECT_Barrier : Effect
         Destroy(this);
     }
 
-    public virtual void SetDisplay(bool flag)
+    public virtual void SetDisplay(bool isShown)
     {
         if (!showBarrier) return;
 
         if (!character) character = gameObject.GetComponent<Character>();
         if (!tab) tab = character.GetTab();
 
-        if (tab) tab.SetBarrier(flag);
+        if (tab) tab.SetBarrier(isShown);
     }
 
     public virtual CharacterTab GetTab()

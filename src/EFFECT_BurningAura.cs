@@ -92,8 +92,8 @@ public class EFFECT_BurningAura : Effect
         {
             // Range(1,101) yields 1..100, so amount reads as a percent chance; 0 never procs and
             // 100 always does.
-            int num = Random.Range(1,101);
-            if (num <= amount)
+            int roll = Random.Range(1,101);
+            if (roll <= amount)
             {
                 if (reference)
                 {

@@ -86,8 +86,8 @@ public class EFFECT_CorruptAura : Effect
         if (victim)
         {
             // A roll of 1..100 against amount makes amount a percent chance.
-            int num = Random.Range(1, 101);
-            if (num <= amount)
+            int roll = Random.Range(1, 101);
+            if (roll <= amount)
             {
                 if (reference)
                 {

@@ -203,8 +203,8 @@ public class EFFECT_ElectricSkin : Effect
         if (procMaxPerTurn > 0 && procMax <= 0) return 0;
         if (attacker)
         {
-            int num = Random.Range(1, 101);
-            if (num <= amount)
+            int roll = Random.Range(1, 101);
+            if (roll <= amount)
             {
                 // With no limit, procMax stays 0 and this branch is skipped.
                 if (procMax > 0)

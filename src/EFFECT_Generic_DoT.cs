@@ -23,8 +23,7 @@ public class EFFECT_Generic_DoT : Effect
 
 	public override void Start()
 	{
-		EFFECT_Generic_DoT local = this;
-		local.Refresh();
+		this.Refresh();
 		base.Start();
 		this.CreateParticle();
 	}
@@ -52,7 +51,6 @@ public class EFFECT_Generic_DoT : Effect
 	/// </summary>
 	public override void Init(Character tar, Character cas, float dam, int dur)
 	{
-		bool flag = true;
 		this.isDebuff = true;
 		this.ParticleManagerScript = GameObject.Find("BattleBits").GetComponent<ParticleManager>();
 		this.duration = dur;
@@ -71,9 +69,9 @@ public class EFFECT_Generic_DoT : Effect
 		// from the amount, element and mode.
 		if (this.display_description == string.Empty)
 		{
-			if (this.countdown == flag)
+			if (this.countdown)
 			{
-				if (this.dealMaskingDamage == flag)
+				if (this.dealMaskingDamage)
 				{
 					this.display_description = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Deals ", Mathf.Round(this.amount)), " Masking damage after "), this.duration), " turns. ");
 				}
@@ -84,7 +82,7 @@ public class EFFECT_Generic_DoT : Effect
 			}
 			else
 			{
-				if (this.dealMaskingDamage == flag)
+				if (this.dealMaskingDamage)
 				{
 					this.display_description = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Deals ", Mathf.Round(this.amount)), " Masking damage each turn. ");
 				}
@@ -144,10 +142,9 @@ public class EFFECT_Generic_DoT : Effect
 
 	public override void TargetDied(Character t)
 	{
-		EFFECT_Generic_DoT local = this;
 		if (this.jumpWhenTargetDies)
 		{
-			local.Jump();
+			this.Jump();
 		}
 		base.TargetDied(t);
 	}
@@ -160,10 +157,9 @@ public class EFFECT_Generic_DoT : Effect
 	public override float EffectUpdate()
 	{
 		bool d = true;
-		EFFECT_Generic_DoT local = this;
 		// A missing or dead target removes the effect at once and returns a delay of 0.
 		this.duration--;
-		float num;
+		float delay;
 		if (this.target)
 		{
 			if (!this.target.GetIsAlive())
@@ -187,8 +183,8 @@ public class EFFECT_Generic_DoT : Effect
 			{
 				this.display_description = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Deals ", Mathf.Round(this.amount)), " "), this.elementType.ToString()), " damage after "), this.duration), " turns. ");
 			}
-			local.Refresh();
-			num = 0f;
+			this.Refresh();
+			delay = 0f;
 		}
 		else
 		{
@@ -253,12 +249,12 @@ public class EFFECT_Generic_DoT : Effect
 				}
 				else
 				{
-					local.Refresh();
+					this.Refresh();
 				}
 			}
-			num = 0.5f;
+			delay = 0.5f;
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	/// <summary>

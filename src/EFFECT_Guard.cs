@@ -79,17 +79,17 @@ public class EFFECT_Guard : Effect
 	{
 		this._duration--;
 		MonoBehaviour.print(Boo.Lang.Runtime.RuntimeServices.op_Addition("Guardian - duration remaining: ", this._duration));
-		float num;
+		float delay;
 		if (this._duration <= 0)
 		{
 			this.RemoveEffect();
-			num = this._effectDelay;
+			delay = this._effectDelay;
 		}
 		else
 		{
-			num = this._effectDelay;
+			delay = this._effectDelay;
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	/// <summary>

@@ -54,21 +54,21 @@ public class EFFECT_Heal : Effect
 
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.isTemp)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.target)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.target.GetIsAlive())
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else
 		{
@@ -89,14 +89,14 @@ public class EFFECT_Heal : Effect
 					// The target's tab is refreshed so the removed effect no longer shows there.
 					this.target.UpdateTab();
 				}
-				num = 0f;
+				delay = 0f;
 			}
 			else
 			{
-				num = 1f;
+				delay = 1f;
 			}
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	public override void RemoveEffect()

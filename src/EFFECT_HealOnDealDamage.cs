@@ -52,16 +52,16 @@ public class EFFECT_HealOnDealDamage : Effect
 
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.caster == null || this.target == null)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.caster.GetIsAlive() || !this.target.GetIsAlive())
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else
 		{
@@ -76,9 +76,9 @@ public class EFFECT_HealOnDealDamage : Effect
 			{
 				this.RemoveEffect();
 			}
-			num = 0f;
+			delay = 0f;
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	public override void SM_CausedHealthDamage(int healthDamage)

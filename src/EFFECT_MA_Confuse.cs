@@ -85,7 +85,6 @@ public class EFFECT_MA_Confuse : Effect
 
 	public override void SM_EffectLateUpdate()
 	{
-		EFFECT_MA_Confuse @this = this;
 		// The duration drops by one on each late update. A duration of 1, or 0 and below, ends on
 		// the first tick.
 		this.duration--;
@@ -95,7 +94,7 @@ public class EFFECT_MA_Confuse : Effect
 		}
 		else
 		{
-			@this.Refresh();
+			this.Refresh();
 		}
 	}
 
@@ -119,7 +118,6 @@ public class EFFECT_MA_Confuse : Effect
 
 	public override void RemoveEffect()
 	{
-		EFFECT_MA_Confuse @this = this;
 		if (this.target != null)
 		{
 			this.target.SetIsConfused(false);
@@ -132,7 +130,7 @@ public class EFFECT_MA_Confuse : Effect
 					this.cms.CreateMessage((this.target.GetName() +
 						(" is no longer confused.")), 1);
 				}
-				@this.ClearConfuse();
+				this.ClearConfuse();
 			}
 		}
 		UnityEngine.Object.Destroy(this);

@@ -36,7 +36,7 @@ public class EFFECT_Mimic : Effect
 
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.duration > 0)
 		{
 			this.duration--;
@@ -51,8 +51,8 @@ public class EFFECT_Mimic : Effect
 				this.caster.DoDeath();
 				this.RemoveEffect();
 				// Returns a delay of 1 so the reveal can play before the next action.
-				num = 1f;
-				return num;
+				delay = 1f;
+				return delay;
 			}
 			if (this.duration == 1)
 			{
@@ -63,7 +63,7 @@ public class EFFECT_Mimic : Effect
 				this.display_description = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Copying another program for ", this.duration), " turns...");
 			}
 		}
-		num = 0f;
-		return(float)num;
+		delay = 0f;
+		return(float)delay;
 	}
 }
