@@ -75,10 +75,10 @@ public class EFFECT_ModDamageTaken : Effect
 		// effect is removed on the next update.
 		if (this.fade != 0)
 		{
-			float num = this.amount;
+			float previousAmount = this.amount;
 			this.target.UpdateDamageTakenMod(-this.amount);
-			this.amount = num + this.fade;
-			if (!(num < 0))
+			this.amount = previousAmount + this.fade;
+			if (!(previousAmount < 0))
 			{
 				this.RemoveEffect();
 				return;

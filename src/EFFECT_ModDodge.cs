@@ -89,10 +89,10 @@ public class EFFECT_ModDodge : Effect
 	/// </summary>
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.isPersistent)
 		{
-			num = 0f;
+			delay = 0f;
 		}
 		else
 		{
@@ -106,9 +106,9 @@ public class EFFECT_ModDodge : Effect
 				}
 			}
 			this.RefreshDescription();
-			num = this._effectDelay;
+			delay = this._effectDelay;
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	public override void RemoveEffect()

@@ -67,14 +67,13 @@ public class EFFECT_ProtoBerserk : Effect
 
 	public override void SM_EffectLateUpdate()
 	{
-		bool flag = true;
 		// Duration counts down once per late update, so a duration of 3 expires on the third call.
 		duration--;
 		if (duration <= 0)
 		{
 			// RAMEnded is only reported when the target is still alive; the damage modifier is
 			// reverted either way in RemoveEffect.
-			if ((bool)reference && (bool)target && target.GetIsAlive() == flag)
+			if ((bool)reference && (bool)target && target.GetIsAlive())
 			{
 				reference.RAMEnded();
 			}

@@ -24,10 +24,10 @@ public class EFFECT_QuickStrikeStack : Effect{
     }
 
     //remove effect once its used
-    public virtual void SM_IsQuickStrikeAction(bool flag)
+    public virtual void SM_IsQuickStrikeAction(bool quickStrike)
     {
         bool isQuickStrike = true;
-        isQuickStrikeAction = flag;
+        isQuickStrikeAction = quickStrike;
         if (isQuickStrikeAction == isQuickStrike) 
         {
             return;

@@ -25,59 +25,59 @@ public class EFFECT_SafetyOnSelfStun : EFFECT_Stun
 		base.target = tar;
 		base.caster = cas;
 		internal_name = "PROTO_SELFSTUN";
-		int num = 0;
+		int stunResist = 0;
 		if ((bool)base.target)
 		{
 			StartCoroutine(this.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Other/Generic_StunEffectParticle_BattleIcon"), base.target._battleIconScript));
 			InventoryItem inventoryItem = default(InventoryItem);
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(base.target.Inventory.GetEquippedGear());
-			while (enumerator.MoveNext())
+			IEnumerator gearEnumerator = UnityRuntimeServices.GetEnumerator(base.target.Inventory.GetEquippedGear());
+			while (gearEnumerator.MoveNext())
 			{
-				object current = enumerator.Current;
-				if (!(current is InventoryItem))
+				object currentGear = gearEnumerator.Current;
+				if (!(currentGear is InventoryItem))
 				{
-					current = RuntimeServices.Coerce(current, typeof(InventoryItem));
+					currentGear = RuntimeServices.Coerce(currentGear, typeof(InventoryItem));
 				}
-				inventoryItem = (InventoryItem)current;
+				inventoryItem = (InventoryItem)currentGear;
 				if ((bool)inventoryItem)
 				{
-					num += inventoryItem.Mod_StunResist;
+					stunResist += inventoryItem.Mod_StunResist;
 					try
 					{
 					}
 					finally
 					{
-						UnityRuntimeServices.Update(enumerator, inventoryItem);
+						UnityRuntimeServices.Update(gearEnumerator, inventoryItem);
 					}
 				}
 			}
 			List<Effect> effects = base.target.GetEffects();
 			Effect effect = default(Effect);
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(effects);
-			while (enumerator2.MoveNext())
+			IEnumerator effectEnumerator = UnityRuntimeServices.GetEnumerator(effects);
+			while (effectEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is Effect))
+				object currentEffect = effectEnumerator.Current;
+				if (!(currentEffect is Effect))
 				{
-					current2 = RuntimeServices.Coerce(current2, typeof(Effect));
+					currentEffect = RuntimeServices.Coerce(currentEffect, typeof(Effect));
 				}
-				effect = (Effect)current2;
+				effect = (Effect)currentEffect;
 				if ((bool)effect)
 				{
-					num += effect.IncomingStun(this);
+					stunResist += effect.IncomingStun(this);
 					try
 					{
 					}
 					finally
 					{
-						UnityRuntimeServices.Update(enumerator2, effect);
+						UnityRuntimeServices.Update(effectEnumerator, effect);
 					}
 				}
 			}
 		}
 		// Random.Range with ints excludes the upper bound, so the roll is 1 to 99; a total of 99
 		// or more always resists.
-		if (num > 0 && UnityEngine.Random.Range(1, 100) <= num)
+		if (stunResist > 0 && UnityEngine.Random.Range(1, 100) <= stunResist)
 		{
 			CombatManager.GetInstance().CreatePopUpMessageFloating(base.target, "RESIST!");
 			RemoveEffect();
@@ -109,8 +109,7 @@ public class EFFECT_SafetyOnSelfStun : EFFECT_Stun
 	/// </summary>
 	public override void SM_EffectLateUpdate()
 	{
-		bool flag = true;
-		if (safetyOn == flag)
+		if (safetyOn)
 		{
 			safetyOn = false;
 		}

@@ -62,8 +62,7 @@ public class EFFECT_Stealth : Effect
 
     public override void Start()
     {
-        EFFECT_Stealth eFFECT_Stealth = this;
-        eFFECT_Stealth.Refresh();
+        Refresh();
         if ((bool)caster)
         {
             PlayerCharacter playerCharacter = caster as PlayerCharacter;
@@ -74,10 +73,10 @@ public class EFFECT_Stealth : Effect
                 // About half the time the vanish effect is mirrored by flipping its x scale to -1.
                 if ((bool)gameObject && UnityEngine.Random.Range(0, 100) <= 50)
                 {
-                    int num = -1;
+                    int flipScale = -1;
                     UnityEngine.Vector3 localScale = gameObject.transform.localScale;
                     float z;
-                    localScale.x = (z = num);
+                    localScale.x = (z = flipScale);
                     UnityEngine.Vector3 vector;
                     gameObject.transform.localScale = vector = localScale;
                 }
@@ -163,8 +162,7 @@ public class EFFECT_Stealth : Effect
     /// </summary>
     public override void RemoveEffect()
     {
-        EFFECT_Stealth eFFECT_Stealth = this;
-        eFFECT_Stealth.BrokeStealth();
+        BrokeStealth();
         UnityEngine.Object.Destroy(this);
     }
 }

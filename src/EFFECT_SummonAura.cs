@@ -124,9 +124,9 @@ public class EFFECT_SummonAura : Effect {
 				// A random count in [min, max] overrides the summon count; Range's upper bound is
 				// exclusive, hence +1. A roll of 0 skips summoning.
 				if (triggerSummonMin > -1 && triggerSummonMax >= triggerSummonMin) {
-					int num = UnityEngine.Random.Range(triggerSummonMin, triggerSummonMax + 1);
-					if (num > 0) {
-						summonAbility.mobCountToSummon = num;
+					int summonCount = UnityEngine.Random.Range(triggerSummonMin, triggerSummonMax + 1);
+					if (summonCount > 0) {
+						summonAbility.mobCountToSummon = summonCount;
 					}
 					else {
 						return;

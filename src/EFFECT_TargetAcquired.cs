@@ -61,7 +61,6 @@ public class EFFECT_TargetAcquired : Effect
 
 	public override void Start()
 	{
-		bool flag = true;
 		if ((bool)target && (bool)caster)
 		{
 			if (target == caster)
@@ -85,7 +84,7 @@ public class EFFECT_TargetAcquired : Effect
 			}
 			// Only mobs other than the locked target are shown as Snubbed; other characters keep
 			// the effect hidden.
-			if (target != caster && target != lockedTarget && target.GetIsMob() == flag)
+			if (target != caster && target != lockedTarget && target.GetIsMob())
 			{
 				isHidden = false;
 				showAsDebuff = true;
@@ -128,8 +127,8 @@ public class EFFECT_TargetAcquired : Effect
 		// locked target gains 10.
 		if ((bool)target && (bool)caster && (bool)lockedTarget && attacker == caster && target == lockedTarget)
 		{
-			float num = amount * _dmgBoost;
-			result = num;
+			float bonusDamage = amount * _dmgBoost;
+			result = bonusDamage;
 		}
 		else
 		{
@@ -143,8 +142,8 @@ public class EFFECT_TargetAcquired : Effect
 		float result;
 		if ((bool)target && (bool)caster && (bool)lockedTarget && (bool)t && (bool)c && c == caster && t == lockedTarget)
 		{
-			float num = _critBoost;
-			result = num;
+			float critBonus = _critBoost;
+			result = critBonus;
 		}
 		else
 		{
@@ -160,13 +159,13 @@ public class EFFECT_TargetAcquired : Effect
 		// damage with _dmgNerf 0.2 yields -8.
 		if ((bool)vic && (bool)caster && (bool)target && (bool)lockedTarget && caster == target && vic != lockedTarget && _dmgNerf > 0f)
 		{
-			float num = 0f - dmg * _dmgNerf;
-			result = num;
+			float damageCut = 0f - dmg * _dmgNerf;
+			result = damageCut;
 		}
 		else if (dmgShield > 0f && (bool)vic && (bool)caster && (bool)target && (bool)lockedTarget && target == lockedTarget && vic == caster)
 		{
-			float num2 = 0f - dmg * dmgShield;
-			result = num2;
+			float shieldCut = 0f - dmg * dmgShield;
+			result = shieldCut;
 		}
 		else
 		{
@@ -177,8 +176,6 @@ public class EFFECT_TargetAcquired : Effect
 
 	public override float EffectUpdate()
 	{
-		bool flag = true;
-		EFFECT_TargetAcquired self = this;
 		// Lights, the lock particle and the loop sound run only on the caster's copy and are torn
 		// down again in SM_EffectLateUpdate each turn.
 		if (target == caster)
@@ -195,10 +192,10 @@ public class EFFECT_TargetAcquired : Effect
 				}
 				lookAt.target = lockedTarget.myHitFx;
 			}
-			self.DoLoopSound(true);
+			DoLoopSound(true);
 		}
 		float result;
-		if (isIgnored == flag)
+		if (isIgnored)
 		{
 			result = 0f;
 		}
@@ -222,7 +219,6 @@ public class EFFECT_TargetAcquired : Effect
 
 	public override void SM_EffectLateUpdate()
 	{
-		EFFECT_TargetAcquired self = this;
 		if (target == caster)
 		{
 			BattleRoomScript.GetInstance().UpLights(2f);
@@ -230,14 +226,12 @@ public class EFFECT_TargetAcquired : Effect
 			{
 				UnityEngine.Object.Destroy(spawnedParticle);
 			}
-			self.DoLoopSound(false);
+			DoLoopSound(false);
 		}
 	}
 
 	public override void TargetDied(Character t)
 	{
-		bool flag = true;
-		EFFECT_TargetAcquired self = this;
 		if (target == caster)
 		{
 			BattleRoomScript.GetInstance().UpLights(2f);
@@ -245,9 +239,9 @@ public class EFFECT_TargetAcquired : Effect
 			{
 				UnityEngine.Object.Destroy(spawnedParticle);
 			}
-			self.DoLoopSound(false);
+			DoLoopSound(false);
 		}
-		if (isIgnored == flag)
+		if (isIgnored)
 		{
 			RemoveEffect();
 		}

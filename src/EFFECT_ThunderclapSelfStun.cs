@@ -34,8 +34,7 @@ public class EFFECT_ThunderclapSelfStun : EFFECT_Stun
 	/// </summary>
 	public override void SM_EffectLateUpdate()
 	{
-		bool flag = true;
-		if (safetyOn == flag)
+		if (safetyOn)
 		{
 			safetyOn = false;
 		}

@@ -90,14 +90,14 @@ public class Effect_Passive_WormOoze : Effect
                 character.gameObject.GetComponents<EFFECT_ModTuCosts>();
             // Existing slow effects are folded into one: e.g. an existing 50 plus this 50 gives a
             // single effect of 100 TU, with its stack count carried over.
-            int num = this.slowAmount;
+            int slowTotal = this.slowAmount;
             int x = 0;
             for (int i = 0; i < existing.Length; i++)
             {
                 EFFECT_ModTuCosts ef = existing[i];
                 if (ef && ef.internal_name == "WORM_OOZE_SLOW")
                 {
-                    num = (int)(num + ef.amount);
+                    slowTotal = (int)(slowTotal + ef.amount);
                     x = ef.GetStackCount();
                     ef.RemoveEffect();
                 }
@@ -117,10 +117,10 @@ public class Effect_Passive_WormOoze : Effect
             tu.display_name = "Slimed";
             tu.display_description =
                 "Covered in sticky slime. Cost of actions increased by "
-                + Mathf.Abs(num) + " Time Units.\nAlso, you smell terrible.";
+                + Mathf.Abs(slowTotal) + " Time Units.\nAlso, you smell terrible.";
             // The slowing effect lasts 8 and persists, so the stack survives to be merged on the
             // next death.
-            tu.Init(character, null, (float)num, 8);
+            tu.Init(character, null, (float)slowTotal, 8);
             tu.isPersistent = true;
             tu.SetStackCount(x);
             if (slowParticle)
@@ -133,7 +133,7 @@ public class Effect_Passive_WormOoze : Effect
                 this.cm = CombatManager.GetInstance();
             if (cm)
             {
-                bool flag = false;
+                bool anyEnraged = false;
                 Character[] mobArray = this.cm.GetMobArray();
                 for (int i = 0; i < mobArray.Length; i++)
                 {
@@ -148,17 +148,17 @@ public class Effect_Passive_WormOoze : Effect
                         mob.gameObject.GetComponents<EFFECT_ModDamageCaused>();
                     // Enrage adds up like the slow: an existing 0.1 plus 0.1 gives 0.2, shown as
                     // 20%.
-                    float num = this.enrageAmount;
+                    float enrageTotal = this.enrageAmount;
                     for (int x = 0; x < existing.Length; x++)
                     {
                         EFFECT_ModDamageCaused ef = existing[x];
                         if (ef && ef.internal_name == "WORM_OOZE_ENRAGE")
                         {
-                            num += ef.amount;
+                            enrageTotal += ef.amount;
                             ef.RemoveEffect();
                         }
                     }
-                    flag = true;
+                    anyEnraged = true;
                     EFFECT_ModDamageCaused en =
                         mob.gameObject.AddComponent<EFFECT_ModDamageCaused>();
                     en.internal_name = "WORM_OOZE_ENRAGE";
@@ -166,14 +166,14 @@ public class Effect_Passive_WormOoze : Effect
                     en.display_name = "Enraged";
                     en.display_description =
                         "Enraged by the death of a hatchling. Damage caused increased by "
-                        + Mathf.Round(num * 100f) + "%.";
-                    en.Init(mob, null, num, 8);
+                        + Mathf.Round(enrageTotal * 100f) + "%.";
+                    en.Init(mob, null, enrageTotal, 8);
                     en.isPersistent = true;
                     if (enrageParticle)
                         en.SpawnParticle(this.enrageParticle, mob);
                 }
                 // The message appears only if at least one worm was enraged.
-                if (flag)
+                if (anyEnraged)
                     this.cm.CreateMessage(
                         "The dead hatchling enrages the worms!", 2f);
             }
@@ -192,7 +192,7 @@ public class Effect_Passive_WormOoze : Effect
                         randomMob.GetName() + " is splashed with ooze...", 2f);
                     // A 10% share of the hatchling's health: a 40-max hatchling gives 4, added to
                     // any heal already pending from earlier deaths.
-                    float num = this.healAmount * maxHealth;
+                    float healTotal = this.healAmount * maxHealth;
                     EFFECT_Heal[] existing =
                         randomMob.gameObject.GetComponents<EFFECT_Heal>();
                     for (int i = 0; i < existing.Length; i++)
@@ -200,7 +200,7 @@ public class Effect_Passive_WormOoze : Effect
                         EFFECT_Heal ef = existing[i];
                         if (ef && ef.internal_name == "WORM_OOZE_HEAL")
                         {
-                            num += ef.heal;
+                            healTotal += ef.heal;
                             ef.RemoveEffect();
                         }
                     }
@@ -209,7 +209,7 @@ public class Effect_Passive_WormOoze : Effect
                     heal.isBuff = true;
                     heal.target = randomMob;
                     heal.duration = 5;
-                    heal.heal = num;
+                    heal.heal = healTotal;
                     // The heal is never below 1 point.
                     if (heal.heal < 1f)
                         heal.heal = 1f;

@@ -143,9 +143,9 @@ public class EFFECT_Stun : Effect //stun
 				Component[] comps = null;
 				GameObject targetBone = null;
 				comps = target.gameObject.GetComponentsInChildren(typeof(Transform));
-				foreach(Transform transform1 in comps)
+				foreach(Transform bone in comps)
 				{
-					if (transform1.name == "Head") {targetBone = transform1.gameObject; break;}
+					if (bone.name == "Head") {targetBone = bone.gameObject; break;}
 				}
 				if (myParticle) myParticle.GetComponent<RootHackEffectController> ().myFollowBone = targetBone;
 			}
