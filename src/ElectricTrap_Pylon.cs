@@ -23,40 +23,37 @@ public class ElectricTrap_Pylon : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
-		if (deploy == flag && !(transform.localPosition.y >= targetY))
+		if (deploy && !(transform.localPosition.y >= targetY))
 		{
 			// Rises by 10% of the remaining distance plus 0.1 each frame, so it reaches the target
 			// instead of only getting ever closer.
-			float y = transform.localPosition.y + ((targetY - transform.localPosition.y) * 0.1f + 0.1f);
-			Vector3 vector = transform.localPosition;
-			vector.y = y;
-			transform.localPosition = vector;
+			float raisedY = transform.localPosition.y + ((targetY - transform.localPosition.y) * 0.1f + 0.1f);
+			Vector3 raised = transform.localPosition;
+			raised.y = raisedY;
+			transform.localPosition = raised;
 			if (!(transform.localPosition.y < targetY))
 			{
-				float y2 = targetY;
-				Vector3 vector2 = transform.localPosition;
-				vector2.y = y2;
-				transform.localPosition = vector2;
+				Vector3 top = transform.localPosition;
+				top.y = targetY;
+				transform.localPosition = top;
 				deploy = false;
 				return;
 			}
 		}
-		if (redeploy != flag || transform.localPosition.y <= initY)
+		if (!redeploy || transform.localPosition.y <= initY)
 		{
 			return;
 		}
 		// Lowers by 1% of the distance plus 0.1 each frame, which is much slower than the rise.
-		float y3 = transform.localPosition.y + ((initY - transform.localPosition.y) * 0.01f - 0.1f);
-		Vector3 vector3 = transform.localPosition;
-		vector3.y = y3;
-		transform.localPosition = vector3;
+		float loweredY = transform.localPosition.y + ((initY - transform.localPosition.y) * 0.01f - 0.1f);
+		Vector3 lowered = transform.localPosition;
+		lowered.y = loweredY;
+		transform.localPosition = lowered;
 		if (!(transform.localPosition.y > initY))
 		{
-			float y4 = initY;
-			Vector3 vector4 = transform.localPosition;
-			vector4.y = y4;
-			transform.localPosition = vector4;
+			Vector3 bottom = transform.localPosition;
+			bottom.y = initY;
+			transform.localPosition = bottom;
 			redeploy = false;
 		}
 	}

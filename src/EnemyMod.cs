@@ -280,12 +280,12 @@ public class EnemyMod : MonoBehaviour {
 				foreach(Behaviour component in mv.DisableComponents)
 					if(component) component.enabled=false;
 					
-				foreach(GameObject obj in mv.Enable)
-					if(obj) obj.SetActive(true);
+				foreach(GameObject go in mv.Enable)
+					if(go) go.SetActive(true);
 				
 				
-				foreach(GameObject obj in mv.Disable)
-					if(obj) obj.SetActive(false);
+				foreach(GameObject go in mv.Disable)
+					if(go) go.SetActive(false);
 					
 				
 				

@@ -82,11 +82,11 @@ public class EnemyThreatTracker : MonoBehaviour
 	/// </summary>
 	private void ThreatCleanUp()
 	{
-		for (int num = ThreatList.Count - 1; num > -1; num += -1)
+		for (int i = ThreatList.Count - 1; i > -1; i += -1)
 		{
-			if (ThreatList[num].Target == null)
+			if (ThreatList[i].Target == null)
 			{
-				ThreatList.RemoveAt(num);
+				ThreatList.RemoveAt(i);
 			}
 		}
 	}
@@ -123,10 +123,10 @@ public class EnemyThreatTracker : MonoBehaviour
 		}
 		else
 		{
-			Threat threat2 = new Threat();
-			threat2.Target = target;
-			threat2.Weight = threat;
-			ThreatList.Add(threat2);
+			Threat newThreat = new Threat();
+			newThreat.Target = target;
+			newThreat.Weight = threat;
+			ThreatList.Add(newThreat);
 		}
 	}
 
@@ -156,15 +156,15 @@ public class EnemyThreatTracker : MonoBehaviour
 			{
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Threat));
 			}
-			Threat threat2 = (Threat)current;
-			if ((bool)threat2.Target && threat2.Target == target)
+			Threat entry = (Threat)current;
+			if ((bool)entry.Target && entry.Target == target)
 			{
-				threat2.Weight = threat;
-				UnityRuntimeServices.Update(enumerator, threat2);
-				if (threat2.Weight < 0)
+				entry.Weight = threat;
+				UnityRuntimeServices.Update(enumerator, entry);
+				if (entry.Weight < 0)
 				{
-					threat2.Weight = 0;
-					UnityRuntimeServices.Update(enumerator, threat2);
+					entry.Weight = 0;
+					UnityRuntimeServices.Update(enumerator, entry);
 				}
 				return;
 			}
@@ -193,25 +193,24 @@ public class EnemyThreatTracker : MonoBehaviour
 			{
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Threat));
 			}
-			Threat threat2 = (Threat)current;
-			if ((bool)threat2.Target && threat2.Target == target)
+			Threat entry = (Threat)current;
+			if ((bool)entry.Target && entry.Target == target)
 			{
-				threat2.Weight = threat2.Weight + threat;
-				UnityRuntimeServices.Update(enumerator, threat2);
-				if (threat2.Weight < 0)
+				entry.Weight = entry.Weight + threat;
+				UnityRuntimeServices.Update(enumerator, entry);
+				if (entry.Weight < 0)
 				{
-					threat2.Weight = 0;
-					UnityRuntimeServices.Update(enumerator, threat2);
+					entry.Weight = 0;
+					UnityRuntimeServices.Update(enumerator, entry);
 				}
 				Effect[] components = target.gameObject.GetComponents<Effect>();
 				int i = 0;
-				Effect[] array = components;
-				for (int length = array.Length; i < length; i++)
+				for (int length = components.Length; i < length; i++)
 				{
-					if ((bool)array[i])
+					if ((bool)components[i])
 					{
-						array[i].GenerateThreat(threat2.Target, threat, Mob);
-						UnityRuntimeServices.Update(enumerator, threat2);
+						components[i].GenerateThreat(entry.Target, threat, Mob);
+						UnityRuntimeServices.Update(enumerator, entry);
 					}
 				}
 				return;
@@ -238,15 +237,15 @@ public class EnemyThreatTracker : MonoBehaviour
 			{
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Threat));
 			}
-			Threat threat2 = (Threat)current;
-			if (threat2.Target == target)
+			Threat entry = (Threat)current;
+			if (entry.Target == target)
 			{
-				threat2.Weight = threat2.Weight + threat;
-				UnityRuntimeServices.Update(enumerator, threat2);
-				if (threat2.Weight < 0)
+				entry.Weight = entry.Weight + threat;
+				UnityRuntimeServices.Update(enumerator, entry);
+				if (entry.Weight < 0)
 				{
-					threat2.Weight = 0;
-					UnityRuntimeServices.Update(enumerator, threat2);
+					entry.Weight = 0;
+					UnityRuntimeServices.Update(enumerator, entry);
 				}
 				return;
 			}
@@ -267,7 +266,6 @@ public class EnemyThreatTracker : MonoBehaviour
 	/// </summary>
 	public virtual void TargetDeath(Character target)
 	{
-		EnemyThreatTracker enemyThreatTracker = this;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ThreatList);
 		while (enumerator.MoveNext())
 		{
@@ -283,7 +281,7 @@ public class EnemyThreatTracker : MonoBehaviour
 				UnityRuntimeServices.Update(enumerator, threat);
 			}
 		}
-		enemyThreatTracker.ThreatCleanUp();
+		ThreatCleanUp();
 	}
 
 	/// <summary>
@@ -292,16 +290,15 @@ public class EnemyThreatTracker : MonoBehaviour
 	/// </summary>
 	public virtual Character GetHighestThreatTarget()
 	{
-		bool flag = true;
-		Character result = null;
-		Character result2;
-		if ((bool)TauntTarget && TauntTarget.GetIsAlive() == flag)
+		Character topTarget = null;
+		Character result;
+		if ((bool)TauntTarget && TauntTarget.GetIsAlive())
 		{
-			result2 = TauntTarget;
+			result = TauntTarget;
 		}
 		else
 		{
-			int num = 0;
+			int topWeight = 0;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ThreatList);
 			while (enumerator.MoveNext())
 			{
@@ -311,17 +308,17 @@ public class EnemyThreatTracker : MonoBehaviour
 					current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Threat));
 				}
 				Threat threat = (Threat)current;
-				if (threat.Target.GetIsAlive() == flag && threat.Weight > 0 && threat.Weight > num)
+				if (threat.Target.GetIsAlive() && threat.Weight > 0 && threat.Weight > topWeight)
 				{
-					result = threat.Target;
+					topTarget = threat.Target;
 					UnityRuntimeServices.Update(enumerator, threat);
-					num = threat.Weight;
+					topWeight = threat.Weight;
 					UnityRuntimeServices.Update(enumerator, threat);
 				}
 			}
-			result2 = result;
+			result = topTarget;
 		}
-		return result2;
+		return result;
 	}
 
 	/// <summary>
@@ -329,36 +326,35 @@ public class EnemyThreatTracker : MonoBehaviour
 	/// </summary>
 	public virtual Character PickTarget()
 	{
-		bool flag = true;
 		Character result;
-		if (TauntTarget != null && TauntTarget.GetIsAlive() == flag)
+		if (TauntTarget != null && TauntTarget.GetIsAlive())
 		{
 			result = TauntTarget;
 		}
 		else
 		{
-			int num = 0;
+			int totalWeight = 0;
 			List<Threat> list = new List<Threat>();
 			Threat threat;
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ThreatList);
-			while (enumerator.MoveNext())
+			IEnumerator threatEnumerator = UnityRuntimeServices.GetEnumerator(ThreatList);
+			while (threatEnumerator.MoveNext())
 			{
-				object current = enumerator.Current;
-				if (!(current is Threat))
+				object currentThreat = threatEnumerator.Current;
+				if (!(currentThreat is Threat))
 				{
-					current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Threat));
+					currentThreat = Boo.Lang.Runtime.RuntimeServices.Coerce(currentThreat, typeof(Threat));
 				}
-				threat = (Threat)current;
+				threat = (Threat)currentThreat;
 				if ((threat != null && (bool)threat.Target) && threat.Weight > 0)
 				{
-					Threat threat2 = new Threat();
-					threat2.Target = threat.Target;
-					UnityRuntimeServices.Update(enumerator, threat);
-					threat2.Weight = threat.Weight;
-					UnityRuntimeServices.Update(enumerator, threat);
-					list.Add(threat2);
-					num += threat.Weight;
-					UnityRuntimeServices.Update(enumerator, threat);
+					Threat copy = new Threat();
+					copy.Target = threat.Target;
+					UnityRuntimeServices.Update(threatEnumerator, threat);
+					copy.Weight = threat.Weight;
+					UnityRuntimeServices.Update(threatEnumerator, threat);
+					list.Add(copy);
+					totalWeight += threat.Weight;
+					UnityRuntimeServices.Update(threatEnumerator, threat);
 				}
 			}
 			if (list.Count <= 0)
@@ -367,37 +363,37 @@ public class EnemyThreatTracker : MonoBehaviour
 			}
 			// The upper bound is exclusive, so the roll runs from 1 to total. With weights 3 and
 			// 5 the total is 8, the roll is 1 to 8, and rolls 1 to 3 pick the first target.
-			int num2 = UnityEngine.Random.Range(1, num + 1);
-			int num3 = 0;
-			Character result2 = null;
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
-			while (enumerator2.MoveNext())
+			int roll = UnityEngine.Random.Range(1, totalWeight + 1);
+			int weightBefore = 0;
+			Character picked = null;
+			IEnumerator listEnumerator = UnityRuntimeServices.GetEnumerator(list);
+			while (listEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is Threat))
+				object currentCopy = listEnumerator.Current;
+				if (!(currentCopy is Threat))
 				{
-					current2 = Boo.Lang.Runtime.RuntimeServices.Coerce(current2, typeof(Threat));
+					currentCopy = Boo.Lang.Runtime.RuntimeServices.Coerce(currentCopy, typeof(Threat));
 				}
-				threat = (Threat)current2;
+				threat = (Threat)currentCopy;
 				if (threat.Weight > 0)
 				{
 					// Both ends are inclusive, so a roll on a boundary goes to the earlier target.
-					if (num2 >= num3 && num2 <= num3 + threat.Weight)
+					if (roll >= weightBefore && roll <= weightBefore + threat.Weight)
 					{
-						result2 = threat.Target;
-						UnityRuntimeServices.Update(enumerator2, threat);
+						picked = threat.Target;
+						UnityRuntimeServices.Update(listEnumerator, threat);
 						break;
 					}
-					num3 += threat.Weight;
-					UnityRuntimeServices.Update(enumerator2, threat);
+					weightBefore += threat.Weight;
+					UnityRuntimeServices.Update(listEnumerator, threat);
 				}
 			}
-			if (result2 == null)
+			if (picked == null)
 			{
 				Debug.Log(Mob);
-				Debug.Log("ERROR! Mob went to select a target with (" + num2 + ") but found null!");
+				Debug.Log("ERROR! Mob went to select a target with (" + roll + ") but found null!");
 			}
-			result = result2;
+			result = picked;
 		}
 		return result;
 	}

@@ -723,27 +723,27 @@ public class Enemy_AI_Battle : AI_Battle {
             CancelChannel();
         }
     }
-    public virtual void SetIsConfused(bool flag)
+    public virtual void SetIsConfused(bool confused)
     {
-        isConfused = flag;
+        isConfused = confused;
         if (isConfused == true && pendingRequest == RequestType.Channel)
         {
             pendingRequest = RequestType.None;
             CancelChannel();
         }
     }
-    public virtual void SetIsVeryConfused(bool flag)
+    public virtual void SetIsVeryConfused(bool veryConfused)
     {
-        isVeryConfused = flag;
+        isVeryConfused = veryConfused;
         if (isVeryConfused == true && pendingRequest == RequestType.Channel)
         {
             pendingRequest = RequestType.None;
             CancelChannel();
         }
     }
-    public virtual void SetIsTempConfused(bool flag)
+    public virtual void SetIsTempConfused(bool tempConfused)
     {
-        isTempConfused = flag;
+        isTempConfused = tempConfused;
         if (isTempConfused == true && pendingRequest == RequestType.Channel)
         {
             pendingRequest = RequestType.None;

@@ -1002,8 +1002,8 @@ public class Enemy_AI_Explore : MonoBehaviour {
 		return battleMobs;
 	}
 
-	public virtual void SetBattleMobs (GameObject[] array) {
-		battleMobs = array;
+	public virtual void SetBattleMobs (GameObject[] mobs) {
+		battleMobs = mobs;
 	}
 
 	public virtual void SetBattleroomOverride (GameObject room) {

@@ -41,16 +41,15 @@ public class EnvironmentObjectAnimator : MonoBehaviour
 		// Extensions.get_length handles an unset array, so scenes without anchors draw nothing.
 		if (Extensions.get_length(myNodeAnchors) > 0)
 		{
-			GameObject[] array = myNodeAnchors;
 			int i = 0;
-			int length = array.Length;
+			int length = myNodeAnchors.Length;
 			while (i < length)
 			{
-				if (array[i] != null)
+				if (myNodeAnchors[i] != null)
 				{
 					Gizmos.color = anchorColor;
-					Gizmos.DrawSphere(array[i].transform.position, 12);
-					Gizmos.DrawLine(transform.position, array[i].transform.position);
+					Gizmos.DrawSphere(myNodeAnchors[i].transform.position, 12);
+					Gizmos.DrawLine(transform.position, myNodeAnchors[i].transform.position);
 				}
 				i++;
 			}
@@ -62,19 +61,18 @@ public class EnvironmentObjectAnimator : MonoBehaviour
 		Map map = Game.GetMap();
 		if (Extensions.get_length(myNodeAnchors) > 0)
 		{
-			GameObject[] array = myNodeAnchors;
 			int i = 0;
-			int length = array.Length;
+			int length = myNodeAnchors.Length;
 			while (i < length)
 			{
 				// Each anchor is replaced by a trigger component on its nearest nav node. The
 				// anchor is then destroyed, so anchors exist only until Start.
-				if ((bool)array[i])
+				if ((bool)myNodeAnchors[i])
 				{
-					NavNode navNode = map.FindNearestNodeTo(array[i].transform.position);
+					NavNode navNode = map.FindNearestNodeTo(myNodeAnchors[i].transform.position);
 					EnvironmentObjectAnimator_Trigger environmentObjectAnimator_Trigger = navNode.gameObject.AddComponent<EnvironmentObjectAnimator_Trigger>();
 					environmentObjectAnimator_Trigger.Init(this);
-					UnityEngine.Object.Destroy(array[i]);
+					UnityEngine.Object.Destroy(myNodeAnchors[i]);
 				}
 				i++;
 			}
