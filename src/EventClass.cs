@@ -188,13 +188,12 @@ public class EventClass : MonoBehaviour
 	public virtual void DoExitOption()
 	{
 		bool exitValue = true;
-		EventOption[] currentOptions = options;
 		int i = 0;
-		for (int length = currentOptions.Length; i < length; i++)
+		for (int length = options.Length; i < length; i++)
 		{
-			if ((bool)currentOptions[i])
+			if ((bool)options[i])
 			{
-				EventOption_Default eventOption_Default = currentOptions[i] as EventOption_Default;
+				EventOption_Default eventOption_Default = options[i] as EventOption_Default;
 				if ((bool)eventOption_Default && eventOption_Default.exitOnSelect == exitValue)
 				{
 					if (eventOption_Default.ChoiceIsValid())
@@ -331,7 +330,6 @@ public class EventClass : MonoBehaviour
 	public virtual void SM_Enter_Parent(EventTrigger trig)
 	{
 		bool specialValue = true;
-		EventClass eventClass = this;
 		if (!trig)
 		{
 			trig = base.gameObject.GetComponent<EventTrigger>();
@@ -347,8 +345,8 @@ public class EventClass : MonoBehaviour
 			trigger.IsActive = false;
 		}
 		Storyteller.GetInstance().InitEventHelpers();
-		eventClass.ApplyEffects();
-		eventClass.ImageCheck();
+		ApplyEffects();
+		ImageCheck();
 		GeneratePopup();
 		if ((bool)popUpScript)
 		{
@@ -406,9 +404,8 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	public virtual void SM_Enter()
 	{
-		EventClass eventClass = this;
-		eventClass.ApplyEffects();
-		eventClass.ImageCheck();
+		ApplyEffects();
+		ImageCheck();
 		if ((bool)popUpScript)
 		{
 			popUpScript.Show();
@@ -438,7 +435,7 @@ public class EventClass : MonoBehaviour
 			if (options[optionIndex].Validate())
 			{
 				options[optionIndex].trigger = trigger;
-				SetText(slot, options[optionIndex].GetMainText(eventClass), optionIndex);
+				SetText(slot, options[optionIndex].GetMainText(this), optionIndex);
 				if (options[optionIndex].isSpecial)
 				{
 					SetChoiceColor(slot, "blue");
@@ -536,14 +533,13 @@ public class EventClass : MonoBehaviour
 	{
 		EventEffect[] effects = null;
 		effects = base.gameObject.GetComponents<EventEffect>();
-		EventEffect[] effectList = effects;
 		int i = 0;
-		for (int length = effectList.Length; i < length; i++)
+		for (int length = effects.Length; i < length; i++)
 		{
-			if ((bool)effectList[i])
+			if ((bool)effects[i])
 			{
-				effectList[i].TriggerEffect(this);
-				effectList[i].LogTrigger();
+				effects[i].TriggerEffect(this);
+				effects[i].LogTrigger();
 			}
 		}
 	}
@@ -666,17 +662,17 @@ public class EventClass : MonoBehaviour
 		}
 	}
 
-	public virtual void SetPlayerLock(bool flag)
+	public virtual void SetPlayerLock(bool locked)
 	{
 		if ((bool)PlayerControl.GetInstance())
 		{
-			Storyteller.SetIsLocked(flag);
+			Storyteller.SetIsLocked(locked);
 		}
 	}
 
 	public virtual void EventComplete()
 	{
-		SetPlayerLock(flag: false);
+		SetPlayerLock(locked: false);
 		if ((bool)trigger)
 		{
 			trigger.EventComplete();
@@ -795,9 +791,9 @@ public class EventClass : MonoBehaviour
 		tempText = t;
 	}
 
-	public virtual void SetChoiceVisibility(int id, bool flag)
+	public virtual void SetChoiceVisibility(int id, bool visible)
 	{
-		popUpScript.SetChoiceVisibility(id, flag);
+		popUpScript.SetChoiceVisibility(id, visible);
 	}
 
 	public virtual void SetChoiceColor(int id, string color)
@@ -1112,11 +1108,10 @@ public class EventClass : MonoBehaviour
 		}
 		else if (!gizmoCheck)
 		{
-			EventOption[] optionsToCheck = options;
 			int i = 0;
-			for (int length = optionsToCheck.Length; i < length; i++)
+			for (int length = options.Length; i < length; i++)
 			{
-				if (optionsToCheck[i] != null)
+				if (options[i] != null)
 				{
 					gizmoCheck = true;
 				}
@@ -1133,49 +1128,48 @@ public class EventClass : MonoBehaviour
 		}
 		Vector3 lineStart = new Vector3(0f, 0f, 0f);
 		Vector3 lineEnd = new Vector3(0f, 0f, 0f);
-		EventOption[] optionsToDraw = options;
 		int j = 0;
-		for (int length2 = optionsToDraw.Length; j < length2; j++)
+		for (int length = options.Length; j < length; j++)
 		{
-			if (!optionsToDraw[j] || !optionsToDraw[j].GetTrans())
+			if (!options[j] || !options[j].GetTrans())
 			{
 				continue;
 			}
-			optionsToDraw[j].transform.rotation = Quaternion.identity;
+			options[j].transform.rotation = Quaternion.identity;
 			lineStart = base.transform.position;
 			float halfHeight = (trans.rect.height + 20f) * 0.5f;
 			float halfWidth = (trans.rect.width + 20f) * 0.5f;
-			lineEnd = optionsToDraw[j].transform.position;
-			float optionHalfWidth = (optionsToDraw[j].GetTrans().rect.width + 20f) * 0.5f;
-			float optionHalfHeight = (optionsToDraw[j].GetTrans().rect.height + 20f) * 0.5f;
+			lineEnd = options[j].transform.position;
+			float optionHalfWidth = (options[j].GetTrans().rect.width + 20f) * 0.5f;
+			float optionHalfHeight = (options[j].GetTrans().rect.height + 20f) * 0.5f;
 			// The line runs from the edge of this box that faces the option to the option's near
 			// edge, with a 20-unit margin on each box. Example: a width of 200 gives a half width
 			// of 110. Options below the box get a path with a bend along a side just inside the
 			// left edge.
-			if (!(optionsToDraw[j].transform.position.x <= base.transform.position.x + halfWidth))
+			if (!(options[j].transform.position.x <= base.transform.position.x + halfWidth))
 			{
 				lineStart.x = base.transform.position.x + halfWidth;
-				lineEnd.x = optionsToDraw[j].transform.position.x - optionHalfWidth;
+				lineEnd.x = options[j].transform.position.x - optionHalfWidth;
 			}
-			else if (!(optionsToDraw[j].transform.position.x >= base.transform.position.x - halfWidth))
+			else if (!(options[j].transform.position.x >= base.transform.position.x - halfWidth))
 			{
 				lineStart.x = base.transform.position.x - halfWidth;
-				lineEnd.x = optionsToDraw[j].transform.position.x + optionHalfWidth;
+				lineEnd.x = options[j].transform.position.x + optionHalfWidth;
 			}
-			else if (!(optionsToDraw[j].transform.position.y <= base.transform.position.y + halfHeight))
+			else if (!(options[j].transform.position.y <= base.transform.position.y + halfHeight))
 			{
 				lineStart.y = base.transform.position.y + halfHeight;
-				lineEnd.y = optionsToDraw[j].transform.position.y - optionHalfHeight;
+				lineEnd.y = options[j].transform.position.y - optionHalfHeight;
 			}
-			else if (!(optionsToDraw[j].transform.position.y >= base.transform.position.y - halfHeight))
+			else if (!(options[j].transform.position.y >= base.transform.position.y - halfHeight))
 			{
 				lineStart.y = base.transform.position.y - halfHeight;
 				lineStart.x = base.transform.position.x - halfWidth * 0.9f;
-				lineEnd.y = optionsToDraw[j].transform.position.y;
+				lineEnd.y = options[j].transform.position.y;
 				lineEnd.x = base.transform.position.x - halfWidth * 0.9f;
 				DrawGizmoLine(lineStart, lineEnd);
 				lineStart = lineEnd;
-				lineEnd.x = optionsToDraw[j].transform.position.x - optionHalfWidth;
+				lineEnd.x = options[j].transform.position.x - optionHalfWidth;
 			}
 			DrawGizmoLine(lineStart, lineEnd);
 		}
@@ -1283,39 +1277,38 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	public virtual string CheckReplace(string result)
 	{
-		EventClass eventClass = this;
 		noSay = false;
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Soldier"))
+		if (!noSay && REQ_DoesPartyContainClass("Soldier"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Soldier");
+			result = CheckReplace_ForClass(result, "Soldier");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("ForcePsyker"))
+		if (!noSay && REQ_DoesPartyContainClass("ForcePsyker"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "ForcePsyker");
+			result = CheckReplace_ForClass(result, "ForcePsyker");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("VoidPsyker"))
+		if (!noSay && REQ_DoesPartyContainClass("VoidPsyker"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "VoidPsyker");
+			result = CheckReplace_ForClass(result, "VoidPsyker");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Hacker"))
+		if (!noSay && REQ_DoesPartyContainClass("Hacker"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Hacker");
+			result = CheckReplace_ForClass(result, "Hacker");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Engineer"))
+		if (!noSay && REQ_DoesPartyContainClass("Engineer"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Engineer");
+			result = CheckReplace_ForClass(result, "Engineer");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Cyberninja"))
+		if (!noSay && REQ_DoesPartyContainClass("Cyberninja"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Cyberninja");
+			result = CheckReplace_ForClass(result, "Cyberninja");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Smuggler"))
+		if (!noSay && REQ_DoesPartyContainClass("Smuggler"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Smuggler");
+			result = CheckReplace_ForClass(result, "Smuggler");
 		}
-		if (!noSay && eventClass.REQ_DoesPartyContainClass("Prototype"))
+		if (!noSay && REQ_DoesPartyContainClass("Prototype"))
 		{
-			result = eventClass.CheckReplace_ForClass(result, "Prototype");
+			result = CheckReplace_ForClass(result, "Prototype");
 		}
 		return result;
 	}
@@ -1329,7 +1322,6 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	public virtual string ParseString(string phrase)
 	{
-		EventClass eventClass = this;
 		string result;
 		if (!phrase.Contains("{"))
 		{
@@ -1353,7 +1345,7 @@ public class EventClass : MonoBehaviour
 				commandLength = indexEnd - 1 - indexStart;
 				command = phrase.Substring(indexStart + 1, commandLength);
 				resultPhrase = resultPhrase.Remove(indexStart, commandLength + 2);
-				resultPhrase = resultPhrase.Insert(indexStart, eventClass.ParseCommand(command));
+				resultPhrase = resultPhrase.Insert(indexStart, ParseCommand(command));
 				result = ParseString(resultPhrase);
 			}
 		}
@@ -1366,8 +1358,7 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	public virtual TemplateNPC Get_NPC(string s)
 	{
-		EventClass eventClass = this;
-		int index = int.Parse(eventClass.Extract(s, "<", ">"));
+		int index = int.Parse(Extract(s, "<", ">"));
 		return npcArray[index];
 	}
 
@@ -1377,15 +1368,13 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	public virtual string Get_StoryKey(string s)
 	{
-		EventClass eventClass = this;
-		string key = eventClass.Extract(s, "<", ">");
+		string key = Extract(s, "<", ">");
 		return (!Game.GetPlayerInfo().Progression.HasKey(key)) ? "0" : Game.GetPlayerInfo().Progression.GetKey(key).ToString();
 	}
 
 	public virtual Character Get_CacheCharacter(string s)
 	{
-		EventClass eventClass = this;
-		int cacheIndex = int.Parse(eventClass.Extract(s, "<", ">"));
+		int cacheIndex = int.Parse(Extract(s, "<", ">"));
 		return Storyteller.GetInstance().Get_CacheCharacter(cacheIndex);
 	}
 
@@ -1463,7 +1452,6 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	private string ParseCommand(string command)
 	{
-		EventClass eventClass = this;
 		string notFound = "*NO STRING FOUND*";
 		if (!obj_determined)
 		{
@@ -1489,51 +1477,51 @@ public class EventClass : MonoBehaviour
 		string result = notFound;
 		if (command.Contains("storykey<"))
 		{
-			result = eventClass.Get_StoryKey(command);
+			result = Get_StoryKey(command);
 		}
 		else if (command.Contains("cacheCharacter<"))
 		{
-			result = eventClass.Get_CacheCharacter(command).DisplayName;
+			result = Get_CacheCharacter(command).DisplayName;
 		}
 		else if (command.Contains("CacheCharacter<"))
 		{
-			result = "<color=#72CaEe>" + eventClass.Get_CacheCharacter(command).DisplayName + "</color>";
+			result = "<color=#72CaEe>" + Get_CacheCharacter(command).DisplayName + "</color>";
 		}
 		else if (command.Contains("npc_article_<"))
 		{
-			result = TextFormatter.ArticleWordFor(eventClass.Get_NPC(command).job);
+			result = TextFormatter.ArticleWordFor(Get_NPC(command).job);
 		}
 		else if (command.Contains("npc_Article_<"))
 		{
-			result = TextFormatter.CapitalizeFirst(TextFormatter.ArticleWordFor(eventClass.Get_NPC(command).job));
+			result = TextFormatter.CapitalizeFirst(TextFormatter.ArticleWordFor(Get_NPC(command).job));
 		}
 		else if (command.Contains("npc_Name_<"))
 		{
-			result = "<color=#72CaEe>" + eventClass.Get_NPC(command).name + "</color>";
+			result = "<color=#72CaEe>" + Get_NPC(command).name + "</color>";
 		}
 		else if (command.Contains("npc_name_<"))
 		{
-			result = eventClass.Get_NPC(command).name;
+			result = Get_NPC(command).name;
 		}
 		else if (command.Contains("npc_pro_<"))
 		{
-			result = eventClass.Get_NPC(command).pro;
+			result = Get_NPC(command).pro;
 		}
 		else if (command.Contains("npc_Pro_<"))
 		{
-			result = TextFormatter.CapitalizeFirst(eventClass.Get_NPC(command).pro);
+			result = TextFormatter.CapitalizeFirst(Get_NPC(command).pro);
 		}
 		else if (command.Contains("npc_pospro_<"))
 		{
-			result = eventClass.Get_NPC(command).pospro;
+			result = Get_NPC(command).pospro;
 		}
 		else if (command.Contains("npc_posPro_<"))
 		{
-			result = eventClass.Get_NPC(command).pospro;
+			result = Get_NPC(command).pospro;
 		}
 		else if (command.Contains("npc_job_<"))
 		{
-			result = eventClass.Get_NPC(command).job;
+			result = Get_NPC(command).job;
 		}
 		else if (command.Contains("hideImage"))
 		{
@@ -1547,7 +1535,7 @@ public class EventClass : MonoBehaviour
 		{
 			if ((bool)popUpScript)
 			{
-				popUpScript.SetComImage(eventClass.Get_NPC(command).comImage);
+				popUpScript.SetComImage(Get_NPC(command).comImage);
 			}
 			result = string.Empty;
 		}
@@ -1557,11 +1545,11 @@ public class EventClass : MonoBehaviour
 		}
 		else if (command.Contains("RAND("))
 		{
-			result = eventClass.RandomWord(command);
+			result = RandomWord(command);
 		}
 		else if (command.Contains("deadCharacter<"))
 		{
-			result = eventClass.DeadCharacter(command);
+			result = DeadCharacter(command);
 		}
 		else
 		{
@@ -1634,7 +1622,7 @@ public class EventClass : MonoBehaviour
 			}
 			else if (text == "docClassName")
 			{
-				result = eventClass.GetDocClassName();
+				result = GetDocClassName();
 			}
 			else if (text == "interactObject")
 			{
@@ -2097,9 +2085,8 @@ public class EventClass : MonoBehaviour
 
 	private string DeadCharacter(string s)
 	{
-		EventClass eventClass = this;
 		string characterName = string.Empty;
-		string indexText = eventClass.Extract(s, "<", ">");
+		string indexText = Extract(s, "<", ">");
 		int index = int.Parse(indexText);
 		PlayerCharacter cachedCharacter = Game.GetMap().GetCachedCharacter(index);
 		if ((bool)cachedCharacter)
@@ -2120,9 +2107,8 @@ public class EventClass : MonoBehaviour
 	/// </summary>
 	private string RandomWord(string s)
 	{
-		EventClass eventClass = this;
 		string result = string.Empty;
-		string choices = eventClass.Extract(s, "(", ")");
+		string choices = Extract(s, "(", ")");
 		int count = 0;
 		string oldValue = "{" + s + "}";
 		int bracketIndex = 0;
@@ -2139,7 +2125,7 @@ public class EventClass : MonoBehaviour
 		string word;
 		while (count > 0)
 		{
-			word = eventClass.Extract(choices, "[", "]");
+			word = Extract(choices, "[", "]");
 			words.Add(word);
 			if (choices.Length > 0)
 			{

@@ -33,20 +33,20 @@ public class EventClass_KeyGate : EventClass
 			// A missing key is not treated as zero; it takes the ifKeyIsNull branch.
 			if( Game.GetPlayerInfo().Progression.HasKey( key ) )
 			{
-				var val = Game.GetPlayerInfo().Progression.GetKey( key );
+				var storedValue = Game.GetPlayerInfo().Progression.GetKey( key );
 				// Example: with x = 3, a stored 2 goes to ifLessThanX and a stored 5 to
 				// ifGreaterThanX.
-				if( val==x )
+				if( storedValue==x )
 				{
 					if( ifEqualsX ) onSelect = ifEqualsX;
 					else UnityEngine.Debug.LogError( "key in " + this + " = " + x + " but ifEqualsX is undefined", gameObject );
 				}
-				else if( val<x )
+				else if( storedValue<x )
 				{
 					if( ifLessThanX ) onSelect = ifLessThanX;
 					else UnityEngine.Debug.LogError( "key in " + this + " = " + x + " but ifLessThanX is undefined", gameObject );
 				}
-				else if( val>x )
+				else if( storedValue>x )
 				{
 					if( ifGreaterThanX ) onSelect = ifGreaterThanX;
 					else UnityEngine.Debug.LogError( "key in " + this + " = " + x + " but ifGreaterThanX is undefined", gameObject );
