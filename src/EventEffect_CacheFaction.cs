@@ -29,8 +29,8 @@ public class EventEffect_CacheFaction : EventEffect
         if (caller)
         {
             Faction faction = null;
-            bool flag = discoverCachedFaction && cacheThisFaction;
-            if (flag)
+            bool discover = discoverCachedFaction && cacheThisFaction;
+            if (discover)
             {
                 cacheThisFaction.SetIsDiscovered(true);
             }
@@ -41,8 +41,8 @@ public class EventEffect_CacheFaction : EventEffect
                 if (useTarget)
                 {
                     faction = Game.GetMission().TargetFaction;
-                    bool flag2 = !faction && useAssignerIfNullTarget;
-                    if (flag2)
+                    bool useAssignerInstead = !faction && useAssignerIfNullTarget;
+                    if (useAssignerInstead)
                     {
                         faction = Game.GetMission().AssigningFaction;
                     }
@@ -55,8 +55,8 @@ public class EventEffect_CacheFaction : EventEffect
                 }
                 // With useRandomEnemy the cached faction is an enemy of the chosen faction, not
                 // the chosen faction itself.
-                bool flag3 = faction && useRandomEnemy;
-                if (flag3)
+                bool pickEnemy = faction && useRandomEnemy;
+                if (pickEnemy)
                 {
                     faction = faction.GetRandomEnemy();
                 }
@@ -69,15 +69,15 @@ public class EventEffect_CacheFaction : EventEffect
                 faction = cacheThisFaction;
                 // This branch only runs when cacheThisFaction tested true, so this assigner
                 // fallback can only matter if that test changes.
-                bool flag4 = !faction;
-                if (flag4)
+                bool cachedFactionMissing = !faction;
+                if (cachedFactionMissing)
                 {
                     Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this, " found 'cacheThisFaction' to be null - setting the cached faction to assigner "), Game.GetMission().AssigningFaction));
                     faction = Game.GetMission().AssigningFaction;
                 }
             }
-            bool flag5 = faction;
-            if (flag5)
+            bool factionFound = faction;
+            if (factionFound)
             {
                 caller.CacheFaction(faction);
             }

@@ -20,20 +20,20 @@ public class EventEffect_ColorShift : EventEffect
     /// </summary>
     public override void TriggerEffect(EventClass caller)
     {
-        bool flag = !triggered;
-        if (flag)
+        bool notYetTriggered = !triggered;
+        if (notYetTriggered)
         {
             gameObject.SetActive(true);
-            bool flag2 = shifter;
-            if (flag2)
+            bool hasShifter = shifter;
+            if (hasShifter)
             {
                 shifter.ShiftColorTo(color);
             }
         }
         // The flag is set after the first call, so with triggerOnce the second and later calls do
         // nothing. Without triggerOnce every call shifts again.
-        bool flag3 = triggerOnce;
-        if (flag3)
+        bool onlyOnce = triggerOnce;
+        if (onlyOnce)
         {
             triggered = true;
         }

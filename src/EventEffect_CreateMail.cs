@@ -50,8 +50,8 @@ public class EventEffect_CreateMail : EventEffect
     /// </summary>
     public override void SM_SetLootPackage(LootPackage p)
     {
-        bool flag = sharedLootPackage == null;
-        if (flag)
+        bool firstPackage = sharedLootPackage == null;
+        if (firstPackage)
         {
             sharedLootPackage = p;
         }
@@ -65,95 +65,95 @@ public class EventEffect_CreateMail : EventEffect
     {
         // Shared loot items are appended to items on every trigger, so repeated triggers without
         // clearItemsAfterTrigger add the same items again.
-        bool flag = (sharedLootPackage != null) && OnLootPackageShare_AddToChooseFrom;
-        if (flag)
+        bool addSharedItems = (sharedLootPackage != null) && OnLootPackageShare_AddToChooseFrom;
+        if (addSharedItems)
         {
             InventoryItem inventoryItem;
-            IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
-            while (enumerator.MoveNext())
+            IEnumerator sharedEnumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
+            while (sharedEnumerator.MoveNext())
             {
-                inventoryItem = (InventoryItem)enumerator.Current;
-                bool flag2 = inventoryItem;
-                if (flag2)
+                inventoryItem = (InventoryItem)sharedEnumerator.Current;
+                bool itemExists = inventoryItem;
+                if (itemExists)
                 {
                     items.Add(inventoryItem);
-                    UnityRuntimeServices.Update(enumerator, inventoryItem);
+                    UnityRuntimeServices.Update(sharedEnumerator, inventoryItem);
                 }
             }
         }
-        bool flag3 = randomSenderNames.Count > 0;
-        if (flag3)
+        bool hasRandomSenders = randomSenderNames.Count > 0;
+        if (hasRandomSenders)
         {
             senderName = randomSenderNames[Random.Range(0, randomSenderNames.Count)];
         }
         // This is applied after the random sender name, so the cached faction's name wins when
         // both are set.
-        bool flag4 = useCacheFactionAsSender && caller && caller.factionCached;
-        if (flag4)
+        bool useFactionName = useCacheFactionAsSender && caller && caller.factionCached;
+        if (useFactionName)
         {
             senderName = caller.factionCached.GetDisplayName();
         }
-        int num = credits;
-        bool flag5 = useCachedCredits && caller;
-        if (flag5)
+        int totalCredits = credits;
+        bool addCachedCredits = useCachedCredits && caller;
+        if (addCachedCredits)
         {
             // Abs makes a negative cached credit count as a reward too. For example, -40 adds 40.
-            num += Mathf.Abs(caller.Get_CachedCredit());
+            totalCredits += Mathf.Abs(caller.Get_CachedCredit());
         }
         // A zero minimum switches the random bonus off. With min 2 and max 4, the bonus is 10, 15
         // or 20, because the max is included by the +1 and the roll is multiplied by 5.
-        bool flag6 = randomCredsXFiveMin != 0;
-        if (flag6)
+        bool addRandomCredits = randomCredsXFiveMin != 0;
+        if (addRandomCredits)
         {
-            num += (Random.Range(randomCredsXFiveMin, randomCredsXFiveMax + 1) * 5);
+            totalCredits += (Random.Range(randomCredsXFiveMin, randomCredsXFiveMax + 1) * 5);
         }
-        bool flag7 = randomMessages.Count > 0;
-        if (flag7)
+        bool hasRandomMessages = randomMessages.Count > 0;
+        if (hasRandomMessages)
         {
             message = randomMessages[Random.Range(0, randomMessages.Count)];
         }
-        bool flag8 = scaledCreditsMultiplier > 0;
-        if (flag8)
+        bool addScaledCredits = scaledCreditsMultiplier > 0;
+        if (addScaledCredits)
         {
             // The bonus is the retail cost of an item at the party's highest level, multiplied. At
             // a cost of 120 with a multiplier of 3, it adds 360 credits.
-            num += (ItemGenerator.GetInstance().GetRetailCostForItem(Game.GetPlayerInfo().Party.HighestLevel()) * scaledCreditsMultiplier);
+            totalCredits += (ItemGenerator.GetInstance().GetRetailCostForItem(Game.GetPlayerInfo().Party.HighestLevel()) * scaledCreditsMultiplier);
         }
-        bool flag9 = Game.GetPlayerInfo();
-        if (flag9)
+        bool hasPlayerInfo = Game.GetPlayerInfo();
+        if (hasPlayerInfo)
         {
             List<InventoryItem> list = new List<InventoryItem>();
-            bool flag10 = items.Count > 0;
-            if (flag10)
+            bool hasItems = items.Count > 0;
+            if (hasItems)
             {
-                InventoryItem inventoryItem2 = null;
-                bool flag11 = sendAllItems;
-                if (flag11)
+                InventoryItem copy = null;
+                bool sendAll = sendAllItems;
+                if (sendAll)
                 {
                     InventoryItem inventoryItem;
-                    IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(items);
-                    while (enumerator2.MoveNext())
+                    IEnumerator itemEnumerator = UnityRuntimeServices.GetEnumerator(items);
+                    while (itemEnumerator.MoveNext())
                     {
-                        inventoryItem = (InventoryItem)enumerator2.Current;
-                        bool flag12 = inventoryItem;
-                        if (flag12)
+                        inventoryItem = (InventoryItem)itemEnumerator.Current;
+                        bool itemExists = inventoryItem;
+                        if (itemExists)
                         {
-                            inventoryItem2 = Object.Instantiate(inventoryItem);
-                            UnityRuntimeServices.Update(enumerator2, inventoryItem);
-                            bool flag13 = scaleItemToMissionLevel;
-                            if (flag13)
+                            copy = Object.Instantiate(inventoryItem);
+                            UnityRuntimeServices.Update(itemEnumerator, inventoryItem);
+                            bool scaleLevel = scaleItemToMissionLevel;
+                            if (scaleLevel)
                             {
-                                bool flag14 = Game.GetMission();
-                                if (flag14)
+                                bool inMission = Game.GetMission();
+                                if (inMission)
                                 {
-                                    inventoryItem2.RequiredLevel = Game.GetMission().GetEffectiveDifficulty();
+                                    copy.RequiredLevel = Game.GetMission().GetEffectiveDifficulty();
                                 }
                                 else
                                 {
-                                    inventoryItem2.RequiredLevel = Game.GetPlayerInfo().Party.HighestLevel();
+                                    copy.RequiredLevel = Game.GetPlayerInfo().Party.HighestLevel();
                                 }
                             }
-                            list.Add(inventoryItem2);
+                            list.Add(copy);
                         }
                     }
                 }
@@ -161,19 +161,19 @@ public class EventEffect_CreateMail : EventEffect
                 {
                     // This clamp writes itemMax back to the field, so an itemMax of 5 set in the
                     // inspector stays at 3 after the first trigger.
-                    bool flag15 = itemMax > 3;
-                    if (flag15)
+                    bool overMax = itemMax > 3;
+                    if (overMax)
                     {
                         itemMax = 3;
                     }
-                    int num2 = Random.Range(itemMin, itemMax + 1);
-                    int num3 = 0;
+                    int itemCount = Random.Range(itemMin, itemMax + 1);
+                    int picked = 0;
                     // Seeding from the mission seed makes the same mission pick the same items.
                     // Each pick then reseeds with seed+1, so picks differ from each other but
                     // still repeat per mission. This changes the global Random state for
                     // everything that runs afterwards.
-                    bool flag16 = Game.GetMission();
-                    if (flag16)
+                    bool inMission = Game.GetMission();
+                    if (inMission)
                     {
                         seed = Game.GetMission().GetOriginalMissionSeed();
                         Random.seed = (int)seed;
@@ -182,20 +182,20 @@ public class EventEffect_CreateMail : EventEffect
                     {
                         seed = Time.time;
                     }
-                    while (num3 < num2)
+                    while (picked < itemCount)
                     {
-                        num3++;
-                        inventoryItem2 = Object.Instantiate(items[Random.Range(0, items.Count)]);
+                        picked++;
+                        copy = Object.Instantiate(items[Random.Range(0, items.Count)]);
                         seed += 1f;
                         Random.seed = (int)seed;
-                        bool flag17 = scaleItemToMissionLevel;
-                        if (flag17)
+                        bool scaleLevel = scaleItemToMissionLevel;
+                        if (scaleLevel)
                         {
                             // Like the send-all branch, this falls back to the party's highest
                             // level when there is no mission.
-                            inventoryItem2.RequiredLevel = Game.GetMission() ? Game.GetMission().GetEffectiveDifficulty() : Game.GetPlayerInfo().Party.HighestLevel();
+                            copy.RequiredLevel = Game.GetMission() ? Game.GetMission().GetEffectiveDifficulty() : Game.GetPlayerInfo().Party.HighestLevel();
                         }
-                        list.Add(inventoryItem2);
+                        list.Add(copy);
                     }
                 }
             }
@@ -203,22 +203,22 @@ public class EventEffect_CreateMail : EventEffect
             // gear mod may replace the entry with the object DoMod returns.
             for (int i = 0; i < list.Count; i++)
             {
-                bool flag18 = list[i];
-                if (flag18)
+                bool itemExists = list[i];
+                if (itemExists)
                 {
-                    RandomGearLoot component = list[i].gameObject.GetComponent<RandomGearLoot>();
-                    bool flag19 = component;
-                    if (flag19)
+                    RandomGearLoot gearLoot = list[i].gameObject.GetComponent<RandomGearLoot>();
+                    bool hasGearLoot = gearLoot;
+                    if (hasGearLoot)
                     {
-                        list[i] = component.DoMod();
+                        list[i] = gearLoot.DoMod();
                     }
                     else
                     {
-                        RandomCredLoot component2 = list[i].gameObject.GetComponent<RandomCredLoot>();
-                        bool flag20 = component2;
-                        if (flag20)
+                        RandomCredLoot credLoot = list[i].gameObject.GetComponent<RandomCredLoot>();
+                        bool hasCredLoot = credLoot;
+                        if (hasCredLoot)
                         {
-                            component2.ApplyMod();
+                            credLoot.ApplyMod();
                         }
                     }
                 }
@@ -226,25 +226,25 @@ public class EventEffect_CreateMail : EventEffect
             // {nameHero} is replaced in the field itself, so after the first trigger the
             // placeholder is gone from message.
             message = message.Replace("{nameHero}", Game.GetPlayerInfo().Party.GetHero().GetName());
-            Game.GetPlayerInfo().CreateMail(list, num, message, senderName, subject, preserveOnFail);
-            bool flag21 = clearItemsAfterTrigger && (sharedLootPackage != null);
-            if (flag21)
+            Game.GetPlayerInfo().CreateMail(list, totalCredits, message, senderName, subject, preserveOnFail);
+            bool clearShared = clearItemsAfterTrigger && (sharedLootPackage != null);
+            if (clearShared)
             {
                 // The shared items are only destroyed after the mail has been built from copies of
                 // them. The package is emptied in either case, so the next share starts fresh.
-                bool flag22 = OnLootPackageShare_AddToChooseFrom;
-                if (flag22)
+                bool sharedWereAdded = OnLootPackageShare_AddToChooseFrom;
+                if (sharedWereAdded)
                 {
                     InventoryItem inventoryItem;
-                    IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
-                    while (enumerator3.MoveNext())
+                    IEnumerator sharedEnumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
+                    while (sharedEnumerator.MoveNext())
                     {
-                        inventoryItem = (InventoryItem)enumerator3.Current;
-                        bool flag23 = inventoryItem;
-                        if (flag23)
+                        inventoryItem = (InventoryItem)sharedEnumerator.Current;
+                        bool itemExists = inventoryItem;
+                        if (itemExists)
                         {
                             Destroy(inventoryItem.gameObject);
-                            UnityRuntimeServices.Update(enumerator3, inventoryItem);
+                            UnityRuntimeServices.Update(sharedEnumerator, inventoryItem);
                         }
                     }
                 }

@@ -12,8 +12,8 @@ public class EventEffect_DestroyFight : EventEffect
     {
         // Removes the fight tied to the caller's encounter. Nothing happens without a caller or an
         // encounter.
-        bool flag = caller && caller.GetEncounterAI();
-        if (flag)
+        bool hasEncounter = caller && caller.GetEncounterAI();
+        if (hasEncounter)
         {
             caller.GetEncounterAI().Destruct();
         }

@@ -13,8 +13,8 @@ public class EventEffect_DestroyObject : EventEffect
     /// </summary>
     public EventEffect_DestroyObject()
     {
-        bool flag = Game.GetMapFoo();
-        if (flag)
+        bool mapFound = Game.GetMapFoo();
+        if (mapFound)
         {
             Game.GetMapFoo().RegisterComponent(this, "EventEffect");
         }
@@ -22,8 +22,8 @@ public class EventEffect_DestroyObject : EventEffect
 
     public override void LogTrigger()
     {
-        bool flag = Game.GetMap();
-        if (flag)
+        bool mapFound = Game.GetMap();
+        if (mapFound)
         {
             Game.GetMap().LogEventEffectTrigger(this);
         }
@@ -31,14 +31,13 @@ public class EventEffect_DestroyObject : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        EventEffect_DestroyObject eventEffect_DestroyObject = this;
-        bool flag = target != null;
-        if (flag)
+        bool hasTarget = target != null;
+        if (hasTarget)
         {
-            eventEffect_DestroyObject.DestroyTarget();
+            DestroyTarget();
         }
-        bool flag2 = destroyBehaviour != null;
-        if (flag2)
+        bool hasBehaviour = destroyBehaviour != null;
+        if (hasBehaviour)
         {
             Destroy(destroyBehaviour);
         }

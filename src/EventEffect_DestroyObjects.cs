@@ -13,8 +13,8 @@ public class EventEffect_DestroyObjects : EventEffect
     /// </summary>
     public EventEffect_DestroyObjects()
     {
-        bool flag = Game.GetMapFoo();
-        if (flag)
+        bool mapFound = Game.GetMapFoo();
+        if (mapFound)
         {
             Game.GetMapFoo().RegisterComponent(this, "EventEffect");
         }
@@ -22,8 +22,8 @@ public class EventEffect_DestroyObjects : EventEffect
 
     public override void LogTrigger()
     {
-        bool flag = Game.GetMap();
-        if (flag)
+        bool mapFound = Game.GetMap();
+        if (mapFound)
         {
             Game.GetMap().LogEventEffectTrigger(this);
         }
@@ -31,16 +31,15 @@ public class EventEffect_DestroyObjects : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        int num = 0;
-        GameObject[] array = destroyTargets;
+        int i = 0;
         // Null or already destroyed entries are skipped. Each of the others is destroyed after the
         // same delay.
-        for (int length = array.Length; num < length; num++)
+        for (int length = destroyTargets.Length; i < length; i++)
         {
-            bool flag = array[num];
-            if (flag)
+            bool stillExists = destroyTargets[i];
+            if (stillExists)
             {
-                Destroy(array[num], delay);
+                Destroy(destroyTargets[i], delay);
             }
         }
     }
