@@ -31,8 +31,8 @@ public class EventEffect_CreatePasscode : EventEffect
         passcode = string.Empty;
         // Exactly three hooks are required. Each hook gets one letter, and the passcode is those
         // three letters in hook order.
-        bool flag = UnityScript.Lang.Extensions.get_length(passcodeHooks) == 3;
-        if (flag)
+        bool threeHooks = UnityScript.Lang.Extensions.get_length(passcodeHooks) == 3;
+        if (threeHooks)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -51,38 +51,37 @@ public class EventEffect_CreatePasscode : EventEffect
     {
         // The integer Range excludes its max, so only 1 to 3 occur. That gives "A" to "C", and the
         // "D" and log branches are never reached.
-        int num = Random.Range(1, 4);
+        int roll = Random.Range(1, 4);
         string text = string.Empty;
-        int num2 = num;
-        bool flag = num2 == 1;
-        if (flag)
+        bool isA = roll == 1;
+        if (isA)
         {
             text = "A";
         }
         else
         {
-            bool flag2 = num2 == 2;
-            if (flag2)
+            bool isB = roll == 2;
+            if (isB)
             {
                 text = "B";
             }
             else
             {
-                bool flag3 = num2 == 3;
-                if (flag3)
+                bool isC = roll == 3;
+                if (isC)
                 {
                     text = "C";
                 }
                 else
                 {
-                    bool flag4 = num2 == 4;
-                    if (flag4)
+                    bool isD = roll == 4;
+                    if (isD)
                     {
                         text = "D";
                     }
                     else
                     {
-                        Debug.Log(RuntimeServices.op_Addition("Could not find result for rando: ", num));
+                        Debug.Log(RuntimeServices.op_Addition("Could not find result for rando: ", roll));
                     }
                 }
             }

@@ -28,46 +28,45 @@ public class EventEffect_CreatePasscodeItem : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        EventEffect_CreatePasscodeItem eventEffect_CreatePasscodeItem = this;
         // The flag is set before any work, so a second call does nothing even if this one stops
         // partway through.
-        bool flag = !triggered;
-        if (flag)
+        bool notYetTriggered = !triggered;
+        if (notYetTriggered)
         {
             triggered = true;
             string text = string.Empty;
             PlayerInfo playerInfo = Game.GetPlayerInfo();
             StoryProgression storyProgression = null;
-            bool flag2 = playerInfo;
-            if (flag2)
+            bool hasPlayerInfo = playerInfo;
+            if (hasPlayerInfo)
             {
                 storyProgression = playerInfo.Progression;
             }
             // A preset USE_code is used as it is, without the duplicate check that applies to
             // generated codes.
-            bool flag3 = !(USE_code == string.Empty);
-            if (flag3)
+            bool hasPresetCode = !(USE_code == string.Empty);
+            if (hasPresetCode)
             {
                 text = USE_code;
             }
             else if (storyProgression)
             {
-                text = eventEffect_CreatePasscodeItem.CreateRandomCode();
+                text = CreateRandomCode();
                 // The code is regenerated until it is not already a story key, and it is then
                 // stored as a key further down, so generated codes stay unique within the
                 // progression. This loop only ends while unused combinations remain.
                 while (storyProgression.HasKey(text))
                 {
                     Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CODE ", text), " already found in progression - regen!"));
-                    text = eventEffect_CreatePasscodeItem.CreateRandomCode();
+                    text = CreateRandomCode();
                 }
             }
             else
             {
-                text = eventEffect_CreatePasscodeItem.CreateRandomCode();
+                text = CreateRandomCode();
             }
-            bool flag4 = caller;
-            if (flag4)
+            bool hasCaller = caller;
+            if (hasCaller)
             {
                 // The caller caches the code, so later effects on the same event can show it.
                 caller.SetCachedString(text);
@@ -76,21 +75,21 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             InventoryItem inventoryItem = null;
             // itemMax is included by the +1. With the defaults, 1 to 3 items are drawn, with
             // repeats allowed.
-            int num = Random.Range(itemMin, itemMax + 1);
-            bool flag5 = USE_presetItems.Count > 0;
-            if (flag5)
+            int itemCount = Random.Range(itemMin, itemMax + 1);
+            bool hasPresetItems = USE_presetItems.Count > 0;
+            if (hasPresetItems)
             {
                 RandomGearLoot randomGearLoot = null;
-                bool flag6 = !giveAllPresetItems;
-                if (flag6)
+                bool pickRandomly = !giveAllPresetItems;
+                if (pickRandomly)
                 {
-                    while (num > 0)
+                    while (itemCount > 0)
                     {
-                        num--;
+                        itemCount--;
                         inventoryItem = Object.Instantiate(USE_presetItems[Random.Range(0, USE_presetItems.Count)]);
                         randomGearLoot = inventoryItem.gameObject.GetComponent<RandomGearLoot>();
-                        bool flag7 = randomGearLoot;
-                        if (flag7)
+                        bool hasGearLoot = randomGearLoot;
+                        if (hasGearLoot)
                         {
                             inventoryItem = randomGearLoot.DoMod();
                         }
@@ -99,19 +98,19 @@ public class EventEffect_CreatePasscodeItem : EventEffect
                 }
                 else
                 {
-                    InventoryItem inventoryItem2;
+                    InventoryItem preset;
                     IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(USE_presetItems);
                     while (enumerator.MoveNext())
                     {
-                        inventoryItem2 = (InventoryItem)enumerator.Current;
-                        bool flag8 = inventoryItem2;
-                        if (flag8)
+                        preset = (InventoryItem)enumerator.Current;
+                        bool presetExists = preset;
+                        if (presetExists)
                         {
-                            inventoryItem = Object.Instantiate(inventoryItem2);
-                            UnityRuntimeServices.Update(enumerator, inventoryItem2);
+                            inventoryItem = Object.Instantiate(preset);
+                            UnityRuntimeServices.Update(enumerator, preset);
                             randomGearLoot = inventoryItem.gameObject.GetComponent<RandomGearLoot>();
-                            bool flag9 = randomGearLoot;
-                            if (flag9)
+                            bool hasGearLoot = randomGearLoot;
+                            if (hasGearLoot)
                             {
                                 inventoryItem = randomGearLoot.DoMod();
                             }
@@ -123,32 +122,32 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             // playerInfo is used here without the null check made above. The passcode is
             // registered even when the item list is empty.
             playerInfo.AddNewPasscode(text, list, credits);
-            bool flag10 = storyProgression;
-            if (flag10)
+            bool hasProgression = storyProgression;
+            if (hasProgression)
             {
                 storyProgression.SetKey(text, 0);
             }
-            bool flag11 = giveReminderItem;
-            if (flag11)
+            bool hasReminderItem = giveReminderItem;
+            if (hasReminderItem)
             {
                 // The reminder item carries the code both as GenericString_A and as a tag. It is
                 // parented under this object until the inventory takes it.
-                InventoryItem inventoryItem3 = Object.Instantiate(giveReminderItem);
-                inventoryItem3.name = giveReminderItem.name;
-                inventoryItem3.transform.SetParent(base.transform);
-                inventoryItem3.GenericString_A = text;
-                inventoryItem3.AddTag(text);
-                bool flag12 = PopupMessage.GetInstance();
-                if (flag12)
+                InventoryItem reminder = Object.Instantiate(giveReminderItem);
+                reminder.name = giveReminderItem.name;
+                reminder.transform.SetParent(base.transform);
+                reminder.GenericString_A = text;
+                reminder.AddTag(text);
+                bool hasPopup = PopupMessage.GetInstance();
+                if (hasPopup)
                 {
-                    PopupMessage.GetInstance().ShowMessage_Loot(inventoryItem3);
+                    PopupMessage.GetInstance().ShowMessage_Loot(reminder);
                 }
                 // When the inventory refuses the item, it is mailed instead, so the reminder is
                 // not lost.
-                bool flag13 = !playerInfo.Inventory.AddItem(inventoryItem3);
-                if (flag13)
+                bool notAdded = !playerInfo.Inventory.AddItem(reminder);
+                if (notAdded)
                 {
-                    playerInfo.CreateMail_SingleItem(inventoryItem3, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
+                    playerInfo.CreateMail_SingleItem(reminder, 0, "Hoi friend,<BRK><BRK>Found this floating in space and figured you'd lost it.<BRK><BRK>Cheers!", "The Wiremaster", "Lost In Space", true);
                 }
             }
         }
@@ -161,7 +160,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
     string CreateRandomCode()
     {
         string text = string.Empty;
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array(new object[]
+        UnityScript.Lang.Array firstWords = new UnityScript.Lang.Array(new object[]
         {
             "GREEN",
             "SALTY",
@@ -202,7 +201,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             "SLIMY",
             "BORED"
         });
-        UnityScript.Lang.Array array2 = new UnityScript.Lang.Array(new object[]
+        UnityScript.Lang.Array secondWords = new UnityScript.Lang.Array(new object[]
         {
             "DOMED",
             "MOLDY",
@@ -243,7 +242,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             "STEEL",
             "PACED"
         });
-        UnityScript.Lang.Array array3 = new UnityScript.Lang.Array(new object[]
+        UnityScript.Lang.Array thirdWords = new UnityScript.Lang.Array(new object[]
         {
             "FLUME",
             "SMELL",
@@ -290,17 +289,17 @@ public class EventEffect_CreatePasscodeItem : EventEffect
         });
         // Array elements are object, so the first pick is coerced to a string before the words are
         // concatenated.
-        object obj = array[Random.Range(0, array.length)];
-        bool flag = !(obj is string);
-        if (flag)
+        object firstWord = firstWords[Random.Range(0, firstWords.length)];
+        bool notString = !(firstWord is string);
+        if (notString)
         {
-            obj = RuntimeServices.Coerce(obj, typeof(string));
+            firstWord = RuntimeServices.Coerce(firstWord, typeof(string));
         }
-        text = (string)obj;
+        text = (string)firstWord;
         text = RuntimeServices.op_Addition(text, "-");
-        text = RuntimeServices.op_Addition(text, array2[Random.Range(0, array2.length)]);
+        text = RuntimeServices.op_Addition(text, secondWords[Random.Range(0, secondWords.length)]);
         text = RuntimeServices.op_Addition(text, "-");
-        text = RuntimeServices.op_Addition(text, array3[Random.Range(0, array3.length)]);
+        text = RuntimeServices.op_Addition(text, thirdWords[Random.Range(0, thirdWords.length)]);
         return text;
     }
 

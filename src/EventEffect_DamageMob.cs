@@ -33,16 +33,16 @@ public class EventEffect_DamageMob : EventEffect
     /// </summary>
     public override void TriggerEffect(EventClass caller)
     {
-        bool flag = caller;
-        if (flag)
+        bool hasCaller = caller;
+        if (hasCaller)
         {
             bool usePlayerWeapon = UsePlayerWeapon;
             if (usePlayerWeapon)
             {
                 PlayerCharacter playerCharacter = null;
                 w = null;
-                bool flag2 = Player != CharacterClass.ClassName.Null;
-                if (flag2)
+                bool classChosen = Player != CharacterClass.ClassName.Null;
+                if (classChosen)
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetPartyMember_ByClass_Living(Player);
                 }
@@ -50,12 +50,12 @@ public class EventEffect_DamageMob : EventEffect
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
                 }
-                bool flag3 = playerCharacter;
-                if (flag3)
+                bool foundMember = playerCharacter;
+                if (foundMember)
                 {
                     w = playerCharacter.Inventory.GetWeapon();
-                    bool flag4 = w;
-                    if (flag4)
+                    bool hasWeapon = w;
+                    if (hasWeapon)
                     {
                         DamageMin = w.DamageMin;
                         DamageMax = w.DamageMax;
@@ -63,20 +63,20 @@ public class EventEffect_DamageMob : EventEffect
                 }
             }
             Enemy_AI_Explore encounterAI = caller.GetEncounterAI();
-            bool flag5 = encounterAI != null;
-            if (flag5)
+            bool hasEncounter = encounterAI != null;
+            if (hasEncounter)
             {
                 ExploreEffect_Damage exploreEffect_Damage = encounterAI.gameObject.AddComponent<ExploreEffect_Damage>();
-                float num = 0f;
+                float totalDamage = 0f;
                 // The integer Range excludes its max, so the +1 makes AttacksMax reachable: min 1
                 // and max 3 gives 1 to 3 attacks. When the two are equal, it gives exactly that many.
                 for (int i = Random.Range(AttacksMin, AttacksMax + 1); i > 0; i--)
                 {
                     // The float Range includes its max, so the +1 lets a hit exceed DamageMax by
                     // up to 1. For example, 50 to 50 can roll up to 51.
-                    num += Random.Range(DamageMin, DamageMax + 1);
+                    totalDamage += Random.Range(DamageMin, DamageMax + 1);
                 }
-                exploreEffect_Damage.Damage = num;
+                exploreEffect_Damage.Damage = totalDamage;
                 exploreEffect_Damage.instaKill = killTargetMobs;
                 int shieldDamage = Random.Range(ShieldDamageMin, ShieldDamageMax + 1);
                 exploreEffect_Damage.ShieldDamage = shieldDamage;

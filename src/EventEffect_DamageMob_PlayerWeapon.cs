@@ -32,16 +32,16 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
     /// </summary>
     public override void TriggerEffect(EventClass caller)
     {
-        bool flag = caller;
-        if (flag)
+        bool hasCaller = caller;
+        if (hasCaller)
         {
             bool usePlayerWeapon = UsePlayerWeapon;
             if (usePlayerWeapon)
             {
                 PlayerCharacter playerCharacter = null;
                 w = null;
-                bool flag2 = Player != CharacterClass.ClassName.Null;
-                if (flag2)
+                bool classChosen = Player != CharacterClass.ClassName.Null;
+                if (classChosen)
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetPartyMember_ByClass_Living(Player);
                 }
@@ -49,12 +49,12 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
                 }
-                bool flag3 = playerCharacter;
-                if (flag3)
+                bool foundMember = playerCharacter;
+                if (foundMember)
                 {
                     w = playerCharacter.Inventory.GetWeapon();
-                    bool flag4 = w;
-                    if (flag4)
+                    bool hasWeapon = w;
+                    if (hasWeapon)
                     {
                         DamageMin = w.DamageMin;
                         DamageMax = w.DamageMax;
@@ -62,20 +62,20 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
                 }
             }
             Enemy_AI_Explore encounterAI = caller.GetEncounterAI();
-            bool flag5 = encounterAI != null;
-            if (flag5)
+            bool hasEncounter = encounterAI != null;
+            if (hasEncounter)
             {
                 ExploreEffect_Damage exploreEffect_Damage = encounterAI.gameObject.AddComponent<ExploreEffect_Damage>();
-                float num = 0f;
+                float totalDamage = 0f;
                 // The integer Range excludes its max, so the +1 makes AttacksMax reachable: min 1
                 // and max 3 gives 1 to 3 attacks.
                 for (int i = Random.Range(AttacksMin, AttacksMax + 1); i > 0; i--)
                 {
                     // Without +1, each hit lies from DamageMin to DamageMax inclusive, since the
                     // float Range includes its max.
-                    num += Random.Range(DamageMin, DamageMax);
+                    totalDamage += Random.Range(DamageMin, DamageMax);
                 }
-                exploreEffect_Damage.Damage = num;
+                exploreEffect_Damage.Damage = totalDamage;
                 int shieldDamage = Random.Range(ShieldDamageMin, ShieldDamageMax + 1);
                 exploreEffect_Damage.ShieldDamage = shieldDamage;
                 exploreEffect_Damage.TargetSlots = TargetSlots;

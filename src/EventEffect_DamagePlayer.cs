@@ -33,15 +33,14 @@ public class EventEffect_DamagePlayer : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        bool flag = true;
-        bool flag2 = caller;
-        if (flag2)
+        bool hasCaller = caller;
+        if (hasCaller)
         {
             Character character = null;
             // A slot of -1 or less means no cached character is used, and the target is looked up
             // by class instead. If that finds nobody, a random living member is used.
-            bool flag3 = damageCacheCharacterInSlot > -1;
-            if (flag3)
+            bool useCachedCharacter = damageCacheCharacterInSlot > -1;
+            if (useCachedCharacter)
             {
                 character = Storyteller.GetInstance().Get_CacheCharacter(damageCacheCharacterInSlot);
             }
@@ -49,18 +48,18 @@ public class EventEffect_DamagePlayer : EventEffect
             {
                 character = Game.GetPlayerInfo().Party.GetPartyMember_ByClass(damagedTarget);
             }
-            bool flag4 = !character;
-            if (flag4)
+            bool noCharacter = !character;
+            if (noCharacter)
             {
                 character = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
             }
             // A positive percent switches to damage based on max health. This writes to the amount
             // and scaling fields, so the change lasts for later triggers.
-            bool flag5 = character && !(damagePercentMaxHealth <= 0f);
-            if (flag5)
+            bool usePercentDamage = character && !(damagePercentMaxHealth <= 0f);
+            if (usePercentDamage)
             {
-                bool flag6 = damagePercentMaxHealthMax == 0f;
-                if (flag6)
+                bool noMaxPercent = damagePercentMaxHealthMax == 0f;
+                if (noMaxPercent)
                 {
                     damagePercentMaxHealthMax = damagePercentMaxHealth;
                 }
@@ -68,45 +67,45 @@ public class EventEffect_DamagePlayer : EventEffect
                 // For example, max health 200 and a percent of 0.1 gives an amountMin of 20. If
                 // the max percent is 0, it is set to the same value as the min.
                 amountMin = character.GetMaxHealth() * damagePercentMaxHealth;
-                bool flag7 = !(amountMin >= 0);
-                if (flag7)
+                bool minNegative = !(amountMin >= 0);
+                if (minNegative)
                 {
                     amountMin = 0f;
                 }
                 amountMax = character.GetMaxHealth() * damagePercentMaxHealthMax;
-                bool flag8 = !(amountMax >= amountMin);
-                if (flag8)
+                bool maxBelowMin = !(amountMax >= amountMin);
+                if (maxBelowMin)
                 {
                     amountMax = amountMin;
                 }
             }
             // The float roll is truncated, so an amountMax of 5 almost never gives 5 after the
             // cast.
-            int num = (int)Random.Range(amountMin, amountMax);
-            bool flag9 = useLevelScaling == flag;
-            if (flag9)
+            int damage = (int)Random.Range(amountMin, amountMax);
+            bool scaleByLevel = useLevelScaling;
+            if (scaleByLevel)
             {
                 // With level scaling on, the trap-damage table for mission difficulty plus
                 // levelAdjust replaces the rolled amount completely.
-                num = LevelScaling.GetTrapDamage(Game.GetMission().Difficulty + levelAdjust);
+                damage = LevelScaling.GetTrapDamage(Game.GetMission().Difficulty + levelAdjust);
             }
-            num = (int)(num * damageMultiplier);
-            bool flag10 = num < 0;
-            if (flag10)
+            damage = (int)(damage * damageMultiplier);
+            bool negative = damage < 0;
+            if (negative)
             {
-                num = 0;
+                damage = 0;
             }
-            bool flag11 = character;
-            if (flag11)
+            bool hasCharacter = character;
+            if (hasCharacter)
             {
                 // A Null target class passes a null character to the damage routine even though a
                 // character was resolved.
-                bool flag12 = damagedTarget == CharacterClass.ClassName.Null;
-                if (flag12)
+                bool noTargetClass = damagedTarget == CharacterClass.ClassName.Null;
+                if (noTargetClass)
                 {
                     character = null;
                 }
-                StartCoroutine(Storyteller.GetInstance().EventDamageCharacter(character, num, damageColor, damageElementType));
+                StartCoroutine(Storyteller.GetInstance().EventDamageCharacter(character, damage, damageColor, damageElementType));
             }
         }
         else

@@ -15,8 +15,8 @@ public class EventEffect_DestroyTrigger : EventEffect
     {
         destroyTriggers = new List<EventTrigger>();
         alsoDestroyTriggerObject = true;
-        bool flag = Game.GetMapFoo();
-        if (flag)
+        bool mapFound = Game.GetMapFoo();
+        if (mapFound)
         {
             Game.GetMapFoo().RegisterComponent(this, "EventEffect");
         }
@@ -24,8 +24,8 @@ public class EventEffect_DestroyTrigger : EventEffect
 
     public override void LogTrigger()
     {
-        bool flag = Game.GetMap();
-        if (flag)
+        bool mapFound = Game.GetMap();
+        if (mapFound)
         {
             Game.GetMap().LogEventEffectTrigger(this);
         }
@@ -33,32 +33,32 @@ public class EventEffect_DestroyTrigger : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        bool flag = caller;
-        if (flag)
+        bool hasCaller = caller;
+        if (hasCaller)
         {
             // The caller's own trigger takes priority, and targetTrigger is only the fallback.
-            bool flag2 = caller.trigger || targetTrigger;
-            if (flag2)
+            bool anyTrigger = caller.trigger || targetTrigger;
+            if (anyTrigger)
             {
-                EventTrigger eventTrigger = caller.trigger;
-                bool flag3 = !eventTrigger;
-                if (flag3)
+                EventTrigger chosenTrigger = caller.trigger;
+                bool noCallerTrigger = !chosenTrigger;
+                if (noCallerTrigger)
                 {
-                    eventTrigger = targetTrigger;
+                    chosenTrigger = targetTrigger;
                 }
-                bool flag4 = eventTrigger;
-                if (flag4)
+                bool hasChosenTrigger = chosenTrigger;
+                if (hasChosenTrigger)
                 {
                     // The choice is either the whole GameObject or just the trigger component,
                     // leaving the object in place.
-                    bool flag5 = alsoDestroyTriggerObject;
-                    if (flag5)
+                    bool wholeObject = alsoDestroyTriggerObject;
+                    if (wholeObject)
                     {
-                        Destroy(eventTrigger.gameObject, delay);
+                        Destroy(chosenTrigger.gameObject, delay);
                     }
                     else
                     {
-                        Destroy(eventTrigger, delay);
+                        Destroy(chosenTrigger, delay);
                     }
                 }
             }
@@ -66,11 +66,11 @@ public class EventEffect_DestroyTrigger : EventEffect
         else
         {
             // With no caller, only targetTrigger can be resolved.
-            bool flag6 = targetTrigger;
-            if (flag6)
+            bool hasTargetTrigger = targetTrigger;
+            if (hasTargetTrigger)
             {
-                bool flag7 = alsoDestroyTriggerObject;
-                if (flag7)
+                bool wholeObject = alsoDestroyTriggerObject;
+                if (wholeObject)
                 {
                     Destroy(targetTrigger.gameObject, delay);
                 }
@@ -82,24 +82,24 @@ public class EventEffect_DestroyTrigger : EventEffect
         }
         // The listed triggers are always processed as well, whatever happened above. They are
         // destroyed at once, without the delay.
-        EventTrigger eventTrigger2;
+        EventTrigger listedTrigger;
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(destroyTriggers);
         while (enumerator.MoveNext())
         {
-            eventTrigger2 = (EventTrigger)enumerator.Current;
-            bool flag8 = eventTrigger2;
-            if (flag8)
+            listedTrigger = (EventTrigger)enumerator.Current;
+            bool listedExists = listedTrigger;
+            if (listedExists)
             {
-                bool flag9 = alsoDestroyTriggerObject;
-                if (flag9)
+                bool wholeObject = alsoDestroyTriggerObject;
+                if (wholeObject)
                 {
-                    Destroy(eventTrigger2.gameObject);
-                    UnityRuntimeServices.Update(enumerator, eventTrigger2);
+                    Destroy(listedTrigger.gameObject);
+                    UnityRuntimeServices.Update(enumerator, listedTrigger);
                 }
                 else
                 {
-                    Destroy(eventTrigger2);
-                    UnityRuntimeServices.Update(enumerator, eventTrigger2);
+                    Destroy(listedTrigger);
+                    UnityRuntimeServices.Update(enumerator, listedTrigger);
                 }
             }
         }
