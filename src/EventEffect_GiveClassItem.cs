@@ -87,7 +87,7 @@ public class EventEffect_GiveClassItem : EventEffect
     {
 		InventoryItem result = null;
 		// The level stays 1 when no party member is chosen.
-		int num = 1;
+		int itemLevel = 1;
 		PlayerCharacter playerCharacter = null;
 		CharacterClass.ClassName className = CharacterClass.ClassName.Null;
 		PlayerParty party = Game.GetPlayerInfo().Party;
@@ -118,24 +118,24 @@ public class EventEffect_GiveClassItem : EventEffect
         {
 			// The member's level plus levelAdjust, floored at 1. For example, level 3 with an
 			// adjustment of -5 gives 1.
-			num = playerCharacter.GetLevel() + levelAdjust;
-			if (num < 1)
-				num = 1;
+			itemLevel = playerCharacter.GetLevel() + levelAdjust;
+			if (itemLevel < 1)
+				itemLevel = 1;
 			if (DEBUG_log)
-				MonoBehaviour.print(RuntimeServices.op_Addition("ITEM of level: ", num));
+				MonoBehaviour.print(RuntimeServices.op_Addition("ITEM of level: ", itemLevel));
 		}
 		if (this.itemType == InventoryItem.ItemType.Null)
         {
 			if (DEBUG_log)
 				MonoBehaviour.print("END generic item - no item type set");
-			return ItemGenerator.GetRandomItem(num);
+			return ItemGenerator.GetRandomItem(itemLevel);
 		}
 		InventoryItem.RarityCategory rarityCategory = default(InventoryItem.RarityCategory);
 		if (itemQuality == InventoryItem.RarityCategory.Null)
         {
 			// Unity's integer Range excludes its upper bound, so this draws 1, 2 or 3.
-			int num2 = UnityEngine.Random.Range(1, 4);
-			switch (num2)
+			int rarityRoll = UnityEngine.Random.Range(1, 4);
+			switch (rarityRoll)
             {
 			case 1:
 				rarityCategory = InventoryItem.RarityCategory.Common;
@@ -309,8 +309,8 @@ public class EventEffect_GiveClassItem : EventEffect
         {
 			// This branch is only reached when the item type is set, and the early return above
 			// handles Null, so it does not run in practice.
-			int num3 = UnityEngine.Random.Range(1, 5);
-			switch (num3)
+			int typeRoll = UnityEngine.Random.Range(1, 5);
+			switch (typeRoll)
             {
 			case 1:
 				itemType = InventoryItem.ItemType.Weapon;
@@ -332,11 +332,11 @@ public class EventEffect_GiveClassItem : EventEffect
 		if (DEBUG_log)
         {
 			if (itemType == InventoryItem.ItemType.Weapon)
-				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", num), " "), rarityCategory), " "), itemType), " ("), subTypeCategory), " "), weaponCategory), ") for a "), className));
+				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", itemLevel), " "), rarityCategory), " "), itemType), " ("), subTypeCategory), " "), weaponCategory), ") for a "), className));
 			if (itemType == InventoryItem.ItemType.Armor)
-				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", num), " "), rarityCategory), " "), itemType), " ("), armorCategory), ") for a "), className));
+				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", itemLevel), " "), rarityCategory), " "), itemType), " ("), armorCategory), ") for a "), className));
 			if (itemType == InventoryItem.ItemType.Shield)
-				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", num), " "), rarityCategory), " "), itemType), " ("), shieldCategory), ") for a "), className));
+				MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("CONFIRM Level ", itemLevel), " "), rarityCategory), " "), itemType), " ("), shieldCategory), ") for a "), className));
 		}
 		// Only weapon, armor and shield are generated here. Any other type returns null, and Start
 		// skips null results.
@@ -346,19 +346,19 @@ public class EventEffect_GiveClassItem : EventEffect
 			// afterward, so the last class set remains for later calls.
 			if (className != CharacterClass.ClassName.Null)
 				ItemGenerator_Weapon.GetInstance().FavorCharacterClass = className;
-			result = ItemGenerator_Weapon.GenerateWeapon(weaponCategory, subTypeCategory, num, rarityCategory);
+			result = ItemGenerator_Weapon.GenerateWeapon(weaponCategory, subTypeCategory, itemLevel, rarityCategory);
 		}
         else if (itemType == InventoryItem.ItemType.Armor)
         {
 			if (className != CharacterClass.ClassName.Null)
 				ItemGenerator_Armor.GetInstance().FavorCharacterClass = className;
-			result = ItemGenerator_Armor.GenerateArmor(armorCategory, num, rarityCategory);
+			result = ItemGenerator_Armor.GenerateArmor(armorCategory, itemLevel, rarityCategory);
 		}
         else if (itemType == InventoryItem.ItemType.Shield)
         {
 			if (className != CharacterClass.ClassName.Null)
 				ItemGenerator_Shield.GetInstance().FavorCharacterClass = className;
-			result = ItemGenerator_Shield.GenerateShield(shieldCategory, num, rarityCategory);
+			result = ItemGenerator_Shield.GenerateShield(shieldCategory, itemLevel, rarityCategory);
 		}
 		if (DEBUG_log)
 			MonoBehaviour.print(RuntimeServices.op_Addition("DONE! ", result));

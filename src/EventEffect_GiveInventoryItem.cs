@@ -222,17 +222,17 @@ public class EventEffect_GiveInventoryItem : EventEffect
             // chooseFrom again.
             if (this.sharedLootPackage != null && this.OnLootPackageShare_AddToChooseFrom)
             {
-                System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
-                while (enumerator.MoveNext())
+                System.Collections.IEnumerator sharedEnumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);
+                while (sharedEnumerator.MoveNext())
                 {
-                    object current = enumerator.Current;
+                    object current = sharedEnumerator.Current;
                     if (!(current is InventoryItem))
                         current = RuntimeServices.Coerce(current, typeof(InventoryItem));
                     InventoryItem itemec = (InventoryItem)current;
                     if ((bool)itemec)
                     {
                         this.chooseFrom.Add(itemec);
-                        UnityRuntimeServices.Update(enumerator, itemec);
+                        UnityRuntimeServices.Update(sharedEnumerator, itemec);
                     }
                 }
             }
@@ -314,10 +314,10 @@ public class EventEffect_GiveInventoryItem : EventEffect
                     }
                     // alwaysGive items are copied too, so generated hacking loot ends up as
                     // instances while the originals stay under this object.
-                    IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(alwaysGive);
-                    while (enumerator1.MoveNext())
+                    IEnumerator alwaysGiveEnumerator = UnityRuntimeServices.GetEnumerator(alwaysGive);
+                    while (alwaysGiveEnumerator.MoveNext())
                     {
-                        object current = enumerator1.Current;
+                        object current = alwaysGiveEnumerator.Current;
                         if (!(current is InventoryItem))
                             current = RuntimeServices.Coerce(
                                 current, typeof(InventoryItem));
@@ -327,7 +327,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                             InventoryItem itemp = UnityEngine.Object.Instantiate<InventoryItem>(iteminf);
                             // Writes the element back for UnityScript enumerator semantics; the
                             // list content is unchanged.
-                            UnityRuntimeServices.Update(enumerator1, iteminf);
+                            UnityRuntimeServices.Update(alwaysGiveEnumerator, iteminf);
                             this.randomGearLoot = itemp.gameObject.GetComponent<RandomGearLoot>();
                             if ((bool)randomGearLoot)
                                 itemp = this.randomGearLoot.DoMod();
@@ -421,10 +421,10 @@ public class EventEffect_GiveInventoryItem : EventEffect
                             // without copying.
                             this.lootPackage = new LootPackage();
                             this.lootPackage.Add(this.item);
-                            IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(alwaysGive);
-                            while (enumerator1.MoveNext())
+                            IEnumerator alwaysGiveEnumerator = UnityRuntimeServices.GetEnumerator(alwaysGive);
+                            while (alwaysGiveEnumerator.MoveNext())
                             {
-                                object current = enumerator1.Current;
+                                object current = alwaysGiveEnumerator.Current;
                                 if (!(current is InventoryItem))
                                     current = RuntimeServices.Coerce(
                                         current, typeof(InventoryItem));
@@ -432,7 +432,7 @@ public class EventEffect_GiveInventoryItem : EventEffect
                                 if (iteminf != null)
                                 {
                                     this.lootPackage.Add(iteminf);
-                                    UnityRuntimeServices.Update(enumerator1, iteminf);
+                                    UnityRuntimeServices.Update(alwaysGiveEnumerator, iteminf);
                                 }
                             }
                             this.OpenLootScreen();
@@ -441,17 +441,17 @@ public class EventEffect_GiveInventoryItem : EventEffect
                 }
                 // Shares the configured item even when clones were given, and even when item is
                 // null.
-                IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(ShareItemWith);
-                while (enumerator.MoveNext())
+                IEnumerator shareWithEnumerator = UnityRuntimeServices.GetEnumerator(ShareItemWith);
+                while (shareWithEnumerator.MoveNext())
                 {
-                    object current = enumerator.Current;
+                    object current = shareWithEnumerator.Current;
                     if (!(current is EventEffect))
                         current = RuntimeServices.Coerce(current, typeof(EventEffect));
                     EventEffect eventEffect = (EventEffect)current;
                     if ((bool)eventEffect)
                     {
                         eventEffect.ShareItem(this.item);
-                        UnityRuntimeServices.Update(enumerator, eventEffect);
+                        UnityRuntimeServices.Update(shareWithEnumerator, eventEffect);
                     }
                 }
             }

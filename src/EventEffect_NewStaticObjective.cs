@@ -196,39 +196,39 @@ public class EventEffect_NewStaticObjective : EventEffect
 
             if (CreateCustomObjective) {
                 if (mission) {
-                    Objective_EventControlled obj = mission.CreateNewObjective(ObjectiveKey, IncompleteProgressText, CompleteProgressText, isBonus, isAlternative, (int)XpReward, CredReward, Debriefing_win, Debriefing_fail);
+                    Objective_EventControlled objective = mission.CreateNewObjective(ObjectiveKey, IncompleteProgressText, CompleteProgressText, isBonus, isAlternative, (int)XpReward, CredReward, Debriefing_win, Debriefing_fail);
                     
 
-                    if (obj) {
+                    if (objective) {
                         if (stackObjectiveCountOnDuplication) {
                             // Stacking twice on a new objective seeds its count. createdObjective
                             // lets OnDestroy give one back.
                             isInitial = true;
                             createdObjective = true;
-                            obj.StackObjectiveAmount();
-                            obj.StackObjectiveAmount();
+                            objective.StackObjectiveAmount();
+                            objective.StackObjectiveAmount();
                         }
 
                         if (onSuccessBoostRepWith) {
-                            obj.onSuccessBoostRepWith = onSuccessBoostRepWith;
-                            obj.boostRepBy = boostRepBy;
+                            objective.onSuccessBoostRepWith = onSuccessBoostRepWith;
+                            objective.boostRepBy = boostRepBy;
 
                             
                         }
 
                         if (onSuccessModFavorWith) {
-                            obj.onSuccessModFavorWith = onSuccessModFavorWith;
-                            obj.modFavorBy = modFavorBy;
+                            objective.onSuccessModFavorWith = onSuccessModFavorWith;
+                            objective.modFavorBy = modFavorBy;
                         }
 
                         if (onSuccessSetKey != string.Empty) {
-                            obj.onSuccessSetKey = onSuccessSetKey;
-                            obj.onSuccessSetKeyTo = onSuccessSetKeyTo;
+                            objective.onSuccessSetKey = onSuccessSetKey;
+                            objective.onSuccessSetKeyTo = onSuccessSetKeyTo;
                         }
 
                         // An explicit needed amount overrides the value set by stacking above.
                         if (objectiveAmountNeeded > 0) {
-                            obj.ObjectiveAmountNeeded = objectiveAmountNeeded;
+                            objective.ObjectiveAmountNeeded = objectiveAmountNeeded;
                         }
                     }
                 }

@@ -26,8 +26,7 @@ public class EventEffect_PlayFMODEvent : EventEffect
     {
         // triggered is set before the mission-load check, so a trigger during loading still uses
         // up a non-repeating effect.
-        bool flag = true;
-        if (triggered == flag && !canRepeat)
+        if (triggered && !canRepeat)
         {
             return;
         }

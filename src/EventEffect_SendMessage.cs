@@ -107,21 +107,20 @@ public class EventEffect_SendMessage : EventEffect
             if (components != null)
             {
                 int i = 0;
-                NavNode_Blocker[] array = components;
-                int length = array.Length;
+                int length = components.Length;
                 while (i < length)
                 {
-                    if ((bool)array[i])
+                    if ((bool)components[i])
                     {
                         if (code == "SM_Unblock")
                         {
                             UnityEngine.Debug.Log(RuntimeServices.op_Addition("Explicit Unblock() call to ", target), target);
-                            array[i].SM_Unblock();
+                            components[i].SM_Unblock();
                         }
                         else if (code == "SM_Block")
                         {
                             UnityEngine.Debug.Log(RuntimeServices.op_Addition("Explicit SM_Block() call to ", target), target);
-                            array[i].SM_Block();
+                            components[i].SM_Block();
                         }
                     }
                     i++;

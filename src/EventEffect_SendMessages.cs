@@ -39,25 +39,24 @@ public class EventEffect_SendMessages : EventEffect
     public override void TriggerEffect(EventClass caller)
     {
         int i = 0;
-        GameObject[] array = objectsToMessage;
         // A null objectsToMessage array throws here.
-        int length = array.Length;
+        int length = objectsToMessage.Length;
         while (i < length)
         {
-            if ((bool)array[i])
+            if ((bool)objectsToMessage[i])
             {
                 if (message != null)
                 {
-                    MessageTarget(array[i]);
+                    MessageTarget(objectsToMessage[i]);
                 }
                 else
                 {
-                    UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ERROR! Attempted to send a message to: ", array[i]), " via event, but message was null"));
+                    UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ERROR! Attempted to send a message to: ", objectsToMessage[i]), " via event, but message was null"));
                 }
             }
             else
             {
-                UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ERROR! Attempted to send a message (", message), ") to: "), array[i]), " via event, but target object was null"));
+                UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ERROR! Attempted to send a message (", message), ") to: "), objectsToMessage[i]), " via event, but target object was null"));
             }
             i++;
         }

@@ -61,8 +61,7 @@ public class EventEffect_SetDoorLock : EventEffect
     /// </summary>
     private void SetLock()
     {
-        Transform[] array = unlockTargetLocations;
-        foreach (Transform transform in array)
+        foreach (Transform transform in unlockTargetLocations)
         {
             if (!transform)
             {

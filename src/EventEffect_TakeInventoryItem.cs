@@ -43,9 +43,8 @@ public class EventEffect_TakeInventoryItem : EventEffect
             moveItemsTo = transform;
         }
 
-        foreach (InventoryItem match in takeItems)
+        foreach (InventoryItem item in takeItems)
         {
-            var item = match;
             if (item)
             {
                 Game.GetPlayerInfo().Inventory.RemoveItem(item, moveItemsTo);
@@ -55,19 +54,18 @@ public class EventEffect_TakeInventoryItem : EventEffect
 
         // Each listed type removes at most one carried item, the first match; list a type twice to
         // take two.
-        foreach (InventoryItem.ItemType match2 in takeItemTypes)
+        foreach (InventoryItem.ItemType itemType in takeItemTypes)
         {
-            var item2 = match2;
-            if (item2 != InventoryItem.ItemType.Null)
+            if (itemType != InventoryItem.ItemType.Null)
             {
                 // Iterates the snapshot taken before removals, so the same item can match a type
                 // twice if it was already removed above.
-                foreach (InventoryItem item3 in carryItems)
+                foreach (InventoryItem carried in carryItems)
                 {
-                    if (item3.Type == item2)
+                    if (carried.Type == itemType)
                     {
-                        itemsTaken.Add(item3);
-                        Game.GetPlayerInfo().Inventory.RemoveItem(item3, moveItemsTo);
+                        itemsTaken.Add(carried);
+                        Game.GetPlayerInfo().Inventory.RemoveItem(carried, moveItemsTo);
                         break;
                     }
                 }
@@ -76,15 +74,14 @@ public class EventEffect_TakeInventoryItem : EventEffect
 
         // Tag matches are collected from the stash too when includeStash is set and a stash
         // exists.
-        foreach (string match3 in takeItemTags)
+        foreach (string itemTag in takeItemTags)
         {
-            var item4 = match3;
-            if (!String.IsNullOrEmpty(item4))
+            if (!String.IsNullOrEmpty(itemTag))
             {
-                itemsTaken.AddRange(Game.GetPlayerInfo().Inventory.GetItemsWithTags(item4, true));
+                itemsTaken.AddRange(Game.GetPlayerInfo().Inventory.GetItemsWithTags(itemTag, true));
                 if (includeStash && Game.GetPlayerInfo().Stash)
                 {
-                    itemsTaken.AddRange(Game.GetPlayerInfo().Stash.GetItemsWithTags(item4, true));
+                    itemsTaken.AddRange(Game.GetPlayerInfo().Stash.GetItemsWithTags(itemTag, true));
                 }
             }
         }
@@ -93,9 +90,8 @@ public class EventEffect_TakeInventoryItem : EventEffect
         // runs as well.
         if (destroyItems)
         {
-            foreach (InventoryItem match4 in itemsTaken)
+            foreach (InventoryItem itemToDestroy in itemsTaken)
             {
-                var itemToDestroy = match4;
                 if (itemToDestroy)
                 {
                     GameObject.Destroy(itemToDestroy.gameObject);
