@@ -60,11 +60,11 @@ public class EventOption : MonoBehaviour
 	/// <summary>
 	/// Every change goes through here so the map, when present, records the new state.
 	/// </summary>
-	public virtual void SetIsActive(bool flag)
+	public virtual void SetIsActive(bool active)
 	{
-		isActive = flag;
+		isActive = active;
 		if(Game.GetMap() != null)
-			Game.GetMap().LogEventOption(this, flag);
+			Game.GetMap().LogEventOption(this, active);
 	}
 
 	public virtual void ToggleIsActive()

@@ -106,16 +106,16 @@ public class EventOption_HackingOperation : EventOption
                 }
                 else if (element == ElementType.Corruption)
                 {
-                    HackingControl.HackMapTheme hackTheme2 = HC.GetHackmap().hackTheme;
-                    if (hackTheme2 == HackingControl.HackMapTheme.Deception || hackTheme2 == HackingControl.HackMapTheme.SecurityDeception || hackTheme2 == HackingControl.HackMapTheme.CorruptionDeception)
+                    HackingControl.HackMapTheme hackTheme = HC.GetHackmap().hackTheme;
+                    if (hackTheme == HackingControl.HackMapTheme.Deception || hackTheme == HackingControl.HackMapTheme.SecurityDeception || hackTheme == HackingControl.HackMapTheme.CorruptionDeception)
                     {
                         successChance += modForStrongProg * prog.PointsInvested();
                     }
                 }
                 else if (element == ElementType.Deception)
                 {
-                    HackingControl.HackMapTheme hackTheme3 = HC.GetHackmap().hackTheme;
-                    if (hackTheme3 == HackingControl.HackMapTheme.Security || hackTheme3 == HackingControl.HackMapTheme.SecurityCorruption || hackTheme3 == HackingControl.HackMapTheme.SecurityDeception)
+                    HackingControl.HackMapTheme hackTheme = HC.GetHackmap().hackTheme;
+                    if (hackTheme == HackingControl.HackMapTheme.Security || hackTheme == HackingControl.HackMapTheme.SecurityCorruption || hackTheme == HackingControl.HackMapTheme.SecurityDeception)
                     {
                         successChance += modForStrongProg * prog.PointsInvested();
                     }
@@ -165,8 +165,8 @@ public class EventOption_HackingOperation : EventOption
         callingEvent.isEnabled = true;
         // Range(1, 101) yields 1..100 because the int upper bound is exclusive. A chance of 100
         // therefore always succeeds and 0 always fails.
-        int num = UnityEngine.Random.Range(1, 101);
-        if (num <= successChance)
+        int roll = UnityEngine.Random.Range(1, 101);
+        if (roll <= successChance)
         {
             onSelect = success;
         }

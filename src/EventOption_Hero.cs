@@ -71,13 +71,12 @@ public partial class EventOption_Hero : EventOption_Default
         {
             return false;
         }
-        bool flag = false;
-        EventOption_Hero.HeroResponse[] array = heroOptions;
+        bool matched = false;
         // The first response whose tag matches wins, and an empty tag matches any hero. Inside it,
         // the first matching class response overrides the text and the target.
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < heroOptions.Length; i++)
         {
-            EventOption_Hero.HeroResponse heroResponse = array[i];
+            EventOption_Hero.HeroResponse heroResponse = heroOptions[i];
             if (heroResponse != null && (heroResponse.needsTag == string.Empty || hero.HasTag(heroResponse.needsTag)))
             {
                 cacheText = heroResponse.response;
@@ -85,10 +84,9 @@ public partial class EventOption_Hero : EventOption_Default
                 {
                     onSelect = heroResponse.option;
                 }
-                EventOption_Hero.ClassResponse[] array2 = heroResponse.ClassResponses;
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < heroResponse.ClassResponses.Length; j++)
                 {
-                    EventOption_Hero.ClassResponse classResponse = array2[j];
+                    EventOption_Hero.ClassResponse classResponse = heroResponse.ClassResponses[j];
                     if (classResponse != null && classResponse.needsClass == hero.Class.InternalName)
                     {
                         cacheText = classResponse.response;
@@ -100,14 +98,14 @@ public partial class EventOption_Hero : EventOption_Default
                     }
                 }
                 usingTag = heroResponse.needsTag;
-                flag = true;
+                matched = true;
                 break;
             }
         }
         // mainText is overwritten even when validation fails. On failure it falls back to the last
         // cached text.
         mainText = cacheText;
-        if (flag && addReqText)
+        if (matched && addReqText)
         {
             AffixTag(usingTag);
             if (affixText != string.Empty)
@@ -115,17 +113,16 @@ public partial class EventOption_Hero : EventOption_Default
                 mainText = affixText + mainText;
             }
         }
-        if (!flag)
+        if (!matched)
         {
             return false;
         }
         // Options listed in ifValidated_turnOff are deactivated only when this option validates.
-        if (flag && ifValidated_turnOff.Length > 0)
+        if (matched && ifValidated_turnOff.Length > 0)
         {
-            EventOption[] array3 = ifValidated_turnOff;
-            for (int k = 0; k < array3.Length; k++)
+            for (int k = 0; k < ifValidated_turnOff.Length; k++)
             {
-                EventOption eventOption = array3[k];
+                EventOption eventOption = ifValidated_turnOff[k];
                 if (eventOption)
                 {
                     eventOption.SetIsActive(false);
@@ -166,20 +163,18 @@ public partial class EventOption_Hero : EventOption_Default
     protected override void DrawChildGizmos()
     {
         base.DrawChildGizmos();
-        EventOption_Hero.HeroResponse[] array = heroOptions;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < heroOptions.Length; i++)
         {
-            EventOption_Hero.HeroResponse heroResponse = array[i];
+            EventOption_Hero.HeroResponse heroResponse = heroOptions[i];
             if (heroResponse != null)
             {
                 if (heroResponse.option)
                 {
                     this.DrawConnection(heroResponse.option);
                 }
-                EventOption_Hero.ClassResponse[] array2 = heroResponse.ClassResponses;
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < heroResponse.ClassResponses.Length; j++)
                 {
-                    EventOption_Hero.ClassResponse classResponse = array2[j];
+                    EventOption_Hero.ClassResponse classResponse = heroResponse.ClassResponses[j];
                     if (classResponse != null && classResponse.option)
                     {
                         this.DrawConnection(classResponse.option);

@@ -25,91 +25,91 @@ public class EventOption_InputField : EventOption
     {
         Gizmos.color = Color.grey;
         Gizmos.DrawWireCube(transform.position, new Vector3(trans.rect.width + 20f, trans.rect.height + 20f, 1f));
-        Vector3 vector = default(Vector3);
-        Vector3 vector2 = default(Vector3);
-        float num = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
-        float num4 = 0f;
+        Vector3 lineStart = default(Vector3);
+        Vector3 lineEnd = default(Vector3);
+        float halfHeight = 0f;
+        float halfWidth = 0f;
+        float targetHalfWidth = 0f;
+        float targetHalfHeight = 0f;
         if (onMatch && onMatch.GetTrans())
         {
-            vector = transform.position;
-            num = (trans.rect.height + 20f) * 0.5f;
-            num2 = (trans.rect.width + 20f) * 0.5f;
-            vector2 = onMatch.transform.position;
-            num3 = (onMatch.GetTrans().rect.width + 20f) * 0.5f;
-            num4 = (onMatch.GetTrans().rect.height + 20f) * 0.5f;
-            if (onMatch.transform.position.x > transform.position.x + num2)
+            lineStart = transform.position;
+            halfHeight = (trans.rect.height + 20f) * 0.5f;
+            halfWidth = (trans.rect.width + 20f) * 0.5f;
+            lineEnd = onMatch.transform.position;
+            targetHalfWidth = (onMatch.GetTrans().rect.width + 20f) * 0.5f;
+            targetHalfHeight = (onMatch.GetTrans().rect.height + 20f) * 0.5f;
+            if (onMatch.transform.position.x > transform.position.x + halfWidth)
             {
-                vector.x = transform.position.x + num2;
-                vector2.x = vector.x + 50f;
-                vector2.y = vector.y;
-                this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
-                vector.x = vector2.x;
-                vector.y = vector2.y;
-                vector2.y = onMatch.transform.position.y;
-                vector2.x = vector.x;
-                this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
-                vector.x = vector2.x;
-                vector.y = vector2.y;
-                vector2.x = onMatch.transform.position.x - num3;
+                lineStart.x = transform.position.x + halfWidth;
+                lineEnd.x = lineStart.x + 50f;
+                lineEnd.y = lineStart.y;
+                this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
+                lineStart.x = lineEnd.x;
+                lineStart.y = lineEnd.y;
+                lineEnd.y = onMatch.transform.position.y;
+                lineEnd.x = lineStart.x;
+                this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
+                lineStart.x = lineEnd.x;
+                lineStart.y = lineEnd.y;
+                lineEnd.x = onMatch.transform.position.x - targetHalfWidth;
             }
-            else if (onMatch.transform.position.x < transform.position.x - num2)
+            else if (onMatch.transform.position.x < transform.position.x - halfWidth)
             {
-                vector.x = transform.position.x - num2;
-                vector2.x = onMatch.transform.position.x + num3;
+                lineStart.x = transform.position.x - halfWidth;
+                lineEnd.x = onMatch.transform.position.x + targetHalfWidth;
             }
-            else if (onMatch.transform.position.y > transform.position.y + num)
+            else if (onMatch.transform.position.y > transform.position.y + halfHeight)
             {
-                vector.y = transform.position.y + num;
-                vector2.y = onMatch.transform.position.y - num4;
+                lineStart.y = transform.position.y + halfHeight;
+                lineEnd.y = onMatch.transform.position.y - targetHalfHeight;
             }
-            else if (onMatch.transform.position.y < transform.position.y - num)
+            else if (onMatch.transform.position.y < transform.position.y - halfHeight)
             {
-                vector.y = transform.position.y - num;
-                vector2.y = onMatch.transform.position.y + num4;
+                lineStart.y = transform.position.y - halfHeight;
+                lineEnd.y = onMatch.transform.position.y + targetHalfHeight;
             }
-            this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
+            this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
         }
         if (onMisMatch && onMisMatch.GetTrans())
         {
-            vector = transform.position;
-            num = (trans.rect.height + 20f) * 0.5f;
-            num2 = (trans.rect.width + 20f) * 0.5f;
-            vector2 = onMisMatch.transform.position;
-            num3 = (onMisMatch.GetTrans().rect.width + 20f) * 0.5f;
-            num4 = (onMisMatch.GetTrans().rect.height + 20f) * 0.5f;
-            if (onMisMatch.transform.position.x > transform.position.x + num2)
+            lineStart = transform.position;
+            halfHeight = (trans.rect.height + 20f) * 0.5f;
+            halfWidth = (trans.rect.width + 20f) * 0.5f;
+            lineEnd = onMisMatch.transform.position;
+            targetHalfWidth = (onMisMatch.GetTrans().rect.width + 20f) * 0.5f;
+            targetHalfHeight = (onMisMatch.GetTrans().rect.height + 20f) * 0.5f;
+            if (onMisMatch.transform.position.x > transform.position.x + halfWidth)
             {
-                vector.x = transform.position.x + num2;
-                vector2.x = vector.x + 50f;
-                vector2.y = vector.y;
-                this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
-                vector.x = vector2.x;
-                vector.y = vector2.y;
-                vector2.y = onMisMatch.transform.position.y;
-                vector2.x = vector.x;
-                this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
-                vector.x = vector2.x;
-                vector.y = vector2.y;
-                vector2.x = onMisMatch.transform.position.x - num3;
+                lineStart.x = transform.position.x + halfWidth;
+                lineEnd.x = lineStart.x + 50f;
+                lineEnd.y = lineStart.y;
+                this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
+                lineStart.x = lineEnd.x;
+                lineStart.y = lineEnd.y;
+                lineEnd.y = onMisMatch.transform.position.y;
+                lineEnd.x = lineStart.x;
+                this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
+                lineStart.x = lineEnd.x;
+                lineStart.y = lineEnd.y;
+                lineEnd.x = onMisMatch.transform.position.x - targetHalfWidth;
             }
-            else if (onMisMatch.transform.position.x < transform.position.x - num2)
+            else if (onMisMatch.transform.position.x < transform.position.x - halfWidth)
             {
-                vector.x = transform.position.x - num2;
-                vector2.x = onMisMatch.transform.position.x + num3;
+                lineStart.x = transform.position.x - halfWidth;
+                lineEnd.x = onMisMatch.transform.position.x + targetHalfWidth;
             }
-            else if (onMisMatch.transform.position.y > transform.position.y + num)
+            else if (onMisMatch.transform.position.y > transform.position.y + halfHeight)
             {
-                vector.y = transform.position.y + num;
-                vector2.y = onMisMatch.transform.position.y - num4;
+                lineStart.y = transform.position.y + halfHeight;
+                lineEnd.y = onMisMatch.transform.position.y - targetHalfHeight;
             }
-            else if (onMisMatch.transform.position.y < transform.position.y - num)
+            else if (onMisMatch.transform.position.y < transform.position.y - halfHeight)
             {
-                vector.y = transform.position.y - num;
-                vector2.y = onMisMatch.transform.position.y + num4;
+                lineStart.y = transform.position.y - halfHeight;
+                lineEnd.y = onMisMatch.transform.position.y + targetHalfHeight;
             }
-            this.DrawGizmoLine(vector, vector2, EventOption.LineType.Default);
+            this.DrawGizmoLine(lineStart, lineEnd, EventOption.LineType.Default);
         }
     }
 
@@ -159,7 +159,7 @@ public class EventOption_InputField : EventOption
         {
             base.EvaluateChoice(callingEvent);
             callingEvent.isEnabled = true;
-            bool flag = false;
+            bool matched = false;
             foreach (string b in keys)
             {
                 if (!string.IsNullOrEmpty(b))
@@ -170,7 +170,7 @@ public class EventOption_InputField : EventOption
                         // skipped.
                         if (userInput == b)
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
@@ -179,7 +179,7 @@ public class EventOption_InputField : EventOption
             // With requireMatch off, every non-empty entry goes to onMatch.
             if (!requireMatch)
             {
-                flag = true;
+                matched = true;
             }
             // The typed text is sent to shareInputWith before the branch is entered. Receivers are
             // optional.
@@ -188,7 +188,7 @@ public class EventOption_InputField : EventOption
                 shareInputWith.SendMessage("SM_ShareInputText", userInput, SendMessageOptions.DontRequireReceiver);
             }
             // The chosen target must be assigned, because its fields are set without a null check.
-            if (flag)
+            if (matched)
             {
                 onMatch.trigger = trigger;
                 onMatch.popUp = callingEvent.popUp;
