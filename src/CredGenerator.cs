@@ -122,7 +122,6 @@ public class CredGenerator : MonoBehaviour
 				MonoBehaviour.print("Placed a total of " + AmountPlaced + " of " + CredAmount + " credits");
 			}
 			// Every locator, used or not, is removed once placement ends.
-			CredLocater[] array2 = locs;
 			foreach (var loc in locs)
 				UnityEngine.Object.Destroy(loc.gameObject);
 		}
@@ -142,7 +141,6 @@ public class CredGenerator : MonoBehaviour
 	public virtual void Wipe()
 	{
 		locs = Game.GetMission().GetMap().gameObject.GetComponentsInChildren<CredLocater>(true);
-		CredLocater[] array = locs;
 		foreach (var loc in locs)
 			UnityEngine.Object.Destroy(loc.gameObject);
 	}
