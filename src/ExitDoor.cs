@@ -59,6 +59,6 @@ public class ExitDoor : Door
 		tile.gameObject.SetActive(false);
 		this.gameObject.GetComponent<EventTrigger_OnClick>().DoDelay = true;
 	}
-	public override void SetDoorLock(bool flag) {
+	public override void SetDoorLock(bool locked) {
 	}
 }
