@@ -164,11 +164,11 @@ public class Ability_HAM : Ability
 		
 		// The damage range scales with the total number of attacks. With 3 malfunctions, atkMin 1
 		// and atkMax 2, it spans 3 to 6 hits.
-		int holder2 = (mals * atkMin);
-		int holder3 = (mals * atkMax);
+		int minAttacks = (mals * atkMin);
+		int maxAttacks = (mals * atkMax);
 		
-		dmgMin *= (_dmgMod) * holder2;
-		dmgMax *= (_dmgMod) * holder3;
+		dmgMin *= (_dmgMod) * minAttacks;
+		dmgMax *= (_dmgMod) * maxAttacks;
 		
 		dmgMin += dmgMin * _casterDmgMod;
 		dmgMax += dmgMax * _casterDmgMod;
@@ -186,7 +186,7 @@ public class Ability_HAM : Ability
 		{
 			tooltip.text_hit.text = hitString;
 			tooltip.text_damage.text = Mathf.Round(dmgMin) + " - " + Mathf.Round(dmgMax);
-			tooltip.SetDamageHeader("DAMAGE ( " + holder2 + " TO " + holder3 + " ATTACKS )");
+			tooltip.SetDamageHeader("DAMAGE ( " + minAttacks + " TO " + maxAttacks + " ATTACKS )");
 			tooltip.text_special.text = "Clears all malfunctions to attack. ";
 			tooltip.text_special.text = "Each attack reduces hit chance of the next " + accNerf + "%.";
 			

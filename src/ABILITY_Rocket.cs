@@ -282,7 +282,7 @@ public class Ability_Rocket : Ability {
         
         
         GameObject instance = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Rocket/Rocket_Explosion"),slerp.transform.position,Quaternion.identity);
-        GameObject vert6 = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Rocket/Soldier_Rocket_Impact"),Vector3.zero,Quaternion.identity);
+        GameObject impact = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Rocket/Soldier_Rocket_Impact"),Vector3.zero,Quaternion.identity);
 
         float _dmgRoll = 0;
 
@@ -345,9 +345,9 @@ public class Ability_Rocket : Ability {
     
     public override void DoAttackParticle ( bool isHit ) {
     
-        GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Rocket/SoldierRocket"), Vector3.zero, Quaternion.identity);
+        GameObject rocket = (GameObject)Instantiate(Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Rocket/SoldierRocket"), Vector3.zero, Quaternion.identity);
         
-        attackParticle = obj.GetComponent<SlerpControl>();
+        attackParticle = rocket.GetComponent<SlerpControl>();
     
         attackParticle.Listener = gameObject;
         

@@ -43,9 +43,9 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 		 Character bolty;
 		 CombatTargeting ct;
 		
-		public virtual  void SetAutoroboto (bool flag)
+		public virtual  void SetAutoroboto (bool on)
 		{
-			Autoroboto = flag;
+			Autoroboto = on;
 			 // The shoot component is cached here; PriorityCheck and DealDamage use SH, so auto
 			 // mode must be enabled through this method first.
 			 if (!(SH) && this != null)
@@ -200,13 +200,13 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 							{
 								break;
 							}
-							 Character mob2 = shieldMobs[j];
-							 if ((mob2) != null && (mob2.Inventory.GetShield()))
+							 Character mob = shieldMobs[j];
+							 if ((mob) != null && (mob.Inventory.GetShield()))
 							{
-								 if (mob2.Inventory.GetShield().GetCurrentCapacity()>bestShield)
+								 if (mob.Inventory.GetShield().GetCurrentCapacity()>bestShield)
 								{
-									bestShield = mob2.Inventory.GetShield().GetCurrentCapacity();
-									myTarget = mob2;
+									bestShield = mob.Inventory.GetShield().GetCurrentCapacity();
+									myTarget = mob;
 									ability = PD;
 									reason = RuntimeServices.op_Addition(reason, RuntimeServices.op_Addition(RuntimeServices.op_Addition("and I can use Power Drain on ", myTarget), " "));
 								}
@@ -318,10 +318,10 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 					{
 						break;
 					}
-					 Character mob2 = candidates[k];
-					 if ((mob2))
+					 Character mob = candidates[k];
+					 if ((mob))
 					{
-						targetAi = mob2.GetMobBattleAi();
+						targetAi = mob.GetMobBattleAi();
 						threshold = targetAi.GetThreatForTarget(bolty);
 						// Example: threat 100 on this unit gives threshold 80, so a player at 80
 						// or more adds the mob.
@@ -333,7 +333,7 @@ public class AI_Engineer_Bolty : AI_Engineer_Construct
 							 // list twice and reach the 2+ branch alone.
 							 if (p != bolty && targetAi.GetThreatForTarget(p)>=threshold)
 							{
-								threatList.Add(mob2);
+								threatList.Add(mob);
 							}
 						}
 					}

@@ -296,11 +296,11 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			 yield break;
 		}
 
-		public virtual  void SetAutoMode (bool flag)
+		public virtual  void SetAutoMode (bool on)
 		{
 			 bool yes = true;
 			
-			autoModeEngaged = flag;
+			autoModeEngaged = on;
 			 // Auto mode re-enables only abilities marked isActivated; others keep their current
 			 // state.
 			 if (autoModeEngaged==yes)
@@ -313,12 +313,12 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 					{
 						break;
 					}
-					 MobAbility_Combat ability2 = abilities[i];
-					 if (ability2.isActivated==yes)
+					 MobAbility_Combat ability = abilities[i];
+					 if (ability.isActivated==yes)
 					{
-						print(RuntimeServices.op_Addition("activated: ", ability2));
-						ability2.NotSelectable = false;
-						ability2.enabled = true;
+						print(RuntimeServices.op_Addition("activated: ", ability));
+						ability.NotSelectable = false;
+						ability.enabled = true;
 					}
 					i++;
 				}

@@ -26,8 +26,7 @@ public class AI_Prism_Mirror : AI_Battle
 
     public override void Update()
     {
-        Boolean flag = true;
-        if (combatOver == flag)
+        if (combatOver)
             UnityEngine.Object.Destroy(this);
     }
 
