@@ -639,14 +639,14 @@ public class Ability : MonoBehaviour
         return PlayPositionalFMODEvent(@event, null);
     }
 
-    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float setting)
     {
-        return PlayPositionalFMODEvent(@event, null, param, val);
+        return PlayPositionalFMODEvent(@event, null, param, setting);
     }
 
-    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val, Character eventTarget)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float setting, Character eventTarget)
     {
-        return PlayPositionalFMODEvent(@event, eventTarget, param, val);
+        return PlayPositionalFMODEvent(@event, eventTarget, param, setting);
     }
 
     public virtual FMOD.Studio.EventInstance PlaySound(string @event, Character eventTarget)
@@ -3944,9 +3944,9 @@ public class Ability : MonoBehaviour
 
                 if (target.transform.localScale.x < 0)
                 {
-                    float num = -bomb.gameObject.transform.localScale.x; ;
+                    float flippedX = -bomb.gameObject.transform.localScale.x; ;
                     Vector3 temp = bomb.gameObject.transform.localScale;
-                    temp.x = num;
+                    temp.x = flippedX;
                     bomb.gameObject.transform.localScale = temp;
                 }
 
@@ -4421,7 +4421,7 @@ public class Ability : MonoBehaviour
     public virtual void SM_CombatStart() {}
     public virtual void SM_SlerpControlComplete(SlerpControl slerp) {}
     public virtual void SM_StunInflicted() {}
-    public virtual void SetAutoroboto(bool flag) {}
+    public virtual void SetAutoroboto(bool on) {}
     public virtual void TrapNotTripped(int chance) {}
     public virtual void TriggerTrapCard(Character c) {}
     public virtual void TripTheTrap(Character target) {}

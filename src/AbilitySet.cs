@@ -316,14 +316,14 @@ public class AbilitySet : MonoBehaviour
 
 		// The slot array takes the saved length, not NUMBER_OF_EQUIPPED_SLOTS.
 		_this.EquippedAbilities = new Ability[data.EquippedAbilityIndices.Length];
-		for (var i1 = 0; i1 < data.EquippedAbilityIndices.Length; i1++)
+		for (var slot = 0; slot < data.EquippedAbilityIndices.Length; slot++)
 		{
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(data.EquippedAbilityIndices[i1], null))
+			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(data.EquippedAbilityIndices[slot], null))
 			{
-				_this.EquippedAbilities[i1] = _this.AbilityAtIndex(data.EquippedAbilityIndices[i1].ToVector3());
+				_this.EquippedAbilities[slot] = _this.AbilityAtIndex(data.EquippedAbilityIndices[slot].ToVector3());
 			}
 			else
-			_this.SetNull(i1);
+			_this.SetNull(slot);
 		}
 		
 		// Init runs last so placeholders replace unresolved or passive slots and trees are

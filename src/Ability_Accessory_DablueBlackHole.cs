@@ -48,12 +48,12 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
 		// Returns the time unit cost so the caller can show or check it.
-		int num = -1;
-		num = base.GetTuCost();
+		int tuCost = -1;
+		tuCost = base.GetTuCost();
 		tooltip.text_title.text = _name;
 		if (useLeftMission > 0)
 		{
-			tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+			tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 			tooltip.text_damage.text = "???? - !!!!";
 			tooltip.SetDamageHeader("DAMAGE TO ALL TARGETS");
 			tooltip.text_special.text = GetDescriptiveText();
@@ -63,7 +63,7 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 		}
 		else tooltip.text_special.text = "ALL CHARGES EXPENDED";
 		tooltipCreated = tooltip;
-		return num;
+		return tuCost;
 	}
 
 	public override IEnumerator Execute()
@@ -71,21 +71,21 @@ public class Ability_Accessory_DablueBlackHole : Ability_Accessory_Summon
 		// Clamped at zero so repeated calls never leave a negative count.
 		useLeftMission--;
 		if (useLeftMission < 0) useLeftMission = 0;
-		bool flag = false;
+		bool backfire = false;
 		// The backfire needs the check switched on and a faction set; reputation equal to the
 		// cutoff does not backfire.
-		if (useRepCheck && (bool) repFaction && repFaction.Reputation < repCutoff) flag = true;
+		if (useRepCheck && (bool) repFaction && repFaction.Reputation < repCutoff) backfire = true;
 		Game.PlayBattleCamAnim("BattleCam_Dablue_BlackHole");
 		PlaySound("event:/abilities/void_psyker/rifts_open");
-		if (flag)
+		if (backfire)
 		{
 			IEnumerator enumerator = AltExecute();
 			StartCoroutine(enumerator);
 		}
 		else
 		{
-			IEnumerator enumerator2 = base.Execute();
-			StartCoroutine(enumerator2);
+			IEnumerator enumerator = base.Execute();
+			StartCoroutine(enumerator);
 		}
 		// The real work runs in a coroutine started here, so the returned enumerator is empty.
 		return UnityRuntimeServices.EmptyEnumerator;

@@ -83,55 +83,55 @@ public class Ability_Ambush : Ability
 
 	public override string GetDescriptiveText()
 	{
-		string val = string.Empty;
+		string text = string.Empty;
 
-		val += "When an ally dodges, deal " + lC + Mathf.Round(_bonusDmg * 100) + "%" + lCe +" weapon damage ";
-		val += "and add 1 Combo Point to the attacker. If the target is " + blindWordAlt + " the crit chance is boosted "+ lC + (Mathf.Round(critBoost * 100)) + "%" + lCe +".\n";
+		text += "When an ally dodges, deal " + lC + Mathf.Round(_bonusDmg * 100) + "%" + lCe +" weapon damage ";
+		text += "and add 1 Combo Point to the attacker. If the target is " + blindWordAlt + " the crit chance is boosted "+ lC + (Mathf.Round(critBoost * 100)) + "%" + lCe +".\n";
 		
 		if(PointsInvested() >= 2)
-			val += "\nWhen triggered, reduce your Time Units by " + lC + ambushTu + lCe +".";
+			text += "\nWhen triggered, reduce your Time Units by " + lC + ambushTu + lCe +".";
 
-		val += "\n" + _name + " can trigger " + lC + triggerCount + lCe + " times per turn.";
+		text += "\n" + _name + " can trigger " + lC + triggerCount + lCe + " times per turn.";
 
 		if(PointsInvested() >= 3)
-			val += "\n\n" + setupText;
+			text += "\n\n" + setupText;
 
-		return val;
+		return text;
 	}
 
 	public override string GetMenuText()
 	{
-		string val = GetDescriptiveText();
+		string text = GetDescriptiveText();
 		
 		// Previews use thresholds one rank lower than GetDescriptiveText, so the next rank's text
 		// appears before it is owned.
 		if(PointsInvested() < 1)
-			val += "\n" + _rankTwoTextPreview + lG + "When triggered, reduce your Time Units by " + ambushTu + "." + lCe;
+			text += "\n" + _rankTwoTextPreview + lG + "When triggered, reduce your Time Units by " + ambushTu + "." + lCe;
 		
 		if(PointsInvested() < 2)
-			val += "\n" + _rankThreeTextPreview + lG + setupTextPreview + lCe;
+			text += "\n" + _rankThreeTextPreview + lG + setupTextPreview + lCe;
 		
-		return val;
+		return text;
 	}
 
 	public override string GetMenuText_NextLevel()
 	{
-		string val = string.Empty;
+		string text = string.Empty;
 		
-		val += "Deals " + lC + Mathf.Round(_bonusDmg * 100) + "%" + lCe +" weapon damage and "
+		text += "Deals " + lC + Mathf.Round(_bonusDmg * 100) + "%" + lCe +" weapon damage and "
 			+ lC + (Mathf.Round(critBoost * 100)) + "%" + lCe + " if the target is "+ blindWordAlt + ". ";
-		val += "Can trigger " + lC + triggerCount + lCe + " times per turn. ";
+		text += "Can trigger " + lC + triggerCount + lCe + " times per turn. ";
 
 		if(PointsInvested() >= 2)
-			val += "When triggered, reduce your Time Units by " + lC + ambushTu + lCe + ".";
+			text += "When triggered, reduce your Time Units by " + lC + ambushTu + lCe + ".";
 		
 		if(PointsInvested() == 1)
-			val += "\n" + _rankTwoText + lC + "When triggered, reduce your Time Units by " + ambushTu + "." + lCe;
+			text += "\n" + _rankTwoText + lC + "When triggered, reduce your Time Units by " + ambushTu + "." + lCe;
 		
 		if(PointsInvested() == 2)
-			val += "\n" + _rankThreeText + lC + setupText + lCe;
+			text += "\n" + _rankThreeText + lC + setupText + lCe;
 
-		return val;
+		return text;
 	}
 
 	public virtual IEnumerator Retaliate(Character caster, Character target)

@@ -155,10 +155,10 @@ public class Ability_AsOne : Ability
         // Weapon TU is rounded to a multiple of 5 after scaling. Example: TUCost 23 with _tuMod 1
         // gives 23/5 = 4 by integer division, so 20 plus the caster modifier. The result is never
         // below 5.
-        int val = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+        int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 
-        if (val < 5) val = 5;
-        return val;
+        if (tuCost < 5) tuCost = 5;
+        return tuCost;
     }
 
     public override int GetTooltip(FloatingTooltipController tooltip)
@@ -220,15 +220,15 @@ public class Ability_AsOne : Ability
         else
             tooltip.SetDamageHeader("DAMAGE ( " + (allies.Length - 1) + " ALLIES )");
 
-        string str2 = string.Empty;
-        str2 += "Team immediately attacks for " + uC + Mathf.Round(_dmgMod * 100) + "%" + eC + " weapon damage each. ";
+        string special = string.Empty;
+        special += "Team immediately attacks for " + uC + Mathf.Round(_dmgMod * 100) + "%" + eC + " weapon damage each. ";
         if (PointsInvested() == 2)
-            str2 += uC + "Team hit chance boosted " + hitBoost + "%" + eC + " when attacking.";
+            special += uC + "Team hit chance boosted " + hitBoost + "%" + eC + " when attacking.";
 
         if (PointsInvested() >= 3)
-            str2 += uC + "Team hit and crit chance boosted " + hitBoost + "%" + eC + " when attacking.";
+            special += uC + "Team hit and crit chance boosted " + hitBoost + "%" + eC + " when attacking.";
 
-        tooltip.text_special.text = str2;
+        tooltip.text_special.text = special;
 
 
         tooltipCreated = tooltip;

@@ -41,10 +41,9 @@ public class Ability_BarrierPrison : Ability
 
     public override void SetLeveledStats(int points)
     {
-        int num = points;
         // Ranks 0 and 1 share the rank-one stats. A value above 3 matches no branch and keeps the
         // stats from the last call.
-        if ((num == 0) || (num == 1))
+        if ((points == 0) || (points == 1))
         {
             _dmgMod = 0.75f;
             _tuSummonMod = 1.3f;
@@ -52,7 +51,7 @@ public class Ability_BarrierPrison : Ability
             barrierHp = 0.5f;
             stunDuration = 50;
         }
-        else if (num == 2)
+        else if (points == 2)
         {
             _dmgMod = 0.75f;
             _tuSummonMod = 1.6f;
@@ -60,7 +59,7 @@ public class Ability_BarrierPrison : Ability
             barrierHp = 0.75f;
             stunDuration = 75;
         }
-        else if (num == 3)
+        else if (points == 3)
         {
             _dmgMod = 1f;
             _tuSummonMod = 2f;
@@ -116,21 +115,20 @@ public class Ability_BarrierPrison : Ability
         // Rounds the weapon cost, scaled by _tuMod, to a multiple of 5 and then adds the caster
         // modifier. For example, TUCost 40 with _tuMod 0.5 gives 40/5 = 8, 8*0.5 = 4, 4*5 = 20,
         // plus a caster modifier of 0 gives 20 Time Units.
-        int num = (int)(UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+        int tuCost = (int)(UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
         // The result is never below 5 Time Units, even when the caster modifier is negative.
-        if (num < 5)
-            num = 5;
-        return num;
+        if (tuCost < 5)
+            tuCost = 5;
+        return tuCost;
     }
 
     public override int GetTooltip(FloatingTooltipController tooltip)
     {
-        bool flag = true;
         forceEnergyEffect = _caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
         forceEnergy = forceEnergyEffect.forceEnergy;
-        int num = -1;
-        num = GetTuCost();
-        tooltip.text_TU.text = num + " Time Units";
+        int tuCost = -1;
+        tuCost = GetTuCost();
+        tooltip.text_TU.text = tuCost + " Time Units";
         tooltip.text_title.text = _name;
         if (forceEnergy >= forceCost)
         {
@@ -157,21 +155,20 @@ public class Ability_BarrierPrison : Ability
             AbilityFail(_useReqMetText);
         // Only one prison per ability instance may exist at a time. The flag is cleared only by
         // PrisonEnded or PrisonDied.
-        if (_prisonIsActive == flag)
+        if (_prisonIsActive == true)
             AbilityFail(_name + " is already active. ");
-        return num;
+        return tuCost;
     }
 
     public override bool RequirementsAreMet(Character caster, Character target)
     {
-        bool flag = true;
         // The component is fetched here when GetTooltip has not cached it yet. Execute reads
         // forceEnergyEffect without a check, so one of these two must have run first.
         if (!forceEnergyEffect)
             forceEnergyEffect = caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
         forceEnergy = forceEnergyEffect.forceEnergy;
         // Use needs enough force energy and no prison already standing.
-        if (forceEnergy >= forceCost && _prisonIsActive != flag)
+        if (forceEnergy >= forceCost && _prisonIsActive != true)
             return true;
         return false;
     }
@@ -229,13 +226,13 @@ public class Ability_BarrierPrison : Ability
             scale.x = _target.shieldScalar.x;
             barrierEF.spawnedParticle.transform.localScale = scale;
             float y = _target.shieldScalar.y;
-            UnityEngine.Vector3 scale2 = barrierEF.spawnedParticle.transform.localScale;
-            scale2.y = y;
-            barrierEF.spawnedParticle.transform.localScale = scale2;
+            scale = barrierEF.spawnedParticle.transform.localScale;
+            scale.y = y;
+            barrierEF.spawnedParticle.transform.localScale = scale;
             float z = _target.shieldScalar.z;
-            UnityEngine.Vector3 scale3 = barrierEF.spawnedParticle.transform.localScale;
-            scale3.z = z;
-            barrierEF.spawnedParticle.transform.localScale = scale3;
+            scale = barrierEF.spawnedParticle.transform.localScale;
+            scale.z = z;
+            barrierEF.spawnedParticle.transform.localScale = scale;
         }
         // Force energy is spent whether the strike hit or missed.
         UseForceEnergy(forceCost);
@@ -309,8 +306,7 @@ public class Ability_BarrierPrison : Ability
         if (PointsInvested() >= 3)
         {
             Character[] list = CombatManagerScript.GetMobArray();
-            Character[] array = list;
-            foreach (Character ch in array)
+            foreach (Character ch in list)
             {
                 if (ch)
                 {

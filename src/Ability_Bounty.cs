@@ -57,10 +57,9 @@ public class Ability_Bounty : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// Ranks 0 and 1 share the same values; a points value above 3 leaves the last values set
 		// in place.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_armor = 0.3f;
 			_dmgMod = 0.1f;
@@ -68,7 +67,7 @@ public class Ability_Bounty : Ability
 			critBoost = 0.2f;
 			credGrow = 0.2f;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_armor = 0.5f;
 			_dmgMod = 0.15f;
@@ -76,7 +75,7 @@ public class Ability_Bounty : Ability
 			critBoost = 0.2f;
 			credGrow = 0.15f;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_armor = 1f;
 			_dmgMod = 0.2f;
@@ -151,12 +150,12 @@ public class Ability_Bounty : Ability
 		// The weapon cost is divided into 5-unit steps before integer division, scaled and
 		// rounded, so the result is a multiple of 5 plus the caster modifier. Example: weapon 40
 		// gives 8 * 0.25 = 2, so 10. The floor is 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	/// <summary>
@@ -323,8 +322,7 @@ public class Ability_Bounty : Ability
 		{
 			Character[] playerArray = CombatManager.GetInstance().GetPlayerArray();
 			Character weakest = null;
-			Character[] array = playerArray;
-			foreach (Character ally in array)
+			foreach (Character ally in playerArray)
 			{
 				if ((bool)ally && ally.GetIsAlive() && ally.GetHealth() < ally.GetMaxHealth())
 				{
@@ -343,8 +341,7 @@ public class Ability_Bounty : Ability
 			if (!weakest)
 			{
 				playerArray = CombatManager.GetInstance().GetPlayerAndNpcArray();
-				Character[] array2 = playerArray;
-				foreach (Character ally in array2)
+				foreach (Character ally in playerArray)
 				{
 					if ((bool)ally && ally.GetIsAlive() && ally.GetHealth() < ally.GetMaxHealth())
 					{
@@ -368,23 +365,23 @@ public class Ability_Bounty : Ability
 		PlaySound("event:/abilities/smuggler/coinsplosion", t);
 		// Refund rounds up and is at least 1 credit. Example: cost 24 at 0.8 gives 19.2, so 20
 		// credits.
-		int num = (int)Mathf.Ceil(cost * _cashBack);
-		if (num < 1)
+		int refund = (int)Mathf.Ceil(cost * _cashBack);
+		if (refund < 1)
 		{
-			num = 1;
+			refund = 1;
 		}
 		// Coins spawn only if the dead character still exists; the refund is paid either way.
 		if ((bool)t)
 		{
 			GameObject coins = Object.Instantiate<GameObject>(p_coins, t.myHitFx.transform.position + new Vector3(0f, 0f, -0.1f), Quaternion.identity);
 			// One coin particle per refunded credit.
-			coins.GetComponentInChildren<ParticleSystem>().emissionRate = num;
+			coins.GetComponentInChildren<ParticleSystem>().emissionRate = refund;
 			coins.SetActive(true);
 		}
 		if (!(bool)inventory)
 		{
 			inventory = Game.GetPlayerInfo().Inventory;
 		}
-		inventory.AdjustCredits(num);
+		inventory.AdjustCredits(refund);
 	}
 }

@@ -60,18 +60,17 @@ public class Ability_BuddyShield : Ability
     /// </summary>
     public override void SetLeveledStats(int points)
     {
-        var num = points;
-        if (num == 0 || num == 1)
+        if (points == 0 || points == 1)
         {
             dmgShield = 0.1f;
             _duration = 3;
         }
-        else if (num == 2)
+        else if (points == 2)
         {
             dmgShield = 0.15f;
             _duration = 4;
         }
-        else if (num == 3)
+        else if (points == 3)
         {
             dmgShield = 0.2f;
             _duration = 5;
@@ -147,35 +146,34 @@ public class Ability_BuddyShield : Ability
         var tu = -1;
         tu = GetTuCost();
         var combatArray = CombatManagerScript.GetPlayerArray();
-        // num holds the best health seen so far, cut down to an int. For example, an ally at 57.8
+        // bestHealth holds the best health seen so far, cut down to an int. For example, an ally at 57.8
         // stores 57. A later ally at 57.5 still counts as higher and replaces it.
-        var num = 0;
+        var bestHealth = 0;
         buddy = null;
-        Character[] array = combatArray;
 
-        for (var i = 0; i < array.Length; i++)
+        for (var i = 0; i < combatArray.Length; i++)
         {
-            if (array[i])
+            if (combatArray[i])
             {
                 // The caster can never pick themselves.
-                if (array[i] != _caster)
+                if (combatArray[i] != _caster)
                 {
-                    if (array[i].GetHealth() > num)
+                    if (combatArray[i].GetHealth() > bestHealth)
                     {
-                        buddy = array[i];
-                        num = (int) array[i].GetHealth();
+                        buddy = combatArray[i];
+                        bestHealth = (int) combatArray[i].GetHealth();
                     }
-                    else if (RuntimeServices.EqualityOperator(array[i].GetHealth(), num) && buddy &&
-                             !(array[i].GetDamageTakeMod() >= buddy.GetDamageTakeMod()))
+                    else if (RuntimeServices.EqualityOperator(combatArray[i].GetHealth(), bestHealth) && buddy &&
+                             !(combatArray[i].GetDamageTakeMod() >= buddy.GetDamageTakeMod()))
                     {
                         Debug.Log(RuntimeServices.op_Addition(
                             RuntimeServices.op_Addition(
                                 RuntimeServices.op_Addition(
                                     RuntimeServices.op_Addition(
                                         RuntimeServices.op_Addition(buddy, " and "),
-                                        array[i]), " have equal health, but "), array[i]),
+                                        combatArray[i]), " have equal health, but "), combatArray[i]),
                             " has more damage reduction - I'ma hide behind them!"));
-                        buddy = array[i];
+                        buddy = combatArray[i];
                     }
                 }
             }
@@ -254,28 +252,28 @@ public class Ability_BuddyShield : Ability
             if (PointsInvested() >= 3) shield.dmgBarrier = dmgBarrier;
             shield.reference = this;
             shield.Init();
-            var shield2 = _caster.gameObject.AddComponent<EFFECT_BuddyShield>();
-            shield2.buddy = buddy;
-            shield2.caster = _caster;
-            shield2.target = _caster;
-            shield2.dmgShield = dmgShield;
-            shield2.duration = _duration;
+            var casterShield = _caster.gameObject.AddComponent<EFFECT_BuddyShield>();
+            casterShield.buddy = buddy;
+            casterShield.caster = _caster;
+            casterShield.target = _caster;
+            casterShield.dmgShield = dmgShield;
+            casterShield.duration = _duration;
             if (PointsInvested() >= 2)
             {
-                shield2.health = health;
-                shield2.heal = heal;
-                shield2.medkit = medkit;
+                casterShield.health = health;
+                casterShield.heal = heal;
+                casterShield.medkit = medkit;
             }
 
-            if (PointsInvested() >= 3) shield2.dmgBarrier = dmgBarrier;
-            shield2.reference = this;
+            if (PointsInvested() >= 3) casterShield.dmgBarrier = dmgBarrier;
+            casterShield.reference = this;
             // The two effects are linked both ways before the second Init. Each one can then reach
             // its partner through casterVersion and buddyVersion.
-            shield.casterVersion = shield2;
+            shield.casterVersion = casterShield;
             shield.buddyVersion = shield;
-            shield2.casterVersion = shield2;
-            shield2.buddyVersion = shield;
-            shield2.Init();
+            casterShield.casterVersion = casterShield;
+            casterShield.buddyVersion = shield;
+            casterShield.Init();
         }
         else
             Debug.Log("Something broke. There ain't no buddy");
