@@ -33,27 +33,26 @@ public class Ability_CoinToss : Ability
 		_duration = 0;
 		_useCasterWeapon = true;
 		_useReqMetText = "Requires 1 Credit";
-		int num = PointsInvested();
-		SetLeveledStats(num);
+		int points = PointsInvested();
+		SetLeveledStats(points);
 	}
 
 	public override void SetLeveledStats(int points)
 	{
 		// Ranks 0 and 1 share the same stats. Any other value leaves the previous stats unchanged.
-		int num = points;
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 1f;
 			_dmgShoot = 0.8f;
 			_tuDecrease = 20;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 1.25f;
 			_dmgShoot = 0.9f;
 			_tuDecrease = 30;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 1.5f;
 			_dmgShoot = 1f;
@@ -126,16 +125,16 @@ public class Ability_CoinToss : Ability
 		// heads lowers it by _tuDecrease, with a floor of 5. For example, a base of 60, with
 		// _counter 2 and _tuDecrease 20, gives 60 - 40 = 20; with _counter 3 it would be 0, which
 		// is clamped to 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 		if (_counter != 0)
 		{
-			num -= _counter * _tuDecrease;
+			tuCost -= _counter * _tuDecrease;
 		}
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override void SM_CombatOver()
@@ -147,11 +146,11 @@ public class Ability_CoinToss : Ability
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		CalculateDamageRange(_dmgMod);
 		string newVar = GetHitString(50f);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(num.ToString(), " "), "Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(tuCost.ToString(), " "), "Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
 		tooltip.text_hit.text = newVar;
@@ -168,20 +167,20 @@ public class Ability_CoinToss : Ability
 		tooltipCreated = tooltip;
 		// The tooltip is still built when credits are short; AbilityFail only shows the
 		// requirement text.
-		int num2 = Storyteller.GetPlayerCredits();
-		if (num2 < 1)
+		int credits = Storyteller.GetPlayerCredits();
+		if (credits < 1)
 		{
 			AbilityFail(_useReqMetText);
 		}
 		CombatTargetingScript.CreateElipse(_target, false);
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
 	{
-		int num = Storyteller.GetPlayerCredits();
+		int credits = Storyteller.GetPlayerCredits();
 		bool result;
-		if (num >= 1)
+		if (credits >= 1)
 		{
 			result = true;
 		}
@@ -264,17 +263,17 @@ public class Ability_CoinToss : Ability
 			_counter++;
 			dmgMin = _casterWeapon.DamageMin;
 			dmgMax = _casterWeapon.DamageMax;
-			float num = UnityEngine.Random.Range(dmgMin, dmgMax);
-			float num2 = 0;
-			num2 = num;
+			float roll = UnityEngine.Random.Range(dmgMin, dmgMax);
+			float damage = 0;
+			damage = roll;
 			// This is the bonus hit, separate from the Execute shot. For example, a roll of 10
 			// with _dmgMod 1.25 gives 12.5, and with _casterDmgMod 0.2 the total is 12.5 + 2.5 =
 			// 15.
-			num2 *= _dmgMod;
-			float num3 = 0;
-			num3 = num2;
-			num3 += num2 * _casterDmgMod;
-			InflictDamage(_target, _caster, num3, true, true, true);
+			damage *= _dmgMod;
+			float totalDamage = 0;
+			totalDamage = damage;
+			totalDamage += damage * _casterDmgMod;
+			InflictDamage(_target, _caster, totalDamage, true, true, true);
 			Complete(0);
 		}
 	}
@@ -286,19 +285,19 @@ public class Ability_CoinToss : Ability
 	/// </summary>
 	private void ApplyDebuff(Character target)
 	{
-		Effect[] system_Array = target.gameObject.GetComponents<Effect>();
-		bool flag = false;
-		int num = 0;
-		for (int i = 0; i < system_Array.Length; i++)
+		Effect[] effects = target.gameObject.GetComponents<Effect>();
+		bool cursed = false;
+		int stacks = 0;
+		for (int i = 0; i < effects.Length; i++)
 		{
-			Effect effect = system_Array[i];
+			Effect effect = effects[i];
 			// Stacks are identified by internal_name, which is set on every effect this ability
 			// adds. The effect type itself does not identify a stack.
 			if ((bool)effect && effect.internal_name == "SMUGGLER_BADLUCK")
 			{
-				flag = true;
-				num++;
-				if (num >= unluckiestNumber)
+				cursed = true;
+				stacks++;
+				if (stacks >= unluckiestNumber)
 				{
 					break;
 				}
@@ -311,14 +310,14 @@ public class Ability_CoinToss : Ability
 			}
 		}
 		// Every Effect component on the target is removed, not only the Bad Luck ones.
-		if (num >= unluckiestNumber)
+		if (stacks >= unluckiestNumber)
 		{
-			for (int i = 0; i < system_Array.Length; i++)
+			for (int i = 0; i < effects.Length; i++)
 			{
-				Effect effect2 = system_Array[i];
-				if ((bool)effect2)
+				Effect effect = effects[i];
+				if ((bool)effect)
 				{
-					effect2.RemoveEffect();
+					effect.RemoveEffect();
 				}
 			}
 			if ((bool)target)
@@ -339,48 +338,48 @@ public class Ability_CoinToss : Ability
 		}
 		// The integer overload excludes the upper bound, so this yields 1 to 5 and every case is
 		// covered.
-		int num2 = UnityEngine.Random.Range(1, 6);
-		Effect effect3 = null;
+		int roll = UnityEngine.Random.Range(1, 6);
+		Effect debuff = null;
 		if ((bool)target)
 		{
-			switch (num2)
+			switch (roll)
 			{
 			case 1:
-				effect3 = target.gameObject.AddComponent<EFFECT_ModTuCosts>();
-				effect3.Init(target, _caster, 15, 10);
+				debuff = target.gameObject.AddComponent<EFFECT_ModTuCosts>();
+				debuff.Init(target, _caster, 15, 10);
 				break;
 			case 2:
-				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
-				effect3.Init(target, _caster, -0.05f, 10);
+				debuff = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+				debuff.Init(target, _caster, -0.05f, 10);
 				break;
 			case 3:
-				effect3 = target.gameObject.AddComponent<EFFECT_ModCrit>();
-				effect3.Init(target, _caster, -0.05f, 10);
+				debuff = target.gameObject.AddComponent<EFFECT_ModCrit>();
+				debuff.Init(target, _caster, -0.05f, 10);
 				break;
 			case 4:
-				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageTaken>();
-				effect3.Init(target, _caster, 0.05f, 10);
+				debuff = target.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+				debuff.Init(target, _caster, 0.05f, 10);
 				break;
 			case 5:
-				effect3 = target.gameObject.AddComponent<EFFECT_Stun>();
-				effect3.Init(target, _caster, 150);
+				debuff = target.gameObject.AddComponent<EFFECT_Stun>();
+				debuff.Init(target, _caster, 150);
 				break;
 			default:
 				UnityEngine.MonoBehaviour.print("ERROR rolled outside of range");
-				effect3 = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
-				effect3.Init(target, _caster, -0.05f, 10);
+				debuff = target.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+				debuff.Init(target, _caster, -0.05f, 10);
 				break;
 			}
-			if ((bool)effect3)
+			if ((bool)debuff)
 			{
-				effect3.display_name = "Bad Luck";
-				effect3.internal_name = "SMUGGLER_BADLUCK";
-				effect3.isDebuff = true;
+				debuff.display_name = "Bad Luck";
+				debuff.internal_name = "SMUGGLER_BADLUCK";
+				debuff.isDebuff = true;
 				// The curse particle is spawned only for the first stack on a target, so it is not
 				// repeated for later stacks.
-				if (!flag)
+				if (!cursed)
 				{
-					StartCoroutine(effect3.SpawnParticle(p_curse, target.GetBattleIcon()));
+					StartCoroutine(debuff.SpawnParticle(p_curse, target.GetBattleIcon()));
 				}
 			}
 		}

@@ -147,31 +147,31 @@ public class Ability_CosmicHorror : Ability
 				disposable.Dispose();
 			}
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(eyeAnims);
+		IEnumerator eyeEnumerator = UnityRuntimeServices.GetEnumerator(eyeAnims);
 		try
 		{
-			Animator animator2;
-			while (enumerator2.MoveNext())
+			Animator eyeAnimator;
+			while (eyeEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is Animator))
+				object eyeCurrent = eyeEnumerator.Current;
+				if (!(eyeCurrent is Animator))
 				{
-					current2 = RuntimeServices.Coerce(current2, typeof(Animator));
+					eyeCurrent = RuntimeServices.Coerce(eyeCurrent, typeof(Animator));
 				}
-				animator2 = (Animator)current2;
-				if ((bool)animator2)
+				eyeAnimator = (Animator)eyeCurrent;
+				if ((bool)eyeAnimator)
 				{
-					UnityEngine.Object.Destroy(animator2.gameObject.transform.parent.gameObject);
-					UnityRuntimeServices.Update(enumerator2, animator2);
+					UnityEngine.Object.Destroy(eyeAnimator.gameObject.transform.parent.gameObject);
+					UnityRuntimeServices.Update(eyeEnumerator, eyeAnimator);
 				}
 			}
 		}
 		finally
 		{
-			IDisposable disposable2 = enumerator2 as IDisposable;
-			if (disposable2 != null)
+			IDisposable eyeDisposable = eyeEnumerator as IDisposable;
+			if (eyeDisposable != null)
 			{
-				disposable2.Dispose();
+				eyeDisposable.Dispose();
 			}
 		}
 		// The caster is searched for fresh each combat as the first living-or-dead VoidPsyker in
@@ -224,8 +224,8 @@ public class Ability_CosmicHorror : Ability
 		// The tooltip odds text buckets tributes in tens, so 0 to 9 shows the first entry and
 		// exactly 100 shows VERY GOOD?. The default case is never reached because charges are
 		// clamped to 0 to 100.
-		int num = charges / 10;
-		string result = num switch
+		int bucket = charges / 10;
+		string result = bucket switch
 		{
 			0 => "<color=red>HAHAHA! NO</color>", 
 			1 => "<color=red>NO</color>", 
@@ -302,23 +302,22 @@ public class Ability_CosmicHorror : Ability
 		// TU cost is the weapon cost in fives, times 3, rounded, plus the caster modifier, with a
 		// floor of 5. A weapon cost of 20 gives 4 * 3 * 5 = 60 plus the modifier. Integer division
 		// drops any remainder below 5.
-		int num = (int)((float)Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)((float)Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		Ability_CosmicHorror ability_CosmicHorror = this;
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		vee = GetVoidEnergy(_caster);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
-		tooltip.text_damage.text = ability_CosmicHorror.GetOdds();
+		tooltip.text_damage.text = this.GetOdds();
 		if (charges == 1)
 		{
 			tooltip.text_damage_header.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("CHANCE OF SUCCESS (", charges), " TRIBUTE)");
@@ -338,7 +337,7 @@ public class Ability_CosmicHorror : Ability
 		{
 			AbilityFail("Apply Blind, Corrupt or Vulnerable for tributes");
 		}
-		return num;
+		return tuCost;
 	}
 
 	private IEnumerator DoChromaEffectLoop()
@@ -405,31 +404,31 @@ public class Ability_CosmicHorror : Ability
 			}
 		}
 		eyeAnims = new List<Animator>();
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(tentacleAnims);
+		IEnumerator tentacleEnumerator = UnityRuntimeServices.GetEnumerator(tentacleAnims);
 		try
 		{
-			Animator animator2;
-			while (enumerator2.MoveNext())
+			Animator tentacleAnimator;
+			while (tentacleEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is Animator))
+				object tentacleCurrent = tentacleEnumerator.Current;
+				if (!(tentacleCurrent is Animator))
 				{
-					current2 = RuntimeServices.Coerce(current2, typeof(Animator));
+					tentacleCurrent = RuntimeServices.Coerce(tentacleCurrent, typeof(Animator));
 				}
-				animator2 = (Animator)current2;
-				if ((bool)animator2)
+				tentacleAnimator = (Animator)tentacleCurrent;
+				if ((bool)tentacleAnimator)
 				{
-					UnityEngine.Object.Destroy(animator2.gameObject);
-					UnityRuntimeServices.Update(enumerator2, animator2);
+					UnityEngine.Object.Destroy(tentacleAnimator.gameObject);
+					UnityRuntimeServices.Update(tentacleEnumerator, tentacleAnimator);
 				}
 			}
 		}
 		finally
 		{
-			IDisposable disposable2 = enumerator2 as IDisposable;
-			if (disposable2 != null)
+			IDisposable tentacleDisposable = tentacleEnumerator as IDisposable;
+			if (tentacleDisposable != null)
 			{
-				disposable2.Dispose();
+				tentacleDisposable.Dispose();
 			}
 		}
 		tentacleAnims = new List<Animator>();
@@ -478,8 +477,8 @@ public class Ability_CosmicHorror : Ability
 		pAttackObject.transform.SetParent(CombatManagerScript.BattleBox.transform);
 		Animator pAttackAnimator = pAttackObject.GetComponent<Animator>();
 		yield return new WaitForSeconds(1f);
-		string[] array = new string[5] { "paltry", "meager", "pitiful", "trivial", "miserable" };
-		CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(oldGodName, " rejects your "), array[UnityEngine.Random.Range(0, array.Length)]), " tribute!"), 1f);
+		string[] adjectives = new string[5] { "paltry", "meager", "pitiful", "trivial", "miserable" };
+		CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(oldGodName, " rejects your "), adjectives[UnityEngine.Random.Range(0, adjectives.Length)]), " tribute!"), 1f);
 		yield return new WaitForSeconds(1f);
 		// Higher odds shift the failure outcome toward the milder cases near the bottom of the
 		// switch. With odds 4, outcome is 0 to 4 plus a bonus of 0 or 1 (Range excludes 2), so at
@@ -651,15 +650,15 @@ public class Ability_CosmicHorror : Ability
 		// always bless, and odds 0 still bless on a roll of 0 (1 in 11).
 		if (base.PointsInvested() >= 2)
 		{
-			int num = UnityEngine.Random.Range(0, 11);
-			if (num <= odds)
+			int roll = UnityEngine.Random.Range(0, 11);
+			if (roll <= odds)
 			{
-				Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(num, " <= "), odds), " - a blessing is applied!"));
+				Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(roll, " <= "), odds), " - a blessing is applied!"));
 				Bless();
 			}
 			else
 			{
-				Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(num, " > "), odds), " - NO BLESSING FOR YOU"));
+				Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(roll, " > "), odds), " - NO BLESSING FOR YOU"));
 			}
 		}
 		yield return new WaitForSeconds(1f);
@@ -774,27 +773,27 @@ public class Ability_CosmicHorror : Ability
 				DoScreenShake(shake, 0.5f);
 				_targets = CombatManagerScript.GetMobList();
 				float distance = 0f;
-				IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(_targets);
-				while (enumerator2.MoveNext())
+				IEnumerator targetEnumerator = UnityRuntimeServices.GetEnumerator(_targets);
+				while (targetEnumerator.MoveNext())
 				{
-					object current2 = enumerator2.Current;
-					if (!(current2 is Character))
+					object targetCurrent = targetEnumerator.Current;
+					if (!(targetCurrent is Character))
 					{
-						current2 = RuntimeServices.Coerce(current2, typeof(Character));
+						targetCurrent = RuntimeServices.Coerce(targetCurrent, typeof(Character));
 					}
-					Character character = (Character)current2;
+					Character character = (Character)targetCurrent;
 					if (!character || !character.GetIsAlive())
 					{
 						continue;
 					}
 					distance = Vector3.Distance(strike.gameObject.transform.position, character.transform.position);
-					UnityRuntimeServices.Update(enumerator2, character);
+					UnityRuntimeServices.Update(targetEnumerator, character);
 					// Only the first living mob within hitRange is hit per bolt, so one bolt never
 					// damages two mobs.
 					if (!(distance > hitRange))
 					{
 						_target = character;
-						UnityRuntimeServices.Update(enumerator2, character);
+						UnityRuntimeServices.Update(targetEnumerator, character);
 						CalculateDamageRange(_dmgMod);
 						float d = UnityEngine.Random.Range(dmgMin, dmgMax);
 						InflictDamage(_target, _caster, d, true, true, true, ElementType.Energy);
@@ -835,15 +834,14 @@ public class Ability_CosmicHorror : Ability
 		Character[] mobArray = CombatManagerScript.GetMobArray();
 		yield return new WaitForSeconds(1f);
 		int i = 0;
-		Character[] array = mobArray;
-		int length = array.Length;
+		int length = mobArray.Length;
 		for (; i < length; i++)
 		{
-			if (!array[i])
+			if (!mobArray[i])
 			{
 				continue;
 			}
-			SetCasterAndTarget(_caster, array[i]);
+			SetCasterAndTarget(_caster, mobArray[i]);
 			// The floor of 2 keeps the multiplier at least 1. odds / 2 is integer division, so
 			// odds 41 gives a multiplier of 20.
 			if (odds < 2)
@@ -864,15 +862,14 @@ public class Ability_CosmicHorror : Ability
 		Character[] mobArray = CombatManagerScript.GetMobArray();
 		yield return new WaitForSeconds(1f);
 		int i = 0;
-		Character[] array = mobArray;
-		int length = array.Length;
+		int length = mobArray.Length;
 		for (; i < length; i++)
 		{
-			if (!array[i])
+			if (!mobArray[i])
 			{
 				continue;
 			}
-			SetCasterAndTarget(_caster, array[i]);
+			SetCasterAndTarget(_caster, mobArray[i]);
 			if (odds < 2)
 			{
 				odds = 2;
@@ -1050,35 +1047,35 @@ public class Ability_CosmicHorror : Ability
 				disposable.Dispose();
 			}
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(tentacleAnims);
+		IEnumerator tentacleEnumerator = UnityRuntimeServices.GetEnumerator(tentacleAnims);
 		try
 		{
-			Animator animator2;
-			while (enumerator2.MoveNext())
+			Animator tentacleAnimator;
+			while (tentacleEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				if (!(current2 is Animator))
+				object tentacleCurrent = tentacleEnumerator.Current;
+				if (!(tentacleCurrent is Animator))
 				{
-					current2 = RuntimeServices.Coerce(current2, typeof(Animator));
+					tentacleCurrent = RuntimeServices.Coerce(tentacleCurrent, typeof(Animator));
 				}
-				animator2 = (Animator)current2;
-				if ((bool)animator2)
+				tentacleAnimator = (Animator)tentacleCurrent;
+				if ((bool)tentacleAnimator)
 				{
 					PlaySound("event:/abilities/void_psyker/cosmic_tent_out");
-					animator2.SetTrigger("dying");
-					UnityRuntimeServices.Update(enumerator2, animator2);
-					animator2.gameObject.GetComponent<ParticleCleaner>().enabled = true;
-					UnityRuntimeServices.Update(enumerator2, animator2);
+					tentacleAnimator.SetTrigger("dying");
+					UnityRuntimeServices.Update(tentacleEnumerator, tentacleAnimator);
+					tentacleAnimator.gameObject.GetComponent<ParticleCleaner>().enabled = true;
+					UnityRuntimeServices.Update(tentacleEnumerator, tentacleAnimator);
 					yield return new WaitForSeconds(0.05f);
 				}
 			}
 		}
 		finally
 		{
-			IDisposable disposable2 = enumerator2 as IDisposable;
-			if (disposable2 != null)
+			IDisposable tentacleDisposable = tentacleEnumerator as IDisposable;
+			if (tentacleDisposable != null)
 			{
-				disposable2.Dispose();
+				tentacleDisposable.Dispose();
 			}
 		}
 		yield return new WaitForSeconds(0.5f);
