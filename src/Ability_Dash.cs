@@ -228,11 +228,11 @@ public class Ability_Dash : Ability
 		CombatTargetingScript.ClearElipseArray();
 		UpdateMobSlots();
 		validTargets = new System.Collections.Generic.List<Character>();
-		Character[] array = null;
-		array = CombatManagerScript.GetMobArray();
-		for (int i = 0; i < array.Length; ++i)
+		Character[] mobs = null;
+		mobs = CombatManagerScript.GetMobArray();
+		for (int i = 0; i < mobs.Length; ++i)
 		{
-			Character mob = array[i];
+			Character mob = mobs[i];
 			CombatTargetingScript.CreateElipse(mob, false);
 			validTargets.Add(mob);
 		}
@@ -240,23 +240,23 @@ public class Ability_Dash : Ability
 
 	private void GetDashTargets(int count)
 	{
-		Character[] array = CombatManagerScript.GetMobArray();
+		Character[] mobs = CombatManagerScript.GetMobArray();
 		validTargets = new System.Collections.Generic.List<Character>();
-		if (array.Length < count)
-			count = array.Length;
-		for (int i = 0; i < array.Length; ++i)
+		if (mobs.Length < count)
+			count = mobs.Length;
+		for (int i = 0; i < mobs.Length; ++i)
 		{
 			// Swaps each slot with a random slot over the whole array, then keeps the first count
 			// entries, so no enemy is picked twice. count is clamped to the mob count first, so an
 			// empty mob array gives no targets.
-			int randIndex = UnityEngine.Random.Range(0, array.Length);
-			Character rTarg = array[randIndex];
-			array[randIndex] = array[i];
-			array[i] = rTarg;
+			int randIndex = UnityEngine.Random.Range(0, mobs.Length);
+			Character rTarg = mobs[randIndex];
+			mobs[randIndex] = mobs[i];
+			mobs[i] = rTarg;
 		}
 		for (int i = 0; i < count; ++i)
 		{
-			validTargets.Add(array[i]);
+			validTargets.Add(mobs[i]);
 		}
 	}
 

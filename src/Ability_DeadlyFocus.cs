@@ -36,10 +36,9 @@ public class Ability_DeadlyFocus : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// Rank 0 uses the rank-1 values so previews show real numbers. Points above 3 match no
 		// branch and keep whatever values were set last.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			lightMod = 5;
 			pairedMod = 5;
@@ -48,14 +47,14 @@ public class Ability_DeadlyFocus : Ability
 			// The proc chance is a whole percent, shown as is: 30 gives "30%".
 			chance = 30;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			lightMod = 10;
 			pairedMod = 7;
 			heavyMod = 0.07f;
 			chance = 60;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			lightMod = 15;
 			pairedMod = 10;

@@ -192,12 +192,12 @@ public class Ability_DualWield : Ability
 		// Cost is rounded to a multiple of 5 before the caster modifier is added, then floored at
 		// 5. Example: weapon TUCost 40, mod 0.5 gives 40/5 = 8, times 0.5 = 4, times 5 = 20, plus
 		// _casterTuMod.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * mod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * mod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 	public override bool RequirementsAreMet(Character caster, Character target)
 	{

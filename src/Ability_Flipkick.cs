@@ -149,12 +149,12 @@ public class Ability_Flipkick : Ability
 		// Weapon cost is rounded to a multiple of 5 before the caster modifier is added. Example:
 		// TUCost 20 with mod 2 gives Round(4*2)*5 = 40, plus _casterTuMod. Results below 5 are
 		// clamped to 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * mod) * 5 + _casterTuMod);
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * mod) * 5 + _casterTuMod);
 		
-		if (num < 5)
-			num = 5;
+		if (tuCost < 5)
+			tuCost = 5;
 		
-		return num;
+		return tuCost;
 	}
 
     public override int GetTooltip(FloatingTooltipController tooltip)
@@ -163,7 +163,7 @@ public class Ability_Flipkick : Ability
 		// tooltip decided for isFlipkicking and nextCharacter.
 		_cooldown = cooldownBase;
 		
-		int num = 5;
+		int tuCost = 5;
 		
 		isFlipkicking = false;
 		
@@ -171,35 +171,35 @@ public class Ability_Flipkick : Ability
 		
 		// Copy of the living battle icons so the caster can be removed before sorting; the shared
 		// list is never altered here.
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array((System.Collections.IEnumerable)CombatManagerScript.BI_GetBattleIcons_Living());
+		UnityScript.Lang.Array icons = new UnityScript.Lang.Array((System.Collections.IEnumerable)CombatManagerScript.BI_GetBattleIcons_Living());
 		
-		int num2 = 0;
+		int i = 0;
 		
-		while (num2 < array.length)
+		while (i < icons.length)
 		{
-			Character character = (array[num2] as BattleIcon).character;
+			Character character = (icons[i] as BattleIcon).character;
 			
 			if (character == _caster)
 			{
-				array.RemoveAt(num2);
+				icons.RemoveAt(i);
 				break;
 			}
-			num2++;
+			i++;
 		}
-		BattleIcon[] battleIcons = array.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
+		BattleIcon[] battleIcons = icons.ToBuiltin(typeof(BattleIcon)) as BattleIcon[];
 		
-		BattleIcon[] array2 = CombatManagerScript.BI_Sort(battleIcons);
+		BattleIcon[] sortedIcons = CombatManagerScript.BI_Sort(battleIcons);
 		
 		// After the caster is removed, the first icon in sorted order is the next character to
 		// act. This assumes at least one other living icon remains, otherwise the index is out of
 		// range.
-		nextCharacter = array2[0].character;
+		nextCharacter = sortedIcons[0].character;
 		
 		// A non-mob next actor is an ally: the shown cost becomes that ally's time units, and the
 		// damage boost and flip apply.
 		if (!nextCharacter.isMob)
 		{
-			num = nextCharacter.tu;
+			tuCost = nextCharacter.tu;
 			
 			isFlipkicking = true;
 		}
@@ -210,7 +210,7 @@ public class Ability_Flipkick : Ability
 			if (PointsInvested() >= 2)
 				_cooldown = 0;
 			
-			num = GetTuCost(_tuMod);
+			tuCost = GetTuCost(_tuMod);
 		}
 		
 		dmgMin = _casterWeapon.DamageMin;
@@ -238,7 +238,7 @@ public class Ability_Flipkick : Ability
 		
 		string hitString = GetHitString(hC);
 		
-		tooltip.text_TU.text = num + " Time Units";
+		tooltip.text_TU.text = tuCost + " Time Units";
 		
 		tooltip.text_title.text = _name;
 		
@@ -274,7 +274,7 @@ public class Ability_Flipkick : Ability
 		
 		CombatTargetingScript.CreateElipse(_target, true);
 		
-		return num;
+		return tuCost;
 	}
 
     public override void DoAttackParticle(bool direc)

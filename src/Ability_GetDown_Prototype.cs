@@ -165,20 +165,20 @@ public class Ability_GetDown_Prototype : Ability
 		// Weapon cost is scaled by _tuMod in steps of 5, then the caster modifier is added. A
 		// weapon cost of 40 gives 40/5*0.5 = 4, rounded to 4, times 5 = 20 before the modifier.
 		// The integer division drops any remainder below 5.
-		int num = (int)(global::UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(global::UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 	
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		SetLowestHealthAlly();
-		tooltip.text_TU.text = num + " Time Units";
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = _name;
 		if (lowestAlly)
 		{
@@ -212,7 +212,7 @@ public class Ability_GetDown_Prototype : Ability
 		{
 			AbilityFail("Cannot target self. ");
 		}
-		return num;
+		return tuCost;
 	}
 	
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -222,37 +222,36 @@ public class Ability_GetDown_Prototype : Ability
 			CombatManagerScript = CombatManager.GetInstance();
 		}
 		Character[] playerArray = CombatManagerScript.GetPlayerArray();
-		int num;
+		int met;
 		// One player means only the caster is present, so the requirement fails.
 		if (playerArray.Length == 1)
 		{
-			num = 0;
+			met = 0;
 		}
 		else
 		{
-			num = 1;
+			met = 1;
 		}
-		return num != 0;
+		return met != 0;
 	}
 	
 	private void SetLowestHealthAlly()
 	{
 		// Sentinel start value, so any ally below ten million HP replaces it. The caster is never
 		// chosen, and on a tie the earlier entry in the player array is kept.
-		int num = 10000000;
+		int lowestHp = 10000000;
 		// Cleared first, so a party with only the caster leaves no target and the tooltip shows
 		// the no-target text.
 		lowestAlly = null;
 		Character[] playerArray = CombatManagerScript.GetPlayerArray();
 		int i = 0;
-		Character[] array = playerArray;
-		int length = array.Length;
+		int length = playerArray.Length;
 		for (; i < length; i++)
 		{
-			if (array[i] != _caster && array[i].hP_current < num)
+			if (playerArray[i] != _caster && playerArray[i].hP_current < lowestHp)
 			{
-				lowestAlly = array[i];
-				num = array[i].hP_current;
+				lowestAlly = playerArray[i];
+				lowestHp = playerArray[i].hP_current;
 			}
 		}
 	}
@@ -287,22 +286,21 @@ public class Ability_GetDown_Prototype : Ability
 		yield return new global::UnityEngine.WaitForSeconds(0.3f);
 		DoScreenShake(0.02f, 1);
 		Character[] mobArray = CombatManagerScript.GetMobArray();
-		float num = 0f;
+		float threat = 0f;
 		float reduction = 0f;
 		int i = 0;
-		Character[] array = mobArray;
-		int length = array.Length;
+		int length = mobArray.Length;
 		while (i < length)
 		{
 			reduction = 0f;
-			num = array[i].mobBattleAi.GetThreatTracker().GetThreatForTarget(_target);
-			if (!(num <= 0f))
+			threat = mobArray[i].mobBattleAi.GetThreatTracker().GetThreatForTarget(_target);
+			if (!(threat <= 0f))
 			{
 				// Negating the fraction turns the shown threat into a cut, e.g. 400 threat at rank
 				// 2 (0.15) gives -60. Mobs with zero or negative threat on the target are skipped,
 				// and the cast to int truncates toward zero.
-				reduction = num * (0f - _threatReduction);
-				array[i].mobBattleAi.GetThreatTracker().AdjustThreat(_target, (int)reduction);
+				reduction = threat * (0f - _threatReduction);
+				mobArray[i].mobBattleAi.GetThreatTracker().AdjustThreat(_target, (int)reduction);
 			}
 			i++;
 		}

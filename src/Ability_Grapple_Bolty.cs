@@ -63,9 +63,9 @@ public class Ability_Grapple_Bolty : Ability
 		RefreshDisplay();
 	}
 	
-	public override void SetAutoroboto(bool flag)
+	public override void SetAutoroboto(bool on)
 	{
-		Autoroboto = flag;
+		Autoroboto = on;
 		return;
 	}
 	

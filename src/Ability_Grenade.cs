@@ -25,19 +25,18 @@ public class Ability_Grenade : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// Ranks 0 and 1 share stats. Any rank above 3 leaves the previous values unchanged.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 1f;
 			_secondaryDmgMod = 0.5f;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 1.25f;
 			_secondaryDmgMod = 0.75f;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 1.5f;
 			_secondaryDmgMod = 1f;
@@ -98,12 +97,12 @@ public class Ability_Grenade : Ability
 	{
 		// The weapon cost is scaled in steps of 5 before the caster offset is added, then floored
 		// at 5. TUCost / 5 is integer division when TUCost is an int, so 12 becomes 10.
-		int num = (int)(global::UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(global::UnityEngine.Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -217,7 +216,6 @@ public class Ability_Grenade : Ability
 
 	private void AoeAttack()
 	{
-		bool flag = true;
 		DoScreenShake(0.01f, 1f);
 		DoChromaEffect();
 		int slotId = _target.GetSlotId();
@@ -233,24 +231,24 @@ public class Ability_Grenade : Ability
 		{
 			target_left = null;
 		}
-		float num = 0f;
-		if (CombatManagerScript.HitCheck(_caster, target_center, 0f) == flag)
+		float damage = 0f;
+		if (CombatManagerScript.HitCheck(_caster, target_center, 0f) == true)
 		{
 			// The secondary ranks reuse the weapon's base range and differ only in the multiplier.
 			// Example: a roll of 20 at rank 2 gives 25 to the centre and 15 to each neighbour,
 			// before the caster modifier.
-			num = global::UnityEngine.Random.Range(dmgMin, dmgMax);
-			num *= _dmgMod;
+			damage = global::UnityEngine.Random.Range(dmgMin, dmgMax);
+			damage *= _dmgMod;
 			// The caster modifier scales the already-multiplied value. With a 0.2 modifier, 25
 			// becomes 30.
-			num += num * _casterDmgMod;
-			bool flag2 = false;
-			flag2 = InflictDamage(target_center, _caster, num, true, true, true);
+			damage += damage * _casterDmgMod;
+			bool isCrit = false;
+			isCrit = InflictDamage(target_center, _caster, damage, true, true, true);
 			// InflictDamage's result gates the burn, and the burn is rank 2 and up only. The burn
 			// total is rounded, then split evenly per turn.
-			if (flag2 && PointsInvested() >= 2)
+			if (isCrit && PointsInvested() >= 2)
 			{
-				ApplyBurn(target_center, _caster, global::UnityEngine.Mathf.Round(num * burnDmg) / burnDmgDuration, burnDmgDuration);
+				ApplyBurn(target_center, _caster, global::UnityEngine.Mathf.Round(damage * burnDmg) / burnDmgDuration, burnDmgDuration);
 			}
 		}
 		else
@@ -265,16 +263,16 @@ public class Ability_Grenade : Ability
 		}
 		if (target_left != null)
 		{
-			if (CombatManagerScript.HitCheck(_caster, target_left, 0f) == flag)
+			if (CombatManagerScript.HitCheck(_caster, target_left, 0f) == true)
 			{
-				num = global::UnityEngine.Random.Range(dmgMin, dmgMax);
-				num *= _secondaryDmgMod;
-				num += num * _casterDmgMod;
-				bool flag3 = false;
-				flag3 = InflictDamage(target_left, _caster, num, true, true, true);
-				if (flag3 && PointsInvested() >= 2)
+				damage = global::UnityEngine.Random.Range(dmgMin, dmgMax);
+				damage *= _secondaryDmgMod;
+				damage += damage * _casterDmgMod;
+				bool isCrit = false;
+				isCrit = InflictDamage(target_left, _caster, damage, true, true, true);
+				if (isCrit && PointsInvested() >= 2)
 				{
-					ApplyBurn(target_left, _caster, global::UnityEngine.Mathf.Round(num * burnDmg) / burnDmgDuration, burnDmgDuration);
+					ApplyBurn(target_left, _caster, global::UnityEngine.Mathf.Round(damage * burnDmg) / burnDmgDuration, burnDmgDuration);
 				}
 			}
 			else
@@ -288,16 +286,16 @@ public class Ability_Grenade : Ability
 		}
 		if (target_right != null)
 		{
-			if (CombatManagerScript.HitCheck(_caster, target_right, 0f) == flag)
+			if (CombatManagerScript.HitCheck(_caster, target_right, 0f) == true)
 			{
-				num = global::UnityEngine.Random.Range(dmgMin, dmgMax);
-				num *= _secondaryDmgMod;
-				num += num * _casterDmgMod;
-				bool flag4 = false;
-				flag4 = InflictDamage(target_right, _caster, num, true, true, true);
-				if (flag4 && PointsInvested() >= 2)
+				damage = global::UnityEngine.Random.Range(dmgMin, dmgMax);
+				damage *= _secondaryDmgMod;
+				damage += damage * _casterDmgMod;
+				bool isCrit = false;
+				isCrit = InflictDamage(target_right, _caster, damage, true, true, true);
+				if (isCrit && PointsInvested() >= 2)
 				{
-					ApplyBurn(target_right, _caster, global::UnityEngine.Mathf.Round(num * burnDmg) / burnDmgDuration, burnDmgDuration);
+					ApplyBurn(target_right, _caster, global::UnityEngine.Mathf.Round(damage * burnDmg) / burnDmgDuration, burnDmgDuration);
 				}
 			}
 			else

@@ -35,8 +35,8 @@ public class Ability_GunArm_Bolty : Ability {
         this.phase = 1;
     }
     
-    public override void SetAutoroboto(bool flag) {
-        this.Autoroboto = flag;
+    public override void SetAutoroboto(bool on) {
+        this.Autoroboto = on;
     }
     
     public override void Init() {
@@ -142,11 +142,11 @@ public class Ability_GunArm_Bolty : Ability {
         // TU cost is rounded to a multiple of 5 before the caster modifier is added. Example:
         // weapon TUCost 30 with mod 0.5 gives Round(6 * 0.5) * 5 = 15, plus the modifier; the
         // result is never below 5.
-        int num = ((int)((((UnityEngine.Mathf.Round(((this._casterWeapon.TUCost / 5) * mod)) * 5) + this._casterTuMod))));
-        if ((num < 5)) {
-            num = 5;
+        int tuCost = ((int)((((UnityEngine.Mathf.Round(((this._casterWeapon.TUCost / 5) * mod)) * 5) + this._casterTuMod))));
+        if ((tuCost < 5)) {
+            tuCost = 5;
         }
-        return num;
+        return tuCost;
     }
     
     /// <summary>
@@ -327,9 +327,9 @@ public class Ability_GunArm_Bolty : Ability {
             // Range(0, 100) gives 0..99, so <= 50 is 51 of 100 values, a small lean toward
             // mirroring the sprite.
             if ((UnityEngine.Random.Range(0, 100) <= 50)) {
-                int num = -1;
+                int flippedX = -1;
                 UnityEngine.Vector3 vector = ohBolty.transform.localScale;
-                vector.x = num;
+                vector.x = flippedX;
                 ohBolty.transform.localScale = vector;
             }
             yield return new UnityEngine.WaitForSeconds(0.5f);
@@ -376,11 +376,11 @@ public class Ability_GunArm_Bolty : Ability {
         // Update writes the coerced Character back into the list.
         System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this._targets);
         while (enumerator.MoveNext()) {
-            object obj = enumerator.Current;
-            if ((!(obj is Character))) {
-                obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Character));
+            object current = enumerator.Current;
+            if ((!(current is Character))) {
+                current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Character));
             }
-            Character character = ((Character)(obj));
+            Character character = ((Character)(current));
             // Slots can empty during the sweep, so null and dead targets are skipped, but each
             // entry still waits 0.1 s.
             if (character) {

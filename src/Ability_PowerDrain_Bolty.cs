@@ -29,9 +29,9 @@ public class Ability_PowerDrain_Bolty : Ability {
 	public bool Autoroboto;
 	public Character _master;
 
-	public override void SetAutoroboto (bool flag)
+	public override void SetAutoroboto (bool on)
 	{
-		Autoroboto = flag;
+		Autoroboto = on;
 	}
 
 	/// <summary>

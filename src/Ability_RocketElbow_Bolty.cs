@@ -23,7 +23,7 @@ public class Ability_RocketElbow_Bolty : Ability {
 	public GameObject p_impact;
 	
 	
-	public override void SetAutoroboto (bool flag) { Autoroboto = flag; }
+	public override void SetAutoroboto (bool on) { Autoroboto = on; }
 	public virtual int GetStunPenalty () { return _stunPenalty; }
 
 	public override void Init () {
