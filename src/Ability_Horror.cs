@@ -134,23 +134,23 @@ public class Ability_Horror : Ability
 		// Integer division: TUCost is cut to whole fifths before scaling, then rounded back to a
 		// multiple of 5 and the caster's TU modifier added; e.g. TUCost 40, _tuMod 0.5 gives
 		// round(8*0.5)*5 = 20, plus the modifier.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
 		// The result is clamped to at least 5 so a large negative caster modifier cannot make the
 		// cast free.
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
 		voidEnergyEffect = GetVoidEnergy(_caster);
 		int voidEnergy = voidEnergyEffect.GetVoidEnergy();
-		int num = -1;
-		num = GetTuCost();
-		tooltip.text_TU.text = num + " Time Units";
+		int tuCost = -1;
+		tuCost = GetTuCost();
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = _name;
 		// Damage and hit lines are filled only when no Horror is out; otherwise the cast is
 		// reported as failing below.
@@ -174,7 +174,7 @@ public class Ability_Horror : Ability
 			AbilityFail(_useReqMetTextA);
 		}
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -219,21 +219,21 @@ public class Ability_Horror : Ability
 		if ((bool)effect && (bool)effect.target)
 		{
 			PlayPositionalFMODEvent("event:/abilities/void_psyker/horror_jump", effect.target);
-			bool flag = CombatManagerScript.HitCheck(_caster, effect.target, _hitMod);
-			if (flag)
+			bool isHit = CombatManagerScript.HitCheck(_caster, effect.target, _hitMod);
+			if (isHit)
 			{
 				DoChromaEffect(Random.Range(1, 8));
 				CalculateDamageRange(_dmgMod);
-				float num = Random.Range(dmgMin, dmgMax);
+				float damage = Random.Range(dmgMin, dmgMax);
 				// Damage is floored at 1 so a hit always lands at least one point.
-				if (!(num >= 1f))
+				if (!(damage >= 1f))
 				{
-					num = 1f;
+					damage = 1f;
 				}
 				effect.target.SetDamageSource("Horror");
 				GameObject gameObject = Object.Instantiate(p_bite, effect.target.myHitFx.transform.position, Quaternion.identity);
 				gameObject.transform.SetParent(CombatManagerScript.GetBattleBox().transform);
-				InflictDamage(effect.target, null, num, true, true, true);
+				InflictDamage(effect.target, null, damage, true, true, true);
 				if (PointsInvested() >= 2)
 				{
 					ApplyShieldDamage(effect.target);
@@ -250,11 +250,11 @@ public class Ability_Horror : Ability
 
 	public virtual void DoVoidHorrorJump(EFFECT_VoidHorror effect)
 	{
-		int num = effect.count;
-		num++;
+		int leap = effect.count;
+		leap++;
 		// A leap past leapMax ends the chain and frees the one-Horror limit so it can be cast
 		// again.
-		if (num > leapMax)
+		if (leap > leapMax)
 		{
 			horrorDeployed = false;
 			EndEffect(effect);
@@ -317,7 +317,7 @@ public class Ability_Horror : Ability
 			eFFECT_VoidHorror.horror = horror;
 			eFFECT_VoidHorror.target = character;
 			eFFECT_VoidHorror.caster = _caster;
-			eFFECT_VoidHorror.count = num;
+			eFFECT_VoidHorror.count = leap;
 			// The Horror flies from the old target's hit point to the new one; the old effect is
 			// removed afterwards without destroying the shared visual.
 			horror.startLoc = effect.target.myHitFx.transform.position;

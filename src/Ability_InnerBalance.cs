@@ -112,8 +112,8 @@ public class Ability_InnerBalance : Ability
 			
 			// Removes EFFECT_InnerBalance from every player, which is how the once-per-battle
 			// limit in the description is kept.
-			Character[] array = CombatManagerScript.GetPlayerArray(); 
-			foreach(Character ch in array)
+			Character[] players = CombatManagerScript.GetPlayerArray(); 
+			foreach(Character ch in players)
 			{
 				if(ch)
 				{

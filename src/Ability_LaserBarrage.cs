@@ -465,25 +465,25 @@ public class Ability_LaserBarrage : Ability
 
 				// Existing debuffs from this ability are merged into one. With a 0.03 boost and
 				// one old debuff at -0.03, the new one holds -0.06 and its duration restarts.
-				float val = -energyDmgBoost;
+				float resistance = -energyDmgBoost;
 
 				foreach(EFFECT_ModResistance ee in effs)
 					if(ee)
 						if(ee.internal_name == "LASERBARRAGE_III")
 					{
-						val = val + ee.Resist_Energy;
+						resistance = resistance + ee.Resist_Energy;
 						ee.RemoveEffect();
 
 					}
 				
-				//Once they've been removed (stacking using val), apply new debuff
+				//Once they've been removed (stacking using resistance), apply new debuff
 				EFFECT_ModResistance newE = s.targetCharacter.gameObject.AddComponent<EFFECT_ModResistance>();
 				newE.internal_name = "LASERBARRAGE_III";
                 newE.display_name = "Energy Weakness";
 				
 				newE.isDebuff = true;
 				
-				newE.Resist_Energy = val;
+				newE.Resist_Energy = resistance;
 				
 				newE.Init(s.targetCharacter, _caster, 0, _duration);
 

@@ -142,12 +142,12 @@ public class Ability_MagnetroncBomb : Ability
 	{
 		// The weapon cost is scaled, rounded to a multiple of 5, and only then is the caster's
 		// flat modifier added. The result is clamped so the ability never costs less than 5 TU.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -208,22 +208,22 @@ public class Ability_MagnetroncBomb : Ability
 		// here. Bombs that appeared during the wait are not pulled.
 		if (bombas != null && bombas.Count > 0 && (bool)_target && _target.GetIsAlive() == alive)
 		{
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(bombas);
-			while (enumerator2.MoveNext())
+			IEnumerator pullEnumerator = UnityRuntimeServices.GetEnumerator(bombas);
+			while (pullEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				Bomblet bomblet = (Bomblet)((!(current2 is Bomblet)) ? RuntimeServices.Coerce(current2, typeof(Bomblet)) : current2);
+				object pullCurrent = pullEnumerator.Current;
+				Bomblet bomblet = (Bomblet)((!(pullCurrent is Bomblet)) ? RuntimeServices.Coerce(pullCurrent, typeof(Bomblet)) : pullCurrent);
 				if ((bool)bomblet)
 				{
 					SlerpControl slerp = bomblet.gameObject.GetComponent<SlerpControl>();
-					UnityRuntimeServices.Update(enumerator2, bomblet);
+					UnityRuntimeServices.Update(pullEnumerator, bomblet);
 					slerp.startLoc = bomblet.gameObject.transform.position;
-					UnityRuntimeServices.Update(enumerator2, bomblet);
+					UnityRuntimeServices.Update(pullEnumerator, bomblet);
 					// MoveTowards moves each bomb at most pullAmount and never past the target. At
 					// rank 3 a bomb 0.7 away ends 0.1 away, which is inside triggerRange, so it
 					// detonates.
 					slerp.targetLoc = Vector3.MoveTowards(bomblet.gameObject.transform.position, _target.gameObject.transform.position, pullAmount);
-					UnityRuntimeServices.Update(enumerator2, bomblet);
+					UnityRuntimeServices.Update(pullEnumerator, bomblet);
 					slerp.targetCharacter = _target;
 					slerp.SetBounce();
 					slerp.go = true;
@@ -231,11 +231,11 @@ public class Ability_MagnetroncBomb : Ability
 			}
 			yield return new WaitForSeconds(0.5f);
 			int popped = 0;
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(bombas);
-			while (enumerator3.MoveNext())
+			IEnumerator popEnumerator = UnityRuntimeServices.GetEnumerator(bombas);
+			while (popEnumerator.MoveNext())
 			{
-				object current3 = enumerator3.Current;
-				Bomblet bomblet = (Bomblet)((!(current3 is Bomblet)) ? RuntimeServices.Coerce(current3, typeof(Bomblet)) : current3);
+				object popCurrent = popEnumerator.Current;
+				Bomblet bomblet = (Bomblet)((!(popCurrent is Bomblet)) ? RuntimeServices.Coerce(popCurrent, typeof(Bomblet)) : popCurrent);
 				// The target can die from an earlier bomb in this loop. Once it does, the
 				// remaining bombs are skipped and stay unexploded.
 				if (!bomblet || !_target || _target.GetIsAlive() != alive)
@@ -243,13 +243,13 @@ public class Ability_MagnetroncBomb : Ability
 					continue;
 				}
 				float distance = Vector3.Distance(bomblet.gameObject.transform.position, _target.gameObject.transform.position);
-				UnityRuntimeServices.Update(enumerator3, bomblet);
+				UnityRuntimeServices.Update(popEnumerator, bomblet);
 				// The range test is inclusive, so a bomb exactly triggerRange (0.2) away still
 				// explodes.
 				if (!(distance > triggerRange))
 				{
 					bomblet.Explode();
-					UnityRuntimeServices.Update(enumerator3, bomblet);
+					UnityRuntimeServices.Update(popEnumerator, bomblet);
 					popped++;
 					if (DoBombletAttack(bomblet.bombDmg, _caster, _target, bomblet) && PointsInvested() >= 2)
 					{

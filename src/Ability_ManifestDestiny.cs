@@ -82,16 +82,15 @@ public class Ability_ManifestDestiny : Ability
 	/// </summary>
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			barrierMax = 10;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			barrierMax = 20;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			barrierMax = 30;
 		}
@@ -103,7 +102,6 @@ public class Ability_ManifestDestiny : Ability
 	/// </summary>
 	public override void CombatStart()
 	{
-		bool flag = true;
 		if (PointsInvested() <= 0)
 		{
 			return;
@@ -113,25 +111,24 @@ public class Ability_ManifestDestiny : Ability
 			CombatManagerScript = CombatManager.GetInstance();
 		}
 		_caster = null;
-		Character[] array;
+		Character[] players;
 		if ((bool)CombatManagerScript)
 		{
-			array = CombatManagerScript.GetPlayerArray();
-			int num = 0;
-			Character[] array2 = array;
-			int length = array2.Length;
-			while (num < length)
+			players = CombatManagerScript.GetPlayerArray();
+			int i = 0;
+			int length = players.Length;
+			while (i < length)
 			{
-				Character character = array2[num];
+				Character character = players[i];
 				if ((bool)character && (character as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.ForcePsyker)
 				{
 					_caster = character;
 					break;
 				}
-				num++;
+				i++;
 			}
 		}
-		if ((bool)_caster && _caster.GetIsAlive() == flag)
+		if ((bool)_caster && _caster.GetIsAlive() == true)
 		{
 			_passiveEffect = _caster.gameObject.AddComponent<PASSIVE_ManifestDestiny>();
 			_passiveEffect.permBarrier = permBarrier;
@@ -187,15 +184,15 @@ public class Ability_ManifestDestiny : Ability
 
 	public override int GetTuCost()
 	{
-		int num;
+		int tuCost;
 		// The weapon cost is integer-divided by 5 before scaling, so the result is a multiple of 5
 		// plus the caster's modifier. Example: 23 becomes 4, then 20. The total is never below 5.
-		num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -203,9 +200,9 @@ public class Ability_ManifestDestiny : Ability
 		// The force energy effect is looked up here, so Execute's rank-three grant depends on a
 		// tooltip having been built first.
 		forceEnergyEffect = GetForceEnergy(_caster);
-		int num = -1;
-		num = GetTuCost();
-		tooltip.text_TU.text = num + " Time Units";
+		int tuCost = -1;
+		tuCost = GetTuCost();
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = _name;
 		if (charges > 0)
 		{
@@ -224,14 +221,14 @@ public class Ability_ManifestDestiny : Ability
 				}
 				else
 				{
-					Text text_special2 = tooltip.text_special;
-					text_special2.text = text_special2.text + ". \nForce Energy reserve has been depleted for this mission!";
+					Text text_special = tooltip.text_special;
+					text_special.text = text_special.text + ". \nForce Energy reserve has been depleted for this mission!";
 				}
 			}
 			else
 			{
-				Text text_special3 = tooltip.text_special;
-				text_special3.text = text_special3.text + ".";
+				Text text_special = tooltip.text_special;
+				text_special.text = text_special.text + ".";
 			}
 			tooltip.SetDamageHeader("HEALTH PER BARRIER (" + charges + " / " + barrierMax + " CHARGES)");
 		}
@@ -248,7 +245,7 @@ public class Ability_ManifestDestiny : Ability
 		{
 			AbilityFail("Not enough charges to activate");
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -263,12 +260,11 @@ public class Ability_ManifestDestiny : Ability
 		Instantiate(p_summon, new Vector3(0f, 0.5f, 2f), Quaternion.identity);
 		yield return new WaitForSeconds(3f);
 		Character[] allies = CombatManagerScript.GetPlayerArray();
-		int num = 0;
-		Character[] array = allies;
-		int length = array.Length;
-		while (num < length)
+		int i = 0;
+		int length = allies.Length;
+		while (i < length)
 		{
-			Character character = array[num];
+			Character character = allies[i];
 			if ((bool)character)
 			{
 				// Ceil is applied per charge before multiplying, so each charge yields at least 1
@@ -276,7 +272,7 @@ public class Ability_ManifestDestiny : Ability
 				// ceil(1.5) = 2 per charge, so 10 charges make 20.
 				CreateBarrierOn(character, _caster, (int)(Mathf.Ceil(barrierAmount * (float)_caster.GetHealth()) * charges));
 			}
-			num++;
+			i++;
 		}
 		// Charges are reset only after the barrier loop, because that loop reads the charge count
 		// for each ally.

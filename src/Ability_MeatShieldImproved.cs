@@ -53,20 +53,19 @@ public class Ability_MeatShieldImproved : Ability
 
 	public override string GetDescriptiveText()
 	{
-		bool flag = true;
 		string text = string.Empty;
-		string text2 = "attacking";
-		if (this._owner.Inventory.GetWeapon().isMelee == flag)
+		string verb = "attacking";
+		if (this._owner.Inventory.GetWeapon().isMelee == true)
 		{
-			text2 = "swinging";
+			verb = "swinging";
 		}
 		// Checked after melee, so a weapon flagged as both reads "firing".
-		if (this._owner.Inventory.GetWeapon().isRanged == flag)
+		if (this._owner.Inventory.GetWeapon().isRanged == true)
 		{
-			text2 = "firing";
+			verb = "firing";
 		}
 
-		text = ((!UnityRuntimeServices.Equals(text, string.Empty)) ? (text + "Charge forward " + text2 + " wildly at up to 3 targets, dealing " + lC + Mathf.Round(this._dmgMod * 100) + "%" + lCe + " weapon damage to each and ") : ("Charge forward " + text2 + " wildly at up to 3 targets, dealing " + lC + Mathf.Round(this._dmgMod * 100) + "%" + lCe + " weapon damage to each and "));
+		text = ((!UnityRuntimeServices.Equals(text, string.Empty)) ? (text + "Charge forward " + verb + " wildly at up to 3 targets, dealing " + lC + Mathf.Round(this._dmgMod * 100) + "%" + lCe + " weapon damage to each and ") : ("Charge forward " + verb + " wildly at up to 3 targets, dealing " + lC + Mathf.Round(this._dmgMod * 100) + "%" + lCe + " weapon damage to each and "));
 		text = ((!UnityRuntimeServices.Equals(text, string.Empty)) ? (text + "do some yelling to " + this.tauntWord + " damaged enemies for 1 turn.") : ("do some yelling to " + this.tauntWord + " damaged enemies for 1 turn."));
 		if (this.PointsInvested() >= 2)
 		{
@@ -110,13 +109,13 @@ public class Ability_MeatShieldImproved : Ability
 	/// </summary>
 	public override int GetTuCost()
 	{
-		int num = (int)(Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
 
-		return num;
+		return tuCost;
 	}
 
 	/// <summary>
@@ -126,12 +125,12 @@ public class Ability_MeatShieldImproved : Ability
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
 		Ability_MeatShieldImproved _MeatShieldImproved = this;
-		int num = -1;
-		num = this.GetTuCost();
+		int tuCost = -1;
+		tuCost = this.GetTuCost();
 		this.CalculateDamageRange(this._dmgMod);
 		this.hC = this.GetHitChance();
 		string hitString = this.GetHitString(this.hC);
-		tooltip.text_TU.text = num + " Time Units";
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = this._name;
 		tooltip.text_damage.text = Mathf.Round(this.dmgMin) + " - " + Mathf.Round(this.dmgMax);
 		tooltip.SetDamageHeader("DAMAGE PER TARGET");
@@ -142,7 +141,7 @@ public class Ability_MeatShieldImproved : Ability
 		this.tooltipCreated = tooltip;
 		// Runs last so the secondary targets match the _target the tooltip was built for.
 		_MeatShieldImproved.CalculateSecondaryTargets();
-		return num;
+		return tuCost;
 	}
 
 	public override IEnumerator Execute()
@@ -258,38 +257,37 @@ public class Ability_MeatShieldImproved : Ability
 	{
 		CombatTargetingScript.ClearElipseArray();
 		this.UpdateMobSlots();
-		int num = this._target.GetSlotId();
+		int slotId = this._target.GetSlotId();
 		this.target_center = this._target;
 		this.target_left = null;
 		this.target_right = null;
-		int num2 = num;
-		if (num2 == 0)
+		if (slotId == 0)
 		{
 			CombatTargetingScript.CreateElipse(this.m1, false);
 			this.target_right = this.m1;
 			CombatTargetingScript.CreateElipse(this.m2, false);
 			this.target_left = this.m2;
 		}
-		else if (num2 == 1)
+		else if (slotId == 1)
 		{
 			CombatTargetingScript.CreateElipse(this.m3, false);
 			this.target_right = this.m3;
 			CombatTargetingScript.CreateElipse(this.m0, false);
 			this.target_left = this.m0;
 		}
-		else if (num2 == 2)
+		else if (slotId == 2)
 		{
 			CombatTargetingScript.CreateElipse(this.m0, false);
 			this.target_right = this.m0;
 			CombatTargetingScript.CreateElipse(this.m4, false);
 			this.target_left = this.m4;
 		}
-		else if (num2 == 3)
+		else if (slotId == 3)
 		{
 			CombatTargetingScript.CreateElipse(this.m1, false);
 			this.target_left = this.m1;
 		}
-		else if (num2 == 4)
+		else if (slotId == 4)
 		{
 			CombatTargetingScript.CreateElipse(this.m2, false);
 			this.target_right = this.m2;
