@@ -207,8 +207,8 @@ public class Ability_Miasma : Ability
 	{
 		voidEnergyEffect = GetVoidEnergy(caster);
 		// Fails when energy is short or a previous Miasma effect or fog object is still present.
-		int num = (((voidEnergyEffect.voidEnergy < voidCost) || (bool)miasmaEffect || (bool)miasmaObject) ? 0 : 1);
-		return num != 0;
+		int met = (((voidEnergyEffect.voidEnergy < voidCost) || (bool)miasmaEffect || (bool)miasmaObject) ? 0 : 1);
+		return met != 0;
 	}
 
 	private IEnumerator ChromaMiasmaLoop()
@@ -251,12 +251,12 @@ public class Ability_Miasma : Ability
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_targets);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			if (!(obj is Character))
+			object current = enumerator.Current;
+			if (!(current is Character))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(Character));
+				current = RuntimeServices.Coerce(current, typeof(Character));
 			}
-			Character character = (Character)obj;
+			Character character = (Character)current;
 			if ((bool)character)
 			{
 				_target = character;
@@ -310,44 +310,42 @@ public class Ability_Miasma : Ability
 
 	public virtual void MiasmaEnded()
 	{
-		FX_ParticleFader_C[] componentsInChildren;
+		FX_ParticleFader_C[] particleFaders;
 		FX_ParticleFader_C particleFader;
-		FX_LightFader_C[] componentsInChildren2;
+		FX_LightFader_C[] lightFaders;
 		FX_LightFader_C lightFader;
 		// Nothing to fade if the fog was already destroyed.
 		if (!miasmaObject)
 		{
 			return;
 		}
-		componentsInChildren = miasmaObject.GetComponentsInChildren<FX_ParticleFader_C>(true);
-		int num = 0;
-		FX_ParticleFader_C[] array = componentsInChildren;
-		int length = array.Length;
-		while (num < length)
+		particleFaders = miasmaObject.GetComponentsInChildren<FX_ParticleFader_C>(true);
+		int i = 0;
+		int particleCount = particleFaders.Length;
+		while (i < particleCount)
 		{
-			particleFader = array[num];
+			particleFader = particleFaders[i];
 			if ((bool)particleFader)
 			{
 				particleFader.enabled = true;
 			}
-			num++;
+			i++;
 		}
-		componentsInChildren2 = miasmaObject.GetComponentsInChildren<FX_LightFader_C>(true);
-		int num2 = 0;
-		FX_LightFader_C[] array2 = componentsInChildren2;
-		int length2 = array2.Length;
-		while (num2 < length2)
+		lightFaders = miasmaObject.GetComponentsInChildren<FX_LightFader_C>(true);
+		int j = 0;
+		int lightCount = lightFaders.Length;
+		while (j < lightCount)
 		{
-			lightFader = array2[num2];
+			lightFader = lightFaders[j];
 			if ((bool)lightFader)
 			{
 				lightFader.enabled = true;
 			}
-			num2++;
+			j++;
 		}
 		// A fog prefab with no particle faders would never clear itself, so it is destroyed
 		// directly.
-		if (componentsInChildren.Length == 0)
+		if (particleFaders.Length == 0)
 		{
 			Debug.Log(RuntimeServices.op_Addition("no faders found on ", miasmaObject));
 			Destroy(miasmaObject);
@@ -362,25 +360,24 @@ public class Ability_Miasma : Ability
 	{
 		CalculateDamageRange(amount);
 		Character[] mobArray = CombatManagerScript.GetMobArray();
-		int num = 0;
-		Character[] array = mobArray;
-		int length = array.Length;
-		while (num < length)
+		int i = 0;
+		int length = mobArray.Length;
+		while (i < length)
 		{
-			Character mob = array[num];
+			Character mob = mobArray[i];
 			// Dead or removed mobs leave empty slots in the array; they are skipped.
 			if (!mob)
 			{
-				num++;
+				i++;
 				continue;
 			}
 			// Each mob becomes the current target so HitCheck, sounds and damage apply to it.
 			SetCasterAndTarget(_caster, mob);
-			float num2 = Random.Range(dmgMin, dmgMax);
+			float damage = Random.Range(dmgMin, dmgMax);
 			if (CombatManagerScript.HitCheck(_caster, _target, _hitMod))
 			{
 				PlaySound("event:/combat/general/dot_chemical", _target);
-				InflictDamage(_target, _caster, num2, false, false, true, ElementType.Chemical);
+				InflictDamage(_target, _caster, damage, false, false, true, ElementType.Chemical);
 				// Blind is rolled only on a hit and only from rank two; Random.Range with ints
 				// excludes 101, so the roll is 1 to 100.
 				if (PointsInvested() >= 2 && blind > 0 && Random.Range(1, 101) <= blind)
@@ -390,9 +387,9 @@ public class Ability_Miasma : Ability
 			}
 			else
 			{
-				DoAbility_Miss(_target, (int)num2);
+				DoAbility_Miss(_target, (int)damage);
 			}
-			num++;
+			i++;
 		}
 	}
 }

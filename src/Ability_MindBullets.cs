@@ -152,14 +152,14 @@ public class Ability_MindBullets : Ability
 	{
 		// The cost is snapped to a multiple of 5 before the caster's modifier is added. For
 		// example, a TUCost of 20 gives 20 + _casterTuMod, never below 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
 
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -169,8 +169,8 @@ public class Ability_MindBullets : Ability
 		forceEnergyEffect = _caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
 		forceEnergy = forceEnergyEffect.forceEnergy;
 
-		int num = 5;
-		num = GetTuCost();
+		int tuCost = 5;
+		tuCost = GetTuCost();
 		// _hitMod is reset from hitBoost because the rank can change hitBoost after Init.
 		_hitMod = hitBoost;
 		CalculateDamageRange(_dmgMod);
@@ -196,7 +196,7 @@ public class Ability_MindBullets : Ability
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin * bulletMax).ToString(), " - "), Mathf.Round(dmgMax * bulletMax).ToString());
 		tooltip.text_hit.text = str;
 		tooltip.SetDamageHeader(RuntimeServices.op_Addition(RuntimeServices.op_Addition("DAMAGE ( ", bulletMax), " BULLETS )"));
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltipCreated = tooltip;
 		forceEnergy = forceEnergyEffect.forceEnergy;
@@ -210,7 +210,7 @@ public class Ability_MindBullets : Ability
 
 		TargetAllMobs();
 
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -277,21 +277,21 @@ public class Ability_MindBullets : Ability
 
 		// The spawn offset always has |x| + |y| = 0.2, so bullets scatter around the spawn point
 		// at a fixed distance along the diamond.
-		float x1 = UnityEngine.Random.Range(0, offsetX);
-		float y1 = offsetX - x1;
+		float dx = UnityEngine.Random.Range(0, offsetX);
+		float dy = offsetX - dx;
 
 		if (UnityEngine.Random.Range(0, 100) <= 50)
 		{
-			x1 = -x1;
+			dx = -dx;
 		}
 
 		if (UnityEngine.Random.Range(0, 100) <= 50)
 		{
-			y1 = -y1;
+			dy = -dy;
 		}
 
-		pos.x += x1;
-		pos.y += y1;
+		pos.x += dx;
+		pos.y += dy;
 
 		GameObject gameObject = Instantiate(p_bullet, pos, Quaternion.identity);
 

@@ -37,18 +37,17 @@ public class Ability_Misery : Ability
 	/// </summary>
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 0.2f;
 			spreadChance = 30;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 0.2f;
 			spreadChance = 60;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 0.3f;
 			spreadChance = 90;
@@ -154,37 +153,37 @@ public class Ability_Misery : Ability
 			CombatManagerScript = CombatManager.GetInstance();
 		}
 		SetCasterAndTarget(c, t);
-		// list holds effects the target lacks (candidates to apply); list2 holds effects it
+		// missing holds effects the target lacks (candidates to apply); present holds effects it
 		// already has (candidates to spread).
-		List<string> list = new List<string>();
-		List<string> list2 = new List<string>();
+		List<string> missing = new List<string>();
+		List<string> present = new List<string>();
 		if (!HasBlind(_target))
 		{
-			list.Add("blind");
+			missing.Add("blind");
 		}
 		else
 		{
-			list2.Add("blind");
+			present.Add("blind");
 		}
 		if (!HasCorrupt(_target))
 		{
-			list.Add("corrupt");
+			missing.Add("corrupt");
 		}
 		else
 		{
-			list2.Add("corrupt");
+			present.Add("corrupt");
 		}
 		if (!HasVulnerable(_target))
 		{
-			list.Add("vuln");
+			missing.Add("vuln");
 		}
 		else
 		{
-			list2.Add("vuln");
+			present.Add("vuln");
 		}
-		// Bonus damage needs every effect already present, so list is empty and nothing new gets
+		// Bonus damage needs every effect already present, so missing is empty and nothing new gets
 		// applied this hit.
-		if (PointsInvested() >= 3 && list.Count == 0)
+		if (PointsInvested() >= 3 && missing.Count == 0)
 		{
 			CalculateDamageRange(bonusDmg);
 			_target.SetDamageSource("Misery");
@@ -192,56 +191,53 @@ public class Ability_Misery : Ability
 			InflictDamage(_target, null, UnityEngine.Random.Range(dmgMin, dmgMax), true, true, true);
 		}
 		string text = null;
-		bool flag = false;
+		bool spread = false;
 		// Range(1, 101) returns 1..100, so spreadChance 30 passes on 30 of 100 rolls.
-		if (list2.Count > 0 && UnityEngine.Random.Range(1, 101) <= spreadChance)
+		if (present.Count > 0 && UnityEngine.Random.Range(1, 101) <= spreadChance)
 		{
-			text = list2[UnityEngine.Random.Range(0, list2.Count)];
-			Character entity = _target;
-			if (AfflictRandomMob(entity, text))
+			text = present[UnityEngine.Random.Range(0, present.Count)];
+			if (AfflictRandomMob(_target, text))
 			{
-				flag = true;
+				spread = true;
 			}
 			else
 			{
 				// An effect that no other mob can receive is dropped and another is drawn; with
 				// three effects, at most three attempts are made.
-				list2.RemoveAt(list2.IndexOf(text));
-				if (list2.Count > 0)
+				present.RemoveAt(present.IndexOf(text));
+				if (present.Count > 0)
 				{
-					text = list2[UnityEngine.Random.Range(0, list2.Count)];
-					Character entity2 = _target;
-					if (AfflictRandomMob(entity2, text))
+					text = present[UnityEngine.Random.Range(0, present.Count)];
+					if (AfflictRandomMob(_target, text))
 					{
-						flag = true;
+						spread = true;
 					}
 					else
 					{
-						list2.RemoveAt(list2.IndexOf(text));
-						if (list2.Count > 0)
+						present.RemoveAt(present.IndexOf(text));
+						if (present.Count > 0)
 						{
-							text = list2[UnityEngine.Random.Range(0, list2.Count)];
-							Character entity3 = _target;
-							if (AfflictRandomMob(entity3, text))
+							text = present[UnityEngine.Random.Range(0, present.Count)];
+							if (AfflictRandomMob(_target, text))
 							{
-								flag = true;
+								spread = true;
 							}
 						}
 					}
 				}
 			}
 		}
-		// spreadTarget is only written on a successful spread, so it is read only when flag is
+		// spreadTarget is only written on a successful spread, so it is read only when spread is
 		// true.
-		if (flag && (bool)spreadTarget && (bool)_target && (bool)_caster)
+		if (spread && (bool)spreadTarget && (bool)_target && (bool)_caster)
 		{
 			DoAttackParticle(spreadTarget, _target.myHitFx.transform.position, spreadTarget.myHitFx.transform.position, CombatManagerScript.HitCheck(_caster, spreadTarget, _hitMod));
 		}
-		if (list.Count > 0)
+		if (missing.Count > 0)
 		{
 			// Exactly one missing effect is applied per crit; the early returns stop the chain
 			// after the chosen one.
-			text = list[UnityEngine.Random.Range(0, list.Count)];
+			text = missing[UnityEngine.Random.Range(0, missing.Count)];
 			string key = text;
 			if (key == "blind")
 			{
@@ -268,33 +264,31 @@ public class Ability_Misery : Ability
 	{
 		Character[] mobArray = CombatManagerScript.GetMobArray();
 		List<Character> list = new List<Character>();
-		int num = 0;
-		Character[] array = mobArray;
-		for (int length = array.Length; num < length; num++)
+		int i = 0;
+		for (int length = mobArray.Length; i < length; i++)
 		{
 			// Skips null slots and the original victim.
-			if (!array[num] || !(array[num] != avoid))
+			if (!mobArray[i] || !(mobArray[i] != avoid))
 			{
 				continue;
 			}
-			string a = s;
-			if (a == "blind")
+			if (s == "blind")
 			{
-				if (!HasBlind(array[num]))
+				if (!HasBlind(mobArray[i]))
 				{
-					list.Add(array[num]);
+					list.Add(mobArray[i]);
 				}
 			}
-			else if (a == "corrupt")
+			else if (s == "corrupt")
 			{
-				if (!HasCorrupt(array[num]))
+				if (!HasCorrupt(mobArray[i]))
 				{
-					list.Add(array[num]);
+					list.Add(mobArray[i]);
 				}
 			}
-			else if (a == "vuln" && !HasVulnerable(array[num]))
+			else if (s == "vuln" && !HasVulnerable(mobArray[i]))
 			{
-				list.Add(array[num]);
+				list.Add(mobArray[i]);
 			}
 		}
 		int result;
@@ -305,16 +299,15 @@ public class Ability_Misery : Ability
 		else
 		{
 			Character character = list[UnityEngine.Random.Range(0, list.Count)];
-			string a2 = s;
-			if (a2 == "blind")
+			if (s == "blind")
 			{
 				ApplyBlind(character, _caster);
 			}
-			else if (a2 == "corrupt")
+			else if (s == "corrupt")
 			{
 				ApplyCorrupt(character, _caster);
 			}
-			else if (a2 == "vuln")
+			else if (s == "vuln")
 			{
 				ApplyVulnerable(character, _caster, vulnerable);
 			}
@@ -393,14 +386,14 @@ public class Ability_Misery : Ability
 				{
 					UnityEngine.Object.Instantiate(p_impact, character.myHitFx.transform.position, Quaternion.identity);
 					CalculateDamageRange(_dmgMod);
-					float num = UnityEngine.Random.Range(dmgMin, dmgMax);
+					float damage = UnityEngine.Random.Range(dmgMin, dmgMax);
 					// Spread damage is floored at 1, so a low roll still deals damage.
-					if (!(num >= 1))
+					if (!(damage >= 1))
 					{
-						num = 1;
+						damage = 1;
 					}
 					character.SetDamageSource("Misery");
-					InflictDamage(character, null, num, true, true, true);
+					InflictDamage(character, null, damage, true, true, true);
 				}
 				else
 				{
