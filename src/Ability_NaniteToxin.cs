@@ -119,13 +119,13 @@ public class Ability_NaniteToxin : Ability
 	{
 		// TU cost scales the weapon cost in steps of 5, then adds the caster modifier; e.g. TUCost
 		// 40 with _tuMod 0.3 gives Round(8 * 0.3) * 5 = 10, plus the caster modifier.
-		int num = (int) (Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
+		int tuCost = (int) (Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
 		// The result is never below 5, even when the caster modifier is negative.
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)

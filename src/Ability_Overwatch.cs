@@ -70,8 +70,7 @@ public class Ability_Overwatch : Ability
 	/// </summary>
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
-		if (num == 0)
+		if (points == 0)
 		{
 			this._dmgMod = 0.5f;
 			this._stackMax = 3;
@@ -81,7 +80,7 @@ public class Ability_Overwatch : Ability
 			this.smg_atk = 1;
 			this.heavy_dmg = 0.05f;
 		}
-		else if (num == 1)
+		else if (points == 1)
 		{
 			this._dmgMod = 0.5f;
 			this._stackMax = 3;
@@ -91,7 +90,7 @@ public class Ability_Overwatch : Ability
 			this.smg_atk = 1;
 			this.heavy_dmg = 0.05f;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			this._dmgMod = 0.6f;
 			this._stackMax = 4;
@@ -103,7 +102,7 @@ public class Ability_Overwatch : Ability
 		}
 		else
 		{
-			if (num != 3)
+			if (points != 3)
 			{
 				return;
 			}
@@ -200,18 +199,18 @@ public class Ability_Overwatch : Ability
 		// Integer division happens before the multiply, so the weapon cost is floored to a
 		// multiple of 5. Example: TUCost 23 gives 23 / 5 = 4, times 1.5 = 6, times 5 = 30, plus
 		// the caster modifier. Any result below 5 is raised to 5.
-		int num = (int)(Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(this._casterWeapon.TUCost / 5 * this._tuMod) * 5 + this._casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = -1;
-		num = this.GetTuCost();
+		int tuCost = -1;
+		tuCost = this.GetTuCost();
 		// The rifle crit bonus is set here as well, so the tooltip hit and crit values match what
 		// DoOverwatchShoot will use.
 		this._critChanceMod = 0;
@@ -229,7 +228,7 @@ public class Ability_Overwatch : Ability
 		this.dmgMax += this.dmgMax * this._casterDmgMod;
 		this.hC = base.GetHitChance();
 		string hitString = base.GetHitString(this.hC);
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = this._name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(this.dmgMin).ToString(), " - "), Mathf.Round(this.dmgMax).ToString());
 		tooltip.text_hit.text = hitString;
@@ -269,7 +268,7 @@ public class Ability_Overwatch : Ability
 		{
 			this.AbilityFail("Requires at least 1 team member to cover.");
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -309,22 +308,21 @@ public class Ability_Overwatch : Ability
 		}
 		base.PlaySound("event:/abilities/soldier/overwatch");
 		Character[] mobArray = this.CombatManagerScript.GetMobArray();
-		Character[] array = mobArray;
 		int i = 0;
-		int num = array.Length;
-		while (i < num)
+		int length = mobArray.Length;
+		while (i < length)
 		{
-			Character character = array[i];
+			Character character = mobArray[i];
 			if ((bool)character && character.GetIsAlive())
 			{
 				// Only enemies alive now are marked. Units that appear later are never covered by
 				// this stance.
-				EFFECT_Overwatched eFFECT_Overwatched2 = character.gameObject.AddComponent<EFFECT_Overwatched>();
-				eFFECT_Overwatched2.caster = this._caster;
-				eFFECT_Overwatched2.target = character;
-				eFFECT_Overwatched2._effectDelay = base.CalculateCompleteDelay();
-				eFFECT_Overwatched2.reference = this;
-				this.targets.Add(eFFECT_Overwatched2);
+				EFFECT_Overwatched mark = character.gameObject.AddComponent<EFFECT_Overwatched>();
+				mark.caster = this._caster;
+				mark.target = character;
+				mark._effectDelay = base.CalculateCompleteDelay();
+				mark.reference = this;
+				this.targets.Add(mark);
 			}
 			i++;
 		}
@@ -440,24 +438,23 @@ public class Ability_Overwatch : Ability
 		// Any earlier Disabling Shot on the target is removed first, so repeated hits restart its
 		// duration instead of stacking.
 		EFFECT_ModDamageCaused[] components = t.gameObject.GetComponents<EFFECT_ModDamageCaused>();
-		EFFECT_ModDamageCaused[] array = components;
 		int i = 0;
-		int num = array.Length;
-		while (i < num)
+		int length = components.Length;
+		while (i < length)
 		{
-			EFFECT_ModDamageCaused eFFECT_ModDamageCaused = array[i];
+			EFFECT_ModDamageCaused eFFECT_ModDamageCaused = components[i];
 			if ((bool)eFFECT_ModDamageCaused && RuntimeServices.EqualityOperator(eFFECT_ModDamageCaused.internal_name, "OVERWATCH_PISTOL"))
 			{
 				eFFECT_ModDamageCaused.RemoveEffect();
 			}
 			i++;
 		}
-		EFFECT_ModDamageCaused eFFECT_ModDamageCaused2 = t.gameObject.AddComponent<EFFECT_ModDamageCaused>();
-		eFFECT_ModDamageCaused2.display_name = "Disabling Shot";
-		eFFECT_ModDamageCaused2.internal_name = "OVERWATCH_PISTOL";
+		EFFECT_ModDamageCaused disablingShot = t.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+		disablingShot.display_name = "Disabling Shot";
+		disablingShot.internal_name = "OVERWATCH_PISTOL";
 		// A negative change means the target deals pistol_dmg less damage, 10% by default, for
 		// pistol_duration turns.
-		eFFECT_ModDamageCaused2.Init(t, this._caster, 0f - this.pistol_dmg, this.pistol_duration);
+		disablingShot.Init(t, this._caster, 0f - this.pistol_dmg, this.pistol_duration);
 	}
 
 	private void Shotun_Effect(Character t)
@@ -465,22 +462,21 @@ public class Ability_Overwatch : Ability
 		// As with the pistol effect, the old slow is replaced so only one Kneecapper slow is ever
 		// active on a target.
 		EFFECT_ModTuCosts[] components = t.gameObject.GetComponents<EFFECT_ModTuCosts>();
-		EFFECT_ModTuCosts[] array = components;
 		int i = 0;
-		int num = array.Length;
-		while (i < num)
+		int length = components.Length;
+		while (i < length)
 		{
-			EFFECT_ModTuCosts eFFECT_ModTuCosts = array[i];
+			EFFECT_ModTuCosts eFFECT_ModTuCosts = components[i];
 			if ((bool)eFFECT_ModTuCosts && RuntimeServices.EqualityOperator(eFFECT_ModTuCosts.internal_name, "OVERWATCH_SHOTGUN"))
 			{
 				eFFECT_ModTuCosts.RemoveEffect();
 			}
 			i++;
 		}
-		EFFECT_ModTuCosts eFFECT_ModTuCosts2 = t.gameObject.AddComponent<EFFECT_ModTuCosts>();
-		eFFECT_ModTuCosts2.display_name = "Kneecapper";
-		eFFECT_ModTuCosts2.internal_name = "OVERWATCH_SHOTGUN";
+		EFFECT_ModTuCosts kneecapper = t.gameObject.AddComponent<EFFECT_ModTuCosts>();
+		kneecapper.display_name = "Kneecapper";
+		kneecapper.internal_name = "OVERWATCH_SHOTGUN";
 		// The slow always lasts 2, whatever the rank.
-		eFFECT_ModTuCosts2.Init(t, this._caster, this.shotgun_slow, 2);
+		kneecapper.Init(t, this._caster, this.shotgun_slow, 2);
 	}
 }

@@ -29,16 +29,16 @@ public class Ability_OverwatchShoot : Ability
 		this._dmgMod = 0f;
 		this._abilityLevel = 0;
 		this._tuMod = 1f;
-		int num = base.PointsInvested();
+		int points = base.PointsInvested();
 		// With 0 points the value is computed as if one point were invested. Example: base 0 plus
 		// 0.1 × 1 = 0.1, the same as with 1 point. Points 1..5 give 0.1 to 0.5.
-		if (num == 0)
+		if (points == 0)
 		{
 			this._dmgMod = this._dmgMod_base + this._dmgMod_perPoint * 1f;
 		}
 		else
 		{
-			switch (num)
+			switch (points)
 			{
 			case 1:
 			case 2:
@@ -77,7 +77,7 @@ public class Ability_OverwatchShoot : Ability
 
 	public override IEnumerator Execute()
 	{
-		float num = 0f;
+		float damage = 0f;
 		// Returns null here instead of an empty enumerator, unlike the miss path below.
 		if (!this._casterWeapon.isRanged)
 		{
@@ -91,18 +91,18 @@ public class Ability_OverwatchShoot : Ability
 		// The roll goes through the combat manager's HitCheck with _hitMod. A miss deals 0 damage.
 		if (!this.CombatManagerScript.HitCheck(this._caster, this._target, this._hitMod))
 		{
-			base.DoAbility_Miss(this._target, (int)num);
+			base.DoAbility_Miss(this._target, (int)damage);
 			return UnityRuntimeServices.EmptyEnumerator;
 		}
 		ParticleManagerScript.CreateParticle("playerWeapon", this._target, Vector3.zero);
-		num = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
-		MonoBehaviour.print(RuntimeServices.op_Addition("damage: ", num));
+		damage = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
+		MonoBehaviour.print(RuntimeServices.op_Addition("damage: ", damage));
 		// Scaled by the rank modifier first, then raised by a fraction of that scaled value.
 		// Example: roll 20 × 0.3 = 6, and a 0.5 caster modifier makes it 9.
-		num *= this._dmgMod;
-		num += num * this._casterDmgMod;
-		MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this._caster.ToString(), " strikes "), this._target.GetName()), " for "), Mathf.Round(num)), "!"));
-		base.InflictDamage(this._target, this._caster, num, true, true, true);
+		damage *= this._dmgMod;
+		damage += damage * this._casterDmgMod;
+		MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this._caster.ToString(), " strikes "), this._target.GetName()), " for "), Mathf.Round(damage)), "!"));
+		base.InflictDamage(this._target, this._caster, damage, true, true, true);
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
 }
