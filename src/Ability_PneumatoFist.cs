@@ -76,7 +76,6 @@ public class Ability_PneumatoFist : Ability
 	/// </summary>
 	public override void CombatStart()
 	{
-		bool flag = true;
 		_junkCost = _junkCostBase;
 		unlocked = false;
 		hitStack = 0;
@@ -104,7 +103,7 @@ public class Ability_PneumatoFist : Ability
 				}
 			}
 		}
-		if ((bool)_caster && _caster.GetIsAlive() == flag)
+		if ((bool)_caster && _caster.GetIsAlive() == true)
 		{
 			junkScript = _caster.gameObject.GetComponent<PASSIVE_EngineerJunk>();
 			junkScript.abil_pneumato = this;
@@ -115,20 +114,19 @@ public class Ability_PneumatoFist : Ability
 	{
 		// Points 0 and 1 share rank-one stats. Any value above 3 leaves the fields at their
 		// current values.
-		int num = points;
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 0.75f;
 			crit = 0.02f;
 			hitBoost = 15;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 0.9f;
 			crit = 0.04f;
 			hitBoost = 15;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 1f;
 			crit = 0.05f;
@@ -200,12 +198,12 @@ public class Ability_PneumatoFist : Ability
 		// TU cost rounds to a multiple of 5 before the caster modifier is added. For example,
 		// weapon TU 40 with _tuMod 0.75 gives 40/5*0.75 = 6, times 5 is 30, plus the modifier; the
 		// result is floored at 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5f * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5f * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -287,8 +285,7 @@ public class Ability_PneumatoFist : Ability
 
 	private void DoAttackParticle(Character t, bool side)
 	{
-		bool flag = true;
-		if (t.GetIsMob() == flag)
+		if (t.GetIsMob() == true)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(this.fistParticle, t.myHitFx.transform.position, Quaternion.identity);
 			gameObject.GetComponent<FollowTransform>().targetTransform = t.myHitFx.transform;
@@ -441,34 +438,33 @@ public class Ability_PneumatoFist : Ability
 	public virtual void ApplyCrit(Character target)
 	{
 		EFFECT_ModCritResistance[] components = target.GetComponents<EFFECT_ModCritResistance>();
-		float num = crit;
-		int num2 = 0;
+		float critPenalty = crit;
+		int oldStack = 0;
 		int i = 0;
-		EFFECT_ModCritResistance[] array = components;
-		for (int length = array.Length; i < length; i++)
+		for (int length = components.Length; i < length; i++)
 		{
 			// Only this ability's own crit effects are matched, by internal name. Other crit
 			// resistance effects on the target are left alone.
-			if ((bool)array[i] && array[i].internal_name == "ENGINEER_FISTO")
+			if ((bool)components[i] && components[i].internal_name == "ENGINEER_FISTO")
 			{
-				if (array[i].effectStack >= stack)
+				if (components[i].effectStack >= stack)
 				{
-					array[i].duration = _duration;
+					components[i].duration = _duration;
 					return;
 				}
 				// Mathf.Abs is used because the penalty is stored as a negative _critMod. The new
 				// effect is re-applied with the total negated again.
-				num += Mathf.Abs(array[i]._critMod);
-				num2 = array[i].effectStack;
+				critPenalty += Mathf.Abs(components[i]._critMod);
+				oldStack = components[i].effectStack;
 				// The old stack is removed before the merged one is added, so the target holds
 				// only one entry for this ability.
-				array[i].RemoveEffect();
+				components[i].RemoveEffect();
 			}
 		}
 		EFFECT_ModCritResistance eFFECT_ModCritResistance = target.gameObject.AddComponent<EFFECT_ModCritResistance>();
-		eFFECT_ModCritResistance.effectStack = num2 + 1;
+		eFFECT_ModCritResistance.effectStack = oldStack + 1;
 		eFFECT_ModCritResistance.display_name = "Pneumato Fisticuffs " + TextFormatter.IntToNumeral(eFFECT_ModCritResistance.effectStack);
 		eFFECT_ModCritResistance.internal_name = "ENGINEER_FISTO";
-		eFFECT_ModCritResistance.Init(target, _caster, 0f - num, _duration);
+		eFFECT_ModCritResistance.Init(target, _caster, 0f - critPenalty, _duration);
 	}
 }

@@ -34,18 +34,17 @@ public class Ability_PowerOverwhelming : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 0.5f;
 			vCost = 30;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 0.75f;
 			vCost = 25;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 1f;
 			vCost = 20;
@@ -113,18 +112,18 @@ public class Ability_PowerOverwhelming : Ability
 	{
 		// Weapon TU is cut to 5-unit steps, scaled, then rounded back to multiples of 5: TUCost 40
 		// gives 8 * 0.25 = 2, so 10 plus the caster modifier, never below 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		return (num < 5) ? 5 : num;
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		return (tuCost < 5) ? 5 : tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		// Void energy is read fresh so the preview and the fail message reflect the current
 		// amount.
 		ve = GetVoidEnergy(_caster).GetVoidEnergy();
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		if (ve >= vCost)
 		{
@@ -156,7 +155,7 @@ public class Ability_PowerOverwhelming : Ability
 		{
 			AbilityFail(RuntimeServices.op_Addition(_name, " is already active!"));
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -196,13 +195,12 @@ public class Ability_PowerOverwhelming : Ability
 		if (PointsInvested() >= 3)
 		{
 			Character[] mobArray = CombatManagerScript.GetMobArray();
-			int num = 0;
-			Character[] array = mobArray;
-			for (int length = array.Length; num < length; num++)
+			int i = 0;
+			for (int length = mobArray.Length; i < length; i++)
 			{
-				if ((bool)array[num])
+				if ((bool)mobArray[i])
 				{
-					ApplyVulnerable(array[num], _caster, vulnerable);
+					ApplyVulnerable(mobArray[i], _caster, vulnerable);
 				}
 			}
 		}
@@ -225,7 +223,6 @@ public class Ability_PowerOverwhelming : Ability
 
 	public virtual void Consumed()
 	{
-		bool flag = true;
 		TargetAllMobs(true);
 		foreach (Character _target in _targets)
 		{
@@ -236,7 +233,7 @@ public class Ability_PowerOverwhelming : Ability
 				GameObject gameObject = UnityEngine.Object.Instantiate(p_attack, _target.myHitFx.transform.position, Quaternion.identity);
 				// HitCheck is still made even though _abilityCanMiss is false; a failed check
 				// shows a miss instead of damage.
-				if (CombatManagerScript.HitCheck(_caster, _target, _hitMod) == flag)
+				if (CombatManagerScript.HitCheck(_caster, _target, _hitMod) == true)
 				{
 					DoScreenShake(0.03f, 0.5f);
 					InflictDamage(_target, _caster, dmg, true, true, true);

@@ -243,18 +243,18 @@ public class Ability_Prism_Mirror : Ability
 		DoAttackParticle();
 		yield return new WaitForSeconds(1.5f);
 
-		var enumerator4 = UnityRuntimeServices.GetEnumerator(_targets);
-		while (enumerator4.MoveNext())
+		var enumerator = UnityRuntimeServices.GetEnumerator(_targets);
+		while (enumerator.MoveNext())
 		{
-			object obj = enumerator4.Current;
+			object current = enumerator.Current;
 			Character target;
 			
 			
-			if (!(obj is Character))
+			if (!(current is Character))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(Character));
+				current = RuntimeServices.Coerce(current, typeof(Character));
 			}
-			target = (Character)obj;
+			target = (Character)current;
 			if (target)
 			{
 				// The range is recalculated per target and a separate random roll is made for each
@@ -265,12 +265,12 @@ public class Ability_Prism_Mirror : Ability
 				if (CombatManagerScript.HitCheck(_caster, target, _hitMod))
 				{
 					InflictDamage(target, _caster, damage, true,true, true);
-					UnityRuntimeServices.Update(enumerator4, target);
+					UnityRuntimeServices.Update(enumerator, target);
 				}
 				else
 				{
 					DoAbility_Miss(target, (int)damage);
-					UnityRuntimeServices.Update(enumerator4, target);
+					UnityRuntimeServices.Update(enumerator, target);
 				}
 			}
 		}
@@ -307,14 +307,13 @@ public class Ability_Prism_Mirror : Ability
 		// Guarding allies are left out, so the Prism does not absorb damage for them.
 		Character[] friendlies = CombatManagerScript.GetPlayerAndNpcArray();
 		int i = 0;
-		var enumerator3 = friendlies;
-		var length4 = enumerator3.Length;
-		for (; i < length4; i++)
+		var length = friendlies.Length;
+		for (; i < length; i++)
 		{
-			var item8 = enumerator3[i];
-			if (!item8.isGuarding)
+			var friendly = friendlies[i];
+			if (!friendly.isGuarding)
 			{
-				charges.Push(item8);
+				charges.Push(friendly);
 			}
 		}
 
@@ -346,11 +345,10 @@ public class Ability_Prism_Mirror : Ability
 		// Enemies are gathered after the delay, and null entries are skipped.
 		Character[] mobs = CombatManager.GetInstance().GetMobArray();
 		var b = 0;
-		var enumerator = mobs;
-		var length = enumerator.Length;
+		var length = mobs.Length;
 		for (; b < length; b++)
 		{
-			var item = enumerator[b];
+			var item = mobs[b];
 			if (item)
 			{
 				CalculateDamageRange(shatterDmg);

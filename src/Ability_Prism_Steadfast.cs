@@ -55,8 +55,7 @@ public class Ability_Prism_Steadfast : Ability
 	/// </summary>
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
-		if (num == 0)
+		if (points == 0)
 		{
 			_tuSummonMod = _tuSummonMod_base + _tuSummonMod_perPoint * 1;
 			_forceCost = _forceCost_base + _forceCost_perPoint * 1;
@@ -66,7 +65,7 @@ public class Ability_Prism_Steadfast : Ability
 		}
 		else
 		{
-			switch (num)
+			switch (points)
 			{
 				case 1:
 				case 2:
@@ -167,12 +166,12 @@ public class Ability_Prism_Steadfast : Ability
 	/// </summary>
 	public override int GetTuCost()
 	{
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	/// <summary>
@@ -181,17 +180,16 @@ public class Ability_Prism_Steadfast : Ability
 	/// </summary>
 	public override int GetSummonCost()
 	{
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuSummonMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int summonCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuSummonMod) * 5 + _casterTuMod);
+		if (summonCost < 5)
 		{
-			num = 5;
+			summonCost = 5;
 		}
-		return num;
+		return summonCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		bool flag = true;
 		forceEnergyEffect = _caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
 		forceEnergy = forceEnergyEffect.forceEnergy;
 		int tuCost = -1;
@@ -208,7 +206,7 @@ public class Ability_Prism_Steadfast : Ability
 		{
 			AbilityFail(_useReqMetText);
 		}
-		if ((_steadfastIsActive == flag))
+		if ((_steadfastIsActive == true))
 		{
 			AbilityFail(((_name
 						+ " already active ")
@@ -230,7 +228,6 @@ public class Ability_Prism_Steadfast : Ability
 
 	public override IEnumerator Execute()
 	{
-		bool flag = true;
 		// Set before anything else so a second cast is blocked while this one is still running.
 		_steadfastIsActive = true;
 		forceEnergy = forceEnergyEffect.forceEnergy;
@@ -245,7 +242,7 @@ public class Ability_Prism_Steadfast : Ability
 		// Only allies alive at cast time get a redirect; allies revived later are not covered.
 		foreach (var item in friendlies)
 		{
-			if ((item.GetIsAlive() == flag))
+			if ((item.GetIsAlive() == true))
 			{
 				myCharges.Push(item);
 				var redirect = item.gameObject.AddComponent<EFFECT_Stun_Redirect>();

@@ -37,12 +37,12 @@ public class Ability_PsychicWeapon : Ability
 
 	public override int GetTuCost()
 	{
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	/// <summary>
@@ -50,8 +50,8 @@ public class Ability_PsychicWeapon : Ability
 	/// </summary>
 	public override int GetTooltip(FloatingTooltipController tooltipObject)
 	{
-		int num = 5;
-		return num;
+		int tuCost = 5;
+		return tuCost;
 	}
 
 	/// <summary>

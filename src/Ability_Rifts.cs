@@ -184,11 +184,11 @@ public class Ability_Rifts : Ability
 	{
 		// Integer division by 5 happens before the speed factor, e.g. TUCost 23 gives 4 * 0.5 = 2,
 		// rounded to 2, times 5 = 10; the result is never below 5.
-		int val = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * summonAtkSpeed) * 5);
-		if (val < 5) {
-			val = 5;
+		int summonTuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * summonAtkSpeed) * 5);
+		if (summonTuCost < 5) {
+			summonTuCost = 5;
 		}
-		return val;
+		return summonTuCost;
 	}
 
 	public virtual   IEnumerator DeployTentacle( Character t, int lvl  )
