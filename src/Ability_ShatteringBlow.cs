@@ -39,10 +39,9 @@ public class Ability_ShatteringBlow : Ability
 	
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// Ranks 0 and 1 share stats, so a character with no points sees rank-1 values. Point
 		// counts above 3 match no branch and keep whatever values were set last.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 1.25f;
 			armorNerf = 0.3f;
@@ -51,7 +50,7 @@ public class Ability_ShatteringBlow : Ability
 			dmgBoost = 0.25f;
 			stun = 1f;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 1.5f;
 			armorNerf = 0.6f;
@@ -60,7 +59,7 @@ public class Ability_ShatteringBlow : Ability
 			dmgBoost = 0.35f;
 			stun = 1f;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 1.75f;
 			armorNerf = 0.9f;
@@ -138,12 +137,12 @@ public class Ability_ShatteringBlow : Ability
 		// Rounds the scaled weapon TU cost to a multiple of 5, then adds the caster's flat
 		// modifier. The result never drops below 5. For example, TU 40 with _tuMod 1 and a
 		// modifier of 0 gives 40.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 	
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -151,8 +150,8 @@ public class Ability_ShatteringBlow : Ability
 		forceEnergyEffect = _caster.gameObject.GetComponent<PASSIVE_ForceEnergy>();
 		forceEnergy = forceEnergyEffect.forceEnergy;
 		_useCasterWeapon = true;
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		dmgMin = _casterWeapon.DamageMin;
 		dmgMax = _casterWeapon.DamageMax;
 		// The preview follows this order: the Vulnerable boost, then _dmgMod, then the caster
@@ -184,7 +183,7 @@ public class Ability_ShatteringBlow : Ability
 		hC = GetHitChance();
 		string hitString = GetHitString(hC);
 		tooltip.text_hit.text = hitString;
-		tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+		tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
 		tooltip.ShowForceCost(forceCost);
@@ -197,7 +196,7 @@ public class Ability_ShatteringBlow : Ability
 			AbilityFail(_useReqMetText);
 		}
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 	
 	public override bool RequirementsAreMet(Character caster, Character target)
@@ -228,7 +227,6 @@ public class Ability_ShatteringBlow : Ability
 	
 	public override IEnumerator Execute()
 	{
-		bool flag = true;
 		Game.PlayBattleCamAnim("BattleCam_ForcePsyker_ShatteringBlow");
 		forceEnergy = forceEnergyEffect.forceEnergy;
 		bool isHit = CombatManagerScript.HitCheck(_caster, _target, _hitMod);
@@ -257,7 +255,7 @@ public class Ability_ShatteringBlow : Ability
 		}
 		damage *= _dmgMod;
 		damage += damage * _casterDmgMod;
-		if (isHit == flag)
+		if (isHit == true)
 		{
 			DoChromaEffect();
 			GameObject impact = UnityEngine.Object.Instantiate(p_impact, _target.transform.position, Quaternion.identity);
@@ -290,7 +288,6 @@ public class Ability_ShatteringBlow : Ability
 	/// </summary>
 	private void ApplyShatter(Character t, bool isCrit)
 	{
-		Ability_ShatteringBlow ability_ShatteringBlow = this;
 		// The target may have died from the hit's damage, and no effects go on a dead or destroyed
 		// target.
 		if (!t || !t.GetIsAlive())
@@ -301,37 +298,36 @@ public class Ability_ShatteringBlow : Ability
 		// Vulnerable does not also stun it on the same hit.
 		if (HasVulnerable(t) && PointsInvested() >= 2)
 		{
-			ApplyStun(t, _caster, ability_ShatteringBlow.CalculateStunAmount());
+			ApplyStun(t, _caster, this.CalculateStunAmount());
 		}
 		if (PointsInvested() >= 3 && isCrit)
 		{
 			ApplyVulnerable(t, _caster, vulnerable);
 		}
-		EFFECT_DegradeArmor[] array = t.gameObject.GetComponents<EFFECT_DegradeArmor>();
-		float num = -armorNerf;
-		EFFECT_DegradeArmor[] array2 = array;
-		// Earlier FP_SHATTER effects are folded into num and removed, so the target carries only
+		EFFECT_DegradeArmor[] degradeEffects = t.gameObject.GetComponents<EFFECT_DegradeArmor>();
+		float totalNerf = -armorNerf;
+		// Earlier FP_SHATTER effects are folded into totalNerf and removed, so the target carries only
 		// one shatter effect. That effect's duration restarts at _duration on each hit.
-		foreach (EFFECT_DegradeArmor eFFECT_DegradeArmor in array2)
+		foreach (EFFECT_DegradeArmor eFFECT_DegradeArmor in degradeEffects)
 		{
 			if ((bool)eFFECT_DegradeArmor && eFFECT_DegradeArmor.internal_name == "FP_SHATTER")
 			{
-				num += eFFECT_DegradeArmor.amount;
+				totalNerf += eFFECT_DegradeArmor.amount;
 				eFFECT_DegradeArmor.RemoveEffect();
 			}
 		}
-		EFFECT_DegradeArmor eFFECT_DegradeArmor2 = t.gameObject.AddComponent<EFFECT_DegradeArmor>();
-		eFFECT_DegradeArmor2.target = t;
-		eFFECT_DegradeArmor2.caster = _caster;
-		eFFECT_DegradeArmor2.internal_name = "FP_SHATTER";
+		EFFECT_DegradeArmor shatter = t.gameObject.AddComponent<EFFECT_DegradeArmor>();
+		shatter.target = t;
+		shatter.caster = _caster;
+		shatter.internal_name = "FP_SHATTER";
 		// Combines the new nerf with any earlier Shattering Blow stacks and keeps the total
 		// between -1 (no armor) and 0. At rank 1, one existing -0.3 stack plus this hit gives
 		// -0.6. At rank 3, -0.9 plus -0.9 gives -1.8, clamped to -1.
-		num = Mathf.Clamp(num, -1f, 0f);
-		eFFECT_DegradeArmor2.amount = num;
-		eFFECT_DegradeArmor2.display_name = "Shattering Blow";
-		eFFECT_DegradeArmor2.duration = _duration;
-		eFFECT_DegradeArmor2.Init();
+		totalNerf = Mathf.Clamp(totalNerf, -1f, 0f);
+		shatter.amount = totalNerf;
+		shatter.display_name = "Shattering Blow";
+		shatter.duration = _duration;
+		shatter.Init();
 	}
 	
 	private int CalculateStunAmount()
@@ -339,12 +335,12 @@ public class Ability_ShatteringBlow : Ability
 		// Stun length is the weapon's TU cost scaled by stun and rounded to a multiple of 5, with
 		// a minimum of 5. For example, at rank 3 (stun 1.5), TU 40 gives 40/5 = 8, 8 * 1.5 = 12,
 		// and 12 * 5 = 60.
-		int num = (int)(Mathf.Round(_caster.Inventory.GetWeapon().TUCost / 5 * stun) * 5);
-		if (num < 5)
+		int stunAmount = (int)(Mathf.Round(_caster.Inventory.GetWeapon().TUCost / 5 * stun) * 5);
+		if (stunAmount < 5)
 		{
-			num = 5;
+			stunAmount = 5;
 		}
-		return num;
+		return stunAmount;
 	}
 	
 	private void UseForceEnergy(int amount)

@@ -71,24 +71,22 @@ public class Ability_Showdown : Ability
     /// </summary>
     public override void CombatInit()
     {
-        bool flag = true;
         charges = 0;
         if (PointsInvested() > 0)
         {
             Character[] playerArray = CombatManagerScript.GetPlayerArray();
-            Character[] array = playerArray;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < playerArray.Length; i++)
             {
-                PlayerCharacter playerCharacter = array[i] as PlayerCharacter;
+                PlayerCharacter playerCharacter = playerArray[i] as PlayerCharacter;
                 if (!playerCharacter || !(playerCharacter.Class.InternalName.ToString() == "Smuggler"))
                 {
                     continue;
                 }
-                if (playerCharacter.GetIsAlive() == flag)
+                if (playerCharacter.GetIsAlive() == true)
                 {
-                    EFFECT_Showdown eFFECT_Showdown = array[i].gameObject.AddComponent<EFFECT_Showdown>();
-                    eFFECT_Showdown.caster = array[i];
-                    eFFECT_Showdown.target = array[i];
+                    EFFECT_Showdown eFFECT_Showdown = playerArray[i].gameObject.AddComponent<EFFECT_Showdown>();
+                    eFFECT_Showdown.caster = playerArray[i];
+                    eFFECT_Showdown.target = playerArray[i];
                     eFFECT_Showdown.abilityLevel = PointsInvested();
                     eFFECT_Showdown.reference = this;
                 }
@@ -116,20 +114,19 @@ public class Ability_Showdown : Ability
     /// </summary>
     public override void SetLeveledStats(int points)
     {
-        int num = points;
-        if (num == 0 || num == 1)
+        if (points == 0 || points == 1)
         {
             _dmgMod = 1f;
             chargeLimit = 5;
             coolGrow = 5;
         }
-        else if (num == 2)
+        else if (points == 2)
         {
             _dmgMod = 1.05f;
             chargeLimit = 7;
             coolGrow = 3;
         }
-        else if (num == 3)
+        else if (points == 3)
         {
             _dmgMod = 1.1f;
             chargeLimit = 9;
@@ -191,13 +188,13 @@ public class Ability_Showdown : Ability
     /// </summary>
     public override int GetTuCost()
     {
-        float num = Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod;
-        int num2 = (int)num;
-        if (num2 < 5)
+        float cost = Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod;
+        int tuCost = (int)cost;
+        if (tuCost < 5)
         {
-            num2 = 5;
+            tuCost = 5;
         }
-        return num2;
+        return tuCost;
     }
 
     /// <summary>
@@ -214,9 +211,9 @@ public class Ability_Showdown : Ability
 
     public override int GetTooltip(FloatingTooltipController tooltip)
     {
-        int num = 5;
-        num = GetTuCost();
-        tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+        int tuCost = 5;
+        tuCost = GetTuCost();
+        tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
         tooltip.text_title.text = _name;
         if (charges > 0)
         {
@@ -264,7 +261,7 @@ public class Ability_Showdown : Ability
             AbilityFail(_useReqMetTextB);
         }
         CombatTargetingScript.CreateElipse(_target, true);
-        return num;
+        return tuCost;
     }
 
     /// <summary>
@@ -295,23 +292,22 @@ public class Ability_Showdown : Ability
         _critChanceMod = 0;
         Effect effect = null;
         Effect[] components = _target.gameObject.GetComponents<Effect>();
-        int num = 0;
-        Effect[] array = components;
-        int length = array.Length;
+        int i = 0;
+        int length = components.Length;
         // A hidden persistent marker on the target records that Showdown hit it before; finding it
         // sets the repeat-target crit bonus for this use at rank 2 and above.
-        while (num < length)
+        while (i < length)
         {
-            if ((bool)array[num] && array[num].internal_name == "SMUGGLER_SHOWDOWN")
+            if ((bool)components[i] && components[i].internal_name == "SMUGGLER_SHOWDOWN")
             {
                 if (PointsInvested() >= 2)
                 {
                     _critChanceMod = finalShowdown;
                 }
-                effect = array[num];
+                effect = components[i];
                 break;
             }
-            num++;
+            i++;
         }
         // The marker is added on first use so that the next Showdown on the same target sees it.
         // It is added at every rank, but only the crit bonus read above depends on it.
@@ -324,7 +320,7 @@ public class Ability_Showdown : Ability
         }
         // Charges are snapshotted here because the shot loop below must fire once per charge held
         // at activation, independent of anything that later touches the field.
-        int num2 = charges;
+        int shots = charges;
         GameObject gameObject = Instantiate(p_cinematic);
         Camera battleUi = CombatManagerScript.BattleUi;
         gameObject.GetComponent<Canvas>().worldCamera = battleUi;
@@ -335,29 +331,29 @@ public class Ability_Showdown : Ability
         Game.PlayBattleCamAnim("BattleCam_Smuggler_Showdown");
         anim = gameObject.GetComponent<Animator>();
         bones = _target.gameObject.GetComponentsInChildren<Transform>(true);
-        int num3 = 0;
+        int j = 0;
         // Fisher-Yates-style shuffle of every child transform (inactive ones included), so the
         // first N entries give N random hit points on the target for the cross markers.
-        for (num3 = 0; num3 < bones.Length; num3++)
+        for (j = 0; j < bones.Length; j++)
         {
-            int num4 = Random.Range(0, bones.Length);
-            Transform transform = bones[num3];
-            bones[num3] = bones[num4];
-            bones[num4] = transform;
+            int swapIndex = Random.Range(0, bones.Length);
+            Transform transform = bones[j];
+            bones[j] = bones[swapIndex];
+            bones[swapIndex] = transform;
         }
         valid = new List<Transform>();
         // One cross marker per charge, capped at the number of transforms found; null entries in
         // that prefix are skipped, so fewer markers than charges can appear.
-        int num5 = charges;
-        if (num5 > bones.Length)
+        int crossCount = charges;
+        if (crossCount > bones.Length)
         {
-            num5 = bones.Length;
+            crossCount = bones.Length;
         }
-        for (num3 = 0; num3 < num5; num3++)
+        for (j = 0; j < crossCount; j++)
         {
-            if ((bool)bones[num3])
+            if ((bool)bones[j])
             {
-                valid.Add(bones[num3]);
+                valid.Add(bones[j]);
             }
         }
         List<GameObject> insts = new List<GameObject>();
@@ -368,30 +364,30 @@ public class Ability_Showdown : Ability
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(valid);
         while (enumerator.MoveNext())
         {
-            Transform transform2 = (Transform)enumerator.Current;
-            if ((bool)transform2)
+            Transform bone = (Transform)enumerator.Current;
+            if ((bool)bone)
             {
                 PlaySound("event:/abilities/smuggler/showdown_x", _target);
-                GameObject gameObject2 = Instantiate(p_cross);
-                gameObject2.transform.parent = gameObject.transform;
-                gameObject2.transform.localScale = Vector3.one;
-                gameObject2.transform.position = transform2.position;
-                UnityRuntimeServices.Update(enumerator, transform2);
-                Vector3 localPosition = gameObject2.transform.localPosition;
+                GameObject cross = Instantiate(p_cross);
+                cross.transform.parent = gameObject.transform;
+                cross.transform.localScale = Vector3.one;
+                cross.transform.position = bone.position;
+                UnityRuntimeServices.Update(enumerator, bone);
+                Vector3 localPosition = cross.transform.localPosition;
                 localPosition.z = 0f;
-                gameObject2.transform.localPosition = localPosition;
-                float num6 = gameObject2.transform.localEulerAngles.z + Random.Range(-15, 15);
-                Vector3 localEulerAngles = gameObject2.transform.localEulerAngles;
-                localEulerAngles.z = num6;
-                gameObject2.transform.localEulerAngles = localEulerAngles;
-                Vector2 vector4 = battleUi.WorldToViewportPoint(transform2.position);
-                UnityRuntimeServices.Update(enumerator, transform2);
+                cross.transform.localPosition = localPosition;
+                float angleZ = cross.transform.localEulerAngles.z + Random.Range(-15, 15);
+                Vector3 localEulerAngles = cross.transform.localEulerAngles;
+                localEulerAngles.z = angleZ;
+                cross.transform.localEulerAngles = localEulerAngles;
+                Vector2 viewport = battleUi.WorldToViewportPoint(bone.position);
+                UnityRuntimeServices.Update(enumerator, bone);
                 // Converts the bone's viewport position (0..1) into anchored coordinates centred
                 // on the canvas. Example: viewport x 0.75 on a 1920-wide rect gives 1440 - 960 =
                 // 480.
-                Vector2 zero = new Vector2(vector4.x * cin.sizeDelta.x - cin.sizeDelta.x * 0.5f, vector4.y * cin.sizeDelta.y - cin.sizeDelta.y * 0.5f);
-                gameObject2.GetComponent<RectTransform>().anchoredPosition = zero;
-                insts.Add(gameObject2);
+                Vector2 zero = new Vector2(viewport.x * cin.sizeDelta.x - cin.sizeDelta.x * 0.5f, viewport.y * cin.sizeDelta.y - cin.sizeDelta.y * 0.5f);
+                cross.GetComponent<RectTransform>().anchoredPosition = zero;
+                insts.Add(cross);
                 // crossMax is decremented on every marker and never reset in this class, so after
                 // the first crossMax markers in its lifetime, later markers use the short fixed
                 // 0.02s pause.
@@ -409,14 +405,14 @@ public class Ability_Showdown : Ability
             }
         }
         yield return new WaitForSeconds(post);
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(insts);
-        while (enumerator2.MoveNext())
+        IEnumerator instEnumerator = UnityRuntimeServices.GetEnumerator(insts);
+        while (instEnumerator.MoveNext())
         {
-            GameObject gameObject3 = (GameObject)enumerator2.Current;
-            if ((bool)gameObject3)
+            GameObject inst = (GameObject)instEnumerator.Current;
+            if ((bool)inst)
             {
-                Object.Destroy(gameObject3);
-                UnityRuntimeServices.Update(enumerator2, gameObject3);
+                Object.Destroy(inst);
+                UnityRuntimeServices.Update(instEnumerator, inst);
             }
         }
         Game.PlayBattleCamAnim("BattleCam_Default");
@@ -430,16 +426,16 @@ public class Ability_Showdown : Ability
         _completeDelay = 0.1f;
         // One weapon attack per snapshotted charge. Example: 4 charges at rank 3 fire four shots
         // at 110% weapon damage each.
-        while (num2 > 0)
+        while (shots > 0)
         {
             _completeDelay = 0f;
-            num2--;
+            shots--;
             // If the target is gone mid-sequence, the remaining shots are dropped but
             // Finished_Showdown still runs, so charges still reset and max charges and cooldown
             // still grow.
             if (!_target)
             {
-                num2 = 0;
+                shots = 0;
                 StartCoroutine(Finished_Showdown());
                 yield break;
             }
@@ -447,28 +443,27 @@ public class Ability_Showdown : Ability
             DoWeaponAttack(_dmgMod, true);
             if (PointsInvested() >= 3)
             {
-                EFFECT_ModDamageCaused[] components2 = _caster.GetComponents<EFFECT_ModDamageCaused>();
-                float num7 = dmgBoost;
-                EFFECT_ModDamageCaused[] array2 = components2;
-                int length2 = array2.Length;
-                int num8 = 0;
+                EFFECT_ModDamageCaused[] boosts = _caster.GetComponents<EFFECT_ModDamageCaused>();
+                float totalBoost = dmgBoost;
+                int boostCount = boosts.Length;
+                int k = 0;
                 // Existing boost effects are folded into one: their amounts are summed into the
                 // new value and the old effects removed. Example: two prior charges give 0.10, so
                 // the next charge reapplies 0.15 for a fresh 3 turns.
-                while (num8 < length2)
+                while (k < boostCount)
                 {
-                    if ((bool)array2[num8] && array2[num8].internal_name == "SMUGGLER_SHOWDOWN_BOOST")
+                    if ((bool)boosts[k] && boosts[k].internal_name == "SMUGGLER_SHOWDOWN_BOOST")
                     {
-                        num7 += array2[num8].amount;
-                        array2[num8].RemoveEffect();
+                        totalBoost += boosts[k].amount;
+                        boosts[k].RemoveEffect();
                     }
-                    num8++;
+                    k++;
                 }
                 EFFECT_ModDamageCaused eFFECT_ModDamageCaused = _caster.gameObject.AddComponent<EFFECT_ModDamageCaused>();
                 eFFECT_ModDamageCaused.internal_name = "SMUGGLER_SHOWDOWN_BOOST";
                 eFFECT_ModDamageCaused.display_nameShort = "Huckleberry";
                 eFFECT_ModDamageCaused.display_name = "I'm Your Huckleberry";
-                eFFECT_ModDamageCaused.Init(_caster, _caster, num7, 3);
+                eFFECT_ModDamageCaused.Init(_caster, _caster, totalBoost, 3);
             }
             yield return new WaitForSeconds(_completeDelay);
         }

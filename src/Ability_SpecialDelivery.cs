@@ -57,28 +57,26 @@ public class Ability_SpecialDelivery : Ability
     /// </summary>
     public override void SetLeveledStats(int points)
     {
-        Ability_SpecialDelivery ability_SpecialDelivery = this;
-        int num = points;
-        if (num == 0 || num == 1)
+        if (points == 0 || points == 1)
         {
             // Rank one sets 200% weapon damage and a stun of 50 TU. Rank two sets 250% and 65 TU.
-            ability_SpecialDelivery._dmgMod = 2f;
-            ability_SpecialDelivery.stun = 50;
-            ability_SpecialDelivery.improved = false;
+            this._dmgMod = 2f;
+            this.stun = 50;
+            this.improved = false;
         }
-        else if (num == 2)
+        else if (points == 2)
         {
-            ability_SpecialDelivery._dmgMod = 2.5f;
-            ability_SpecialDelivery.stun = 65;
-            ability_SpecialDelivery.improved = false;
+            this._dmgMod = 2.5f;
+            this.stun = 65;
+            this.improved = false;
         }
-        else if (num == 3)
+        else if (points == 3)
         {
-            ability_SpecialDelivery._dmgMod = 3f;
-            ability_SpecialDelivery.stun = 90;
+            this._dmgMod = 3f;
+            this.stun = 90;
             // The improved flag is passed to the effect. The text ties rank three to detonating
             // when the construct is destroyed as well.
-            ability_SpecialDelivery.improved = true;
+            this.improved = true;
         }
     }
 
@@ -302,15 +300,15 @@ public class Ability_SpecialDelivery : Ability
         // Scales the weapon's TU cost, then snaps it to a multiple of 5 and adds the caster
         // modifier. For example, TUCost 40 gives 40/5*0.25 = 2, times 5 is 10, plus _casterTuMod.
         // Results below 5 are raised to 5.
-        int num = (int)(
+        int tuCost = (int)(
             Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod
         );
-        if (num < 5)
+        if (tuCost < 5)
         {
-            num = 5;
+            tuCost = 5;
         }
 
-        return num;
+        return tuCost;
     }
 
     public override int GetTooltip(FloatingTooltipController tooltip)
@@ -479,20 +477,19 @@ public class Ability_SpecialDelivery : Ability
     /// </summary>
     public virtual void SpecialDeliveryActivated()
     {
-        bool flag = true;
         // Every enemy is targeted, and each one rolls to hit on its own. A miss shows a popup and
         // gets no damage, stun or ailment.
         TargetAllMobs(true);
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_targets);
         while (enumerator.MoveNext())
         {
-            object obj = enumerator.Current;
-            if (!(obj is Character))
+            object current = enumerator.Current;
+            if (!(current is Character))
             {
-                obj = RuntimeServices.Coerce(obj, typeof(Character));
+                current = RuntimeServices.Coerce(current, typeof(Character));
             }
 
-            Character character = (Character)obj;
+            Character character = (Character)current;
             // Skips entries that are destroyed or fail to convert, so one stale target does not
             // stop the rest of the blast.
             if (!character)
@@ -516,40 +513,39 @@ public class Ability_SpecialDelivery : Ability
 
             _target = character;
             UnityRuntimeServices.Update(enumerator, character);
-            if (CombatManagerScript.HitCheck(_caster, _target, 0) == flag)
+            if (CombatManagerScript.HitCheck(_caster, _target, 0) == true)
             {
-                float num = UnityEngine.Random.Range(_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax);
-                num *= _dmgMod;
-                num += num * _casterDmgMod;
-                InflictDamage(_target, _caster, num, true, true, true);
+                float damage = UnityEngine.Random.Range(_casterWeapon.DamageMin, (float)_casterWeapon.DamageMax);
+                damage *= _dmgMod;
+                damage += damage * _casterDmgMod;
+                InflictDamage(_target, _caster, damage, true, true, true);
                 ApplyStun(_target, _caster, stun);
                 if (PointsInvested() >= 2)
                 {
                     // Unity's integer Random.Range excludes its upper bound, so this picks 1 to 5,
                     // one case per ailment listed in the description.
-                    int num2 = UnityEngine.Random.Range(1, 6);
-                    int num3 = num2;
-                    if (num3 == 1)
+                    int ailment = UnityEngine.Random.Range(1, 6);
+                    if (ailment == 1)
                     {
                         // Pushes the target back by the same number of Time Units as the stun. The
                         // text calls this effect Daze.
                         TuPushFast(_target, stun);
                     }
-                    else if (num3 == 2)
+                    else if (ailment == 2)
                     {
                         ApplyConfusion(_target, _caster, 100, 2);
                     }
-                    else if (num3 == 3)
+                    else if (ailment == 3)
                     {
                         // Spreads the hit's damage across the burn's duration, rounding up. For
                         // example, 25 damage over a duration of 3 gives 9 per tick.
-                        ApplyBurn(_target, _caster, Mathf.Ceil(num / burnDmgDuration), burnDmgDuration);
+                        ApplyBurn(_target, _caster, Mathf.Ceil(damage / burnDmgDuration), burnDmgDuration);
                     }
-                    else if (num3 == 4)
+                    else if (ailment == 4)
                     {
                         ApplyBlind(_target, _caster);
                     }
-                    else if (num3 == 5)
+                    else if (ailment == 5)
                     {
                         ApplyShock(_target, _caster);
                     }
