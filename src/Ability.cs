@@ -3649,13 +3649,13 @@ public class Ability : MonoBehaviour
         if (charmChance > 0)
             if (Random.Range(1, 101) <= charmChance)
             {
-                EFFECT_Confusion c1 = t.gameObject.GetComponent<EFFECT_Confusion>();
-                if (!c1)
+                EFFECT_Confusion confusion = t.gameObject.GetComponent<EFFECT_Confusion>();
+                if (!confusion)
                 {
                     t.ModCharmCount(1);
-                    c1 = t.gameObject.AddComponent<EFFECT_Confusion>();
-                    c1.Init(t, c, duration, false);  //confused
-                    c1.SpawnParticle(con);
+                    confusion = t.gameObject.AddComponent<EFFECT_Confusion>();
+                    confusion.Init(t, c, duration, false);  //confused
+                    confusion.SpawnParticle(con);
                 }
             }
             else
@@ -3700,13 +3700,13 @@ public class Ability : MonoBehaviour
         if (charmChance > 0)
             if (Random.Range(1, 101) <= charmChance)
             {
-                EFFECT_Confusion c1 = t.gameObject.GetComponent<EFFECT_Confusion>();
-                if (!c1)
+                EFFECT_Confusion confusion = t.gameObject.GetComponent<EFFECT_Confusion>();
+                if (!confusion)
                 {
                     t.ModCharmCount(1);
-                    c1 = t.gameObject.AddComponent<EFFECT_Confusion>();
-                    c1.Init(t, c, duration, true);  //charmed
-                    c1.SpawnParticle(charmParticle);
+                    confusion = t.gameObject.AddComponent<EFFECT_Confusion>();
+                    confusion.Init(t, c, duration, true);  //charmed
+                    confusion.SpawnParticle(charmParticle);
                 }
             }
             else

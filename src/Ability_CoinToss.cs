@@ -224,7 +224,6 @@ public class Ability_CoinToss : Ability
 
 	public virtual void DoCoinToss(bool heads)
 	{
-		Ability_CoinToss ability_CoinToss = this;
 		PASSIVE_AnteUp component = _caster.gameObject.GetComponent<PASSIVE_AnteUp>();
 		if ((bool)component)
 		{
@@ -250,7 +249,7 @@ public class Ability_CoinToss : Ability
 			CombatManagerScript.CreateMessage(RuntimeServices.op_Addition(character.GetName(), " is struck by Bad Luck!"), 2f);
 			// This holds completion long enough for the 2 second message to be read.
 			_completeDelay += 2;
-			ability_CoinToss.ApplyDebuff(character);
+			this.ApplyDebuff(character);
 			// Tails throws away the whole heads discount streak.
 			_counter = 0;
 			Complete(_completeDelay);

@@ -171,22 +171,21 @@ public class Ability_ConcealingMists : Ability
 		
 		Character[] allies = this.CombatManagerScript.GetPlayerAndNpcArray();//has ally or player.
 		int index = 0;
-		Character[] objs = allies;
-		int length = objs.Length;
+		int length = allies.Length;
 
 		while(index < length )
 		{
-			if (objs[index] != null)
+			if (allies[index] != null)
 			{
-				EFFECT_ConcealingMists effect = objs[index].gameObject.GetComponent<EFFECT_ConcealingMists>();
+				EFFECT_ConcealingMists effect = allies[index].gameObject.GetComponent<EFFECT_ConcealingMists>();
 				// Clears any existing mist component on the ally so it never carries two at once.
 				if (effect != null)
 					effect.RemoveEffect();
-				effect = objs[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
+				effect = allies[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 				effect.reference = this;
 				effect.isBuff = true;
 				effect.caster = this._caster;
-				effect.target = objs[index];
+				effect.target = allies[index];
 				effect.duration = this._duration;
 				effect.dodgeBoost = this.dodgeBoost;
 				effect.dodgeLoss = this.dodgeLoss;
@@ -273,17 +272,16 @@ public class Ability_ConcealingMists : Ability
 			}
 			Character[] allies = this.CombatManagerScript.GetPlayerAndNpcArray();
 			int index = 0;
-			Character[] localArray = allies;
-			int length = localArray.Length;
+			int length = allies.Length;
 			while (index < length)
 			{
-				if (localArray[index] != null)
+				if (allies[index] != null)
 				{
-					EFFECT_ConcealingMists effect = localArray[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
+					EFFECT_ConcealingMists effect = allies[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 					effect.reference = this;
 					effect.isBuff = true;
 					effect.caster = this._caster;
-					effect.target = localArray[index];
+					effect.target = allies[index];
 					// Each rebuilt effect gets the duration passed in by the caller, not the full
 					// _duration of a fresh cast.
 					effect.duration = duration;

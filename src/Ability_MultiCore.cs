@@ -162,11 +162,10 @@ public class Ability_MultiCore : Ability {
 	
 		Character[] allies = CombatManagerScript.GetPlayerAndNpcArray();
 		int i = 0;
-		Character[] tempChar = allies;
-		int tempCharLength = tempChar.Length;
-		for ( ; i < tempCharLength; i++) {
-			if ( tempChar[i] ) 
-				DoBoost(tempChar[i]);
+		int allyCount = allies.Length;
+		for ( ; i < allyCount; i++) {
+			if ( allies[i] ) 
+				DoBoost(allies[i]);
 		}
 
 		if ( PointsInvested() >= 3 )

@@ -380,7 +380,6 @@ public class Ability_Overwatch : Ability
 
 	public virtual void DoOverwatchShoot(Character tar)
 	{
-		Ability_Overwatch ability_Overwatch = this;
 		// Counted before the attack, so every attempt uses up the cap whether it hits or misses.
 		this.triggerCount++;
 		this._target = tar;
@@ -395,15 +394,15 @@ public class Ability_Overwatch : Ability
 		{
 			if (this._casterWeapon.Category == Item_Weapon.WeaponCategory.Pistol)
 			{
-				ability_Overwatch.Pistol_Effect(tar);
+				this.Pistol_Effect(tar);
 			}
 			if (this._casterWeapon.Category == Item_Weapon.WeaponCategory.Shotgun)
 			{
-				ability_Overwatch.Shotun_Effect(tar);
+				this.Shotun_Effect(tar);
 			}
 			if (this._casterWeapon.Category == Item_Weapon.WeaponCategory.Heavy)
 			{
-				ability_Overwatch.Heavy_Effect(tar);
+				this.Heavy_Effect(tar);
 			}
 		}
 		// Rank bonuses are gained on every shot, hit or miss. The hit bonus keeps growing until

@@ -163,9 +163,8 @@ public class Ability_Rifts : Ability
 		// to 100 at or under stick (50, so half the time).
 		if (a >= 2 && !isHaunting && _target && _caster && _target.GetIsAlive() && _caster.GetIsAlive() && UnityEngine.Random.Range(1, 101) <= stick) {
 			bool spawnIt = true;
-			Effect[] es = _target.gameObject.GetComponents<Effect>();
+			Effect[] effects = _target.gameObject.GetComponents<Effect>();
 			int i = 0;
-			Effect[] effects = es;
 			int effectCount = effects.Length;
 			for (; i < effectCount; i++) {
 				Effect e = effects[i];
