@@ -36,14 +36,14 @@ public class Program : Ability
 			PI = Game.GetPlayerInfo();
 		}
 		// The HACK_AP key times mod, rounded; with 4 and 1.5 this gives 6.
-		int val = (int)Mathf.Round(PI.Progression.GetKey("HACK_AP") * mod);
+		int damage = (int)Mathf.Round(PI.Progression.GetKey("HACK_AP") * mod);
 		if (_caster != null)
 		{
 			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(_caster, " has dmg mod of "), Mathf.Round(_casterDmgMod * 100)), "%"));
 			// _casterDmgMod is a fraction; at 0.25, 6 becomes 7.5 and truncates to 7.
-			val = (int)(val + val * _casterDmgMod);
+			damage = (int)(damage + damage * _casterDmgMod);
 		}
-		int a = val;
+		int a = damage;
 		// Damage never drops below 1, even for a zero or negative mod.
 		if (a < 1)
 		{

@@ -30,11 +30,10 @@ public class ScrollingUv_Scuderre_Chainsaw : MonoBehaviour
 
     public virtual void Update()
     {
-        Boolean flag = true;
         // Offsets wrap into [0,1): at speed 0.5 and time 3.4 the offset is 0.7.
         float x = Time.time * scrollU % 1f;
         float y = Time.time * scrollV % 1f;
-        if (enableScrolling == flag && matInstance)
+        if (enableScrolling == true && matInstance)
         {
             matInstance.SetTextureOffset("_MainTex", new Vector2(x, y));
             matInstance.SetTextureOffset("_Illum", new Vector2(x, y));

@@ -55,9 +55,9 @@ public class Secret_Button : MonoBehaviour
 		}
 	}
 	
-	public virtual void SM_SetIsActive(bool flag)
+	public virtual void SM_SetIsActive(bool isActive)
 	{
-		IsActive = flag;
+		IsActive = isActive;
 		coll.enabled = IsActive;
 		myLight.enabled = IsActive;
 		context.enabled = IsActive;

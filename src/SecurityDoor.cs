@@ -137,9 +137,9 @@ public class SecurityDoor : MonoBehaviour
 	
 	public virtual int GetIsHeldChance()
 	{
-		int val = (int)SecurityRating;
+		int rating = (int)SecurityRating;
 		// Example: base 40 plus 20 per rating step gives Low 40, Medium 60, High 80, Ultra 100.
-		return isHeldChance + (ratingHoldBoost * val);
+		return isHeldChance + (ratingHoldBoost * rating);
 	}
 	
 	public virtual void Init(Door d)

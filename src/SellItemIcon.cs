@@ -27,15 +27,12 @@ public class SellItemIcon : MonoBehaviour
 
 	public virtual void SellItem(InventoryItem item)
 	{
-		// flag is always true, so this checks item.canBeSold is true.
-		bool flag;
-		flag = true;
 		if (item != null)
 		{
 			var playerInventory = Game.GetPlayerInfo().Inventory;
 			// An item not in the player's inventory is ignored without any error message.
 			if (playerInventory.Contains(item))
-				if (item.canBeSold == flag && !item.GetIsCrated())
+				if (item.canBeSold == true && !item.GetIsCrated())
 				{
 					playerInventory.RemoveItem(item);
 					MusicPlayer.GetInstance().PlayUiSound("event:/ui/hub_sell");

@@ -20,9 +20,9 @@ public class SimpleTooltip : MonoBehaviour
 		SetShown(false);
 	}
 
-	private void SetShown(bool flag)
+	private void SetShown(bool shown)
 	{
-		if (panel) panel.SetActive(flag);
+		if (panel) panel.SetActive(shown);
 	}
 
 	public virtual void ShowTip(string title, string text, Vector3 position)

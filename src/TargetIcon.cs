@@ -36,10 +36,10 @@ public class TargetIcon : MonoBehaviour
   /// </summary>
   public virtual void SetTarget(object character)
   {
-    object obj = character;
+    object targetObject = character;
     if (!(character is Character))
-      obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Character));
-    this.target = (Character) obj;
+      targetObject = Boo.Lang.Runtime.RuntimeServices.Coerce(targetObject, typeof (Character));
+    this.target = (Character) targetObject;
   }
 
   public virtual Character GetTarget()

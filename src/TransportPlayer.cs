@@ -36,7 +36,6 @@ public class TransportPlayer : MonoBehaviour {
 	/// isBeingUsed checks after it say. When none of those checks stop it, it runs a second time.
 	/// </summary>
 	public virtual void OnMouseDown(){
-		bool flag = true;
 		if (!playerControl) playerControl = PlayerControl.GetInstance();
 		float dist = Vector3.Distance(transform.position, PlayerControl.GetCurrentNavNode().transform.position);
 		if (dist > interactionRange) {
@@ -48,7 +47,7 @@ public class TransportPlayer : MonoBehaviour {
 			if (!base.enabled) {
 				return;
 			}
-			if (this.isBeingUsed == flag) {
+			if (this.isBeingUsed == true) {
 				return;
 			}
 			this.isBeingUsed = true;

@@ -12,13 +12,11 @@ public class TrapAlert_SendMessage : MonoBehaviour
 
 	public virtual void SM_TrapAlert(Room room)
 	{
-		bool flag = true;
 		// Receivers that are null are skipped, and DontRequireReceiver keeps objects without a
 		// handler from raising errors.
-		if (this.enabled == flag && myReceivers.Length > 0)
+		if (this.enabled == true && myReceivers.Length > 0)
 		{
-			GameObject[] array = myReceivers;
-			foreach (GameObject gameObject in array)
+			foreach (GameObject gameObject in myReceivers)
 			{
 				if (gameObject != null)
 				{

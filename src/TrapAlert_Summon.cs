@@ -12,9 +12,8 @@ public class TrapAlert_Summon : MonoBehaviour
 
 	public virtual void SM_TrapAlert(Room room)
 	{
-		bool flag = true;
 		// A null room or the mission's ignore flag stops security from being summoned.
-		if (this.enabled == flag && room && !Game.GetMission().FLAG_IgnoreSummonTraps)
+		if (this.enabled == true && room && !Game.GetMission().FLAG_IgnoreSummonTraps)
 		{
 			Game.GetMission().SM_SummonSecurity(room);
 		}

@@ -177,10 +177,10 @@ public class TrapControl : MonoBehaviour
 		foreach (Trap t in myTrapComponents) if (t) StartCoroutine(t.SM_Reset());
 		if (myTrapTriggerControl) myTrapTriggerControl.Reset();
 	}
-	public virtual void Traps_DoUpdate(bool flag)
+	public virtual void Traps_DoUpdate(bool doUpdate)
 	{
 		if (myTrapComponents.Length > 0)
-			foreach(Trap t in myTrapComponents) if (t != null) t.doUpdate = flag;
+			foreach(Trap t in myTrapComponents) if (t != null) t.doUpdate = doUpdate;
 	}
 	
 	//-------------- SHUTDOWN ----------------------------------------------//

@@ -156,9 +156,6 @@ public class Trap_CamRadiation : Trap_CameraGun
 	
 	public override void Update()
 	{
-		// Always true, so the later check against it passes whenever the early doUpdate return did
-		// not.
-		bool flag = true;
 		if (!doUpdate)
 		{
 			return;
@@ -183,7 +180,7 @@ public class Trap_CamRadiation : Trap_CameraGun
 				idleEvent.setVolume(MP.GetEffectVolume());
 			}
 		}
-		if (doUpdate == flag)
+		if (doUpdate == true)
 		{
 			if (LookingAtNode == null)
 			{

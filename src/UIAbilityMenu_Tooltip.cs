@@ -57,10 +57,10 @@ public class UIAbilityMenu_Tooltip : UIAbility
 		tooltipContent.SetActive(false);
 	}
 
-	public virtual void ShowAddPointPrompt(bool flag)
+	public virtual void ShowAddPointPrompt(bool show)
 	{
 		if ( (bool)addPointPrompt )
-			addPointPrompt.SetActive(flag);
+			addPointPrompt.SetActive(show);
 	}
 
 	public virtual void SetTooltipText(GameObject l)

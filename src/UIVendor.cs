@@ -539,9 +539,8 @@ public class UIVendor : MonoBehaviour
 			uiit.itemVendor = VendorPanel;
 			uiit.dragContainer = dragContainer;
 			uiit.transform.localScale = Vector3.one;
-			float num = 0;
 			Vector3 vec = uiit.transform.localPosition;
-			vec.z = num;
+			vec.z = 0;
 			uiit.transform.localPosition = vec;
 			if (specialCurrencySprite)
 			{

@@ -34,9 +34,9 @@ public class UI_JobBoard : MonoBehaviour
 			{
 				UI_MissionListing listing = NewListing(mission);
 				_listings.Add(listing);
-				float num = listing.transform.localPosition.y + (_listings.Count - 1) * -30f;
+				float y = listing.transform.localPosition.y + (_listings.Count - 1) * -30f;
 				Vector3 localPosition = listing.transform.localPosition;
-				localPosition.y = num;
+				localPosition.y = y;
 				listing.transform.localPosition = localPosition;
 				listing.UpdateCollider();
 			}

@@ -75,12 +75,12 @@ public partial class UI_Tween : MonoBehaviour
 	{
 		// Duration must be non-zero; e.g. at 60fps with 0.5s, progress moves about 0.033 per
 		// frame.
-		float num = Time.deltaTime / Duration;
+		float step = Time.deltaTime / Duration;
 		if (_state == TweenState.Closing)
 		{
-			num *= -1;
+			step *= -1;
 		}
-		Tween(num);
+		Tween(step);
 		CheckFinished();
 	}
 

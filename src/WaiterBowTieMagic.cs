@@ -125,8 +125,8 @@ public class WaiterBowTieMagic : MonoBehaviour {
 	/// storedColor takes the current default before it changes, so the pulse or restore starts from
 	/// the colour in use.
 	/// </summary>
-	void SetIsEnraged(  bool flag ){
-		isEnraged = flag;
+	void SetIsEnraged(  bool enraged ){
+		isEnraged = enraged;
 		storedColor = defaultColor;
 		// on
 		if(isEnraged == true){
