@@ -611,16 +611,16 @@ public class PlayerParty : MonoBehaviour
 	public virtual int AverageLevel()
 	{
 		int avg = 0;
-		int all = 0, num = 0;
+		int all = 0, count = 0;
 		foreach(PlayerCharacter pc in AllCharacters)
 		{
 			if(pc != null)
 			{
 				all += pc.GetLevel ();
-				num ++;
+				count ++;
 			}
 		}
-		if(num > 0) avg = all / num;
+		if(count > 0) avg = all / count;
 		return avg;
 	}
 
@@ -656,16 +656,16 @@ public class PlayerParty : MonoBehaviour
 	public virtual int AverageLevel_SelectedCharacters()
 	{
 		int avg = 0;
-		int all = 0, num = 0;
+		int all = 0, count = 0;
 		foreach(PlayerCharacter pc in SelectedCharacters)
 		{
 			if(pc != null && !pc.isNPC)
 			{
 				all += pc.GetLevel ();
-				num ++;
+				count ++;
 			}
 		}
-		if(num > 0) avg = all / num;
+		if(count > 0) avg = all / count;
 		return avg;
 	}
 

@@ -25,13 +25,13 @@ public class PopupMessage : MonoBehaviour
 	[System.NonSerialized]
 	static PopupMessage _instance;
 
-	public virtual void SetIsHacking( bool flag )
+	public virtual void SetIsHacking( bool hacking )
 	{
-		// Sorting order 3 puts the popup canvas above, 2 below; the local simply names which flag
+		// Sorting order 3 puts the popup canvas above, 2 below; the local simply names which hacking
 		// value means hacking.
 		bool isHacking = true;
 
-		if ( flag == isHacking )
+		if ( hacking == isHacking )
 			myCanvas.sortingOrder = 3;
 		else
 			myCanvas.sortingOrder = 2;

@@ -159,15 +159,15 @@ public class ShoutOut : MonoBehaviour
 		{
 			Click.gameObject.SetActive(true);
 		}
-		int num = 0;
-		char[] array = message.ToCharArray();
-		int length = array.Length;
-		while (num < length)
+		int i = 0;
+		char[] letters = message.ToCharArray();
+		int length = letters.Length;
+		while (i < length)
 		{
-			Text.text += array[num];
+			Text.text += letters[i];
 			// letterPause is at least one frame, so typing runs at about one letter per frame.
 			yield return new WaitForSeconds(letterPause);
-			num++;
+			i++;
 		}
 		// Click shouts stay on screen until Click_DismissShout.
 		if (!s.click)

@@ -111,14 +111,14 @@ public class ShoutOut_Trigger : MonoBehaviour
 		if ((bool)shout)
 		{
 			Shout entry = default(Shout);
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(shouts);
-			while (enumerator2.MoveNext())
+			IEnumerator shoutEnumerator = UnityRuntimeServices.GetEnumerator(shouts);
+			while (shoutEnumerator.MoveNext())
 			{
-				object current2 = enumerator2.Current;
-				entry = (Shout)((!(current2 is Shout)) ? RuntimeServices.Coerce(current2, typeof(Shout)) : current2);
+				object currentShout = shoutEnumerator.Current;
+				entry = (Shout)((!(currentShout is Shout)) ? RuntimeServices.Coerce(currentShout, typeof(Shout)) : currentShout);
 				// Copies each entry so the queue doesn't share this trigger's Shout objects.
 				shout.CreateShout(entry.speaker, entry.message, entry.image, entry.click, entry.extraTime, entry.sound);
-				UnityRuntimeServices.Update(enumerator2, entry);
+				UnityRuntimeServices.Update(shoutEnumerator, entry);
 			}
 		}
 		if (triggerEventEffects)

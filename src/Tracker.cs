@@ -393,10 +393,10 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
                     {
                         d_character.text = string.Empty;
                         {
-                            System.Collections.IEnumerator enumerator2 = i.AbilityTracking.GetEnumerator();
-                            while (enumerator2.MoveNext())
+                            System.Collections.IEnumerator abilityEnumerator = i.AbilityTracking.GetEnumerator();
+                            while (abilityEnumerator.MoveNext())
                             {
-                                object abilityItem = enumerator2.Current;
+                                object abilityItem = abilityEnumerator.Current;
                                 AbilityTracker I = abilityItem as AbilityTracker;
                                 if (I != null)
                                 {

@@ -177,10 +177,10 @@ public class TrapControl : MonoBehaviour
 		foreach (Trap t in myTrapComponents) if (t) StartCoroutine(t.SM_Reset());
 		if (myTrapTriggerControl) myTrapTriggerControl.Reset();
 	}
-	public virtual void Traps_DoUpdate(bool doUpdate)
+	public virtual void Traps_DoUpdate(bool shouldUpdate)
 	{
 		if (myTrapComponents.Length > 0)
-			foreach(Trap t in myTrapComponents) if (t != null) t.doUpdate = doUpdate;
+			foreach(Trap t in myTrapComponents) if (t != null) t.doUpdate = shouldUpdate;
 	}
 	
 	//-------------- SHUTDOWN ----------------------------------------------//

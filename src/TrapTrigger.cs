@@ -46,9 +46,9 @@ public class TrapTrigger : MonoBehaviour
 		isActive = data.isActive;
 	}
 
-	public virtual void SetDoUpdate(bool flag)
+	public virtual void SetDoUpdate(bool shouldUpdate)
 	{
-		doUpdate = flag;
+		doUpdate = shouldUpdate;
 	}
 
 	public virtual void SM_TrapTrigger()

@@ -206,10 +206,10 @@ public class TrapTrigger_Camera : TrapTrigger
         LookingAtNode = tempNode;
     }
 
-    public virtual void ToggleContextCursor(bool flag)
+    public virtual void ToggleContextCursor(bool show)
     {
         if (contextCursor)
-            contextCursor.enabled = flag;
+            contextCursor.enabled = show;
     }
 
     public virtual void SM_ShutDown()
@@ -328,15 +328,13 @@ public class TrapTrigger_Camera : TrapTrigger
     /// </summary>
     public virtual void Update()
     {
-        bool temp = true;
-
         if (!doUpdate)
             return;
 
         if (!isActive)
             return;
 
-        if (doUpdate == temp)
+        if (doUpdate == true)
         {
             //adjust cone's cone length per the cam setting.
             if (scanCone)
@@ -734,13 +732,13 @@ public class TrapTrigger_Camera : TrapTrigger
     /// Stopping updates also stops the bounce and frees all sounds, so a paused camera makes no
     /// noise.
     /// </summary>
-    public override void SetDoUpdate(bool flag)
+    public override void SetDoUpdate(bool shouldUpdate)
     {
-        base.SetDoUpdate(flag);
+        base.SetDoUpdate(shouldUpdate);
         if (mySineWaveBounce != null)
-            mySineWaveBounce.doUpdate = flag;
+            mySineWaveBounce.doUpdate = shouldUpdate;
 
-        if (!flag)
+        if (!shouldUpdate)
             ReleaseFMODEvents();
     }
 

@@ -208,10 +208,10 @@ public class Trap_CameraGun : Trap {
 		LookingAtNode = sn;
 	}
 
-	public virtual void ToggleContextCursor (bool flag)
+	public virtual void ToggleContextCursor (bool show)
 	{
 		if (contextCursor)
-			contextCursor.enabled = flag;
+			contextCursor.enabled = show;
 	}
 
 	public override void SM_ShutDown ()

@@ -85,8 +85,7 @@ public class UI_BackpackContents : MonoBehaviour
 		// Last page index is ceil(count / slots) - 1; 12 items in 5 slots gives 2, and 0 items
 		// gives -1.
 		float lastPage = Mathf.CeilToInt(UnityBuiltins.parseFloat(filteredItems.Count) / UnityBuiltins.parseFloat(NumberOfSlots)) - 1;
-		int num = (int) lastPage;
-		_lastPage = num;
+		_lastPage = (int) lastPage;
 		PreviousPageButton.Enable();
 		NextPageButton.Enable();
 		if (_currentPage == 0)
@@ -147,12 +146,12 @@ public class UI_BackpackContents : MonoBehaviour
 		InventoryItem[] inventoryItemArray = new InventoryItem[NumberOfSlots];
 		// Offset uses _currentPage, not the page argument; page 2 with 5 slots starts at item 10,
 		// and slots past the end stay null.
-		int num = _currentPage * NumberOfSlots;
+		int offset = _currentPage * NumberOfSlots;
 		for (int i = 0; i < NumberOfSlots; i++)
 		{
-			if (i + num < items.Count)
+			if (i + offset < items.Count)
 			{
-				inventoryItemArray[i] = items[i + num];
+				inventoryItemArray[i] = items[i + offset];
 			}
 		}
 		return inventoryItemArray;

@@ -23,20 +23,20 @@ public class UI_PositionTween : UI_Tween
 		Vector3 vector = Vector3.Lerp(_startPosition, _startPosition + TweenDistance, lerp);
 		// Only the delta is applied, and only on the axes that tween, so other code can still move
 		// the remaining axes.
-		Vector3 vector2 = vector - transform.localPosition;
+		Vector3 delta = vector - transform.localPosition;
 		if (TweenDistance.x == 0)
 		{
-			vector2.x = 0;
+			delta.x = 0;
 		}
 		if (TweenDistance.y == 0)
 		{
-			vector2.y = 0;
+			delta.y = 0;
 		}
 		if (TweenDistance.z == 0)
 		{
-			vector2.z = 0;
+			delta.z = 0;
 		}
-		transform.localPosition = transform.localPosition + vector2;
+		transform.localPosition = transform.localPosition + delta;
 	}
 
 	public override void Awake()
