@@ -80,10 +80,9 @@ public class Puzzle_SewerWater : MonoBehaviour
 			// last step can overshoot past 1.
 			if (!(lerp < 1f))
 			{
-				float y2 = targetHeight;
-				Vector3 vector2 = waterPlane.transform.localPosition;
-				vector2.y = y2;
-				waterPlane.transform.localPosition = vector2;
+				Vector3 snappedPosition = waterPlane.transform.localPosition;
+				snappedPosition.y = targetHeight;
+				waterPlane.transform.localPosition = snappedPosition;
 				doUpdate = false;
 				lerp = 0f;
 			}
@@ -116,25 +115,25 @@ public class Puzzle_SewerWater : MonoBehaviour
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(data.coordinatesx, null))
 			{
 				float x = data.coordinatesx;
-				Vector3 vector = waterPlane.transform.localPosition;
-				vector.x = x;
-				waterPlane.transform.localPosition = vector;
+				Vector3 position = waterPlane.transform.localPosition;
+				position.x = x;
+				waterPlane.transform.localPosition = position;
 			}
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(data.coordinatesy, null))
 			{
 				float y = data.coordinatesy;
-				Vector3 vector2 = waterPlane.transform.localPosition;
-				vector2.y = y;
-				waterPlane.transform.localPosition = vector2;
+				Vector3 position = waterPlane.transform.localPosition;
+				position.y = y;
+				waterPlane.transform.localPosition = position;
 				// Keeps the start of the next move in step with the loaded height.
 				currentHeight = waterPlane.transform.localPosition.y;
 			}
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(data.coordinatesz, null))
 			{
 				float z = data.coordinatesz;
-				Vector3 vector3 = waterPlane.transform.localPosition;
-				vector3.z = z;
-				waterPlane.transform.localPosition = vector3;
+				Vector3 position = waterPlane.transform.localPosition;
+				position.z = z;
+				waterPlane.transform.localPosition = position;
 			}
 		}
 	}

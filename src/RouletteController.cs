@@ -59,12 +59,12 @@ public class RouletteController : MonoBehaviour
 		// goes 180, 162, and so on, then drops by 1 per frame once it falls below 10.
 		if (slow && !(zSpin <= 0f))
 		{
-			float num = zSpin * 0.1f;
-			if (!(num >= 1f))
+			float step = zSpin * 0.1f;
+			if (!(step >= 1f))
 			{
-				num = 1f;
+				step = 1f;
 			}
-			zSpin -= num;
+			zSpin -= step;
 			if (!(zSpin > 0f))
 			{
 				derp = 0f;
@@ -87,10 +87,9 @@ public class RouletteController : MonoBehaviour
 			wheelImage.transform.localEulerAngles = vector;
 			if (!(derp < 1f))
 			{
-				float z2 = targetZ;
-				Vector3 vector2 = wheelImage.transform.localEulerAngles;
-				vector2.z = z2;
-				wheelImage.transform.localEulerAngles = vector2;
+				Vector3 settledAngles = wheelImage.transform.localEulerAngles;
+				settledAngles.z = targetZ;
+				wheelImage.transform.localEulerAngles = settledAngles;
 				settle = false;
 				StartCoroutine(rouletteController.DoResult());
 			}

@@ -18,18 +18,14 @@ public class SM_SendMessage_SendMessage : MonoBehaviour
 	/// </summary>
 	public virtual void SM_SendMessage ()
 	{
-		var flag = !enabled;
-		if (flag)
+		if (!enabled)
 		{
 			return;
 		}
-		var flag2 = (bool)target;
-		var flag3 = message != string.Empty;
-		if (flag2 && flag3)
+		if ((bool)target && message != string.Empty)
 		{
 			target.SendMessage(message, SendMessageOptions.DontRequireReceiver);
-			var flag4 = disableOnSend;
-			if (flag4)
+			if (disableOnSend)
 			{
 				enabled = false;
 			}
@@ -38,8 +34,7 @@ public class SM_SendMessage_SendMessage : MonoBehaviour
 
 	public virtual void SpeechBubbleCue ()
 	{
-		var flag = (bool)target;
-		if (flag)
+		if ((bool)target)
 		{
 			target.SendMessage("SpeechBubbleCue", SendMessageOptions.DontRequireReceiver);
 		}

@@ -10,8 +10,7 @@ public class Soldier_MarkTargetHandler : MonoBehaviour
 	public bool shutdown;
 	public virtual void SM_SmokeOff ()
 	{
-		var flag = (bool)smoke;
-		if (flag)
+		if ((bool)smoke)
 		{
 			this.shutdown = true;
 		}
@@ -22,15 +21,11 @@ public class Soldier_MarkTargetHandler : MonoBehaviour
 	/// </summary>
 	public virtual void Update ()
 	{
-		bool arg = true;
-		Soldier_MarkTargetHandler current = this;
-		var flag = shutdown == arg;
-		if (flag)
+		if (shutdown == true)
 		{
-			var flag2 = (bool)smoke;
-			if (flag2)
+			if ((bool)smoke)
 			{
-				StartCoroutine(current.UpdateSmoke());
+				StartCoroutine(UpdateSmoke());
 			}
 		}
 	}
@@ -42,12 +37,10 @@ public class Soldier_MarkTargetHandler : MonoBehaviour
 	private IEnumerator UpdateSmoke ()
 	{
 		smoke.emissionRate -= Time.deltaTime * 2;
-		var flag = !(smoke.emissionRate > 0);
-		if (flag)
+		if (!(smoke.emissionRate > 0))
 		{
 			yield return new WaitForSeconds(1);
-			var flag2 = (bool)smoke.gameObject;
-			if (flag2)
+			if ((bool)smoke.gameObject)
 			{
 				UnityEngine.Object.Destroy(smoke.gameObject);
 			}

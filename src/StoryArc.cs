@@ -20,14 +20,13 @@ public class StoryArc : MonoBehaviour
 	/// </summary>
 	public virtual void SpawnNextEvent (int[] results, Map map)
 	{
-		List<int> results2 = new List<int>(results);
-		NextEvent(results2).Spawn(map, Title);
+		List<int> resultList = new List<int>(results);
+		NextEvent(resultList).Spawn(map, Title);
 	}
 
 	public virtual StoryArcEvent NextEvent (List<int> results)
 	{
-		StoryArc current = this;
-		return current.NextEvent(FirstEvent, results);
+		return NextEvent(FirstEvent, results);
 	}
 
 	/// <summary>
@@ -36,10 +35,8 @@ public class StoryArc : MonoBehaviour
 	/// </summary>
 	private StoryArcEvent NextEvent (StoryArcEvent @event, List<int> results)
 	{
-		StoryArc current = this;
 		StoryArcEvent result = null;
-		var flag = results.Count < 1;
-		if (flag)
+		if (results.Count < 1)
 		{
 			result = @event;
 		}
@@ -47,23 +44,21 @@ public class StoryArc : MonoBehaviour
 		{
 			// A choice past a leaf returns null, as does an out-of-range index after logging;
 			// SpawnNextEvent then fails on the null.
-			var flag2 = RuntimeServices.op_Equality(@event.NextEvents, null) || @event.NextEvents.Length < 1;
-			if (flag2)
+			if (RuntimeServices.op_Equality(@event.NextEvents, null) || @event.NextEvents.Length < 1)
 			{
 				result = null;
 			}
 			else
 			{
-				var flag3 = results[0] < 0 || results[0] > @event.NextEvents.Length - 1;
-				if (flag3)
+				if (results[0] < 0 || results[0] > @event.NextEvents.Length - 1)
 				{
 					UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Story Arc choice out of bounds for event [", @event), "].  Chose "), results[0]), " out of 0 through "), @event.NextEvents.Length - 1), "."));
 				}
 				else
 				{
-					int num = results[0];
+					int choice = results[0];
 					results.RemoveAt(0);
-					result = current.NextEvent(@event.NextEvents[num], results);
+					result = NextEvent(@event.NextEvents[choice], results);
 				}
 			}
 		}

@@ -35,10 +35,10 @@ public class TrapTrigger : MonoBehaviour
 
 	public virtual object Serialize()
 	{
-		TrapTriggerData obj = new TrapTriggerData();
-		obj.trapTriggerTag = gameObject.name;
-		obj.isActive = isActive;
-		return obj;
+		TrapTriggerData data = new TrapTriggerData();
+		data.trapTriggerTag = gameObject.name;
+		data.isActive = isActive;
+		return data;
 	}
 
 	public virtual void LoadFrom(TrapTriggerData data)
@@ -176,14 +176,13 @@ public class TrapTrigger : MonoBehaviour
 		// Only living members match, because the alive state is compared against true.
 		bool b = true;
 		GameObject[] playerParty = Storyteller.GetPlayerMain().GetPlayerParty();
-		GameObject[] array = playerParty;
 		int i = 0;
 		// A null party counts as empty, and destroyed entries are skipped.
-		for (int len = ((array != null) ? array.Length : 0); i < len; i++)
+		for (int len = ((playerParty != null) ? playerParty.Length : 0); i < len; i++)
 		{
-			if ((bool)array[i])
+			if ((bool)playerParty[i])
 			{
-				GameObject playerCharacter = array[i];
+				GameObject playerCharacter = playerParty[i];
 				PlayerCharacter component = playerCharacter.GetComponent<PlayerCharacter>();
 				if (component.Class.InternalName.ToString() == className && component.GetIsAlive() == b) return true;
 			}

@@ -65,17 +65,16 @@ public class WaveCombatController : CombatController
 	/// </summary>
 	protected override void OnMobDied(Character character, PlayerCharacter[] players, Character[] mobs, Character[] npcs)
 	{
-		bool flag = true;
-		Character[] array = mobs;
-		foreach (Character character2 in array)
+		bool allDead = true;
+		foreach (Character mob in mobs)
 		{
-			if (character2.GetIsAlive())
+			if (mob.GetIsAlive())
 			{
-				flag = false;
+				allDead = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allDead)
 		{
 			if (_waves.Count <= 0)
 			{
@@ -109,13 +108,13 @@ public class WaveCombatController : CombatController
 		_currentWave = _waves[0];
 		_waves.RemoveAt(0);
 		_completedWaves++;
-		int num = 50;
+		int entryTu = 50;
 		ShowWaveIntro();
 		Character[] activeCharacters = _currentWave.GetActiveCharacters();
 		foreach (Character character in activeCharacters)
 		{
-			CombatManager.GetInstance().AddMob(character.gameObject, num);
-			num += 5;
+			CombatManager.GetInstance().AddMob(character.gameObject, entryTu);
+			entryTu += 5;
 		}
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
