@@ -21,12 +21,10 @@ public class ShipNameGenerator : MonoBehaviour
 		// The global Unity seed is set from the mission seed only on the first call while a
 		// mission exists, so later names continue one shared sequence; zero counts as not yet
 		// seeded.
-		var flag = seed == 0 && (bool)Game.GetMission();
-		if (flag)
+		if (seed == 0 && (bool)Game.GetMission())
 		{
 			seed = Game.GetMission().GetOriginalMissionSeed();
-			int num = (int)seed;
-			UnityEngine.Random.seed = num;
+			UnityEngine.Random.seed = (int)seed;
 		}
 		// Range with int bounds excludes the maximum, so any index is valid; an empty list throws.
 		string result = ShipNames[UnityEngine.Random.Range(0, ShipNames.Count)];
@@ -35,12 +33,10 @@ public class ShipNameGenerator : MonoBehaviour
 
 	public virtual string GetRandomCorpShipName ()
 	{
-		var flag = seed == 0 && (bool)Game.GetMission();
-		if (flag)
+		if (seed == 0 && (bool)Game.GetMission())
 		{
 			seed = Game.GetMission().GetOriginalMissionSeed();
-			int num = (int)seed;
-			UnityEngine.Random.seed = num;
+			UnityEngine.Random.seed = (int)seed;
 		}
 		string result = CorpShipNames[UnityEngine.Random.Range(0, CorpShipNames.Count)];
 		return result;
@@ -48,12 +44,10 @@ public class ShipNameGenerator : MonoBehaviour
 
 	public virtual string GetRandomPirateShipName ()
 	{
-		var flag = seed == 0 && (bool)Game.GetMission();
-		if (flag)
+		if (seed == 0 && (bool)Game.GetMission())
 		{
 			seed = Game.GetMission().GetOriginalMissionSeed();
-			int num = (int)seed;
-			UnityEngine.Random.seed = num;
+			UnityEngine.Random.seed = (int)seed;
 		}
 		string result = PirateShipNames[UnityEngine.Random.Range(0, PirateShipNames.Count)];
 		return result;

@@ -24,17 +24,13 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 	/// </summary>
 	public virtual void Update ()
 	{
-		bool arg = true;
 		this.derp += Time.deltaTime;
-		var flag = cook == arg;
-		if (flag)
+		if (cook == true)
 		{
 			timer += Time.deltaTime;
-			var flag2 = !(timer <= idleTime);
-			if (flag2)
+			if (!(timer <= idleTime))
 			{
-				var flag3 = doExplosionEffectAfterCook == arg;
-				if (flag3)
+				if (doExplosionEffectAfterCook == true)
 				{
 					StartCoroutine(Explode());
 				}
@@ -64,12 +60,10 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 	/// </summary>
 	public virtual void SM_SmokeOff ()
 	{
-		var flag = (bool)explosion;
-		if (flag)
+		if ((bool)explosion)
 		{
 			Soldier_MarkTargetHandler handler = explosion.gameObject.GetComponent(typeof(Soldier_MarkTargetHandler)) as Soldier_MarkTargetHandler;
-			var flag2 = (bool)handler;
-			if (flag2)
+			if ((bool)handler)
 			{
 				handler.shutdown = true;
 			}
@@ -82,16 +76,13 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Explode ()
 	{
-		bool arg = true;
-		var flag = isHit;
-		if (flag)
+		if (isHit)
 		{
 			explosion = UnityEngine.Object.Instantiate(myExplosionEffect, mySparkLoc.transform.position + explosionOffset, Quaternion.identity);
 			explosion.transform.parent = GameObject.Find("BattleBox").transform;
 			explosion.transform.localEulerAngles = Vector3.zero;
 			Soldier_MarkTargetHandler marker = explosion.gameObject.GetComponent(typeof(Soldier_MarkTargetHandler)) as Soldier_MarkTargetHandler;
-			var flag2 = (bool)marker;
-			if (flag2)
+			if ((bool)marker)
 			{
 				// The smoke reference goes to the marker on the explosion, which outlives
 				// this grenade.
@@ -99,8 +90,7 @@ public class Soldier_GrenadeHandler : MonoBehaviour
 			}
 			base.gameObject.SendMessage("SM_Activate", SendMessageOptions.DontRequireReceiver);
 			yield return null;
-			var flag4 = destroyOnExplosion == arg;
-			if (flag4)
+			if (destroyOnExplosion == true)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}

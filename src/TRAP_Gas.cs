@@ -171,11 +171,10 @@ public class TRAP_Gas : Trap
 				}
 			}
 			nozzleScripts = gameObject.GetComponentsInChildren<GasNozzle>(true);
-			GasNozzle[] array = nozzleScripts;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < nozzleScripts.Length; i++)
 			{
 				GasNozzle nozzle;
-				nozzle = array[i];
+				nozzle = nozzleScripts[i];
 				nozzle.isActive = true;
 				nozzle.myTrap = this;
 				nozzle.SetEmission(false);
@@ -209,11 +208,10 @@ public class TRAP_Gas : Trap
 					fogVolume.FogColor = gasMat.GetColor("_TintColor");
 					fogVolume.FogColor.a = 1f;
 				}
-				GasNozzle[] array = nozzleScripts;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < nozzleScripts.Length; i++)
 				{
 					GasNozzle gasNozzle;
-					gasNozzle = array[i];
+					gasNozzle = nozzleScripts[i];
 					if ((bool)gasNozzle && 
 						(bool)gasMat)
 					{
@@ -289,10 +287,9 @@ public class TRAP_Gas : Trap
 						fogVolume.gameObject.GetComponent<MeshRenderer>().enabled = true;
 					}
 				}
-				GasNozzle[] array = nozzleScripts;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < nozzleScripts.Length; i++)
 				{
-					array[i].SetEmission(true);
+					nozzleScripts[i].SetEmission(true);
 				}
 			}
 		}
@@ -433,11 +430,10 @@ public class TRAP_Gas : Trap
 		{
 			gasVolume.gameObject.SetActive(false);
 		}
-		GasNozzle[] array = nozzleScripts;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < nozzleScripts.Length; i++)
 		{
 			GasNozzle gasNozzle;
-			gasNozzle = array[i];
+			gasNozzle = nozzleScripts[i];
 			gasNozzle.SetEmission(false);
 			gasNozzle.DestroyContextCursor();
 		}

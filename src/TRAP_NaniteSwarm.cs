@@ -100,23 +100,23 @@ public class TRAP_NaniteSwarm : Trap
 		// The saved trapState is cast straight to Trap.TrapState, so its integer values must match
 		// that enum's order.
 		this.State = (Trap.TrapState)data.trapState;
-		int num = data.trapState;
+		int savedState = data.trapState;
 		// States 4 and 0 only re-trigger a swarm that was on when saved, 1 restores nothing, 2
 		// shuts down and 3 re-applies the hack.
-		if (num == 4 || num == 0)
+		if (savedState == (int)Trap.TrapState.Triggered || savedState == (int)Trap.TrapState.Active)
 		{
 			if (data.trapOn)
 			{
 				this.TriggerTrap();
 			}
 		}
-		else if (num != 1)
+		else if (savedState != (int)Trap.TrapState.Inactive)
 		{
-			if (num == 2)
+			if (savedState == (int)Trap.TrapState.Destroyed)
 			{
 				this.SM_ShutDown();
 			}
-			else if (num == 3)
+			else if (savedState == (int)Trap.TrapState.Hacked)
 			{
 				this.healDuration = Random.Range(1, 4);
 				this.SetState(TRAP_NaniteSwarm.NaniteStates.Friendly);
@@ -270,7 +270,6 @@ public class TRAP_NaniteSwarm : Trap
 
 	public override void OnEnable()
 	{
-		bool flag = true;
 		if (!this.playerMover && PlayerControl.GetInstance())
 		{
 			this.playerMover = PlayerControl.GetInstance().Mover;
@@ -280,7 +279,7 @@ public class TRAP_NaniteSwarm : Trap
 		{
 			// A swarm disabled mid-disperse never gets its animation callback, so it is destroyed
 			// on re-enable instead.
-			if (this.isDying == flag)
+			if (this.isDying == true)
 			{
 				this.DisperseComplete();
 			}
@@ -522,12 +521,9 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void Nanite_OnMouseUpAsButton()
 	{
-		bool flag = true;
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive() == flag && !PlayerControl.IsLocked() && this.disarm_eventTrigger)
+		if (this.SwarmIsActive() == true && !PlayerControl.IsLocked() && this.disarm_eventTrigger)
 		{
-			bool flag2 = this.PlayerIsWithinReach();
-			if (flag2)
+			if (this.PlayerIsWithinReach())
 			{
 				this.disarm_eventTrigger.Trigger();
 			}

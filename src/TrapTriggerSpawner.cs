@@ -129,28 +129,28 @@ public class TrapTriggerSpawner : MonoBehaviour {
 				if (trapTrigger_TripBeam) {
 					// Find returns null when the emitter prefab has no "spawnLight" child, and
 					// reading .gameObject on null throws.
-					GameObject gameObject2 = gameObject.transform.Find("spawnLight").gameObject;
-					if (gameObject2) {
-						trapTrigger_TripBeam.AddEye(gameObject2);
+					GameObject spawnLight = gameObject.transform.Find("spawnLight").gameObject;
+					if (spawnLight) {
+						trapTrigger_TripBeam.AddEye(spawnLight);
 					}
 				}
 			}
 		}
 		// The beam's detection volume takes the spawner's box centre and size; nothing changes
 		// unless both objects have a BoxCollider.
-		BoxCollider boxCollider = this.assignedTrigger.GetComponent(typeof(BoxCollider)) as BoxCollider;
-		BoxCollider boxCollider2 = base.gameObject.GetComponent(typeof(BoxCollider)) as BoxCollider;
-		if (boxCollider && boxCollider2) {
-			boxCollider.center = boxCollider2.center;
-			boxCollider.size = boxCollider2.size;
+		BoxCollider triggerCollider = this.assignedTrigger.GetComponent(typeof(BoxCollider)) as BoxCollider;
+		BoxCollider spawnerCollider = base.gameObject.GetComponent(typeof(BoxCollider)) as BoxCollider;
+		if (triggerCollider && spawnerCollider) {
+			triggerCollider.center = spawnerCollider.center;
+			triggerCollider.size = spawnerCollider.size;
 		}
 		// Emitters are registered after the loop, so myEmitters only gets objects that are already
 		// fully placed.
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
-		while (enumerator2.MoveNext()) {
-			GameObject value = (GameObject)enumerator2.Current;
+		IEnumerator emitterEnumerator = UnityRuntimeServices.GetEnumerator(list);
+		while (emitterEnumerator.MoveNext()) {
+			GameObject value = (GameObject)emitterEnumerator.Current;
 			trapTrigger_TripBeam.myEmitters.Add(value);
-			UnityRuntimeServices.Update(enumerator2, value);
+			UnityRuntimeServices.Update(emitterEnumerator, value);
 		}
 	}
 	

@@ -39,11 +39,10 @@ public class TrapTrigger_TripBeam : TrapTrigger
 		isActive = true;
 		// Includes inactive children so particle systems switched off at start are found again.
 		myParticles = GetComponentsInChildren<ParticleSystem>(true);
-		ParticleSystem[] array = myParticles;
 		int i = 0;
-		for (int len = ((array != null) ? array.Length : 0); i < len; i++)
+		for (int len = ((myParticles != null) ? myParticles.Length : 0); i < len; i++)
 		{
-			array[i].enableEmission = true;
+			myParticles[i].enableEmission = true;
 		}
 		foreach (GameObject eye in myEyes)
 		{
@@ -59,11 +58,10 @@ public class TrapTrigger_TripBeam : TrapTrigger
 		{
 			// Uses the serialized particle array; it is only refreshed from children in reset or
 			// disarm.
-			ParticleSystem[] array = myParticles;
 			int i = 0;
-			for (int len = ((array != null) ? array.Length : 0); i < len; i++)
+			for (int len = ((myParticles != null) ? myParticles.Length : 0); i < len; i++)
 			{
-				array[i].gameObject.SetActive(false);
+				myParticles[i].gameObject.SetActive(false);
 			}
 			foreach (GameObject eye in myEyes)
 			{
@@ -101,11 +99,10 @@ public class TrapTrigger_TripBeam : TrapTrigger
 		isActive = false;
 		CursorManager.SetCursor(null);
 		myParticles = GetComponentsInChildren<ParticleSystem>(true);
-		ParticleSystem[] array = myParticles;
 		int i = 0;
-		for (int len = ((array != null) ? array.Length : 0); i < len; i++)
+		for (int len = ((myParticles != null) ? myParticles.Length : 0); i < len; i++)
 		{
-			array[i].enableEmission = false;
+			myParticles[i].enableEmission = false;
 		}
 		foreach (GameObject eye in myEyes)
 		{

@@ -36,20 +36,20 @@ public class UIView_SaveMenu : UIView
 	{
 		// The directory is created first so the existence checks below run against a real folder.
 		Serializer.CreateDirectory(SavePath);
-		int num = 0;
+		int i = 0;
 		UI_SaveSlot[] slots = Slots;
 		int length = slots.Length;
-		while (num < length)
+		while (i < length)
 		{
-			if (Serializer.FileExists(DataPath(num)))
+			if (Serializer.FileExists(DataPath(i)))
 			{
-				Slots[num].SetFile(DataPath(num));
+				Slots[i].SetFile(DataPath(i));
 			}
 			else
 			{
-				Slots[num].SetFile(null);
+				Slots[i].SetFile(null);
 			}
-			num++;
+			i++;
 		}
 		if (_selectedSlot == null)
 		{
@@ -84,8 +84,8 @@ public class UIView_SaveMenu : UIView
 
 	public virtual void SaveSelected()
 	{
-		object obj = Game.GetPlayerInfo().Serialize();
-		Serializer.Save(obj, DataPath());
+		object saveData = Game.GetPlayerInfo().Serialize();
+		Serializer.Save(saveData, DataPath());
 		Refresh();
 	}
 
@@ -93,9 +93,9 @@ public class UIView_SaveMenu : UIView
 	{
 		// The save file is read before the current player object is destroyed, so a failed read
 		// leaves the old player in place.
-		object obj = Serializer.Load(DataPath());
+		object saveData = Serializer.Load(DataPath());
 		UnityEngine.Object.Destroy(Game.GetPlayerInfo().gameObject);
-		PlayerInfo playerInfo = PlayerInfo.LoadFrom(obj, false);
+		PlayerInfo playerInfo = PlayerInfo.LoadFrom(saveData, false);
 		Game.SetPlayerInfo(playerInfo);
 		Refresh();
 	}
@@ -106,17 +106,17 @@ public class UIView_SaveMenu : UIView
 	private string DataPath()
 	{
 		int index = default(int);
-		int num = 0;
+		int i = 0;
 		UI_SaveSlot[] slots = Slots;
 		int length = slots.Length;
-		while (num < length)
+		while (i < length)
 		{
-			if (Slots[num] == _selectedSlot)
+			if (Slots[i] == _selectedSlot)
 			{
-				index = num;
+				index = i;
 				break;
 			}
-			num++;
+			i++;
 		}
 		return DataPath(index);
 	}

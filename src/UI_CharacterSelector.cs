@@ -30,43 +30,43 @@ public class UI_CharacterSelector : MonoBehaviour
 
 	public virtual void IncrementCharacterSlot ()
 	{
-		int num = _selectedCharacterSlot;
+		int slot = _selectedCharacterSlot;
 		// Skips empty party entries, wrapping from the last slot to 1; loops forever if every
 		// entry is null.
 		while (true)
 		{
-			num++;
-			if (num > Extensions.get_length(_playerInstance.playerParty))
+			slot++;
+			if (slot > Extensions.get_length(_playerInstance.playerParty))
 			{
-				num = 1;
+				slot = 1;
 			}
-			if (!(_playerInstance.playerParty[num - 1] == null))
+			if (!(_playerInstance.playerParty[slot - 1] == null))
 			{
 				break;
 			}
 		}
-		_selectedCharacterSlot = num;
+		_selectedCharacterSlot = slot;
 		_parentUI.Refresh();
 	}
 
 	public virtual void DecrementCharacterSlot ()
 	{
-		int num = _selectedCharacterSlot;
+		int slot = _selectedCharacterSlot;
 		// Wraps from slot 1 to the last slot; like the forward search, it needs at least one
 		// non-null member.
 		while (true)
 		{
-			num--;
-			if (num <= 0)
+			slot--;
+			if (slot <= 0)
 			{
-				num = Extensions.get_length(_playerInstance.playerParty);
+				slot = Extensions.get_length(_playerInstance.playerParty);
 			}
-			if (!(_playerInstance.playerParty[num - 1] == null))
+			if (!(_playerInstance.playerParty[slot - 1] == null))
 			{
 				break;
 			}
 		}
-		_selectedCharacterSlot = num;
+		_selectedCharacterSlot = slot;
 		_parentUI.Refresh();
 	}
 }
