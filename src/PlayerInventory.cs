@@ -29,11 +29,11 @@ public class PlayerInventory : MonoBehaviour
                 inventoryItem.InventoryMissionStart();
             }
         }
-        foreach (InventoryItem inventoryItem2 in _deckItems)
+        foreach (InventoryItem deckItem in _deckItems)
         {
-            if ((bool) inventoryItem2)
+            if ((bool) deckItem)
             {
-                inventoryItem2.InventoryMissionStart();
+                deckItem.InventoryMissionStart();
             }
         }
 	}
@@ -53,12 +53,12 @@ public class PlayerInventory : MonoBehaviour
             }
         }
 		_inventoryItems = new List<InventoryItem>();
-        foreach (InventoryItem inventoryItem2 in _deckItems)
+        foreach (InventoryItem deckItem in _deckItems)
         {
-            if ((bool)inventoryItem2)
+            if ((bool)deckItem)
             {
-                inventoryItem2.gameObject.transform.parent = null;
-                UnityEngine.Object.Destroy(inventoryItem2.gameObject);
+                deckItem.gameObject.transform.parent = null;
+                UnityEngine.Object.Destroy(deckItem.gameObject);
             }
         }
 		_deckItems = new List<InventoryItem>();
@@ -87,11 +87,11 @@ public class PlayerInventory : MonoBehaviour
             }
         }
         _inventoryItems = new List<InventoryItem>();
-        foreach (InventoryItem inventoryItem2 in keptItems)
+        foreach (InventoryItem keptItem in keptItems)
         {
-            if ((bool)inventoryItem2)
+            if ((bool)keptItem)
             {
-                _inventoryItems.Add(inventoryItem2);
+                _inventoryItems.Add(keptItem);
             }
         }
         keptItems = new List<InventoryItem>();
@@ -111,11 +111,11 @@ public class PlayerInventory : MonoBehaviour
             }
         }
         _deckItems = new List<InventoryItem>();
-        foreach (InventoryItem inventoryItem2 in keptItems)
+        foreach (InventoryItem keptItem in keptItems)
         {
-            if ((bool)inventoryItem2)
+            if ((bool)keptItem)
             {
-                _deckItems.Add(inventoryItem2);
+                _deckItems.Add(keptItem);
             }
         }
 	}
@@ -615,9 +615,9 @@ public class PlayerInventory : MonoBehaviour
                 return _inventoryItems;
             }
         }
-        foreach (InventoryItem inventoryItem2 in Game.GetPlayerInfo().Stash.GetAllItems())
+        foreach (InventoryItem stashItem in Game.GetPlayerInfo().Stash.GetAllItems())
         {
-            if ((bool)inventoryItem2 && inventoryItem2 == item)
+            if ((bool)stashItem && stashItem == item)
             {
                 return Game.GetPlayerInfo().Stash.GetAllItems();
             }
@@ -634,9 +634,9 @@ public class PlayerInventory : MonoBehaviour
 				return true;
 			}
 		}
-        foreach (InventoryItem inventoryItem2 in Game.GetPlayerInfo().Stash.GetAllItems())
+        foreach (InventoryItem stashItem in Game.GetPlayerInfo().Stash.GetAllItems())
         {
-            if ((bool)inventoryItem2 && inventoryItem2.HasTag(s))
+            if ((bool)stashItem && stashItem.HasTag(s))
             {
 				return true;
 			}
@@ -722,11 +722,11 @@ public class PlayerInventory : MonoBehaviour
 				playerInventoryData.InventoryItemDatas.Add(inventoryItem.Serialize());
 			}
 		}
-		foreach (InventoryItem inventoryItem2 in _deckItems)
+		foreach (InventoryItem deckItem in _deckItems)
 		{
-			if ((bool)inventoryItem2)
+			if ((bool)deckItem)
 			{
-				playerInventoryData.DeckItemDatas.Add(inventoryItem2.Serialize());
+				playerInventoryData.DeckItemDatas.Add(deckItem.Serialize());
 			}
 		}
 		return playerInventoryData;
@@ -753,9 +753,9 @@ public class PlayerInventory : MonoBehaviour
 		}
 		// Deck entries are routed by their own HACK_UTILITY tag, not by which saved list they came
 		// from.
-		foreach (object item2 in playerInventoryData.DeckItemDatas)
+		foreach (object deckItemData in playerInventoryData.DeckItemDatas)
 		{
-			AddItem(InventoryItem.LoadFrom(item2));
+			AddItem(InventoryItem.LoadFrom(deckItemData));
 		}
 	}
 

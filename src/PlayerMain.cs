@@ -62,9 +62,9 @@ public class PlayerMain : MonoBehaviour
 				PlayerCharacter script = entity.GetComponent<PlayerCharacter>();
 				GameObject ui = UnityEngine.Object.Instantiate(playerTab);
 				ui.gameObject.transform.SetParent(playerTabGrid.gameObject.transform, false);
-				PlayerTabExplore script2 = ui.GetComponent<PlayerTabExplore>();
-				script.SetTab(script2);
-				tabs[index] = script2;
+				PlayerTabExplore tab = ui.GetComponent<PlayerTabExplore>();
+				script.SetTab(tab);
+				tabs[index] = tab;
 				index++;
 			}
 		}
@@ -75,40 +75,39 @@ public class PlayerMain : MonoBehaviour
 	/// </summary>
 	public virtual GameObject[] GetPlayerParty_LivingOnly()
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array(playerParty);
+		UnityScript.Lang.Array living = new UnityScript.Lang.Array(playerParty);
 		int index;
-		for (index = 0; (index < array.length); index++)
+		for (index = 0; (index < living.length); index++)
 		{
-			if (RuntimeServices.ToBool(array[index]))
+			if (RuntimeServices.ToBool(living[index]))
 			{
-				if (!(array[index] as GameObject).GetComponent<PlayerCharacter>().GetIsAlive())
+				if (!(living[index] as GameObject).GetComponent<PlayerCharacter>().GetIsAlive())
 				{
-					array.RemoveAt(index);
+					living.RemoveAt(index);
 					// Steps back after RemoveAt so the element that shifted into this index is
 					// still checked.
 					index--;
 				}
 			}
 		}
-		GameObject[] builtin = array.ToBuiltin(typeof(GameObject)) as GameObject[];
+		GameObject[] builtin = living.ToBuiltin(typeof(GameObject)) as GameObject[];
 		return builtin;
 	}
 	public virtual int GetLivingPartyCount()
 	{
-		bool boolean = true;
-		int num = 0;
+		int livingCount = 0;
 		foreach (GameObject entity in playerParty)
 		{
 			if (entity != null)
 			{
 				PlayerCharacter component = entity.GetComponent<PlayerCharacter>();
-				if (component.GetIsAlive() == boolean)
+				if (component.GetIsAlive() == true)
 				{
-					num++;
+					livingCount++;
 				}
 			}
 		}
-		return num;
+		return livingCount;
 	}
 	/// <summary>
 	/// Removes only the first matching entry; duplicates added by AddQuest stay.
@@ -156,42 +155,37 @@ public class PlayerMain : MonoBehaviour
 			if (IsInCombat)
 			{
 				int i = 0;
-				PlayerTabExplore[] builtin = tabs;
-				for (int builtin2 = builtin.Length; i < builtin2; i++)
+				for (int len = tabs.Length; i < len; i++)
 				{
-					builtin[i].Disable();
+					tabs[i].Disable();
 				}
 			}
 			else
 			{
 				int j = 0;
-				PlayerTabExplore[] builtin3 = tabs;
-				for (int builtin4 = builtin3.Length; j < builtin4; j++)
+				for (int len = tabs.Length; j < len; j++)
 				{
-					builtin3[j].Enable();
+					tabs[j].Enable();
 				}
 			}
 		}
 	}
 	public virtual void TogglePlayerTabDisplay()
 	{
-		bool boolean = true;
-		if (playerTabsDisplayed == boolean)
+		if (playerTabsDisplayed == true)
 		{
 			int i = 0;
-			PlayerTabExplore[] builtin = tabs;
-			for (int builtin2 = builtin.Length; i < builtin2; i++)
+			for (int len = tabs.Length; i < len; i++)
 			{
-				builtin[i].FadeIn();
+				tabs[i].FadeIn();
 			}
 		}
 		if (!playerTabsDisplayed)
 		{
 			int j = 0;
-			PlayerTabExplore[] builtin3 = tabs;
-			for (int builtin4 = builtin3.Length; j < builtin4; j++)
+			for (int len = tabs.Length; j < len; j++)
 			{
-				builtin3[j].FadeOut();
+				tabs[j].FadeOut();
 			}
 		}
 	}
@@ -206,15 +200,15 @@ public class PlayerMain : MonoBehaviour
 	public virtual List<PlayerCharacter> GetCharacterScripts_Living() => Game.GetPlayerInfo().Party.GetSelectedCharacters_Living();
 	public virtual int GetPartySize()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (GameObject entity in playerParty)
 		{
 			if (entity != null)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 	/// <summary>
 	/// Returns the first member in slot order whose class internal name matches exactly, or null
@@ -246,12 +240,12 @@ public class PlayerMain : MonoBehaviour
 	/// </summary>
 	public virtual bool PartyWipeCheck()
 	{
-		bool flag = true;
+		bool wiped = true;
 		foreach (PlayerCharacter item in Game.GetPlayerInfo().Party.SelectedCharacters)
 		{
 			if (item.GetIsAlive())
 			{
-				flag = false;
+				wiped = false;
 				break;
 			}
 		}
@@ -259,13 +253,13 @@ public class PlayerMain : MonoBehaviour
 		// return value still reports the current state.
 		if (!_partyAlreadyWiped)
 		{
-			if (flag)
+			if (wiped)
 			{
 				_partyAlreadyWiped = true;
 				StartCoroutine(DoPartyWipe());
 			}
 		}
-		return flag;
+		return wiped;
 	}
 	public virtual System.Collections.IEnumerator DoPartyWipe()
 	{

@@ -184,7 +184,7 @@ public class Room : MonoBehaviour
 	}
 
 	// does this room contain a mission objective?
-	public virtual void SetContainsObjective(bool flag) { _containsObjective = flag; }
+	public virtual void SetContainsObjective(bool containsObjective) { _containsObjective = containsObjective; }
 	public virtual bool ContainsObjective() { return _containsObjective; }
 	
 	// returns true if an enemy is in the room
@@ -311,19 +311,19 @@ public class Room : MonoBehaviour
 
 	// applies a lock/unlock to all doors in the room
 	// includes the open physics door
-	public virtual void SetAllDoorLocks(bool flag, bool includeInternal) {
+	public virtual void SetAllDoorLocks(bool locked, bool includeInternal) {
 		// Locking also snaps doors shut at once. Unlocking leaves them in their current state.
 		const bool lockFlag = true;
 		foreach (Door door in _doors) {
 			if (!door.isInternal) {
-				door.SetDoorLock(flag);
-				if (flag == lockFlag) { door.InstantClose(); }
+				door.SetDoorLock(locked);
+				if (locked == lockFlag) { door.InstantClose(); }
 			}
 			else if (door.isInternal) {
 				if (includeInternal) {
-					print("setting internal door " + door.gameObject + " to " + flag);
-					door.SetDoorLock(flag);
-					if (flag == lockFlag) { door.InstantClose(); }
+					print("setting internal door " + door.gameObject + " to " + locked);
+					door.SetDoorLock(locked);
+					if (locked == lockFlag) { door.InstantClose(); }
 				}
 			}
 		}
@@ -471,17 +471,16 @@ public class Room : MonoBehaviour
         }
     }
     
-    public virtual void Traps_DoUpdate(bool flag) {
-    	if (myTrap) { myTrap.Traps_DoUpdate(flag); }
-    	if (myTrigger) { myTrigger.Triggers_DoUpdate(flag); }
+    public virtual void Traps_DoUpdate(bool shouldUpdate) {
+    	if (myTrap) { myTrap.Traps_DoUpdate(shouldUpdate); }
+    	if (myTrigger) { myTrigger.Triggers_DoUpdate(shouldUpdate); }
     }
 	
 	// For procedural trap generation
 	public virtual int ActivateRandomTrap() {
-		const bool flag = true;
 		// Only one trap per room. Calling again after success returns 0 and draws no seed, so
 		// later seeded choices are not shifted.
-		if (_isTrapped == flag) { return 0; }
+		if (_isTrapped == true) { return 0; }
 		
 		// do not resurrect invalidated traps
 		_myTraps = GetComponentsInChildren<TrapControl>(true);
@@ -598,7 +597,7 @@ public class Room : MonoBehaviour
 	}
 
 	public virtual bool GetHasLootChest() { return hasLootChest; }
-	public virtual void SetHasLootChest(bool flag) { hasLootChest = flag; }
+	public virtual void SetHasLootChest(bool hasChest) { hasLootChest = hasChest; }
 	
 	// we need to know how many unoccupied nodes are in the room. This is for loot chest assignment
 	public virtual List<NavNode> GetUnoccupiedNodes() {
