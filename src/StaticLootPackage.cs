@@ -18,37 +18,31 @@ public class StaticLootPackage : MonoBehaviour
 	/// </summary>
 	public virtual void Start ()
 	{
-		var flag = !lC;
-		if (flag)
+		if (!lC)
 		{
 			lC = (LootContainer)base.gameObject.GetComponent(typeof(LootContainer));
 		}
 		LootPackage lootPackage = null;
 		InventoryItem inventoryItem = null;
-		int num = 0;
-		var flag2 = credMin > 0 && credMax >= credMin;
-		if (flag2)
+		int credits = 0;
+		if (credMin > 0 && credMax >= credMin)
 		{
-			num = UnityEngine.Random.Range(credMin, credMax + 1);
+			credits = UnityEngine.Random.Range(credMin, credMax + 1);
 		}
-		var flag3 = DEBUG_log;
-		if (flag3)
+		if (DEBUG_log)
 		{
 			MonoBehaviour.print(RuntimeServices.op_Addition("container: ", lC));
 		}
-		var flag4 = (bool)lC;
-		if (flag4)
+		if ((bool)lC)
 		{
 			// With no container or no empty package, nothing is added and the drawn credits are
 			// discarded.
 			lootPackage = lC.GetEmptyLootPackage();
-			var flag5 = DEBUG_log;
-			if (flag5)
+			if (DEBUG_log)
 			{
 				MonoBehaviour.print(RuntimeServices.op_Addition("package: ", lootPackage));
 			}
-			var flag6 = lootPackage != null;
-			if (flag6)
+			if (lootPackage != null)
 			{
 				var enumerator = UnityRuntimeServices.GetEnumerator(items);
 				while (enumerator.MoveNext())
@@ -58,29 +52,25 @@ public class StaticLootPackage : MonoBehaviour
 					{
 						current = RuntimeServices.Coerce(current, typeof(InventoryItem));
 					}
-					InventoryItem inventoryItem2 = (InventoryItem)current;
-					var flag7 = (bool)inventoryItem2;
-					if (flag7)
+					InventoryItem listedItem = (InventoryItem)current;
+					if ((bool)listedItem)
 					{
-						var flag8 = cloneItems;
-						if (flag8)
+						if (cloneItems)
 						{
 							// Cloning keeps the listed item unchanged so each container gets its
 							// own copy.
-							inventoryItem = UnityEngine.Object.Instantiate(inventoryItem2);
-							UnityScript.Lang.UnityRuntimeServices.Update(enumerator, inventoryItem2);
-							var flag9 = DEBUG_log;
-							if (flag9)
+							inventoryItem = UnityEngine.Object.Instantiate(listedItem);
+							UnityScript.Lang.UnityRuntimeServices.Update(enumerator, listedItem);
+							if (DEBUG_log)
 							{
 								MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("creating and adding ", inventoryItem), " to "), lootPackage));
 							}
 						}
 						else
 						{
-							inventoryItem = inventoryItem2;
-							UnityScript.Lang.UnityRuntimeServices.Update(enumerator, inventoryItem2);
-							var flag10 = DEBUG_log;
-							if (flag10)
+							inventoryItem = listedItem;
+							UnityScript.Lang.UnityRuntimeServices.Update(enumerator, listedItem);
+							if (DEBUG_log)
 							{
 								MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("attaching ", inventoryItem), " to "), lootPackage));
 							}
@@ -90,7 +80,7 @@ public class StaticLootPackage : MonoBehaviour
 						inventoryItem.transform.parent = base.gameObject.transform;
 					}
 				}
-				lootPackage.AddCredits(num);
+				lootPackage.AddCredits(credits);
 			}
 		}
 	}

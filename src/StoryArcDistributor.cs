@@ -25,54 +25,50 @@ public class StoryArcDistributor : MonoBehaviour
 				current = RuntimeServices.Coerce(current, typeof(StoryArc));
 			}
 			StoryArc storyArc = (StoryArc)current;
-			var flag = allStoryArcs.Contains(storyArc);
-			if (flag)
+			if (allStoryArcs.Contains(storyArc))
 			{
 				allStoryArcs.Remove(storyArc);
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, storyArc);
 			}
 		}
 		MapTheme theme = mission.GetMap().Theme;
-		var enumerator2 = UnityRuntimeServices.GetEnumerator(allStoryArcs);
-		while (enumerator2.MoveNext())
+		var arcEnumerator = UnityRuntimeServices.GetEnumerator(allStoryArcs);
+		while (arcEnumerator.MoveNext())
 		{
-			object current2 = enumerator2.Current;
-			if (!(current2 is StoryArc))
+			object currentArc = arcEnumerator.Current;
+			if (!(currentArc is StoryArc))
 			{
-				current2 = RuntimeServices.Coerce(current2, typeof(StoryArc));
+				currentArc = RuntimeServices.Coerce(currentArc, typeof(StoryArc));
 			}
-			StoryArc storyArc = (StoryArc)current2;
+			StoryArc storyArc = (StoryArc)currentArc;
 			// Arcs with no themes can never be chosen.
-			var flag2 = storyArc.Themes.Count == 0;
-			if (flag2)
+			if (storyArc.Themes.Count == 0)
 			{
 				UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("STORYARC Warning! ", storyArc.gameObject.name), " has no Themes defined and will not be selected for use"));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, storyArc);
+				UnityScript.Lang.UnityRuntimeServices.Update(arcEnumerator, storyArc);
 			}
 			else
 			{
-				var enumerator3 = UnityRuntimeServices.GetEnumerator(storyArc.Themes);
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, storyArc);
-				while (enumerator3.MoveNext())
+				var themeEnumerator = UnityRuntimeServices.GetEnumerator(storyArc.Themes);
+				UnityScript.Lang.UnityRuntimeServices.Update(arcEnumerator, storyArc);
+				while (themeEnumerator.MoveNext())
 				{
-					object current3 = enumerator3.Current;
-					if (!(current3 is MapTheme))
+					object currentTheme = themeEnumerator.Current;
+					if (!(currentTheme is MapTheme))
 					{
-						current3 = RuntimeServices.Coerce(current3, typeof(MapTheme));
+						currentTheme = RuntimeServices.Coerce(currentTheme, typeof(MapTheme));
 					}
-					MapTheme mapTheme = (MapTheme)current3;
-					var flag3 = (mapTheme == theme);
-					if (flag3)
+					MapTheme mapTheme = (MapTheme)currentTheme;
+					if (mapTheme == theme)
 					{
 						list.Add(storyArc);
-						UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, storyArc);
+						UnityScript.Lang.UnityRuntimeServices.Update(arcEnumerator, storyArc);
 						break;
 					}
 				}
 			}
 		}
-		var flag4 = list.Count > 0;
-		if (flag4)
+		if (list.Count > 0)
 		{
 			result = list[UnityEngine.Random.Range(0, list.Count)];
 		}
@@ -91,8 +87,7 @@ public class StoryArcDistributor : MonoBehaviour
 				current = RuntimeServices.Coerce(current, typeof(StoryArc));
 			}
 			StoryArc storyArc = (StoryArc)current;
-			var flag = storyArc.Title == title;
-			if (flag)
+			if (storyArc.Title == title)
 			{
 				result = storyArc;
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, storyArc);
@@ -113,8 +108,7 @@ public class StoryArcDistributor : MonoBehaviour
 	{
 		List<StoryArc> list = new List<StoryArc>();
 		list.AddRange(Resources.LoadAll<StoryArc>("StoryArcs"));
-		var flag = !_hasRunDuplicateNameCheck;
-		if (flag)
+		if (!_hasRunDuplicateNameCheck)
 		{
 			Dictionary<String, StoryArc> dictionary = new Dictionary<string, StoryArc>();
 			var enumerator = UnityRuntimeServices.GetEnumerator(list);
@@ -126,10 +120,9 @@ public class StoryArcDistributor : MonoBehaviour
 					current = RuntimeServices.Coerce(current, typeof(StoryArc));
 				}
 				StoryArc storyArc = (StoryArc)current;
-				var flag2 = dictionary.ContainsKey(storyArc.Title);
 				// The first arc with a title stays in the dictionary; GetStoryArc also returns the
 				// first match by load order.
-				if (flag2)
+				if (dictionary.ContainsKey(storyArc.Title))
 				{
 					UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Duplicate Story Arc Titles: [", dictionary[storyArc.Title].gameObject), "] and ["), storyArc.gameObject), "].  All Story Arcs must have unique names!"));
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, storyArc);

@@ -95,10 +95,10 @@ public class StoryProgression : MonoBehaviour
 			if (storyFlag.Key == "CURR_EON_CUBE" || storyFlag.Key == "LNY_COIN" || storyFlag.Key == "HAL_CANDY" || storyFlag.Key.Contains("LORE_"))
 			{
 				Debug.Log("Preserving key " + storyFlag.Key + " with value " + storyFlag.Value);
-				StoryFlag storyFlag2= new StoryFlag();
-				storyFlag2.Key = storyFlag.Key;
-				storyFlag2.Value = storyFlag.Value;
-				list.Add(storyFlag2);
+				StoryFlag keptFlag= new StoryFlag();
+				keptFlag.Key = storyFlag.Key;
+				keptFlag.Value = storyFlag.Value;
+				list.Add(keptFlag);
 			}
 		}
 		ClearStoryFlags();
@@ -281,8 +281,8 @@ public class StoryProgression : MonoBehaviour
 
 	public virtual void DEBUG_AddStoryMission(string n)
 	{
-		Mission[] array = Resources.LoadAll<Mission>("Prefabs/StaticMissions/");
-		foreach (Mission mission in array)
+		Mission[] missions = Resources.LoadAll<Mission>("Prefabs/StaticMissions/");
+		foreach (Mission mission in missions)
 		{
 			if ((bool)mission && mission.InternalName == n)
 			{
@@ -301,35 +301,35 @@ public class StoryProgression : MonoBehaviour
 		{
 			return;
 		}
-		List<StoryArc> list = new List<StoryArc>();
-		list.AddRange(_inProgressStoryArcs);
-		// list2 holds completed plus in-progress arcs so the distributor can skip arcs already
+		List<StoryArc> inProgressArcs = new List<StoryArc>();
+		inProgressArcs.AddRange(_inProgressStoryArcs);
+		// usedArcs holds completed plus in-progress arcs so the distributor can skip arcs already
 		// used.
-		List<StoryArc> list2 = new List<StoryArc>(_completedStoryArcs);
-		list2.AddRange(list);
+		List<StoryArc> usedArcs = new List<StoryArc>(_completedStoryArcs);
+		usedArcs.AddRange(inProgressArcs);
 		StoryArc storyArc;
 		// Chance to add another arc falls as the list fills: with 2 of 5 in progress it is 1 - 2/5
 		// = 0.6. Stops early when no new arc is found.
-		while (list.Count < MAX_ARCS_IN_PROGRESS && UnityEngine.Random.value < 1f - (float)list.Count / MAX_ARCS_IN_PROGRESS)
+		while (inProgressArcs.Count < MAX_ARCS_IN_PROGRESS && UnityEngine.Random.value < 1f - (float)inProgressArcs.Count / MAX_ARCS_IN_PROGRESS)
 		{
-			storyArc = StoryArcDistributor.GetNewArc(mission, list2);
+			storyArc = StoryArcDistributor.GetNewArc(mission, usedArcs);
 			if (storyArc == null)
 			{
 				break;
 			}
-			list.Add(storyArc);
-			list2.Add(storyArc);
+			inProgressArcs.Add(storyArc);
+			usedArcs.Add(storyArc);
 		}
-		List<StoryArc> list3 = new List<StoryArc>();
+		List<StoryArc> chosenArcs = new List<StoryArc>();
 		// Same falloff for picking arcs: the first pick is certain (1 - 0/5), the second has 0.8
 		// chance, and picks stop when the list runs out.
-		while ((UnityEngine.Random.value < 1f - (float)list3.Count / MAX_ARCS_IN_PROGRESS) && list.Count > 0)
+		while ((UnityEngine.Random.value < 1f - (float)chosenArcs.Count / MAX_ARCS_IN_PROGRESS) && inProgressArcs.Count > 0)
 		{
-			int index = UnityEngine.Random.Range(0, list.Count);
-			list3.Add(list[index]);
-			list.RemoveAt(index);
+			int index = UnityEngine.Random.Range(0, inProgressArcs.Count);
+			chosenArcs.Add(inProgressArcs[index]);
+			inProgressArcs.RemoveAt(index);
 		}
-		foreach (StoryArc item in list3)
+		foreach (StoryArc item in chosenArcs)
 		{
 			item.SpawnNextEvent(GetStoryArcResults(item.Title), mission.GetMap());
 		}
@@ -347,15 +347,15 @@ public class StoryProgression : MonoBehaviour
 		}
 		// Arrays are replaced, not resized, so arrays handed out earlier by GetStoryArcResults
 		// keep the old history.
-		int[] array = new int[_progress[storyArcTitle].Length + 1];
+		int[] history = new int[_progress[storyArcTitle].Length + 1];
 		for (int i = 0; i < _progress[storyArcTitle].Length; i++)
 		{
-			array[i] = _progress[storyArcTitle][i];
+			history[i] = _progress[storyArcTitle][i];
 		}
-		array[array.Length - 1] = result;
-		_progress[storyArcTitle] = array;
+		history[history.Length - 1] = result;
+		_progress[storyArcTitle] = history;
 		StoryArc storyArc = StoryArcDistributor.GetStoryArc(storyArcTitle);
-		if (storyArc.NextEvent(new List<int>(array)) == null)
+		if (storyArc.NextEvent(new List<int>(history)) == null)
 		{
 			// A repeatable arc loses its history so it can start again; any other arc is recorded
 			// as completed.
@@ -468,8 +468,8 @@ public class StoryProgression : MonoBehaviour
 	public virtual List<Mission> GetCompletedMissions()
 	{
 		List<Mission> list = new List<Mission>();
-		Mission[] array = Resources.LoadAll<Mission>("Prefabs/StaticMissions");
-		foreach (Mission staticMission in array)
+		Mission[] missions = Resources.LoadAll<Mission>("Prefabs/StaticMissions");
+		foreach (Mission staticMission in missions)
 		{
 			if (_completedMissionNames.Contains(staticMission.InternalName))
 			{
@@ -544,11 +544,10 @@ public class StoryProgression : MonoBehaviour
 	public virtual void Deserialize(object dataObject)
 	{
 		StoryProgressionData storyProgressionData = dataObject as StoryProgressionData;
-		Mission[] array = Resources.LoadAll<Mission>("Prefabs/StaticMissions");
+		Mission[] missions = Resources.LoadAll<Mission>("Prefabs/StaticMissions");
 		foreach (string availableMissionName in storyProgressionData.AvailableMissionNames)
 		{
-			Mission[] array2 = array;
-			foreach (Mission mission in array2)
+			foreach (Mission mission in missions)
 			{
 				// Every prefab whose InternalName matches is added, so duplicate names add more
 				// than one entry.
