@@ -27,7 +27,7 @@ public class PopupMessage : MonoBehaviour
 
 	public virtual void SetIsHacking( bool hacking )
 	{
-		// Sorting order 3 puts the popup canvas above, 2 below; the local simply names which hacking
+		// Sorting order 3 puts the popup canvas above, 2 below; the local simply names which flag
 		// value means hacking.
 		bool isHacking = true;
 
