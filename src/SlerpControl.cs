@@ -42,8 +42,7 @@ public class SlerpControl : MonoBehaviour
 
 	public virtual void SetBounce ()
 	{
-		var flag = (bool)this;
-		if (flag)
+		if ((bool)this)
 		{
 			base.transform.position = startLoc;
 			bounceStart = startLoc;
@@ -82,49 +81,42 @@ public class SlerpControl : MonoBehaviour
 	private float debugTimer;
 	public virtual void Update ()
 	{
-		SlerpControl current = this;
-		var flag = go;
-		if (flag)
+		if (go)
 		{
 			debugTimer += Time.deltaTime;
 			// The slerp pivots around the midpoint lowered by arc, so the path bows away from that
 			// pivot; a larger arc gives a flatter curve.
-			Vector3 vector = (bounceStart + bounceEnd) * 0.5f;
-			vector -= new Vector3(0, arc, 0);
-			var flag2 = DoArcJiggle;
-			if (flag2)
+			Vector3 pivot = (bounceStart + bounceEnd) * 0.5f;
+			pivot -= new Vector3(0, arc, 0);
+			if (DoArcJiggle)
 			{
 				arc += arcJiggle;
 				// Once arc leaves the range ArcMin to ArcMax the step points back into it, so it oscillates
 				// between them, overshooting by at most one step.
-				var flag3 = arc <= ArcMin || !(arc < ArcMax);
-				if (flag3)
+				if (arc <= ArcMin || !(arc < ArcMax))
 				{
 					arcJiggle = (arc <= ArcMin) ? Mathf.Abs(arcJiggle) : -Mathf.Abs(arcJiggle);
 				}
 			}
-			Vector3 vector2 = bounceStart - vector;
-			Vector3 vector3 = bounceEnd - vector;
+			Vector3 startOffset = bounceStart - pivot;
+			Vector3 endOffset = bounceEnd - pivot;
 			// derp runs from 0 to 1; at speed 2 the flight takes about half a second.
 			derp += Time.deltaTime * speed;
-			Vector3 vector4 = new Vector3(0,0,0);
-			vector4 = Vector3.Slerp (vector2, vector3, derp);
-			vector4 += vector;
-			var flag4 = lookAtPosition;
-			if (flag4)
+			Vector3 position = new Vector3(0,0,0);
+			position = Vector3.Slerp (startOffset, endOffset, derp);
+			position += pivot;
+			if (lookAtPosition)
 			{
-				base.gameObject.transform.LookAt(vector4);
+				base.gameObject.transform.LookAt(position);
 			}
-			base.transform.position = vector4;
+			base.transform.position = position;
 			// Reaching 1 stops motion before the delayed Complete runs, so Complete starts only
 			// once per flight.
-			var flag5 = !(derp < 1);
-			if (flag5)
+			if (!(derp < 1))
 			{
 				derp = 0;
-				StartCoroutine(current.Complete());
-				var flag6 = flipArcOnComplete;
-				if (flag6)
+				StartCoroutine(Complete());
+				if (flipArcOnComplete)
 				{
 					arc = -arc;
 				}
@@ -141,8 +133,7 @@ public class SlerpControl : MonoBehaviour
 	private IEnumerator Complete ()
 	{
 		yield return new WaitForSeconds(completeDelay);
-		var flag = printCompleteTime;
-		if (flag)
+		if (printCompleteTime)
 		{
 			MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(base.gameObject, " complete: "), debugTimer));
 		}
@@ -151,41 +142,35 @@ public class SlerpControl : MonoBehaviour
 		{
 			MusicPlayer.GetInstance().PlayUiSound(SFX_arrivalEvent);
 		}
-		var flag2 = (bool)completeParticle;
-		if (flag2)
+		if ((bool)completeParticle)
 		{
 			GameObject impact = UnityEngine.Object.Instantiate(completeParticle, base.transform.position, Quaternion.identity);
 			// Impact effects are parented to the battle box, so CombatManager must exist when one
 			// is set.
 			impact.transform.parent = CombatManager.GetInstance().BattleBox.transform;
 		}
-		var flag3 = sendActivateMessage;
-		if (flag3)
+		if (sendActivateMessage)
 		{
 			base.gameObject.SendMessage("SM_Activate", SendMessageOptions.DontRequireReceiver);
 		}
-		var flag4 = (bool)Listener;
-		if (flag4)
+		if ((bool)Listener)
 		{
 			Listener.SendMessage("SM_SlerpControlComplete", this, SendMessageOptions.DontRequireReceiver);
 		}
-		var flag5 = debugLoop;
-		if (flag5)
+		if (debugLoop)
 		{
 			base.transform.position = startLoc;
 			go = true;
 		}
 		else
 		{
-			var flag6 = destroyOnComplete;
-			if (flag6)
+			if (destroyOnComplete)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
 			else
 			{
-				var flag7 = disableOnComplete;
-				if (flag7)
+				if (disableOnComplete)
 				{
 					base.gameObject.SetActive(false);
 				}

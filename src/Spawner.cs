@@ -26,8 +26,7 @@ public class Spawner : MonoBehaviour
 
 	public virtual void Start ()
 	{
-		var flag = !activateOnAwake;
-		if (flag)
+		if (!activateOnAwake)
 		{
 			DoSpawn();
 		}
@@ -41,63 +40,52 @@ public class Spawner : MonoBehaviour
 	public virtual void DoSpawn ()
 	{
 		rando = new UnityEngine.Random();
-		var flag = (bool)Game.GetInstance() && (bool)Game.GetMission();
-		if (flag)
+		if ((bool)Game.GetInstance() && (bool)Game.GetMission())
 		{
 			float seed = Game.GetMission().GetMissionSeed();
 			Vector3 position = base.transform.position;
 			seed += position.x + position.y + position.z;
 			UnityEngine.Random.seed = (int)seed;
 		}
-		var flag2 = (bool)indicator;
-		if (flag2)
+		if ((bool)indicator)
 		{
 			UnityEngine.Object.Destroy(indicator);
 		}
-		var flag3 = (bool)helper;
-		if (flag3)
+		if ((bool)helper)
 		{
 			UnityEngine.Object.Destroy(helper);
 		}
-		var flag4 = UnityScript.Lang.Extensions.get_length(randomObject) > 0;
-		if (flag4)
+		if (UnityScript.Lang.Extensions.get_length(randomObject) > 0)
 		{
 			// A non-empty randomObject always replaces the assigned object.
 			@object = randomObject[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(randomObject))];
 		}
 		// Range 1 to 100 excludes 100, giving rolls 1 to 99, so SpawnChance 99 or more always
 		// spawns.
-		var flag5 = (bool)@object && UnityEngine.Random.Range(1, 100) <= SpawnChance;
-		if (flag5)
+		if ((bool)@object && UnityEngine.Random.Range(1, 100) <= SpawnChance)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
-			var flag6 = (bool)gameObject;
-			if (flag6)
+			if ((bool)gameObject)
 			{
-				var flag7 = inheritRotation;
-				if (flag7)
+				if (inheritRotation)
 				{
 					gameObject.transform.localEulerAngles = base.transform.localEulerAngles;
 				}
-				var flag8 = attachToRoom;
-				if (flag8)
+				if (attachToRoom)
 				{
 					// attachToRoom needs a parent on the spawner.
 					gameObject.transform.SetParent(base.transform.parent.transform);
 				}
-				var flag9 = scaleObjectToOne;
-				if (flag9)
+				if (scaleObjectToOne)
 				{
 					gameObject.transform.localScale = Vector3.one;
 				}
-				int num = 0;
-				GameObject[] array = onSpawnDestroy;
-				for (int length = array.Length; num < length; num++)
+				int i = 0;
+				for (int length = onSpawnDestroy.Length; i < length; i++)
 				{
-					var flag10 = (bool)array[num];
-					if (flag10)
+					if ((bool)onSpawnDestroy[i])
 					{
-						UnityEngine.Object.Destroy(array[num]);
+						UnityEngine.Object.Destroy(onSpawnDestroy[i]);
 					}
 				}
 			}
@@ -111,22 +99,18 @@ public class Spawner : MonoBehaviour
 	/// </summary>
 	public virtual void TestSpawn ()
 	{
-		var flag = (bool)helper;
-		if (flag)
+		if ((bool)helper)
 		{
 			UnityEngine.Object.DestroyImmediate(helper);
 		}
-		var flag2 = (bool)indicator;
-		if (flag2)
+		if ((bool)indicator)
 		{
 			indicator.SetActive(false);
 		}
-		var flag3 = (bool)@object;
-		if (flag3)
+		if ((bool)@object)
 		{
 			helper = UnityEngine.Object.Instantiate(@object, base.transform.position, Quaternion.identity);
-			var flag4 = inheritRotation;
-			if (flag4)
+			if (inheritRotation)
 			{
 				helper.transform.localEulerAngles = base.transform.localEulerAngles;
 			}
@@ -136,13 +120,11 @@ public class Spawner : MonoBehaviour
 
 	public virtual void ClearTest ()
 	{
-		var flag = (bool)helper;
-		if (flag)
+		if ((bool)helper)
 		{
 			UnityEngine.Object.DestroyImmediate(helper);
 		}
-		var flag2 = (bool)indicator;
-		if (flag2)
+		if ((bool)indicator)
 		{
 			indicator.SetActive(true);
 		}

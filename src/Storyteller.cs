@@ -826,11 +826,10 @@ public class Storyteller : MonoBehaviour
     //All the spawning of mini events
     public virtual MiniEvent GetMiniRobotEventFor(MapTheme m)
     {
-        bool flag = true;
         List<MiniEvent> temp = new List<MiniEvent>(); //Make a temp list
         foreach (MiniEvent e in miniRobotEvent) //iterate over all miniEvents in the storyteller
         {
-            if (e && e.isLive == flag && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
+            if (e && e.isLive == true && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
             {
                 temp.Add(e);                     //Sure? put it in our temp list we made at the start of this!
             }
@@ -838,8 +837,8 @@ public class Storyteller : MonoBehaviour
         if (temp.Count == 0) //If we have no valid Mini events we return null
             return null;
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        MiniEvent toReturn = temp[num]; //Get one of the MiniEvents in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        MiniEvent toReturn = temp[index]; //Get one of the MiniEvents in the list out to return.
         return toReturn; //Return it!
     }
 
@@ -856,8 +855,8 @@ public class Storyteller : MonoBehaviour
         if (temp.Count == 0) //If we have no valid Mini events we return null
             return null;
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        MiniEvent toReturn = temp[num]; //Get one of the MiniEvents in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        MiniEvent toReturn = temp[index]; //Get one of the MiniEvents in the list out to return.
         return toReturn; //Return it!
     }
 
@@ -881,19 +880,18 @@ public class Storyteller : MonoBehaviour
             return fallbackSecretDoorEvent;
         }
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        GameObject toReturn = temp[num]; //Get one of the events in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        GameObject toReturn = temp[index]; //Get one of the events in the list out to return.
         return toReturn; //Return it!
     }
 
     public virtual MiniEvent GetMiniWallEventFor(MapTheme m)
     {
-        bool flag = true;
         List<MiniEvent> temp = new List<MiniEvent>(); //Make a temp list
         MiniEvent toReturn = null;
         foreach (MiniEvent e in miniWallEvent) //iterate over all wallEvents in the storyteller
         {
-            if (e && e.isLive == flag && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
+            if (e && e.isLive == true && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
             {
                 toReturn = e;
                 // A maxPlacement of 0 or less means no cap. Otherwise the event stays a candidate
@@ -924,8 +922,8 @@ public class Storyteller : MonoBehaviour
         if (temp.Count == 0) //If we have no valid Mini events we return null
             return null;
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        toReturn = temp[num]; //Get one of the MiniEvents in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        toReturn = temp[index]; //Get one of the MiniEvents in the list out to return.
         // Only capped events are tracked. The count is raised here, after the pick, so only the
         // returned event uses up its allowance. For example, with maxPlacement 2 the third request
         // on a map skips it.
@@ -954,11 +952,10 @@ public class Storyteller : MonoBehaviour
 
     public virtual MiniEvent GetMiniHatchEventFor(MapTheme m)
     {
-        bool flag = true;
         List<MiniEvent> temp = new List<MiniEvent>(); //Make a temp list
         foreach (MiniEvent e in miniHatchEvent) //iterate over all hatchEvents in the storyteller
         {
-            if (e && e.isLive == flag && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
+            if (e && e.isLive == true && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
             {
                 temp.Add(e);                     //Sure? put it in our temp list we made at the start of this!
             }
@@ -966,8 +963,8 @@ public class Storyteller : MonoBehaviour
         if (temp.Count == 0) //If we have no valid Mini events we return null
             return null;
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        MiniEvent toReturn = temp[num]; //Get one of the MiniEvents in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        MiniEvent toReturn = temp[index]; //Get one of the MiniEvents in the list out to return.
         return toReturn; //Return it!
     }
     //static access anchors
@@ -1048,9 +1045,9 @@ public class Storyteller : MonoBehaviour
         return GetInstance().iGetFloorEvents();
     }
 
-    public static void SetIsLocked(bool flag)
+    public static void SetIsLocked(bool locked)
     {
-        GetInstance().iSetIsLocked(flag);
+        GetInstance().iSetIsLocked(locked);
     }
 
     public virtual void Init()
@@ -1247,11 +1244,10 @@ public class Storyteller : MonoBehaviour
 
     public virtual MiniEvent GetTerminalEventFor(MapTheme m)
     {
-        bool flag = true;
         List<MiniEvent> temp = new List<MiniEvent>(); //Make a temp list
         foreach (MiniEvent e in miniTerminalEvent) //iterate over all miniTerminalEvents in the storyteller
         {
-            if (e && e.isLive == flag && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
+            if (e && e.isLive == true && e.Themes.Contains(m)) //Can e be instantiated and has it the tag of the appropriate theme in the map?
             {
                 temp.Add(e);                     //Sure? put it in our temp list we made at the start of this!
             }
@@ -1259,8 +1255,8 @@ public class Storyteller : MonoBehaviour
         if (temp.Count == 0) //If we have no valid Mini events we return null
             return null;
         UseStorytellerSeed();
-        int num = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
-        MiniEvent toReturn = temp[num]; //Get one of the MiniEvents in the list out to return.
+        int index = Random.Range(0, temp.Count); // Get a random value between the 0 and the amount of items in the list.
+        MiniEvent toReturn = temp[index]; //Get one of the MiniEvents in the list out to return.
         return toReturn; //Return it!
     }
 
@@ -1611,12 +1607,12 @@ public class Storyteller : MonoBehaviour
     /// <summary>
     /// Lock state changes only when a PlayerControl was captured in Init.
     /// </summary>
-    private void iSetIsLocked(bool flag)
+    private void iSetIsLocked(bool locked)
     {
         if (playerScript)
         {
-            PlayerControl.SetIsLocked(flag);
-            playerScript.InEvent = flag;
+            PlayerControl.SetIsLocked(locked);
+            playerScript.InEvent = locked;
         }
     }
 

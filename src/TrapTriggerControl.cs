@@ -65,49 +65,49 @@ public class TrapTriggerControl : MonoBehaviour
 			TrapTrigger trapTrigger = (TrapTrigger)current;
 			if ((bool)trapTrigger)
 			{
-				bool flag = false;
-				IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(data.trapTriggerDatas);
-				while (enumerator2.MoveNext())
+				bool found = false;
+				IEnumerator dataEnumerator = UnityRuntimeServices.GetEnumerator(data.trapTriggerDatas);
+				while (dataEnumerator.MoveNext())
 				{
-					object current2 = enumerator2.Current;
-					if (!(current2 is TrapTriggerData))
+					object currentData = dataEnumerator.Current;
+					if (!(currentData is TrapTriggerData))
 					{
-						current2 = RuntimeServices.Coerce(current2, typeof(TrapTriggerData));
+						currentData = RuntimeServices.Coerce(currentData, typeof(TrapTriggerData));
 					}
-					TrapTriggerData trapTriggerData = (TrapTriggerData)current2;
+					TrapTriggerData trapTriggerData = (TrapTriggerData)currentData;
 					// Triggers are matched to saved data by GameObject name, so the "_ID_n" suffix
 					// added in SpawnTriggers must be the same on load as when saved.
 					if (trapTriggerData != null && trapTriggerData.trapTriggerTag == trapTrigger.gameObject.name)
 					{
-						flag = true;
+						found = true;
 						trapTrigger.LoadFrom(trapTriggerData);
 						UnityRuntimeServices.Update(enumerator, trapTrigger);
-						UnityRuntimeServices.Update(enumerator2, trapTriggerData);
+						UnityRuntimeServices.Update(dataEnumerator, trapTriggerData);
 						break;
 					}
 				}
 				// A live trigger with no saved entry is collected and disarmed below instead of
 				// being left armed.
-				if (!flag)
+				if (!found)
 				{
 					list.Add(trapTrigger);
 					UnityRuntimeServices.Update(enumerator, trapTrigger);
 				}
 			}
 		}
-		IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(list);
-		while (enumerator3.MoveNext())
+		IEnumerator unsavedEnumerator = UnityRuntimeServices.GetEnumerator(list);
+		while (unsavedEnumerator.MoveNext())
 		{
-			object current3 = enumerator3.Current;
-			if (!(current3 is TrapTrigger))
+			object currentUnsaved = unsavedEnumerator.Current;
+			if (!(currentUnsaved is TrapTrigger))
 			{
-				current3 = RuntimeServices.Coerce(current3, typeof(TrapTrigger));
+				currentUnsaved = RuntimeServices.Coerce(currentUnsaved, typeof(TrapTrigger));
 			}
-			TrapTrigger trapTrigger2 = (TrapTrigger)current3;
-			if ((bool)trapTrigger2)
+			TrapTrigger unsavedTrigger = (TrapTrigger)currentUnsaved;
+			if ((bool)unsavedTrigger)
 			{
-				trapTrigger2.SM_Disarmed();
-				UnityRuntimeServices.Update(enumerator3, trapTrigger2);
+				unsavedTrigger.SM_Disarmed();
+				UnityRuntimeServices.Update(unsavedEnumerator, unsavedTrigger);
 			}
 		}
 	}
@@ -174,7 +174,7 @@ public class TrapTriggerControl : MonoBehaviour
 		}
 	}
 
-	public virtual void Triggers_DoUpdate(bool flag)
+	public virtual void Triggers_DoUpdate(bool shouldUpdate)
 	{
 		// Triggers_DoUpdate needs myTrapTriggers to be set, either by SpawnTriggers or by
 		// LoadFrom.
@@ -191,7 +191,7 @@ public class TrapTriggerControl : MonoBehaviour
 				TrapTrigger trapTrigger = (TrapTrigger)current;
 				if ((bool)trapTrigger)
 				{
-					trapTrigger.SetDoUpdate(flag);
+					trapTrigger.SetDoUpdate(shouldUpdate);
 					UnityRuntimeServices.Update(enumerator, trapTrigger);
 				}
 			}
@@ -204,21 +204,20 @@ public class TrapTriggerControl : MonoBehaviour
 	/// </summary>
 	public virtual bool SpawnTriggers(TrapControl trap)
 	{
-		bool flag = false;
+		bool anyActive = false;
 		myTrap = trap;
 		// The back link lets the trap reach this control.
 		myTrap.myTrapTriggerControl = this;
 		myTrapTriggers = new List<TrapTrigger>();
 		triggerSpawners = GetComponentsInChildren<TrapTriggerSpawner>(true);
-		TrapTriggerSpawner[] array = triggerSpawners;
 		int i = 0;
-		int length = array.Length;
+		int length = triggerSpawners.Length;
 		while (i < length)
 		{
-			myTrapTriggers.Add(array[i].SpawnTrigger());
+			myTrapTriggers.Add(triggerSpawners[i].SpawnTrigger());
 			i++;
 		}
-		int num = 0;
+		int id = 0;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(myTrapTriggers);
 		while (enumerator.MoveNext())
 		{
@@ -232,25 +231,24 @@ public class TrapTriggerControl : MonoBehaviour
 			{
 				// Numbering counts only active triggers, e.g. three spawns with the second
 				// inactive give "_ID_0" and "_ID_1".
-				trapTrigger.gameObject.name = RuntimeServices.op_Addition(trapTrigger.gameObject.name, RuntimeServices.op_Addition("_ID_", num));
+				trapTrigger.gameObject.name = RuntimeServices.op_Addition(trapTrigger.gameObject.name, RuntimeServices.op_Addition("_ID_", id));
 				UnityRuntimeServices.Update(enumerator, trapTrigger);
-				num++;
+				id++;
 				trapTrigger.Init(this);
 				UnityRuntimeServices.Update(enumerator, trapTrigger);
-				flag = true;
+				anyActive = true;
 			}
 		}
-		isUsed = flag;
+		isUsed = anyActive;
 		// Spawners are cleaned up only after every trigger has been created and initialised.
-		TrapTriggerSpawner[] array2 = triggerSpawners;
 		int j = 0;
-		int length2 = array2.Length;
-		while (j < length2)
+		int count = triggerSpawners.Length;
+		while (j < count)
 		{
-			array2[j].CleanUp();
+			triggerSpawners[j].CleanUp();
 			j++;
 		}
-		return flag;
+		return anyActive;
 	}
 
 	public virtual void Reset()
