@@ -34,18 +34,18 @@ public class UI_CompareStats : MonoBehaviour
         // The returned item is treated as the one displaced. The stats read below are the ones the
         // character would have with the hovered item.
         oldItem = this.Character.Inventory.Equip( item, true, true );
-        int num2 = (int)Character.GetMinDamage();
-        int num3 = (int)Character.GetMaxDamage();
-        int num4 = (int)Character.GetAttackSpeed();
-        int num5 = (int)Character.GetAccuracy();
+        int minDamage = (int)Character.GetMinDamage();
+        int maxDamage = (int)Character.GetMaxDamage();
+        int attackSpeed = (int)Character.GetAttackSpeed();
+        int accuracy = (int)Character.GetAccuracy();
         // Crit is stored as a fraction and shown as a whole percent, e.g. 0.157 gives 16.
-        int num6 = (int) Mathf.Round(Character.GetCritChance() * 100 );
-        int num7 = (int)Character.GetMaxHealth();
-        float num8 = Character.GetDamageReduction();
-        int num9 = (int)Character.GetDodgeChance();
+        int critChance = (int) Mathf.Round(Character.GetCritChance() * 100 );
+        int maxHealth = (int)Character.GetMaxHealth();
+        float damageReduction = Character.GetDamageReduction();
+        int dodgeChance = (int)Character.GetDodgeChance();
         Item_Shield shield = this.Character.Inventory.GetShield();
-        int num10 = (int)Character.GetShieldMaxCapacity();
-        int num11 = (int)shield.DamageReduction;
+        int shieldCapacity = (int)Character.GetShieldMaxCapacity();
+        int shieldReduction = (int)shield.DamageReduction;
         // Equips the displaced item again, so every Get call after this returns the current stats.
         // The comparisons below rely on that.
         InventoryItem newItem = this.Character.Inventory.Equip( oldItem, true, true );
@@ -53,34 +53,34 @@ public class UI_CompareStats : MonoBehaviour
             newItem.transform.parent = transform;
         // Each block changes only stats that differ. It shows the would-be value and uses upColor
         // unless the value is lower than the current one.
-        if(statPanel.HealthText != null && num7 != Character.GetMaxHealth() )
+        if(statPanel.HealthText != null && maxHealth != Character.GetMaxHealth() )
         {
-            statPanel.HealthText.text = num7.ToString();
+            statPanel.HealthText.text = maxHealth.ToString();
             statPanel.HealthText.color = upColor;
             arrows[0].enabled = true;
-            if( num7 < Character.GetMaxHealth() )
+            if( maxHealth < Character.GetMaxHealth() )
             {                
                 statPanel.HealthText.color = downColor;
                 arrows[0].sprite = downArrow;
             }
         }
-        if(statPanel.damageText != null && num3 != Character.GetMaxDamage() )
+        if(statPanel.damageText != null && maxDamage != Character.GetMaxDamage() )
         {
-            statPanel.damageText.text = RuntimeServices.op_Addition( RuntimeServices.op_Addition( num2, " - " ), num3 );
+            statPanel.damageText.text = RuntimeServices.op_Addition( RuntimeServices.op_Addition( minDamage, " - " ), maxDamage );
             statPanel.damageText.color = upColor;
             arrows[1].enabled = true;
-            if( num3 < Character.GetMaxDamage() )
+            if( maxDamage < Character.GetMaxDamage() )
             {                
                 statPanel.damageText.color = downColor;
                 arrows[1].sprite = downArrow;
             }
         }
-        if(statPanel.critText != null && num6 != Mathf.Round(Character.GetCritChance() * 100 ) )
+        if(statPanel.critText != null && critChance != Mathf.Round(Character.GetCritChance() * 100 ) )
         {
-            statPanel.critText.text = RuntimeServices.op_Addition( num6, "%" );
+            statPanel.critText.text = RuntimeServices.op_Addition( critChance, "%" );
             statPanel.critText.color = upColor;
             arrows[2].enabled = true;
-            if( num6 < Mathf.Round(Character.GetCritChance() * 100 ) )
+            if( critChance < Mathf.Round(Character.GetCritChance() * 100 ) )
             {
                 statPanel.critText.color = downColor;
                 arrows[2].sprite = downArrow;
@@ -88,58 +88,58 @@ public class UI_CompareStats : MonoBehaviour
         }
         // Attack speed is in time units, so a larger value counts as worse. This is the only
         // comparison with the test reversed.
-        if(statPanel.speedText != null && num4 != Character.GetAttackSpeed() )
+        if(statPanel.speedText != null && attackSpeed != Character.GetAttackSpeed() )
         {
-            statPanel.speedText.text = RuntimeServices.op_Addition( num4, " TU" );
+            statPanel.speedText.text = RuntimeServices.op_Addition( attackSpeed, " TU" );
             statPanel.speedText.color = upColor;
             arrows[3].enabled = true;
-            if( num4 > Character.GetAttackSpeed() )
+            if( attackSpeed > Character.GetAttackSpeed() )
             {
                 statPanel.speedText.color = downColor;
                 arrows[3].sprite = downArrow;
             }
         }
-        if(statPanel.accuracyText != null && num5 != Character.GetAccuracy() )
+        if(statPanel.accuracyText != null && accuracy != Character.GetAccuracy() )
         {
-            statPanel.accuracyText.text = RuntimeServices.op_Addition( num5, "%" );
+            statPanel.accuracyText.text = RuntimeServices.op_Addition( accuracy, "%" );
             statPanel.accuracyText.color = upColor;
             arrows[4].enabled = true;
-            if( num5 < Character.GetAccuracy() )
+            if( accuracy < Character.GetAccuracy() )
             {
                 statPanel.accuracyText.color = downColor;
                 arrows[4].sprite = downArrow;
             }
         }
-        if(statPanel.reductionText != null && num8 != Character.GetDamageReduction() )
+        if(statPanel.reductionText != null && damageReduction != Character.GetDamageReduction() )
         {
-            // num8 is a fraction here, so the value is scaled by 100 and rounded. For
+            // damageReduction is a fraction here, so the value is scaled by 100 and rounded. For
             // example, 0.25 is shown as 25%.
-            statPanel.reductionText.text = RuntimeServices.op_Addition( Mathf.Round( (float)( num8 * 100 ) ), "%" );
+            statPanel.reductionText.text = RuntimeServices.op_Addition( Mathf.Round( (float)( damageReduction * 100 ) ), "%" );
             statPanel.reductionText.color = upColor;
             arrows[5].enabled = true;
-            if( num8 < Character.GetDamageReduction() )
+            if( damageReduction < Character.GetDamageReduction() )
             {
                 statPanel.reductionText.color = downColor;
                 arrows[5].sprite = downArrow;
             }
         }
-        if(statPanel.dodgeText != null && num9 != Character.GetDodgeChance() )
+        if(statPanel.dodgeText != null && dodgeChance != Character.GetDodgeChance() )
         {
-            statPanel.dodgeText.text = RuntimeServices.op_Addition( num9, "%" );
+            statPanel.dodgeText.text = RuntimeServices.op_Addition( dodgeChance, "%" );
             statPanel.dodgeText.color = upColor;
             arrows[6].enabled = true;
-            if( num9 < Character.GetDodgeChance() )
+            if( dodgeChance < Character.GetDodgeChance() )
             {
                 statPanel.dodgeText.color = downColor;
                 arrows[6].sprite = downArrow;
             }
         }
-        if(statPanel.shieldchargeText != null && num10 != Character.GetShieldMaxCapacity() )
+        if(statPanel.shieldchargeText != null && shieldCapacity != Character.GetShieldMaxCapacity() )
         {
-            statPanel.shieldchargeText.text = num10.ToString();
+            statPanel.shieldchargeText.text = shieldCapacity.ToString();
             statPanel.shieldchargeText.color = upColor;
             arrows[7].enabled = true;
-            if( num10 < Character.GetShieldMaxCapacity() )
+            if( shieldCapacity < Character.GetShieldMaxCapacity() )
             {
                 statPanel.shieldchargeText.color = downColor;
                 arrows[7].sprite = downArrow;
@@ -147,12 +147,12 @@ public class UI_CompareStats : MonoBehaviour
         }
         // The last block returns early instead of nesting. An unchanged shield value leaves arrow
         // 8 hidden.
-        if( !(statPanel.shieldText != null) || num11 == this.Character.Inventory.GetShield().DamageReduction )
+        if( !(statPanel.shieldText != null) || shieldReduction == this.Character.Inventory.GetShield().DamageReduction )
             return;
-        statPanel.shieldText.text = RuntimeServices.op_Addition( num11, " DMG" );
+        statPanel.shieldText.text = RuntimeServices.op_Addition( shieldReduction, " DMG" );
         statPanel.shieldText.color = upColor;
         arrows[8].enabled = true;
-        if( num11 >= this.Character.Inventory.GetShield().DamageReduction )
+        if( shieldReduction >= this.Character.Inventory.GetShield().DamageReduction )
             return;
         statPanel.shieldText.color = downColor;
         arrows[8].sprite = downArrow;

@@ -114,19 +114,19 @@ public class Ability_AegisMode : Ability
 		// The weapon cost is scaled and rounded to a multiple of 5 before _casterTuMod is added.
 		// For example, TUCost 40 and _tuMod 0.5 give 40/5*0.5 = 4, then 4*5 = 20, plus the caster
 		// modifier.
-		int val = (System.Int32)(UnityEngine.Mathf.Round((float)(_casterWeapon.TUCost / 5 * _tuMod)) * 5 + _casterTuMod);
+		int tuCost = (System.Int32)(UnityEngine.Mathf.Round((float)(_casterWeapon.TUCost / 5 * _tuMod)) * 5 + _casterTuMod);
 		// The result is floored at 5 so a negative caster modifier cannot make the ability free or
 		// negative.
-		if(val < 5)
+		if(tuCost < 5)
 		{
-			val = 5;
+			tuCost = 5;
 		}
-		return val;
+		return tuCost;
 	}
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		int num = -1;
-		num = GetTuCost();
+		int tuCost = -1;
+		tuCost = GetTuCost();
 		dmgMin = _casterWeapon.DamageMin;
 		dmgMax = _casterWeapon.DamageMax;
 		// The ability multiplier is applied first, then the caster bonus on top. For example,
@@ -137,7 +137,7 @@ public class Ability_AegisMode : Ability
 		dmgMax = dmgMax + dmgMax * _casterDmgMod;
 		hC = GetHitChance();
 		string hitString = GetHitString(hC);
-		tooltip.text_TU.text = num + " Time Units";
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = UnityEngine.Mathf.Round(dmgMin).ToString() + " - " + UnityEngine.Mathf.Round(dmgMax).ToString();
 		tooltip.SetDamageHeader("DAMAGE PER ATTACK");
@@ -155,7 +155,7 @@ public class Ability_AegisMode : Ability
 		// All mobs are targeted so the tooltip previews every enemy as a possible counterattack
 		// target.
 		TargetAllMobs();
-		return num;
+		return tuCost;
 	}
 	public override System.Collections.IEnumerator Execute()
 	{
@@ -175,28 +175,28 @@ public class Ability_AegisMode : Ability
 		PlaySound("event:/abilities/prototype/aegis_mode");
 		// Effects from a previous cast are removed before new ones are added. Without this,
 		// recasting would stack a second friendly effect on every ally.
-		System.Collections.IEnumerator e1 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(effects);
-		while (e1.MoveNext())
+		System.Collections.IEnumerator effectEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(effects);
+		while (effectEnumerator.MoveNext())
 		{
-			EFFECT_AegisModeTarget_Friendly aegisModeTarget_Friendly = (EFFECT_AegisModeTarget_Friendly)Boo.Lang.Runtime.RuntimeServices.Coerce(e1.Current, typeof(EFFECT_AegisModeTarget_Friendly));
+			EFFECT_AegisModeTarget_Friendly aegisModeTarget_Friendly = (EFFECT_AegisModeTarget_Friendly)Boo.Lang.Runtime.RuntimeServices.Coerce(effectEnumerator.Current, typeof(EFFECT_AegisModeTarget_Friendly));
 			if ((bool)aegisModeTarget_Friendly)
 			{
 				aegisModeTarget_Friendly.RemoveEffect();
-				UnityScript.Lang.UnityRuntimeServices.Update(e1, aegisModeTarget_Friendly);
+				UnityScript.Lang.UnityRuntimeServices.Update(effectEnumerator, aegisModeTarget_Friendly);
 			}
 		}
 		// The list is replaced rather than cleared, so EndAegisMode only sees this cast's effects.
 		effects = new System.Collections.Generic.List<EFFECT_AegisModeTarget_Friendly>();
-		System.Collections.IEnumerator e2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(_targets);
-		while (e2.MoveNext())
+		System.Collections.IEnumerator targetEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(_targets);
+		while (targetEnumerator.MoveNext())
 		{
-			Character character = (Character)Boo.Lang.Runtime.RuntimeServices.Coerce(e2.Current, typeof(Character));
+			Character character = (Character)Boo.Lang.Runtime.RuntimeServices.Coerce(targetEnumerator.Current, typeof(Character));
 			if ((bool)character && character.GetIsAlive())
 			{
 				// Every living mob gets a hidden, persistent marker. Only mobs also get the
 				// particle.
 				Effect effect = character.gameObject.AddComponent<Effect>();
-				UnityScript.Lang.UnityRuntimeServices.Update(e2, character);
+				UnityScript.Lang.UnityRuntimeServices.Update(targetEnumerator, character);
 				effect.isHidden = true;
 				effect.isPersistent = true;
 				if (character.GetIsMob())
@@ -213,38 +213,37 @@ public class Ability_AegisMode : Ability
 		// The caster is in this array too and gets the casterVersion of the effect instead of the
 		// ally text and shield.
 		Character[] playerAndNpcArray = CombatManagerScript.GetPlayerAndNpcArray();
-		int num2 = 0;
-		Character[] array = playerAndNpcArray;
-		for(int i1 = array.Length; num2 < i1; num2++)
+		int i = 0;
+		for(int len = playerAndNpcArray.Length; i < len; i++)
 		{
-			Character character2 = array[num2];
-			if((bool)character2)
+			Character character = playerAndNpcArray[i];
+			if((bool)character)
 			{
-				EFFECT_AegisModeTarget_Friendly aegisModeTarget_Friendly2 = character2.gameObject.AddComponent<EFFECT_AegisModeTarget_Friendly>();
-				aegisModeTarget_Friendly2.isPersistent = true;
-				aegisModeTarget_Friendly2.showAsBuff = true;
-				aegisModeTarget_Friendly2.display_name = "Aegis Mode";
-				if(character2 != _caster)
+				EFFECT_AegisModeTarget_Friendly friendlyEffect = character.gameObject.AddComponent<EFFECT_AegisModeTarget_Friendly>();
+				friendlyEffect.isPersistent = true;
+				friendlyEffect.showAsBuff = true;
+				friendlyEffect.display_name = "Aegis Mode";
+				if(character != _caster)
 				{
-					aegisModeTarget_Friendly2.display_description = "Watched over by " + _caster.GetName() + ".";
+					friendlyEffect.display_description = "Watched over by " + _caster.GetName() + ".";
 					if(PointsInvested() >= 2)
 					{
 						// The value is negated, so 0.3 is stored as -0.3, matching the negative
 						// dmgShield used for reductions.
-						aegisModeTarget_Friendly2.allyShield = -allyShield;
-						aegisModeTarget_Friendly2.display_description = aegisModeTarget_Friendly2.display_description + " Damage taken reduced " + UnityEngine.Mathf.Round((float)(allyShield * 100)) + "%.";
+						friendlyEffect.allyShield = -allyShield;
+						friendlyEffect.display_description = friendlyEffect.display_description + " Damage taken reduced " + UnityEngine.Mathf.Round((float)(allyShield * 100)) + "%.";
 					}
 				}
 				else
 				{
-					aegisModeTarget_Friendly2.display_description = "Watching over allies with an unblinking gaze.";
-					aegisModeTarget_Friendly2.casterVersion = true;
+					friendlyEffect.display_description = "Watching over allies with an unblinking gaze.";
+					friendlyEffect.casterVersion = true;
 				}
-				aegisModeTarget_Friendly2.reference = this;
+				friendlyEffect.reference = this;
 				// reference lets the effect call back into this ability, for example DoAegisAttack
 				// or EndAegisMode.
-				aegisModeTarget_Friendly2.Init(character2, _caster, 1, 1);
-				effects.Add(aegisModeTarget_Friendly2);
+				friendlyEffect.Init(character, _caster, 1, 1);
+				effects.Add(friendlyEffect);
 			}
 		}
 		Complete(0.1f);
@@ -270,11 +269,10 @@ public class Ability_AegisMode : Ability
 		// Mode.
 		Character[] playerAndNpcArray = CombatManagerScript.GetPlayerAndNpcArray();
 		Character character;
-		int num = 0;
-		Character[] array = playerAndNpcArray;
-		for(int i1 = array.Length; num < i1; num++)
+		int i = 0;
+		for(int len = playerAndNpcArray.Length; i < len; i++)
 		{
-			character = array[num];
+			character = playerAndNpcArray[i];
 			if((bool)character)
 			{
 				character.UpdateTab();
@@ -298,20 +296,19 @@ public class Ability_AegisMode : Ability
 		if(PointsInvested() >= 3)
 		{
 			// Each hit on the caster merges into one effect. Every existing effect tagged
-			// "PROTO_AEGIS_MODE" is summed into num and removed, then one combined effect is
+			// "PROTO_AEGIS_MODE" is summed into amount and removed, then one combined effect is
 			// added. For example, two earlier hits give -0.05 + -0.05 + -0.05 = -0.15 after the
 			// third.
-			float num = -dmgShield;
+			float amount = -dmgShield;
 			EFFECT_ModDamageTaken[] components = _caster.gameObject.GetComponents<EFFECT_ModDamageTaken>();
 			EFFECT_ModDamageTaken ui;
-			int num2 = 0;
-			EFFECT_ModDamageTaken[] array = components;
-			for(int i1 = array.Length; num2 < i1; num2++)
+			int i = 0;
+			for(int len = components.Length; i < len; i++)
 			{
-				ui = array[num2];
+				ui = components[i];
 				if((bool)ui && ui.internal_name == "PROTO_AEGIS_MODE")
 				{
-					num += ui.amount;
+					amount += ui.amount;
 					ui.RemoveEffect();
 				}
 			}
@@ -323,11 +320,11 @@ public class Ability_AegisMode : Ability
 			reduction.internal_name = "PROTO_AEGIS_MODE";
 			reduction.display_name = "Aegis Mode Shield";
 			reduction.isPersistent = true;
-			if(!(num <= 1f))
+			if(!(amount <= 1f))
 			{
-				num = 1f;
+				amount = 1f;
 			}
-			reduction.Init(_caster, _caster, num, 1);
+			reduction.Init(_caster, _caster, amount, 1);
 		}
 	}
 }
