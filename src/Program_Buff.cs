@@ -47,22 +47,21 @@ public class Program_Buff : Program_Generic
 	/// </summary>
 	public override int GetProgramDamage(float mod)
 	{
-		bool flag = true;
 		// PI is fetched lazily on first use, so this works before anything else has set it.
 		if (!(bool)PI)
 		{
 			PI = Game.GetPlayerInfo();
 		}
-		int num = (int)(PI.Progression.GetKey("HACK_AP") * mod);
-		if (BUFF_Barrier == flag)
+		int damage = (int)(PI.Progression.GetKey("HACK_AP") * mod);
+		if (BUFF_Barrier == true)
 		{
-			num = (int)(PI.Progression.GetKey("HACK_HP_MAX") * mod);
+			damage = (int)(PI.Progression.GetKey("HACK_HP_MAX") * mod);
 		}
-		if (num < 1)
+		if (damage < 1)
 		{
-			num = 1;
+			damage = 1;
 		}
-		return num;
+		return damage;
 	}
 
 	/// <summary>
@@ -162,8 +161,7 @@ public class Program_Buff : Program_Generic
 	/// </summary>
 	protected override void DoBuff()
 	{
-		bool flag = true;
-		if (BUFF_Ambush == flag)
+		if (BUFF_Ambush == true)
 		{
 			// Recasting Ambush on an existing Shadowfall only refreshes its duration. It does not
 			// create a second component.
@@ -182,32 +180,32 @@ public class Program_Buff : Program_Generic
 			eFFECT_Shadowfall.internal_name = "AMBUSH";
 			eFFECT_Shadowfall.Init();
 		}
-		else if (BUFF_ReduceDeceptionCooldowns == flag)
+		else if (BUFF_ReduceDeceptionCooldowns == true)
 		{
-			int num = 0;
+			int i = 0;
 			Ability[] equippedAbilities = _caster.Abilities.EquippedAbilities;
 			int length = equippedAbilities.Length;
-			while (num < length)
+			while (i < length)
 			{
 				// Skips empty slots and this program itself, so it never shortens its own
 				// cooldown.
-				if (!equippedAbilities[num] || equippedAbilities[num] == this || equippedAbilities[num].DamageType != ElementType.Deception)
+				if (!equippedAbilities[i] || equippedAbilities[i] == this || equippedAbilities[i].DamageType != ElementType.Deception)
 				{
-					num++;
+					i++;
 					continue;
 				}
 				// The reduction uses _dmgModAlt, while the Security variant below uses _dmgMod.
 				// The result is clamped at 0. Example: cooldown 2 minus 3 gives 0.
-				int num2 = (int)(equippedAbilities[num].CooldownRemaining() - _dmgModAlt);
-				if (num2 < 0)
+				int cooldown = (int)(equippedAbilities[i].CooldownRemaining() - _dmgModAlt);
+				if (cooldown < 0)
 				{
-					num2 = 0;
+					cooldown = 0;
 				}
-				equippedAbilities[num].SetCooldownRemaining(num2);
-				num++;
+				equippedAbilities[i].SetCooldownRemaining(cooldown);
+				i++;
 			}
 		}
-		else if (BUFF_Beguile == flag)
+		else if (BUFF_Beguile == true)
 		{
 			EFFECT_ModDodge eFFECT_ModDodge = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
 			// Dodge is passed as a whole percentage. Example: _dmgModAlt 0.15 gives 15. The
@@ -220,7 +218,7 @@ public class Program_Buff : Program_Generic
 			eFFECT_ModDodge.internal_name = "BEGUILE";
 			_caster.UpdateTab();
 		}
-		else if (BUFF_Amp == flag)
+		else if (BUFF_Amp == true)
 		{
 			EFFECT_ModCrit eFFECT_ModCrit = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
 			// Crit is passed as the raw fraction, unlike dodge, which is multiplied by 100.
@@ -232,12 +230,12 @@ public class Program_Buff : Program_Generic
 			eFFECT_ModCrit.internal_name = "AMP";
 			_caster.UpdateTab();
 		}
-		else if (BUFF_Setup == flag)
+		else if (BUFF_Setup == true)
 		{
 			// Counts the buffs the caster has now, before this cast adds any. Example: 2 buffs
 			// with _dmgMod 0.05 give crit 0.1, shown as 10%.
 			List<Effect> effects = _caster.GetEffects();
-			int num3 = 0;
+			int buffCount = 0;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(effects);
 			while (enumerator.MoveNext())
 			{
@@ -247,50 +245,50 @@ public class Program_Buff : Program_Generic
 					current = RuntimeServices.Coerce(current, typeof(Effect));
 				}
 				Effect effect = (Effect)current;
-				if ((bool)effect && effect.isBuff == flag)
+				if ((bool)effect && effect.isBuff == true)
 				{
-					num3++;
+					buffCount++;
 				}
 			}
 			// With no existing buffs, Setup adds nothing.
-			if (num3 > 0)
+			if (buffCount > 0)
 			{
-				EFFECT_ModCrit eFFECT_ModCrit2 = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
-				eFFECT_ModCrit2.Init(_caster, _caster, num3 * _dmgMod, _duration + 1);
-				eFFECT_ModCrit2.isBuff = true;
-				eFFECT_ModCrit2.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round(num3 * _dmgMod * 100f)) + "%.";
-				eFFECT_ModCrit2.elementType = ElementType.Deception;
-				eFFECT_ModCrit2.display_name = GetName() + " Crit";
-				EFFECT_ModDodge eFFECT_ModDodge2 = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
-				eFFECT_ModDodge2.Init(_caster, _caster, Mathf.Round(num3 * _dmgModAlt * 100f), _duration + 1);
-				eFFECT_ModDodge2.isBuff = true;
-				eFFECT_ModDodge2.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round(num3 * _dmgModAlt * 100f)) + "%.";
-				eFFECT_ModDodge2.elementType = ElementType.Deception;
-				eFFECT_ModDodge2.display_name = GetName() + " Evade";
+				EFFECT_ModCrit critEffect = _caster.gameObject.AddComponent<EFFECT_ModCrit>();
+				critEffect.Init(_caster, _caster, buffCount * _dmgMod, _duration + 1);
+				critEffect.isBuff = true;
+				critEffect.display_description = "Chance to Crit boosted " + Mathf.Abs(Mathf.Round(buffCount * _dmgMod * 100f)) + "%.";
+				critEffect.elementType = ElementType.Deception;
+				critEffect.display_name = GetName() + " Crit";
+				EFFECT_ModDodge dodgeEffect = _caster.gameObject.AddComponent<EFFECT_ModDodge>();
+				dodgeEffect.Init(_caster, _caster, Mathf.Round(buffCount * _dmgModAlt * 100f), _duration + 1);
+				dodgeEffect.isBuff = true;
+				dodgeEffect.display_description = "Chance to Evade boosted " + Mathf.Abs(Mathf.Round(buffCount * _dmgModAlt * 100f)) + "%.";
+				dodgeEffect.elementType = ElementType.Deception;
+				dodgeEffect.display_name = GetName() + " Evade";
 				_caster.UpdateTab();
 			}
 		}
-		else if (BUFF_ReduceSecurityCooldowns == flag)
+		else if (BUFF_ReduceSecurityCooldowns == true)
 		{
-			int num4 = 0;
-			Ability[] equippedAbilities2 = _caster.Abilities.EquippedAbilities;
-			int length2 = equippedAbilities2.Length;
-			while (num4 < length2)
+			int i = 0;
+			Ability[] equippedAbilities = _caster.Abilities.EquippedAbilities;
+			int length = equippedAbilities.Length;
+			while (i < length)
 			{
-				if ((bool)equippedAbilities2[num4] && equippedAbilities2[num4] != this && equippedAbilities2[num4].DamageType == ElementType.Security)
+				if ((bool)equippedAbilities[i] && equippedAbilities[i] != this && equippedAbilities[i].DamageType == ElementType.Security)
 				{
-					int num5 = (int)(equippedAbilities2[num4].CooldownRemaining() - _dmgMod);
-					if (num5 < 0)
+					int cooldown = (int)(equippedAbilities[i].CooldownRemaining() - _dmgMod);
+					if (cooldown < 0)
 					{
-						num5 = 0;
+						cooldown = 0;
 					}
-					UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Reduced cooldown of ", equippedAbilities2[num4].GetName()), " to "), num5));
-					equippedAbilities2[num4].SetCooldownRemaining(num5);
+					UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Reduced cooldown of ", equippedAbilities[i].GetName()), " to "), cooldown));
+					equippedAbilities[i].SetCooldownRemaining(cooldown);
 				}
-				num4++;
+				i++;
 			}
 		}
-		else if (BUFF_Barrier == flag)
+		else if (BUFF_Barrier == true)
 		{
 			// The barrier strength comes from GetProgramDamage, which uses HACK_HP_MAX because
 			// BUFF_Barrier is set.
@@ -304,7 +302,7 @@ public class Program_Buff : Program_Generic
 				component.barrierDuration = _duration;
 			}
 		}
-		else if (BUFF_Damage == flag)
+		else if (BUFF_Damage == true)
 		{
 			EFFECT_ModDamageCaused eFFECT_ModDamageCaused = _caster.gameObject.AddComponent<EFFECT_ModDamageCaused>();
 			eFFECT_ModDamageCaused.Init(_caster, _caster, _dmgMod, _duration + 1);
@@ -315,15 +313,15 @@ public class Program_Buff : Program_Generic
 		}
 		else
 		{
-			if (BUFF_Cleanse != flag)
+			if (BUFF_Cleanse != true)
 			{
 				return;
 			}
 			// Removes one debuff per point of _dmgMod, truncated. Example: 2.9 clears 2, and
 			// values below 1 clear none.
-			for (int num6 = (int)_dmgMod; num6 > 0; num6--)
+			for (int i = (int)_dmgMod; i > 0; i--)
 			{
-				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Clear #", num6));
+				UnityEngine.Debug.Log(RuntimeServices.op_Addition("Clear #", i));
 				_caster.CleanseDebuff();
 				_caster.UpdateTab();
 			}
