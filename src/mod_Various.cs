@@ -310,63 +310,63 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoThreat()
     {
-        EFFECT_ThreatBoost[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
-        float num = 0.0f;
-        foreach (EFFECT_ThreatBoost effectThreatBoost in components1)
+        EFFECT_ThreatBoost[] existing = this.attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ThreatBoost effectThreatBoost in existing)
         {
             if (effectThreatBoost.internal_name == this.gameObject.name)
             {
-                num += effectThreatBoost.threatMod;
+                stacked += effectThreatBoost.threatMod;
                 effectThreatBoost.RemoveEffect();
             }
         }
         // Example: two earlier stacks of 0.1 plus a threatMod of 0.1 give one effect of 0.3.
-        float threatMod = num + this.threatMod;
-        EFFECT_ThreatBoost component2 = this.attacker.gameObject.AddComponent<EFFECT_ThreatBoost>();
-        component2.internal_name = this.gameObject.name;
+        float threatMod = stacked + this.threatMod;
+        EFFECT_ThreatBoost component = this.attacker.gameObject.AddComponent<EFFECT_ThreatBoost>();
+        component.internal_name = this.gameObject.name;
         // A duration of zero or less is persistent, and only persistent effects get a generated
         // description.
         if (this.threatDuration <= 0)
         {
-            component2.isPersistent = true;
+            component.isPersistent = true;
             if ((double)threatMod > 0.0)
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
             else
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_threat;
-        component2.threatMod = threatMod;
-        component2.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
+        component.display_name = this.effect_display_name_threat;
+        component.threatMod = threatMod;
+        component.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
         if (threatParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     private void DoDodge()
     {
-        EFFECT_ModDodge[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDodge>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDodge efectModDodge in components1)
+        EFFECT_ModDodge[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDodge>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDodge efectModDodge in existing)
         {
             if (efectModDodge.internal_name == this.gameObject.name)
             {
-                num += efectModDodge.amount;
+                stacked += efectModDodge.amount;
                 efectModDodge.RemoveEffect();
             }
         }
-        float amount = num + this.dodgeMod;
-        EFFECT_ModDodge component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDodge>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dodgeMod;
+        EFFECT_ModDodge component = this.attacker.gameObject.AddComponent<EFFECT_ModDodge>();
+        component.internal_name = this.gameObject.name;
         if (this.dodgeDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", amount), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", amount), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dodge;
-        component2.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
+        component.display_name = this.effect_display_name_dodge;
+        component.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
         if (dodgeParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -374,9 +374,9 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoAccBoost()
     {
-        EFFECT_ModHitChance[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModHitChance>();
+        EFFECT_ModHitChance[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModHitChance>();
         int amount = 0;
-        foreach (EFFECT_ModHitChance modHitChance in components1)
+        foreach (EFFECT_ModHitChance modHitChance in existing)
         {
             if (modHitChance.internal_name == this.gameObject.name)
             {
@@ -385,18 +385,18 @@ public class Mod_Various : Mod
                 modHitChance.RemoveEffect();
             }
         }
-        int num = amount + this.accuracyBoost;
-        EFFECT_ModHitChance component2 = this.attacker.gameObject.AddComponent<EFFECT_ModHitChance>();
-        component2.internal_name = this.gameObject.name;
+        int total = amount + this.accuracyBoost;
+        EFFECT_ModHitChance component = this.attacker.gameObject.AddComponent<EFFECT_ModHitChance>();
+        component.internal_name = this.gameObject.name;
         if (this.accuracyDuration <= 0)
         {
-            component2.isPersistent = true;
-            // This text shows the single boost, not the stacked total in num.
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            // This text shows the single boost, not the stacked total.
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_accuracy;
-        component2.Init(this.attacker, this.attacker, num, this.accuracyDuration);
-        this.triggeredEffects.Add(component2);
+        component.display_name = this.effect_display_name_accuracy;
+        component.Init(this.attacker, this.attacker, total, this.accuracyDuration);
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -405,56 +405,56 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoDmgTaken()
     {
-        EFFECT_ModDamageTaken[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageTaken>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDamageTaken modDamageTaken in components1)
+        EFFECT_ModDamageTaken[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDamageTaken>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDamageTaken modDamageTaken in existing)
         {
             if (modDamageTaken.internal_name == this.gameObject.name)
             {
-                num += modDamageTaken.amount;
+                stacked += modDamageTaken.amount;
                 modDamageTaken.RemoveEffect();
             }
         }
-        float amount = num + this.dmgTaken;
-        EFFECT_ModDamageTaken component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageTaken>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dmgTaken;
+        EFFECT_ModDamageTaken component = this.attacker.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+        component.internal_name = this.gameObject.name;
         if (this.dmgTakenDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dmgTaken;
-        component2.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
+        component.display_name = this.effect_display_name_dmgTaken;
+        component.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
         if (dmgTakenParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     private void DoDmgBoost()
     {
-        EFFECT_ModDamageCaused[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageCaused>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDamageCaused modDamageCaused in components1)
+        EFFECT_ModDamageCaused[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDamageCaused>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDamageCaused modDamageCaused in existing)
         {
             if (modDamageCaused.internal_name == this.gameObject.name)
             {
-                num += modDamageCaused.amount;
+                stacked += modDamageCaused.amount;
                 modDamageCaused.RemoveEffect();
             }
         }
-        float amount = num + this.dmgBoost;
-        EFFECT_ModDamageCaused component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageCaused>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dmgBoost;
+        EFFECT_ModDamageCaused component = this.attacker.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+        component.internal_name = this.gameObject.name;
         if (this.dmgBoostDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", Mathf.Round(amount * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", Mathf.Round(amount * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dmgBoost;
-        component2.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
+        component.display_name = this.effect_display_name_dmgBoost;
+        component.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
         if (dmgBoostParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -463,32 +463,32 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoCritMod()
     {
-        EFFECT_ModCrit[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModCrit>();
-        float num1 = 0.0f;
-        float num2 = 0.0f;
-        foreach (EFFECT_ModCrit efectModCrit in components1)
+        EFFECT_ModCrit[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModCrit>();
+        float stackedCrit = 0.0f;
+        float stackedCritDmg = 0.0f;
+        foreach (EFFECT_ModCrit efectModCrit in existing)
         {
             if (efectModCrit.internal_name == this.gameObject.name)
             {
-                num1 += efectModCrit.amount;
-                num2 += efectModCrit.critDmgBoost;
+                stackedCrit += efectModCrit.amount;
+                stackedCritDmg += efectModCrit.critDmgBoost;
                 efectModCrit.RemoveEffect();
             }
         }
-        float amount = num1 + this.critMod;
-        float critDmgBoost = num2 + this.critDmgMod;
-        EFFECT_ModCrit component2 = this.attacker.gameObject.AddComponent<EFFECT_ModCrit>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stackedCrit + this.critMod;
+        float critDmgBoost = stackedCritDmg + this.critDmgMod;
+        EFFECT_ModCrit component = this.attacker.gameObject.AddComponent<EFFECT_ModCrit>();
+        component.internal_name = this.gameObject.name;
         if (this.critModDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_critMod;
-        component2.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
+        component.display_name = this.effect_display_name_critMod;
+        component.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
         if (critModParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -496,29 +496,29 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoTuMod()
     {
-        EFFECT_ModTuCosts[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModTuCosts>();
-        int num1 = 0;
-        foreach (EFFECT_ModTuCosts modTuCosts in components1)
+        EFFECT_ModTuCosts[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModTuCosts>();
+        int stacked = 0;
+        foreach (EFFECT_ModTuCosts modTuCosts in existing)
         {
             if (modTuCosts.internal_name == this.gameObject.name)
             {
-                num1 = (int)(num1 + modTuCosts.amount);
+                stacked = (int)(stacked + modTuCosts.amount);
                 modTuCosts.RemoveEffect();
             }
         }
-        int num2 = num1 + this.tuMod;
-        EFFECT_ModTuCosts component2 = this.attacker.gameObject.AddComponent<EFFECT_ModTuCosts>();
-        component2.internal_name = this.gameObject.name;
+        int total = stacked + this.tuMod;
+        EFFECT_ModTuCosts component = this.attacker.gameObject.AddComponent<EFFECT_ModTuCosts>();
+        component.internal_name = this.gameObject.name;
         if (this.tuModDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", Mathf.Abs(num2)), " for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", Mathf.Abs(total)), " for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_tuMod;
-        component2.Init(this.attacker, this.attacker, num2, this.tuModDuration);
+        component.display_name = this.effect_display_name_tuMod;
+        component.Init(this.attacker, this.attacker, total, this.tuModDuration);
         if (tuModParticle != null)
-            this.StartCoroutine(component2.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add(component2);
+            this.StartCoroutine(component.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -531,25 +531,25 @@ public class Mod_Various : Mod
         heal = healDuration <= 0.0 ? (int)Mathf.Round(attacker.hP_max * this.healAmount) : (int)Mathf.Round(attacker.hP_max * this.healAmount / this.healDuration);
         if (heal <= 1)
             return;
-        EFFECT_Heal[] components1 = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
-        EFFECT_Heal efectHeal1 = null;
-        foreach (EFFECT_Heal efectHeal2 in components1)
+        EFFECT_Heal[] existing = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
+        EFFECT_Heal merged = null;
+        foreach (EFFECT_Heal existingHeal in existing)
         {
             // Only a heal with the same tag and the same duration is merged into; then its amount
             // grows and Start is run again.
-            if (efectHeal2 != null && efectHeal2.internal_name == this.gameObject.name && efectHeal2.duration == this.healDuration)
+            if (existingHeal != null && existingHeal.internal_name == this.gameObject.name && existingHeal.duration == this.healDuration)
             {
-                efectHeal2.heal += heal;
-                efectHeal1 = efectHeal2;
-                efectHeal1.Start();
+                existingHeal.heal += heal;
+                merged = existingHeal;
+                merged.Start();
                 break;
             }
         }
-        if (efectHeal1 != null)
+        if (merged != null)
             return;
         EFFECT_Heal component = this.attacker.gameObject.AddComponent<EFFECT_Heal>();
         component.target = this.attacker;
-        bool flag = component.internal_name == this.gameObject.name;
+        bool sameName = component.internal_name == this.gameObject.name;
         component.heal = heal;
         component.isBuff = true;
         component.display_name = this.effect_display_name_heal;
