@@ -81,7 +81,6 @@ public class PressurePlate_Toggle : TrapTrigger_PressurePlate
 	/// </summary>
 	public virtual void Toggle()
 	{
-		PressurePlate_Toggle pressurePlate_Toggle = this;
 		mode = !mode;
 		if (!(bool)myMaterial)
 		{
@@ -92,7 +91,7 @@ public class PressurePlate_Toggle : TrapTrigger_PressurePlate
 			myMaterial.mainTexture = orangeTexture;
 			if (SendMessageOnOrange && orangeMessage != string.Empty)
 			{
-				pressurePlate_Toggle.On_Orange();
+				this.On_Orange();
 			}
 		}
 		else
@@ -100,7 +99,7 @@ public class PressurePlate_Toggle : TrapTrigger_PressurePlate
 			myMaterial.mainTexture = blueTexture;
 			if (SendMessageOnBlue && blueMessage != string.Empty)
 			{
-				pressurePlate_Toggle.On_Blue();
+				this.On_Blue();
 			}
 		}
 	}

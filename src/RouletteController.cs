@@ -43,7 +43,6 @@ public class RouletteController : MonoBehaviour
 
 	public virtual void Update()
 	{
-		RouletteController rouletteController = this;
 		timer += Time.deltaTime;
 		if (Input.GetKeyDown("space"))
 		{
@@ -72,7 +71,7 @@ public class RouletteController : MonoBehaviour
 				// The wheel's angle is read once it stops, then eased to the centre of its sector
 				// over one second.
 				settleRotation = wheelImage.transform.localEulerAngles.z;
-				rouletteController.CalculateTargetZ();
+				this.CalculateTargetZ();
 				slow = false;
 				settle = true;
 			}
@@ -91,7 +90,7 @@ public class RouletteController : MonoBehaviour
 				settledAngles.z = targetZ;
 				wheelImage.transform.localEulerAngles = settledAngles;
 				settle = false;
-				StartCoroutine(rouletteController.DoResult());
+				StartCoroutine(this.DoResult());
 			}
 		}
 	}

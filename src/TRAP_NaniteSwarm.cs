@@ -152,8 +152,7 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SM_PissedOffSwarm()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive())
+		if (this.SwarmIsActive())
 		{
 			this.SetState(TRAP_NaniteSwarm.NaniteStates.Angry);
 			base.UpdateCursor();
@@ -162,8 +161,7 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SM_HackedSwarm()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive())
+		if (this.SwarmIsActive())
 		{
 			// Random.Range with ints excludes the upper bound, so a hacked swarm heals 1 to 3
 			// times before dispersing.
@@ -192,7 +190,6 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SetState(TRAP_NaniteSwarm.NaniteStates state)
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		this.NaniteState = state;
 		TRAP_NaniteSwarm.NaniteStates naniteState = this.NaniteState;
 		if (naniteState != TRAP_NaniteSwarm.NaniteStates.Angry)
@@ -201,24 +198,24 @@ public class TRAP_NaniteSwarm : Trap
 			{
 				if (naniteState == TRAP_NaniteSwarm.NaniteStates.Friendly)
 				{
-					tRAPNaniteSwarm.ChangeSwarmName("Friendly Nanite Swarm");
-					tRAPNaniteSwarm.SetParticleColor(this.color_friendly);
+					this.ChangeSwarmName("Friendly Nanite Swarm");
+					this.SetParticleColor(this.color_friendly);
 					this.wanderChance = this.wanderChance_friendly;
 					this.pursuePlayer = false;
 				}
 			}
 			else
 			{
-				tRAPNaniteSwarm.ChangeSwarmName("Nanite Swarm");
-				tRAPNaniteSwarm.SetParticleColor(this.color_neutral);
+				this.ChangeSwarmName("Nanite Swarm");
+				this.SetParticleColor(this.color_neutral);
 				this.wanderChance = this.wanderChance_neutral;
 				this.pursuePlayer = false;
 			}
 		}
 		else
 		{
-			tRAPNaniteSwarm.ChangeSwarmName("Angry Nanite Swarm");
-			tRAPNaniteSwarm.SetParticleColor(this.color_angry);
+			this.ChangeSwarmName("Angry Nanite Swarm");
+			this.SetParticleColor(this.color_angry);
 			this.wanderChance = this.wanderChance_angry;
 			// The +1 makes angryMax inclusive; with the defaults anger lasts 3 to 8 turns away
 			// from the player.
@@ -374,12 +371,11 @@ public class TRAP_NaniteSwarm : Trap
 
 	public override void Update()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (!this.doUpdate)
 		{
 			return;
 		}
-		if (!tRAPNaniteSwarm.SwarmIsActive())
+		if (!this.SwarmIsActive())
 		{
 			return;
 		}
@@ -388,7 +384,7 @@ public class TRAP_NaniteSwarm : Trap
 		if (!this.DoDamageMode && this.myNode == this.playerNode)
 		{
 			this.DoDamageMode = true;
-			base.StartCoroutine(tRAPNaniteSwarm.DoDamage());
+			base.StartCoroutine(this.DoDamage());
 			this.isWandering = false;
 		}
 	}
@@ -399,13 +395,12 @@ public class TRAP_NaniteSwarm : Trap
 	/// </summary>
 	public virtual void DoUpdate()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (this.State == Trap.TrapState.Inactive)
 		{
 			return;
 		}
 		this.playerNode = PlayerControl.GetCurrentNavNode();
-		if (!tRAPNaniteSwarm.SwarmIsActive())
+		if (!this.SwarmIsActive())
 		{
 			return;
 		}
@@ -414,7 +409,7 @@ public class TRAP_NaniteSwarm : Trap
 			if (this.gameObject.activeInHierarchy)
 			{
 				this.DoDamageMode = true;
-				base.StartCoroutine(tRAPNaniteSwarm.DoDamage());
+				base.StartCoroutine(this.DoDamage());
 			}
 		}
 		else
@@ -426,13 +421,13 @@ public class TRAP_NaniteSwarm : Trap
 				{
 					if (naniteState == TRAP_NaniteSwarm.NaniteStates.Friendly)
 					{
-						tRAPNaniteSwarm.SetParticleColor(this.color_friendly);
+						this.SetParticleColor(this.color_friendly);
 						this.wanderChance = this.wanderChance_friendly;
 					}
 				}
 				else
 				{
-					tRAPNaniteSwarm.SetParticleColor(this.color_neutral);
+					this.SetParticleColor(this.color_neutral);
 					this.wanderChance = this.wanderChance_neutral;
 				}
 			}
@@ -450,7 +445,7 @@ public class TRAP_NaniteSwarm : Trap
 			// rolls and 100 always moves.
 			if (Random.Range(0, 100) <= this.wanderChance)
 			{
-				tRAPNaniteSwarm.Wander();
+				this.Wander();
 			}
 		}
 	}

@@ -77,31 +77,31 @@ public class TrapTriggerSpawner : MonoBehaviour {
 	/// onto the spawned camera, then the spawner's copy is removed.
 	/// </summary>
 	private bool Do_CamSetUp(){
-		TrapTrigger_Camera trapTrigger_Camera = base.gameObject.GetComponent<TrapTrigger_Camera>();
-		if (!trapTrigger_Camera) {
+		TrapTrigger_Camera spawnerCamera = base.gameObject.GetComponent<TrapTrigger_Camera>();
+		if (!spawnerCamera) {
 			Debug.LogError(this + " has no TrapTrigger_Camera component attached to the spawner - we cannot create a cam trap");
 			return false;
 		}
 		// Turns off updates on the spawner's camera before the checks, so it stays switched off
 		// even when setup fails.
-		trapTrigger_Camera.doUpdate = false;
-		TrapTrigger_Camera trapTrigger_Camera2 = this.assignedTrigger.GetComponent<TrapTrigger_Camera>();
-		if (!trapTrigger_Camera2) {
+		spawnerCamera.doUpdate = false;
+		TrapTrigger_Camera assignedCamera = this.assignedTrigger.GetComponent<TrapTrigger_Camera>();
+		if (!assignedCamera) {
 			Debug.LogError(this.assignedTrigger + " has no TrapTrigger_Camera component attached to the spawner - we cannot create a cam trap - THIS SHOULD NEVER HAPPEN!");
 			return false;
 		}
 		// A camera needs at least one node; with zero nodes no camera trap is made.
-		if (trapTrigger_Camera.Nodes.Count == 0) {
+		if (spawnerCamera.Nodes.Count == 0) {
 			Debug.LogError(this.assignedTrigger + " has no Nodes defined - we canoot make a cam trap!");
 			return false;
 		}
-		trapTrigger_Camera2.CopyNodes(trapTrigger_Camera);
-		trapTrigger_Camera2.lockTimeMax = trapTrigger_Camera.lockTimeMax;
-		trapTrigger_Camera2.huntTimeMax = trapTrigger_Camera.huntTimeMax;
-		trapTrigger_Camera2.ScanStyle = trapTrigger_Camera.ScanStyle;
-		trapTrigger_Camera2.SpawnMaker();
+		assignedCamera.CopyNodes(spawnerCamera);
+		assignedCamera.lockTimeMax = spawnerCamera.lockTimeMax;
+		assignedCamera.huntTimeMax = spawnerCamera.huntTimeMax;
+		assignedCamera.ScanStyle = spawnerCamera.ScanStyle;
+		assignedCamera.SpawnMaker();
 		// Removed last, after every value has been copied across.
-		trapTrigger_Camera.DestroyThis();
+		spawnerCamera.DestroyThis();
 		return true;
 	}
 

@@ -37,8 +37,7 @@ public class UIView_SaveMenu : UIView
 		// The directory is created first so the existence checks below run against a real folder.
 		Serializer.CreateDirectory(SavePath);
 		int i = 0;
-		UI_SaveSlot[] slots = Slots;
-		int length = slots.Length;
+		int length = Slots.Length;
 		while (i < length)
 		{
 			if (Serializer.FileExists(DataPath(i)))
@@ -107,8 +106,7 @@ public class UIView_SaveMenu : UIView
 	{
 		int index = default(int);
 		int i = 0;
-		UI_SaveSlot[] slots = Slots;
-		int length = slots.Length;
+		int length = Slots.Length;
 		while (i < length)
 		{
 			if (Slots[i] == _selectedSlot)
