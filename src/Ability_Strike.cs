@@ -80,7 +80,7 @@ public class Ability_Strike : Ability
     public override int GetTuCost()
     {
         Ability_Strike ability_Strike = this;
-        int num = 0;
+        int tuCost = 0;
         if (ability_Strike.NinjaStrikeCheck())
         {
             if (_casterWeapon.SubType == Item_Weapon.SubTypeCategory.Basic)
@@ -89,24 +89,24 @@ public class Ability_Strike : Ability
                 // rounding. TUCost / 5 is integer division, so the cost snaps down to a multiple
                 // of 5 first: TUCost 23, _tuMod 1, tuReduction 0.2 gives 4 * 0.8 = 3.2, rounded to
                 // 3, times 5 is 15, then _casterTuMod is added.
-                num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * (_tuMod - _tuMod * ninjaSpecial.tuReduction)) * 5 + _casterTuMod);
+                tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * (_tuMod - _tuMod * ninjaSpecial.tuReduction)) * 5 + _casterTuMod);
             }
             else
             {
-                num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+                tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
             }
         }
         else
         {
             // Same 5-unit rounding as above: TUCost 23 with _tuMod 1 gives 20 plus _casterTuMod.
-            num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+            tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
         }
         // Every strike costs at least 5 time units, even after negative caster modifiers.
-        if (num < 5)
+        if (tuCost < 5)
         {
-            num = 5;
+            tuCost = 5;
         }
-        return num;
+        return tuCost;
     }
 
     public override void AbilityIcon_Enable(AbilityIcon aI)
@@ -123,12 +123,11 @@ public class Ability_Strike : Ability
 
     public override int GetTooltip(FloatingTooltipController tooltip)
     {
-        bool flag = true;
         Ability_Strike ability_Strike = this;
         // The name is refreshed first so the psi branch below can override it for display.
         RefreshDisplayName();
-        int num = -1;
-        num = GetTuCost();
+        int tuCost = -1;
+        tuCost = GetTuCost();
         dmgMin = _casterWeapon.DamageMin;
         dmgMax = _casterWeapon.DamageMax;
         dmgMin *= _dmgMod;
@@ -165,7 +164,7 @@ public class Ability_Strike : Ability
         }
         hC = GetHitChance();
         string hitString = GetHitString(hC);
-        tooltip.text_TU.text = RuntimeServices.op_Addition(num.ToString(), " Time Units");
+        tooltip.text_TU.text = RuntimeServices.op_Addition(tuCost.ToString(), " Time Units");
         tooltip.text_title.text = _name;
         tooltip.text_damage.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Mathf.Round(dmgMin).ToString(), " - "), Mathf.Round(dmgMax).ToString());
         if (_casterWeapon.ShotCount > 1)
@@ -187,7 +186,7 @@ public class Ability_Strike : Ability
                 displayName = displayName.Replace("</color>", string.Empty);
             }
         }
-        if (ability_Strike.NinjaStrikeCheck() == flag)
+        if (ability_Strike.NinjaStrikeCheck())
         {
             if (_casterWeapon.SubType == Item_Weapon.SubTypeCategory.Heavy)
             {
@@ -210,7 +209,7 @@ public class Ability_Strike : Ability
             AbilityFail(_useReqMetText);
         }
         CombatTargetingScript.CreateElipse(_target, true);
-        return num;
+        return tuCost;
     }
 
     /// <summary>
@@ -220,10 +219,10 @@ public class Ability_Strike : Ability
     private string Extract(string text, string start, string end)
     {
         string result = null;
-        int num = text.IndexOf(start) + start.Length;
-        int num2 = text.IndexOf(end);
-        int length = num2 - num;
-        result = text.Substring(num, length);
+        int startIndex = text.IndexOf(start) + start.Length;
+        int endIndex = text.IndexOf(end);
+        int length = endIndex - startIndex;
+        result = text.Substring(startIndex, length);
         result = result.Trim();
         return result;
     }
@@ -371,8 +370,7 @@ public class Ability_Strike : Ability
             {
                 yield return new WaitForSeconds(shotTimer);
             }
-            int num = counter - 1;
-            counter = num;
+            counter--;
         }
 
         // Shield damage is applied once per attack, not per shot, and only if any shot hit.
@@ -393,10 +391,10 @@ public class Ability_Strike : Ability
             if (_casterWeapon.SubType == Item_Weapon.SubTypeCategory.Multishot)
             {
                 // Paired weapons roll 0 to cpMax_paired inclusive; a roll of 0 adds nothing.
-                int num2 = UnityEngine.Random.Range(0, ninjaSpecial.cpMax_paired + 1);
-                if (num2 > 0)
+                int comboPoints = UnityEngine.Random.Range(0, ninjaSpecial.cpMax_paired + 1);
+                if (comboPoints > 0)
                 {
-                    AddComboPoint(_target, _caster, num2);
+                    AddComboPoint(_target, _caster, comboPoints);
                 }
             }
         }

@@ -38,22 +38,21 @@ public class Ability_Twofer : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// Zero points uses the rank one numbers so the menu can preview them. Any value above 3
 		// matches no branch and keeps the previous stats.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			_dmgMod = 0.3f;
 			_duration = 2;
             this.improved = false;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			_dmgMod = 0.4f;
 			_duration = 3;
             this.improved = false;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			_dmgMod = 0.5f;
 			_duration = 4;
@@ -121,12 +120,12 @@ public class Ability_Twofer : Ability
 		// Integer division floors the weapon cost to a multiple of 5 before scaling. For a weapon
 		// cost of 42 with _tuMod 0.25, 42 / 5 gives 8, times 0.25 gives 2, and 2 * 5 gives 10,
 		// plus the caster modifier. The result is never below 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)

@@ -71,7 +71,6 @@ public class Ability_Upgrade : Ability
 
 	public override void CombatStart()
 	{
-		bool flag = true;
 		if (PointsInvested() <= 0)
 		{
 			return;
@@ -87,22 +86,21 @@ public class Ability_Upgrade : Ability
 		if ((bool)CombatManagerScript)
 		{
 			Character[] playerArray = CombatManagerScript.GetPlayerArray();
-			int num = 0;
-			Character[] array = playerArray;
-			int length = array.Length;
-			while (num < length)
+			int i = 0;
+			int length = playerArray.Length;
+			while (i < length)
 			{
 				// The cast assumes every slot in the player array is a PlayerCharacter. A null
 				// slot is skipped.
-				if ((bool)array[num] && (array[num] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Engineer)
+				if ((bool)playerArray[i] && (playerArray[i] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Engineer)
 				{
-					_caster = array[num];
+					_caster = playerArray[i];
 					break;
 				}
-				num++;
+				i++;
 			}
 		}
-		if ((bool)_caster && _caster.GetIsAlive() == flag)
+		if ((bool)_caster && _caster.GetIsAlive())
 		{
 			junkScript = _caster.gameObject.GetComponent<PASSIVE_EngineerJunk>();
 			junkScript.abil_upgrade = this;
@@ -120,22 +118,21 @@ public class Ability_Upgrade : Ability
 
 	public override void SetLeveledStats(int points)
 	{
-		int num = points;
 		// As in Twofer, zero points shows rank one values. Points above 3 leave the stats
 		// unchanged.
-		if (num == 0 || num == 1)
+		if (points == 0 || points == 1)
 		{
 			dmgBoost = 0.05f;
 			stackMax = 3;
 			dmgShield = 0.01f;
 		}
-		else if (num == 2)
+		else if (points == 2)
 		{
 			dmgBoost = 0.07f;
 			stackMax = 6;
 			dmgShield = 0.02f;
 		}
-		else if (num == 3)
+		else if (points == 3)
 		{
 			dmgBoost = 0.1f;
 			stackMax = 10;
@@ -197,12 +194,12 @@ public class Ability_Upgrade : Ability
 	{
 		// Same TU formula as Twofer. With _tuMod 1, a weapon cost of 42 gives 40 plus the caster
 		// modifier, with a minimum of 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
@@ -252,10 +249,9 @@ public class Ability_Upgrade : Ability
 		}
 		Character[] allies = CombatManagerScript.GetPlayerArray();
 		int i = 0;
-		Character[] array = allies;
-		for (int num = array.Length; i < num; i++)
+		for (int length = allies.Length; i < length; i++)
 		{
-			if (!array[i])
+			if (!allies[i])
 			{
 				continue;
 			}
@@ -264,7 +260,7 @@ public class Ability_Upgrade : Ability
 			// and a cap of 3, the result is 3. Old effects are removed so that only one remains
 			// per ally.
 			int stack = 1;
-			EFFECT_Upgrade[] effects = array[i].gameObject.GetComponents<EFFECT_Upgrade>();
+			EFFECT_Upgrade[] effects = allies[i].gameObject.GetComponents<EFFECT_Upgrade>();
 			EFFECT_Upgrade effect = null;
 			foreach (object item in effects)
 			{
@@ -281,11 +277,11 @@ public class Ability_Upgrade : Ability
 			{
 				stack = stackMax;
 			}
-			effect = array[i].gameObject.AddComponent<EFFECT_Upgrade>();
+			effect = allies[i].gameObject.AddComponent<EFFECT_Upgrade>();
 			effect.internal_name = "ENGINEER_UPGRADE";
 			effect.display_name = RuntimeServices.op_Addition("Upgrade ", TextFormatter.IntToNumeral(stack));
 			effect.caster = _caster;
-			effect.target = array[i];
+			effect.target = allies[i];
 			// Values scale linearly with the stack count. At rank 3 with 10 stacks, the result is
 			// a 100% damage boost and 30% damage reduction.
 			effect.dmgBoost = dmgBoost * stack;

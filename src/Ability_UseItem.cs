@@ -61,12 +61,12 @@ public class Ability_UseItem : Ability
                 return item_Consumable_Combat_Attack.GetTuCost(_casterTuMod);
             }
         }
-        int num = baseTuCost + _casterTuMod;
-        if (num < 5)
+        int tuCost = baseTuCost + _casterTuMod;
+        if (tuCost < 5)
         {
-            num = 5;
+            tuCost = 5;
         }
-        return num;
+        return tuCost;
     }
 
     public override int GetTooltip(FloatingTooltipController tooltip)

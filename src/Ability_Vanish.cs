@@ -190,9 +190,9 @@ public class Ability_Vanish : Ability
 
 	public override int GetTuCost()
 	{
-		int num = 5;
-		float num2 = _tuMod;
-		int num3 = 0;
+		int tuCost = 5;
+		float tuMod = _tuMod;
+		int tuCap = 0;
 		// IsStalking runs here on every cost query, which refreshes the cache that GetTooltip
 		// reads next.
 		if ((bool)_target && IsStalking(_target))
@@ -202,45 +202,44 @@ public class Ability_Vanish : Ability
 				// At 2 or more points, Stalk costs no more than the target's TU minus 5, floored
 				// at 0, so the caster lands before the target. Example: target at 12 TU and weapon
 				// cost 20 gives 7.
-				num3 = _target.GetTu();
-				num3 -= 5;
-				if (num3 < 0)
+				tuCap = _target.GetTu();
+				tuCap -= 5;
+				if (tuCap < 0)
 				{
-					num3 = 0;
+					tuCap = 0;
 				}
-				num2 = _stalkTuMod;
+				tuMod = _stalkTuMod;
 				// The weapon cost is integer-divided by 5 before scaling, so the result is a
 				// multiple of 5 plus the caster's modifier. Example: 23 TU gives 4, times 0.5 is
 				// 2, giving 10.
-				num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * num2) * 5f + _casterTuMod);
-				if (num < 0)
+				tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * tuMod) * 5f + _casterTuMod);
+				if (tuCost < 0)
 				{
-					num = 0;
+					tuCost = 0;
 				}
-				return (num3 >= num) ? num : num3;
+				return (tuCap >= tuCost) ? tuCost : tuCap;
 			}
-			num2 = _stalkTuMod;
+			tuMod = _stalkTuMod;
 		}
 		else
 		{
-			num2 = _tuMod;
+			tuMod = _tuMod;
 		}
-		num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * num2) * 5f + _casterTuMod);
+		tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * tuMod) * 5f + _casterTuMod);
 		// Outside the rank-2 Stalk path the cost never drops below 5. That path only floors at 0.
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{
-		bool flag = true;
-		int num = 5;
-		int num2 = GetComboPointsOnTarget(_target, _caster);
-         num = GetTuCost();
-		tooltip.text_TU.text = num + " Time Units";
+		int tuCost = 5;
+		int comboPoints = GetComboPointsOnTarget(_target, _caster);
+         tuCost = GetTuCost();
+		tooltip.text_TU.text = tuCost + " Time Units";
 		if (isStalking)
 		{
 			tooltip.text_title.text = _nameStalk;
@@ -279,27 +278,26 @@ public class Ability_Vanish : Ability
 			tooltip.text_special.text += " to this target. ";
 		}
 		tooltipCreated = tooltip;
-		if (HeavyWeaponCheck(_casterWeapon) == flag)
+		if (HeavyWeaponCheck(_casterWeapon))
 		{
 			AbilityFail(_useReqMetText);
 		}
 		// Vanish cannot be recast while in Stealth unless the target qualifies for Stalk.
-		if (!isStalking && _caster.GetIsVanish() == flag)
+		if (!isStalking && _caster.GetIsVanish())
 		{
 			AbilityFail("Already in Stealth");
 		}
 		CombatTargetingScript.CreateElipse(_target, true);
-		return num;
+		return tuCost;
 	}
 
 	public override bool RequirementsAreMet(Character caster, Character target)
 	{
-		bool flag = true;
 		_caster = caster;
 		// Called for its side effect. It sets isStalking and cp, which the check below and Execute
 		// rely on.
 		IsStalking(target);
-		if (!isStalking && _caster.GetIsVanish() == flag)
+		if (!isStalking && _caster.GetIsVanish())
 		{
 			return false;
 		}
@@ -339,25 +337,25 @@ public class Ability_Vanish : Ability
 		{
 			PlaySound("event:/abilities/cyber_ninja/stealth");
 			PlaySound("event:/abilities/cyber_ninja/stalk");
-			GameObject gameObject = null;
+			GameObject vanishEffect = null;
 			if (_caster.Gender == "Male")
 			{
-				gameObject = UnityEngine.Object.Instantiate(vanishMale);
+				vanishEffect = UnityEngine.Object.Instantiate(vanishMale);
             }
             else
 			{
-				gameObject = UnityEngine.Object.Instantiate(vanishFemale);
+				vanishEffect = UnityEngine.Object.Instantiate(vanishFemale);
 			}
-			if (!gameObject)
+			if (!vanishEffect)
 			{
 				// Falls back to the male prefab when the gendered one could not be instantiated.
-				gameObject = UnityEngine.Object.Instantiate(vanishMale);
+				vanishEffect = UnityEngine.Object.Instantiate(vanishMale);
 			}
-			if ((bool)gameObject && UnityEngine.Random.Range(0, 100) <= 50)
+			if ((bool)vanishEffect && UnityEngine.Random.Range(0, 100) <= 50)
 			{
-				Vector3 localScale = gameObject.transform.localScale;
+				Vector3 localScale = vanishEffect.transform.localScale;
 				localScale.x = -1f;
-				gameObject.transform.localScale = localScale;
+				vanishEffect.transform.localScale = localScale;
 			}
 			// Points are re-read just before they are consumed, so the bonus matches the current
 			// count. Example: 3 points at a 0.5 modifier gives a 1.5 damage boost.
@@ -377,10 +375,10 @@ public class Ability_Vanish : Ability
 			}
 			// This second effect sits on the caster and references the target's Stalked effect
 			// through removeThisEffect.
-			EFFECT_ModDamageTaken_Stalked eFFECT_ModDamageTaken_Stalked2 = _caster.gameObject.AddComponent<EFFECT_ModDamageTaken_Stalked>();
-			eFFECT_ModDamageTaken_Stalked2.caster = _caster;
-			eFFECT_ModDamageTaken_Stalked2.target = _caster;
-			eFFECT_ModDamageTaken_Stalked2.removeThisEffect = eFFECT_ModDamageTaken_Stalked;
+			EFFECT_ModDamageTaken_Stalked casterStalkedEffect = _caster.gameObject.AddComponent<EFFECT_ModDamageTaken_Stalked>();
+			casterStalkedEffect.caster = _caster;
+			casterStalkedEffect.target = _caster;
+			casterStalkedEffect.removeThisEffect = eFFECT_ModDamageTaken_Stalked;
 			sTEALTH = _caster.gameObject.GetComponent<EFFECT_Stealth>();
 			// Extending the existing Stealth is what "refresh Stealth" means. This assumes an
 			// EFFECT_Stealth is present, which IsStalking guarantees through GetIsVanish.

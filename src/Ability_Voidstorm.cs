@@ -233,8 +233,6 @@ public class Ability_Voidstorm : Ability
 
     public override IEnumerator Execute()
     {
-        // Execute compares GetIsAlive() against this flag, so only living mobs are struck.
-        bool flag = true;
         isExecutingVoidStorm = true;
         // The loop checks isExecutingVoidStorm, so the flag must be set before it starts or it
         // exits at once.
@@ -307,7 +305,7 @@ public class Ability_Voidstorm : Ability
                 {
                     if (_character)
                     {
-                        if (_character.GetIsAlive() == flag)
+                        if (_character.GetIsAlive())
                         {
                             distance = Vector3.Distance(strike.gameObject.transform.position, _character.transform.position);
                             // hitRange is both the jitter on the strike position and the hit

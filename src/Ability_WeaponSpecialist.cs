@@ -218,24 +218,24 @@ public class Ability_WeaponSpecialist : Ability
 	/// </summary>
 	public override int GetTuCost()
 	{
-		int num = 0;
+		int tuCost = 0;
 		if (_casterWeapon.Category == Item_Weapon.WeaponCategory.Pistol)
 		{
 			// TUCost / 5 is evaluated before the multiply, so if TUCost is an int it truncates
 			// first: 42 behaves like 40.
-			num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * pistol_tuMod) * 5 + _casterTuMod);
+			tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * pistol_tuMod) * 5 + _casterTuMod);
 		}
 		else
 		{
-			num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+			tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 		}
 		// Sets a floor of 5 TU, so a large negative caster modifier can never make the ability
 		// free or negative.
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public virtual int GetTuReduction()
@@ -399,12 +399,11 @@ public class Ability_WeaponSpecialist : Ability
 		if ((bool)CombatManagerScript)
 		{
 			Character[] playerArray = CombatManagerScript.GetPlayerArray();
-			Character[] array = playerArray;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < playerArray.Length; i++)
 			{
-				if ((bool)array[i] && (array[i] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Soldier)
+				if ((bool)playerArray[i] && (playerArray[i] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Soldier)
 				{
-					_caster = array[i];
+					_caster = playerArray[i];
 					break;
 				}
 			}
@@ -434,15 +433,15 @@ public class Ability_WeaponSpecialist : Ability
 		charges = 0;
 		if (PointsInvested() >= 3)
 		{
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_caster.GetDebuffs());
-			while (enumerator.MoveNext())
+			IEnumerator debuffEnumerator = UnityRuntimeServices.GetEnumerator(_caster.GetDebuffs());
+			while (debuffEnumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				Effect value = obj as Effect ?? (Effect)RuntimeServices.Coerce(obj, typeof(Effect));
-				if ((bool)value)
+				object debuffObject = debuffEnumerator.Current;
+				Effect debuff = debuffObject as Effect ?? (Effect)RuntimeServices.Coerce(debuffObject, typeof(Effect));
+				if ((bool)debuff)
 				{
-					value.Cleanse();
-					UnityRuntimeServices.Update(enumerator, value);
+					debuff.Cleanse();
+					UnityRuntimeServices.Update(debuffEnumerator, debuff);
 				}
 			}
 		}
@@ -471,17 +470,17 @@ public class Ability_WeaponSpecialist : Ability
 			{
                 MobsRightToLeft();
 			}
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(_targets);
-			while (enumerator2.MoveNext())
+			IEnumerator mobEnumerator = UnityRuntimeServices.GetEnumerator(_targets);
+			while (mobEnumerator.MoveNext())
 			{
-				object obj2 = enumerator2.Current;
-				Character value2 = obj2 as Character ?? (Character)RuntimeServices.Coerce(obj2, typeof(Character));
-				if ((bool)value2)
+				object mobObject = mobEnumerator.Current;
+				Character mob = mobObject as Character ?? (Character)RuntimeServices.Coerce(mobObject, typeof(Character));
+				if ((bool)mob)
 				{
-					_target = value2;
+					_target = mob;
 					// The target is set before CalculateCompleteDelay and DoWeaponAttack, which
 					// read _target.
-					UnityRuntimeServices.Update(enumerator2, value2);
+					UnityRuntimeServices.Update(mobEnumerator, mob);
 					_completeDelay = CalculateCompleteDelay();
 					DoWeaponAttack(_dmgMod, false);
 					yield return new WaitForSeconds(_completeDelay);
@@ -517,15 +516,15 @@ public class Ability_WeaponSpecialist : Ability
 			{
                 MobsRightToLeft();
 			}
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(_targets);
-			while (enumerator3.MoveNext())
+			IEnumerator mobEnumerator = UnityRuntimeServices.GetEnumerator(_targets);
+			while (mobEnumerator.MoveNext())
 			{
-				object obj3 = enumerator3.Current;
-				Character value3 = obj3 as Character ?? (Character)RuntimeServices.Coerce(obj3, typeof(Character));
-				if ((bool)value3)
+				object mobObject = mobEnumerator.Current;
+				Character mob = mobObject as Character ?? (Character)RuntimeServices.Coerce(mobObject, typeof(Character));
+				if ((bool)mob)
 				{
-					_target = value3;
-					UnityRuntimeServices.Update(enumerator3, value3);
+					_target = mob;
+					UnityRuntimeServices.Update(mobEnumerator, mob);
 					_completeDelay = CalculateCompleteDelay();
 					DoWeaponAttack(heavy_dmg, false);
 					yield return new WaitForSeconds(_completeDelay);

@@ -104,18 +104,18 @@ public class Ability_Whirlwind : Ability
 	{
 		// The weapon cost is integer-divided by 5 before doubling. Example: 23 TU gives 4, times 2
 		// is 8, giving 40, with a minimum of 5.
-		int num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
-		if (num < 5)
+		int tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5f + _casterTuMod);
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public override int GetTooltip(FloatingTooltipController tooltip)
 	{    
-        int num = -1;
-		num = GetTuCost();
+        int tuCost = -1;
+		tuCost = GetTuCost();
 
         dmgMin = _casterWeapon.DamageMin;
 		dmgMax = _casterWeapon.DamageMax;
@@ -128,7 +128,7 @@ public class Ability_Whirlwind : Ability
 		}
 		hC = GetHitChance();
 		string hitString = GetHitString(hC);
-		tooltip.text_TU.text = num + " Time Units";
+		tooltip.text_TU.text = tuCost + " Time Units";
 		tooltip.text_title.text = _name;
 		tooltip.text_damage.text = Mathf.Round(dmgMin) + " - " + Mathf.Round(dmgMax);
 		tooltip.text_hit.text = hitString;
@@ -142,7 +142,7 @@ public class Ability_Whirlwind : Ability
 			AbilityFail(_useReqMetText);
 		}
 
-		return num;
+		return tuCost;
 	}
 
 	public override IEnumerator Execute()
@@ -163,18 +163,16 @@ public class Ability_Whirlwind : Ability
 		Character[] mobArray = null;
 		mobArray = CombatManagerScript.GetMobArray();
 		int i = 0;
-		Character[] array = mobArray;
-		for (int length = array.Length; i < length; i++)
+		for (int length = mobArray.Length; i < length; i++)
 		{
-			CombatTargetingScript.CreateElipse(array[i], false);
-			validTargets.Push(array[i]);
+			CombatTargetingScript.CreateElipse(mobArray[i], false);
+			validTargets.Push(mobArray[i]);
 		}
 	}
 
 	private IEnumerator AoeAttack()
 	{
 		float damage = default(float);
-		bool flag = true;
 		int counter = _caster.Inventory.GetWeapon().ShotCount;
 		float shotTotal = counter;
 		float shotTimer = _caster.Inventory.GetWeapon().ShotDelay;
@@ -193,11 +191,11 @@ public class Ability_Whirlwind : Ability
 			_target = validTargets[random] as Character;
 			counter = _caster.Inventory.GetWeapon().ShotCount;
 			bool targetHit = false;
-			if (_target.GetIsAlive() == flag)
+			if (_target.GetIsAlive())
 			{
 				while (counter > 0)
 				{
-					if (CombatManagerScript.HitCheck(_caster, _target, _hitMod) == flag)
+					if (CombatManagerScript.HitCheck(_caster, _target, _hitMod))
 					{
 						ParticleManagerScript.CreatePlayerWeaponParticle(_caster, _target);
 						damage = UnityEngine.Random.Range(dmgMin, dmgMax);
@@ -226,7 +224,7 @@ public class Ability_Whirlwind : Ability
 					}
 				}
 				// A living target gains a Combo Point only if at least one of its own shots hit.
-				if (targetHit == flag)
+				if (targetHit)
 				{
 					AddComboPoint(_target, _caster, comboPointGain);
 				}
