@@ -180,23 +180,23 @@ public class ActiveAbilitySlotIcon : MonoBehaviour
     /// </summary>
     private Ability GetDroppedAbility(PointerEventData data)
     {
-        GameObject gameObject = data.pointerDrag;
-        if (gameObject == null)
+        GameObject dragged = data.pointerDrag;
+        if (dragged == null)
         {
             return null;
         }
-        UIAbility component = gameObject.GetComponent<UIAbility>();
-        if (component != null)
+        UIAbility uiAbility = dragged.GetComponent<UIAbility>();
+        if (uiAbility != null)
         {
-            return component.GetAbility();
+            return uiAbility.GetAbility();
         }
         else
         {
-            UIItem_Prog component2 = gameObject.GetComponent<UIItem_Prog>();
-            if (component2 != null)
+            UIItem_Prog uiProg = dragged.GetComponent<UIItem_Prog>();
+            if (uiProg != null)
             {
                 Debug.Log("Prog");
-                return component2.GetAbility();
+                return uiProg.GetAbility();
             }
             else
             {

@@ -154,7 +154,7 @@ public class BarrierGenerator : MonoBehaviour
         }
     }
 
-    private void Set(bool flag)
+    private void Set(bool blocked)
     {
         Init();
         if (nodeA)
@@ -165,25 +165,25 @@ public class BarrierGenerator : MonoBehaviour
             d = transform.position - nodeA.transform.position;
             d.y = 0;
             d.Normalize();
-            nodeA.SetBlockedMovement_Enter(d, flag);
-            nodeA.SetLinkDraw(flag);
+            nodeA.SetBlockedMovement_Enter(d, blocked);
+            nodeA.SetLinkDraw(blocked);
         }
         if (nodeB)
         {
             dalt = transform.position - nodeB.transform.position;
             dalt.y = 0;
             dalt.Normalize();
-            nodeB.SetBlockedMovement_Enter(dalt, flag);
-            nodeB.SetLinkDraw(flag);
+            nodeB.SetBlockedMovement_Enter(dalt, blocked);
+            nodeB.SetLinkDraw(blocked);
         }
         if (particle)
         {
             var em = particle.emission;
-            em.enabled = flag;
+            em.enabled = blocked;
         }
         if (anim)
         {
-            if (!flag)
+            if (!blocked)
             {
                 anim.Play("Unblock");
             }
@@ -191,7 +191,7 @@ public class BarrierGenerator : MonoBehaviour
             {
                 anim.Play("Block");
             }
-            anim.SetBool("isBlocked", flag);
+            anim.SetBool("isBlocked", blocked);
         }
         int i = 0;
         Light[] arr_light = lights;
@@ -199,18 +199,18 @@ public class BarrierGenerator : MonoBehaviour
         for (int count = arr_light.Length; i < count; i++)
         {
             Light elem = arr_light[i];
-            if (elem) elem.enabled = flag;
+            if (elem) elem.enabled = blocked;
         }
         int j = 0;
         GameObject[] arr_go = alsoEnable;
         for (int count = arr_go.Length; j < count; j++)
         {
             GameObject elem = arr_go[j];
-            if (elem) elem.SetActive(flag);
+            if (elem) elem.SetActive(blocked);
         }
         // Linked barriers follow this one's new state. Block and Unblock set isBlocking before
         // calling Set, so a cycle back to this barrier stops at their guard.
-        if (!flag)
+        if (!blocked)
         {
             int k = 0;
             BarrierGenerator[] arr_bg = alsoTrigger;
@@ -230,6 +230,6 @@ public class BarrierGenerator : MonoBehaviour
                 if (elem) elem.SM_BlockAlso();
             }
         }
-        isBlocking = flag;
+        isBlocking = blocked;
     }
 }

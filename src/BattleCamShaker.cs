@@ -55,8 +55,7 @@ public class BattleCamShaker : MonoBehaviour {
 	/// duration, intensity decays 5% per frame, so the decay speed depends on frame rate.
 	/// </summary>
 	public virtual void Update () {
-		bool statement1 = true;
-		if (triggered == statement1) {
+		if (triggered) {
 			triggered = false;
 			timer = 0;
 			_shakeDuration = 0;

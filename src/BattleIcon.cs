@@ -132,9 +132,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		offScreenHeight = yOffset + yHeight;
 	}
 
-	public virtual void ShowHealthWidget(bool flag)
+	public virtual void ShowHealthWidget(bool show)
 	{
-		if (flag)
+		if (show)
 		{
 			// A dead icon never shows its widget again. The widget is created lazily on the first
 			// show and registered with the targeting script, and later calls only toggle it.
@@ -172,10 +172,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 
 	public virtual void Init()
 	{
-		int num = 0;
-		Vector3 vector = gameObject.transform.localPosition;
-		vector.z = num;
-		Vector3 localPosition = gameObject.transform.localPosition = vector;
+		Vector3 localPosition = gameObject.transform.localPosition;
+		localPosition.z = 0;
+		gameObject.transform.localPosition = localPosition;
 		status_text.text = string.Empty;
 	}
 
@@ -270,12 +269,11 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 				}
 			}
 			Effect[] components = character.gameObject.GetComponents<Effect>();
-			int num = 0;
-			Effect[] array = components;
-			int num2 = array.Length;
-			while (num < num2)
+			int i = 0;
+			int length = components.Length;
+			while (i < length)
 			{
-				Effect effect = array[num];
+				Effect effect = components[i];
 				// Effects that are hidden or have an empty display_name never light an indicator.
 				// One effect can light several indicators.
 				if ((bool)effect && !effect.isHidden && !(effect.display_name == string.Empty))
@@ -312,7 +310,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 						debuffIcon.SetActive(true);
 					}
 				}
-				num++;
+				i++;
 			}
 		}
 	}
@@ -349,14 +347,14 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		}
 		if (shortList)
 		{
-			GameObject gameObject = shortList.gameObject;
-			Destroy(gameObject);
+			GameObject shortListObject = shortList.gameObject;
+			Destroy(shortListObject);
 		}
 		if ((bool)shortListPrefab)
 		{
-			GameObject gameObject2 = Instantiate(shortListPrefab.gameObject);
-			gameObject2.transform.SetParent(transform.parent, true);
-			shortList = gameObject2.GetComponent<UI_EffectShortList>();
+			GameObject newShortList = Instantiate(shortListPrefab.gameObject);
+			newShortList.transform.SetParent(transform.parent, true);
+			shortList = newShortList.GetComponent<UI_EffectShortList>();
 			shortList.Link(this);
 		}
 	}
@@ -365,8 +363,8 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 	{
 		if (shortList)
 		{
-			GameObject gameObject = shortList.gameObject;
-			Destroy(gameObject);
+			GameObject shortListObject = shortList.gameObject;
+			Destroy(shortListObject);
 		}
 		// The check for `this` guards against being called on a destroyed component, for example
 		// through OnDestroy or a pending Die call, before refreshing effects.
@@ -415,8 +413,8 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 				// refer to the same space for the slide to start where the icon is.
 				float x = Mathf.Lerp(storedX, targetX, lerp);
 				Vector2 anchoredPosition = trans.anchoredPosition;
-				float num2 = anchoredPosition.x = x;
-				Vector2 vector2 = trans.anchoredPosition = anchoredPosition;
+				anchoredPosition.x = x;
+				trans.anchoredPosition = anchoredPosition;
 				if (lerp < 1f)
 				{
 					// At 10 units per second the slide takes about 0.1 s. The overshoot past 1 is
@@ -425,10 +423,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 				}
 				if (lerp > 1f)
 				{
-					float num3 = targetX;
-					Vector2 anchoredPosition2 = trans.anchoredPosition;
-					float num4 = anchoredPosition2.x = num3;
-					Vector2 vector4 = trans.anchoredPosition = anchoredPosition2;
+					anchoredPosition = trans.anchoredPosition;
+					anchoredPosition.x = targetX;
+					trans.anchoredPosition = anchoredPosition;
 					lerp = 1f;
 					isMoving = false;
 				}
@@ -457,14 +454,12 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
     {
 	    if ((bool)trans)
 	    {
-		    int num = 0;
 		    Vector2 anchoredPosition = trans.anchoredPosition;
-		    float num2 = anchoredPosition.x = num;
-		    Vector2 vector2 = trans.anchoredPosition = anchoredPosition;
-		    num = 0;
-		    Vector2 anchoredPosition2 = trans.anchoredPosition;
-		    float num3 = anchoredPosition2.y = num;
-		    Vector2 vector4 = trans.anchoredPosition = anchoredPosition2;
+		    anchoredPosition.x = 0;
+		    trans.anchoredPosition = anchoredPosition;
+		    anchoredPosition = trans.anchoredPosition;
+		    anchoredPosition.y = 0;
+		    trans.anchoredPosition = anchoredPosition;
 	    }
 	    isMoving = false;
 	    lerp = 0f;
@@ -494,14 +489,14 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		{
 			float x = tX;
 			Vector2 anchoredPosition = trans.anchoredPosition;
-			float num = anchoredPosition.x = x;
-			Vector2 vector2 = trans.anchoredPosition = anchoredPosition;
+			anchoredPosition.x = x;
+			trans.anchoredPosition = anchoredPosition;
 		}
 	}
 
-	public virtual void SetIsMoving(bool flag)
+	public virtual void SetIsMoving(bool moving)
 	{
-		isMoving = flag;
+		isMoving = moving;
 		if (isMoving)
 		{
 			lerp = 0f;
@@ -528,10 +523,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 
 	public virtual void ResetMovement()
 	{
-		float num = storedX;
-		Vector3 vector = transform.localPosition;
-		float z = vector.x = num;
-		Vector3 localPosition = transform.localPosition = vector;
+		Vector3 localPosition = transform.localPosition;
+		localPosition.x = storedX;
+		transform.localPosition = localPosition;
 		lerp = 0f;
 		SetIsMoving(false);
 	}
@@ -625,13 +619,13 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 			me.SetBattleIcon(this);
 		}
 		// Elite is checked after rare, so an effect with both shows the elite background.
-		EFFECT_Rare component = character.gameObject.GetComponent<EFFECT_Rare>();
-		if ((bool)component && (bool)rareSprite)
+		EFFECT_Rare rareEffect = character.gameObject.GetComponent<EFFECT_Rare>();
+		if ((bool)rareEffect && (bool)rareSprite)
 		{
 			bg.sprite = rareSprite;
 		}
-		EFFECT_Elite component2 = character.gameObject.GetComponent<EFFECT_Elite>();
-		if ((bool)component2 && (bool)eliteSprite)
+		EFFECT_Elite eliteEffect = character.gameObject.GetComponent<EFFECT_Elite>();
+		if ((bool)eliteEffect && (bool)eliteSprite)
 		{
 			bg.sprite = eliteSprite;
 		}
@@ -656,9 +650,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		{
 			type_text.text = "<color=#D03536>ENEMY</color>";
 			name_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#D03536>", character.GetName()), "</color>");
-			if ((bool)component2 && component2.customEnemyType != string.Empty)
+			if ((bool)eliteEffect && eliteEffect.customEnemyType != string.Empty)
 			{
-				type_text.text = component2.customEnemyType;
+				type_text.text = eliteEffect.customEnemyType;
 			}
 		}
 		// The mob label is overwritten when the character is not a mob, and SUMMON overrides
@@ -668,8 +662,8 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 			type_text.text = "<color=#76ED39>ALLY</color>";
 			name_text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#72caee>", character.GetName()), "</color>");
 		}
-		EFFECT_Summoned component3 = character.gameObject.GetComponent<EFFECT_Summoned>();
-		if ((bool)component3)
+		EFFECT_Summoned summonedEffect = character.gameObject.GetComponent<EFFECT_Summoned>();
+		if ((bool)summonedEffect)
 		{
 			type_text.text = "<color=#e6fb39>SUMMON</color>";
 		}
@@ -710,11 +704,11 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		DoForceZero();
 	}
 
-	public virtual void SetStun(bool flag)
+	public virtual void SetStun(bool stunned)
 	{
 		if ((bool)status_text)
 		{
-			if (flag)
+			if (stunned)
 			{
 				status_text.text = "STUN";
 				status_text.gameObject.SetActive(true);
@@ -727,9 +721,9 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		}
 	}
 
-	public virtual void ShowTuBar(bool flag)
+	public virtual void ShowTuBar(bool show)
 	{
-		tu_text.gameObject.SetActive(flag);
+		tu_text.gameObject.SetActive(show);
 	}
 
 	public virtual void UpdateTuDisplay()
@@ -757,16 +751,16 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		return isAlive;
 	}
 
-	public virtual void SetIsAlive(bool flag)
+	public virtual void SetIsAlive(bool alive)
 	{
-		isAlive = flag;
+		isAlive = alive;
 		if (!isAlive && (bool)anim)
 		{
 			anim.Play("UI_BattleTab_Die");
 		}
 	}
 
-	public virtual void ToggleHighlight(bool flag)
+	public virtual void ToggleHighlight(bool on)
 	{
 		if (isLocked)
 		{
@@ -780,7 +774,7 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 			if (!CombatManagerScript) return;
 			if (!CombatManagerScript.PlayerCanAct()) return;
 			if (CombatManagerScript.GetIsInspecting()) return;
-			if (highlight != null && highlight.gameObject != null) highlight.gameObject.SetActive(flag);
+			if (highlight != null && highlight.gameObject != null) highlight.gameObject.SetActive(on);
 		}
 	}
 
@@ -795,14 +789,14 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 		else if (highlight != null && highlight.gameObject != null) highlight.gameObject.SetActive(t);
 	}
 
-	public virtual void ToggleElipse(bool flag)
+	public virtual void ToggleElipse(bool on)
 	{
 		if (isLocked) return;
 		if (!CombatManagerScript.PlayerCanAct()) return;
 		if (CombatManagerScript.GetIsInspecting()) return;
 		if ((bool)character)
 		{
-			if (flag)
+			if (on)
 			{
 				if (character.GetIsMob())
 				{
@@ -1074,11 +1068,11 @@ public class BattleIcon : UnityEngine.MonoBehaviour, IPointerClickHandler
 	    }
 	    // The warnings above do not return, so the code still tries to instantiate the pip and
 	    // parent it under the grid after logging.
-	    GameObject gameObject = Object.Instantiate(shieldPipPrefab);
-	    ShieldPipIcon component = gameObject.GetComponent<ShieldPipIcon>();
+	    GameObject pipObject = Object.Instantiate(shieldPipPrefab);
+	    ShieldPipIcon component = pipObject.GetComponent<ShieldPipIcon>();
 	    _shieldPipIcons.Add(component);
-	    gameObject.transform.SetParent(shieldGrid.transform, false);
-	    gameObject.transform.localScale = Vector3.one;
+	    pipObject.transform.SetParent(shieldGrid.transform, false);
+	    pipObject.transform.localScale = Vector3.one;
     }
 
     protected virtual void RemoveShieldPipIcon()

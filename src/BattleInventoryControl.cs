@@ -81,21 +81,19 @@ public class BattleInventoryControl : MonoBehaviour
 
     private void SetMobTargeting(bool f)
     {
-        var targetLenHolo = toggleImages;
         int i = 0;
-        for (int iter_length = targetLenHolo.Length; i < iter_length; ++i)
+        for (int iter_length = toggleImages.Length; i < iter_length; ++i)
         {
-            var image = targetLenHolo[i];
+            var image = toggleImages[i];
             if (image)
             {
                 image.enabled = f;
             }
         }
-        var targetLenHolo2 = toggleGameObjects;
-        int i2 = 0;
-        for (int iter_length = targetLenHolo2.Length; i2 < iter_length; ++i2)
+        int j = 0;
+        for (int iter_length = toggleGameObjects.Length; j < iter_length; ++j)
         {
-            var go = targetLenHolo2[i2];
+            var go = toggleGameObjects[j];
             if (go)
             {
                 go.SetActive(f);
@@ -159,7 +157,7 @@ public class BattleInventoryControl : MonoBehaviour
         {
             inventoryItems = _inventory.GetItems();
         }
-        List<InventoryItem> inventoryItems2 = new List<InventoryItem>();
+        List<InventoryItem> combatItems = new List<InventoryItem>();
         var iterator = inventoryItems.GetEnumerator();
         while (iterator.MoveNext())
         {
@@ -167,11 +165,11 @@ public class BattleInventoryControl : MonoBehaviour
             {
                 if (iconItem && iconItem.ValidForCombatUse())
                 {
-                    inventoryItems2.Add(iconItem);
+                    combatItems.Add(iconItem);
                 }
             }
         }
-        var enumerator = inventoryItems2.GetEnumerator();
+        var enumerator = combatItems.GetEnumerator();
         while (enumerator.MoveNext())
         {
             var item = enumerator.Current;
@@ -342,14 +340,13 @@ public class BattleInventoryControl : MonoBehaviour
         itemBlocker.SetActive(true);
         TargetPanel.SetActive(true);
         List<Character> characters = new List<Character>();
-        int i = mode;
-        if (i == 0)
+        if (mode == 0)
         {
             var playerAndNpcArray = cms.GetPlayerAndNpcArray();
-            int i2 = 0;
-            for (int iter_length = playerAndNpcArray.Length; i2 < iter_length; ++i2)
+            int i = 0;
+            for (int iter_length = playerAndNpcArray.Length; i < iter_length; ++i)
             {
-                var character = playerAndNpcArray[i2];
+                var character = playerAndNpcArray[i];
                 if (character)
                 {
                     characters.Add(character);
@@ -358,13 +355,13 @@ public class BattleInventoryControl : MonoBehaviour
         }
         else
         {
-            if (i == 1)
+            if (mode == 1)
             {
                 var mobArray = cms.GetMobArray();
-                int i3 = 0;
-                for (int iter_length = mobArray.Length; i3 < iter_length; ++i3)
+                int i = 0;
+                for (int iter_length = mobArray.Length; i < iter_length; ++i)
                 {
-                    var character = mobArray[i3];
+                    var character = mobArray[i];
                     if (character)
                     {
                         characters.Add(character);
@@ -451,7 +448,6 @@ public class BattleInventoryControl : MonoBehaviour
     /// </summary>
     public virtual void OpenBattleInventory()
     {
-        bool flag = true;
         BattleInventoryControl battleInventoryControl = this;
         if (_isOpen)
         {
@@ -508,8 +504,7 @@ public class BattleInventoryControl : MonoBehaviour
             battleInventoryControl.CancelItemUse();
             cms.SetInCombatInventory(true);
             _item_panel.SetActive(true);
-            // flag is always true here, so this is a plain check for hacking mode.
-            if (cms.GetIsHacking() == flag)
+            if (cms.GetIsHacking())
             {
                 _items = playerInfo.Inventory.DeckGetItems();
             }
@@ -618,9 +613,9 @@ public class BattleInventoryControl : MonoBehaviour
         return IsUsingItem;
     }
 
-    private void SetIsUsingItem(bool flag)
+    private void SetIsUsingItem(bool usingItem)
     {
-        IsUsingItem = flag;
+        IsUsingItem = usingItem;
     }
 
     /// <summary>

@@ -70,11 +70,11 @@ public class BattleOutro : UnityEngine.MonoBehaviour
 	private IEnumerator ShowProfilesOnDelay()
 	{
 		enabled = true;
-		var enumerator3 = Profiles.GetEnumerator();
+		var enumerator = Profiles.GetEnumerator();
 
-		while (enumerator3.MoveNext())
+		while (enumerator.MoveNext())
 		{
-			BattleOutroProfile ui = (BattleOutroProfile) enumerator3.Current;
+			BattleOutroProfile ui = (BattleOutroProfile) enumerator.Current;
 
 			if (ui)
 			{
@@ -140,11 +140,11 @@ public class BattleOutro : UnityEngine.MonoBehaviour
 	{
 		bool returnValue = true;
 
-		var enumerator5 = Profiles.GetEnumerator();
+		var enumerator = Profiles.GetEnumerator();
 
-		while (enumerator5.MoveNext())
+		while (enumerator.MoveNext())
 		{
-			BattleOutroProfile ui = (BattleOutroProfile) enumerator5.Current;
+			BattleOutroProfile ui = (BattleOutroProfile) enumerator.Current;
 
 			if (!ui.CountdownComplete())
 			{
@@ -157,11 +157,11 @@ public class BattleOutro : UnityEngine.MonoBehaviour
 
 	private void SkipCountdown()
 	{
-		var enumerator6 = Profiles.GetEnumerator();
+		var enumerator = Profiles.GetEnumerator();
 
-		while (enumerator6.MoveNext())
+		while (enumerator.MoveNext())
 		{
-			BattleOutroProfile ui = (BattleOutroProfile) enumerator6.Current;
+			BattleOutroProfile ui = (BattleOutroProfile) enumerator.Current;
 
 			ui.SkipCountdown();
 		}

@@ -50,18 +50,18 @@ public class BeamTrap : Trap {
 		this.myLasers = new List<Animator>();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(base.transform);
 		while (enumerator.MoveNext()) {
-			Transform transform = (Transform)enumerator.Current;
-			if (transform.name == "LaserTrap_Beam") {
-				this.myBeams.Add(transform.gameObject);
-				UnityRuntimeServices.Update(enumerator, transform);
-				if (transform.Find("LaserTrap_Laser")) {
-					this.myLasers.Add(transform.Find("LaserTrap_Laser").gameObject.GetComponent<Animator>());
-					UnityRuntimeServices.Update(enumerator, transform);
+			Transform child = (Transform)enumerator.Current;
+			if (child.name == "LaserTrap_Beam") {
+				this.myBeams.Add(child.gameObject);
+				UnityRuntimeServices.Update(enumerator, child);
+				if (child.Find("LaserTrap_Laser")) {
+					this.myLasers.Add(child.Find("LaserTrap_Laser").gameObject.GetComponent<Animator>());
+					UnityRuntimeServices.Update(enumerator, child);
 				}
 			}
-			if (transform.name == "LaserTrap_Light") {
-				this.myLight = transform.gameObject.GetComponent<Animator>();
-				UnityRuntimeServices.Update(enumerator, transform);
+			if (child.name == "LaserTrap_Light") {
+				this.myLight = child.gameObject.GetComponent<Animator>();
+				UnityRuntimeServices.Update(enumerator, child);
 			}
 		}
 	}
@@ -103,11 +103,11 @@ public class BeamTrap : Trap {
 	
 	public override void OnEnable(){
 		if (isActive) {
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(myLasers);
-			while (enumerator3.MoveNext()) {
-				Animator item = (Animator)enumerator3.Current;
+			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(myLasers);
+			while (enumerator.MoveNext()) {
+				Animator item = (Animator)enumerator.Current;
 				item.Play("Ignite");
-				UnityRuntimeServices.Update(enumerator3, item);
+				UnityRuntimeServices.Update(enumerator, item);
 			}
 			if (myLight) {
 				myLight.Play("Ignite");
@@ -119,26 +119,26 @@ public class BeamTrap : Trap {
 		if (this.State == Trap.TrapState.Active||this.State == Trap.TrapState.Triggered) {
 			this.isActive = true;
 			if (MP && FMOD_triggerSound != string.Empty) MP.PlaySound(FMOD_triggerSound,this.gameObject);
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(myBeams);
-			while (enumerator.MoveNext()) {
-				GameObject gameObject = (GameObject)enumerator.Current;
-				IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(gameObject.transform);
-				UnityRuntimeServices.Update(enumerator, gameObject);
-				while (enumerator2.MoveNext()) {
-					Transform transform = (Transform)enumerator2.Current;
-					if (transform.name == "LaserTrap_EmitterA" || transform.name == "LaserTrap_EmitterB") {
+			IEnumerator beamEnumerator = UnityRuntimeServices.GetEnumerator(myBeams);
+			while (beamEnumerator.MoveNext()) {
+				GameObject beam = (GameObject)beamEnumerator.Current;
+				IEnumerator childEnumerator = UnityRuntimeServices.GetEnumerator(beam.transform);
+				UnityRuntimeServices.Update(beamEnumerator, beam);
+				while (childEnumerator.MoveNext()) {
+					Transform child = (Transform)childEnumerator.Current;
+					if (child.name == "LaserTrap_EmitterA" || child.name == "LaserTrap_EmitterB") {
 						// The ignite particle is spawned at each emitter child and never parented
 						// or stored.
-						GameObject gameObject2 = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Traps/Laser/LaserIgnite_Particle"), transform.position, Quaternion.identity);
-						UnityRuntimeServices.Update(enumerator2, transform);
+						GameObject particle = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Traps/Laser/LaserIgnite_Particle"), child.position, Quaternion.identity);
+						UnityRuntimeServices.Update(childEnumerator, child);
 					}
 				}
 			}
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(myLasers);
-			while (enumerator3.MoveNext()) {
-				Animator item = (Animator)enumerator3.Current;
+			IEnumerator laserEnumerator = UnityRuntimeServices.GetEnumerator(myLasers);
+			while (laserEnumerator.MoveNext()) {
+				Animator item = (Animator)laserEnumerator.Current;
 				item.Play("Ignite");
-				UnityRuntimeServices.Update(enumerator3, item);
+				UnityRuntimeServices.Update(laserEnumerator, item);
 			}
 			if (myLight) {
 				myLight.Play("Ignite");
@@ -180,7 +180,6 @@ public class BeamTrap : Trap {
 	/// the trap was on, and the state is set to Destroyed last.
 	/// </summary>
 	public override void SM_ShutDown(){
-		bool flag1 = true;
 		if (!isLoadingTrap && Game.GetMission()) {
 			Game.GetMission().AdjustObjectiveAmount("PAR_TRAP",1);
 		}
@@ -194,7 +193,7 @@ public class BeamTrap : Trap {
 		if (myLight) {
 			myLight.Play("SwitchOff");
 		}
-		if (this.trapOn == flag1 && MP && FMOD_disarmSound != string.Empty) MP.PlaySound(FMOD_disarmSound,this.gameObject);
+		if (this.trapOn && MP && FMOD_disarmSound != string.Empty) MP.PlaySound(FMOD_disarmSound,this.gameObject);
 		if (FMODevent != null) {
 			FMODevent.stop (FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 			FMODevent.release ();
@@ -229,9 +228,8 @@ public class BeamTrap : Trap {
 	/// nothing outside the Active or Triggered states, while isActive still stays true.
 	/// </summary>
 	public virtual void Toggle(){
-		bool flag1 = true;
 		this.isActive = !isActive;
-		if (this.isActive == flag1) {
+		if (this.isActive) {
 			this.SM_Ignite();
 		} else {
 			StartCoroutine(SM_Reset());

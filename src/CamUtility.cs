@@ -17,9 +17,9 @@ public class CamUtility : UnityEngine.MonoBehaviour
         camTrans.position = new UnityEngine.Vector3(camTrans.position.x, height, camTrans.position.z);
     }
 
-    public virtual void SetIsMoving(bool flag)
+    public virtual void SetIsMoving(bool moving)
     {
-        this.isMoving = flag;
+        this.isMoving = moving;
     }
 
     public virtual void Update()
