@@ -555,7 +555,6 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void Start()
     {
-        bool flag = true;
         if (HasTag("HACK_PLAYER_CORE"))
         {
             InitMobLeveling();
@@ -565,22 +564,22 @@ public class Character : MonoBehaviour
         {
             InitMobLeveling();
         }
-        if (!(isMob == flag))
+        if (!isMob)
         {
             return;
         }
         // The index comes from the texture count, so mobBattleSprites must have at least as many
         // entries as myMeshTextures.
-        float num = UnityEngine.Random.Range(0, myMeshTextures.Length);
+        float index = UnityEngine.Random.Range(0, myMeshTextures.Length);
         if (!textureSet)
         {
             textureSet = true;
             if (myMeshTextures.Length > 0)
             {
-                SetMeshTexture((Texture2D)myMeshTextures[(int)num]);
+                SetMeshTexture((Texture2D)myMeshTextures[(int)index]);
             }
         }
-        GetBattleSprite((int)num);
+        GetBattleSprite((int)index);
     }
 
     /// <summary>
@@ -601,10 +600,10 @@ public class Character : MonoBehaviour
         ForceEnergyEffect = gameObject.GetComponent<PASSIVE_ForceEnergy>();
         if (!SpeechBubble)
         {
-            CharacterSpeechBubble[] array = gameObject.GetComponentsInChildren<CharacterSpeechBubble>(true);
-            if (array.Length > 0 && (bool)array[0])
+            CharacterSpeechBubble[] speechBubbles = gameObject.GetComponentsInChildren<CharacterSpeechBubble>(true);
+            if (speechBubbles.Length > 0 && (bool)speechBubbles[0])
             {
-                SpeechBubble = array[0];
+                SpeechBubble = speechBubbles[0];
             }
         }
         SetInventory();
@@ -612,10 +611,10 @@ public class Character : MonoBehaviour
 
     public virtual bool HasSyndrome(string s)
     {
-        Syndrome[] array = gameObject.GetComponents<Syndrome>();
-        for (int num = 0; num < array.Length; num++)
+        Syndrome[] syndromes = gameObject.GetComponents<Syndrome>();
+        for (int i = 0; i < syndromes.Length; i++)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome && syndrome.internal_name == s)
             {
                 return true;
@@ -646,19 +645,19 @@ public class Character : MonoBehaviour
     public virtual List<InventoryItem> GetMobLoot()
     {
         List<InventoryItem> list = new List<InventoryItem>();
-        int num = 0;
+        int dropChance = 0;
         if (customDropChance > 0)
         {
-            num = customDropChance;
+            dropChance = customDropChance;
         }
         else
         {
-            num = Game.GetMobDropLootChance();
+            dropChance = Game.GetMobDropLootChance();
         }
         if (mobDropsLoot)
         {
             // Worked example: a chance of 30 drops when the roll is between 1 and 30.
-            if ((bool)mobLoot && UnityEngine.Random.Range(1, 101) <= num)
+            if ((bool)mobLoot && UnityEngine.Random.Range(1, 101) <= dropChance)
             {
                 InventoryItem randomItem = mobLoot.GetRandomItem();
                 if ((bool)randomItem)
@@ -674,11 +673,11 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(MobAlwaysDrops);
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val)
+                        InventoryItem item = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)item)
                         {
-                            list.Add(UnityEngine.Object.Instantiate(val));
-                            UnityRuntimeServices.Update(enumerator, val);
+                            list.Add(UnityEngine.Object.Instantiate(item));
+                            UnityRuntimeServices.Update(enumerator, item);
                         }
                     }
                 }
@@ -713,13 +712,13 @@ public class Character : MonoBehaviour
         {
             return rootBone;
         }
-        Transform[] array = GetComponentsInChildren<Transform>(true);
-        for (int num = 0; num < array.Length; num++)
+        Transform[] children = GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < children.Length; i++)
         {
-            Transform val = array[num];
-            if (val.name == "Root")
+            Transform child = children[i];
+            if (child.name == "Root")
             {
-                rootBone = val;
+                rootBone = child;
                 return rootBone;
             }
         }
@@ -740,8 +739,8 @@ public class Character : MonoBehaviour
         }
         if (Inventory == null)
         {
-            GameObject val = new GameObject("Inventory");
-            Inventory = val.AddComponent<CharacterInventory>();
+            GameObject inventoryObject = new GameObject("Inventory");
+            Inventory = inventoryObject.AddComponent<CharacterInventory>();
         }
         if (Inventory.transform != transform)
         {
@@ -752,38 +751,38 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        Item_Weapon componentInChildren = gameObject.GetComponentInChildren<Item_Weapon>();
-        Item_Shield componentInChildren2 = gameObject.GetComponentInChildren<Item_Shield>();
-        Item_Armor componentInChildren3 = gameObject.GetComponentInChildren<Item_Armor>();
-        Item_Accessory componentInChildren4 = gameObject.GetComponentInChildren<Item_Accessory>();
-        Transform[] array = gameObject.GetComponentsInChildren<Transform>(true);
-        for (int num = 0; num < array.Length; num++)
+        Item_Weapon weapon = gameObject.GetComponentInChildren<Item_Weapon>();
+        Item_Shield shield = gameObject.GetComponentInChildren<Item_Shield>();
+        Item_Armor armor = gameObject.GetComponentInChildren<Item_Armor>();
+        Item_Accessory accessory = gameObject.GetComponentInChildren<Item_Accessory>();
+        Transform[] children = gameObject.GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < children.Length; i++)
         {
-            Transform val = array[num];
-            if (val.name == "shieldFx")
+            Transform child = children[i];
+            if (child.name == "shieldFx")
             {
-                myShieldFx = val.gameObject;
+                myShieldFx = child.gameObject;
             }
-            if (val.name == "Hit_FX")
+            if (child.name == "Hit_FX")
             {
-                myHitFx = val.gameObject;
+                myHitFx = child.gameObject;
             }
         }
-        if (componentInChildren != null)
+        if (weapon != null)
         {
-            Inventory.Equip(componentInChildren, false, true);
+            Inventory.Equip(weapon, false, true);
         }
-        if (componentInChildren2 != null)
+        if (shield != null)
         {
-            Inventory.Equip(componentInChildren2, false, true);
+            Inventory.Equip(shield, false, true);
         }
-        if (componentInChildren3 != null)
+        if (armor != null)
         {
-            Inventory.Equip(componentInChildren3, false, true);
+            Inventory.Equip(armor, false, true);
         }
-        if (componentInChildren4 != null)
+        if (accessory != null)
         {
-            Inventory.Equip(componentInChildren4, false, true);
+            Inventory.Equip(accessory, false, true);
         }
     }
 
@@ -792,20 +791,20 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetTuSpeed()
     {
-        int num = 0;
+        int tuSpeed = 0;
         if (Inventory.GetWeapon() != null)
         {
-            num += Inventory.GetWeapon().TUCost;
+            tuSpeed += Inventory.GetWeapon().TUCost;
         }
         if (Inventory.GetArmor() != null)
         {
-            num += Inventory.GetArmor().TUModifier;
+            tuSpeed += Inventory.GetArmor().TUModifier;
         }
-        if (num < 5)
+        if (tuSpeed < 5)
         {
-            num = 5;
+            tuSpeed = 5;
         }
-        return num;
+        return tuSpeed;
     }
 
     /// <summary>
@@ -815,54 +814,54 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetFleeMod()
     {
-        int num = 0;
-        Item_Weapon.WeaponCategory category = Inventory.GetWeapon().Category;
-        if (category == Item_Weapon.WeaponCategory.Pistol)
+        int fleeMod = 0;
+        Item_Weapon.WeaponCategory weaponCategory = Inventory.GetWeapon().Category;
+        if (weaponCategory == Item_Weapon.WeaponCategory.Pistol)
         {
-            num++;
+            fleeMod++;
         }
-        else if (category == Item_Weapon.WeaponCategory.SMG)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.SMG)
         {
-            num += 2;
+            fleeMod += 2;
         }
-        else if (category == Item_Weapon.WeaponCategory.Shotgun)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Shotgun)
         {
-            num += 3;
+            fleeMod += 3;
         }
-        else if (category == Item_Weapon.WeaponCategory.Rifle)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Rifle)
         {
-            num += 4;
+            fleeMod += 4;
         }
-        else if (category == Item_Weapon.WeaponCategory.Heavy)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Heavy)
         {
-            num += 5;
+            fleeMod += 5;
         }
-        else if (category == Item_Weapon.WeaponCategory.Melee)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Melee)
         {
             Item_Weapon.SubTypeCategory subType = Inventory.GetWeapon().SubType;
             if (subType == Item_Weapon.SubTypeCategory.Basic || subType == Item_Weapon.SubTypeCategory.Multishot)
             {
-                num++;
+                fleeMod++;
             }
             else
             {
-                num += 3;
+                fleeMod += 3;
             }
         }
-        Item_Armor.ArmorCategory category2 = Inventory.GetArmor().Category;
-        if (category2 == Item_Armor.ArmorCategory.Lite)
+        Item_Armor.ArmorCategory armorCategory = Inventory.GetArmor().Category;
+        if (armorCategory == Item_Armor.ArmorCategory.Lite)
         {
-            num += 2;
+            fleeMod += 2;
         }
-        else if (category2 == Item_Armor.ArmorCategory.Medium)
+        else if (armorCategory == Item_Armor.ArmorCategory.Medium)
         {
-            num += 3;
+            fleeMod += 3;
         }
-        else if (category2 == Item_Armor.ArmorCategory.Heavy)
+        else if (armorCategory == Item_Armor.ArmorCategory.Heavy)
         {
-            num += 5;
+            fleeMod += 5;
         }
-        return num;
+        return fleeMod;
     }
 
     /// <summary>
@@ -872,38 +871,37 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetInitiative()
     {
-        int num = 0;
+        int initiative = 0;
         if (Inventory.GetWeapon() != null)
         {
-            num += Inventory.GetWeapon().TUCost;
+            initiative += Inventory.GetWeapon().TUCost;
         }
         if (Inventory.GetArmor() != null)
         {
-            num += Inventory.GetArmor().TUModifier;
+            initiative += Inventory.GetArmor().TUModifier;
         }
-        IU_Effect[] array = gameObject.GetComponents<IU_Effect>();
+        IU_Effect[] ownEffects = gameObject.GetComponents<IU_Effect>();
         List<IU_Effect> list = new List<IU_Effect>();
-        InventoryItem val = null;
+        InventoryItem gear = null;
         IEnumerator enumerator = default(IEnumerator);
         try
         {
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    IU_Effect[] array2 = val.gameObject.GetComponents<IU_Effect>();
-                    UnityRuntimeServices.Update(enumerator, val);
-                    if (array2.Length > 0)
+                    IU_Effect[] gearEffects = gear.gameObject.GetComponents<IU_Effect>();
+                    UnityRuntimeServices.Update(enumerator, gear);
+                    if (gearEffects.Length > 0)
                     {
-                        int num2 = 0;
-                        IU_Effect[] array3 = array2;
-                        int num3 = array3.Length;
-                        while (num2 < num3)
+                        int j = 0;
+                        int gearEffectCount = gearEffects.Length;
+                        while (j < gearEffectCount)
                         {
-                            list.Add(array3[num2]);
-                            num2++;
+                            list.Add(gearEffects[j]);
+                            j++;
                         }
                     }
                 }
@@ -917,53 +915,53 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        int num4 = 0;
-        int num5 = array.Length;
-        while (num4 < num5)
+        int i = 0;
+        int ownEffectCount = ownEffects.Length;
+        while (i < ownEffectCount)
         {
-            IU_Effect val2 = array[num4];
-            if ((bool)val2)
+            IU_Effect effect = ownEffects[i];
+            if ((bool)effect)
             {
-                list.Add(val2);
+                list.Add(effect);
             }
-            num4++;
+            i++;
         }
         IU_EFFECT_ModTuCosts iU_EFFECT_ModTuCosts = null;
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
-        while (enumerator2.MoveNext())
+        IEnumerator tuCostEnumerator = UnityRuntimeServices.GetEnumerator(list);
+        while (tuCostEnumerator.MoveNext())
         {
-            IU_Effect val3 = (IU_Effect)RuntimeServices.Coerce(enumerator2.Current, typeof(IU_Effect));
-            iU_EFFECT_ModTuCosts = (val3 as IU_EFFECT_ModTuCosts);
-            UnityRuntimeServices.Update(enumerator2, val3);
+            IU_Effect effect = (IU_Effect)RuntimeServices.Coerce(tuCostEnumerator.Current, typeof(IU_Effect));
+            iU_EFFECT_ModTuCosts = (effect as IU_EFFECT_ModTuCosts);
+            UnityRuntimeServices.Update(tuCostEnumerator, effect);
             if ((bool)iU_EFFECT_ModTuCosts)
             {
-                num += iU_EFFECT_ModTuCosts.Amount;
+                initiative += iU_EFFECT_ModTuCosts.Amount;
             }
         }
         IU_EFFECT_ModInitiative iU_EFFECT_ModInitiative = null;
-        IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(list);
-        while (enumerator3.MoveNext())
+        IEnumerator initiativeEnumerator = UnityRuntimeServices.GetEnumerator(list);
+        while (initiativeEnumerator.MoveNext())
         {
-            IU_Effect val4 = (IU_Effect)RuntimeServices.Coerce(enumerator3.Current, typeof(IU_Effect));
-            iU_EFFECT_ModInitiative = (val4 as IU_EFFECT_ModInitiative);
-            UnityRuntimeServices.Update(enumerator3, val4);
+            IU_Effect effect = (IU_Effect)RuntimeServices.Coerce(initiativeEnumerator.Current, typeof(IU_Effect));
+            iU_EFFECT_ModInitiative = (effect as IU_EFFECT_ModInitiative);
+            UnityRuntimeServices.Update(initiativeEnumerator, effect);
             if ((bool)iU_EFFECT_ModInitiative)
             {
                 // Each initiative effect compounds on the running total. For example, 20 with 0.1
                 // and then 0.1 gives 22 and then 24, after truncation.
-                num = (int)(num + num * iU_EFFECT_ModInitiative.Amount);
+                initiative = (int)(initiative + initiative * iU_EFFECT_ModInitiative.Amount);
             }
         }
-        IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-        while (enumerator4.MoveNext())
+        IEnumerator gearEnumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+        while (gearEnumerator.MoveNext())
         {
-            val = (InventoryItem)RuntimeServices.Coerce(enumerator4.Current, typeof(InventoryItem));
-            if ((bool)val && val.Mod_Initiative != 0f)
+            gear = (InventoryItem)RuntimeServices.Coerce(gearEnumerator.Current, typeof(InventoryItem));
+            if ((bool)gear && gear.Mod_Initiative != 0f)
             {
                 // Gear Mod_Initiative is subtracted as a fraction, the opposite sign to the
                 // effects above.
-                num = (int)(num - num * val.Mod_Initiative);
-                UnityRuntimeServices.Update(enumerator4, val);
+                initiative = (int)(initiative - initiative * gear.Mod_Initiative);
+                UnityRuntimeServices.Update(gearEnumerator, gear);
             }
         }
         PASSIVE_ShootFirst component = gameObject.GetComponent<PASSIVE_ShootFirst>();
@@ -973,18 +971,18 @@ public class Character : MonoBehaviour
             {
                 // A dead unit that has the shoot-first passive gets a huge value. This places it
                 // apart from every living unit whatever the base figure is.
-                num += 100000;
+                initiative += 100000;
             }
             else if (component.abilityLevel > 0)
             {
-                num = (int)(num + num * component.InitMod);
+                initiative = (int)(initiative + initiative * component.InitMod);
             }
         }
-        if (num < 1)
+        if (initiative < 1)
         {
-            num = 1;
+            initiative = 1;
         }
-        return num;
+        return initiative;
     }
 
     public virtual void SetIgnoreGuardian(bool b)
@@ -1018,8 +1016,8 @@ public class Character : MonoBehaviour
 
     public virtual Sprite GetBattleSprite()
     {
-        float num = UnityEngine.Random.Range(0, myMeshTextures.Length);
-        return GetBattleSprite((int)num);
+        float index = UnityEngine.Random.Range(0, myMeshTextures.Length);
+        return GetBattleSprite((int)index);
     }
 
     public virtual Sprite GetBattleSprite(int rando)
@@ -1097,9 +1095,9 @@ public class Character : MonoBehaviour
         isBoss = t;
     }
 
-    public virtual void SetIsMob(bool flag)
+    public virtual void SetIsMob(bool mob)
     {
-        isMob = flag;
+        isMob = mob;
     }
 
     public virtual Vector3 GetMobExploreScalar()
@@ -1246,12 +1244,11 @@ public class Character : MonoBehaviour
         hP_current = hP_base;
         if (!isNpc)
         {
-            int num = 0;
+            int boostSteps = 0;
             int difficulty = Game.GetDifficulty();
-            int num2 = difficulty;
             // Difficulty 1 gives 2 boost steps and difficulty 2 gives 3. Each step adds
             // Mob_Mission_hpBoost to HP and Mob_Mission_dmgBoost to damage.
-            num = ((num2 == 1) ? (num + 2) : ((num2 != 2) ? num : (num + 3)));
+            boostSteps = ((difficulty == 1) ? (boostSteps + 2) : ((difficulty != 2) ? boostSteps : (boostSteps + 3)));
             if ((bool)eFFECT_ModHealth)
             {
                 if (Game.GetDifficulty() < 0)
@@ -1266,10 +1263,10 @@ public class Character : MonoBehaviour
                     damageMod += LevelScaling.EasyDiff_MobDmgNerf;
                     dodgeMod += LevelScaling.EasyDiff_MobDodge;
                 }
-                else if (num != 0)
+                else if (boostSteps != 0)
                 {
-                    eFFECT_ModHealth.healthBoost += num * LevelScaling.GetInstance().Mob_Mission_hpBoost;
-                    damageMod += num * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
+                    eFFECT_ModHealth.healthBoost += boostSteps * LevelScaling.GetInstance().Mob_Mission_hpBoost;
+                    damageMod += boostSteps * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
                 }
                 eFFECT_ModHealth.ActivateHealthMod();
             }
@@ -1352,10 +1349,10 @@ public class Character : MonoBehaviour
                 }
             }
         }
-        PlayerCharacter val = this as PlayerCharacter;
-        if ((bool)val && val.isNPC)
+        PlayerCharacter playerCharacter = this as PlayerCharacter;
+        if ((bool)playerCharacter && playerCharacter.isNPC)
         {
-            val.InitHp();
+            playerCharacter.InitHp();
         }
         // The UI is refreshed so the tab shows the new max and current HP.
         UpdateTab();
@@ -1378,7 +1375,6 @@ public class Character : MonoBehaviour
 
     public virtual void UpdateTab()
     {
-        bool flag = true;
         Item_Shield shield = Inventory.GetShield();
         if (_tab != null)
         {
@@ -1407,7 +1403,7 @@ public class Character : MonoBehaviour
             _battleIconScript.SetName(GetName(), this);
             _battleIconScript.SetHealthMax(hP_max);
             _battleIconScript.SetHealth(hP_current);
-            if (GetIsMob() == flag && !GetIsAlive())
+            if (GetIsMob() && !GetIsAlive())
             {
                 _battleIconScript.HealthWidetDie();
             }
@@ -1540,34 +1536,34 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetEquippedWeaponDmg_Min_Modded()
     {
-        float num = 0f;
+        float gearDamageMod = 0f;
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
         while (enumerator.MoveNext())
         {
-            InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((bool)val)
+            InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+            if ((bool)gear)
             {
-                num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, val);
+                gearDamageMod += gear.Mod_Damage;
+                UnityRuntimeServices.Update(enumerator, gear);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)(Inventory.GetWeapon().DamageMin + Inventory.GetWeapon().DamageMin * num));
+        return (!(gearDamageMod != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)(Inventory.GetWeapon().DamageMin + Inventory.GetWeapon().DamageMin * gearDamageMod));
     }
 
     public virtual int GetEquippedWeaponDmg_Max_Modded()
     {
-        float num = 0f;
+        float gearDamageMod = 0f;
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
         while (enumerator.MoveNext())
         {
-            InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((bool)val)
+            InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+            if ((bool)gear)
             {
-                num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, val);
+                gearDamageMod += gear.Mod_Damage;
+                UnityRuntimeServices.Update(enumerator, gear);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)(Inventory.GetWeapon().DamageMax + Inventory.GetWeapon().DamageMax * num));
+        return (!(gearDamageMod != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)(Inventory.GetWeapon().DamageMax + Inventory.GetWeapon().DamageMax * gearDamageMod));
     }
 
     public virtual int GetEquippedWeapon_TUCost()
@@ -1581,7 +1577,6 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void RestoreShields(float amount, bool limitBreak)
     {
-        bool flag = true;
         Character character = this;
         Item_Shield shield = Inventory.GetShield();
         if (shield != null)
@@ -1592,20 +1587,20 @@ public class Character : MonoBehaviour
             {
                 shield.CurrentCapacity = shield.MaxCapacity;
             }
-            else if (limitBreak == flag && shield.CurrentCapacity > shield.MaxCapacity)
+            else if (limitBreak && shield.CurrentCapacity > shield.MaxCapacity)
             {
                 shield.MaxCapacity += Mathf.Abs(shield.CurrentCapacity - shield.MaxCapacity);
                 shield.CurrentCapacity = shield.MaxCapacity;
             }
-            InventoryItem val = default(InventoryItem);
+            InventoryItem gear = default(InventoryItem);
             IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val.ItemEvent_OnAddPips(this, amount);
-                    UnityRuntimeServices.Update(enumerator, val);
+                    gear.ItemEvent_OnAddPips(this, amount);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
             UpdateTab();
@@ -1751,24 +1746,23 @@ public class Character : MonoBehaviour
             {
                 d = 0;
             }
-            int num = d;
-            if (num == 0)
+            if (d == 0)
             {
                 value = 2;
             }
-            else if (num == 1)
+            else if (d == 1)
             {
                 value = 3;
             }
-            else if (num == 2)
+            else if (d == 2)
             {
                 value = 1;
             }
-            else if (num == 3)
+            else if (d == 3)
             {
                 value = 4;
             }
-            else if (num == 4)
+            else if (d == 4)
             {
                 value = 0;
             }
@@ -1845,11 +1839,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val.ItemEvent_OnDebuffed(this, e);
-                    UnityRuntimeServices.Update(enumerator, val);
+                    gear.ItemEvent_OnDebuffed(this, e);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -1973,31 +1967,30 @@ public class Character : MonoBehaviour
         return isVeryConfused;
     }
 
-    public virtual void SetIsConfused(bool flag)
+    public virtual void SetIsConfused(bool confused)
     {
-        isConfused = flag;
+        isConfused = confused;
         if (isMob)
         {
-            mobBattleAi.SetIsConfused(flag);
+            mobBattleAi.SetIsConfused(confused);
         }
     }
 
-    public virtual void SetIsVeryConfused(bool flag)
+    public virtual void SetIsVeryConfused(bool confused)
     {
-        isVeryConfused = flag;
+        isVeryConfused = confused;
         if (isMob)
         {
-            mobBattleAi.SetIsVeryConfused(flag);
+            mobBattleAi.SetIsVeryConfused(confused);
         }
     }
 
-    public virtual void SetIsTempConfused(bool flag)
+    public virtual void SetIsTempConfused(bool confused)
     {
-        bool flag2 = true;
-        isTempConfused = flag;
-        if (isMob == flag2)
+        isTempConfused = confused;
+        if (isMob)
         {
-            mobBattleAi.SetIsTempConfused(flag);
+            mobBattleAi.SetIsTempConfused(confused);
         }
     }
 
@@ -2017,45 +2010,45 @@ public class Character : MonoBehaviour
 
     public virtual float GetMinDamage()
     {
-        float num = 0f;
+        float minDamage = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
         if (weapon != null)
         {
-            num += weapon.DamageMin;
+            minDamage += weapon.DamageMin;
         }
-        return num;
+        return minDamage;
     }
 
     public virtual float GetMaxDamage()
     {
-        float num = 0f;
+        float maxDamage = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
         if (weapon != null)
         {
-            num += weapon.DamageMax;
+            maxDamage += weapon.DamageMax;
         }
-        return num;
+        return maxDamage;
     }
 
     public virtual float GetAttackSpeed()
     {
-        float num = 0f;
+        float attackSpeed = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
         if (weapon != null)
         {
-            num += weapon.TUCost;
+            attackSpeed += weapon.TUCost;
         }
-        return num;
+        return attackSpeed;
     }
 
     public virtual float GetAccuracy()
     {
-        float num = Accuracy + base_hit;
-        num += hitChanceMod;
+        float accuracy = Accuracy + base_hit;
+        accuracy += hitChanceMod;
         Item_Weapon weapon = Inventory.GetWeapon();
         if (weapon != null)
         {
-            num += weapon.Accuracy;
+            accuracy += weapon.Accuracy;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2063,11 +2056,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_Accuracy;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    accuracy += gear.Mod_Accuracy;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2079,7 +2072,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return accuracy;
     }
 
     public virtual bool HasItemTag(string s)
@@ -2090,8 +2083,8 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val && val.HasTag(s))
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear && gear.HasTag(s))
                 {
                     return true;
                 }
@@ -2190,10 +2183,9 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual bool HasTags(string[] s)
     {
-        string[] array = s;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < s.Length; i++)
         {
-            string text = array[i];
+            string text = s[i];
             if (!string.IsNullOrEmpty(text) && !HasTag(text))
             {
                 return false;
@@ -2218,16 +2210,16 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetCritChance()
     {
-        float num = CriticalChance + critChanceMod + base_crit;
+        float critChance = CriticalChance + critChanceMod + base_crit;
         if (isHackProgram && !isMob)
         {
-            num = critChanceMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_CR"), HackingControl.GetLevel()) / 100f;
-            return num;
+            critChance = critChanceMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_CR"), HackingControl.GetLevel()) / 100f;
+            return critChance;
         }
         Item_Weapon weapon = Inventory.GetWeapon();
         if (weapon != null)
         {
-            num += weapon.CriticalChance / 100f;
+            critChance += weapon.CriticalChance / 100f;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2235,11 +2227,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_Crit;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    critChance += gear.Mod_Crit;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2251,7 +2243,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return critChance;
     }
 
     /// <summary>
@@ -2259,11 +2251,11 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetCritResistance()
     {
-        float num = critResistanceMod;
+        float critResistance = critResistanceMod;
         Item_Armor armor = Inventory.GetArmor();
         if (armor != null)
         {
-            num += armor.CritResistance;
+            critResistance += armor.CritResistance;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2271,11 +2263,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_CritResist;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    critResistance += gear.Mod_CritResist;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2287,11 +2279,11 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        if (num > 1f)
+        if (critResistance > 1f)
         {
-            num = 1f;
+            critResistance = 1f;
         }
-        return num;
+        return critResistance;
     }
 
     public virtual void UpdateCritResistanceMod(float amount)
@@ -2371,28 +2363,28 @@ public class Character : MonoBehaviour
     public virtual ElementType GetWeakestElement(ElementType e)
     {
         ElementType result = e;
-        float num = GetResistance(e);
-        if (!(GetResistance(ElementType.Energy) >= num))
+        float lowestResistance = GetResistance(e);
+        if (!(GetResistance(ElementType.Energy) >= lowestResistance))
         {
             result = ElementType.Energy;
-            num = GetResistance(ElementType.Energy);
+            lowestResistance = GetResistance(ElementType.Energy);
         }
-        if (!(GetResistance(ElementType.Fire) >= num))
+        if (!(GetResistance(ElementType.Fire) >= lowestResistance))
         {
             result = ElementType.Fire;
-            num = GetResistance(ElementType.Fire);
+            lowestResistance = GetResistance(ElementType.Fire);
         }
-        if (!(GetResistance(ElementType.Chemical) >= num))
+        if (!(GetResistance(ElementType.Chemical) >= lowestResistance))
         {
             result = ElementType.Chemical;
-            num = GetResistance(ElementType.Chemical);
+            lowestResistance = GetResistance(ElementType.Chemical);
         }
-        if (!(GetResistance(ElementType.Nanite) >= num))
+        if (!(GetResistance(ElementType.Nanite) >= lowestResistance))
         {
             result = ElementType.Nanite;
-            num = GetResistance(ElementType.Nanite);
+            lowestResistance = GetResistance(ElementType.Nanite);
         }
-        if (!(GetResistance(ElementType.Void) >= num))
+        if (!(GetResistance(ElementType.Void) >= lowestResistance))
         {
             result = ElementType.Void;
             GetResistance(ElementType.Void);
@@ -2406,59 +2398,58 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetResistance(ElementType type)
     {
-        float num = 0f;
-        ElementType elementType = type;
+        float resistance = 0f;
         // The three hacking types each have a weakness tag. A unit tagged with the matching type
         // starts at -0.3 for that element before modifiers.
-        if (elementType == ElementType.Security)
+        if (type == ElementType.Security)
         {
             if (HasTag("TYPE_CORRUPTION"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Security;
+            resistance += ModResist_Security;
         }
-        else if (elementType == ElementType.Deception)
+        else if (type == ElementType.Deception)
         {
             if (HasTag("TYPE_SECURITY"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Deception;
+            resistance += ModResist_Deception;
         }
-        else if (elementType == ElementType.Corruption)
+        else if (type == ElementType.Corruption)
         {
             if (HasTag("TYPE_DECEPTION"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Corruption;
+            resistance += ModResist_Corruption;
         }
-        else if (elementType == ElementType.Energy)
+        else if (type == ElementType.Energy)
         {
-            num += Resist_Energy + ModResist_Energy;
+            resistance += Resist_Energy + ModResist_Energy;
         }
-        else if (elementType == ElementType.Fire)
+        else if (type == ElementType.Fire)
         {
-            num += Resist_Fire + ModResist_Fire;
+            resistance += Resist_Fire + ModResist_Fire;
         }
-        else if (elementType == ElementType.Cryo)
+        else if (type == ElementType.Cryo)
         {
-            num += Resist_Cryo + ModResist_Cryo;
+            resistance += Resist_Cryo + ModResist_Cryo;
         }
-        else if (elementType == ElementType.Chemical)
+        else if (type == ElementType.Chemical)
         {
-            num += Resist_Chemical + ModResist_Chemical;
+            resistance += Resist_Chemical + ModResist_Chemical;
         }
-        else if (elementType == ElementType.Nanite)
+        else if (type == ElementType.Nanite)
         {
-            num += Resist_Nanite + ModResist_Nanite;
+            resistance += Resist_Nanite + ModResist_Nanite;
         }
-        else if (elementType == ElementType.Void)
+        else if (type == ElementType.Void)
         {
-            num += Resist_Void + ModResist_Void;
+            resistance += Resist_Void + ModResist_Void;
         }
-        InventoryItem val;
+        InventoryItem gear;
         if (!isMob)
         {
             IEnumerator enumerator = default(IEnumerator);
@@ -2467,11 +2458,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        num += val.GetResistance(type);
-                        UnityRuntimeServices.Update(enumerator, val);
+                        resistance += gear.GetResistance(type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2485,56 +2476,55 @@ public class Character : MonoBehaviour
             }
         }
         Effect effect = default(Effect);
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(GetEffects());
-        while (enumerator2.MoveNext())
+        IEnumerator effectEnumerator = UnityRuntimeServices.GetEnumerator(GetEffects());
+        while (effectEnumerator.MoveNext())
         {
-            effect = (Effect)RuntimeServices.Coerce(enumerator2.Current, typeof(Effect));
+            effect = (Effect)RuntimeServices.Coerce(effectEnumerator.Current, typeof(Effect));
             if ((bool)effect)
             {
-                num += effect.GetResistance(type);
-                UnityRuntimeServices.Update(enumerator2, effect);
+                resistance += effect.GetResistance(type);
+                UnityRuntimeServices.Update(effectEnumerator, effect);
             }
         }
-        num = Mathf.Clamp(num, -1f, 1f);
-        return num;
+        resistance = Mathf.Clamp(resistance, -1f, 1f);
+        return resistance;
     }
 
     public virtual void ModResistance(ElementType type, float amount)
     {
-        ElementType elementType = type;
-        if (elementType == ElementType.Energy)
+        if (type == ElementType.Energy)
         {
             ModResist_Energy += amount;
         }
-        else if (elementType == ElementType.Fire)
+        else if (type == ElementType.Fire)
         {
             ModResist_Fire += amount;
         }
-        else if (elementType == ElementType.Cryo)
+        else if (type == ElementType.Cryo)
         {
             ModResist_Cryo += amount;
         }
-        else if (elementType == ElementType.Chemical)
+        else if (type == ElementType.Chemical)
         {
             ModResist_Chemical += amount;
         }
-        else if (elementType == ElementType.Nanite)
+        else if (type == ElementType.Nanite)
         {
             ModResist_Nanite += amount;
         }
-        else if (elementType == ElementType.Void)
+        else if (type == ElementType.Void)
         {
             ModResist_Void += amount;
         }
-        else if (elementType == ElementType.Corruption)
+        else if (type == ElementType.Corruption)
         {
             ModResist_Corruption += amount;
         }
-        else if (elementType == ElementType.Deception)
+        else if (type == ElementType.Deception)
         {
             ModResist_Deception += amount;
         }
-        else if (elementType == ElementType.Security)
+        else if (type == ElementType.Security)
         {
             ModResist_Security += amount;
         }
@@ -2547,50 +2537,49 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetDamageReduction()
     {
-        bool flag2 = true;
-        float num = 0f;
+        float damageReduction = 0f;
         if (isHackProgram && !isMob)
         {
-            num = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
-            Debug.Log(this + " has " + Mathf.Round(num * 100f) + "% damage reduction w. HACK_DR rating of " + Game.GetPlayerInfo().GetKey("HACK_DR") + " at deck level " + HackingControl.GetLevel());
-            return num;
+            damageReduction = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
+            Debug.Log(this + " has " + Mathf.Round(damageReduction * 100f) + "% damage reduction w. HACK_DR rating of " + Game.GetPlayerInfo().GetKey("HACK_DR") + " at deck level " + HackingControl.GetLevel());
+            return damageReduction;
         }
         Item_Armor armor = Inventory.GetArmor();
         if (armor != null)
         {
-            num = armor.GetDamageReduction();
-            InventoryItem val = default(InventoryItem);
+            damageReduction = armor.GetDamageReduction();
+            InventoryItem gear = default(InventoryItem);
             IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_ArmorBlock * armor.GetDamageReduction();
-                    UnityRuntimeServices.Update(enumerator, val);
+                    damageReduction += gear.Mod_ArmorBlock * armor.GetDamageReduction();
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
-            float num2 = armorMod;
-            if (!(num2 >= -1f))
+            float clampedArmorMod = armorMod;
+            if (!(clampedArmorMod >= -1f))
             {
-                num2 = -1f;
+                clampedArmorMod = -1f;
             }
             // Worked example: base 10 with an armorMod of -0.5 takes away 5.
-            float num3 = num2 * armor.GetDamageReduction();
-            num += num3;
-            if (!(num >= 0f))
+            float armorModReduction = clampedArmorMod * armor.GetDamageReduction();
+            damageReduction += armorModReduction;
+            if (!(damageReduction >= 0f))
             {
-                num = 0f;
+                damageReduction = 0f;
             }
             // A mob that gains positive armor gets the armored effect added lazily here, so a
             // getter can add a component.
-            if (GetIsMob() == flag2 && num > 0f && !mobArmor)
+            if (GetIsMob() && damageReduction > 0f && !mobArmor)
             {
                 mobArmor = gameObject.AddComponent<EFFECT_Armored>();
                 mobArmor.SM_Init();
             }
         }
-        return num;
+        return damageReduction;
     }
 
     /// <summary>
@@ -2610,11 +2599,11 @@ public class Character : MonoBehaviour
         }
         else
         {
-            float num = DodgeChance + dodgeMod + base_dodge;
+            float dodgeChance = DodgeChance + dodgeMod + base_dodge;
             Item_Armor armor = Inventory.GetArmor();
             if (armor != null)
             {
-                num += armor.DodgeChance;
+                dodgeChance += armor.DodgeChance;
             }
             IEnumerator enumerator = default(IEnumerator);
             try
@@ -2622,11 +2611,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        num += val.Mod_Dodge;
-                        UnityRuntimeServices.Update(enumerator, val);
+                        dodgeChance += gear.Mod_Dodge;
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2638,18 +2627,18 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            result = num;
+            result = dodgeChance;
         }
         return result;
     }
 
     public virtual float GetShieldMaxCapacity()
     {
-        float num = 0f;
+        float maxCapacity = 0f;
         Item_Shield shield = Inventory.GetShield();
         if (shield != null)
         {
-            num += shield.MaxCapacity;
+            maxCapacity += shield.MaxCapacity;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2657,11 +2646,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_ShieldCharge;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    maxCapacity += gear.Mod_ShieldCharge;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2673,18 +2662,18 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return maxCapacity;
     }
 
     public virtual float GetShieldCapacity()
     {
-        float num = 0f;
+        float capacity = 0f;
         Item_Shield shield = Inventory.GetShield();
         if (shield != null)
         {
-            num += shield.CurrentCapacity;
+            capacity += shield.CurrentCapacity;
         }
-        return num;
+        return capacity;
     }
 
     public virtual void UpdateDamageMod(float amount)
@@ -2694,26 +2683,25 @@ public class Character : MonoBehaviour
 
     public virtual float GetDamageMod()
     {
-        bool flag = true;
         float result = default(float);
-        if (!isMob && isHackProgram == flag)
+        if (!isMob && isHackProgram)
         {
             result = damageMod;
         }
         else
         {
-            float num = damageMod + base_dmg;
+            float totalDamageMod = damageMod + base_dmg;
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val && val.Mod_Damage != 0f)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear && gear.Mod_Damage != 0f)
                     {
-                        num += val.Mod_Damage;
-                        UnityRuntimeServices.Update(enumerator, val);
+                        totalDamageMod += gear.Mod_Damage;
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2725,28 +2713,28 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            result = num;
+            result = totalDamageMod;
         }
         return result;
     }
 
     public virtual float GetDamageTakeMod()
     {
-        float num = damageTakeMod;
+        float totalDamageTakeMod = damageTakeMod;
         IEnumerator enumerator = default(IEnumerator);
         try
         {
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_DamageResist;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    totalDamageTakeMod += gear.Mod_DamageResist;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
-            return num;
+            return totalDamageTakeMod;
         }
         finally
         {
@@ -2775,11 +2763,11 @@ public class Character : MonoBehaviour
 
     public virtual int GetTuCostMod()
     {
-        int num = tuCostMod + base_tuMod;
+        int totalTuCostMod = tuCostMod + base_tuMod;
         Item_Armor armor = Inventory.GetArmor();
         if (armor != null)
         {
-            num += armor.TUModifier;
+            totalTuCostMod += armor.TUModifier;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2787,11 +2775,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_TU;
-                    UnityRuntimeServices.Update(enumerator, val);
+                    totalTuCostMod += gear.Mod_TU;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2803,7 +2791,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return totalTuCostMod;
     }
 
     public virtual int GetTuCostMod_Raw()
@@ -2847,9 +2835,9 @@ public class Character : MonoBehaviour
         return critDmgMod;
     }
 
-    public virtual void SetIsVanish(bool flag)
+    public virtual void SetIsVanish(bool vanish)
     {
-        isVanish = flag;
+        isVanish = vanish;
     }
 
     public virtual bool GetIsVanish()
