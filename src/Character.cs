@@ -2885,18 +2885,17 @@ public class Character : MonoBehaviour
     public virtual void NewGameRevive()
     {
         SetIsAlive(true);
-        Syndrome[] componentsInChildren = gameObject.GetComponentsInChildren<Syndrome>(true);
-        Syndrome[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Syndrome[] syndromes = gameObject.GetComponentsInChildren<Syndrome>(true);
+        int i = 0;
+        int length = syndromes.Length;
+        while (i < length)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome)
             {
                 UnityEngine.Object.Destroy(syndrome);
             }
-            num++;
+            i++;
         }
         PlayerCharacter playerCharacter = this as PlayerCharacter;
         if ((bool)playerCharacter)
@@ -2917,18 +2916,17 @@ public class Character : MonoBehaviour
         {
             PopupMessage.GetInstance().ShowMessage(GetName() + " has been revived!");
         }
-        Syndrome[] componentsInChildren = gameObject.GetComponents<Syndrome>();
-        Syndrome[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Syndrome[] syndromes = gameObject.GetComponents<Syndrome>();
+        int i = 0;
+        int length = syndromes.Length;
+        while (i < length)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome && syndrome.internal_name == "DEATH")
             {
                 syndrome.Purge();
             }
-            num++;
+            i++;
         }
         PlayerCharacter playerCharacter = this as PlayerCharacter;
         if ((bool)playerCharacter)
@@ -2943,19 +2941,18 @@ public class Character : MonoBehaviour
 
     public virtual void RestoreMasking(float amount)
     {
-        bool flag = true;
-        if (isNpc == flag)
+        if (isNpc)
         {
             return;
         }
         // Masking lives in the HACK_MP player key and is clamped to the range 0 to HACK_MP_MAX.
         // NPCs are skipped.
-        int num = Game.GetPlayerInfo().GetKey("HACK_MP");
-        num = (int)(num + amount);
+        int masking = Game.GetPlayerInfo().GetKey("HACK_MP");
+        masking = (int)(masking + amount);
         Debug.Log("Restore " + amount + " MP");
         CombatLog.Log("\t<color=#34fe57><color=#72caee>" + GetName() + "</color> regenerates " + amount + " MP!</color>", CombatLogType.Healing);
-        num = Mathf.Clamp(num, 0, Game.GetPlayerInfo().GetKey("HACK_MP_MAX"));
-        Game.GetPlayerInfo().SetKey("HACK_MP", num);
+        masking = Mathf.Clamp(masking, 0, Game.GetPlayerInfo().GetKey("HACK_MP_MAX"));
+        Game.GetPlayerInfo().SetKey("HACK_MP", masking);
         UpdateTab();
     }
 
@@ -3013,10 +3010,10 @@ public class Character : MonoBehaviour
                 if ((bool)GetBattleIcon())
                 {
                     MusicPlayer.GetInstance().PlayUiSound("event:/combat/general/heal", this);
-                    GameObject val = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Other/Generic_Heal_BattleIcon_Particle"), GetBattleIcon().gameObject.transform.position, Quaternion.identity);
-                    val.transform.parent = GetBattleIcon().transform;
-                    val.transform.localPosition = Vector3.zero;
-                    val.transform.localScale = Vector3.one;
+                    GameObject healParticle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Other/Generic_Heal_BattleIcon_Particle"), GetBattleIcon().gameObject.transform.position, Quaternion.identity);
+                    healParticle.transform.parent = GetBattleIcon().transform;
+                    healParticle.transform.localPosition = Vector3.zero;
+                    healParticle.transform.localScale = Vector3.one;
                 }
             }
             if (!string.IsNullOrEmpty(healSource) && healSource != string.Empty)
@@ -3025,18 +3022,17 @@ public class Character : MonoBehaviour
                 text = ((!GetIsMob()) ? ("<color=#72caee>" + text) : ("<color=#D03536>" + text));
                 CombatLog.Log("\t<color=#34fe57>" + healSource + "</color> restores " + amount + " health to " + text + "</color>.", CombatLogType.Healing);
             }
-            Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-            Effect[] array = componentsInChildren;
-            int num = 0;
-            int num2 = array.Length;
-            while (num < num2)
+            Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+            int i = 0;
+            int length = effects.Length;
+            while (i < length)
             {
-                Effect val2 = array[num];
-                if ((bool)val2)
+                Effect effect = effects[i];
+                if ((bool)effect)
                 {
-                    val2.ReceivedHeal(amount);
+                    effect.ReceivedHeal(amount);
                 }
-                num++;
+                i++;
             }
         }
         IEnumerator enumerator = default(IEnumerator);
@@ -3045,11 +3041,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val3 = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val3)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val3.ItemEvent_OnHeal(this, amount);
-                    UnityRuntimeServices.Update(enumerator, val3);
+                    gear.ItemEvent_OnHeal(this, amount);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -3162,25 +3158,24 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetEffects()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect item = array[num];
+            Effect item = effects[i];
             list.Add(item);
-            num++;
+            i++;
         }
         return list;
     }
 
     public virtual bool HasEffect(string n)
     {
-        Effect[] array = gameObject.GetComponents<Effect>();
-        for (int num = 0; num < array.Length; num++)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        for (int i = 0; i < effects.Length; i++)
         {
-            Effect effect = array[num];
+            Effect effect = effects[i];
             if ((bool)effect && effect.internal_name == n)
             {
                 return true;
@@ -3191,10 +3186,10 @@ public class Character : MonoBehaviour
 
     public virtual Effect GetEffect(string n)
     {
-        Effect[] array = gameObject.GetComponents<Effect>();
-        for (int num = 0; num < array.Length; num++)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        for (int i = 0; i < effects.Length; i++)
         {
-            Effect effect = array[num];
+            Effect effect = effects[i];
             if ((bool)effect && effect.internal_name == n)
             {
                 return effect;
@@ -3206,18 +3201,17 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetDebuffs()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isDebuff)
+            Effect effect = effects[i];
+            if (effect.isDebuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         return list;
     }
@@ -3225,18 +3219,17 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetBuffs()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         return list;
     }
@@ -3352,17 +3345,16 @@ public class Character : MonoBehaviour
             return;
         }
         EFFECT_Zeroing[] components = gameObject.GetComponents<EFFECT_Zeroing>();
-        EFFECT_Zeroing[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = components.Length;
+        while (i < length)
         {
-            EFFECT_Zeroing eFFECT_Zeroing = array[num];
+            EFFECT_Zeroing eFFECT_Zeroing = components[i];
             if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 eFFECT_Zeroing.RemoveEffect();
             }
-            num++;
+            i++;
         }
     }
 
@@ -3378,21 +3370,20 @@ public class Character : MonoBehaviour
         }
         int mod_Zeroing = Inventory.GetWeapon().Mod_Zeroing;
         EFFECT_Zeroing[] components = gameObject.GetComponents<EFFECT_Zeroing>();
-        EFFECT_Zeroing[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = components.Length;
+        while (i < length)
         {
-            EFFECT_Zeroing eFFECT_Zeroing = array[num];
+            EFFECT_Zeroing eFFECT_Zeroing = components[i];
             if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 mod_Zeroing += eFFECT_Zeroing.acc;
                 eFFECT_Zeroing.RemoveEffect();
             }
-            num++;
+            i++;
         }
-        EFFECT_Zeroing eFFECT_Zeroing2 = gameObject.AddComponent<EFFECT_Zeroing>();
-        eFFECT_Zeroing2.Init(t, this, mod_Zeroing);
+        EFFECT_Zeroing merged = gameObject.AddComponent<EFFECT_Zeroing>();
+        merged.Init(t, this, mod_Zeroing);
     }
 
     /// <summary>
@@ -3405,7 +3396,6 @@ public class Character : MonoBehaviour
     {
         bool hasBarrier = default(bool);
         int barrierDamage = default(int);
-        bool t = true;
         // Masking damage only ever hurts player-side units. Every other unit has it forced to zero
         // before any guard or effect sees it.
         if (type == ElementType.Masking && !GetIsPlayer())
@@ -3430,7 +3420,7 @@ public class Character : MonoBehaviour
             {
                 // A living guardian takes the whole hit through its own pipeline, carrying the
                 // same damage source for the log. This unit then stops without taking any damage.
-                if (myGuardian.GetIsAlive() == t)
+                if (myGuardian.GetIsAlive())
                 {
                     myGuardian.SetDamageSource(GetDamageSource());
                     myGuardian.RedirectDamage(attacker, damage, isCritical, hitsShields, hitsArmor, type);
@@ -3463,13 +3453,12 @@ public class Character : MonoBehaviour
             hasBarrier = false;
             effects = attacker.gameObject.GetComponents<Effect>();
             int k = 0;
-            Effect[] array = effects;
-            int num = array.Length;
-            while (k < num)
+            int attackerEffectCount = effects.Length;
+            while (k < attackerEffectCount)
             {
                 // The attacker's effects may raise or lower the damage first. A return value of 0
                 // means no change.
-                mod = array[k].ExecutingAttack(this, damage);
+                mod = effects[k].ExecutingAttack(this, damage);
                 if (mod != 0f)
                 {
                     damage += mod;
@@ -3481,25 +3470,24 @@ public class Character : MonoBehaviour
             barrierDamage = 0;
             effects = gameObject.GetComponents<Effect>();
             int m = 0;
-            Effect[] array2 = effects;
-            int num2 = array2.Length;
-            while (m < num2)
+            int effectCount = effects.Length;
+            while (m < effectCount)
             {
-                barrier = (array2[m] as EFFECT_Barrier);
+                barrier = (effects[m] as EFFECT_Barrier);
                 // A barrier with a positive amount marks the hit as barrier-covered. This later
                 // stops the shield hit animation.
                 if ((bool)barrier && !(barrier.amount <= 0f))
                 {
                     hasBarrier = true;
                 }
-                mod = array2[m].IncomingAttack(attacker, damage, type);
+                mod = effects[m].IncomingAttack(attacker, damage, type);
                 if (mod != 0f)
                 {
                     damage += mod;
                     // Only negative changes coming from a barrier count as barrier-absorbed
                     // damage, for the log and the popups. Reductions from other effects are not
                     // shown as barrier damage.
-                    if (!(mod >= 0f) && (bool)(array2[m] as EFFECT_Barrier))
+                    if (!(mod >= 0f) && (bool)(effects[m] as EFFECT_Barrier))
                     {
                         barrierDamage = (int)(barrierDamage + Mathf.Abs(mod));
                     }
@@ -3507,7 +3495,7 @@ public class Character : MonoBehaviour
                 }
                 // Delays from all of the defender's effects add up. For example, 0.5 and 0.3 give
                 // a 0.8 second wait before the hit lands.
-                delay += array2[m].PreDamageDelay(attacker);
+                delay += effects[m].PreDamageDelay(attacker);
                 m++;
             }
             IEnumerator enumerator = default(IEnumerator);
@@ -3516,11 +3504,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem value = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)value)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        value.ItemEvent_OnGetHit(attacker, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator, value);
+                        gear.ItemEvent_OnGetHit(attacker, damage, isCritical, type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -3561,7 +3549,7 @@ public class Character : MonoBehaviour
         damage = Mathf.Round(damage);
         // This only starts the shield's hit visual. The shield's actual absorption is worked out
         // further down.
-        if (hitsShields == t && !(damage <= 0f))
+        if (hitsShields && !(damage <= 0f))
         {
             Item_Shield shield = Inventory.GetShield();
             if (shield != null && !hasBarrier && !myGuardian)
@@ -3571,31 +3559,31 @@ public class Character : MonoBehaviour
         }
         // Crit notifications go out before damage is applied. They carry the damage after effects
         // but before shields and armor, so any listener sees that figure.
-        if (isCritical == t)
+        if (isCritical)
         {
             if ((bool)attacker)
             {
                 attacker.gameObject.SendMessage("SM_CriticalDamage", this, SendMessageOptions.DontRequireReceiver);
-                IEnumerator enumerator2 = default(IEnumerator);
+                IEnumerator enumerator = default(IEnumerator);
                 try
                 {
-                    enumerator2 = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
-                    while (enumerator2.MoveNext())
+                    enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
+                    while (enumerator.MoveNext())
                     {
-                        InventoryItem value2 = (InventoryItem)RuntimeServices.Coerce(enumerator2.Current, typeof(InventoryItem));
-                        if ((bool)value2)
+                        InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            value2.ItemEvent_OnCrit(attacker, damage);
-                            UnityRuntimeServices.Update(enumerator2, value2);
+                            attackerGear.ItemEvent_OnCrit(attacker, damage);
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
                 finally
                 {
-                    IDisposable disposable2 = enumerator2 as IDisposable;
-                    if (disposable2 != null)
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
                     {
-                        disposable2.Dispose();
+                        disposable.Dispose();
                     }
                 }
                 if (attacker.GetIsPlayer() && (bool)Game.GetMission())
@@ -3627,26 +3615,26 @@ public class Character : MonoBehaviour
             shieldDamage = (int)Mathf.Round(ShieldDamageAbsorbed(originalDmg));
             if (shieldDamage > 0)
             {
-                IEnumerator enumerator3 = default(IEnumerator);
+                IEnumerator enumerator = default(IEnumerator);
                 try
                 {
-                    enumerator3 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-                    while (enumerator3.MoveNext())
+                    enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+                    while (enumerator.MoveNext())
                     {
-                        InventoryItem value3 = (InventoryItem)RuntimeServices.Coerce(enumerator3.Current, typeof(InventoryItem));
-                        if ((bool)value3)
+                        InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)gear)
                         {
-                            value3.ItemEvent_OnTakeShieldDamage(attacker, this, damage, isCritical);
-                            UnityRuntimeServices.Update(enumerator3, value3);
+                            gear.ItemEvent_OnTakeShieldDamage(attacker, this, damage, isCritical);
+                            UnityRuntimeServices.Update(enumerator, gear);
                         }
                     }
                 }
                 finally
                 {
-                    IDisposable disposable3 = enumerator3 as IDisposable;
-                    if (disposable3 != null)
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
                     {
-                        disposable3.Dispose();
+                        disposable.Dispose();
                     }
                 }
                 // Shield pierce applies only to a player's weapon ability and only when more than
@@ -3690,12 +3678,12 @@ public class Character : MonoBehaviour
                         float damageReduction = armor.DamageReduction;
                         // Worked example: reduction 7 with a mod of 0.2 gives ceil(1.4), so 2
                         // points are removed.
-                        float num = Mathf.Ceil(damageReduction * attacker.Inventory.GetWeapon().Mod_ArmorDestroy);
-                        if (!(num >= 1f))
+                        float armorLoss = Mathf.Ceil(damageReduction * attacker.Inventory.GetWeapon().Mod_ArmorDestroy);
+                        if (!(armorLoss >= 1f))
                         {
-                            num = 1f;
+                            armorLoss = 1f;
                         }
-                        armor.DamageReduction -= num;
+                        armor.DamageReduction -= armorLoss;
                         if (!(armor.DamageReduction >= 0f))
                         {
                             armor.DamageReduction = 0f;
@@ -3760,14 +3748,14 @@ public class Character : MonoBehaviour
             // TookDamage is not called on effects when the type is the enum's default value.
             if (type != default(ElementType))
             {
-                IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(GetEffects());
-                while (enumerator4.MoveNext())
+                IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(GetEffects());
+                while (enumerator.MoveNext())
                 {
-                    Effect val = (Effect)RuntimeServices.Coerce(enumerator4.Current, typeof(Effect));
-                    if ((bool)val)
+                    Effect effect = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
+                    if ((bool)effect)
                     {
-                        val.TookDamage(damage, type);
-                        UnityRuntimeServices.Update(enumerator4, val);
+                        effect.TookDamage(damage, type);
+                        UnityRuntimeServices.Update(enumerator, effect);
                     }
                 }
             }
@@ -3783,7 +3771,7 @@ public class Character : MonoBehaviour
             {
                 IgnoreAttackerNotify = false;
             }
-            if (isMob == t)
+            if (isMob)
             {
                 DoScreenShake(0.005f, 0.5f);
             }
@@ -3794,26 +3782,26 @@ public class Character : MonoBehaviour
         }
         if (healthDamage > 0)
         {
-            IEnumerator enumerator5 = default(IEnumerator);
+            IEnumerator enumerator = default(IEnumerator);
             try
             {
-                enumerator5 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-                while (enumerator5.MoveNext())
+                enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+                while (enumerator.MoveNext())
                 {
-                    InventoryItem value4 = (InventoryItem)RuntimeServices.Coerce(enumerator5.Current, typeof(InventoryItem));
-                    if ((bool)value4)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        value4.ItemEvent_OnTakeDamage(attacker, this, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator5, value4);
+                        gear.ItemEvent_OnTakeDamage(attacker, this, damage, isCritical, type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
             finally
             {
-                IDisposable disposable4 = enumerator5 as IDisposable;
-                if (disposable4 != null)
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
                 {
-                    disposable4.Dispose();
+                    disposable.Dispose();
                 }
             }
             if (!GetIsMob())
@@ -3832,26 +3820,26 @@ public class Character : MonoBehaviour
                 attacker.gameObject.SendMessage("SM_CausedHealthDamage", healthDamage, SendMessageOptions.DontRequireReceiver);
                 if (!attacker.GetIsMob())
                 {
-                    IEnumerator enumerator6 = default(IEnumerator);
+                    IEnumerator attackerEnumerator = default(IEnumerator);
                     try
                     {
-                        enumerator6 = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
-                        while (enumerator6.MoveNext())
+                        attackerEnumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
+                        while (attackerEnumerator.MoveNext())
                         {
-                            InventoryItem value5 = (InventoryItem)RuntimeServices.Coerce(enumerator6.Current, typeof(InventoryItem));
-                            if ((bool)value5)
+                            InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(attackerEnumerator.Current, typeof(InventoryItem));
+                            if ((bool)attackerGear)
                             {
-                                value5.ItemEvent_OnDealDamage(this, damage, isCritical, type);
-                                UnityRuntimeServices.Update(enumerator6, value5);
+                                attackerGear.ItemEvent_OnDealDamage(this, damage, isCritical, type);
+                                UnityRuntimeServices.Update(attackerEnumerator, attackerGear);
                             }
                         }
                     }
                     finally
                     {
-                        IDisposable disposable5 = enumerator6 as IDisposable;
-                        if (disposable5 != null)
+                        IDisposable disposable = attackerEnumerator as IDisposable;
+                        if (disposable != null)
                         {
-                            disposable5.Dispose();
+                            disposable.Dispose();
                         }
                     }
                 }
