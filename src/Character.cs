@@ -3935,20 +3935,20 @@ public class Character : MonoBehaviour
         }
         else
         {
-            float num = shield.GetDamageAbsorb();
+            float absorb = shield.GetDamageAbsorb();
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val && val.Mod_ShieldBlock != 0f)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear && gear.Mod_ShieldBlock != 0f)
                     {
                         // Worked example: a base absorb of 10 with Mod_ShieldBlock values of 0.2
                         // and 0.1 gives 13.
-                        num += val.Mod_ShieldBlock * shield.GetDamageAbsorb();
-                        UnityRuntimeServices.Update(enumerator, val);
+                        absorb += gear.Mod_ShieldBlock * shield.GetDamageAbsorb();
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -3960,13 +3960,13 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            if (num >= damage)
+            if (absorb >= damage)
             {
                 result = damage;
             }
             else
             {
-                result = num;
+                result = absorb;
                 if (!(result >= 0f))
                 {
                     result = 0f;
@@ -3983,7 +3983,7 @@ public class Character : MonoBehaviour
     /// </summary>
     private float ArmorDamageAbsorbed(float damage)
     {
-        int num = 0;
+        int blocked = 0;
         float result = default(float);
         if (isHackProgram && !isMob)
         {
@@ -3993,15 +3993,15 @@ public class Character : MonoBehaviour
             }
             else
             {
-                float num2 = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
+                float hackReduction = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
                 // Worked example: a rating of 25, which is 0.25, against 10 damage blocks 3 after
                 // rounding.
-                num = (int)Mathf.Round(num2 * damage);
-                if (!(num < damage))
+                blocked = (int)Mathf.Round(hackReduction * damage);
+                if (!(blocked < damage))
                 {
-                    num = (int)(damage - 1f);
+                    blocked = (int)(damage - 1f);
                 }
-                result = num;
+                result = blocked;
             }
         }
         else
@@ -4009,14 +4009,14 @@ public class Character : MonoBehaviour
             Item_Armor armor = Inventory.GetArmor();
             if (armor != null && !(damage <= 0f))
             {
-                num = (int)GetDamageReduction();
+                blocked = (int)GetDamageReduction();
             }
             // A flat block of 8 against 5 damage is cut down to 4, so 1 still gets through.
-            if (!(num <= damage))
+            if (!(blocked <= damage))
             {
-                num = (int)(damage - 1f);
+                blocked = (int)(damage - 1f);
             }
-            result = num;
+            result = blocked;
         }
         return result;
     }
@@ -4051,18 +4051,18 @@ public class Character : MonoBehaviour
             {
                 if (shield.GetCurrentCapacity() > 0)
                 {
-                    InventoryItem val = default(InventoryItem);
+                    InventoryItem gear = default(InventoryItem);
                     IEnumerator enumerator = default(IEnumerator);
                     try
                     {
                         enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                         while (enumerator.MoveNext())
                         {
-                            val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                            if ((bool)val)
+                            gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                            if ((bool)gear)
                             {
-                                val.ItemEvent_OnReducePips(this, pips);
-                                UnityRuntimeServices.Update(enumerator, val);
+                                gear.ItemEvent_OnReducePips(this, pips);
+                                UnityRuntimeServices.Update(enumerator, gear);
                             }
                         }
                     }
@@ -4095,10 +4095,10 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        string empty = string.Empty;
+        string critText = string.Empty;
         if (isCritical)
         {
-            empty = " critical";
+            critText = " critical";
         }
         string text = " " + type.ToString();
         switch (type)
@@ -4111,51 +4111,50 @@ public class Character : MonoBehaviour
         }
         if ((bool)attacker)
         {
-            string text2 = attacker.GetName();
-            text2 = ((!attacker.GetIsMob()) ? ("<color=#72caee>" + text2) : ("<color=#D03536>" + text2));
+            string attackerName = attacker.GetName();
+            attackerName = ((!attacker.GetIsMob()) ? ("<color=#72caee>" + attackerName) : ("<color=#D03536>" + attackerName));
             if (GetDamageSource() != string.Empty)
             {
                 if (attacker == this)
                 {
-                    CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "</color> suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                     return;
                 }
                 string damageSource = GetDamageSource();
                 if (damageSource == "Strike" || damageSource == "Shoot")
                 {
-                    CombatLog.Log(text2 + "</color> " + damageSource.ToLower() + "s " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "</color> " + damageSource.ToLower() + "s " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                 }
                 else
                 {
-                    CombatLog.Log(text2 + "'s</color> " + damageSource + " hit " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "'s</color> " + damageSource + " hit " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                 }
             }
             else if (attacker == this)
             {
-                CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                CombatLog.Log(attackerName + "</color> suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
             }
             else
             {
-                CombatLog.Log(text2 + "</color> hits " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                CombatLog.Log(attackerName + "</color> hits " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
             }
             return;
         }
-        string text3 = GetName();
-        text3 = ((!GetIsMob()) ? ("<color=#72caee>" + text3 + "</color>") : ("<color=#D03536>" + text3 + "</color>"));
+        string targetName = GetName();
+        targetName = ((!GetIsMob()) ? ("<color=#72caee>" + targetName + "</color>") : ("<color=#D03536>" + targetName + "</color>"));
         if (GetDamageSource() != string.Empty)
         {
-            CombatLog.Log(GetDamageSource() + " deals " + damage + empty + text + " dmg to " + text3 + ".", CombatLogType.HealthDmg);
+            CombatLog.Log(GetDamageSource() + " deals " + damage + critText + text + " dmg to " + targetName + ".", CombatLogType.HealthDmg);
         }
         else
         {
-            CombatLog.Log(text3 + " suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+            CombatLog.Log(targetName + " suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
         }
     }
 
     private void UpdateCoreHealth()
     {
-        bool flag = true;
-        if (isHackProgram == flag && !isMob && !isNpc)
+        if (isHackProgram && !isMob && !isNpc)
         {
             Game.GetPlayerInfo().SetKey("HACK_HP", hP_current);
         }
@@ -4167,13 +4166,12 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void ApplyHealthDamage(int damage, Character attacker, ElementType type, bool isCrit)
     {
-        bool flag = true;
         Character character = this;
         if (damage > 0)
         {
-            if (isHackProgram == flag && !isMob && type == ElementType.Masking)
+            if (isHackProgram && !isMob && type == ElementType.Masking)
             {
-                int num = Game.GetPlayerInfo().GetKey("HACK_MP");
+                int masking = Game.GetPlayerInfo().GetKey("HACK_MP");
                 // The debug-immortal component cancels Masking damage completely.
                 if (gameObject.GetComponent<EFFECT_DEBUG_IMMORTAL>() != null)
                 {
@@ -4188,16 +4186,16 @@ public class Character : MonoBehaviour
                     damage = (int)(damage + effect.amount * damage);
                     CombatLog.Log("Masking damage is boosted " + Mathf.Round(effect.amount * 100f) + "% by " + effect.display_name + "!", CombatLogType.ElementResist);
                 }
-                num -= damage;
-                Game.GetPlayerInfo().SetKey("HACK_MP", num);
+                masking -= damage;
+                Game.GetPlayerInfo().SetKey("HACK_MP", masking);
                 // When masking runs out, the core is unmasked and an active fight ends in a loss.
-                // The stored key may stay negative, because num is clamped only after it has been
+                // The stored key may stay negative, because masking is clamped only after it has been
                 // saved.
-                if (num <= 0)
+                if (masking <= 0)
                 {
-                    num = 0;
+                    masking = 0;
                     HackingControl.CoreUnmasked();
-                    if (CombatManager.GetInstance() != null && CombatManager.GetInstance().InCombat == flag)
+                    if (CombatManager.GetInstance() != null && CombatManager.GetInstance().InCombat)
                     {
                         StartCoroutine(CombatManager.GetInstance().EndFightLose());
                     }
@@ -4216,7 +4214,7 @@ public class Character : MonoBehaviour
             {
                 hP_current = 0;
             }
-            if (!isMob && isHackProgram == flag)
+            if (!isMob && isHackProgram)
             {
                 character.UpdateCoreHealth();
             }
@@ -4277,24 +4275,23 @@ public class Character : MonoBehaviour
             if (!isMob)
             {
                 Effect[] components = gameObject.GetComponents<Effect>();
-                Effect[] array = components;
-                int num = 0;
-                int num2 = array.Length;
-                while (num < num2)
+                int i = 0;
+                int length = components.Length;
+                while (i < length)
                 {
-                    Effect val = array[num];
-                    if ((bool)val)
+                    Effect effect = components[i];
+                    if ((bool)effect)
                     {
                         // Effects add hit points one after another. The first that brings HP above
                         // zero wins, and the rest are not asked.
-                        hP_current += val.IncomingDeath(this);
+                        hP_current += effect.IncomingDeath(this);
                         if (hP_current > 0)
                         {
                             UpdateTab();
                             return;
                         }
                     }
-                    num++;
+                    i++;
                 }
                 IEnumerator enumerator = default(IEnumerator);
                 try
@@ -4302,17 +4299,17 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem val2 = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val2)
+                        InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)gear)
                         {
-                            float num3 = val2.ItemEvent_IncomingDeath(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, val2);
-                            if (!(num3 <= 0f))
+                            float healAmount = gear.ItemEvent_IncomingDeath(this, lastAttacker);
+                            UnityRuntimeServices.Update(enumerator, gear);
+                            if (!(healAmount <= 0f))
                             {
                                 // Healing goes through RestoreHealth so that heal hooks fire and
                                 // the save is logged under the item's name.
-                                RestoreHealth((int)num3, val2.GetDisplayName());
-                                UnityRuntimeServices.Update(enumerator, val2);
+                                RestoreHealth((int)healAmount, gear.GetDisplayName());
+                                UnityRuntimeServices.Update(enumerator, gear);
                                 UpdateTab();
                                 return;
                             }
@@ -4390,11 +4387,11 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(lastAttacker.Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem value = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)value)
+                        InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            value.ItemEvent_DeathBlow(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, value);
+                            attackerGear.ItemEvent_DeathBlow(this, lastAttacker);
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
@@ -4424,17 +4421,16 @@ public class Character : MonoBehaviour
         isGuarding = false;
         gameObject.SendMessage("SM_Died", SendMessageOptions.DontRequireReceiver);
         Effect[] components = gameObject.GetComponents<Effect>();
-        Effect[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int effectCount = components.Length;
+        while (i < effectCount)
         {
-            Effect val = array[num];
-            if ((bool)val)
+            Effect effect = components[i];
+            if ((bool)effect)
             {
-                val.TargetDied(this);
+                effect.TargetDied(this);
             }
-            num++;
+            i++;
         }
         Die();
         if ((bool)mobAnimControllerScript)
@@ -4457,15 +4453,14 @@ public class Character : MonoBehaviour
             return;
         }
         DoScreenShake(0.01f, 1f);
-        Destroy_OnDeath[] componentsInChildren = gameObject.GetComponentsInChildren<Destroy_OnDeath>(true);
-        Destroy_OnDeath[] array2 = componentsInChildren;
-        int num3 = 0;
-        int num4 = array2.Length;
-        while (num3 < num4)
+        Destroy_OnDeath[] toDestroy = gameObject.GetComponentsInChildren<Destroy_OnDeath>(true);
+        int j = 0;
+        int toDestroyCount = toDestroy.Length;
+        while (j < toDestroyCount)
         {
-            Destroy_OnDeath destroy_OnDeath = array2[num3];
+            Destroy_OnDeath destroy_OnDeath = toDestroy[j];
             UnityEngine.Object.Destroy(destroy_OnDeath.gameObject);
-            num3++;
+            j++;
         }
         if ((bool)OnDeathExplosion)
         {
@@ -4473,44 +4468,43 @@ public class Character : MonoBehaviour
         }
         if ((bool)OnDeathBlast)
         {
-            GameObject val3 = UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
-            Vector3 localPosition = val3.transform.localPosition;
-            localPosition.y = val3.transform.localPosition.y + 0.01f;
-            val3.transform.localPosition = localPosition;
+            GameObject blast = UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
+            Vector3 localPosition = blast.transform.localPosition;
+            localPosition.y = blast.transform.localPosition.y + 0.01f;
+            blast.transform.localPosition = localPosition;
             CombatManager instance = CombatManager.GetInstance();
             if ((bool)instance)
             {
-                val3.transform.SetParent(instance.BattleBox.transform);
+                blast.transform.SetParent(instance.BattleBox.transform);
             }
         }
         if ((bool)OnDeathSmoke)
         {
             particleManager.CreateParticleOnBone(OnDeathSmoke, this, myHitFx);
         }
-        int num6 = 0;
+        int k = 0;
         GameObject[] onDeathParticles = OnDeathParticles;
-        int num7 = onDeathParticles.Length;
-        while (num6 < num7)
+        int particleCount = onDeathParticles.Length;
+        while (k < particleCount)
         {
-            GameObject val4 = onDeathParticles[num6];
-            if ((bool)val4)
+            GameObject particlePrefab = onDeathParticles[k];
+            if ((bool)particlePrefab)
             {
-                GameObject val5 = UnityEngine.Object.Instantiate(val4, myHitFx.transform.position, Quaternion.identity);
-                val5.transform.parent = myHitFx.transform;
-                val5.transform.localPosition = Vector3.zero;
+                GameObject particle = UnityEngine.Object.Instantiate(particlePrefab, myHitFx.transform.position, Quaternion.identity);
+                particle.transform.parent = myHitFx.transform;
+                particle.transform.localPosition = Vector3.zero;
             }
-            num6++;
+            k++;
         }
-        Component[] componentsInChildren2 = null;
-        componentsInChildren2 = gameObject.GetComponentsInChildren(typeof(Light));
-        int num8 = 0;
-        Component[] array3 = componentsInChildren2;
-        int num9 = array3.Length;
-        while (num8 < num9)
+        Component[] lights = null;
+        lights = gameObject.GetComponentsInChildren(typeof(Light));
+        int l = 0;
+        int lightCount = lights.Length;
+        while (l < lightCount)
         {
-            Light val6 = (Light)array3[num8];
-            UnityEngine.Object.Destroy(val6.gameObject);
-            num8++;
+            Light light = (Light)lights[l];
+            UnityEngine.Object.Destroy(light.gameObject);
+            l++;
         }
         if (!isHackProgram)
         {
@@ -4530,25 +4524,24 @@ public class Character : MonoBehaviour
         }
         if ((bool)OnDeathSpark)
         {
-            DeathSparkTag[] array4 = null;
-            array4 = gameObject.GetComponentsInChildren<DeathSparkTag>(true);
-            if (array4.Length > 0)
+            DeathSparkTag[] sparkPoints = null;
+            sparkPoints = gameObject.GetComponentsInChildren<DeathSparkTag>(true);
+            if (sparkPoints.Length > 0)
             {
-                int num10 = 0;
-                DeathSparkTag[] array5 = array4;
-                int num11 = array5.Length;
-                while (num10 < num11)
+                int m = 0;
+                int sparkPointCount = sparkPoints.Length;
+                while (m < sparkPointCount)
                 {
                     // Each spark point has about a 50% chance to spawn a spark, so corpses look
                     // different from one another.
                     if (UnityEngine.Random.Range(0, 100) < 50)
                     {
-                        GameObject sparkParent = array5[num10].gameObject;
-                        GameObject val7 = UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
-                        val7.transform.parent = sparkParent.transform;
-                        val7.transform.localPosition = new Vector3(0f, 0f, 0f);
+                        GameObject sparkParent = sparkPoints[m].gameObject;
+                        GameObject spark = UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
+                        spark.transform.parent = sparkParent.transform;
+                        spark.transform.localPosition = new Vector3(0f, 0f, 0f);
                     }
-                    num10++;
+                    m++;
                 }
             }
         }
@@ -4563,26 +4556,24 @@ public class Character : MonoBehaviour
         if (CombatManager.GetInstance() != null)
         {
             Character[] mobArray = CombatManager.GetInstance().GetMobArray();
-            Character[] array = mobArray;
-            int num = 0;
-            int num2 = array.Length;
-            while (num < num2)
+            int i = 0;
+            int length = mobArray.Length;
+            while (i < length)
             {
-                Character val = array[num];
-                if (!val.mobBattleAi.ThreatTracker)
+                Character mob = mobArray[i];
+                if (!mob.mobBattleAi.ThreatTracker)
                 {
-                    val.mobBattleAi.InitThreatTracker();
+                    mob.mobBattleAi.InitThreatTracker();
                 }
-                val.mobBattleAi.ThreatTracker.TargetDeath(this);
-                num++;
+                mob.mobBattleAi.ThreatTracker.TargetDeath(this);
+                i++;
             }
         }
     }
 
     public virtual IEnumerator DoNpcDeath()
     {
-        bool flag = true;
-        if (_isAlive == flag)
+        if (_isAlive)
         {
             gameObject.SendMessage("SM_Died", SendMessageOptions.DontRequireReceiver);
             _battleIconScript.SetIsAlive(false);
@@ -4593,8 +4584,7 @@ public class Character : MonoBehaviour
 
     public virtual IEnumerator DoNpcDeconstruct()
     {
-        bool flag = true;
-        if (_isAlive == flag)
+        if (_isAlive)
         {
             gameObject.SendMessage("SM_Deconstructed", SendMessageOptions.DontRequireReceiver);
             _battleIconScript.SetIsAlive(false);
@@ -4610,11 +4600,10 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void Die()
     {
-        bool flag2 = true;
         Character character = this;
         _isAlive = false;
         UpdateTab();
-        if (!isMob && isHackProgram == flag2)
+        if (!isMob && isHackProgram)
         {
             HackingControl.CoreDeath();
         }
@@ -4657,19 +4646,18 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual bool CleanseDebuff()
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isDebuff)
+            Effect effect = effects[i];
+            if (effect.isDebuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4695,19 +4683,18 @@ public class Character : MonoBehaviour
 
     public virtual bool PurgeBuff()
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4739,20 +4726,19 @@ public class Character : MonoBehaviour
 
     public virtual bool PurgeBuff(Effect buff)
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect val = default(Effect);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect candidate = default(Effect);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val2 = array[num];
-            if (val2.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val2);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4762,11 +4748,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(list);
                 while (enumerator.MoveNext())
                 {
-                    val = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
-                    if (val == buff)
+                    candidate = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
+                    if (candidate == buff)
                     {
-                        val.Purge();
-                        UnityRuntimeServices.Update(enumerator, val);
+                        candidate.Purge();
+                        UnityRuntimeServices.Update(enumerator, candidate);
                         UpdateTab();
                         return true;
                     }
@@ -4791,7 +4777,6 @@ public class Character : MonoBehaviour
     /// </summary>
     protected virtual void LogDamage(Character attacker, int shieldDamage, int armorDamage, int healthDamage, int barrierDamage, int resistDamage, int dmgModChar, bool isCritical, ElementType type)
     {
-        bool flag = true;
         if (!GetIsAlive())
         {
             return;
@@ -4848,7 +4833,7 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        if (!isMob && isHackProgram == flag)
+        if (!isMob && isHackProgram)
         {
             CombatLog.Log(text + "'s</color> Defense blocked " + armorDamage + " dmg.", CombatLogType.ArmorAbsorb);
         }
@@ -4866,7 +4851,7 @@ public class Character : MonoBehaviour
     protected virtual void ApplyOnHitEffects(Character attacker, int shieldDamage, int armorDamage, int healthDamage, int barrierDamage, bool isCritical, ElementType type)
     {
         Character cm = this;
-        int num = armorDamage + healthDamage + shieldDamage;
+        int totalDamage = armorDamage + healthDamage + shieldDamage;
         if (fctManager == null)
         {
             fctManager = GameObject.Find("BattleBits").GetComponent<FloatingCombatTextManager>();
@@ -4875,24 +4860,24 @@ public class Character : MonoBehaviour
         {
             if (isMob && attacker != null && !ignoreThreat)
             {
-                int num2 = Mathf.Abs(num);
+                int threat = Mathf.Abs(totalDamage);
                 EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
                 foreach (EFFECT_ThreatBoost eFFECT_ThreatBoost in components)
                 {
                     threatBoost += eFFECT_ThreatBoost.threatMod;
                 }
-                InventoryItem val = default(InventoryItem);
+                InventoryItem attackerGear = default(InventoryItem);
                 IEnumerator enumerator = default(IEnumerator);
                 try
                 {
                     enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val)
+                        attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            threatBoost += val.Mod_Threat;
-                            UnityRuntimeServices.Update(enumerator, val);
+                            threatBoost += attackerGear.Mod_Threat;
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
@@ -4906,10 +4891,10 @@ public class Character : MonoBehaviour
                 }
                 if (threatBoost != 0f)
                 {
-                    num2 = (int)(num2 + num2 * threatBoost);
-                    if (num2 < 0)
+                    threat = (int)(threat + threat * threatBoost);
+                    if (threat < 0)
                     {
-                        num2 = 0;
+                        threat = 0;
                     }
                     // threatBoost is single-use. It is cleared after it has scaled one threat
                     // amount.
@@ -4919,7 +4904,7 @@ public class Character : MonoBehaviour
                 {
                     mobBattleAi.InitThreatTracker();
                 }
-                mobBattleAi.ThreatTracker.AdjustThreat(attacker, num2);
+                mobBattleAi.ThreatTracker.AdjustThreat(attacker, threat);
             }
             DoFlinch();
         }
@@ -4983,24 +4968,24 @@ public class Character : MonoBehaviour
     {
         if (isMob && attacker != null)
         {
-            int num = Mathf.Abs(a);
+            int threat = Mathf.Abs(a);
             EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
             foreach (EFFECT_ThreatBoost eFFECT_ThreatBoost in components)
             {
                 threatBoost += eFFECT_ThreatBoost.threatMod;
             }
-            InventoryItem val = default(InventoryItem);
+            InventoryItem attackerGear = default(InventoryItem);
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)attackerGear)
                     {
-                        threatBoost += val.Mod_Threat;
-                        UnityRuntimeServices.Update(enumerator, val);
+                        threatBoost += attackerGear.Mod_Threat;
+                        UnityRuntimeServices.Update(enumerator, attackerGear);
                     }
                 }
             }
@@ -5014,10 +4999,10 @@ public class Character : MonoBehaviour
             }
             if (threatBoost != 0f)
             {
-                num = (int)(num + num * threatBoost);
-                if (num < 0)
+                threat = (int)(threat + threat * threatBoost);
+                if (threat < 0)
                 {
-                    num = 0;
+                    threat = 0;
                 }
                 threatBoost = 0f;
             }
@@ -5025,7 +5010,7 @@ public class Character : MonoBehaviour
             {
                 mobBattleAi.InitThreatTracker();
             }
-            mobBattleAi.ThreatTracker.AdjustThreat(attacker, num);
+            mobBattleAi.ThreatTracker.AdjustThreat(attacker, threat);
         }
     }
 
@@ -5051,10 +5036,10 @@ public class Character : MonoBehaviour
         {
             if (!camShaker)
             {
-                GameObject val = GameObject.Find("BattleBgCamera");
-                if ((bool)val)
+                GameObject bgCamera = GameObject.Find("BattleBgCamera");
+                if ((bool)bgCamera)
                 {
-                    camShaker = val.GetComponent<BattleCamShaker>();
+                    camShaker = bgCamera.GetComponent<BattleCamShaker>();
                 }
             }
             if ((bool)camShaker)
@@ -5078,10 +5063,10 @@ public class Character : MonoBehaviour
 
     public static Character LoadFrom(object dataObject)
     {
-        GameObject val = new GameObject();
-        Character character = val.AddComponent<Character>();
+        GameObject characterObject = new GameObject();
+        Character character = characterObject.AddComponent<Character>();
         character.Deserialize(dataObject);
-        val.name = character.DisplayName;
+        characterObject.name = character.DisplayName;
         return character;
     }
 
