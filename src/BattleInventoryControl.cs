@@ -613,9 +613,9 @@ public class BattleInventoryControl : MonoBehaviour
         return IsUsingItem;
     }
 
-    private void SetIsUsingItem(bool usingItem)
+    private void SetIsUsingItem(bool inUse)
     {
-        IsUsingItem = usingItem;
+        IsUsingItem = inUse;
     }
 
     /// <summary>
