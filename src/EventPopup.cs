@@ -419,15 +419,15 @@ public class EventPopup : MonoBehaviour
 		}
 	}
 
-	public virtual void DisplayInput(bool flag)
+	public virtual void DisplayInput(bool show)
 	{
-		inputActive = flag;
+		inputActive = show;
 		if (inputUi)
 		{
-			inputUi.SetActive(flag);
+			inputUi.SetActive(show);
 			// The pending input option is cleared only when the input UI exists and is being
 			// hidden.
-			if (!flag)
+			if (!show)
 			{
 				inputEventOption = null;
 			}
@@ -940,24 +940,24 @@ public class EventPopup : MonoBehaviour
 		}
 	}
 
-	public virtual void SetChoiceVisibility(int id, bool flag)
+	public virtual void SetChoiceVisibility(int id, bool visible)
 	{
 		switch (id)
 		{
 		case 1:
-			choiceText_1.gameObject.transform.parent.gameObject.SetActive(flag);
+			choiceText_1.gameObject.transform.parent.gameObject.SetActive(visible);
 			break;
 		case 2:
-			choiceText_2.gameObject.transform.parent.gameObject.SetActive(flag);
+			choiceText_2.gameObject.transform.parent.gameObject.SetActive(visible);
 			break;
 		case 3:
-			choiceText_3.gameObject.transform.parent.gameObject.SetActive(flag);
+			choiceText_3.gameObject.transform.parent.gameObject.SetActive(visible);
 			break;
 		case 4:
-			choiceText_4.gameObject.transform.parent.gameObject.SetActive(flag);
+			choiceText_4.gameObject.transform.parent.gameObject.SetActive(visible);
 			break;
 		case 5:
-			choiceText_5.gameObject.transform.parent.gameObject.SetActive(flag);
+			choiceText_5.gameObject.transform.parent.gameObject.SetActive(visible);
 			break;
 		}
 	}

@@ -15,9 +15,9 @@ public static class EyeXCheck
 		return TobiiAPI.GetGazePoint().IsValid;
 	}
 
-	public static void SetEyeXLock(bool flag)
+	public static void SetEyeXLock(bool locked)
 	{
-		eyeXLock = flag;
+		eyeXLock = locked;
 	}
 
 	public static bool GetEyeXLock()

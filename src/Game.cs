@@ -229,9 +229,9 @@ public class Game
 	[NonSerialized]
 	public static bool QuicksaveEnabled = true;
 
-	public static void SetQuicksaveLock(bool flag)
+	public static void SetQuicksaveLock(bool locked)
 	{
-		QuicksaveLock = flag;
+		QuicksaveLock = locked;
 	}
 
 	public static bool GetQuicksaveLock()
@@ -1413,12 +1413,12 @@ public class Game
 		PlayBattleCamAnim("BattleCam_Default");
 	}
 
-	public static void Traps_DoUpdate(Room room, bool flag)
+	public static void Traps_DoUpdate(Room room, bool shouldUpdate)
 	{
-		TrapUpdating = flag;
+		TrapUpdating = shouldUpdate;
 
 		if (room)
-			room.Traps_DoUpdate(flag);
+			room.Traps_DoUpdate(shouldUpdate);
 	}
 
 	/// <summary>

@@ -27,9 +27,9 @@ public class GasNozzle : MonoBehaviour
 
 	public EventTrigger disarm_eventTrigger;
 
-	public virtual void SetEmission(bool flag)
+	public virtual void SetEmission(bool emit)
 	{
-		myParticle.enableEmission = flag;
+		myParticle.enableEmission = emit;
 	}
 
 	public virtual void OnMouseDown()
