@@ -2,11 +2,11 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class bff : MonoBehaviour
+public class GameQuitter : MonoBehaviour
 {
     public bool doAutoSave;
 
-    public bff()
+    public GameQuitter()
     {
     }
 
