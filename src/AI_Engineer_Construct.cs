@@ -67,13 +67,13 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			// Refreshed before messaging the master, so the summon effect and its description
 			// exist before the master sees the construct.
 			RefreshSummonEffect();
-			 if ((((Character)master) != null))
+			 if ((master != null))
 			{
-				((Character)master).gameObject.SendMessage("SM_DeployedConstruct", this, SendMessageOptions.DontRequireReceiver);
-				 EFFECT_SpecialDelivery sd = ((Character)master).gameObject.GetComponent<EFFECT_SpecialDelivery>();
-				 if ((((EFFECT_SpecialDelivery)sd) != null))
+				master.gameObject.SendMessage("SM_DeployedConstruct", this, SendMessageOptions.DontRequireReceiver);
+				 EFFECT_SpecialDelivery sd = master.gameObject.GetComponent<EFFECT_SpecialDelivery>();
+				 if ((sd != null))
 				{
-					((EFFECT_SpecialDelivery)sd).ArmThis(this);
+					sd.ArmThis(this);
 				}
 			}
 		}
@@ -296,11 +296,11 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 			 yield break;
 		}
 
-		public virtual  void SetAutoMode (bool flag)
+		public virtual  void SetAutoMode (bool on)
 		{
 			 bool yes = true;
 			
-			autoModeEngaged = flag;
+			autoModeEngaged = on;
 			 // Auto mode re-enables only abilities marked isActivated; others keep their current
 			 // state.
 			 if (autoModeEngaged==yes)
@@ -313,12 +313,12 @@ public class AI_Engineer_Construct : AI_Friendly_NPC
 					{
 						break;
 					}
-					 MobAbility_Combat ability2 = abilities[i];
-					 if (ability2.isActivated==yes)
+					 MobAbility_Combat ability = abilities[i];
+					 if (ability.isActivated==yes)
 					{
-						print(RuntimeServices.op_Addition("activated: ", ability2));
-						ability2.NotSelectable = false;
-						ability2.enabled = true;
+						print(RuntimeServices.op_Addition("activated: ", ability));
+						ability.NotSelectable = false;
+						ability.enabled = true;
 					}
 					i++;
 				}

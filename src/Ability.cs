@@ -639,14 +639,14 @@ public class Ability : MonoBehaviour
         return PlayPositionalFMODEvent(@event, null);
     }
 
-    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float setting)
     {
-        return PlayPositionalFMODEvent(@event, null, param, val);
+        return PlayPositionalFMODEvent(@event, null, param, setting);
     }
 
-    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float val, Character eventTarget)
+    public virtual FMOD.Studio.EventInstance PlaySound(string @event, string param, float setting, Character eventTarget)
     {
-        return PlayPositionalFMODEvent(@event, eventTarget, param, val);
+        return PlayPositionalFMODEvent(@event, eventTarget, param, setting);
     }
 
     public virtual FMOD.Studio.EventInstance PlaySound(string @event, Character eventTarget)
@@ -723,7 +723,7 @@ public class Ability : MonoBehaviour
                                 position = 1;
                                 break;
                         }
-                        fMODParameter.setValue((float)position);
+                        fMODParameter.setValue(position);
                     }
                 }
             }
@@ -809,7 +809,7 @@ public class Ability : MonoBehaviour
                         break;
                 }
 
-                fMODParameter.setValue((float)position);
+                fMODParameter.setValue(position);
             }
         }
 
@@ -866,7 +866,7 @@ public class Ability : MonoBehaviour
                             position = 1;
                             break;
                     }
-                    fMODParameter.setValue((float)position);
+                    fMODParameter.setValue(position);
                 }
             }
         }
@@ -933,7 +933,7 @@ public class Ability : MonoBehaviour
                         position = 1;
                         break;
                 }
-                fMODParameter.setValue((float)position);
+                fMODParameter.setValue(position);
             }
         }
 
@@ -995,7 +995,7 @@ public class Ability : MonoBehaviour
         {
             lastWeaponSound.getParameter("rapidfire", out wFMODeventParam);
             if (wFMODeventParam != null)
-                wFMODeventParam.setValue((float)s);
+                wFMODeventParam.setValue(s);
         }
     }
 
@@ -1010,7 +1010,7 @@ public class Ability : MonoBehaviour
                 {
                     instance.getParameter("rapidfire", out wFMODeventParam);
                     if (wFMODeventParam != null)
-                        wFMODeventParam.setValue((float)rapidfire);
+                        wFMODeventParam.setValue(rapidfire);
                     instance.setVolume(MusicPlayer.GetInstance().EffectVolume);
                     StartCoroutine(DelayEventClean(instance));
                     if (_caster.Inventory.GetWeapon().AttackSoundMil > 0)
@@ -2261,7 +2261,7 @@ public class Ability : MonoBehaviour
         CharacterTab tab = target.GetTab();
         if (tab)
         {
-            GameObject particle = Instantiate(part, tab.transform.position, Quaternion.identity) as GameObject;
+            GameObject particle = Instantiate(part, tab.transform.position, Quaternion.identity);
 
             if (particle)
             {
@@ -2285,7 +2285,7 @@ public class Ability : MonoBehaviour
         BattleIcon bi = target.GetBattleIcon();
         if (bi)
         {
-            GameObject particle = Instantiate(part, bi.transform.position, Quaternion.identity) as GameObject;
+            GameObject particle = Instantiate(part, bi.transform.position, Quaternion.identity);
 
             if (particle)
             {
@@ -2574,7 +2574,7 @@ public class Ability : MonoBehaviour
 
             CreateMessage(psyker.GetName() + " faints... ", 2);
 
-            int overloadStun = (int)(Mathf.Round((float)(ve / 5)) * 5);
+            int overloadStun = (int)(Mathf.Round(ve / 5) * 5);
             overloadStun *= 3;
             if (overloadStun < 5)
                 overloadStun = 5;
@@ -3649,13 +3649,13 @@ public class Ability : MonoBehaviour
         if (charmChance > 0)
             if (Random.Range(1, 101) <= charmChance)
             {
-                EFFECT_Confusion c1 = t.gameObject.GetComponent<EFFECT_Confusion>();
-                if (!c1)
+                EFFECT_Confusion confusion = t.gameObject.GetComponent<EFFECT_Confusion>();
+                if (!confusion)
                 {
                     t.ModCharmCount(1);
-                    c1 = t.gameObject.AddComponent<EFFECT_Confusion>();
-                    c1.Init(t, c, duration, false);  //confused
-                    c1.SpawnParticle(con);
+                    confusion = t.gameObject.AddComponent<EFFECT_Confusion>();
+                    confusion.Init(t, c, duration, false);  //confused
+                    confusion.SpawnParticle(con);
                 }
             }
             else
@@ -3700,13 +3700,13 @@ public class Ability : MonoBehaviour
         if (charmChance > 0)
             if (Random.Range(1, 101) <= charmChance)
             {
-                EFFECT_Confusion c1 = t.gameObject.GetComponent<EFFECT_Confusion>();
-                if (!c1)
+                EFFECT_Confusion confusion = t.gameObject.GetComponent<EFFECT_Confusion>();
+                if (!confusion)
                 {
                     t.ModCharmCount(1);
-                    c1 = t.gameObject.AddComponent<EFFECT_Confusion>();
-                    c1.Init(t, c, duration, true);  //charmed
-                    c1.SpawnParticle(charmParticle);
+                    confusion = t.gameObject.AddComponent<EFFECT_Confusion>();
+                    confusion.Init(t, c, duration, true);  //charmed
+                    confusion.SpawnParticle(charmParticle);
                 }
             }
             else
@@ -3931,7 +3931,7 @@ public class Ability : MonoBehaviour
             if (!bombaPrefab)
                 bombaPrefab = (GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Soldier/Bomblet/Soldier_Bomblet");
 
-            var clone = (GameObject)Instantiate(bombaPrefab, target.transform.position + randomOffset, Quaternion.identity);
+            var clone = Instantiate(bombaPrefab, target.transform.position + randomOffset, Quaternion.identity);
             clone.name = "Bomblet_" + _name + "_" + bombDebugCount;
             bombDebugCount++;
             clone.transform.parent = CombatManager.GetInstance().BattleBox.transform;
@@ -3944,9 +3944,9 @@ public class Ability : MonoBehaviour
 
                 if (target.transform.localScale.x < 0)
                 {
-                    float num = -bomb.gameObject.transform.localScale.x; ;
+                    float flippedX = -bomb.gameObject.transform.localScale.x; ;
                     Vector3 temp = bomb.gameObject.transform.localScale;
-                    temp.x = num;
+                    temp.x = flippedX;
                     bomb.gameObject.transform.localScale = temp;
                 }
 
@@ -4421,7 +4421,7 @@ public class Ability : MonoBehaviour
     public virtual void SM_CombatStart() {}
     public virtual void SM_SlerpControlComplete(SlerpControl slerp) {}
     public virtual void SM_StunInflicted() {}
-    public virtual void SetAutoroboto(bool flag) {}
+    public virtual void SetAutoroboto(bool on) {}
     public virtual void TrapNotTripped(int chance) {}
     public virtual void TriggerTrapCard(Character c) {}
     public virtual void TripTheTrap(Character target) {}

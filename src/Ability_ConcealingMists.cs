@@ -165,28 +165,27 @@ public class Ability_ConcealingMists : Ability
 		this.effects = new List<EFFECT_ConcealingMists>();
 		this.PlaySound("event:/abilities/cyber_ninja/concealing_mists");
 		
-		GameObject attackFog = (GameObject)Instantiate(this.mists);
+		GameObject attackFog = Instantiate(this.mists);
 		
 		yield return new WaitForSeconds(1);
 		
 		Character[] allies = this.CombatManagerScript.GetPlayerAndNpcArray();//has ally or player.
 		int index = 0;
-		Character[] objs = allies;
-		int length = objs.Length;
+		int length = allies.Length;
 
 		while(index < length )
 		{
-			if (objs[index] != null)
+			if (allies[index] != null)
 			{
-				EFFECT_ConcealingMists effect = objs[index].gameObject.GetComponent<EFFECT_ConcealingMists>() as EFFECT_ConcealingMists;
+				EFFECT_ConcealingMists effect = allies[index].gameObject.GetComponent<EFFECT_ConcealingMists>();
 				// Clears any existing mist component on the ally so it never carries two at once.
 				if (effect != null)
 					effect.RemoveEffect();
-				effect = ((EFFECT_ConcealingMists)objs[index].gameObject.AddComponent<EFFECT_ConcealingMists>());
+				effect = allies[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 				effect.reference = this;
 				effect.isBuff = true;
 				effect.caster = this._caster;
-				effect.target = objs[index];
+				effect.target = allies[index];
 				effect.duration = this._duration;
 				effect.dodgeBoost = this.dodgeBoost;
 				effect.dodgeLoss = this.dodgeLoss;
@@ -210,7 +209,7 @@ public class Ability_ConcealingMists : Ability
 			// attaching a second component.
 			if ((!(this._caster.GetIsVanish())))
 			{
-				componentOrDefaultSTEALTH = ((EFFECT_Stealth)((Component)this._caster).gameObject.AddComponent<EFFECT_Stealth>());
+				componentOrDefaultSTEALTH = _caster.gameObject.AddComponent<EFFECT_Stealth>();
 				componentOrDefaultSTEALTH.duration = 2;
 				componentOrDefaultSTEALTH.caster = this._caster;
 				componentOrDefaultSTEALTH.target = this._caster;
@@ -221,7 +220,7 @@ public class Ability_ConcealingMists : Ability
 			}
 			else
 			{
-				componentOrDefaultSTEALTH = ((EFFECT_Stealth)((Component)this._caster).gameObject.GetComponent<EFFECT_Stealth>());
+				componentOrDefaultSTEALTH = _caster.gameObject.GetComponent<EFFECT_Stealth>();
 				componentOrDefaultSTEALTH.duration++;
 			}
 		}
@@ -273,17 +272,16 @@ public class Ability_ConcealingMists : Ability
 			}
 			Character[] allies = this.CombatManagerScript.GetPlayerAndNpcArray();
 			int index = 0;
-			Character[] localArray = allies;
-			int length = localArray.Length;
+			int length = allies.Length;
 			while (index < length)
 			{
-				if (localArray[index] != null)
+				if (allies[index] != null)
 				{
-					EFFECT_ConcealingMists effect = (EFFECT_ConcealingMists)localArray[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
+					EFFECT_ConcealingMists effect = allies[index].gameObject.AddComponent<EFFECT_ConcealingMists>();
 					effect.reference = this;
 					effect.isBuff = true;
 					effect.caster = this._caster;
-					effect.target = localArray[index];
+					effect.target = allies[index];
 					// Each rebuilt effect gets the duration passed in by the caller, not the full
 					// _duration of a fresh cast.
 					effect.duration = duration;

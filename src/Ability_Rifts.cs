@@ -163,9 +163,8 @@ public class Ability_Rifts : Ability
 		// to 100 at or under stick (50, so half the time).
 		if (a >= 2 && !isHaunting && _target && _caster && _target.GetIsAlive() && _caster.GetIsAlive() && UnityEngine.Random.Range(1, 101) <= stick) {
 			bool spawnIt = true;
-			Effect[] es = _target.gameObject.GetComponents<Effect>();
+			Effect[] effects = _target.gameObject.GetComponents<Effect>();
 			int i = 0;
-			Effect[] effects = es;
 			int effectCount = effects.Length;
 			for (; i < effectCount; i++) {
 				Effect e = effects[i];
@@ -184,11 +183,11 @@ public class Ability_Rifts : Ability
 	{
 		// Integer division by 5 happens before the speed factor, e.g. TUCost 23 gives 4 * 0.5 = 2,
 		// rounded to 2, times 5 = 10; the result is never below 5.
-		int val = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * summonAtkSpeed) * 5);
-		if (val < 5) {
-			val = 5;
+		int summonTuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * summonAtkSpeed) * 5);
+		if (summonTuCost < 5) {
+			summonTuCost = 5;
 		}
-		return val;
+		return summonTuCost;
 	}
 
 	public virtual   IEnumerator DeployTentacle( Character t, int lvl  )

@@ -233,8 +233,6 @@ public class Ability_Voidstorm : Ability
 
     public override IEnumerator Execute()
     {
-        // Execute compares GetIsAlive() against this flag, so only living mobs are struck.
-        bool flag = true;
         isExecutingVoidStorm = true;
         // The loop checks isExecutingVoidStorm, so the flag must be set before it starts or it
         // exits at once.
@@ -249,7 +247,7 @@ public class Ability_Voidstorm : Ability
         PASSIVE_VoidEnergy vee = GetVoidEnergy(_caster);
 
         //Spawn Psykers hands
-        GameObject p = (GameObject)Instantiate(p_attack);
+        GameObject p = Instantiate(p_attack);
         p.transform.SetParent(CombatManagerScript.BattleBox.transform);
 
         Animator pAnim = p.GetComponent<Animator>();
@@ -288,7 +286,7 @@ public class Ability_Voidstorm : Ability
                 PlayPositionalFMODEvent_BySlot("event:/abilities/void_psyker/voidstorm_bolt", slot);
 
                 //Spawn Apply Strike At Mob's Position
-                GameObject strike = (GameObject)Instantiate(
+                GameObject strike = Instantiate(
                     p_strike,
                     slot.gameObject.transform.position + new Vector3(UnityEngine.Random.Range(-hitRange, hitRange), 0, UnityEngine.Random.Range(-hitRange, hitRange)),
                     Quaternion.identity);
@@ -307,7 +305,7 @@ public class Ability_Voidstorm : Ability
                 {
                     if (_character)
                     {
-                        if (_character.GetIsAlive() == flag)
+                        if (_character.GetIsAlive())
                         {
                             distance = Vector3.Distance(strike.gameObject.transform.position, _character.transform.position);
                             // hitRange is both the jitter on the strike position and the hit

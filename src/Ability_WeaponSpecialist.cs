@@ -218,24 +218,24 @@ public class Ability_WeaponSpecialist : Ability
 	/// </summary>
 	public override int GetTuCost()
 	{
-		int num = 0;
+		int tuCost = 0;
 		if (_casterWeapon.Category == Item_Weapon.WeaponCategory.Pistol)
 		{
 			// TUCost / 5 is evaluated before the multiply, so if TUCost is an int it truncates
 			// first: 42 behaves like 40.
-			num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * pistol_tuMod) * 5 + _casterTuMod);
+			tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * pistol_tuMod) * 5 + _casterTuMod);
 		}
 		else
 		{
-			num = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
+			tuCost = (int)(Mathf.Round(_casterWeapon.TUCost / 5 * _tuMod) * 5 + _casterTuMod);
 		}
 		// Sets a floor of 5 TU, so a large negative caster modifier can never make the ability
 		// free or negative.
-		if (num < 5)
+		if (tuCost < 5)
 		{
-			num = 5;
+			tuCost = 5;
 		}
-		return num;
+		return tuCost;
 	}
 
 	public virtual int GetTuReduction()
@@ -396,20 +396,19 @@ public class Ability_WeaponSpecialist : Ability
 		// The first Soldier found in the player array becomes the caster. Rank 0 returns earlier,
 		// so no crit passive is attached and no charges can build.
 		_caster = null;
-		if ((bool)(UnityEngine.Object)CombatManagerScript)
+		if ((bool)CombatManagerScript)
 		{
 			Character[] playerArray = CombatManagerScript.GetPlayerArray();
-			Character[] array = playerArray;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < playerArray.Length; i++)
 			{
-				if ((bool)array[i] && (array[i] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Soldier)
+				if ((bool)playerArray[i] && (playerArray[i] as PlayerCharacter).Class.InternalName == CharacterClass.ClassName.Soldier)
 				{
-					_caster = array[i];
+					_caster = playerArray[i];
 					break;
 				}
 			}
 		}
-        if ((bool)(UnityEngine.Object)_caster && _caster.GetIsAlive() == criticalHitCheck)
+        if ((bool)_caster && _caster.GetIsAlive() == criticalHitCheck)
 		{
 			// A new component is added at every CombatStart, and its reference lets it report
 			// crits back to this ability.
@@ -434,15 +433,15 @@ public class Ability_WeaponSpecialist : Ability
 		charges = 0;
 		if (PointsInvested() >= 3)
 		{
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(_caster.GetDebuffs());
-			while (enumerator.MoveNext())
+			IEnumerator debuffEnumerator = UnityRuntimeServices.GetEnumerator(_caster.GetDebuffs());
+			while (debuffEnumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				Effect value = obj as Effect ?? (Effect)RuntimeServices.Coerce(obj, typeof(Effect));
-				if ((bool)(UnityEngine.Object)value)
+				object debuffObject = debuffEnumerator.Current;
+				Effect debuff = debuffObject as Effect ?? (Effect)RuntimeServices.Coerce(debuffObject, typeof(Effect));
+				if ((bool)debuff)
 				{
-					value.Cleanse();
-					UnityRuntimeServices.Update(enumerator, value);
+					debuff.Cleanse();
+					UnityRuntimeServices.Update(debuffEnumerator, debuff);
 				}
 			}
 		}
@@ -471,17 +470,17 @@ public class Ability_WeaponSpecialist : Ability
 			{
                 MobsRightToLeft();
 			}
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(_targets);
-			while (enumerator2.MoveNext())
+			IEnumerator mobEnumerator = UnityRuntimeServices.GetEnumerator(_targets);
+			while (mobEnumerator.MoveNext())
 			{
-				object obj2 = enumerator2.Current;
-				Character value2 = obj2 as Character ?? (Character)RuntimeServices.Coerce(obj2, typeof(Character));
-				if ((bool)(UnityEngine.Object)value2)
+				object mobObject = mobEnumerator.Current;
+				Character mob = mobObject as Character ?? (Character)RuntimeServices.Coerce(mobObject, typeof(Character));
+				if ((bool)mob)
 				{
-					_target = value2;
+					_target = mob;
 					// The target is set before CalculateCompleteDelay and DoWeaponAttack, which
 					// read _target.
-					UnityRuntimeServices.Update(enumerator2, value2);
+					UnityRuntimeServices.Update(mobEnumerator, mob);
 					_completeDelay = CalculateCompleteDelay();
 					DoWeaponAttack(_dmgMod, false);
 					yield return new WaitForSeconds(_completeDelay);
@@ -517,15 +516,15 @@ public class Ability_WeaponSpecialist : Ability
 			{
                 MobsRightToLeft();
 			}
-			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(_targets);
-			while (enumerator3.MoveNext())
+			IEnumerator mobEnumerator = UnityRuntimeServices.GetEnumerator(_targets);
+			while (mobEnumerator.MoveNext())
 			{
-				object obj3 = enumerator3.Current;
-				Character value3 = obj3 as Character ?? (Character)RuntimeServices.Coerce(obj3, typeof(Character));
-				if ((bool)(UnityEngine.Object)value3)
+				object mobObject = mobEnumerator.Current;
+				Character mob = mobObject as Character ?? (Character)RuntimeServices.Coerce(mobObject, typeof(Character));
+				if ((bool)mob)
 				{
-					_target = value3;
-					UnityRuntimeServices.Update(enumerator3, value3);
+					_target = mob;
+					UnityRuntimeServices.Update(mobEnumerator, mob);
 					_completeDelay = CalculateCompleteDelay();
 					DoWeaponAttack(heavy_dmg, false);
 					yield return new WaitForSeconds(_completeDelay);
@@ -558,23 +557,23 @@ public class Ability_WeaponSpecialist : Ability
 	private void MobsLeftToRight()
 	{
 		_targets = new List<Character>();
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(4))
+		if ((bool)CombatManagerScript.GetMobInSlot(4))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(4));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(2))
+		if ((bool)CombatManagerScript.GetMobInSlot(2))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(2));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(0))
+		if ((bool)CombatManagerScript.GetMobInSlot(0))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(0));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(1))
+		if ((bool)CombatManagerScript.GetMobInSlot(1))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(1));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(3))
+		if ((bool)CombatManagerScript.GetMobInSlot(3))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(3));
 		}
@@ -586,23 +585,23 @@ public class Ability_WeaponSpecialist : Ability
 	private void MobsRightToLeft()
 	{
 		_targets = new List<Character>();
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(3))
+		if ((bool)CombatManagerScript.GetMobInSlot(3))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(3));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(1))
+		if ((bool)CombatManagerScript.GetMobInSlot(1))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(1));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(0))
+		if ((bool)CombatManagerScript.GetMobInSlot(0))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(0));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(2))
+		if ((bool)CombatManagerScript.GetMobInSlot(2))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(2));
 		}
-		if ((bool)(UnityEngine.Object)CombatManagerScript.GetMobInSlot(4))
+		if ((bool)CombatManagerScript.GetMobInSlot(4))
 		{
 			_targets.Add(CombatManagerScript.GetMobInSlot(4));
 		}

@@ -555,7 +555,6 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void Start()
     {
-        bool flag = true;
         if (HasTag("HACK_PLAYER_CORE"))
         {
             InitMobLeveling();
@@ -565,22 +564,22 @@ public class Character : MonoBehaviour
         {
             InitMobLeveling();
         }
-        if (!(isMob == flag))
+        if (!isMob)
         {
             return;
         }
         // The index comes from the texture count, so mobBattleSprites must have at least as many
         // entries as myMeshTextures.
-        float num = UnityEngine.Random.Range(0, myMeshTextures.Length);
+        float index = UnityEngine.Random.Range(0, myMeshTextures.Length);
         if (!textureSet)
         {
             textureSet = true;
             if (myMeshTextures.Length > 0)
             {
-                SetMeshTexture((Texture2D)myMeshTextures[(int)num]);
+                SetMeshTexture((Texture2D)myMeshTextures[(int)index]);
             }
         }
-        GetBattleSprite((int)num);
+        GetBattleSprite((int)index);
     }
 
     /// <summary>
@@ -601,10 +600,10 @@ public class Character : MonoBehaviour
         ForceEnergyEffect = gameObject.GetComponent<PASSIVE_ForceEnergy>();
         if (!SpeechBubble)
         {
-            CharacterSpeechBubble[] array = gameObject.GetComponentsInChildren<CharacterSpeechBubble>(true);
-            if (array.Length > 0 && (bool)array[0])
+            CharacterSpeechBubble[] speechBubbles = gameObject.GetComponentsInChildren<CharacterSpeechBubble>(true);
+            if (speechBubbles.Length > 0 && (bool)speechBubbles[0])
             {
-                SpeechBubble = array[0];
+                SpeechBubble = speechBubbles[0];
             }
         }
         SetInventory();
@@ -612,10 +611,10 @@ public class Character : MonoBehaviour
 
     public virtual bool HasSyndrome(string s)
     {
-        Syndrome[] array = gameObject.GetComponents<Syndrome>();
-        for (int num = 0; num < array.Length; num++)
+        Syndrome[] syndromes = gameObject.GetComponents<Syndrome>();
+        for (int i = 0; i < syndromes.Length; i++)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome && syndrome.internal_name == s)
             {
                 return true;
@@ -646,19 +645,19 @@ public class Character : MonoBehaviour
     public virtual List<InventoryItem> GetMobLoot()
     {
         List<InventoryItem> list = new List<InventoryItem>();
-        int num = 0;
+        int dropChance = 0;
         if (customDropChance > 0)
         {
-            num = customDropChance;
+            dropChance = customDropChance;
         }
         else
         {
-            num = Game.GetMobDropLootChance();
+            dropChance = Game.GetMobDropLootChance();
         }
         if (mobDropsLoot)
         {
             // Worked example: a chance of 30 drops when the roll is between 1 and 30.
-            if ((bool)mobLoot && UnityEngine.Random.Range(1, 101) <= num)
+            if ((bool)mobLoot && UnityEngine.Random.Range(1, 101) <= dropChance)
             {
                 InventoryItem randomItem = mobLoot.GetRandomItem();
                 if ((bool)randomItem)
@@ -674,11 +673,11 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(MobAlwaysDrops);
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val)
+                        InventoryItem item = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)item)
                         {
-                            list.Add(UnityEngine.Object.Instantiate(val));
-                            UnityRuntimeServices.Update(enumerator, (object)val);
+                            list.Add(UnityEngine.Object.Instantiate(item));
+                            UnityRuntimeServices.Update(enumerator, item);
                         }
                     }
                 }
@@ -713,13 +712,13 @@ public class Character : MonoBehaviour
         {
             return rootBone;
         }
-        Transform[] array = GetComponentsInChildren<Transform>(true);
-        for (int num = 0; num < array.Length; num++)
+        Transform[] children = GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < children.Length; i++)
         {
-            Transform val = array[num];
-            if (val.name == "Root")
+            Transform child = children[i];
+            if (child.name == "Root")
             {
-                rootBone = val;
+                rootBone = child;
                 return rootBone;
             }
         }
@@ -740,50 +739,50 @@ public class Character : MonoBehaviour
         }
         if (Inventory == null)
         {
-            GameObject val = new GameObject("Inventory");
-            Inventory = val.AddComponent<CharacterInventory>();
+            GameObject inventoryObject = new GameObject("Inventory");
+            Inventory = inventoryObject.AddComponent<CharacterInventory>();
         }
-        if ((Object)((Component)Inventory).transform != (Object)base.transform)
+        if (Inventory.transform != transform)
         {
-            ((Component)Inventory).transform.parent = base.transform;
+            Inventory.transform.parent = base.transform;
         }
         Inventory.SetOwner(this);
         if (!(isMob || isNpc || isHackProgram))
         {
             return;
         }
-        Item_Weapon componentInChildren = gameObject.GetComponentInChildren<Item_Weapon>();
-        Item_Shield componentInChildren2 = gameObject.GetComponentInChildren<Item_Shield>();
-        Item_Armor componentInChildren3 = gameObject.GetComponentInChildren<Item_Armor>();
-        Item_Accessory componentInChildren4 = gameObject.GetComponentInChildren<Item_Accessory>();
-        Transform[] array = gameObject.GetComponentsInChildren<Transform>(true);
-        for (int num = 0; num < array.Length; num++)
+        Item_Weapon weapon = gameObject.GetComponentInChildren<Item_Weapon>();
+        Item_Shield shield = gameObject.GetComponentInChildren<Item_Shield>();
+        Item_Armor armor = gameObject.GetComponentInChildren<Item_Armor>();
+        Item_Accessory accessory = gameObject.GetComponentInChildren<Item_Accessory>();
+        Transform[] children = gameObject.GetComponentsInChildren<Transform>(true);
+        for (int i = 0; i < children.Length; i++)
         {
-            Transform val = array[num];
-            if (val.name == "shieldFx")
+            Transform child = children[i];
+            if (child.name == "shieldFx")
             {
-                myShieldFx = val.gameObject;
+                myShieldFx = child.gameObject;
             }
-            if (val.name == "Hit_FX")
+            if (child.name == "Hit_FX")
             {
-                myHitFx = val.gameObject;
+                myHitFx = child.gameObject;
             }
         }
-        if (componentInChildren != null)
+        if (weapon != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren, false, true);
+            Inventory.Equip(weapon, false, true);
         }
-        if (componentInChildren2 != null)
+        if (shield != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren2, false, true);
+            Inventory.Equip(shield, false, true);
         }
-        if (componentInChildren3 != null)
+        if (armor != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren3, false, true);
+            Inventory.Equip(armor, false, true);
         }
-        if (componentInChildren4 != null)
+        if (accessory != null)
         {
-            Inventory.Equip((InventoryItem)componentInChildren4, false, true);
+            Inventory.Equip(accessory, false, true);
         }
     }
 
@@ -792,20 +791,20 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetTuSpeed()
     {
-        int num = 0;
-        if ((Object)Inventory.GetWeapon() != (Object)null)
+        int tuSpeed = 0;
+        if (Inventory.GetWeapon() != null)
         {
-            num += Inventory.GetWeapon().TUCost;
+            tuSpeed += Inventory.GetWeapon().TUCost;
         }
-        if ((Object)Inventory.GetArmor() != (Object)null)
+        if (Inventory.GetArmor() != null)
         {
-            num += Inventory.GetArmor().TUModifier;
+            tuSpeed += Inventory.GetArmor().TUModifier;
         }
-        if (num < 5)
+        if (tuSpeed < 5)
         {
-            num = 5;
+            tuSpeed = 5;
         }
-        return num;
+        return tuSpeed;
     }
 
     /// <summary>
@@ -815,54 +814,54 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetFleeMod()
     {
-        int num = 0;
-        Item_Weapon.WeaponCategory category = Inventory.GetWeapon().Category;
-        if (category == Item_Weapon.WeaponCategory.Pistol)
+        int fleeMod = 0;
+        Item_Weapon.WeaponCategory weaponCategory = Inventory.GetWeapon().Category;
+        if (weaponCategory == Item_Weapon.WeaponCategory.Pistol)
         {
-            num++;
+            fleeMod++;
         }
-        else if (category == Item_Weapon.WeaponCategory.SMG)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.SMG)
         {
-            num += 2;
+            fleeMod += 2;
         }
-        else if (category == Item_Weapon.WeaponCategory.Shotgun)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Shotgun)
         {
-            num += 3;
+            fleeMod += 3;
         }
-        else if (category == Item_Weapon.WeaponCategory.Rifle)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Rifle)
         {
-            num += 4;
+            fleeMod += 4;
         }
-        else if (category == Item_Weapon.WeaponCategory.Heavy)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Heavy)
         {
-            num += 5;
+            fleeMod += 5;
         }
-        else if (category == Item_Weapon.WeaponCategory.Melee)
+        else if (weaponCategory == Item_Weapon.WeaponCategory.Melee)
         {
             Item_Weapon.SubTypeCategory subType = Inventory.GetWeapon().SubType;
             if (subType == Item_Weapon.SubTypeCategory.Basic || subType == Item_Weapon.SubTypeCategory.Multishot)
             {
-                num++;
+                fleeMod++;
             }
             else
             {
-                num += 3;
+                fleeMod += 3;
             }
         }
-        Item_Armor.ArmorCategory category2 = Inventory.GetArmor().Category;
-        if (category2 == Item_Armor.ArmorCategory.Lite)
+        Item_Armor.ArmorCategory armorCategory = Inventory.GetArmor().Category;
+        if (armorCategory == Item_Armor.ArmorCategory.Lite)
         {
-            num += 2;
+            fleeMod += 2;
         }
-        else if (category2 == Item_Armor.ArmorCategory.Medium)
+        else if (armorCategory == Item_Armor.ArmorCategory.Medium)
         {
-            num += 3;
+            fleeMod += 3;
         }
-        else if (category2 == Item_Armor.ArmorCategory.Heavy)
+        else if (armorCategory == Item_Armor.ArmorCategory.Heavy)
         {
-            num += 5;
+            fleeMod += 5;
         }
-        return num;
+        return fleeMod;
     }
 
     /// <summary>
@@ -872,38 +871,37 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetInitiative()
     {
-        int num = 0;
-        if ((Object)Inventory.GetWeapon() != (Object)null)
+        int initiative = 0;
+        if (Inventory.GetWeapon() != null)
         {
-            num += Inventory.GetWeapon().TUCost;
+            initiative += Inventory.GetWeapon().TUCost;
         }
-        if ((Object)Inventory.GetArmor() != (Object)null)
+        if (Inventory.GetArmor() != null)
         {
-            num += Inventory.GetArmor().TUModifier;
+            initiative += Inventory.GetArmor().TUModifier;
         }
-        IU_Effect[] array = gameObject.GetComponents<IU_Effect>();
+        IU_Effect[] ownEffects = gameObject.GetComponents<IU_Effect>();
         List<IU_Effect> list = new List<IU_Effect>();
-        InventoryItem val = null;
+        InventoryItem gear = null;
         IEnumerator enumerator = default(IEnumerator);
         try
         {
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    IU_Effect[] array2 = val.gameObject.GetComponents<IU_Effect>();
-                    UnityRuntimeServices.Update(enumerator, (object)val);
-                    if (array2.Length > 0)
+                    IU_Effect[] gearEffects = gear.gameObject.GetComponents<IU_Effect>();
+                    UnityRuntimeServices.Update(enumerator, gear);
+                    if (gearEffects.Length > 0)
                     {
-                        int num2 = 0;
-                        IU_Effect[] array3 = array2;
-                        int num3 = array3.Length;
-                        while (num2 < num3)
+                        int j = 0;
+                        int gearEffectCount = gearEffects.Length;
+                        while (j < gearEffectCount)
                         {
-                            list.Add(array3[num2]);
-                            num2++;
+                            list.Add(gearEffects[j]);
+                            j++;
                         }
                     }
                 }
@@ -917,53 +915,53 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        int num4 = 0;
-        int num5 = array.Length;
-        while (num4 < num5)
+        int i = 0;
+        int ownEffectCount = ownEffects.Length;
+        while (i < ownEffectCount)
         {
-            IU_Effect val2 = array[num4];
-            if ((bool)val2)
+            IU_Effect effect = ownEffects[i];
+            if ((bool)effect)
             {
-                list.Add(val2);
+                list.Add(effect);
             }
-            num4++;
+            i++;
         }
         IU_EFFECT_ModTuCosts iU_EFFECT_ModTuCosts = null;
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(list);
-        while (enumerator2.MoveNext())
+        IEnumerator tuCostEnumerator = UnityRuntimeServices.GetEnumerator(list);
+        while (tuCostEnumerator.MoveNext())
         {
-            IU_Effect val3 = (IU_Effect)RuntimeServices.Coerce(enumerator2.Current, typeof(IU_Effect));
-            iU_EFFECT_ModTuCosts = (val3 as IU_EFFECT_ModTuCosts);
-            UnityRuntimeServices.Update(enumerator2, (object)val3);
+            IU_Effect effect = (IU_Effect)RuntimeServices.Coerce(tuCostEnumerator.Current, typeof(IU_Effect));
+            iU_EFFECT_ModTuCosts = (effect as IU_EFFECT_ModTuCosts);
+            UnityRuntimeServices.Update(tuCostEnumerator, effect);
             if ((bool)iU_EFFECT_ModTuCosts)
             {
-                num += iU_EFFECT_ModTuCosts.Amount;
+                initiative += iU_EFFECT_ModTuCosts.Amount;
             }
         }
         IU_EFFECT_ModInitiative iU_EFFECT_ModInitiative = null;
-        IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(list);
-        while (enumerator3.MoveNext())
+        IEnumerator initiativeEnumerator = UnityRuntimeServices.GetEnumerator(list);
+        while (initiativeEnumerator.MoveNext())
         {
-            IU_Effect val4 = (IU_Effect)RuntimeServices.Coerce(enumerator3.Current, typeof(IU_Effect));
-            iU_EFFECT_ModInitiative = (val4 as IU_EFFECT_ModInitiative);
-            UnityRuntimeServices.Update(enumerator3, (object)val4);
+            IU_Effect effect = (IU_Effect)RuntimeServices.Coerce(initiativeEnumerator.Current, typeof(IU_Effect));
+            iU_EFFECT_ModInitiative = (effect as IU_EFFECT_ModInitiative);
+            UnityRuntimeServices.Update(initiativeEnumerator, effect);
             if ((bool)iU_EFFECT_ModInitiative)
             {
                 // Each initiative effect compounds on the running total. For example, 20 with 0.1
                 // and then 0.1 gives 22 and then 24, after truncation.
-                num = (int)((float)num + (float)num * iU_EFFECT_ModInitiative.Amount);
+                initiative = (int)(initiative + initiative * iU_EFFECT_ModInitiative.Amount);
             }
         }
-        IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-        while (enumerator4.MoveNext())
+        IEnumerator gearEnumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+        while (gearEnumerator.MoveNext())
         {
-            val = (InventoryItem)RuntimeServices.Coerce(enumerator4.Current, typeof(InventoryItem));
-            if ((bool)val && val.Mod_Initiative != 0f)
+            gear = (InventoryItem)RuntimeServices.Coerce(gearEnumerator.Current, typeof(InventoryItem));
+            if ((bool)gear && gear.Mod_Initiative != 0f)
             {
                 // Gear Mod_Initiative is subtracted as a fraction, the opposite sign to the
                 // effects above.
-                num = (int)((float)num - (float)num * val.Mod_Initiative);
-                UnityRuntimeServices.Update(enumerator4, (object)val);
+                initiative = (int)(initiative - initiative * gear.Mod_Initiative);
+                UnityRuntimeServices.Update(gearEnumerator, gear);
             }
         }
         PASSIVE_ShootFirst component = gameObject.GetComponent<PASSIVE_ShootFirst>();
@@ -973,18 +971,18 @@ public class Character : MonoBehaviour
             {
                 // A dead unit that has the shoot-first passive gets a huge value. This places it
                 // apart from every living unit whatever the base figure is.
-                num += 100000;
+                initiative += 100000;
             }
             else if (component.abilityLevel > 0)
             {
-                num = (int)((float)num + (float)num * component.InitMod);
+                initiative = (int)(initiative + initiative * component.InitMod);
             }
         }
-        if (num < 1)
+        if (initiative < 1)
         {
-            num = 1;
+            initiative = 1;
         }
-        return num;
+        return initiative;
     }
 
     public virtual void SetIgnoreGuardian(bool b)
@@ -1018,8 +1016,8 @@ public class Character : MonoBehaviour
 
     public virtual Sprite GetBattleSprite()
     {
-        float num = UnityEngine.Random.Range(0, myMeshTextures.Length);
-        return GetBattleSprite((int)num);
+        float index = UnityEngine.Random.Range(0, myMeshTextures.Length);
+        return GetBattleSprite((int)index);
     }
 
     public virtual Sprite GetBattleSprite(int rando)
@@ -1097,9 +1095,9 @@ public class Character : MonoBehaviour
         isBoss = t;
     }
 
-    public virtual void SetIsMob(bool flag)
+    public virtual void SetIsMob(bool mob)
     {
-        isMob = flag;
+        isMob = mob;
     }
 
     public virtual Vector3 GetMobExploreScalar()
@@ -1181,7 +1179,7 @@ public class Character : MonoBehaviour
         {
             _mobLevel = Game.GetMission().GetMobLevel();
             HackNode currentHackNode = CombatManager.GetInstance().GetCurrentHackNode();
-            if ((Object)currentHackNode != (Object)null)
+            if (currentHackNode != null)
             {
                 _mobLevel += currentHackNode.securityLevel;
             }
@@ -1196,15 +1194,15 @@ public class Character : MonoBehaviour
             }
             _mobLevel = Mathf.Clamp(_mobLevel, 1, 35);
             damageMod = 0f;
-            if ((Object)CombatManager.GetInstance().GetCurrentHackNode() != (Object)null)
+            if (CombatManager.GetInstance().GetCurrentHackNode() != null)
             {
                 // Hack program HP is the level times a per-security-level HP value, then raised or
                 // lowered by any healthBoost. Current and max are reset to the full amount.
                 hP_base = _mobLevel * HackingControl.GetMobHp(CombatManager.GetInstance().GetCurrentHackNode().securityLevel);
                 EFFECT_ModHealth component = gameObject.GetComponent<EFFECT_ModHealth>();
-                if ((Object)component != (Object)null && component.healthBoost != 0f)
+                if (component != null && component.healthBoost != 0f)
                 {
-                    hP_base = (int)((float)hP_base + component.healthBoost * (float)hP_base);
+                    hP_base = (int)(hP_base + component.healthBoost * hP_base);
                     if (hP_base < 1)
                     {
                         hP_base = 1;
@@ -1246,12 +1244,11 @@ public class Character : MonoBehaviour
         hP_current = hP_base;
         if (!isNpc)
         {
-            int num = 0;
+            int boostSteps = 0;
             int difficulty = Game.GetDifficulty();
-            int num2 = difficulty;
             // Difficulty 1 gives 2 boost steps and difficulty 2 gives 3. Each step adds
             // Mob_Mission_hpBoost to HP and Mob_Mission_dmgBoost to damage.
-            num = ((num2 == 1) ? (num + 2) : ((num2 != 2) ? num : (num + 3)));
+            boostSteps = ((difficulty == 1) ? (boostSteps + 2) : ((difficulty != 2) ? boostSteps : (boostSteps + 3)));
             if ((bool)eFFECT_ModHealth)
             {
                 if (Game.GetDifficulty() < 0)
@@ -1266,10 +1263,10 @@ public class Character : MonoBehaviour
                     damageMod += LevelScaling.EasyDiff_MobDmgNerf;
                     dodgeMod += LevelScaling.EasyDiff_MobDodge;
                 }
-                else if (num != 0)
+                else if (boostSteps != 0)
                 {
-                    eFFECT_ModHealth.healthBoost += (float)num * LevelScaling.GetInstance().Mob_Mission_hpBoost;
-                    damageMod += (float)num * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
+                    eFFECT_ModHealth.healthBoost += boostSteps * LevelScaling.GetInstance().Mob_Mission_hpBoost;
+                    damageMod += boostSteps * LevelScaling.GetInstance().Mob_Mission_dmgBoost;
                 }
                 eFFECT_ModHealth.ActivateHealthMod();
             }
@@ -1317,7 +1314,7 @@ public class Character : MonoBehaviour
                 Resist_Void = 0f;
                 ModResist_Void = 0f;
             }
-            if ((Object)Inventory.GetShield() != (Object)null && !(Inventory.GetShield().DamageReduction <= 0f))
+            if (Inventory.GetShield() != null && !(Inventory.GetShield().DamageReduction <= 0f))
             {
                 if (Game.GetDifficulty() < 0)
                 {
@@ -1330,11 +1327,11 @@ public class Character : MonoBehaviour
                 }
             }
             // On easy difficulties armor is switched off by setting its category to Null.
-            if (Game.GetDifficulty() < 0 && (Object)Inventory.GetArmor() != (Object)null)
+            if (Game.GetDifficulty() < 0 && Inventory.GetArmor() != null)
             {
                 Inventory.GetArmor().Category = Item_Armor.ArmorCategory.Null;
             }
-            if ((Object)Inventory.GetArmor() != (Object)null)
+            if (Inventory.GetArmor() != null)
             {
                 // Armor with no positive reduction is also set to Null, so it is never scaled and
                 // never gets an armored effect.
@@ -1352,10 +1349,10 @@ public class Character : MonoBehaviour
                 }
             }
         }
-        PlayerCharacter val = this as PlayerCharacter;
-        if ((bool)val && val.isNPC)
+        PlayerCharacter playerCharacter = this as PlayerCharacter;
+        if ((bool)playerCharacter && playerCharacter.isNPC)
         {
-            val.InitHp();
+            playerCharacter.InitHp();
         }
         // The UI is refreshed so the tab shows the new max and current HP.
         UpdateTab();
@@ -1378,19 +1375,18 @@ public class Character : MonoBehaviour
 
     public virtual void UpdateTab()
     {
-        bool flag = true;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
-            _tab.SetHealthMax((float)hP_max);
-            _tab.SetHealth((float)hP_current);
-            if ((Object)shield != (Object)null)
+            _tab.SetHealthMax(hP_max);
+            _tab.SetHealth(hP_current);
+            if (shield != null)
             {
-                _tab.SetShieldMax((float)shield.MaxCapacity);
-                _tab.SetShield((float)shield.CurrentCapacity);
+                _tab.SetShieldMax(shield.MaxCapacity);
+                _tab.SetShield(shield.CurrentCapacity);
             }
         }
-        if (isMob && (Object)Inventory.GetArmor() != (Object)null && !(Inventory.GetArmor().DamageReduction <= 0f))
+        if (isMob && Inventory.GetArmor() != null && !(Inventory.GetArmor().DamageReduction <= 0f))
         {
             if (!mobArmor)
             {
@@ -1407,17 +1403,17 @@ public class Character : MonoBehaviour
             _battleIconScript.SetName(GetName(), this);
             _battleIconScript.SetHealthMax(hP_max);
             _battleIconScript.SetHealth(hP_current);
-            if (GetIsMob() == flag && !GetIsAlive())
+            if (GetIsMob() && !GetIsAlive())
             {
                 _battleIconScript.HealthWidetDie();
             }
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
-                _battleIconScript.SetShieldMax((float)shield.MaxCapacity);
-                _battleIconScript.SetShield((float)shield.CurrentCapacity);
+                _battleIconScript.SetShieldMax(shield.MaxCapacity);
+                _battleIconScript.SetShield(shield.CurrentCapacity);
             }
         }
-        if (!GetIsMob() && (Object)crewMonitor != (Object)null)
+        if (!GetIsMob() && crewMonitor != null)
         {
             crewMonitor.UpdateStatus(this);
         }
@@ -1433,17 +1429,17 @@ public class Character : MonoBehaviour
             _battleIconScript.SetHealthInstantly(hP_current);
             _battleIconScript.UpdateEffects();
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
-                _battleIconScript.SetShieldMax((float)shield.MaxCapacity);
-                _battleIconScript.SetShield((float)shield.CurrentCapacity);
+                _battleIconScript.SetShieldMax(shield.MaxCapacity);
+                _battleIconScript.SetShield(shield.CurrentCapacity);
             }
         }
     }
 
     public virtual void ShakeTab()
     {
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
             _tab.DoShake();
         }
@@ -1540,34 +1536,34 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual int GetEquippedWeaponDmg_Min_Modded()
     {
-        float num = 0f;
+        float gearDamageMod = 0f;
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
         while (enumerator.MoveNext())
         {
-            InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((bool)val)
+            InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+            if ((bool)gear)
             {
-                num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, (object)val);
+                gearDamageMod += gear.Mod_Damage;
+                UnityRuntimeServices.Update(enumerator, gear);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)((float)Inventory.GetWeapon().DamageMin + (float)Inventory.GetWeapon().DamageMin * num));
+        return (!(gearDamageMod != 0f)) ? Inventory.GetWeapon().DamageMin : ((int)(Inventory.GetWeapon().DamageMin + Inventory.GetWeapon().DamageMin * gearDamageMod));
     }
 
     public virtual int GetEquippedWeaponDmg_Max_Modded()
     {
-        float num = 0f;
+        float gearDamageMod = 0f;
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
         while (enumerator.MoveNext())
         {
-            InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((bool)val)
+            InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+            if ((bool)gear)
             {
-                num += val.Mod_Damage;
-                UnityRuntimeServices.Update(enumerator, (object)val);
+                gearDamageMod += gear.Mod_Damage;
+                UnityRuntimeServices.Update(enumerator, gear);
             }
         }
-        return (!(num != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)((float)Inventory.GetWeapon().DamageMax + (float)Inventory.GetWeapon().DamageMax * num));
+        return (!(gearDamageMod != 0f)) ? Inventory.GetWeapon().DamageMax : ((int)(Inventory.GetWeapon().DamageMax + Inventory.GetWeapon().DamageMax * gearDamageMod));
     }
 
     public virtual int GetEquippedWeapon_TUCost()
@@ -1581,31 +1577,30 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void RestoreShields(float amount, bool limitBreak)
     {
-        bool flag = true;
         Character character = this;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
             character.PlaySound("event:/combat/general/shield_gained");
-            shield.CurrentCapacity = (int)((float)shield.CurrentCapacity + amount);
+            shield.CurrentCapacity = (int)(shield.CurrentCapacity + amount);
             if (!limitBreak && shield.CurrentCapacity > shield.MaxCapacity)
             {
                 shield.CurrentCapacity = shield.MaxCapacity;
             }
-            else if (limitBreak == flag && shield.CurrentCapacity > shield.MaxCapacity)
+            else if (limitBreak && shield.CurrentCapacity > shield.MaxCapacity)
             {
                 shield.MaxCapacity += Mathf.Abs(shield.CurrentCapacity - shield.MaxCapacity);
                 shield.CurrentCapacity = shield.MaxCapacity;
             }
-            InventoryItem val = default(InventoryItem);
+            InventoryItem gear = default(InventoryItem);
             IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val.ItemEvent_OnAddPips(this, amount);
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    gear.ItemEvent_OnAddPips(this, amount);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
             UpdateTab();
@@ -1621,7 +1616,7 @@ public class Character : MonoBehaviour
     {
         bool result = false;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null && shield.CurrentCapacity > 0)
+        if (shield != null && shield.CurrentCapacity > 0)
         {
             result = true;
         }
@@ -1640,7 +1635,7 @@ public class Character : MonoBehaviour
         {
             deployed = true;
 
-            yield return (object)null;
+            yield return null;
 
             mobAnimControllerScript.PlayAnim("doDeploy");
         }
@@ -1751,28 +1746,27 @@ public class Character : MonoBehaviour
             {
                 d = 0;
             }
-            int num = d;
-            if (num == 0)
+            if (d == 0)
             {
                 value = 2;
             }
-            else if (num == 1)
+            else if (d == 1)
             {
                 value = 3;
             }
-            else if (num == 2)
+            else if (d == 2)
             {
                 value = 1;
             }
-            else if (num == 3)
+            else if (d == 3)
             {
                 value = 4;
             }
-            else if (num == 4)
+            else if (d == 4)
             {
                 value = 0;
             }
-            FMODeventParam.setValue((float)value);
+            FMODeventParam.setValue(value);
         }
         if (!MP)
         {
@@ -1845,11 +1839,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val.ItemEvent_OnDebuffed(this, e);
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    gear.ItemEvent_OnDebuffed(this, e);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -1973,31 +1967,30 @@ public class Character : MonoBehaviour
         return isVeryConfused;
     }
 
-    public virtual void SetIsConfused(bool flag)
+    public virtual void SetIsConfused(bool confused)
     {
-        isConfused = flag;
+        isConfused = confused;
         if (isMob)
         {
-            mobBattleAi.SetIsConfused(flag);
+            mobBattleAi.SetIsConfused(confused);
         }
     }
 
-    public virtual void SetIsVeryConfused(bool flag)
+    public virtual void SetIsVeryConfused(bool confused)
     {
-        isVeryConfused = flag;
+        isVeryConfused = confused;
         if (isMob)
         {
-            mobBattleAi.SetIsVeryConfused(flag);
+            mobBattleAi.SetIsVeryConfused(confused);
         }
     }
 
-    public virtual void SetIsTempConfused(bool flag)
+    public virtual void SetIsTempConfused(bool confused)
     {
-        bool flag2 = true;
-        isTempConfused = flag;
-        if (isMob == flag2)
+        isTempConfused = confused;
+        if (isMob)
         {
-            mobBattleAi.SetIsTempConfused(flag);
+            mobBattleAi.SetIsTempConfused(confused);
         }
     }
 
@@ -2017,45 +2010,45 @@ public class Character : MonoBehaviour
 
     public virtual float GetMinDamage()
     {
-        float num = 0f;
+        float minDamage = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.DamageMin;
+            minDamage += weapon.DamageMin;
         }
-        return num;
+        return minDamage;
     }
 
     public virtual float GetMaxDamage()
     {
-        float num = 0f;
+        float maxDamage = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.DamageMax;
+            maxDamage += weapon.DamageMax;
         }
-        return num;
+        return maxDamage;
     }
 
     public virtual float GetAttackSpeed()
     {
-        float num = 0f;
+        float attackSpeed = 0f;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += (float)weapon.TUCost;
+            attackSpeed += weapon.TUCost;
         }
-        return num;
+        return attackSpeed;
     }
 
     public virtual float GetAccuracy()
     {
-        float num = Accuracy + (float)base_hit;
-        num += hitChanceMod;
+        float accuracy = Accuracy + base_hit;
+        accuracy += hitChanceMod;
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += weapon.Accuracy;
+            accuracy += weapon.Accuracy;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2063,11 +2056,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_Accuracy;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    accuracy += gear.Mod_Accuracy;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2079,7 +2072,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return accuracy;
     }
 
     public virtual bool HasItemTag(string s)
@@ -2090,8 +2083,8 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val && val.HasTag(s))
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear && gear.HasTag(s))
                 {
                     return true;
                 }
@@ -2190,10 +2183,9 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual bool HasTags(string[] s)
     {
-        string[] array = s;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < s.Length; i++)
         {
-            string text = array[i];
+            string text = s[i];
             if (!string.IsNullOrEmpty(text) && !HasTag(text))
             {
                 return false;
@@ -2218,16 +2210,16 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetCritChance()
     {
-        float num = CriticalChance + critChanceMod + (float)base_crit;
+        float critChance = CriticalChance + critChanceMod + base_crit;
         if (isHackProgram && !isMob)
         {
-            num = critChanceMod + HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_CR"), (float)HackingControl.GetLevel()) / 100f;
-            return num;
+            critChance = critChanceMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_CR"), HackingControl.GetLevel()) / 100f;
+            return critChance;
         }
         Item_Weapon weapon = Inventory.GetWeapon();
-        if ((Object)weapon != (Object)null)
+        if (weapon != null)
         {
-            num += weapon.CriticalChance / 100f;
+            critChance += weapon.CriticalChance / 100f;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2235,11 +2227,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_Crit;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    critChance += gear.Mod_Crit;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2251,7 +2243,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return critChance;
     }
 
     /// <summary>
@@ -2259,11 +2251,11 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetCritResistance()
     {
-        float num = critResistanceMod;
+        float critResistance = critResistanceMod;
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
-            num += armor.CritResistance;
+            critResistance += armor.CritResistance;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2271,11 +2263,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_CritResist;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    critResistance += gear.Mod_CritResist;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2287,11 +2279,11 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        if (num > 1f)
+        if (critResistance > 1f)
         {
-            num = 1f;
+            critResistance = 1f;
         }
-        return num;
+        return critResistance;
     }
 
     public virtual void UpdateCritResistanceMod(float amount)
@@ -2346,7 +2338,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetHealthPercent()
     {
-        return (float)hP_current * 1f / ((float)hP_max * 1f);
+        return hP_current * 1f / (hP_max * 1f);
     }
 
     public virtual void SetArmorMod(float amount)
@@ -2371,28 +2363,28 @@ public class Character : MonoBehaviour
     public virtual ElementType GetWeakestElement(ElementType e)
     {
         ElementType result = e;
-        float num = GetResistance(e);
-        if (!(GetResistance(ElementType.Energy) >= num))
+        float lowestResistance = GetResistance(e);
+        if (!(GetResistance(ElementType.Energy) >= lowestResistance))
         {
             result = ElementType.Energy;
-            num = GetResistance(ElementType.Energy);
+            lowestResistance = GetResistance(ElementType.Energy);
         }
-        if (!(GetResistance(ElementType.Fire) >= num))
+        if (!(GetResistance(ElementType.Fire) >= lowestResistance))
         {
             result = ElementType.Fire;
-            num = GetResistance(ElementType.Fire);
+            lowestResistance = GetResistance(ElementType.Fire);
         }
-        if (!(GetResistance(ElementType.Chemical) >= num))
+        if (!(GetResistance(ElementType.Chemical) >= lowestResistance))
         {
             result = ElementType.Chemical;
-            num = GetResistance(ElementType.Chemical);
+            lowestResistance = GetResistance(ElementType.Chemical);
         }
-        if (!(GetResistance(ElementType.Nanite) >= num))
+        if (!(GetResistance(ElementType.Nanite) >= lowestResistance))
         {
             result = ElementType.Nanite;
-            num = GetResistance(ElementType.Nanite);
+            lowestResistance = GetResistance(ElementType.Nanite);
         }
-        if (!(GetResistance(ElementType.Void) >= num))
+        if (!(GetResistance(ElementType.Void) >= lowestResistance))
         {
             result = ElementType.Void;
             GetResistance(ElementType.Void);
@@ -2406,59 +2398,58 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetResistance(ElementType type)
     {
-        float num = 0f;
-        ElementType elementType = type;
+        float resistance = 0f;
         // The three hacking types each have a weakness tag. A unit tagged with the matching type
         // starts at -0.3 for that element before modifiers.
-        if (elementType == ElementType.Security)
+        if (type == ElementType.Security)
         {
             if (HasTag("TYPE_CORRUPTION"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Security;
+            resistance += ModResist_Security;
         }
-        else if (elementType == ElementType.Deception)
+        else if (type == ElementType.Deception)
         {
             if (HasTag("TYPE_SECURITY"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Deception;
+            resistance += ModResist_Deception;
         }
-        else if (elementType == ElementType.Corruption)
+        else if (type == ElementType.Corruption)
         {
             if (HasTag("TYPE_DECEPTION"))
             {
-                num = -0.3f;
+                resistance = -0.3f;
             }
-            num += ModResist_Corruption;
+            resistance += ModResist_Corruption;
         }
-        else if (elementType == ElementType.Energy)
+        else if (type == ElementType.Energy)
         {
-            num += Resist_Energy + ModResist_Energy;
+            resistance += Resist_Energy + ModResist_Energy;
         }
-        else if (elementType == ElementType.Fire)
+        else if (type == ElementType.Fire)
         {
-            num += Resist_Fire + ModResist_Fire;
+            resistance += Resist_Fire + ModResist_Fire;
         }
-        else if (elementType == ElementType.Cryo)
+        else if (type == ElementType.Cryo)
         {
-            num += Resist_Cryo + ModResist_Cryo;
+            resistance += Resist_Cryo + ModResist_Cryo;
         }
-        else if (elementType == ElementType.Chemical)
+        else if (type == ElementType.Chemical)
         {
-            num += Resist_Chemical + ModResist_Chemical;
+            resistance += Resist_Chemical + ModResist_Chemical;
         }
-        else if (elementType == ElementType.Nanite)
+        else if (type == ElementType.Nanite)
         {
-            num += Resist_Nanite + ModResist_Nanite;
+            resistance += Resist_Nanite + ModResist_Nanite;
         }
-        else if (elementType == ElementType.Void)
+        else if (type == ElementType.Void)
         {
-            num += Resist_Void + ModResist_Void;
+            resistance += Resist_Void + ModResist_Void;
         }
-        InventoryItem val;
+        InventoryItem gear;
         if (!isMob)
         {
             IEnumerator enumerator = default(IEnumerator);
@@ -2467,11 +2458,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        num += val.GetResistance(type);
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        resistance += gear.GetResistance(type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2485,56 +2476,55 @@ public class Character : MonoBehaviour
             }
         }
         Effect effect = default(Effect);
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(GetEffects());
-        while (enumerator2.MoveNext())
+        IEnumerator effectEnumerator = UnityRuntimeServices.GetEnumerator(GetEffects());
+        while (effectEnumerator.MoveNext())
         {
-            effect = (Effect)RuntimeServices.Coerce(enumerator2.Current, typeof(Effect));
+            effect = (Effect)RuntimeServices.Coerce(effectEnumerator.Current, typeof(Effect));
             if ((bool)effect)
             {
-                num += effect.GetResistance(type);
-                UnityRuntimeServices.Update(enumerator2, (object)effect);
+                resistance += effect.GetResistance(type);
+                UnityRuntimeServices.Update(effectEnumerator, effect);
             }
         }
-        num = Mathf.Clamp(num, -1f, 1f);
-        return num;
+        resistance = Mathf.Clamp(resistance, -1f, 1f);
+        return resistance;
     }
 
     public virtual void ModResistance(ElementType type, float amount)
     {
-        ElementType elementType = type;
-        if (elementType == ElementType.Energy)
+        if (type == ElementType.Energy)
         {
             ModResist_Energy += amount;
         }
-        else if (elementType == ElementType.Fire)
+        else if (type == ElementType.Fire)
         {
             ModResist_Fire += amount;
         }
-        else if (elementType == ElementType.Cryo)
+        else if (type == ElementType.Cryo)
         {
             ModResist_Cryo += amount;
         }
-        else if (elementType == ElementType.Chemical)
+        else if (type == ElementType.Chemical)
         {
             ModResist_Chemical += amount;
         }
-        else if (elementType == ElementType.Nanite)
+        else if (type == ElementType.Nanite)
         {
             ModResist_Nanite += amount;
         }
-        else if (elementType == ElementType.Void)
+        else if (type == ElementType.Void)
         {
             ModResist_Void += amount;
         }
-        else if (elementType == ElementType.Corruption)
+        else if (type == ElementType.Corruption)
         {
             ModResist_Corruption += amount;
         }
-        else if (elementType == ElementType.Deception)
+        else if (type == ElementType.Deception)
         {
             ModResist_Deception += amount;
         }
-        else if (elementType == ElementType.Security)
+        else if (type == ElementType.Security)
         {
             ModResist_Security += amount;
         }
@@ -2547,50 +2537,49 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual float GetDamageReduction()
     {
-        bool flag2 = true;
-        float num = 0f;
+        float damageReduction = 0f;
         if (isHackProgram && !isMob)
         {
-            num = HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_DR"), (float)HackingControl.GetLevel()) / 100f;
-            Debug.Log(this + " has " + Mathf.Round(num * 100f) + "% damage reduction w. HACK_DR rating of " + Game.GetPlayerInfo().GetKey("HACK_DR") + " at deck level " + HackingControl.GetLevel());
-            return num;
+            damageReduction = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
+            Debug.Log(this + " has " + Mathf.Round(damageReduction * 100f) + "% damage reduction w. HACK_DR rating of " + Game.GetPlayerInfo().GetKey("HACK_DR") + " at deck level " + HackingControl.GetLevel());
+            return damageReduction;
         }
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
-            num = armor.GetDamageReduction();
-            InventoryItem val = default(InventoryItem);
+            damageReduction = armor.GetDamageReduction();
+            InventoryItem gear = default(InventoryItem);
             IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_ArmorBlock * armor.GetDamageReduction();
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    damageReduction += gear.Mod_ArmorBlock * armor.GetDamageReduction();
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
-            float num2 = armorMod;
-            if (!(num2 >= -1f))
+            float clampedArmorMod = armorMod;
+            if (!(clampedArmorMod >= -1f))
             {
-                num2 = -1f;
+                clampedArmorMod = -1f;
             }
             // Worked example: base 10 with an armorMod of -0.5 takes away 5.
-            float num3 = num2 * armor.GetDamageReduction();
-            num += num3;
-            if (!(num >= 0f))
+            float armorModReduction = clampedArmorMod * armor.GetDamageReduction();
+            damageReduction += armorModReduction;
+            if (!(damageReduction >= 0f))
             {
-                num = 0f;
+                damageReduction = 0f;
             }
             // A mob that gains positive armor gets the armored effect added lazily here, so a
             // getter can add a component.
-            if (GetIsMob() == flag2 && num > 0f && !mobArmor)
+            if (GetIsMob() && damageReduction > 0f && !mobArmor)
             {
                 mobArmor = gameObject.AddComponent<EFFECT_Armored>();
                 mobArmor.SM_Init();
             }
         }
-        return num;
+        return damageReduction;
     }
 
     /// <summary>
@@ -2606,15 +2595,15 @@ public class Character : MonoBehaviour
         }
         else if (isHackProgram && !isMob)
         {
-            result = dodgeMod + HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_EV"), (float)HackingControl.GetLevel());
+            result = dodgeMod + HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_EV"), HackingControl.GetLevel());
         }
         else
         {
-            float num = DodgeChance + dodgeMod + (float)base_dodge;
+            float dodgeChance = DodgeChance + dodgeMod + base_dodge;
             Item_Armor armor = Inventory.GetArmor();
-            if ((Object)armor != (Object)null)
+            if (armor != null)
             {
-                num += armor.DodgeChance;
+                dodgeChance += armor.DodgeChance;
             }
             IEnumerator enumerator = default(IEnumerator);
             try
@@ -2622,11 +2611,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        num += val.Mod_Dodge;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        dodgeChance += gear.Mod_Dodge;
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2638,18 +2627,18 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            result = num;
+            result = dodgeChance;
         }
         return result;
     }
 
     public virtual float GetShieldMaxCapacity()
     {
-        float num = 0f;
+        float maxCapacity = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
-            num += (float)shield.MaxCapacity;
+            maxCapacity += shield.MaxCapacity;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2657,11 +2646,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_ShieldCharge;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    maxCapacity += gear.Mod_ShieldCharge;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2673,18 +2662,18 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return maxCapacity;
     }
 
     public virtual float GetShieldCapacity()
     {
-        float num = 0f;
+        float capacity = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
-            num += (float)shield.CurrentCapacity;
+            capacity += shield.CurrentCapacity;
         }
-        return num;
+        return capacity;
     }
 
     public virtual void UpdateDamageMod(float amount)
@@ -2694,26 +2683,25 @@ public class Character : MonoBehaviour
 
     public virtual float GetDamageMod()
     {
-        bool flag = true;
         float result = default(float);
-        if (!isMob && isHackProgram == flag)
+        if (!isMob && isHackProgram)
         {
             result = damageMod;
         }
         else
         {
-            float num = damageMod + (float)base_dmg;
+            float totalDamageMod = damageMod + base_dmg;
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val && val.Mod_Damage != 0f)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear && gear.Mod_Damage != 0f)
                     {
-                        num += val.Mod_Damage;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        totalDamageMod += gear.Mod_Damage;
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -2725,28 +2713,28 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            result = num;
+            result = totalDamageMod;
         }
         return result;
     }
 
     public virtual float GetDamageTakeMod()
     {
-        float num = damageTakeMod;
+        float totalDamageTakeMod = damageTakeMod;
         IEnumerator enumerator = default(IEnumerator);
         try
         {
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_DamageResist;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    totalDamageTakeMod += gear.Mod_DamageResist;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
-            return num;
+            return totalDamageTakeMod;
         }
         finally
         {
@@ -2775,11 +2763,11 @@ public class Character : MonoBehaviour
 
     public virtual int GetTuCostMod()
     {
-        int num = tuCostMod + base_tuMod;
+        int totalTuCostMod = tuCostMod + base_tuMod;
         Item_Armor armor = Inventory.GetArmor();
-        if ((Object)armor != (Object)null)
+        if (armor != null)
         {
-            num += armor.TUModifier;
+            totalTuCostMod += armor.TUModifier;
         }
         IEnumerator enumerator = default(IEnumerator);
         try
@@ -2787,11 +2775,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    num += val.Mod_TU;
-                    UnityRuntimeServices.Update(enumerator, (object)val);
+                    totalTuCostMod += gear.Mod_TU;
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -2803,7 +2791,7 @@ public class Character : MonoBehaviour
                 disposable.Dispose();
             }
         }
-        return num;
+        return totalTuCostMod;
     }
 
     public virtual int GetTuCostMod_Raw()
@@ -2847,9 +2835,9 @@ public class Character : MonoBehaviour
         return critDmgMod;
     }
 
-    public virtual void SetIsVanish(bool flag)
+    public virtual void SetIsVanish(bool vanish)
     {
-        isVanish = flag;
+        isVanish = vanish;
     }
 
     public virtual bool GetIsVanish()
@@ -2897,18 +2885,17 @@ public class Character : MonoBehaviour
     public virtual void NewGameRevive()
     {
         SetIsAlive(true);
-        Syndrome[] componentsInChildren = gameObject.GetComponentsInChildren<Syndrome>(true);
-        Syndrome[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Syndrome[] syndromes = gameObject.GetComponentsInChildren<Syndrome>(true);
+        int i = 0;
+        int length = syndromes.Length;
+        while (i < length)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome)
             {
                 UnityEngine.Object.Destroy(syndrome);
             }
-            num++;
+            i++;
         }
         PlayerCharacter playerCharacter = this as PlayerCharacter;
         if ((bool)playerCharacter)
@@ -2929,18 +2916,17 @@ public class Character : MonoBehaviour
         {
             PopupMessage.GetInstance().ShowMessage(GetName() + " has been revived!");
         }
-        Syndrome[] componentsInChildren = gameObject.GetComponents<Syndrome>();
-        Syndrome[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Syndrome[] syndromes = gameObject.GetComponents<Syndrome>();
+        int i = 0;
+        int length = syndromes.Length;
+        while (i < length)
         {
-            Syndrome syndrome = array[num];
+            Syndrome syndrome = syndromes[i];
             if ((bool)syndrome && syndrome.internal_name == "DEATH")
             {
                 syndrome.Purge();
             }
-            num++;
+            i++;
         }
         PlayerCharacter playerCharacter = this as PlayerCharacter;
         if ((bool)playerCharacter)
@@ -2955,19 +2941,18 @@ public class Character : MonoBehaviour
 
     public virtual void RestoreMasking(float amount)
     {
-        bool flag = true;
-        if (isNpc == flag)
+        if (isNpc)
         {
             return;
         }
         // Masking lives in the HACK_MP player key and is clamped to the range 0 to HACK_MP_MAX.
         // NPCs are skipped.
-        int num = Game.GetPlayerInfo().GetKey("HACK_MP");
-        num = (int)((float)num + amount);
+        int masking = Game.GetPlayerInfo().GetKey("HACK_MP");
+        masking = (int)(masking + amount);
         Debug.Log("Restore " + amount + " MP");
         CombatLog.Log("\t<color=#34fe57><color=#72caee>" + GetName() + "</color> regenerates " + amount + " MP!</color>", CombatLogType.Healing);
-        num = Mathf.Clamp(num, 0, Game.GetPlayerInfo().GetKey("HACK_MP_MAX"));
-        Game.GetPlayerInfo().SetKey("HACK_MP", num);
+        masking = Mathf.Clamp(masking, 0, Game.GetPlayerInfo().GetKey("HACK_MP_MAX"));
+        Game.GetPlayerInfo().SetKey("HACK_MP", masking);
         UpdateTab();
     }
 
@@ -3010,7 +2995,7 @@ public class Character : MonoBehaviour
                 {
                     // The afflicted state is switched off again once a heal lifts HP above 20% of
                     // max.
-                    if (hP_current <= Mathf.Round((float)hP_max * 0.2f))
+                    if (hP_current <= Mathf.Round(hP_max * 0.2f))
                     {
                         if (!ignoreAfflicted)
                         {
@@ -3025,10 +3010,10 @@ public class Character : MonoBehaviour
                 if ((bool)GetBattleIcon())
                 {
                     MusicPlayer.GetInstance().PlayUiSound("event:/combat/general/heal", this);
-                    GameObject val = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Other/Generic_Heal_BattleIcon_Particle"), GetBattleIcon().gameObject.transform.position, Quaternion.identity);
-                    val.transform.parent = GetBattleIcon().transform;
-                    val.transform.localPosition = Vector3.zero;
-                    val.transform.localScale = Vector3.one;
+                    GameObject healParticle = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/EFX/Effects/Other/Generic_Heal_BattleIcon_Particle"), GetBattleIcon().gameObject.transform.position, Quaternion.identity);
+                    healParticle.transform.parent = GetBattleIcon().transform;
+                    healParticle.transform.localPosition = Vector3.zero;
+                    healParticle.transform.localScale = Vector3.one;
                 }
             }
             if (!string.IsNullOrEmpty(healSource) && healSource != string.Empty)
@@ -3037,18 +3022,17 @@ public class Character : MonoBehaviour
                 text = ((!GetIsMob()) ? ("<color=#72caee>" + text) : ("<color=#D03536>" + text));
                 CombatLog.Log("\t<color=#34fe57>" + healSource + "</color> restores " + amount + " health to " + text + "</color>.", CombatLogType.Healing);
             }
-            Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-            Effect[] array = componentsInChildren;
-            int num = 0;
-            int num2 = array.Length;
-            while (num < num2)
+            Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+            int i = 0;
+            int length = effects.Length;
+            while (i < length)
             {
-                Effect val2 = array[num];
-                if ((bool)val2)
+                Effect effect = effects[i];
+                if ((bool)effect)
                 {
-                    val2.ReceivedHeal(amount);
+                    effect.ReceivedHeal(amount);
                 }
-                num++;
+                i++;
             }
         }
         IEnumerator enumerator = default(IEnumerator);
@@ -3057,11 +3041,11 @@ public class Character : MonoBehaviour
             enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
             while (enumerator.MoveNext())
             {
-                InventoryItem val3 = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                if ((bool)val3)
+                InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                if ((bool)gear)
                 {
-                    val3.ItemEvent_OnHeal(this, amount);
-                    UnityRuntimeServices.Update(enumerator, (object)val3);
+                    gear.ItemEvent_OnHeal(this, amount);
+                    UnityRuntimeServices.Update(enumerator, gear);
                 }
             }
         }
@@ -3098,7 +3082,7 @@ public class Character : MonoBehaviour
     public virtual void EVENT_RestoreShields(int amount)
     {
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield != (Object)null)
+        if (shield != null)
         {
             shield.CurrentCapacity += amount;
             MonoBehaviour.print(GetName() + " was healed for " + amount + " shields by an event!");
@@ -3174,25 +3158,24 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetEffects()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect item = array[num];
+            Effect item = effects[i];
             list.Add(item);
-            num++;
+            i++;
         }
         return list;
     }
 
     public virtual bool HasEffect(string n)
     {
-        Effect[] array = gameObject.GetComponents<Effect>();
-        for (int num = 0; num < array.Length; num++)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        for (int i = 0; i < effects.Length; i++)
         {
-            Effect effect = array[num];
+            Effect effect = effects[i];
             if ((bool)effect && effect.internal_name == n)
             {
                 return true;
@@ -3203,10 +3186,10 @@ public class Character : MonoBehaviour
 
     public virtual Effect GetEffect(string n)
     {
-        Effect[] array = gameObject.GetComponents<Effect>();
-        for (int num = 0; num < array.Length; num++)
+        Effect[] effects = gameObject.GetComponents<Effect>();
+        for (int i = 0; i < effects.Length; i++)
         {
-            Effect effect = array[num];
+            Effect effect = effects[i];
             if ((bool)effect && effect.internal_name == n)
             {
                 return effect;
@@ -3218,18 +3201,17 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetDebuffs()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isDebuff)
+            Effect effect = effects[i];
+            if (effect.isDebuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         return list;
     }
@@ -3237,18 +3219,17 @@ public class Character : MonoBehaviour
     public virtual List<Effect> GetBuffs()
     {
         List<Effect> list = new List<Effect>();
-        Effect[] componentsInChildren = gameObject.GetComponentsInChildren<Effect>(true);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect[] effects = gameObject.GetComponentsInChildren<Effect>(true);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         return list;
     }
@@ -3364,17 +3345,16 @@ public class Character : MonoBehaviour
             return;
         }
         EFFECT_Zeroing[] components = gameObject.GetComponents<EFFECT_Zeroing>();
-        EFFECT_Zeroing[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = components.Length;
+        while (i < length)
         {
-            EFFECT_Zeroing eFFECT_Zeroing = array[num];
-            if ((bool)eFFECT_Zeroing && (Object)eFFECT_Zeroing.target == (Object)t)
+            EFFECT_Zeroing eFFECT_Zeroing = components[i];
+            if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 eFFECT_Zeroing.RemoveEffect();
             }
-            num++;
+            i++;
         }
     }
 
@@ -3390,21 +3370,20 @@ public class Character : MonoBehaviour
         }
         int mod_Zeroing = Inventory.GetWeapon().Mod_Zeroing;
         EFFECT_Zeroing[] components = gameObject.GetComponents<EFFECT_Zeroing>();
-        EFFECT_Zeroing[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = components.Length;
+        while (i < length)
         {
-            EFFECT_Zeroing eFFECT_Zeroing = array[num];
-            if ((bool)eFFECT_Zeroing && (Object)eFFECT_Zeroing.target == (Object)t)
+            EFFECT_Zeroing eFFECT_Zeroing = components[i];
+            if ((bool)eFFECT_Zeroing && eFFECT_Zeroing.target == t)
             {
                 mod_Zeroing += eFFECT_Zeroing.acc;
                 eFFECT_Zeroing.RemoveEffect();
             }
-            num++;
+            i++;
         }
-        EFFECT_Zeroing eFFECT_Zeroing2 = gameObject.AddComponent<EFFECT_Zeroing>();
-        eFFECT_Zeroing2.Init(t, this, mod_Zeroing);
+        EFFECT_Zeroing merged = gameObject.AddComponent<EFFECT_Zeroing>();
+        merged.Init(t, this, mod_Zeroing);
     }
 
     /// <summary>
@@ -3417,7 +3396,6 @@ public class Character : MonoBehaviour
     {
         bool hasBarrier = default(bool);
         int barrierDamage = default(int);
-        bool t = true;
         // Masking damage only ever hurts player-side units. Every other unit has it forced to zero
         // before any guard or effect sees it.
         if (type == ElementType.Masking && !GetIsPlayer())
@@ -3436,13 +3414,13 @@ public class Character : MonoBehaviour
         last_damage = (int)damage;
         // DmgRedirect is set only by RedirectDamage. This keeps damage that a guardian has taken
         // over from being passed on a second time to that guardian's own guardian.
-        if (!DmgRedirect && (Object)myGuardian != (Object)null)
+        if (!DmgRedirect && myGuardian != null)
         {
             if (!ignoreGuardian && !cannotBeGuarded)
             {
                 // A living guardian takes the whole hit through its own pipeline, carrying the
                 // same damage source for the log. This unit then stops without taking any damage.
-                if (myGuardian.GetIsAlive() == t)
+                if (myGuardian.GetIsAlive())
                 {
                     myGuardian.SetDamageSource(GetDamageSource());
                     myGuardian.RedirectDamage(attacker, damage, isCritical, hitsShields, hitsArmor, type);
@@ -3475,13 +3453,12 @@ public class Character : MonoBehaviour
             hasBarrier = false;
             effects = attacker.gameObject.GetComponents<Effect>();
             int k = 0;
-            Effect[] array = effects;
-            int num = array.Length;
-            while (k < num)
+            int attackerEffectCount = effects.Length;
+            while (k < attackerEffectCount)
             {
                 // The attacker's effects may raise or lower the damage first. A return value of 0
                 // means no change.
-                mod = array[k].ExecutingAttack(this, damage);
+                mod = effects[k].ExecutingAttack(this, damage);
                 if (mod != 0f)
                 {
                     damage += mod;
@@ -3493,33 +3470,32 @@ public class Character : MonoBehaviour
             barrierDamage = 0;
             effects = gameObject.GetComponents<Effect>();
             int m = 0;
-            Effect[] array2 = effects;
-            int num2 = array2.Length;
-            while (m < num2)
+            int effectCount = effects.Length;
+            while (m < effectCount)
             {
-                barrier = (array2[m] as EFFECT_Barrier);
+                barrier = (effects[m] as EFFECT_Barrier);
                 // A barrier with a positive amount marks the hit as barrier-covered. This later
                 // stops the shield hit animation.
                 if ((bool)barrier && !(barrier.amount <= 0f))
                 {
                     hasBarrier = true;
                 }
-                mod = array2[m].IncomingAttack(attacker, damage, type);
+                mod = effects[m].IncomingAttack(attacker, damage, type);
                 if (mod != 0f)
                 {
                     damage += mod;
                     // Only negative changes coming from a barrier count as barrier-absorbed
                     // damage, for the log and the popups. Reductions from other effects are not
                     // shown as barrier damage.
-                    if (!(mod >= 0f) && (bool)(array2[m] as EFFECT_Barrier))
+                    if (!(mod >= 0f) && (bool)(effects[m] as EFFECT_Barrier))
                     {
-                        barrierDamage = (int)((float)barrierDamage + Mathf.Abs(mod));
+                        barrierDamage = (int)(barrierDamage + Mathf.Abs(mod));
                     }
                     damage = Mathf.Round(damage);
                 }
                 // Delays from all of the defender's effects add up. For example, 0.5 and 0.3 give
                 // a 0.8 second wait before the hit lands.
-                delay += array2[m].PreDamageDelay(attacker);
+                delay += effects[m].PreDamageDelay(attacker);
                 m++;
             }
             IEnumerator enumerator = default(IEnumerator);
@@ -3528,11 +3504,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem value = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)value)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        value.ItemEvent_OnGetHit(attacker, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator, (object)value);
+                        gear.ItemEvent_OnGetHit(attacker, damage, isCritical, type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -3548,7 +3524,7 @@ public class Character : MonoBehaviour
             // before the shield and armor stages.
             if (!(delay <= 0f))
             {
-                yield return (object)new WaitForSeconds(delay);
+                yield return new WaitForSeconds(delay);
             }
             // An attacker that died during the delay does no damage at all.
             if (!attacker.GetIsAlive())
@@ -3573,41 +3549,41 @@ public class Character : MonoBehaviour
         damage = Mathf.Round(damage);
         // This only starts the shield's hit visual. The shield's actual absorption is worked out
         // further down.
-        if (hitsShields == t && !(damage <= 0f))
+        if (hitsShields && !(damage <= 0f))
         {
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null && !hasBarrier && !myGuardian)
+            if (shield != null && !hasBarrier && !myGuardian)
             {
                 StartCoroutine(shield.TakeDamage());
             }
         }
         // Crit notifications go out before damage is applied. They carry the damage after effects
         // but before shields and armor, so any listener sees that figure.
-        if (isCritical == t)
+        if (isCritical)
         {
             if ((bool)attacker)
             {
                 attacker.gameObject.SendMessage("SM_CriticalDamage", this, SendMessageOptions.DontRequireReceiver);
-                IEnumerator enumerator2 = default(IEnumerator);
+                IEnumerator enumerator = default(IEnumerator);
                 try
                 {
-                    enumerator2 = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
-                    while (enumerator2.MoveNext())
+                    enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
+                    while (enumerator.MoveNext())
                     {
-                        InventoryItem value2 = (InventoryItem)RuntimeServices.Coerce(enumerator2.Current, typeof(InventoryItem));
-                        if ((bool)value2)
+                        InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            value2.ItemEvent_OnCrit(attacker, damage);
-                            UnityRuntimeServices.Update(enumerator2, (object)value2);
+                            attackerGear.ItemEvent_OnCrit(attacker, damage);
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
                 finally
                 {
-                    IDisposable disposable2 = enumerator2 as IDisposable;
-                    if (disposable2 != null)
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
                     {
-                        disposable2.Dispose();
+                        disposable.Dispose();
                     }
                 }
                 if (attacker.GetIsPlayer() && (bool)Game.GetMission())
@@ -3639,26 +3615,26 @@ public class Character : MonoBehaviour
             shieldDamage = (int)Mathf.Round(ShieldDamageAbsorbed(originalDmg));
             if (shieldDamage > 0)
             {
-                IEnumerator enumerator3 = default(IEnumerator);
+                IEnumerator enumerator = default(IEnumerator);
                 try
                 {
-                    enumerator3 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-                    while (enumerator3.MoveNext())
+                    enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+                    while (enumerator.MoveNext())
                     {
-                        InventoryItem value3 = (InventoryItem)RuntimeServices.Coerce(enumerator3.Current, typeof(InventoryItem));
-                        if ((bool)value3)
+                        InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)gear)
                         {
-                            value3.ItemEvent_OnTakeShieldDamage(attacker, this, damage, isCritical);
-                            UnityRuntimeServices.Update(enumerator3, (object)value3);
+                            gear.ItemEvent_OnTakeShieldDamage(attacker, this, damage, isCritical);
+                            UnityRuntimeServices.Update(enumerator, gear);
                         }
                     }
                 }
                 finally
                 {
-                    IDisposable disposable3 = enumerator3 as IDisposable;
-                    if (disposable3 != null)
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
                     {
-                        disposable3.Dispose();
+                        disposable.Dispose();
                     }
                 }
                 // Shield pierce applies only to a player's weapon ability and only when more than
@@ -3666,7 +3642,7 @@ public class Character : MonoBehaviour
                 // more reaches the next stages.
                 if ((bool)attacker && attacker.GetIsPlayer() && attacker.IsUsingWeaponAbility() && shieldDamage > 1 && !(attacker.Inventory.GetWeapon().Mod_ShieldPierce <= 0f))
                 {
-                    shieldDamage = (int)((float)shieldDamage - (float)shieldDamage * attacker.Inventory.GetWeapon().Mod_ShieldPierce);
+                    shieldDamage = (int)(shieldDamage - shieldDamage * attacker.Inventory.GetWeapon().Mod_ShieldPierce);
                     if (shieldDamage < 0)
                     {
                         shieldDamage = 0;
@@ -3685,7 +3661,7 @@ public class Character : MonoBehaviour
         if (!(damage <= 0f))
         {
             dmgModChar = (int)Mathf.Round(damage * GetDamageTakeMod());
-            damage += (float)dmgModChar;
+            damage += dmgModChar;
         }
         if (!(damage <= 0f))
         {
@@ -3702,12 +3678,12 @@ public class Character : MonoBehaviour
                         float damageReduction = armor.DamageReduction;
                         // Worked example: reduction 7 with a mod of 0.2 gives ceil(1.4), so 2
                         // points are removed.
-                        float num = Mathf.Ceil(damageReduction * attacker.Inventory.GetWeapon().Mod_ArmorDestroy);
-                        if (!(num >= 1f))
+                        float armorLoss = Mathf.Ceil(damageReduction * attacker.Inventory.GetWeapon().Mod_ArmorDestroy);
+                        if (!(armorLoss >= 1f))
                         {
-                            num = 1f;
+                            armorLoss = 1f;
                         }
-                        armor.DamageReduction -= num;
+                        armor.DamageReduction -= armorLoss;
                         if (!(armor.DamageReduction >= 0f))
                         {
                             armor.DamageReduction = 0f;
@@ -3724,7 +3700,7 @@ public class Character : MonoBehaviour
                 armorDamage = (int)Mathf.Round(ArmorDamageAbsorbed(damage));
                 if ((bool)attacker && attacker.GetIsPlayer() && attacker.IsUsingWeaponAbility() && armorDamage > 1 && !(attacker.Inventory.GetWeapon().Mod_ArmorPierce <= 0f))
                 {
-                    armorDamage = (int)((float)armorDamage - (float)armorDamage * attacker.Inventory.GetWeapon().Mod_ArmorPierce);
+                    armorDamage = (int)(armorDamage - armorDamage * attacker.Inventory.GetWeapon().Mod_ArmorPierce);
                     if (armorDamage < 0)
                     {
                         armorDamage = 0;
@@ -3742,7 +3718,7 @@ public class Character : MonoBehaviour
                 // Resistance lies between -1 and 1. A negative value adds damage. For example, 20
                 // damage at -0.3 resist gives resistDamage -6, so 26 goes through.
                 resistDamage = (int)Mathf.Round(damage * resistance);
-                damage -= (float)resistDamage;
+                damage -= resistDamage;
             }
         }
         damage = Mathf.Round(damage);
@@ -3772,14 +3748,14 @@ public class Character : MonoBehaviour
             // TookDamage is not called on effects when the type is the enum's default value.
             if (type != default(ElementType))
             {
-                IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(GetEffects());
-                while (enumerator4.MoveNext())
+                IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(GetEffects());
+                while (enumerator.MoveNext())
                 {
-                    Effect val = (Effect)RuntimeServices.Coerce(enumerator4.Current, typeof(Effect));
-                    if ((bool)val)
+                    Effect effect = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
+                    if ((bool)effect)
                     {
-                        val.TookDamage(damage, type);
-                        UnityRuntimeServices.Update(enumerator4, (object)val);
+                        effect.TookDamage(damage, type);
+                        UnityRuntimeServices.Update(enumerator, effect);
                     }
                 }
             }
@@ -3795,7 +3771,7 @@ public class Character : MonoBehaviour
             {
                 IgnoreAttackerNotify = false;
             }
-            if (isMob == t)
+            if (isMob)
             {
                 DoScreenShake(0.005f, 0.5f);
             }
@@ -3806,26 +3782,26 @@ public class Character : MonoBehaviour
         }
         if (healthDamage > 0)
         {
-            IEnumerator enumerator5 = default(IEnumerator);
+            IEnumerator enumerator = default(IEnumerator);
             try
             {
-                enumerator5 = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
-                while (enumerator5.MoveNext())
+                enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
+                while (enumerator.MoveNext())
                 {
-                    InventoryItem value4 = (InventoryItem)RuntimeServices.Coerce(enumerator5.Current, typeof(InventoryItem));
-                    if ((bool)value4)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear)
                     {
-                        value4.ItemEvent_OnTakeDamage(attacker, this, damage, isCritical, type);
-                        UnityRuntimeServices.Update(enumerator5, (object)value4);
+                        gear.ItemEvent_OnTakeDamage(attacker, this, damage, isCritical, type);
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
             finally
             {
-                IDisposable disposable4 = enumerator5 as IDisposable;
-                if (disposable4 != null)
+                IDisposable disposable = enumerator as IDisposable;
+                if (disposable != null)
                 {
-                    disposable4.Dispose();
+                    disposable.Dispose();
                 }
             }
             if (!GetIsMob())
@@ -3844,26 +3820,26 @@ public class Character : MonoBehaviour
                 attacker.gameObject.SendMessage("SM_CausedHealthDamage", healthDamage, SendMessageOptions.DontRequireReceiver);
                 if (!attacker.GetIsMob())
                 {
-                    IEnumerator enumerator6 = default(IEnumerator);
+                    IEnumerator attackerEnumerator = default(IEnumerator);
                     try
                     {
-                        enumerator6 = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
-                        while (enumerator6.MoveNext())
+                        attackerEnumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
+                        while (attackerEnumerator.MoveNext())
                         {
-                            InventoryItem value5 = (InventoryItem)RuntimeServices.Coerce(enumerator6.Current, typeof(InventoryItem));
-                            if ((bool)value5)
+                            InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(attackerEnumerator.Current, typeof(InventoryItem));
+                            if ((bool)attackerGear)
                             {
-                                value5.ItemEvent_OnDealDamage(this, damage, isCritical, type);
-                                UnityRuntimeServices.Update(enumerator6, (object)value5);
+                                attackerGear.ItemEvent_OnDealDamage(this, damage, isCritical, type);
+                                UnityRuntimeServices.Update(attackerEnumerator, attackerGear);
                             }
                         }
                     }
                     finally
                     {
-                        IDisposable disposable5 = enumerator6 as IDisposable;
-                        if (disposable5 != null)
+                        IDisposable disposable = attackerEnumerator as IDisposable;
+                        if (disposable != null)
                         {
-                            disposable5.Dispose();
+                            disposable.Dispose();
                         }
                     }
                 }
@@ -3897,7 +3873,7 @@ public class Character : MonoBehaviour
     {
         if (!cannotBeGuarded)
         {
-            if ((Object)myGuardian != (Object)null)
+            if (myGuardian != null)
             {
                 myGuardian.gameObject.SendMessage("SM_NewGuardian", this, SendMessageOptions.DontRequireReceiver);
             }
@@ -3912,7 +3888,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void EndGuardian(Character oldGuard)
     {
-        if ((Object)myGuardian == (Object)oldGuard)
+        if (myGuardian == oldGuard)
         {
             myGuardian = null;
         }
@@ -3935,7 +3911,7 @@ public class Character : MonoBehaviour
             {
                 result = overshieldAmount;
             }
-            overshieldAmount = (int)((float)overshieldAmount - result);
+            overshieldAmount = (int)(overshieldAmount - result);
             if (overshieldAmount <= 0)
             {
                 overshieldEffect.Shatter();
@@ -3953,26 +3929,26 @@ public class Character : MonoBehaviour
     {
         float result = 0f;
         Item_Shield shield = Inventory.GetShield();
-        if ((Object)shield == (Object)null || shield.CurrentCapacity <= 0)
+        if (shield == null || shield.CurrentCapacity <= 0)
         {
             result = 0f;
         }
         else
         {
-            float num = shield.GetDamageAbsorb();
+            float absorb = shield.GetDamageAbsorb();
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    InventoryItem val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val && val.Mod_ShieldBlock != 0f)
+                    InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)gear && gear.Mod_ShieldBlock != 0f)
                     {
                         // Worked example: a base absorb of 10 with Mod_ShieldBlock values of 0.2
                         // and 0.1 gives 13.
-                        num += val.Mod_ShieldBlock * shield.GetDamageAbsorb();
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        absorb += gear.Mod_ShieldBlock * shield.GetDamageAbsorb();
+                        UnityRuntimeServices.Update(enumerator, gear);
                     }
                 }
             }
@@ -3984,13 +3960,13 @@ public class Character : MonoBehaviour
                     disposable.Dispose();
                 }
             }
-            if (num >= damage)
+            if (absorb >= damage)
             {
                 result = damage;
             }
             else
             {
-                result = num;
+                result = absorb;
                 if (!(result >= 0f))
                 {
                     result = 0f;
@@ -4007,7 +3983,7 @@ public class Character : MonoBehaviour
     /// </summary>
     private float ArmorDamageAbsorbed(float damage)
     {
-        int num = 0;
+        int blocked = 0;
         float result = default(float);
         if (isHackProgram && !isMob)
         {
@@ -4017,30 +3993,30 @@ public class Character : MonoBehaviour
             }
             else
             {
-                float num2 = HackingControl.GetInstance().GetRating((float)Game.GetPlayerInfo().GetKey("HACK_DR"), (float)HackingControl.GetLevel()) / 100f;
+                float hackReduction = HackingControl.GetInstance().GetRating(Game.GetPlayerInfo().GetKey("HACK_DR"), HackingControl.GetLevel()) / 100f;
                 // Worked example: a rating of 25, which is 0.25, against 10 damage blocks 3 after
                 // rounding.
-                num = (int)Mathf.Round(num2 * damage);
-                if (!(num < damage))
+                blocked = (int)Mathf.Round(hackReduction * damage);
+                if (!(blocked < damage))
                 {
-                    num = (int)(damage - 1f);
+                    blocked = (int)(damage - 1f);
                 }
-                result = num;
+                result = blocked;
             }
         }
         else
         {
             Item_Armor armor = Inventory.GetArmor();
-            if ((Object)armor != (Object)null && !(damage <= 0f))
+            if (armor != null && !(damage <= 0f))
             {
-                num = (int)GetDamageReduction();
+                blocked = (int)GetDamageReduction();
             }
             // A flat block of 8 against 5 damage is cut down to 4, so 1 still gets through.
-            if (!((float)num <= damage))
+            if (!(blocked <= damage))
             {
-                num = (int)(damage - 1f);
+                blocked = (int)(damage - 1f);
             }
-            result = num;
+            result = blocked;
         }
         return result;
     }
@@ -4071,22 +4047,22 @@ public class Character : MonoBehaviour
         if (pips > 0)
         {
             Item_Shield shield = Inventory.GetShield();
-            if ((Object)shield != (Object)null)
+            if (shield != null)
             {
                 if (shield.GetCurrentCapacity() > 0)
                 {
-                    InventoryItem val = default(InventoryItem);
+                    InventoryItem gear = default(InventoryItem);
                     IEnumerator enumerator = default(IEnumerator);
                     try
                     {
                         enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                         while (enumerator.MoveNext())
                         {
-                            val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                            if ((bool)val)
+                            gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                            if ((bool)gear)
                             {
-                                val.ItemEvent_OnReducePips(this, pips);
-                                UnityRuntimeServices.Update(enumerator, (object)val);
+                                gear.ItemEvent_OnReducePips(this, pips);
+                                UnityRuntimeServices.Update(enumerator, gear);
                             }
                         }
                     }
@@ -4107,7 +4083,7 @@ public class Character : MonoBehaviour
 
     private void ApplyArmorDamage(int damage, Character attacker)
     {
-        if (damage > 0 && (Object)attacker != (Object)null)
+        if (damage > 0 && attacker != null)
         {
             attacker.gameObject.SendMessage("SM_DamagedArmor", damage, SendMessageOptions.DontRequireReceiver);
         }
@@ -4119,10 +4095,10 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        string empty = string.Empty;
+        string critText = string.Empty;
         if (isCritical)
         {
-            empty = " critical";
+            critText = " critical";
         }
         string text = " " + type.ToString();
         switch (type)
@@ -4135,51 +4111,50 @@ public class Character : MonoBehaviour
         }
         if ((bool)attacker)
         {
-            string text2 = attacker.GetName();
-            text2 = ((!attacker.GetIsMob()) ? ("<color=#72caee>" + text2) : ("<color=#D03536>" + text2));
+            string attackerName = attacker.GetName();
+            attackerName = ((!attacker.GetIsMob()) ? ("<color=#72caee>" + attackerName) : ("<color=#D03536>" + attackerName));
             if (GetDamageSource() != string.Empty)
             {
-                if ((Object)attacker == (Object)this)
+                if (attacker == this)
                 {
-                    CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "</color> suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                     return;
                 }
                 string damageSource = GetDamageSource();
                 if (damageSource == "Strike" || damageSource == "Shoot")
                 {
-                    CombatLog.Log(text2 + "</color> " + damageSource.ToLower() + "s " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "</color> " + damageSource.ToLower() + "s " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                 }
                 else
                 {
-                    CombatLog.Log(text2 + "'s</color> " + damageSource + " hit " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                    CombatLog.Log(attackerName + "'s</color> " + damageSource + " hit " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
                 }
             }
-            else if ((Object)attacker == (Object)this)
+            else if (attacker == this)
             {
-                CombatLog.Log(text2 + "</color> suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                CombatLog.Log(attackerName + "</color> suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
             }
             else
             {
-                CombatLog.Log(text2 + "</color> hits " + GetName() + " for " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+                CombatLog.Log(attackerName + "</color> hits " + GetName() + " for " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
             }
             return;
         }
-        string text3 = GetName();
-        text3 = ((!GetIsMob()) ? ("<color=#72caee>" + text3 + "</color>") : ("<color=#D03536>" + text3 + "</color>"));
+        string targetName = GetName();
+        targetName = ((!GetIsMob()) ? ("<color=#72caee>" + targetName + "</color>") : ("<color=#D03536>" + targetName + "</color>"));
         if (GetDamageSource() != string.Empty)
         {
-            CombatLog.Log(GetDamageSource() + " deals " + damage + empty + text + " dmg to " + text3 + ".", CombatLogType.HealthDmg);
+            CombatLog.Log(GetDamageSource() + " deals " + damage + critText + text + " dmg to " + targetName + ".", CombatLogType.HealthDmg);
         }
         else
         {
-            CombatLog.Log(text3 + " suffers " + damage + empty + text + " dmg.", CombatLogType.HealthDmg);
+            CombatLog.Log(targetName + " suffers " + damage + critText + text + " dmg.", CombatLogType.HealthDmg);
         }
     }
 
     private void UpdateCoreHealth()
     {
-        bool flag = true;
-        if (isHackProgram == flag && !isMob && !isNpc)
+        if (isHackProgram && !isMob && !isNpc)
         {
             Game.GetPlayerInfo().SetKey("HACK_HP", hP_current);
         }
@@ -4191,15 +4166,14 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void ApplyHealthDamage(int damage, Character attacker, ElementType type, bool isCrit)
     {
-        bool flag = true;
         Character character = this;
         if (damage > 0)
         {
-            if (isHackProgram == flag && !isMob && type == ElementType.Masking)
+            if (isHackProgram && !isMob && type == ElementType.Masking)
             {
-                int num = Game.GetPlayerInfo().GetKey("HACK_MP");
+                int masking = Game.GetPlayerInfo().GetKey("HACK_MP");
                 // The debug-immortal component cancels Masking damage completely.
-                if ((Object)gameObject.GetComponent<EFFECT_DEBUG_IMMORTAL>() != (Object)null)
+                if (gameObject.GetComponent<EFFECT_DEBUG_IMMORTAL>() != null)
                 {
                     damage = 0;
                     return;
@@ -4207,21 +4181,21 @@ public class Character : MonoBehaviour
                 Effect effect = GetEffect("HACKING_HAUNT");
                 // A haunt effect raises Masking damage by its amount as a fraction. For example,
                 // 10 damage at 0.5 becomes 15.
-                if ((Object)effect != (Object)null && !(effect.amount * (float)damage <= 0f))
+                if (effect != null && !(effect.amount * damage <= 0f))
                 {
-                    damage = (int)((float)damage + effect.amount * (float)damage);
+                    damage = (int)(damage + effect.amount * damage);
                     CombatLog.Log("Masking damage is boosted " + Mathf.Round(effect.amount * 100f) + "% by " + effect.display_name + "!", CombatLogType.ElementResist);
                 }
-                num -= damage;
-                Game.GetPlayerInfo().SetKey("HACK_MP", num);
+                masking -= damage;
+                Game.GetPlayerInfo().SetKey("HACK_MP", masking);
                 // When masking runs out, the core is unmasked and an active fight ends in a loss.
-                // The stored key may stay negative, because num is clamped only after it has been
+                // The stored key may stay negative, because masking is clamped only after it has been
                 // saved.
-                if (num <= 0)
+                if (masking <= 0)
                 {
-                    num = 0;
+                    masking = 0;
                     HackingControl.CoreUnmasked();
-                    if ((Object)CombatManager.GetInstance() != (Object)null && CombatManager.GetInstance().InCombat == flag)
+                    if (CombatManager.GetInstance() != null && CombatManager.GetInstance().InCombat)
                     {
                         StartCoroutine(CombatManager.GetInstance().EndFightLose());
                     }
@@ -4240,7 +4214,7 @@ public class Character : MonoBehaviour
             {
                 hP_current = 0;
             }
-            if (!isMob && isHackProgram == flag)
+            if (!isMob && isHackProgram)
             {
                 character.UpdateCoreHealth();
             }
@@ -4301,24 +4275,23 @@ public class Character : MonoBehaviour
             if (!isMob)
             {
                 Effect[] components = gameObject.GetComponents<Effect>();
-                Effect[] array = components;
-                int num = 0;
-                int num2 = array.Length;
-                while (num < num2)
+                int i = 0;
+                int length = components.Length;
+                while (i < length)
                 {
-                    Effect val = array[num];
-                    if ((bool)val)
+                    Effect effect = components[i];
+                    if ((bool)effect)
                     {
                         // Effects add hit points one after another. The first that brings HP above
                         // zero wins, and the rest are not asked.
-                        hP_current += val.IncomingDeath(this);
+                        hP_current += effect.IncomingDeath(this);
                         if (hP_current > 0)
                         {
                             UpdateTab();
                             return;
                         }
                     }
-                    num++;
+                    i++;
                 }
                 IEnumerator enumerator = default(IEnumerator);
                 try
@@ -4326,17 +4299,17 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem val2 = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val2)
+                        InventoryItem gear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)gear)
                         {
-                            float num3 = val2.ItemEvent_IncomingDeath(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, (object)val2);
-                            if (!(num3 <= 0f))
+                            float healAmount = gear.ItemEvent_IncomingDeath(this, lastAttacker);
+                            UnityRuntimeServices.Update(enumerator, gear);
+                            if (!(healAmount <= 0f))
                             {
                                 // Healing goes through RestoreHealth so that heal hooks fire and
                                 // the save is logged under the item's name.
-                                RestoreHealth((int)num3, val2.GetDisplayName());
-                                UnityRuntimeServices.Update(enumerator, (object)val2);
+                                RestoreHealth((int)healAmount, gear.GetDisplayName());
+                                UnityRuntimeServices.Update(enumerator, gear);
                                 UpdateTab();
                                 return;
                             }
@@ -4375,12 +4348,12 @@ public class Character : MonoBehaviour
             // threshold is 10.
             if (isMob)
             {
-                if (hP_current <= Mathf.Round((float)hP_max * 0.2f) && !ignoreAfflicted)
+                if (hP_current <= Mathf.Round(hP_max * 0.2f) && !ignoreAfflicted)
                 {
                     mobAnimControllerScript.SetBool("isAfflicted", true);
                 }
             }
-            else if (hP_current <= Mathf.Round((float)hP_max * 0.2f))
+            else if (hP_current <= Mathf.Round(hP_max * 0.2f))
             {
                 character.PlaySound("event:/combat/player/death_near");
             }
@@ -4414,11 +4387,11 @@ public class Character : MonoBehaviour
                     enumerator = UnityRuntimeServices.GetEnumerator(lastAttacker.Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        InventoryItem value = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)value)
+                        InventoryItem attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            value.ItemEvent_DeathBlow(this, lastAttacker);
-                            UnityRuntimeServices.Update(enumerator, (object)value);
+                            attackerGear.ItemEvent_DeathBlow(this, lastAttacker);
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
@@ -4448,24 +4421,23 @@ public class Character : MonoBehaviour
         isGuarding = false;
         gameObject.SendMessage("SM_Died", SendMessageOptions.DontRequireReceiver);
         Effect[] components = gameObject.GetComponents<Effect>();
-        Effect[] array = components;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int effectCount = components.Length;
+        while (i < effectCount)
         {
-            Effect val = array[num];
-            if ((bool)val)
+            Effect effect = components[i];
+            if ((bool)effect)
             {
-                val.TargetDied(this);
+                effect.TargetDied(this);
             }
-            num++;
+            i++;
         }
         Die();
         if ((bool)mobAnimControllerScript)
         {
             mobAnimControllerScript.PlayAnim("isDying");
         }
-        if ((Object)_tab != (Object)null)
+        if (_tab != null)
         {
             _tab.Disable();
         }
@@ -4481,15 +4453,14 @@ public class Character : MonoBehaviour
             return;
         }
         DoScreenShake(0.01f, 1f);
-        Destroy_OnDeath[] componentsInChildren = gameObject.GetComponentsInChildren<Destroy_OnDeath>(true);
-        Destroy_OnDeath[] array2 = componentsInChildren;
-        int num3 = 0;
-        int num4 = array2.Length;
-        while (num3 < num4)
+        Destroy_OnDeath[] toDestroy = gameObject.GetComponentsInChildren<Destroy_OnDeath>(true);
+        int j = 0;
+        int toDestroyCount = toDestroy.Length;
+        while (j < toDestroyCount)
         {
-            Destroy_OnDeath destroy_OnDeath = array2[num3];
+            Destroy_OnDeath destroy_OnDeath = toDestroy[j];
             UnityEngine.Object.Destroy(destroy_OnDeath.gameObject);
-            num3++;
+            j++;
         }
         if ((bool)OnDeathExplosion)
         {
@@ -4497,44 +4468,43 @@ public class Character : MonoBehaviour
         }
         if ((bool)OnDeathBlast)
         {
-            GameObject val3 = (GameObject)UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
-            Vector3 localPosition = val3.transform.localPosition;
-            localPosition.y = val3.transform.localPosition.y + 0.01f;
-            val3.transform.localPosition = localPosition;
+            GameObject blast = UnityEngine.Object.Instantiate(OnDeathBlast, transform.position, Quaternion.identity);
+            Vector3 localPosition = blast.transform.localPosition;
+            localPosition.y = blast.transform.localPosition.y + 0.01f;
+            blast.transform.localPosition = localPosition;
             CombatManager instance = CombatManager.GetInstance();
             if ((bool)instance)
             {
-                val3.transform.SetParent(instance.BattleBox.transform);
+                blast.transform.SetParent(instance.BattleBox.transform);
             }
         }
         if ((bool)OnDeathSmoke)
         {
             particleManager.CreateParticleOnBone(OnDeathSmoke, this, myHitFx);
         }
-        int num6 = 0;
+        int k = 0;
         GameObject[] onDeathParticles = OnDeathParticles;
-        int num7 = onDeathParticles.Length;
-        while (num6 < num7)
+        int particleCount = onDeathParticles.Length;
+        while (k < particleCount)
         {
-            GameObject val4 = onDeathParticles[num6];
-            if ((bool)val4)
+            GameObject particlePrefab = onDeathParticles[k];
+            if ((bool)particlePrefab)
             {
-                GameObject val5 = (GameObject)UnityEngine.Object.Instantiate(val4, myHitFx.transform.position, Quaternion.identity);
-                val5.transform.parent = myHitFx.transform;
-                val5.transform.localPosition = Vector3.zero;
+                GameObject particle = UnityEngine.Object.Instantiate(particlePrefab, myHitFx.transform.position, Quaternion.identity);
+                particle.transform.parent = myHitFx.transform;
+                particle.transform.localPosition = Vector3.zero;
             }
-            num6++;
+            k++;
         }
-        Component[] componentsInChildren2 = null;
-        componentsInChildren2 = gameObject.GetComponentsInChildren(typeof(Light));
-        int num8 = 0;
-        Component[] array3 = componentsInChildren2;
-        int num9 = array3.Length;
-        while (num8 < num9)
+        Component[] lights = null;
+        lights = gameObject.GetComponentsInChildren(typeof(Light));
+        int l = 0;
+        int lightCount = lights.Length;
+        while (l < lightCount)
         {
-            Light val6 = (Light)array3[num8];
-            UnityEngine.Object.Destroy(val6.gameObject);
-            num8++;
+            Light light = (Light)lights[l];
+            UnityEngine.Object.Destroy(light.gameObject);
+            l++;
         }
         if (!isHackProgram)
         {
@@ -4554,25 +4524,24 @@ public class Character : MonoBehaviour
         }
         if ((bool)OnDeathSpark)
         {
-            DeathSparkTag[] array4 = null;
-            array4 = gameObject.GetComponentsInChildren<DeathSparkTag>(true);
-            if (array4.Length > 0)
+            DeathSparkTag[] sparkPoints = null;
+            sparkPoints = gameObject.GetComponentsInChildren<DeathSparkTag>(true);
+            if (sparkPoints.Length > 0)
             {
-                int num10 = 0;
-                DeathSparkTag[] array5 = array4;
-                int num11 = array5.Length;
-                while (num10 < num11)
+                int m = 0;
+                int sparkPointCount = sparkPoints.Length;
+                while (m < sparkPointCount)
                 {
                     // Each spark point has about a 50% chance to spawn a spark, so corpses look
                     // different from one another.
                     if (UnityEngine.Random.Range(0, 100) < 50)
                     {
-                        GameObject sparkParent = array5[num10].gameObject;
-                        GameObject val7 = (GameObject)UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
-                        val7.transform.parent = sparkParent.transform;
-                        val7.transform.localPosition = new Vector3(0f, 0f, 0f);
+                        GameObject sparkParent = sparkPoints[m].gameObject;
+                        GameObject spark = UnityEngine.Object.Instantiate(OnDeathSpark, new Vector3(0f, 0f, 0f), Quaternion.identity);
+                        spark.transform.parent = sparkParent.transform;
+                        spark.transform.localPosition = new Vector3(0f, 0f, 0f);
                     }
-                    num10++;
+                    m++;
                 }
             }
         }
@@ -4584,29 +4553,27 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void DeathAggroDrop()
     {
-        if ((Object)CombatManager.GetInstance() != (Object)null)
+        if (CombatManager.GetInstance() != null)
         {
             Character[] mobArray = CombatManager.GetInstance().GetMobArray();
-            Character[] array = mobArray;
-            int num = 0;
-            int num2 = array.Length;
-            while (num < num2)
+            int i = 0;
+            int length = mobArray.Length;
+            while (i < length)
             {
-                Character val = array[num];
-                if (!val.mobBattleAi.ThreatTracker)
+                Character mob = mobArray[i];
+                if (!mob.mobBattleAi.ThreatTracker)
                 {
-                    val.mobBattleAi.InitThreatTracker();
+                    mob.mobBattleAi.InitThreatTracker();
                 }
-                val.mobBattleAi.ThreatTracker.TargetDeath(this as Character);
-                num++;
+                mob.mobBattleAi.ThreatTracker.TargetDeath(this);
+                i++;
             }
         }
     }
 
     public virtual IEnumerator DoNpcDeath()
     {
-        bool flag = true;
-        if (_isAlive == flag)
+        if (_isAlive)
         {
             gameObject.SendMessage("SM_Died", SendMessageOptions.DontRequireReceiver);
             _battleIconScript.SetIsAlive(false);
@@ -4617,8 +4584,7 @@ public class Character : MonoBehaviour
 
     public virtual IEnumerator DoNpcDeconstruct()
     {
-        bool flag = true;
-        if (_isAlive == flag)
+        if (_isAlive)
         {
             gameObject.SendMessage("SM_Deconstructed", SendMessageOptions.DontRequireReceiver);
             _battleIconScript.SetIsAlive(false);
@@ -4634,15 +4600,14 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void Die()
     {
-        bool flag2 = true;
         Character character = this;
         _isAlive = false;
         UpdateTab();
-        if (!isMob && isHackProgram == flag2)
+        if (!isMob && isHackProgram)
         {
             HackingControl.CoreDeath();
         }
-        if (!GetIsMob() && (Object)crewMonitor != (Object)null)
+        if (!GetIsMob() && crewMonitor != null)
         {
             crewMonitor.CharacterDeath(this);
         }
@@ -4658,7 +4623,7 @@ public class Character : MonoBehaviour
 
     private IEnumerator ConstructDeath()
     {
-        yield return (object)new WaitForSeconds(5);
+        yield return new WaitForSeconds(5);
         UnityEngine.Object.Destroy(gameObject);
     }
 
@@ -4681,19 +4646,18 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual bool CleanseDebuff()
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isDebuff)
+            Effect effect = effects[i];
+            if (effect.isDebuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4719,19 +4683,18 @@ public class Character : MonoBehaviour
 
     public virtual bool PurgeBuff()
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val = array[num];
-            if (val.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4763,20 +4726,19 @@ public class Character : MonoBehaviour
 
     public virtual bool PurgeBuff(Effect buff)
     {
-        Effect[] componentsInChildren = gameObject.GetComponents<Effect>();
+        Effect[] effects = gameObject.GetComponents<Effect>();
         List<Effect> list = new List<Effect>();
-        Effect val = default(Effect);
-        Effect[] array = componentsInChildren;
-        int num = 0;
-        int num2 = array.Length;
-        while (num < num2)
+        Effect candidate = default(Effect);
+        int i = 0;
+        int length = effects.Length;
+        while (i < length)
         {
-            Effect val2 = array[num];
-            if (val2.isBuff)
+            Effect effect = effects[i];
+            if (effect.isBuff)
             {
-                list.Add(val2);
+                list.Add(effect);
             }
-            num++;
+            i++;
         }
         if (list.Count > 0)
         {
@@ -4786,11 +4748,11 @@ public class Character : MonoBehaviour
                 enumerator = UnityRuntimeServices.GetEnumerator(list);
                 while (enumerator.MoveNext())
                 {
-                    val = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
-                    if ((Object)val == (Object)buff)
+                    candidate = (Effect)RuntimeServices.Coerce(enumerator.Current, typeof(Effect));
+                    if (candidate == buff)
                     {
-                        val.Purge();
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        candidate.Purge();
+                        UnityRuntimeServices.Update(enumerator, candidate);
                         UpdateTab();
                         return true;
                     }
@@ -4815,7 +4777,6 @@ public class Character : MonoBehaviour
     /// </summary>
     protected virtual void LogDamage(Character attacker, int shieldDamage, int armorDamage, int healthDamage, int barrierDamage, int resistDamage, int dmgModChar, bool isCritical, ElementType type)
     {
-        bool flag = true;
         if (!GetIsAlive())
         {
             return;
@@ -4872,7 +4833,7 @@ public class Character : MonoBehaviour
         {
             return;
         }
-        if (!isMob && isHackProgram == flag)
+        if (!isMob && isHackProgram)
         {
             CombatLog.Log(text + "'s</color> Defense blocked " + armorDamage + " dmg.", CombatLogType.ArmorAbsorb);
         }
@@ -4890,33 +4851,33 @@ public class Character : MonoBehaviour
     protected virtual void ApplyOnHitEffects(Character attacker, int shieldDamage, int armorDamage, int healthDamage, int barrierDamage, bool isCritical, ElementType type)
     {
         Character cm = this;
-        int num = armorDamage + healthDamage + shieldDamage;
-        if ((Object)fctManager == (Object)null)
+        int totalDamage = armorDamage + healthDamage + shieldDamage;
+        if (fctManager == null)
         {
             fctManager = GameObject.Find("BattleBits").GetComponent<FloatingCombatTextManager>();
         }
         if ((bool)mobAnimControllerScript)
         {
-            if (isMob && (Object)attacker != (Object)null && !ignoreThreat)
+            if (isMob && attacker != null && !ignoreThreat)
             {
-                int num2 = Mathf.Abs(num);
+                int threat = Mathf.Abs(totalDamage);
                 EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
                 foreach (EFFECT_ThreatBoost eFFECT_ThreatBoost in components)
                 {
                     threatBoost += eFFECT_ThreatBoost.threatMod;
                 }
-                InventoryItem val = default(InventoryItem);
+                InventoryItem attackerGear = default(InventoryItem);
                 IEnumerator enumerator = default(IEnumerator);
                 try
                 {
                     enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
                     while (enumerator.MoveNext())
                     {
-                        val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                        if ((bool)val)
+                        attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                        if ((bool)attackerGear)
                         {
-                            threatBoost += val.Mod_Threat;
-                            UnityRuntimeServices.Update(enumerator, (object)val);
+                            threatBoost += attackerGear.Mod_Threat;
+                            UnityRuntimeServices.Update(enumerator, attackerGear);
                         }
                     }
                 }
@@ -4930,10 +4891,10 @@ public class Character : MonoBehaviour
                 }
                 if (threatBoost != 0f)
                 {
-                    num2 = (int)((float)num2 + (float)num2 * threatBoost);
-                    if (num2 < 0)
+                    threat = (int)(threat + threat * threatBoost);
+                    if (threat < 0)
                     {
-                        num2 = 0;
+                        threat = 0;
                     }
                     // threatBoost is single-use. It is cleared after it has scaled one threat
                     // amount.
@@ -4943,7 +4904,7 @@ public class Character : MonoBehaviour
                 {
                     mobBattleAi.InitThreatTracker();
                 }
-                mobBattleAi.ThreatTracker.AdjustThreat(attacker, num2);
+                mobBattleAi.ThreatTracker.AdjustThreat(attacker, threat);
             }
             DoFlinch();
         }
@@ -4956,40 +4917,40 @@ public class Character : MonoBehaviour
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else if (barrierDamage > 0 && healthDamage > 0 && shieldDamage <= 0)
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else if (shieldDamage > 0 && healthDamage > 0 && barrierDamage <= 0)
         {
             cm.DoTabShake();
             fctManager.IncomingCombo(this);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
-            fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
+            fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             fctManager.EndCombo(this);
         }
         else
         {
             if (shieldDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)shieldDamage).ToString(), 0, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(shieldDamage).ToString(), 0, isCritical, true, type);
             }
             if (barrierDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)barrierDamage).ToString(), 2, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(barrierDamage).ToString(), 2, isCritical, true, type);
             }
             if (healthDamage > 0)
             {
-                fctManager.CreateDamagePopUp(this, Mathf.Round((float)healthDamage).ToString(), 1, isCritical, true, type);
+                fctManager.CreateDamagePopUp(this, Mathf.Round(healthDamage).ToString(), 1, isCritical, true, type);
             }
             cm.DoTabShake();
         }
@@ -5005,26 +4966,26 @@ public class Character : MonoBehaviour
     /// </summary>
     public virtual void AddThreat(Character attacker, int a)
     {
-        if (isMob && (Object)attacker != (Object)null)
+        if (isMob && attacker != null)
         {
-            int num = Mathf.Abs(a);
+            int threat = Mathf.Abs(a);
             EFFECT_ThreatBoost[] components = attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
             foreach (EFFECT_ThreatBoost eFFECT_ThreatBoost in components)
             {
                 threatBoost += eFFECT_ThreatBoost.threatMod;
             }
-            InventoryItem val = default(InventoryItem);
+            InventoryItem attackerGear = default(InventoryItem);
             IEnumerator enumerator = default(IEnumerator);
             try
             {
                 enumerator = UnityRuntimeServices.GetEnumerator(attacker.Inventory.GetEquippedGear());
                 while (enumerator.MoveNext())
                 {
-                    val = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-                    if ((bool)val)
+                    attackerGear = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
+                    if ((bool)attackerGear)
                     {
-                        threatBoost += val.Mod_Threat;
-                        UnityRuntimeServices.Update(enumerator, (object)val);
+                        threatBoost += attackerGear.Mod_Threat;
+                        UnityRuntimeServices.Update(enumerator, attackerGear);
                     }
                 }
             }
@@ -5038,10 +4999,10 @@ public class Character : MonoBehaviour
             }
             if (threatBoost != 0f)
             {
-                num = (int)((float)num + (float)num * threatBoost);
-                if (num < 0)
+                threat = (int)(threat + threat * threatBoost);
+                if (threat < 0)
                 {
-                    num = 0;
+                    threat = 0;
                 }
                 threatBoost = 0f;
             }
@@ -5049,13 +5010,13 @@ public class Character : MonoBehaviour
             {
                 mobBattleAi.InitThreatTracker();
             }
-            mobBattleAi.ThreatTracker.AdjustThreat(attacker, num);
+            mobBattleAi.ThreatTracker.AdjustThreat(attacker, threat);
         }
     }
 
     public virtual void ModThreat(Character attacker, int a)
     {
-        if (isMob && (Object)attacker != (Object)null)
+        if (isMob && attacker != null)
         {
             if (!mobBattleAi.ThreatTracker)
             {
@@ -5075,10 +5036,10 @@ public class Character : MonoBehaviour
         {
             if (!camShaker)
             {
-                GameObject val = GameObject.Find("BattleBgCamera");
-                if ((bool)val)
+                GameObject bgCamera = GameObject.Find("BattleBgCamera");
+                if ((bool)bgCamera)
                 {
-                    camShaker = val.GetComponent<BattleCamShaker>();
+                    camShaker = bgCamera.GetComponent<BattleCamShaker>();
                 }
             }
             if ((bool)camShaker)
@@ -5102,10 +5063,10 @@ public class Character : MonoBehaviour
 
     public static Character LoadFrom(object dataObject)
     {
-        GameObject val = new GameObject();
-        Character character = val.AddComponent<Character>();
+        GameObject characterObject = new GameObject();
+        Character character = characterObject.AddComponent<Character>();
         character.Deserialize(dataObject);
-        val.name = character.DisplayName;
+        characterObject.name = character.DisplayName;
         return character;
     }
 

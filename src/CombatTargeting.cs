@@ -82,13 +82,13 @@ public class CombatTargeting : MonoBehaviour {
 	[NonSerialized]
 	static CombatTargeting _instance = null;
 
-	public void SetHotswapInspect(bool flag) {
-		SetOptionsMode(flag);
-		isHackingHotswap = flag;
+	public void SetHotswapInspect(bool isInspecting) {
+		SetOptionsMode(isInspecting);
+		isHackingHotswap = isInspecting;
 	}
 
 	public void BTN_CancelHotswapMenu() {
-		((SCMenu)hotswapMenu).Hide();
+		hotswapMenu.Hide();
 		CombatManagerScript.SetIsInspecting(false);
 		SetHotswapInspect(false);
 	}
@@ -139,12 +139,12 @@ public class CombatTargeting : MonoBehaviour {
 		return false;
 	}
 
-	public void SetIgnoreMouseUp(bool flag) {
-		ignoreMouseup = flag;
+	public void SetIgnoreMouseUp(bool ignore) {
+		ignoreMouseup = ignore;
 	}
 
-	public void SetOptionsMode(bool flag) {
-		optionsMode = flag;
+	public void SetOptionsMode(bool isOn) {
+		optionsMode = isOn;
 	}
 
 	public bool GetIsEyeXTargeting() {
@@ -389,12 +389,12 @@ public class CombatTargeting : MonoBehaviour {
 		}
 	}
 
-	public void UpdateMobArray(Character[] array) {
-		mobArray = array;
+	public void UpdateMobArray(Character[] mobs) {
+		mobArray = mobs;
 	}
 
-	public void SetState(string flag) {
-		state = flag;
+	public void SetState(string newState) {
+		state = newState;
 	}
 
 	public string GetState() {
@@ -432,17 +432,17 @@ public class CombatTargeting : MonoBehaviour {
 		keyTarget = null;
 	}
 
-	public void ToggleMobColliders(bool flag) {
+	public void ToggleMobColliders(bool isOn) {
 		mobArray = CombatManagerScript.GetMobArray();
-		doUpdate = flag;
+		doUpdate = isOn;
 	}
 
-	public void ToggleMobColliders(Character ignore, bool flag) {
+	public void ToggleMobColliders(Character ignore, bool isOn) {
 		mobArray = CombatManagerScript.GetMobArray();
 		foreach(Character c in mobArray) {
 			if (c && c != ignore) {
 				Collider co = c.gameObject.GetComponent<Collider>();
-				if (co) co.enabled = flag;
+				if (co) co.enabled = isOn;
 			}
 		}
 	}
@@ -731,7 +731,7 @@ public class CombatTargeting : MonoBehaviour {
 		}
 		// The copy is a clone of the live icon, so its Animator is removed and its health, status
 		// and name are copied so it does not animate away from the original.
-		offscreenIcon = (GameObject) Instantiate(offscreenTarget.GetBattleIcon().gameObject);
+		offscreenIcon = Instantiate(offscreenTarget.GetBattleIcon().gameObject);
 		offscreenIcon.transform.SetParent(battleIcon_offScreen.transform);
 		offscreenIcon.transform.localEulerAngles = Vector3.zero;
 		offscreenIcon.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
@@ -888,7 +888,7 @@ public class CombatTargeting : MonoBehaviour {
 		lastActiveCharacter = null;
 		doUpdate = doInit;
 		optionMenu.SetActive(false);
-		((SCMenu)hotswapMenu).Hide();
+		hotswapMenu.Hide();
 		// Both menus set inspecting when shown; with them hidden the new fight starts with it cleared.
 		CombatManagerScript.SetIsInspecting(false);
 		optionsMode = false;

@@ -79,14 +79,14 @@ public class EFFECT_Barrier : Effect
         Destroy(this);
     }
 
-    public virtual void SetDisplay(bool flag)
+    public virtual void SetDisplay(bool isShown)
     {
         if (!showBarrier) return;
 
         if (!character) character = gameObject.GetComponent<Character>();
         if (!tab) tab = character.GetTab();
 
-        if (tab) tab.SetBarrier(flag);
+        if (tab) tab.SetBarrier(isShown);
     }
 
     public virtual CharacterTab GetTab()
@@ -109,7 +109,7 @@ public class EFFECT_Barrier : Effect
                 tab = character.GetTab();
                 SetDisplay(true);
             }
-            if(dmgBoost > 0) character.UpdateDamageMod((float)dmgBoost);
+            if(dmgBoost > 0) character.UpdateDamageMod(dmgBoost);
         }
 
         UpdateDisplay();

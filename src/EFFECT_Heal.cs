@@ -54,28 +54,28 @@ public class EFFECT_Heal : Effect
 
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.isTemp)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.target)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.target.GetIsAlive())
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else
 		{
 			// Healing is raised to at least 1 and then cut to an int, so a heal of 2.7 restores 2.
-			if (!(this.heal > (float)1))
+			if (!(this.heal > 1))
 			{
-				this.heal = (float)1;
+				this.heal = 1;
 			}
 			this.target.RestoreHealth((int)this.heal, this.display_name);
 			// The duration drops after healing, so a duration of 3 heals three times. A duration
@@ -89,14 +89,14 @@ public class EFFECT_Heal : Effect
 					// The target's tab is refreshed so the removed effect no longer shows there.
 					this.target.UpdateTab();
 				}
-				num = 0f;
+				delay = 0f;
 			}
 			else
 			{
-				num = 1f;
+				delay = 1f;
 			}
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	public override void RemoveEffect()

@@ -52,16 +52,16 @@ public class EFFECT_HealOnDealDamage : Effect
 
 	public override float EffectUpdate()
 	{
-		float num;
+		float delay;
 		if (this.caster == null || this.target == null)
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else if (!this.caster.GetIsAlive() || !this.target.GetIsAlive())
 		{
 			this.RemoveEffect();
-			num = 0f;
+			delay = 0f;
 		}
 		else
 		{
@@ -76,9 +76,9 @@ public class EFFECT_HealOnDealDamage : Effect
 			{
 				this.RemoveEffect();
 			}
-			num = 0f;
+			delay = 0f;
 		}
-		return(float)num;
+		return(float)delay;
 	}
 
 	public override void SM_CausedHealthDamage(int healthDamage)
@@ -87,7 +87,7 @@ public class EFFECT_HealOnDealDamage : Effect
 		{
 			// Abs accepts damage with either sign, and the result is cut to an int, so small hits
 			// can heal 0.
-			this.caster.RestoreHealth((int)((float)Mathf.Abs(healthDamage) * this.amount), this.display_name);
+			this.caster.RestoreHealth((int)(Mathf.Abs(healthDamage) * this.amount), this.display_name);
 		}
 	}
 }

@@ -56,9 +56,9 @@ public class Effect_Passive_WormOoze : Effect
             return;
         executed = true;
         Character character = null;
-        if ((UnityEngine.Object)tar)
+        if (tar)
         {
-            if ((UnityEngine.Object)tar.lastAttacker)
+            if (tar.lastAttacker)
             {
                 // Max health is read now because the heal is a share of it; a negative value is
                 // clamped so the heal step is skipped.
@@ -78,26 +78,26 @@ public class Effect_Passive_WormOoze : Effect
             this.RemoveEffect();
             return;
         }
-        if ((UnityEngine.Object)character && character.GetIsMob())
-            character = (Character)null;
-        if (this.slows && (UnityEngine.Object)character)
+        if (character && character.GetIsMob())
+            character = null;
+        if (this.slows && character)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
                 this.cm.CreateMessage(character.GetName() + " is showered with slime!", 2f);
             EFFECT_ModTuCosts[] existing =
                 character.gameObject.GetComponents<EFFECT_ModTuCosts>();
             // Existing slow effects are folded into one: e.g. an existing 50 plus this 50 gives a
             // single effect of 100 TU, with its stack count carried over.
-            int num = this.slowAmount;
+            int slowTotal = this.slowAmount;
             int x = 0;
             for (int i = 0; i < existing.Length; i++)
             {
                 EFFECT_ModTuCosts ef = existing[i];
-                if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_SLOW")
+                if (ef && ef.internal_name == "WORM_OOZE_SLOW")
                 {
-                    num = (int)(num + ef.amount);
+                    slowTotal = (int)(slowTotal + ef.amount);
                     x = ef.GetStackCount();
                     ef.RemoveEffect();
                 }
@@ -106,9 +106,9 @@ public class Effect_Passive_WormOoze : Effect
             // With the default of 3, the third sliming also applies the WORM_OOZE syndrome.
             if (x >= this.slowSyndromeStack)
             {
-                if (!(UnityEngine.Object)this.sm)
+                if (!sm)
                     this.sm = SyndromeManager.GetInstance();
-                if ((UnityEngine.Object)this.sm)
+                if (sm)
                     this.sm.ApplySyndrome("WORM_OOZE", character);
             }
             EFFECT_ModTuCosts tu =
@@ -117,23 +117,23 @@ public class Effect_Passive_WormOoze : Effect
             tu.display_name = "Slimed";
             tu.display_description =
                 "Covered in sticky slime. Cost of actions increased by "
-                + Mathf.Abs(num) + " Time Units.\nAlso, you smell terrible.";
+                + Mathf.Abs(slowTotal) + " Time Units.\nAlso, you smell terrible.";
             // The slowing effect lasts 8 and persists, so the stack survives to be merged on the
             // next death.
-            tu.Init(character, null, (float)num, 8);
+            tu.Init(character, null, (float)slowTotal, 8);
             tu.isPersistent = true;
             tu.SetStackCount(x);
-            if ((UnityEngine.Object)this.slowParticle)
+            if (slowParticle)
                 this.StartCoroutine(tu.SpawnParticle(this.slowParticle,
                     character.GetBattleIcon()));
         }
         if (this.enrages)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
-                bool flag = false;
+                bool anyEnraged = false;
                 Character[] mobArray = this.cm.GetMobArray();
                 for (int i = 0; i < mobArray.Length; i++)
                 {
@@ -148,17 +148,17 @@ public class Effect_Passive_WormOoze : Effect
                         mob.gameObject.GetComponents<EFFECT_ModDamageCaused>();
                     // Enrage adds up like the slow: an existing 0.1 plus 0.1 gives 0.2, shown as
                     // 20%.
-                    float num = this.enrageAmount;
+                    float enrageTotal = this.enrageAmount;
                     for (int x = 0; x < existing.Length; x++)
                     {
                         EFFECT_ModDamageCaused ef = existing[x];
-                        if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_ENRAGE")
+                        if (ef && ef.internal_name == "WORM_OOZE_ENRAGE")
                         {
-                            num += ef.amount;
+                            enrageTotal += ef.amount;
                             ef.RemoveEffect();
                         }
                     }
-                    flag = true;
+                    anyEnraged = true;
                     EFFECT_ModDamageCaused en =
                         mob.gameObject.AddComponent<EFFECT_ModDamageCaused>();
                     en.internal_name = "WORM_OOZE_ENRAGE";
@@ -166,41 +166,41 @@ public class Effect_Passive_WormOoze : Effect
                     en.display_name = "Enraged";
                     en.display_description =
                         "Enraged by the death of a hatchling. Damage caused increased by "
-                        + Mathf.Round(num * 100f) + "%.";
-                    en.Init(mob, null, num, 8);
+                        + Mathf.Round(enrageTotal * 100f) + "%.";
+                    en.Init(mob, null, enrageTotal, 8);
                     en.isPersistent = true;
-                    if ((UnityEngine.Object)this.enrageParticle)
+                    if (enrageParticle)
                         en.SpawnParticle(this.enrageParticle, mob);
                 }
                 // The message appears only if at least one worm was enraged.
-                if (flag)
+                if (anyEnraged)
                     this.cm.CreateMessage(
                         "The dead hatchling enrages the worms!", 2f);
             }
         }
         if (this.heal && this.maxHealth > 0)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
                 // The dead hatchling is passed so the heal goes to another mob.
                 Character randomMob = this.cm.GetRandomMob(tar);
-                if ((UnityEngine.Object)randomMob)
+                if (randomMob)
                 {
                     this.cm.CreateMessage(
                         randomMob.GetName() + " is splashed with ooze...", 2f);
                     // A 10% share of the hatchling's health: a 40-max hatchling gives 4, added to
                     // any heal already pending from earlier deaths.
-                    float num = this.healAmount * (float)this.maxHealth;
+                    float healTotal = this.healAmount * maxHealth;
                     EFFECT_Heal[] existing =
                         randomMob.gameObject.GetComponents<EFFECT_Heal>();
                     for (int i = 0; i < existing.Length; i++)
                     {
                         EFFECT_Heal ef = existing[i];
-                        if ((UnityEngine.Object)ef && ef.internal_name == "WORM_OOZE_HEAL")
+                        if (ef && ef.internal_name == "WORM_OOZE_HEAL")
                         {
-                            num += ef.heal;
+                            healTotal += ef.heal;
                             ef.RemoveEffect();
                         }
                     }
@@ -209,7 +209,7 @@ public class Effect_Passive_WormOoze : Effect
                     heal.isBuff = true;
                     heal.target = randomMob;
                     heal.duration = 5;
-                    heal.heal = num;
+                    heal.heal = healTotal;
                     // The heal is never below 1 point.
                     if (heal.heal < 1f)
                         heal.heal = 1f;
@@ -219,14 +219,14 @@ public class Effect_Passive_WormOoze : Effect
         }
         if (this.summons)
         {
-            if (!(UnityEngine.Object)this.cm)
+            if (!cm)
                 this.cm = CombatManager.GetInstance();
-            if ((UnityEngine.Object)this.cm)
+            if (cm)
             {
                 // character is reused here; the lure goes to any random player, not just the
                 // killer.
                 character = this.cm.GetRandomPlayer(null);
-                if ((UnityEngine.Object)character)
+                if (character)
                 {
                     this.cm.CreateMessage(
                         character.GetName() + " is showered with stinking ooze!", 2f);

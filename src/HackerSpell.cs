@@ -59,9 +59,8 @@ public class HackerSpell : MonoBehaviour
 	/// </summary>
 	public virtual void Update()
 	{
-		bool flag = true;
 		debugTimer += Time.deltaTime;
-		if (isPathActive == flag)
+		if (isPathActive == true)
 		{
 			lerp += Time.deltaTime * pathSpeedMod;
 			if (!(lerp <= 1f))
@@ -73,7 +72,7 @@ public class HackerSpell : MonoBehaviour
 		}
 		// doDestroy starts out true, so by default emission is cut at once and the object is
 		// destroyed after destroyTime seconds, whatever the path is doing.
-		if (doDestroy == flag)
+		if (doDestroy == true)
 		{
 			myParticleSystem.emissionRate = 0f;
 			timer += Time.deltaTime;
@@ -89,7 +88,7 @@ public class HackerSpell : MonoBehaviour
 	/// </summary>
 	public virtual void Init()
 	{
-		particle = Object.Instantiate(myParticle, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		particle = Object.Instantiate(myParticle, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		particle.transform.parent = transform;
 		particle.transform.position = pathPoints[step].transform.position;
 		fromPoint = pathPoints[step].transform.position;
@@ -135,7 +134,7 @@ public class HackerSpell : MonoBehaviour
 			{
 				// The end effect is spawned at the last path point, not at the particle's current
 				// position.
-				GameObject gameObject = Object.Instantiate(endPathParticle, pathPoints[pathPoints.Length - 1].transform.position, Quaternion.identity) as GameObject;
+				GameObject gameObject = Object.Instantiate(endPathParticle, pathPoints[pathPoints.Length - 1].transform.position, Quaternion.identity);
 				gameObject.transform.parent = transform;
 			}
 		}

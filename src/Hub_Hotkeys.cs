@@ -70,7 +70,7 @@ public class Hub_Hotkeys : MonoBehaviour
         // least as long.
         for (int i = 0; i < HotkeyString.Length; i++)
         {
-            if (HotkeyString[i] == (string)null || HotkeyString[i] == string.Empty)
+            if (HotkeyString[i] == null || HotkeyString[i] == string.Empty)
             {
                 Debug.LogWarning("MenuHotkey needs a hot key string!");
             }
@@ -146,10 +146,9 @@ public class Hub_Hotkeys : MonoBehaviour
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
             int i = 0;
-            GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i < num; i++)
+            for (int count = disabledGO.Length; i < count; i++)
             {
-                array[i].SetActive(false);
+                disabledGO[i].SetActive(false);
             }
         }
     }
@@ -169,11 +168,10 @@ public class Hub_Hotkeys : MonoBehaviour
         }
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
-            int i2 = 0;
-            GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i2 < num; i2++)
+            int disabledIndex = 0;
+            for (int count = disabledGO.Length; disabledIndex < count; disabledIndex++)
             {
-                array[i2].SetActive(false);
+                disabledGO[disabledIndex].SetActive(false);
             }
         }
     }
@@ -196,10 +194,9 @@ public class Hub_Hotkeys : MonoBehaviour
         if (!RuntimeServices.EqualityOperator(disabledGO, null))
         {
             int i = 0;
-            GameObject[] array = disabledGO;
-            for (int num = ((System.Array)array).Length; i < num; i++)
+            for (int count = disabledGO.Length; i < count; i++)
             {
-                array[i].SetActive(true);
+                disabledGO[i].SetActive(true);
             }
         }
     }

@@ -107,15 +107,15 @@ public class MA_Boost : MobAbility_Combat
 	/// </summary>
 	public override void SetStats()
 	{
-		this._cooldown = (int)this.boostCooldown;
+		this._cooldown = boostCooldown;
 		this._animString = ("castAttack");
 		this.TargetsOpponents = (false);
-		if ((bool)this.TargetsSelfOnly)
+		if (TargetsSelfOnly)
 		{
 			this.TargetsAllAllies = false;
 			this.TargetsAlly = false;
 		}
-		if ((bool)this.TargetsAllAllies)
+		if (TargetsAllAllies)
 		{
 			this.TargetsSelfOnly = (false);
 		}
@@ -133,7 +133,7 @@ public class MA_Boost : MobAbility_Combat
 		if (this.OPT_CastHealthMin > 0)
 		{
 			Character c = this.gameObject.GetComponent<Character>();
-			if (c.GetHealth() < c.GetMaxHealth() * (float)this.OPT_CastHealthMin)
+			if (c.GetHealth() < c.GetMaxHealth() * OPT_CastHealthMin)
 			{
 				return false;
 			}
@@ -149,7 +149,7 @@ public class MA_Boost : MobAbility_Combat
 		}
 		// A non-stacking boost is blocked while any candidate target already has an effect with
 		// the same internal name.
-		if (this.boostInternalName != string.Empty && !(bool)this.boostCanStack)
+		if (this.boostInternalName != string.Empty && !boostCanStack)
 		{
 			Character[] allys = this.CombatManagerScript.GetMobArray();
 			Effect[] gos = null;
@@ -157,15 +157,14 @@ public class MA_Boost : MobAbility_Combat
 			{
 				if (allys[i])
 				{
-					if ((bool)this.TargetsSelfOnly && allys[i] != this._caster)
+					if (TargetsSelfOnly && allys[i] != this._caster)
 					{
 						continue;
 					}
 					gos = allys[i].gameObject.GetComponents<Effect>();
-					Effect[] array = gos;
-					for (int j = 0; j < array.Length; j++)
+					for (int j = 0; j < gos.Length; j++)
 					{
-						Effect e = array[j];
+						Effect e = gos[j];
 						if (e && e.internal_name == this.boostInternalName)
 						{
 							return false;
@@ -193,7 +192,7 @@ public class MA_Boost : MobAbility_Combat
 					this.CreateMobAbilityMessage((this._caster.GetName() + " " +
 						 this.customCastMessage), 2);
 				}
-				if ((bool)this.TargetsAlly)
+				if (TargetsAlly)
 				{
 					this.CreateMobAbilityMessage((this._caster.GetName() + " uses " +
 						 this._abilityName + " on " +
@@ -213,14 +212,14 @@ public class MA_Boost : MobAbility_Combat
 			this.DoAbilityAnimation();
 			// Without the animation trigger, the cast particle fires after a fixed delay.
 			// Otherwise CastEvent spawns it.
-			if (!(bool)this.useAnimTrigger)
+			if (!useAnimTrigger)
 			{
-				yield return new WaitForSeconds((float)this.animTriggerTime);
+				yield return new WaitForSeconds(animTriggerTime);
 				this.DoCastParticle();
 			}
-			yield return new WaitForSeconds((float)this.boostCastDelay);
+			yield return new WaitForSeconds(boostCastDelay);
 		}
-		if ((bool)this.TargetsAllAllies)
+		if (TargetsAllAllies)
 		{
 			// The target list is filled only if it is empty. The caster is added only when
 			// IncludeCaster is set.
@@ -231,9 +230,9 @@ public class MA_Boost : MobAbility_Combat
 				{
 					if ((bool)allMobs[i])
 					{
-						if ((Character)allMobs[i] == this._caster)
+						if (allMobs[i] == this._caster)
 						{
-							if ((bool)this.IncludeCaster)
+							if (IncludeCaster)
 							{
 								this._targets.Add(allMobs[i]);
 							}
@@ -248,12 +247,12 @@ public class MA_Boost : MobAbility_Combat
 			IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator(this._targets));
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is Character))
+				object item = enumerator.Current;
+				if (!(item is Character))
 				{
-					obj = (Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Character)));
+					item = (Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(Character)));
 				}
-				Character value = (Character)obj;
+				Character value = (Character)item;
 				if (value != null)
 				{
 					this.ApplyEffect(value);
@@ -285,7 +284,7 @@ public class MA_Boost : MobAbility_Combat
 		{
 			// For a barrier, the amount is a fraction of max health. For example, 0.25 of 120
 			// gives 30.
-			amt = Mathf.Round(tar.GetMaxHealth() * (float)this.boostAmount);
+			amt = Mathf.Round(tar.GetMaxHealth() * boostAmount);
 		}
 		Effect[] effects = null;
 		// A non-stacking boost replaces any existing effect with the same internal name.
@@ -293,9 +292,8 @@ public class MA_Boost : MobAbility_Combat
 		{
 			if (this.boostInternalName != string.Empty)
 			{
-				effects = (Effect[])tar.gameObject.GetComponentsInChildren<Effect>(true);
-				Effect[] array = effects;
-				foreach (Effect line in array)
+				effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
+				foreach (Effect line in effects)
 				{
 					if (line.internal_name == this.boostInternalName)
 					{
@@ -304,16 +302,15 @@ public class MA_Boost : MobAbility_Combat
 				}
 			}
 		}
-		else if ((bool)this.stacksCombine && this.boostInternalName != string.Empty)
+		else if (stacksCombine && this.boostInternalName != string.Empty)
 		{
-			effects = (Effect[])tar.gameObject.GetComponentsInChildren<Effect>(true);
-			Effect[] array2 = effects;
-			foreach (Effect effect2 in array2)
+			effects = tar.gameObject.GetComponentsInChildren<Effect>(true);
+			foreach (Effect stackedEffect in effects)
 			{
-				if (effect2.internal_name == this.boostInternalName)
+				if (stackedEffect.internal_name == this.boostInternalName)
 				{
-					amt += effect2.amount;
-					effect2.RemoveEffect();
+					amt += stackedEffect.amount;
+					stackedEffect.RemoveEffect();
 				}
 			}
 		}
@@ -356,7 +353,7 @@ public class MA_Boost : MobAbility_Combat
 		{
 			if (OPT_BarrierDmgBoost > 0 && effect as EFFECT_Barrier)
 			{
-				((EFFECT_Barrier)effect as EFFECT_Barrier).dmgBoost = (float)this.OPT_BarrierDmgBoost;
+				((EFFECT_Barrier)effect).dmgBoost = OPT_BarrierDmgBoost;
 			}
 			if (this.Boost == MA_Boost.BoostType.ElementalResist)
 			{
@@ -395,7 +392,7 @@ public class MA_Boost : MobAbility_Combat
 					effect.Resist_Void = amt;
 				}
 			}
-			effect.Init(tar, this._caster, (float)amt, (int)this.boostDuration);
+			effect.Init(tar, this._caster, (float)amt, boostDuration);
 			// A duration of -1 or below marks the effect as persistent.
 			if (this.boostDuration <= -1)
 			{
@@ -415,7 +412,7 @@ public class MA_Boost : MobAbility_Combat
 			{
 				effect.internal_name = (this.boostInternalName);
 			}
-			if ((bool)this.doEffectMessage && this.effectMessage != string.Empty)
+			if (doEffectMessage && this.effectMessage != string.Empty)
 			{
 				this.CombatManagerScript.CreatePopUpMessageFloating(tar, this.effectMessage);
 			}
@@ -423,13 +420,13 @@ public class MA_Boost : MobAbility_Combat
 			{
 				effect.SpawnParticle(this.boostParticle);
 			}
-			if ((bool)this.doEmbiggen)
+			if (doEmbiggen)
 			{
-				ScaleOverTime embiggen = (ScaleOverTime)tar.gameObject.AddComponent<ScaleOverTime>();
-				embiggen.percent = (float)this.embiggenPercent;
-				embiggen.scaleSpeed = (float)this.embiggenSpeed;
+				ScaleOverTime embiggen = tar.gameObject.AddComponent<ScaleOverTime>();
+				embiggen.percent = embiggenPercent;
+				embiggen.scaleSpeed = embiggenSpeed;
 				// With attachToEffect set, the scaling component is handed to the effect.
-				if ((bool)this.attachToEffect)
+				if (attachToEffect)
 				{
 					effect.AddScaleOverTime(embiggen);
 				}
@@ -460,7 +457,7 @@ public class MA_Boost : MobAbility_Combat
 	public override void CastEvent()
 	{
 		MA_Boost @this = this;
-		if (!(bool)this.useAnimTrigger)
+		if (!useAnimTrigger)
 		{
 			return;
 		}

@@ -24,13 +24,13 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 
 	public override void SM_Init()
 	{
-		bool flag = true;
+		bool initialized = true;
 		base.SM_Init();
 		// Guards against a second SM_Init spawning a second intro overlay.
-		if (this.isInitOk != flag)
+		if (this.isInitOk != initialized)
 		{
 			this.isInitOk = true;
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_Intro);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_Intro);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
@@ -39,7 +39,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 
 	protected override IEnumerator Resolve()
 	{
-		bool flag = true;
+		bool alive = true;
 		// Must be set before HitTarget, which reads DamageType and dealMaskingDamage for this hit.
 		if (this.phase == 1)
 		{
@@ -58,39 +58,39 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 		this.HitTarget(this.target, this.mob);
 		if (this.postDelay > 0f)
 		{
-			yield return (object)new WaitForSeconds(this.postDelay);
+			yield return new WaitForSeconds(this.postDelay);
 		}
 		// Each branch destroys the previous overlay first so only one tutorial overlay is ever
 		// alive in the battlebox.
 		if (this.phase == 0)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_HP_Damage);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_HP_Damage);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
 		}
 		else if (this.phase == 1)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			this.tut = (GameObject)UnityEngine.Object.Instantiate(this.Tutorial_MP_Damage);
+			this.tut = UnityEngine.Object.Instantiate(this.Tutorial_MP_Damage);
 			this.CombatManagerScript.AddToBattlebox(this.tut);
 			this.tut.transform.localPosition = Vector3.zero;
 			this.tut.transform.localScale = Vector3.one;
 		}
 		else if (this.phase >= 2)
 		{
-			if ((UnityEngine.Object)this.tut != (UnityEngine.Object)null)
+			if (tut != null)
 			{
-				UnityEngine.Object.Destroy((UnityEngine.Object)this.tut);
+				UnityEngine.Object.Destroy(tut);
 			}
-			if ((UnityEngine.Object)this._caster != (UnityEngine.Object)null && this._caster.GetIsAlive() == flag)
+			if (_caster != null && this._caster.GetIsAlive() == alive)
 			{
 				// Immortality is cleared so the caster at 1 HP can now be finished off.
 				this._caster.isImmortal = false;
@@ -102,7 +102,7 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 					this.DoShout(0);
 					// Zeroed after the shout so later hits from this ability deal no damage.
 					this._dmgMod = 0;
-					yield return (object)new WaitForSeconds(this.shoutOutExecuteDelay);
+					yield return new WaitForSeconds(this.shoutOutExecuteDelay);
 				}
 			}
 		}
@@ -117,35 +117,35 @@ public class MA_Hacking_Tutorial_Shoot : MA_Shoot_Generic
 	/// </summary>
 	protected override void HitTarget(Character t, Character c)
 	{
-		float num = 0f;
+		float damage = 0f;
 		if (this.phase != 1)
 		{
-			num = (float)t.GetHealth() * this.dmgFlatMod;
-			if ((double)num < 1.0)
+			damage = (float)t.GetHealth() * this.dmgFlatMod;
+			if ((double)damage < 1.0)
 			{
-				num = 1f;
+				damage = 1f;
 			}
 			// Skips the hit entirely when it would leave less than 1, e.g. 1 HP gives 1 damage and
 			// 0 remaining, so 0 is dealt instead.
-			if ((double)((float)t.GetHealth() - num) < 1.0)
+			if ((double)((float)t.GetHealth() - damage) < 1.0)
 			{
-				num = 0f;
+				damage = 0f;
 			}
 		}
 		else
 		{
 			// Phase 1 scales off the player's stored HACK_MP key rather than the target's health.
-			num = (float)Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
-			if ((double)num < 1.0)
+			damage = Game.GetPlayerInfo().GetKey("HACK_MP") * this.dmgFlatMod;
+			if ((double)damage < 1.0)
 			{
-				num = 1f;
+				damage = 1f;
 			}
-			if ((double)((float)Game.GetPlayerInfo().GetKey("HACK_MP") - num) < 1.0)
+			if ((double)(Game.GetPlayerInfo().GetKey("HACK_MP") - damage) < 1.0)
 			{
-				num = 0f;
+				damage = 0f;
 			}
 		}
-		this.InflictDamage(t, c, num, 0, false, false);
+		this.InflictDamage(t, c, damage, 0, false, false);
 		if (this.impactShake > 0f)
 		{
 			this.DoScreenShake(this.impactShake, 1f);

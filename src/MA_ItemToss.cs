@@ -38,35 +38,35 @@ public class MA_ItemToss : MobAbility_Combat
 	{
 		this.PlayCastSound();
 		this.DoAbilityAnimation();
-		yield return (object) new WaitForSeconds(this.attachDelay);
+		yield return new WaitForSeconds(this.attachDelay);
 		this.DoAttachItem();
-		yield return (object) new WaitForSeconds(this.throwDelay);
+		yield return new WaitForSeconds(this.throwDelay);
 		this.DoThrowItem();
-		yield return (object) new WaitForSeconds(this.damageDelay);
+		yield return new WaitForSeconds(this.damageDelay);
 		this.FinishAttack();
 	}
 
 	public override void FinishAttack()
 	{
-		bool flag = true;
+		bool shouldHit = true;
 		// A miss still completes the ability, so the turn always ends.
-		if (this.CombatManagerScript.HitCheck(this.mob, this.target, (float) this._hitMod) == flag)
+		if (this.CombatManagerScript.HitCheck(this.mob, this.target, _hitMod) == shouldHit)
 		{
 			// Roll of 1 to 100 inclusive, so shockChance 100 always shocks and 0 never does.
 			if (this.shockChance > 0 && UnityEngine.Random.Range(1, 101) <= this.shockChance)
 			{
 				this.ApplyShock(this.target, this.mob);
 			}
-			float num = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
-			float amount = num * this._dmgMod;
+			float roll = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
+			float amount = roll * this._dmgMod;
 			// Caster modifier adds on top, e.g. base 10 with _casterDmgMod 0.5 gives 15.
-			float num1 = amount + amount * this._casterDmgMod;
-			this.InflictDamage(this.target, this.mob, num1, this._critChance, false, false);
+			float damage = amount + amount * this._casterDmgMod;
+			this.InflictDamage(this.target, this.mob, damage, this._critChance, false, false);
 			if (this.doShieldDamage)
 			{
 				this.ApplyShieldDamage(this.target);
 			}
-			if ((double) this.impactShake > 0.0)
+			if (impactShake > 0.0)
 			{
 				this.DoScreenShake(this.impactShake, 1f);
 			}
@@ -81,9 +81,9 @@ public class MA_ItemToss : MobAbility_Combat
 	private void DoAttachItem()
 	{
 		// With no prefab or bone no item is created, and DoThrowItem then does nothing.
-		if ((UnityEngine.Object) this.myItemPrefab != (UnityEngine.Object) null && (UnityEngine.Object) this.myItemBone != (UnityEngine.Object) null)
+		if (myItemPrefab != null && myItemBone != null)
 		{
-			this.myItem = (GameObject) UnityEngine.Object.Instantiate(this.myItemPrefab);
+			this.myItem = UnityEngine.Object.Instantiate(this.myItemPrefab);
 			this.myItem.transform.parent = this.myItemBone.transform;
 			this.myItem.transform.localPosition = Vector3.zero;
 			this.myItem.transform.localScale = Vector3.one;
@@ -93,10 +93,10 @@ public class MA_ItemToss : MobAbility_Combat
 
 	private void DoThrowItem()
 	{
-		if ((UnityEngine.Object) this.myItem != (UnityEngine.Object) null)
+		if (myItem != null)
 		{
 			ConeTossController coneTossController = this.myItem.GetComponent<ConeTossController>();
-			if (!(bool) (UnityEngine.Object) coneTossController)
+			if (!(bool)coneTossController)
 			{
 				coneTossController = this.myItem.AddComponent<ConeTossController>();
 			}

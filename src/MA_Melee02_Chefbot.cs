@@ -27,12 +27,11 @@ public class MA_Melee02_Chefbot : MobAbility_Combat
 		Component[] components = null;
 		components = base.GetComponentsInChildren(typeof(Transform));
 		int i = 0;
-		Component[] array = components;
-		int num = array.Length;
+		int length = components.Length;
 		Transform ts;
-		while (i < num)
+		while (i < length)
 		{
-			ts = (Transform)array[i];
+			ts = (Transform)components[i];
 			if (ts.name == "MeleeEffect")
 			{
 				myMeleeEffect = ts.gameObject;
@@ -62,7 +61,7 @@ public class MA_Melee02_Chefbot : MobAbility_Combat
 		{
 			// Only one roll is made. On a hit, damage is the min/max roll scaled by the ability
 			// modifier and then the caster modifier.
-			if (this.CombatManagerScript.HitCheck(this._caster, this.target, (float)this._hitMod))
+			if (this.CombatManagerScript.HitCheck(this._caster, this.target, _hitMod))
 			{
 				float damage = UnityEngine.Random.Range(this.dmgMin, this.dmgMax);
 				damage *= this._dmgMod;

@@ -343,11 +343,11 @@ public class MA_Shell_InfectedCrabby : MobAbility_Combat
 		self.SporeShieldToggle(false);
 	}
 
-	private void SporeShieldToggle(bool flag)
+	private void SporeShieldToggle(bool isActive)
 	{
-		sporeShell_isActive = flag;
-		sporeShell_particle_A.enableEmission = flag;
-		sporeShell_particle_B.enableEmission = flag;
+		sporeShell_isActive = isActive;
+		sporeShell_particle_A.enableEmission = isActive;
+		sporeShell_particle_B.enableEmission = isActive;
 	}
 
 	public override void DoEyeCharge(int numFlag)
@@ -451,7 +451,7 @@ public class MA_Shoot_Crabby : MobAbility_Combat
 		}
 		// Spawned at the origin, then parented to the bone and zeroed locally below, so it ends up
 		// on the bone rather than at the spawn point.
-		GameObject shotEffect = Instantiate(myShootEffect, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+		GameObject shotEffect = Instantiate(myShootEffect, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		SFE_LaserController laser = shotEffect.GetComponent<SFE_LaserController>();
 		laser.startPos = spawn.transform.position;
 		laser.targetPos = new Vector3(0f, 0.1f, 0f);

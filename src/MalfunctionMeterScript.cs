@@ -78,8 +78,7 @@ public class MalfunctionMeterScript : MonoBehaviour
 	/// </summary>
 	public virtual void UpdateMalfunctions()
 	{
-		GameObject[] array = malIcons;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in malIcons)
 		{
 			if ((bool)gameObject)
 			{
@@ -156,7 +155,7 @@ public class MalfunctionMeterScript : MonoBehaviour
 		// At zero the ramp keeps its last fill amount.
 		if (displayAmount > 0)
 		{
-			ramp.fillAmount = (float)displayAmount / 100f;
+			ramp.fillAmount = displayAmount / 100f;
 		}
 	}
 

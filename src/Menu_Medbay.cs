@@ -83,7 +83,7 @@ public class Menu_Medbay : Menu_Vendor
     /// syndrome, then a grey NONE row only if neither was added.
     /// </summary>
     public virtual void CheckSyndromesOn(Character c) {
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         this.syndromeHeader.text = RuntimeServices.op_Addition("Status Effects on ", c.GetName());
@@ -95,11 +95,10 @@ public class Menu_Medbay : Menu_Vendor
             }
         }
         this.syndromeItems = new List<MedBaySyndromeItem>();
-        Syndrome[] array = c.gameObject.GetComponents<Syndrome>();
+        Syndrome[] syndromes = c.gameObject.GetComponents<Syndrome>();
         List<Syndrome> list = new List<Syndrome>();
-        Syndrome[] array2 = array;
-        for (int i2 = 0; i2 < array2.Length; i2++) {
-            Syndrome ui = array2[i2];
+        for (int i = 0; i < syndromes.Length; i++) {
+            Syndrome ui = syndromes[i];
             // Boons and CHEAT_DEATH are never listed, so they cannot be purged here.
             if ((bool)ui && !ui.isBoon && ui.internal_name != "CHEAT_DEATH") {
                 list.Add(ui);
@@ -123,17 +122,17 @@ public class Menu_Medbay : Menu_Vendor
             this.syndromeItems.Add(medBaySyndromeItem);
         }
         if (list.Count > 0) {
-            foreach (Syndrome syndrome2 in list) {
-                if ((bool)syndrome2) {
+            foreach (Syndrome syndrome in list) {
+                if ((bool)syndrome) {
                     medBaySyndromeItem = UnityEngine.Object.Instantiate(this.syndromeItemPrefab);
-                    if (syndrome2.internal_name == "DEATH") {
-                        medBaySyndromeItem.SetText("<size=18>" + syndrome2.GetDisplayName() + "</size>\n" + syndrome2.GetDisplayDescription());
+                    if (syndrome.internal_name == "DEATH") {
+                        medBaySyndromeItem.SetText("<size=18>" + syndrome.GetDisplayName() + "</size>\n" + syndrome.GetDisplayDescription());
                     } else {
-                        medBaySyndromeItem.SetText("<color=#feaf35><size=18>" + syndrome2.GetDisplayName() + "</size></color>\n" + syndrome2.GetDisplayDescription());
+                        medBaySyndromeItem.SetText("<color=#feaf35><size=18>" + syndrome.GetDisplayName() + "</size></color>\n" + syndrome.GetDisplayDescription());
                     }
                     medBaySyndromeItem.character = c;
                     medBaySyndromeItem.medbay = this;
-                    medBaySyndromeItem.syndrome = syndrome2;
+                    medBaySyndromeItem.syndrome = syndrome;
                     medBaySyndromeItem.gameObject.transform.SetParent(this.syndromeList.transform);
                     medBaySyndromeItem.gameObject.transform.localPosition = Vector3.zero;
                     medBaySyndromeItem.gameObject.transform.localScale = Vector3.one;
@@ -206,13 +205,13 @@ public class Menu_Medbay : Menu_Vendor
     /// gives 20, and with diffMod 0.4 gives (int)28.0 = 28. The result is clamped to at least 0.
     /// </summary>
     public virtual int HealRestoreCost(Character c) {
-        int num = 0;
-        num = (int)Mathf.Round(this.woundCost * (c.GetMaxHealth() - c.GetHealth()));
-        num = (int)(num + num * this.diffMod);
-        if (num < 0) {
-            num = 0;
+        int cost = 0;
+        cost = (int)Mathf.Round(this.woundCost * (c.GetMaxHealth() - c.GetHealth()));
+        cost = (int)(cost + cost * this.diffMod);
+        if (cost < 0) {
+            cost = 0;
         }
-        return Mathf.RoundToInt(num);
+        return Mathf.RoundToInt(cost);
     }
     /// <summary>
     /// Counts how many woundCost steps the current credits cover, rounded up. For example 3 credits
@@ -239,7 +238,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public override void OnEnable() {
         base.OnEnable();
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         // Each difficulty step adds 20% to costs. Difficulties below 0 give a negative value,
@@ -359,7 +358,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public virtual void reviveCharacter() {
         var self_ = this;
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         var maxHealth = this._activeCharacter.GetMaxHealth();
@@ -404,7 +403,7 @@ public class Menu_Medbay : Menu_Vendor
     public virtual int CalculateCureAllCost(bool isMission) {
         var permanentSyndromesOnly = true;
         this.cureAllCost = 0;
-        if ((bool)(!(bool)this.syndromeManager)) {
+        if (!(bool)this.syndromeManager) {
             this.syndromeManager = SyndromeManager.GetInstance();
         }
         List<PlayerCharacter> characters = null;
@@ -418,7 +417,7 @@ public class Menu_Medbay : Menu_Vendor
             if (((bool)character)) {
                 var components = character.gameObject.GetComponents<Syndrome>();
                 foreach (var ui in components) {
-                    if ((bool)(ui && !ui.isBoon && ui.internal_name != "DEATH" && ui.isPermanent == permanentSyndromesOnly)) {
+                    if (ui && !ui.isBoon && ui.internal_name != "DEATH" && ui.isPermanent == permanentSyndromesOnly) {
                         this.cureAllCost += this.GetCleanseCost(ui, character.GetLevel());
                         Debug.Log("Cleansing " + ui + " adds " + this.GetCleanseCost(ui, character.GetLevel()) + " to total cost...");
                     }
@@ -432,7 +431,7 @@ public class Menu_Medbay : Menu_Vendor
     }
     public virtual void CureAllStatusEffects() {
         var self_ = this;
-        if ((bool)(!this._playerInventory)) {
+        if (!this._playerInventory) {
             this._playerInventory = Game.GetPlayerInfo().Inventory;
         }
         // Charges the cost from the last CalculateCureAllCost, then recalculates, which after the
@@ -503,7 +502,7 @@ public class Menu_Medbay : Menu_Vendor
             newCharPanel.reviveTooltip = this.reviveTooltip;
             // Dead characters' portraits are tinted dark red.
             if (!character.GetIsAlive()) {
-                ((Graphic)newCharPanel.BattleImage).color = new Color32(128, 0, 0, 255);
+                newCharPanel.BattleImage.color = new Color32(128, 0, 0, 255);
             }
             newCharPanel.Refresh();
             if (!firstCharSelected) {
@@ -513,7 +512,7 @@ public class Menu_Medbay : Menu_Vendor
         }
         this.CalculateCureAllCost(false);
         if ((bool)activeCharacter) {
-            this.setActiveCharacter((PlayerCharacter)activeCharacter);
+            this.setActiveCharacter(activeCharacter);
         }
     }
     public override void clearCharaterGrid() {
@@ -523,7 +522,7 @@ public class Menu_Medbay : Menu_Vendor
         if (index != 0) {
             for (var i = 0; i < index; ++i) {
                 var child = this.characterGrid.transform.GetChild(i);
-                UnityEngine.Object.Destroy(((Component)child).gameObject);
+                UnityEngine.Object.Destroy(child.gameObject);
             }
         }
     }

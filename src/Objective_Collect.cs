@@ -95,27 +95,27 @@ public class Objective_Collect : MissionObjective
                 // target.
                 InventoryItem inventoryItem = Game.GetPlayerInfo().Inventory.GetItemWithTag(itemData.itemTag);
                 UnityRuntimeServices.Update(enumerator, itemData);
-                if ((UnityEngine.Object)inventoryItem)
+                if (inventoryItem)
                 {
                     itemData.item = inventoryItem;
                     UnityRuntimeServices.Update(enumerator, itemData);
-                    System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
-                    while (enumerator2.MoveNext())
+                    System.Collections.IEnumerator targetEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
+                    while (targetEnumerator.MoveNext())
                     {
-                        InventoryItem targetItem = (InventoryItem)RuntimeServices.Coerce(enumerator2.Current, typeof(InventoryItem));
+                        InventoryItem targetItem = (InventoryItem)RuntimeServices.Coerce(targetEnumerator.Current, typeof(InventoryItem));
                         // Only the first target carrying this tag is replaced; the break after the
                         // container loop ends the target search as well.
-                        if ((UnityEngine.Object)targetItem && targetItem.HasTag(itemData.itemTag))
+                        if (targetItem && targetItem.HasTag(itemData.itemTag))
                         {
-                            System.Collections.IEnumerator enumerator3 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetContainers);
-                            while (enumerator3.MoveNext())
+                            System.Collections.IEnumerator containerEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetContainers);
+                            while (containerEnumerator.MoveNext())
                             {
-                                LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(enumerator3.Current, typeof(LootContainer));
-                                if ((UnityEngine.Object)lootContainer && lootContainer.HasItem(targetItem))
+                                LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(containerEnumerator.Current, typeof(LootContainer));
+                                if (lootContainer && lootContainer.HasItem(targetItem))
                                 {
                                     InteractiveProp interactiveProp = lootContainer.gameObject.GetComponent<InteractiveProp>();
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
-                                    if ((UnityEngine.Object)interactiveProp)
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
+                                    if (interactiveProp)
                                     {
                                         // The container's contents are already in the player's
                                         // hands, so its map marker is removed.
@@ -124,14 +124,14 @@ public class Objective_Collect : MissionObjective
                                     // Removing from TargetItems while it is being enumerated only
                                     // works because the loop breaks right after.
                                     TargetItems.Remove(targetItem);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
                                     lootContainer.RemoveItem(targetItem);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
                                     lootContainer.Close();
-                                    UnityRuntimeServices.Update(enumerator3, lootContainer);
+                                    UnityRuntimeServices.Update(containerEnumerator, lootContainer);
                                     UnityEngine.Object.Destroy(targetItem.gameObject);
-                                    UnityRuntimeServices.Update(enumerator2, targetItem);
+                                    UnityRuntimeServices.Update(targetEnumerator, targetItem);
                                     break;
                                 }
                             }
@@ -147,10 +147,10 @@ public class Objective_Collect : MissionObjective
         // Runs backwards so that RemoveAt does not shift entries that are still to be checked.
         for (int j = TargetItems.Count - 1; j >= 0; j--)
         {
-            if ((UnityEngine.Object)TargetItems[j] == (UnityEngine.Object)(null))
+            if (TargetItems[j] == null)
             {
                 TargetItems.RemoveAt(j);
-                UnityEngine.Debug.Log((System.Object)"Removed null entry from TargetItems", (UnityEngine.Object)(this.gameObject));
+                UnityEngine.Debug.Log("Removed null entry from TargetItems", this.gameObject);
             }
         }
     }
@@ -178,15 +178,15 @@ public class Objective_Collect : MissionObjective
         // Items with a random cred mod are rolled once here, so every copy spawned later shares
         // the same mod.
         RandomCredLoot credLoot = _targetItemPrefab.GetComponent<RandomCredLoot>();
-        if ((UnityEngine.Object)credLoot)
+        if (credLoot)
         {
             credLoot.SetSeed(this.objectiveSeed);
-            if ((UnityEngine.Object)prerolledItem)
+            if (prerolledItem)
             {
                 // A new roll replaces any earlier one, so only one pre-rolled instance exists.
                 UnityEngine.Object.Destroy(prerolledItem.gameObject);
             }
-            prerolledItem = (InventoryItem)UnityEngine.Object.Instantiate(_targetItemPrefab);
+            prerolledItem = UnityEngine.Object.Instantiate(_targetItemPrefab);
             credLoot = prerolledItem.gameObject.GetComponent<RandomCredLoot>();
             credLoot.ApplyMod();
             // From here on the pre-rolled instance is the template for the copies made in
@@ -298,11 +298,11 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             LootContainer lootContainer = (LootContainer)RuntimeServices.Coerce(enumerator.Current, typeof(LootContainer));
-            if ((UnityEngine.Object)lootContainer)
+            if (lootContainer)
             {
                 InteractiveProp interactiveProp = lootContainer.gameObject.GetComponent<InteractiveProp>();
                 UnityRuntimeServices.Update(enumerator, lootContainer);
-                if ((UnityEngine.Object)interactiveProp)
+                if (interactiveProp)
                 {
                     interactiveProp.RevealMarker();
                 }
@@ -331,7 +331,7 @@ public class Objective_Collect : MissionObjective
             ObjectiveProp objectiveProp = (ObjectiveProp)RuntimeServices.Coerce(enumerator.Current, typeof(ObjectiveProp));
             // Containers in the player's spawn room are left out, so no item starts next to the
             // player.
-            if (objectiveProp.ObjectiveCategory == ObjectiveProp.ObjectivePropCategories.Container && (UnityEngine.Object)objectiveProp.GetRoom() != (UnityEngine.Object)(playerSpawnRoom))
+            if (objectiveProp.ObjectiveCategory == ObjectiveProp.ObjectivePropCategories.Container && objectiveProp.GetRoom() != playerSpawnRoom)
             {
                 validPropsList.Add(objectiveProp);
                 UnityRuntimeServices.Update(enumerator, objectiveProp);
@@ -341,12 +341,12 @@ public class Objective_Collect : MissionObjective
         // than the count shown.
         if (validPropsList.Count < _numberToCollect)
         {
-            UnityEngine.Debug.LogError((System.Object)RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Collect Objective [", this), "] ran out of valid ObjectiveProps to place quest items in!  It only found ["), validPropsList.Count), "] out of ["), _numberToCollect), "] needed."));
-            UnityEngine.Debug.LogError((System.Object)"Forcing numberToCollect to match valid props count");
+            UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Collect Objective [", this), "] ran out of valid ObjectiveProps to place quest items in!  It only found ["), validPropsList.Count), "] out of ["), _numberToCollect), "] needed."));
+            UnityEngine.Debug.LogError("Forcing numberToCollect to match valid props count");
             _numberToCollect = validPropsList.Count;
         }
         System.Collections.Generic.List<Room> containerRooms = new System.Collections.Generic.List<Room>();
-        for (int num = 0; num < _numberToCollect; num++)
+        for (int i = 0; i < _numberToCollect; i++)
         {
             // Only the first pick comes from objectiveSeed; after that, each pick comes from the
             // running seed, which is incremented.
@@ -361,7 +361,7 @@ public class Objective_Collect : MissionObjective
             {
                 Room room = lootContainer.GetRoom();
                 InventoryItem inventoryItem = null;
-                if ((UnityEngine.Object)_targetItemPrefab)
+                if (_targetItemPrefab)
                 {
                     inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefab);
                 }
@@ -369,7 +369,7 @@ public class Objective_Collect : MissionObjective
                 {
                     // Needs _targetItemPrefabs to hold at least _numberToCollect entries when no
                     // single prefab is set.
-                    inventoryItem = (InventoryItem)UnityEngine.Object.Instantiate(_targetItemPrefabs[num]);
+                    inventoryItem = UnityEngine.Object.Instantiate(_targetItemPrefabs[i]);
                 }
                 lootContainer.UseForQuestItems();
                 lootContainer.AddItem(inventoryItem);
@@ -379,10 +379,10 @@ public class Objective_Collect : MissionObjective
                 // The tag combines the loop index and the original mission seed, e.g.
                 // "OBJECTIVE_2_" followed by the seed, so it stays stable across saves of the same
                 // mission.
-                inventoryItem.AddTag(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", num), "_"), this._mission.GetOriginalMissionSeed()));
+                inventoryItem.AddTag(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", i), "_"), this._mission.GetOriginalMissionSeed()));
                 MissionObjectiveItemData missionObjectiveItemData = new MissionObjectiveItemData();
                 missionObjectiveItemData.item = inventoryItem;
-                missionObjectiveItemData.itemTag = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", num), "_"), this._mission.GetOriginalMissionSeed());
+                missionObjectiveItemData.itemTag = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("OBJECTIVE_", i), "_"), this._mission.GetOriginalMissionSeed());
                 MissionObjectiveItemDatas.Add(missionObjectiveItemData);
                 lootContainer.gameObject.GetComponent<InteractiveProp>().AddListener(this);
                 room.AddDiscoverListener(lootContainer.gameObject);
@@ -393,7 +393,7 @@ public class Objective_Collect : MissionObjective
             }
             else
             {
-                UnityEngine.Debug.LogError((System.Object)RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chose container: ", validPropsList[index].gameObject.name), " but it has no LootContainer component!"));
+                UnityEngine.Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chose container: ", validPropsList[index].gameObject.name), " but it has no LootContainer component!"));
                 validPropsList.RemoveAt(index);
             }
         }
@@ -404,60 +404,60 @@ public class Objective_Collect : MissionObjective
         }
         // Each neighbour is gathered once, so a room next to two containers is raised only once.
         System.Collections.Generic.List<Room> linkedRooms = new System.Collections.Generic.List<Room>();
-        System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
-        while (enumerator2.MoveNext())
+        System.Collections.IEnumerator containerRoomEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
+        while (containerRoomEnumerator.MoveNext())
         {
-            Room containerRoom = (Room)RuntimeServices.Coerce(enumerator2.Current, typeof(Room));
-            containerRoom.AdjustThreatLevel((float)(UnityEngine.Random.Range(this.target_increase_min, this.target_increase_max + 1)));
-            UnityRuntimeServices.Update(enumerator2, containerRoom);
+            Room containerRoom = (Room)RuntimeServices.Coerce(containerRoomEnumerator.Current, typeof(Room));
+            containerRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.target_increase_min, this.target_increase_max + 1));
+            UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
             UnityEngine.Random.seed = ((int)(this.seed));
             this.seed += 1;
             System.Collections.Generic.List<Room> connectedRooms = containerRoom.GetLinkedRooms();
-            UnityRuntimeServices.Update(enumerator2, containerRoom);
-            System.Collections.IEnumerator enumerator3 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(connectedRooms);
-            while (enumerator3.MoveNext())
+            UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
+            System.Collections.IEnumerator connectedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(connectedRooms);
+            while (connectedEnumerator.MoveNext())
             {
-                Room connectedRoom = (Room)RuntimeServices.Coerce(enumerator3.Current, typeof(Room));
+                Room connectedRoom = (Room)RuntimeServices.Coerce(connectedEnumerator.Current, typeof(Room));
                 // Container rooms are left out here because they already got the larger increase.
                 if (!linkedRooms.Contains(connectedRoom) && !containerRooms.Contains(connectedRoom))
                 {
                     linkedRooms.Add(connectedRoom);
-                    UnityRuntimeServices.Update(enumerator3, connectedRoom);
+                    UnityRuntimeServices.Update(connectedEnumerator, connectedRoom);
                 }
             }
             if (this.DEBUG_threatSpam)
             {
                 containerRoom.name = RuntimeServices.op_Addition(containerRoom.name, RuntimeServices.op_Addition("_PRI_THREAT_ ", containerRoom.GetThreat()));
-                UnityRuntimeServices.Update(enumerator2, containerRoom);
+                UnityRuntimeServices.Update(containerRoomEnumerator, containerRoom);
             }
         }
-        System.Collections.IEnumerator enumerator4 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(linkedRooms);
-        while (enumerator4.MoveNext())
+        System.Collections.IEnumerator linkedEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(linkedRooms);
+        while (linkedEnumerator.MoveNext())
         {
-            Room linkedRoom = (Room)RuntimeServices.Coerce(enumerator4.Current, typeof(Room));
-            System.Collections.IEnumerator enumerator5 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
-            while (enumerator5.MoveNext())
+            Room linkedRoom = (Room)RuntimeServices.Coerce(linkedEnumerator.Current, typeof(Room));
+            System.Collections.IEnumerator otherContainerEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(containerRooms);
+            while (otherContainerEnumerator.MoveNext())
             {
-                Room otherContainerRoom = (Room)RuntimeServices.Coerce(enumerator5.Current, typeof(Room));
+                Room otherContainerRoom = (Room)RuntimeServices.Coerce(otherContainerEnumerator.Current, typeof(Room));
                 // This check repeats the exclusion above; a null linkedRoom is skipped by the test
                 // below.
-                if ((UnityEngine.Object)linkedRoom == (UnityEngine.Object)(otherContainerRoom))
+                if (linkedRoom == otherContainerRoom)
                 {
                     linkedRoom = null;
-                    UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                    UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                     break;
                 }
             }
             if ((bool)linkedRoom)
             {
-                linkedRoom.AdjustThreatLevel((float)(UnityEngine.Random.Range(this.adjacent_increase_min, this.adjacent_increase_max + 1)));
-                UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                linkedRoom.AdjustThreatLevel(UnityEngine.Random.Range(this.adjacent_increase_min, this.adjacent_increase_max + 1));
+                UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                 UnityEngine.Random.seed = ((int)(this.seed));
                 this.seed += 1;
                 if (this.DEBUG_threatSpam)
                 {
                     linkedRoom.name = RuntimeServices.op_Addition(linkedRoom.name, RuntimeServices.op_Addition("_ADJ_THREAT_ ", linkedRoom.GetThreat()));
-                    UnityRuntimeServices.Update(enumerator4, linkedRoom);
+                    UnityRuntimeServices.Update(linkedEnumerator, linkedRoom);
                 }
             }
         }
@@ -472,7 +472,7 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((UnityEngine.Object)inventoryItem)
+            if (inventoryItem)
             {
                 if (Game.GetPlayerInfo().Inventory.Contains(inventoryItem))
                 {
@@ -493,7 +493,7 @@ public class Objective_Collect : MissionObjective
         // A failed objective never reports complete.
         if (!IsFailed())
         {
-            int num = 0;
+            int collected = 0;
             PlayerInventory inventory = Game.GetPlayerInfo().Inventory;
             System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(TargetItems);
             while (enumerator.MoveNext())
@@ -501,14 +501,14 @@ public class Objective_Collect : MissionObjective
                 InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
                 if ((bool)inventoryItem && inventory.Contains(inventoryItem))
                 {
-                    num += 1;
+                    collected += 1;
                 }
             }
             // The cached count is read later by GetProgressText and Log.
-            this._numberCollected = num;
+            this._numberCollected = collected;
             // Compared against the number of items actually placed, not _numberToCollect, so a
             // container with no LootContainer does not block completion.
-            if (num >= TargetItems.Count)
+            if (collected >= TargetItems.Count)
             {
                 // The end event fires only on the first call that finds the objective complete.
                 if (!this._isComplete && !RuntimeServices.EqualityOperator(_endEvent, null))
@@ -533,7 +533,7 @@ public class Objective_Collect : MissionObjective
             {
                 InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
                 // Discarding any single target item fails the whole objective.
-                if ((UnityEngine.Object)(inventoryItem) != (UnityEngine.Object)(null) && inventoryItem.IsDiscarded())
+                if (inventoryItem != null && inventoryItem.IsDiscarded())
                 {
                     _isFailed = true;
                 }
@@ -607,7 +607,7 @@ public class Objective_Collect : MissionObjective
         while (enumerator.MoveNext())
         {
             InventoryItem inventoryItem = (InventoryItem)RuntimeServices.Coerce(enumerator.Current, typeof(InventoryItem));
-            if ((UnityEngine.Object)(inventoryItem) != (UnityEngine.Object)(null))
+            if (inventoryItem != null)
             {
                 if (Game.GetPlayerInfo().Inventory.Contains(inventoryItem))
                 {

@@ -52,10 +52,10 @@ public class OnEnable_SetActive : MonoBehaviour
     private IEnumerator SetTargets_Delay()
     {
         var length = targets.Length;
-        var num = 0;
-        while (num < length)
+        var i = 0;
+        while (i < length)
         {
-            GameObject gameObject = targets[num];
+            GameObject gameObject = targets[i];
             if (gameObject)
             {
                 if (destroyTargets)
@@ -63,10 +63,10 @@ public class OnEnable_SetActive : MonoBehaviour
                 else if (gameObject.activeInHierarchy != setTo)
                     gameObject.SetActive(setTo);
                 // The wait follows each present target only, so null entries cost no time.
-                if ((double) delay > 0.0) yield return new WaitForSeconds(delay);
+                if (delay > 0.0) yield return new WaitForSeconds(delay);
             }
 
-            num++;
+            i++;
         }
     }
 

@@ -109,7 +109,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 			{
 				// Example: 200 max HP with HEAVY_hpBoost 0.1 adds 20 max HP and heals 20, and
 				// RemoveEffect takes the same 20 back.
-				boostApplied = (int)Mathf.Round((float)_caster.hP_max * HEAVY_hpBoost);
+				boostApplied = (int)Mathf.Round(_caster.hP_max * HEAVY_hpBoost);
 				_caster.hP_max += boostApplied;
 				_caster.RestoreHealth(boostApplied);
 			}
@@ -218,11 +218,11 @@ public class PASSIVE_AdaptiveArmor : Effect
 
 	public override float IncomingAttack(Character attacker, float damage, ElementType type)
 	{
-		float num = 0f;
+		float damageMod = 0f;
 		float result;
 		if (abilityLevel == 0)
 		{
-			result = num;
+			result = damageMod;
 		}
 		else
 		{
@@ -230,23 +230,23 @@ public class PASSIVE_AdaptiveArmor : Effect
 			// reduction.
 			if (doHeavy)
 			{
-				num = 0f - Mathf.Round(HEAVY_dmgReduction * damage);
+				damageMod = 0f - Mathf.Round(HEAVY_dmgReduction * damage);
 			}
 			if (doLight && LIGHT_evadeChance > 0)
 			{
 				// Roll is 1 to 100 inclusive, so LIGHT_evadeChance is a straight percentage.
-				int num2 = UnityEngine.Random.Range(1, 101);
-				if (num2 <= LIGHT_evadeChance)
+				int roll = UnityEngine.Random.Range(1, 101);
+				if (roll <= LIGHT_evadeChance)
 				{
-					num = 0f - damage;
+					damageMod = 0f - damage;
 					cms.CreatePopUpMessageFloating(_caster, "EVADE!");
 				}
 			}
 			if (doMedium && MEDIUM_dmgReduction > 0f && !(_caster.GetHealthPercent() >= MEDIUM_hpThreshold))
 			{
-				num = 0f - Mathf.Round(MEDIUM_dmgReduction * damage);
+				damageMod = 0f - Mathf.Round(MEDIUM_dmgReduction * damage);
 			}
-			result = num;
+			result = damageMod;
 		}
 		return result;
 	}
@@ -278,7 +278,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				// creating a second effect.
 				if (healEffect.internal_name == "Reconstruction")
 				{
-					healEffect.heal += Mathf.Round((float)damage * _critHeal);
+					healEffect.heal += Mathf.Round(damage * _critHeal);
 				}
 			}
 			else
@@ -288,7 +288,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				healEffect.internal_name = "Reconstruction";
 				healEffect.showAsBuff = true;
 				healEffect.target = _caster;
-				healEffect.heal = Mathf.Round((float)damage * _critHeal);
+				healEffect.heal = Mathf.Round(damage * _critHeal);
 				healEffect.duration = 1;
 				healEffect.display_description = "Heal " + healEffect.heal + " damage at the start of your turn. ";
 				StartCoroutine(healEffect.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Bolty/BoltyHeal_BattleIcon_Particle"), _caster.GetBattleIcon()));
@@ -296,7 +296,7 @@ public class PASSIVE_AdaptiveArmor : Effect
 				{
 					// Threat is added only when a new heal is created, not when an existing one
 					// grows.
-					reference.AddGenericThreat(_caster, (int)Mathf.Round((float)damage * _critHeal));
+					reference.AddGenericThreat(_caster, (int)Mathf.Round(damage * _critHeal));
 				}
 			}
 		}

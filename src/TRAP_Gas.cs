@@ -131,7 +131,7 @@ public class TRAP_Gas : Trap
 					gasVolume.gameObject.transform.localScale.x, 
 					gasVolume.gameObject.transform.localScale.y, 
 					gasVolume.gameObject.transform.localScale.z);
-				boxCollider.center = new Vector3(0, (float)(gasVolume.gameObject.transform.localScale.y / 2), (float)0);
+				boxCollider.center = new Vector3(0, (float)(gasVolume.gameObject.transform.localScale.y / 2), 0);
 				// The collider stays off until the trap triggers.
 				boxCollider.enabled = false;
 			}
@@ -171,11 +171,10 @@ public class TRAP_Gas : Trap
 				}
 			}
 			nozzleScripts = gameObject.GetComponentsInChildren<GasNozzle>(true);
-			GasNozzle[] array = nozzleScripts;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < nozzleScripts.Length; i++)
 			{
 				GasNozzle nozzle;
-				nozzle = array[i];
+				nozzle = nozzleScripts[i];
 				nozzle.isActive = true;
 				nozzle.myTrap = this;
 				nozzle.SetEmission(false);
@@ -209,11 +208,10 @@ public class TRAP_Gas : Trap
 					fogVolume.FogColor = gasMat.GetColor("_TintColor");
 					fogVolume.FogColor.a = 1f;
 				}
-				GasNozzle[] array = nozzleScripts;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < nozzleScripts.Length; i++)
 				{
 					GasNozzle gasNozzle;
-					gasNozzle = array[i];
+					gasNozzle = nozzleScripts[i];
 					if ((bool)gasNozzle && 
 						(bool)gasMat)
 					{
@@ -289,10 +287,9 @@ public class TRAP_Gas : Trap
 						fogVolume.gameObject.GetComponent<MeshRenderer>().enabled = true;
 					}
 				}
-				GasNozzle[] array = nozzleScripts;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < nozzleScripts.Length; i++)
 				{
-					array[i].SetEmission(true);
+					nozzleScripts[i].SetEmission(true);
 				}
 			}
 		}
@@ -363,7 +360,7 @@ public class TRAP_Gas : Trap
 			if ((bool)fogVolume)
 			{
 				// Visibility falls from its base value toward 100 as the gas thickens.
-				fogVolume.Visibility = Mathf.Lerp(Visibility, (float)100, currentAlpha);
+				fogVolume.Visibility = Mathf.Lerp(Visibility, 100, currentAlpha);
 			}
 			if ((bool)particleVolume)
 			{
@@ -388,7 +385,7 @@ public class TRAP_Gas : Trap
 			}
 			if ((bool)fogVolume)
 			{
-				fogVolume.Visibility = Mathf.Lerp(Visibility, (float)100, currentAlpha);
+				fogVolume.Visibility = Mathf.Lerp(Visibility, 100, currentAlpha);
 			}
 			if ((bool)particleVolume)
 			{
@@ -433,11 +430,10 @@ public class TRAP_Gas : Trap
 		{
 			gasVolume.gameObject.SetActive(false);
 		}
-		GasNozzle[] array = nozzleScripts;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < nozzleScripts.Length; i++)
 		{
 			GasNozzle gasNozzle;
-			gasNozzle = array[i];
+			gasNozzle = nozzleScripts[i];
 			gasNozzle.SetEmission(false);
 			gasNozzle.DestroyContextCursor();
 		}
@@ -483,7 +479,7 @@ public class TRAP_Gas : Trap
 			myGasColor.a = 0;
 			if ((bool)fogMaterial)
 			{
-				fogMaterial.SetFloat("_ColorStrength", (float)0);
+				fogMaterial.SetFloat("_ColorStrength", 0);
 			}
 			DestroyGasTrap();
 		}

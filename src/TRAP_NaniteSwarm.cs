@@ -100,23 +100,23 @@ public class TRAP_NaniteSwarm : Trap
 		// The saved trapState is cast straight to Trap.TrapState, so its integer values must match
 		// that enum's order.
 		this.State = (Trap.TrapState)data.trapState;
-		int num = data.trapState;
+		int savedState = data.trapState;
 		// States 4 and 0 only re-trigger a swarm that was on when saved, 1 restores nothing, 2
 		// shuts down and 3 re-applies the hack.
-		if (num == 4 || num == 0)
+		if (savedState == (int)Trap.TrapState.Triggered || savedState == (int)Trap.TrapState.Active)
 		{
 			if (data.trapOn)
 			{
 				this.TriggerTrap();
 			}
 		}
-		else if (num != 1)
+		else if (savedState != (int)Trap.TrapState.Inactive)
 		{
-			if (num == 2)
+			if (savedState == (int)Trap.TrapState.Destroyed)
 			{
 				this.SM_ShutDown();
 			}
-			else if (num == 3)
+			else if (savedState == (int)Trap.TrapState.Hacked)
 			{
 				this.healDuration = Random.Range(1, 4);
 				this.SetState(TRAP_NaniteSwarm.NaniteStates.Friendly);
@@ -152,8 +152,7 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SM_PissedOffSwarm()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive())
+		if (this.SwarmIsActive())
 		{
 			this.SetState(TRAP_NaniteSwarm.NaniteStates.Angry);
 			base.UpdateCursor();
@@ -162,8 +161,7 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SM_HackedSwarm()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive())
+		if (this.SwarmIsActive())
 		{
 			// Random.Range with ints excludes the upper bound, so a hacked swarm heals 1 to 3
 			// times before dispersing.
@@ -192,7 +190,6 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void SetState(TRAP_NaniteSwarm.NaniteStates state)
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		this.NaniteState = state;
 		TRAP_NaniteSwarm.NaniteStates naniteState = this.NaniteState;
 		if (naniteState != TRAP_NaniteSwarm.NaniteStates.Angry)
@@ -201,24 +198,24 @@ public class TRAP_NaniteSwarm : Trap
 			{
 				if (naniteState == TRAP_NaniteSwarm.NaniteStates.Friendly)
 				{
-					tRAPNaniteSwarm.ChangeSwarmName("Friendly Nanite Swarm");
-					tRAPNaniteSwarm.SetParticleColor(this.color_friendly);
+					this.ChangeSwarmName("Friendly Nanite Swarm");
+					this.SetParticleColor(this.color_friendly);
 					this.wanderChance = this.wanderChance_friendly;
 					this.pursuePlayer = false;
 				}
 			}
 			else
 			{
-				tRAPNaniteSwarm.ChangeSwarmName("Nanite Swarm");
-				tRAPNaniteSwarm.SetParticleColor(this.color_neutral);
+				this.ChangeSwarmName("Nanite Swarm");
+				this.SetParticleColor(this.color_neutral);
 				this.wanderChance = this.wanderChance_neutral;
 				this.pursuePlayer = false;
 			}
 		}
 		else
 		{
-			tRAPNaniteSwarm.ChangeSwarmName("Angry Nanite Swarm");
-			tRAPNaniteSwarm.SetParticleColor(this.color_angry);
+			this.ChangeSwarmName("Angry Nanite Swarm");
+			this.SetParticleColor(this.color_angry);
 			this.wanderChance = this.wanderChance_angry;
 			// The +1 makes angryMax inclusive; with the defaults anger lasts 3 to 8 turns away
 			// from the player.
@@ -270,7 +267,6 @@ public class TRAP_NaniteSwarm : Trap
 
 	public override void OnEnable()
 	{
-		bool flag = true;
 		if (!this.playerMover && PlayerControl.GetInstance())
 		{
 			this.playerMover = PlayerControl.GetInstance().Mover;
@@ -280,7 +276,7 @@ public class TRAP_NaniteSwarm : Trap
 		{
 			// A swarm disabled mid-disperse never gets its animation callback, so it is destroyed
 			// on re-enable instead.
-			if (this.isDying == flag)
+			if (this.isDying == true)
 			{
 				this.DisperseComplete();
 			}
@@ -375,12 +371,11 @@ public class TRAP_NaniteSwarm : Trap
 
 	public override void Update()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (!this.doUpdate)
 		{
 			return;
 		}
-		if (!tRAPNaniteSwarm.SwarmIsActive())
+		if (!this.SwarmIsActive())
 		{
 			return;
 		}
@@ -389,7 +384,7 @@ public class TRAP_NaniteSwarm : Trap
 		if (!this.DoDamageMode && this.myNode == this.playerNode)
 		{
 			this.DoDamageMode = true;
-			base.StartCoroutine(tRAPNaniteSwarm.DoDamage());
+			base.StartCoroutine(this.DoDamage());
 			this.isWandering = false;
 		}
 	}
@@ -400,13 +395,12 @@ public class TRAP_NaniteSwarm : Trap
 	/// </summary>
 	public virtual void DoUpdate()
 	{
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
 		if (this.State == Trap.TrapState.Inactive)
 		{
 			return;
 		}
 		this.playerNode = PlayerControl.GetCurrentNavNode();
-		if (!tRAPNaniteSwarm.SwarmIsActive())
+		if (!this.SwarmIsActive())
 		{
 			return;
 		}
@@ -415,7 +409,7 @@ public class TRAP_NaniteSwarm : Trap
 			if (this.gameObject.activeInHierarchy)
 			{
 				this.DoDamageMode = true;
-				base.StartCoroutine(tRAPNaniteSwarm.DoDamage());
+				base.StartCoroutine(this.DoDamage());
 			}
 		}
 		else
@@ -427,13 +421,13 @@ public class TRAP_NaniteSwarm : Trap
 				{
 					if (naniteState == TRAP_NaniteSwarm.NaniteStates.Friendly)
 					{
-						tRAPNaniteSwarm.SetParticleColor(this.color_friendly);
+						this.SetParticleColor(this.color_friendly);
 						this.wanderChance = this.wanderChance_friendly;
 					}
 				}
 				else
 				{
-					tRAPNaniteSwarm.SetParticleColor(this.color_neutral);
+					this.SetParticleColor(this.color_neutral);
 					this.wanderChance = this.wanderChance_neutral;
 				}
 			}
@@ -451,7 +445,7 @@ public class TRAP_NaniteSwarm : Trap
 			// rolls and 100 always moves.
 			if (Random.Range(0, 100) <= this.wanderChance)
 			{
-				tRAPNaniteSwarm.Wander();
+				this.Wander();
 			}
 		}
 	}
@@ -522,12 +516,9 @@ public class TRAP_NaniteSwarm : Trap
 
 	public virtual void Nanite_OnMouseUpAsButton()
 	{
-		bool flag = true;
-		TRAP_NaniteSwarm tRAPNaniteSwarm = this;
-		if (tRAPNaniteSwarm.SwarmIsActive() == flag && !PlayerControl.IsLocked() && this.disarm_eventTrigger)
+		if (this.SwarmIsActive() == true && !PlayerControl.IsLocked() && this.disarm_eventTrigger)
 		{
-			bool flag2 = this.PlayerIsWithinReach();
-			if (flag2)
+			if (this.PlayerIsWithinReach())
 			{
 				this.disarm_eventTrigger.Trigger();
 			}

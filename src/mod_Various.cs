@@ -106,35 +106,35 @@ public class Mod_Various : Mod
     {
         if (!this.On_Miss)
             return;
-        this.Check(ite, (Character)RuntimeServices.Coerce(target, typeof(Character)), (Character)null, 0.0f, false);
+        this.Check(ite, (Character)RuntimeServices.Coerce(target, typeof(Character)), null, 0.0f, false);
     }
 
     public override void Event_OnCrit(InventoryItem ite, Character target, float damage)
     {
         if (!this.On_CauseCrit)
             return;
-        this.Check(ite, target, (Character)null, damage, true);
+        this.Check(ite, target, null, damage, true);
     }
 
     public override void Event_OnDodge(InventoryItem ite, Character target)
     {
         if (!this.On_Dodge)
             return;
-        this.Check(ite, target, (Character)null, 0.0f, false);
+        this.Check(ite, target, null, 0.0f, false);
     }
 
     public override void Event_OnTakeDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit, ElementType type)
     {
         if (!this.On_TakeDamage)
             return;
-        this.Check(ite, target, (Character)null, damage, isCrit);
+        this.Check(ite, target, null, damage, isCrit);
     }
 
     public override void Event_OnTakeShieldDamage(InventoryItem ite, Character target, Character v, float damage, bool isCrit)
     {
         if (!this.On_TakeShieldDamage)
             return;
-        this.Check(ite, target, (Character)null, damage, isCrit);
+        this.Check(ite, target, null, damage, isCrit);
     }
 
     /// <summary>
@@ -144,20 +144,20 @@ public class Mod_Various : Mod
     public override void Event_OnCombatStart(InventoryItem ite, Character target)
     {
         InventoryItem component = this.gameObject.GetComponent<InventoryItem>();
-        if ((UnityEngine.Object)component)
+        if (component)
             component.Mod_Exp = 0;
         if (!this.On_CombatStart)
             return;
         // No item or target is passed here, so Check falls back to this object's InventoryItem and
         // its owner.
-        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+        this.Check(null, null, null, 0.0f, false);
     }
 
     public override void Event_NewTurn()
     {
         if (!this.On_NewTurn)
             return;
-        this.Check((InventoryItem)null, (Character)null, (Character)null, 0.0f, false);
+        this.Check(null, null, null, 0.0f, false);
     }
 
     public override void Event_DeathBlow(InventoryItem ite, Character vic, Character att)
@@ -173,13 +173,13 @@ public class Mod_Various : Mod
     /// </summary>
     public virtual void Check(InventoryItem ite, Character vic, Character att, float dmg, bool isCrit)
     {
-        if ((UnityEngine.Object)ite == (UnityEngine.Object)null)
+        if (ite == null)
             ite = this.gameObject.GetComponent<InventoryItem>();
-        if (!((UnityEngine.Object)ite != (UnityEngine.Object)null) || !this.RollCheck(ite, (float)this.Chance))
+        if (!(ite != null) || !this.RollCheck(ite, Chance))
             return;
         this._item = ite;
         this.victim = vic;
-        if ((UnityEngine.Object)att == (UnityEngine.Object)null)
+        if (att == null)
             att = this._item.GetOwner();
         this.attacker = att;
         this.damage = dmg;
@@ -189,25 +189,25 @@ public class Mod_Various : Mod
         this.triggeredEffects = new List<Effect>();
         if (!this.ChooseRandomBuff)
         {
-            if ((double)this.healAmount > 0.0)
+            if (healAmount > 0.0)
                 this.DoHealing();
             if (this.accuracyBoost > 0)
                 this.DoAccBoost();
-            if ((double)this.dmgBoost > 0.0)
+            if (dmgBoost > 0.0)
                 this.DoDmgBoost();
             // dmgTaken, tuMod, expMod and threatMod fire on any nonzero value, so negatives are
             // allowed; the other buffs need a positive value.
-            if ((double)this.dmgTaken != 0.0)
+            if (dmgTaken != 0.0)
                 this.DoDmgTaken();
-            if ((double)this.dodgeMod > 0.0)
+            if (dodgeMod > 0.0)
                 this.DoDodge();
             if (this.tuMod != 0)
                 this.DoTuMod();
-            if ((double)this.expMod != 0.0)
+            if (expMod != 0.0)
                 this.DoExpMod(ite);
-            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+            if (critMod > 0.0 || critDmgMod > 0.0)
                 this.DoCritMod();
-            if ((double)this.threatMod != 0.0)
+            if (threatMod != 0.0)
                 this.DoThreat();
         }
         else
@@ -217,22 +217,22 @@ public class Mod_Various : Mod
             List<string> stringList = new List<string>();
             if (this.accuracyBoost > 0)
                 stringList.Add("ACC");
-            if ((double)this.healAmount > 0.0)
+            if (healAmount > 0.0)
                 stringList.Add("HEAL");
-            if ((double)this.dmgBoost > 0.0)
+            if (dmgBoost > 0.0)
                 stringList.Add("DMG");
-            if ((double)this.dmgTaken != 0.0)
+            if (dmgTaken != 0.0)
                 stringList.Add("DMGRES");
-            if ((double)this.dodgeMod > 0.0)
+            if (dodgeMod > 0.0)
                 stringList.Add("DODGE");
             if (this.tuMod != 0)
                 stringList.Add("TUMOD");
-            if ((double)this.critMod > 0.0 || (double)this.critDmgMod > 0.0)
+            if (critMod > 0.0 || critDmgMod > 0.0)
                 stringList.Add("CRIT");
             // Unlike the branch above, a negative expMod is never picked here.
-            if ((double)this.expMod > 0.0)
+            if (expMod > 0.0)
                 stringList.Add("EXP");
-            if ((double)this.threatMod != 0.0)
+            if (threatMod != 0.0)
                 stringList.Add("THREAT");
             // With no buffs configured, nothing happens and no aggregate is made.
             if (stringList.Count > 0)
@@ -270,15 +270,15 @@ public class Mod_Various : Mod
         // A duration of zero or less makes the aggregate last for the whole combat.
         if (this.aggDuration <= 0)
             efectAggregate.isPersistent = true;
-        IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)this.triggeredEffects);
+        IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(triggeredEffects);
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
             Effect effect = (Effect)RuntimeServices.Coerce(current, typeof(Effect));
-            if ((UnityEngine.Object)effect != (UnityEngine.Object)null)
+            if (effect != null)
             {
                 efectAggregate.AddEffect(effect);
-                UnityRuntimeServices.Update(enumerator, (object)effect);
+                UnityRuntimeServices.Update(enumerator, effect);
             }
         }
         // Init runs after all children are added, with the attacker as both source and target.
@@ -297,7 +297,7 @@ public class Mod_Various : Mod
         else
             effect.display_name = "Wisdom";
         // Example: an expMod of 0.25 is shown as "increased 25%".
-        effect.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Experience gained from combat increased ", (object)Mathf.Round(this.expMod * 100f)), "%.");
+        effect.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Experience gained from combat increased ", Mathf.Round(this.expMod * 100f)), "%.");
         effect.isPersistent = true;
         effect.showAsBuff = true;
         i.Mod_Exp = this.expMod;
@@ -310,63 +310,63 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoThreat()
     {
-        EFFECT_ThreatBoost[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
-        float num = 0.0f;
-        foreach (EFFECT_ThreatBoost effectThreatBoost in components1)
+        EFFECT_ThreatBoost[] existing = this.attacker.gameObject.GetComponents<EFFECT_ThreatBoost>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ThreatBoost effectThreatBoost in existing)
         {
             if (effectThreatBoost.internal_name == this.gameObject.name)
             {
-                num += effectThreatBoost.threatMod;
+                stacked += effectThreatBoost.threatMod;
                 effectThreatBoost.RemoveEffect();
             }
         }
         // Example: two earlier stacks of 0.1 plus a threatMod of 0.1 give one effect of 0.3.
-        float threatMod = num + this.threatMod;
-        EFFECT_ThreatBoost component2 = this.attacker.gameObject.AddComponent<EFFECT_ThreatBoost>();
-        component2.internal_name = this.gameObject.name;
+        float threatMod = stacked + this.threatMod;
+        EFFECT_ThreatBoost component = this.attacker.gameObject.AddComponent<EFFECT_ThreatBoost>();
+        component.internal_name = this.gameObject.name;
         // A duration of zero or less is persistent, and only persistent effects get a generated
         // description.
         if (this.threatDuration <= 0)
         {
-            component2.isPersistent = true;
+            component.isPersistent = true;
             if ((double)threatMod > 0.0)
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat increased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
             else
-                component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", (object)Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
+                component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Threat decreased by ", Mathf.Round(Mathf.Abs(threatMod) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_threat;
-        component2.threatMod = threatMod;
-        component2.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
-        if ((UnityEngine.Object)this.threatParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_threat;
+        component.threatMod = threatMod;
+        component.Init(this.attacker, this.attacker, threatMod, this.threatDuration);
+        if (threatParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.threatParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     private void DoDodge()
     {
-        EFFECT_ModDodge[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDodge>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDodge efectModDodge in components1)
+        EFFECT_ModDodge[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDodge>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDodge efectModDodge in existing)
         {
             if (efectModDodge.internal_name == this.gameObject.name)
             {
-                num += efectModDodge.amount;
+                stacked += efectModDodge.amount;
                 efectModDodge.RemoveEffect();
             }
         }
-        float amount = num + this.dodgeMod;
-        EFFECT_ModDodge component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDodge>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dodgeMod;
+        EFFECT_ModDodge component = this.attacker.gameObject.AddComponent<EFFECT_ModDodge>();
+        component.internal_name = this.gameObject.name;
         if (this.dodgeDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", (object)amount), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Dodge chance increased by ", amount), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dodge;
-        component2.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
-        if ((UnityEngine.Object)this.dodgeParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_dodge;
+        component.Init(this.attacker, this.attacker, amount, this.dodgeDuration);
+        if (dodgeParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.dodgeParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -374,9 +374,9 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoAccBoost()
     {
-        EFFECT_ModHitChance[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModHitChance>();
+        EFFECT_ModHitChance[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModHitChance>();
         int amount = 0;
-        foreach (EFFECT_ModHitChance modHitChance in components1)
+        foreach (EFFECT_ModHitChance modHitChance in existing)
         {
             if (modHitChance.internal_name == this.gameObject.name)
             {
@@ -385,18 +385,18 @@ public class Mod_Various : Mod
                 modHitChance.RemoveEffect();
             }
         }
-        int num = amount + this.accuracyBoost;
-        EFFECT_ModHitChance component2 = this.attacker.gameObject.AddComponent<EFFECT_ModHitChance>();
-        component2.internal_name = this.gameObject.name;
+        int total = amount + this.accuracyBoost;
+        EFFECT_ModHitChance component = this.attacker.gameObject.AddComponent<EFFECT_ModHitChance>();
+        component.internal_name = this.gameObject.name;
         if (this.accuracyDuration <= 0)
         {
-            component2.isPersistent = true;
-            // This text shows the single boost, not the stacked total in num.
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", (object)Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            // This text shows the single boost, not the stacked total.
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Hit chance increased ", Mathf.Abs(this.accuracyBoost)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_accuracy;
-        component2.Init(this.attacker, this.attacker, num, this.accuracyDuration);
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_accuracy;
+        component.Init(this.attacker, this.attacker, total, this.accuracyDuration);
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -405,56 +405,56 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoDmgTaken()
     {
-        EFFECT_ModDamageTaken[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageTaken>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDamageTaken modDamageTaken in components1)
+        EFFECT_ModDamageTaken[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDamageTaken>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDamageTaken modDamageTaken in existing)
         {
             if (modDamageTaken.internal_name == this.gameObject.name)
             {
-                num += modDamageTaken.amount;
+                stacked += modDamageTaken.amount;
                 modDamageTaken.RemoveEffect();
             }
         }
-        float amount = num + this.dmgTaken;
-        EFFECT_ModDamageTaken component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageTaken>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dmgTaken;
+        EFFECT_ModDamageTaken component = this.attacker.gameObject.AddComponent<EFFECT_ModDamageTaken>();
+        component.internal_name = this.gameObject.name;
         if (this.dmgTakenDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage taken decreased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dmgTaken;
-        component2.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
-        if ((UnityEngine.Object)this.dmgTakenParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_dmgTaken;
+        component.Init(this.attacker, this.attacker, amount, this.dmgTakenDuration);
+        if (dmgTakenParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.dmgTakenParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     private void DoDmgBoost()
     {
-        EFFECT_ModDamageCaused[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModDamageCaused>();
-        float num = 0.0f;
-        foreach (EFFECT_ModDamageCaused modDamageCaused in components1)
+        EFFECT_ModDamageCaused[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModDamageCaused>();
+        float stacked = 0.0f;
+        foreach (EFFECT_ModDamageCaused modDamageCaused in existing)
         {
             if (modDamageCaused.internal_name == this.gameObject.name)
             {
-                num += modDamageCaused.amount;
+                stacked += modDamageCaused.amount;
                 modDamageCaused.RemoveEffect();
             }
         }
-        float amount = num + this.dmgBoost;
-        EFFECT_ModDamageCaused component2 = this.attacker.gameObject.AddComponent<EFFECT_ModDamageCaused>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stacked + this.dmgBoost;
+        EFFECT_ModDamageCaused component = this.attacker.gameObject.AddComponent<EFFECT_ModDamageCaused>();
+        component.internal_name = this.gameObject.name;
         if (this.dmgBoostDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", (object)Mathf.Round(amount * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Damage caused increased by ", Mathf.Round(amount * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_dmgBoost;
-        component2.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
-        if ((UnityEngine.Object)this.dmgBoostParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_dmgBoost;
+        component.Init(this.attacker, this.attacker, amount, this.dmgBoostDuration);
+        if (dmgBoostParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.dmgBoostParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -463,32 +463,32 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoCritMod()
     {
-        EFFECT_ModCrit[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModCrit>();
-        float num1 = 0.0f;
-        float num2 = 0.0f;
-        foreach (EFFECT_ModCrit efectModCrit in components1)
+        EFFECT_ModCrit[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModCrit>();
+        float stackedCrit = 0.0f;
+        float stackedCritDmg = 0.0f;
+        foreach (EFFECT_ModCrit efectModCrit in existing)
         {
             if (efectModCrit.internal_name == this.gameObject.name)
             {
-                num1 += efectModCrit.amount;
-                num2 += efectModCrit.critDmgBoost;
+                stackedCrit += efectModCrit.amount;
+                stackedCritDmg += efectModCrit.critDmgBoost;
                 efectModCrit.RemoveEffect();
             }
         }
-        float amount = num1 + this.critMod;
-        float critDmgBoost = num2 + this.critDmgMod;
-        EFFECT_ModCrit component2 = this.attacker.gameObject.AddComponent<EFFECT_ModCrit>();
-        component2.internal_name = this.gameObject.name;
+        float amount = stackedCrit + this.critMod;
+        float critDmgBoost = stackedCritDmg + this.critDmgMod;
+        EFFECT_ModCrit component = this.attacker.gameObject.AddComponent<EFFECT_ModCrit>();
+        component.internal_name = this.gameObject.name;
         if (this.critModDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", (object)Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Chance to critically hit increased by ", Mathf.Round(Mathf.Abs(amount) * 100f)), "% for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_critMod;
-        component2.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
-        if ((UnityEngine.Object)this.critModParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_critMod;
+        component.Init(this.attacker, this.attacker, amount, critDmgBoost, this.critModDuration);
+        if (critModParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.critModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -496,29 +496,29 @@ public class Mod_Various : Mod
     /// </summary>
     private void DoTuMod()
     {
-        EFFECT_ModTuCosts[] components1 = this.attacker.gameObject.GetComponents<EFFECT_ModTuCosts>();
-        int num1 = 0;
-        foreach (EFFECT_ModTuCosts modTuCosts in components1)
+        EFFECT_ModTuCosts[] existing = this.attacker.gameObject.GetComponents<EFFECT_ModTuCosts>();
+        int stacked = 0;
+        foreach (EFFECT_ModTuCosts modTuCosts in existing)
         {
             if (modTuCosts.internal_name == this.gameObject.name)
             {
-                num1 = (int)(num1 + modTuCosts.amount);
+                stacked = (int)(stacked + modTuCosts.amount);
                 modTuCosts.RemoveEffect();
             }
         }
-        int num2 = num1 + this.tuMod;
-        EFFECT_ModTuCosts component2 = this.attacker.gameObject.AddComponent<EFFECT_ModTuCosts>();
-        component2.internal_name = this.gameObject.name;
+        int total = stacked + this.tuMod;
+        EFFECT_ModTuCosts component = this.attacker.gameObject.AddComponent<EFFECT_ModTuCosts>();
+        component.internal_name = this.gameObject.name;
         if (this.tuModDuration <= 0)
         {
-            component2.isPersistent = true;
-            component2.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", (object)Mathf.Abs(num2)), " for the duration of combat. ");
+            component.isPersistent = true;
+            component.display_description = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Time Unit cost of actions decreased by ", Mathf.Abs(total)), " for the duration of combat. ");
         }
-        component2.display_name = this.effect_display_name_tuMod;
-        component2.Init(this.attacker, this.attacker, num2, this.tuModDuration);
-        if ((UnityEngine.Object)this.tuModParticle != (UnityEngine.Object)null)
-            this.StartCoroutine(component2.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
-        this.triggeredEffects.Add((Effect)component2);
+        component.display_name = this.effect_display_name_tuMod;
+        component.Init(this.attacker, this.attacker, total, this.tuModDuration);
+        if (tuModParticle != null)
+            this.StartCoroutine(component.SpawnParticle(this.tuModParticle, this.attacker.GetBattleIcon()));
+        this.triggeredEffects.Add(component);
     }
 
     /// <summary>
@@ -528,38 +528,38 @@ public class Mod_Various : Mod
     private void DoHealing()
     {
         int heal = 0;
-        heal = (double)this.healDuration <= 0.0 ? (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount) : (int)Mathf.Round((float)this.attacker.hP_max * this.healAmount / this.healDuration);
+        heal = healDuration <= 0.0 ? (int)Mathf.Round(attacker.hP_max * this.healAmount) : (int)Mathf.Round(attacker.hP_max * this.healAmount / this.healDuration);
         if (heal <= 1)
             return;
-        EFFECT_Heal[] components1 = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
-        EFFECT_Heal efectHeal1 = (EFFECT_Heal)null;
-        foreach (EFFECT_Heal efectHeal2 in components1)
+        EFFECT_Heal[] existing = this.attacker.gameObject.GetComponents<EFFECT_Heal>();
+        EFFECT_Heal merged = null;
+        foreach (EFFECT_Heal existingHeal in existing)
         {
             // Only a heal with the same tag and the same duration is merged into; then its amount
             // grows and Start is run again.
-            if ((UnityEngine.Object)efectHeal2 != (UnityEngine.Object)null && efectHeal2.internal_name == this.gameObject.name && efectHeal2.duration == this.healDuration)
+            if (existingHeal != null && existingHeal.internal_name == this.gameObject.name && existingHeal.duration == this.healDuration)
             {
-                efectHeal2.heal += heal;
-                efectHeal1 = efectHeal2;
-                efectHeal1.Start();
+                existingHeal.heal += heal;
+                merged = existingHeal;
+                merged.Start();
                 break;
             }
         }
-        if ((UnityEngine.Object)efectHeal1 != (UnityEngine.Object)null)
+        if (merged != null)
             return;
         EFFECT_Heal component = this.attacker.gameObject.AddComponent<EFFECT_Heal>();
         component.target = this.attacker;
-        bool flag = component.internal_name == this.gameObject.name;
+        bool sameName = component.internal_name == this.gameObject.name;
         component.heal = heal;
         component.isBuff = true;
         component.display_name = this.effect_display_name_heal;
-        if ((UnityEngine.Object)this.healParticle != (UnityEngine.Object)null)
+        if (healParticle != null)
             this.StartCoroutine(component.SpawnParticle(this.healParticle, this.attacker.GetBattleIcon()));
         else
             this.StartCoroutine(component.SpawnParticle((GameObject)Resources.Load("Prefabs/EFX/Effects/Abilities/Engineer/Bolty/BoltyHeal_BattleIcon_Particle"), this.attacker.GetBattleIcon()));
         // A duration of zero or less heals at once and stays out of the aggregate; otherwise it
         // becomes a timed effect that is listed.
-        if ((double)this.healDuration <= 0.0)
+        if (healDuration <= 0.0)
         {
             this.attacker.RestoreHealth(heal);
             this.StartCoroutine(component.IsTemporary());
@@ -567,7 +567,7 @@ public class Mod_Various : Mod
         else
         {
             component.duration = (int)this.healDuration;
-            this.triggeredEffects.Add((Effect)component);
+            this.triggeredEffects.Add(component);
         }
     }
 }
