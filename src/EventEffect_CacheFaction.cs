@@ -76,8 +76,7 @@ public class EventEffect_CacheFaction : EventEffect
                     faction = Game.GetMission().AssigningFaction;
                 }
             }
-            bool factionFound = faction;
-            if (factionFound)
+            if (faction)
             {
                 caller.CacheFaction(faction);
             }

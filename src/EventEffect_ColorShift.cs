@@ -24,16 +24,14 @@ public class EventEffect_ColorShift : EventEffect
         if (notYetTriggered)
         {
             gameObject.SetActive(true);
-            bool hasShifter = shifter;
-            if (hasShifter)
+            if (shifter)
             {
                 shifter.ShiftColorTo(color);
             }
         }
         // The flag is set after the first call, so with triggerOnce the second and later calls do
         // nothing. Without triggerOnce every call shifts again.
-        bool onlyOnce = triggerOnce;
-        if (onlyOnce)
+        if (triggerOnce)
         {
             triggered = true;
         }

@@ -127,8 +127,7 @@ public class EventEffect_CreateMail : EventEffect
             if (hasItems)
             {
                 InventoryItem copy = null;
-                bool sendAll = sendAllItems;
-                if (sendAll)
+                if (sendAllItems)
                 {
                     InventoryItem inventoryItem;
                     IEnumerator itemEnumerator = UnityRuntimeServices.GetEnumerator(items);
@@ -207,16 +206,14 @@ public class EventEffect_CreateMail : EventEffect
                 if (itemExists)
                 {
                     RandomGearLoot gearLoot = list[i].gameObject.GetComponent<RandomGearLoot>();
-                    bool hasGearLoot = gearLoot;
-                    if (hasGearLoot)
+                    if (gearLoot)
                     {
                         list[i] = gearLoot.DoMod();
                     }
                     else
                     {
                         RandomCredLoot credLoot = list[i].gameObject.GetComponent<RandomCredLoot>();
-                        bool hasCredLoot = credLoot;
-                        if (hasCredLoot)
+                        if (credLoot)
                         {
                             credLoot.ApplyMod();
                         }
@@ -232,8 +229,7 @@ public class EventEffect_CreateMail : EventEffect
             {
                 // The shared items are only destroyed after the mail has been built from copies of
                 // them. The package is emptied in either case, so the next share starts fresh.
-                bool sharedWereAdded = OnLootPackageShare_AddToChooseFrom;
-                if (sharedWereAdded)
+                if (OnLootPackageShare_AddToChooseFrom)
                 {
                     InventoryItem inventoryItem;
                     IEnumerator sharedEnumerator = UnityRuntimeServices.GetEnumerator(sharedLootPackage.Items);

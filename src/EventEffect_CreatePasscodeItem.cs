@@ -37,8 +37,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             string text = string.Empty;
             PlayerInfo playerInfo = Game.GetPlayerInfo();
             StoryProgression storyProgression = null;
-            bool hasPlayerInfo = playerInfo;
-            if (hasPlayerInfo)
+            if (playerInfo)
             {
                 storyProgression = playerInfo.Progression;
             }
@@ -65,8 +64,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             {
                 text = CreateRandomCode();
             }
-            bool hasCaller = caller;
-            if (hasCaller)
+            if (caller)
             {
                 // The caller caches the code, so later effects on the same event can show it.
                 caller.SetCachedString(text);
@@ -103,8 +101,7 @@ public class EventEffect_CreatePasscodeItem : EventEffect
                     while (enumerator.MoveNext())
                     {
                         preset = (InventoryItem)enumerator.Current;
-                        bool presetExists = preset;
-                        if (presetExists)
+                        if (preset)
                         {
                             inventoryItem = Object.Instantiate(preset);
                             UnityRuntimeServices.Update(enumerator, preset);
@@ -122,13 +119,11 @@ public class EventEffect_CreatePasscodeItem : EventEffect
             // playerInfo is used here without the null check made above. The passcode is
             // registered even when the item list is empty.
             playerInfo.AddNewPasscode(text, list, credits);
-            bool hasProgression = storyProgression;
-            if (hasProgression)
+            if (storyProgression)
             {
                 storyProgression.SetKey(text, 0);
             }
-            bool hasReminderItem = giveReminderItem;
-            if (hasReminderItem)
+            if (giveReminderItem)
             {
                 // The reminder item carries the code both as GenericString_A and as a tag. It is
                 // parented under this object until the inventory takes it.

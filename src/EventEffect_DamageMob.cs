@@ -33,8 +33,7 @@ public class EventEffect_DamageMob : EventEffect
     /// </summary>
     public override void TriggerEffect(EventClass caller)
     {
-        bool hasCaller = caller;
-        if (hasCaller)
+        if (caller)
         {
             bool usePlayerWeapon = UsePlayerWeapon;
             if (usePlayerWeapon)
@@ -50,12 +49,10 @@ public class EventEffect_DamageMob : EventEffect
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
                 }
-                bool foundMember = playerCharacter;
-                if (foundMember)
+                if (playerCharacter)
                 {
                     w = playerCharacter.Inventory.GetWeapon();
-                    bool hasWeapon = w;
-                    if (hasWeapon)
+                    if (w)
                     {
                         DamageMin = w.DamageMin;
                         DamageMax = w.DamageMax;

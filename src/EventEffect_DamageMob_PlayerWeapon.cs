@@ -32,8 +32,7 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
     /// </summary>
     public override void TriggerEffect(EventClass caller)
     {
-        bool hasCaller = caller;
-        if (hasCaller)
+        if (caller)
         {
             bool usePlayerWeapon = UsePlayerWeapon;
             if (usePlayerWeapon)
@@ -49,12 +48,10 @@ public class EventEffect_DamageMob_PlayerWeapon : EventEffect
                 {
                     playerCharacter = Game.GetPlayerInfo().Party.GetRandomPartyMember_Living();
                 }
-                bool foundMember = playerCharacter;
-                if (foundMember)
+                if (playerCharacter)
                 {
                     w = playerCharacter.Inventory.GetWeapon();
-                    bool hasWeapon = w;
-                    if (hasWeapon)
+                    if (w)
                     {
                         DamageMin = w.DamageMin;
                         DamageMax = w.DamageMax;

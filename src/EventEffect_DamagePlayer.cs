@@ -33,8 +33,7 @@ public class EventEffect_DamagePlayer : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        bool hasCaller = caller;
-        if (hasCaller)
+        if (caller)
         {
             Character character = null;
             // A slot of -1 or less means no cached character is used, and the target is looked up
@@ -82,8 +81,7 @@ public class EventEffect_DamagePlayer : EventEffect
             // The float roll is truncated, so an amountMax of 5 almost never gives 5 after the
             // cast.
             int damage = (int)Random.Range(amountMin, amountMax);
-            bool scaleByLevel = useLevelScaling;
-            if (scaleByLevel)
+            if (useLevelScaling)
             {
                 // With level scaling on, the trap-damage table for mission difficulty plus
                 // levelAdjust replaces the rolled amount completely.
@@ -95,8 +93,7 @@ public class EventEffect_DamagePlayer : EventEffect
             {
                 damage = 0;
             }
-            bool hasCharacter = character;
-            if (hasCharacter)
+            if (character)
             {
                 // A Null target class passes a null character to the damage routine even though a
                 // character was resolved.

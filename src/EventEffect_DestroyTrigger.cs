@@ -33,8 +33,7 @@ public class EventEffect_DestroyTrigger : EventEffect
 
     public override void TriggerEffect(EventClass caller)
     {
-        bool hasCaller = caller;
-        if (hasCaller)
+        if (caller)
         {
             // The caller's own trigger takes priority, and targetTrigger is only the fallback.
             bool anyTrigger = caller.trigger || targetTrigger;
@@ -46,8 +45,7 @@ public class EventEffect_DestroyTrigger : EventEffect
                 {
                     chosenTrigger = targetTrigger;
                 }
-                bool hasChosenTrigger = chosenTrigger;
-                if (hasChosenTrigger)
+                if (chosenTrigger)
                 {
                     // The choice is either the whole GameObject or just the trigger component,
                     // leaving the object in place.
@@ -66,8 +64,7 @@ public class EventEffect_DestroyTrigger : EventEffect
         else
         {
             // With no caller, only targetTrigger can be resolved.
-            bool hasTargetTrigger = targetTrigger;
-            if (hasTargetTrigger)
+            if (targetTrigger)
             {
                 bool wholeObject = alsoDestroyTriggerObject;
                 if (wholeObject)
@@ -87,8 +84,7 @@ public class EventEffect_DestroyTrigger : EventEffect
         while (enumerator.MoveNext())
         {
             listedTrigger = (EventTrigger)enumerator.Current;
-            bool listedExists = listedTrigger;
-            if (listedExists)
+            if (listedTrigger)
             {
                 bool wholeObject = alsoDestroyTriggerObject;
                 if (wholeObject)
