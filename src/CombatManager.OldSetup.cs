@@ -466,41 +466,41 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 		CreateMessage(activeCharacter.GetName() + " is attacking!", 1.0f);
 		
 		// Pick a random player
-		int target = 0;
+		int target = -1;
 		Character targetCharacter;
 		
 		if(activeCharacter.GetIsPlayer()) {
-			while(target < 1)
+			while(target < 0)
             {
-				// The random pick only ever yields indices 1 to Length-1, so slot 0 of playerArray
-				// is never chosen. The loop runs again while the pick is a dead character, so it
-				// never ends if every candidate from index 1 up is dead.
-				target = Mathf.CeilToInt(MP().GetNextRandomFloat(0, playerArray.Length));
-				if(target >= playerArray.Length || target < 1) {
+				// The random pick yields any index from 0 to Length-1 of playerArray. The loop runs
+				// again while the pick is a dead character; the confused actor itself is alive, so
+				// it ends.
+				target = Mathf.FloorToInt(MP().GetNextRandomFloat(0, playerArray.Length));
+				if(target >= playerArray.Length || target < 0) {
 					if(target >= playerArray.Length)
 						target = playerArray.Length-1;
 					else
-						target = 1; // Lowest value entry is 1
+						target = 0; // Lowest value entry is 0
 				}
 				targetCharacter = playerArray[target];
 				if(targetCharacter != null && targetCharacter.GetIsAlive() == false)
-					target = 0;
+					target = -1;
 			}
 		}else if(activeCharacter.GetIsNPC()) {
-			while(target < 1)
+			while(target < 0)
             {
-				// Same selection rule as for players: index 0 of npcArray is never chosen, and the
+				// Same selection rule as for players: any index of npcArray can be chosen, and the
 				// loop only ends once it lands on a living or null entry.
-				target = Mathf.CeilToInt(MP().GetNextRandomFloat(0, npcArray.Length));
-				if(target >= npcArray.Length || target < 1) {
+				target = Mathf.FloorToInt(MP().GetNextRandomFloat(0, npcArray.Length));
+				if(target >= npcArray.Length || target < 0) {
 					if(target >= npcArray.Length)
 						target = npcArray.Length-1;
 					else
-						target = 1; // Lowest value entry is 1
+						target = 0; // Lowest value entry is 0
 				}
 				targetCharacter = npcArray[target];
 				if(targetCharacter != null && targetCharacter.GetIsAlive() == false)
-					target = 0;
+					target = -1;
 			}
 		}
 		
