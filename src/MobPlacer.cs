@@ -136,9 +136,8 @@ public class MobPlacer : UnityEngine.MonoBehaviour {
 			}
 
 			mob.Defeated();
+			mob.Destruct();
 		}
-
-		mob.Destruct();
 	}
 
 	/// <summary>
