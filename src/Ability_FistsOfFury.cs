@@ -167,16 +167,17 @@ public class Ability_FistsOfFury : Ability {
 			PlaySound("event:/abilities/force_psyker/fists_of_fury_hit");		
 			CalculateDamageRange(_dmgMod);			
 			damage = Random.Range(dmgMin, dmgMax);					
-			InflictDamage(target, _caster, damage, true, true, true);	
+			bool isCrit = InflictDamage(target, _caster, damage, true, true, true);	
 			
 			if (PointsInvested() >= 2){					
 				// Random.Range(1, 101) gives 1 to 100, so shockChance works directly as a
 				// percentage; for example 30 means 30 of 100 rolls shock.
 				if (Random.Range(1, 101) <= shockChance)
 					ApplyShock(target, _caster);
-				// Shock is tested after the roll above, so a shock applied by this very blow can
-				// already trigger the adjacent damage; the target is also checked for being alive.
-				if (PointsInvested() >= 3 && target && target.GetIsAlive() && HasShock(target))
+				// Only a critical blow triggers the adjacent damage. Shock is tested after the roll
+				// above, so a shock applied by this very blow can already count; the target is also
+				// checked for being alive.
+				if (PointsInvested() >= 3 && isCrit && target && target.GetIsAlive() && HasShock(target))
 					AdjacentShock(target, shocker);
 			}
 			
