@@ -290,10 +290,8 @@ public class Ability_KalmonriTrap : Ability {
 			CalculateDamageRangea (t);
 
 			float active_damage = Random.Range (dmgMin, dmgMax);
-			// The range from CalculateDamageRangea already includes _dmgMod, so multiplying again
-			// applies it twice; at rank 0 a 10-20 weapon gives 4-8, then 1.6-3.2 before the floor
-			// of 1.
-			active_damage *= _dmgMod;
+			// The range from CalculateDamageRangea already includes _dmgMod; at rank 0 a 10-20
+			// weapon gives 4-8.
 		
 			if (active_damage < 1)
 				active_damage = 1;
