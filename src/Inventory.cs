@@ -133,6 +133,7 @@ internal class  InventoryItemData
 	
 	public float  Resist_Energy = 0f;
 	public float Resist_Fire=0f;
+	public float Resist_Cryo=0f;
 	public float Resist_Chemical=0f;
 	public float Resist_Nanite=0f;
 	public float Resist_Void=0f;

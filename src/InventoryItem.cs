@@ -1177,8 +1177,7 @@ public class InventoryItem : MonoBehaviour
         ItemData.Mod_ShieldGuard = Mod_ShieldGuard;
         ItemData.Resist_Energy = Resist_Energy;
         ItemData.Resist_Fire = Resist_Fire;
-        // Resist_Cryo is neither saved here nor restored in Deserialize, so it comes only from the
-        // prefab or generator.
+        ItemData.Resist_Cryo = Resist_Cryo;
         ItemData.Resist_Chemical = Resist_Chemical;
         ItemData.Resist_Nanite = Resist_Nanite;
         ItemData.Resist_Void = Resist_Void;
@@ -1339,6 +1338,7 @@ public class InventoryItem : MonoBehaviour
         Mod_ShieldGuard = ItemData.Mod_ShieldGuard;
         Resist_Energy = ItemData.Resist_Energy;
         Resist_Fire = ItemData.Resist_Fire;
+        Resist_Cryo = ItemData.Resist_Cryo;
         Resist_Chemical = ItemData.Resist_Chemical;
         Resist_Nanite = ItemData.Resist_Nanite;
         Resist_Void = ItemData.Resist_Void;

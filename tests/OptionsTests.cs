@@ -171,4 +171,17 @@ public class OptionsTests : GameTest
 		Assert.Equal("Engineer", Game.GetPlayerInfo().Party.GetHero().DisplayName);
 		Assert.Empty(problems);
 	}
+
+	// An armor's generated cryo resistance is kept through the autosave that quitting to the title makes and Continue.
+	[Fact]
+	public void AnItemsCryoResistanceIsKeptThroughASave()
+	{
+		StartTitle();
+		NewGameInHub();
+		Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo = 0.12f;
+		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Equal(0.12f, Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo);
+		Assert.Empty(problems);
+	}
 }
