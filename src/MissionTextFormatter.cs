@@ -379,20 +379,19 @@ public class MissionTextFormatter : MonoBehaviour
         string details = Extract(s, "<", ">");
 
         // Because of Contains, "aFaction" also matches inside "aFactionShort" and
-        // "aFaction_randomTerritory". The plain display name is substituted first, so those longer
-        // forms never reach their own checks in this method.
-        if (details.Contains("aFaction"))
-            details = details.Replace("aFaction", mission.AssigningFaction.GetDisplayName());
+        // "aFaction_randomTerritory", so the longer forms are substituted before the plain name.
+        if (details.Contains("aFaction_randomTerritory"))
+            details = details.Replace("aFaction_randomTerritory", mission.AssigningFaction.GetRandomTerritory());
+        if (details.Contains("tFaction_randomTerritory"))
+            details = details.Replace("tFaction_randomTerritory", mission.TargetFaction.GetRandomTerritory());
         if (details.Contains("aFactionShort"))
             details = details.Replace("aFactionShort", mission.AssigningFaction.GetDisplayNameShort());
-        if (details.Contains("tFaction"))
-            details = details.Replace("tFaction", mission.TargetFaction.GetDisplayName());
+        if (details.Contains("aFaction"))
+            details = details.Replace("aFaction", mission.AssigningFaction.GetDisplayName());
         if (details.Contains("tFactionShort"))
             details = details.Replace("tFactionShort", mission.TargetFaction.GetDisplayNameShort());
-        if (details.Contains("aFaction_randomTerritory"))
-            details = details.Replace("aFaction", mission.AssigningFaction.GetRandomTerritory());
-        if (details.Contains("tFaction_randomTerritory"))
-            details = details.Replace("tFaction", mission.TargetFaction.GetRandomTerritory());
+        if (details.Contains("tFaction"))
+            details = details.Replace("tFaction", mission.TargetFaction.GetDisplayName());
         if (details.Contains("mLocation"))
             details = details.Replace("mLocation", TextFormatter.CapitalizeFirst(mission.MIS_MapLocation));
 
