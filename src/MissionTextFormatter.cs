@@ -443,9 +443,9 @@ public class MissionTextFormatter : MonoBehaviour
                 mission.MIS_MapLocation = mapLocation;
                 break;
             default:
-                // A value other than "randomFacility" is written to the map name, and the map
-                // location stays unchanged.
-                mission.MIS_MapName = details;
+                // A value other than "randomFacility" is used literally as the map location.
+                mapLocation = details;
+                mission.MIS_MapLocation = mapLocation;
                 break;
         }
     }//end Set_MapLocation()

@@ -183,4 +183,16 @@ public class JobTests : StoryGame
 		Assert.Contains("ReputationValueText: " + (rep + 5) + "\n", Run("send Menu_Debrief OnPointerClick", "wait 1") + Standing(2));
 		NoProblems();
 	}
+
+	// A job's text sets its map location and then a map name made of the assigner's short name and that location.
+	[Fact]
+	public void AJobsTextSetsItsMapLocationAndAMapNameOfTheShortFactionName()
+	{
+		Mission m = OpenBoard(list => list.Count > 0)[0];
+		MissionTextFormatter.GetInstance().Apply(new TextAsset("{COMMAND}{COM_set_mapLocation<depot>}{COM_set_mapName<aFactionShort mLocation>}{/COMMAND}"
+			+ "{BRIEF}Go.{/BRIEF}"), m, 1f);
+		Assert.Equal("depot", m.MIS_MapLocation);
+		Assert.Equal(m.AssigningFaction.GetDisplayNameShort() + " Depot", m.MIS_MapName);
+		NoProblems();
+	}
 }
