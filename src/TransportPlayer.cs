@@ -32,16 +32,14 @@ public class TransportPlayer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// DoInteraction runs as soon as the click is in range, whatever the lock, enabled or
-	/// isBeingUsed checks after it say. When none of those checks stop it, it runs a second time.
+	/// A click in range runs DoInteraction once, unless the player is locked, the component is
+	/// disabled or it is already in use.
 	/// </summary>
 	public virtual void OnMouseDown(){
 		if (!playerControl) playerControl = PlayerControl.GetInstance();
 		float dist = Vector3.Distance(transform.position, PlayerControl.GetCurrentNavNode().transform.position);
 		if (dist > interactionRange) {
 			return;
-		} else {
-			this.DoInteraction();
 		}
 		if (!PlayerControl.IsLocked()) {
 			if (!base.enabled) {
