@@ -29,13 +29,10 @@ public class EventTrigger_CombatEnds : EventTrigger
     {
         if (this.initiated)
             return;
-        
-        this.initiated = true;
 
-        // The base Init sees initiated already set and returns at once, so base.Init never runs
-        // its own setup from here.
         CombatManager.GetInstance().AddListener(this);
 
+        // The base Init sets initiated and runs the trigger's own setup.
         base.Init();
     }
 
