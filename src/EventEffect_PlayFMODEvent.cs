@@ -36,14 +36,11 @@ public class EventEffect_PlayFMODEvent : EventEffect
         {
             if (@event != string.Empty && (bool)MusicPlayer.GetInstance())
             {
-                // In this mode a missing caller or caller trigger plays nothing; it does not fall
-                // back to referencePosition.
-                if (useTriggerAsRefPosition)
+                // With no caller or caller trigger it falls back to referencePosition, then to a
+                // plain play.
+                if (useTriggerAsRefPosition && (bool)caller && (bool)caller.trigger)
                 {
-                    if ((bool)caller && (bool)caller.trigger)
-                    {
-                        MusicPlayer.GetInstance().PlaySound(@event, caller.trigger.gameObject);
-                    }
+                    MusicPlayer.GetInstance().PlaySound(@event, caller.trigger.gameObject);
                 }
                 else if ((bool)referencePosition)
                 {
