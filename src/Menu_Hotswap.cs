@@ -364,11 +364,10 @@ public class Menu_Hotswap : SCMenu
 
         if (!CM) CM = CombatManager.GetInstance();
 
-        // Record initial hacking equips so we can return them if a player cancels out
+        // Record initial hacking equips, empty slots included, so we can return them if a player cancels out
         initAbilityList = new List<Ability>();
         foreach (Ability ability in PC.Abilities.EquippedAbilities)
-            if (ability != null)
-                initAbilityList.Add(ability);
+            initAbilityList.Add(ability);
 
         base.Show();
 
@@ -535,11 +534,10 @@ public class Menu_Hotswap : SCMenu
     public virtual void BTN_CancelHotswap()
     {
         var i = 0;
-        // Restores by snapshot index. The snapshot skipped null slots, and slots past its length
-        // are left unchanged.
+        // Restores every slot by snapshot index, empty ones included, and tells HackingControl.
         for (i = 0; i < initAbilityList.Count; i++)
-            if (initAbilityList[i] != null)
-                PC.Abilities.EquippedAbilities[i] = initAbilityList[i];
+            PC.Abilities.EquippedAbilities[i] = initAbilityList[i];
+        HC.UpdateEquippedPrograms(PC.Abilities);
 
         initAbilityList.Clear();
         CT.BTN_CancelHotswapMenu();

@@ -229,4 +229,31 @@ public class DeckTests : GameTest
 		Assert.Equal(0, Game.GetPlayerInfo().GetKey("HACK_HP"));
 		NoProblems();
 	}
+
+	[Fact]
+	public void AHotswapCancelledPutsTheProgramsBack()
+	{
+		// In the first job's hack the sentry is fought; in the hotswap menu the deck's Jolt is dragged from the first slot
+		// to the empty second one, and the cancel button puts it back: the second slot empty again, in the deck too.
+		NewGameToMission();
+		HackingControl hc = HackingControl.GetInstance();
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send Choice1 OnPointerClick", "wait 1"));
+		HackSteps.Enter(hc, null);
+		CombatManager combat = CombatManager.GetInstance();
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
+		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
+			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
+		Character program = combat.GetActiveCharacter();
+		Ability jolt = program.Abilities.EquippedAbilities[0];
+		Assert.Null(program.Abilities.EquippedAbilities[1]);
+		Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "point hotswapButton", "key Mouse0", "frames 2"));
+		Assert.Equal("", Run("drag " + GridItem("Menu_Hotswap", jolt) + " Menu_Hotswap/ProgramMenu/ProgramSlot1"));
+		Assert.Same(jolt, program.Abilities.EquippedAbilities[1]);
+		Assert.Equal("", Run("send CancelBtn OnPointerClick"));
+		Assert.Same(jolt, program.Abilities.EquippedAbilities[0]);
+		Assert.Null(program.Abilities.EquippedAbilities[1]);
+		Assert.Null(hc.GetEquippedPrograms()[1]);
+		NoProblems();
+	}
 }
