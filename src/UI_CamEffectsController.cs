@@ -254,7 +254,7 @@ public class UI_CamEffectsController : MonoBehaviour
         { 
             _instance = this;
         }
-        else
+        else if (_instance != this)
         {
             Debug.LogError("Found multiple UI_CamEffectsController objects!  These should be singletons!  Destroying the new one.  OLD: " + _instance + "   NEW: " + this);
             Destroy(gameObject);
