@@ -39,10 +39,12 @@ public class BattleOutroProfile : UnityEngine.MonoBehaviour
 		{
 			CharacterInstance = character;
 			// The character already holds the earned XP, so the starting value is rewound by that
-			// amount and floored at zero.
+			// amount, back through each level it gained (each giving back its threshold), and
+			// floored at zero.
 			_currentXP = character.GetCurrentXp() - xpToAdd;
+			for (_currentLevel = character.GetLevel(); _currentXP < 0 && _currentLevel > 1; _currentLevel--)
+				_currentXP += Game.CharacterLeveling().GetNextLevelXP(_currentLevel - 1);
 			if (_currentXP < 0) _currentXP = 0;
-			_currentLevel = character.GetLevel();
 			
 			// The counted amount includes the gear bonus, though the starting point was rewound by
 			// the unboosted amount.
@@ -167,20 +169,20 @@ public class BattleOutroProfile : UnityEngine.MonoBehaviour
 	}
 
 	/// <summary>
-	/// Queues one level-up alert for each level gained since the last refresh, then records the new
-	/// level so it is not queued twice.
+	/// Queues one level-up alert each time the counted XP reaches the threshold of the level
+	/// counted so far, up to the character's level, carrying the rest into the next level.
 	/// </summary>
 	private void RefreshXPDisplay()
 	{
 		if (CharacterInstance != null)
 		{
-			for (int i = 0; i < (CharacterInstance.GetLevel() - _currentLevel); i++)
+			for (; _currentLevel < CharacterInstance.GetLevel() && _currentXP >= Game.CharacterLeveling().GetNextLevelXP(_currentLevel); _currentLevel++)
 			{
+				_currentXP -= Game.CharacterLeveling().GetNextLevelXP(_currentLevel);
 				QueueLevelUp();
 			}
 
 			CheckAlertQueue();
-			_currentLevel = CharacterInstance.GetLevel();
 		}
 	}
 
