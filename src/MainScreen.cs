@@ -1001,9 +1001,9 @@ public class MainScreen : MonoBehaviour
 			_saveData = loadMenuNG.GetSelectedSaveData();
 			loadMenuNG.gameObject.SetActive(false);
 			Game.GetPlayerInfo().IsLoadingSave();
+			doNewGamePlus = true;
+			StartCoroutine(self.LoadHub());
 		}
-		doNewGamePlus = true;
-		StartCoroutine(self.LoadHub());
 	}
 	public virtual void Button_Continue()
 	{

@@ -112,4 +112,19 @@ public class EndTests : StoryGame
 		Assert.Equal(1, Game.GetPlayerInfo().GetPlaythroughIndex());
 		NoProblems();
 	}
+
+	[Fact]
+	public void NewGamePlusDoesNotStartWithItsSaveDeleted()
+	{
+		// Back on the title after the end, the completion save picked and its difficulty panel open, the save is deleted:
+		// the panel's start button then starts nothing, and the continue save (the autosave) stays as it was.
+		ToTheEnd();
+		Assert.Equal("", Run("wait 8", "send FateButton OnPointerClick", "wait 20", "send FinaleButton OnPointerClick", "wait 12", "wait 6"));
+		byte[] autosave = File.ReadAllBytes(Path.Combine(data, "SaveGame", "Autosave.sc"));
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 1", "send SaveSlot(Clone) OnPointerClick", "wait 1", "send NGLoadButton OnPointerClick",
+			"send SaveSlot(Clone)/deleteButton OnPointerClick", "send confirmDeleteButton OnPointerClick", "wait 1", "send NGStartButton OnPointerClick", "wait 8"));
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+		Assert.Equal(autosave, File.ReadAllBytes(Path.Combine(data, "SaveGame", "Autosave.sc")));
+		NoProblems();
+	}
 }
