@@ -70,9 +70,8 @@ public class EFFECT_BuddyShield : Effect
 		if (target == caster) {
 			if (buddy) {
 				if (buddy.GetIsAlive ()) {
-					// Damage is first cut by dmgShield and half the rest goes to the buddy; with
-					// 100 damage and 0.2 shield the buddy takes 40 and the caster's damage falls
-					// by 40.
+					// Damage is first cut by dmgShield and the rest is split with the buddy; with
+					// 100 damage and 0.2 shield the buddy takes 40 and the caster the other 40.
 					float a = amount - (amount * dmgShield);
 					a = Mathf.Round (a);
 					if (a < 0)
@@ -83,7 +82,7 @@ public class EFFECT_BuddyShield : Effect
 					
 					buddy.SetDamageSource (display_name);
 					StartCoroutine (buddy.TakeDamage (null, b, false, true, true, true, type));
-					mod = -b;
+					mod = b - amount;
 					
 				} else {
 					mod = 0;

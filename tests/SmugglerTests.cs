@@ -36,4 +36,35 @@ public class SmugglerTests : FightTest
 		Assert.True(tails || !drone || drone.GetHealth() < health);
 		NoProblems();
 	}
+
+	[Fact]
+	public void BuddyShieldCutsAHitOnTheSmugglerAndSplitsTheRestWithTheBuddy()
+	{
+		// A Smuggler with a hired recruit learns Buddy Shield (the second tree's second ability) and, on its turn, hides
+		// behind the recruit: a hit of 100 is cut by 10% and split, so the Smuggler takes 45.
+		StartTitle();
+		Assert.Equal("", Run("send newgameButton OnPointerClick", "wait 5", "send classButton_Smuggler OnPointerClick"));
+		CreateHero();
+		Assert.Equal("", Run("send medbayButton OnPointerClick", "send newCharacterButton OnPointerClick", "send Menu_Recruit/recruitButton OnPointerClick",
+			"send hubButton OnPointerClick", "send abilitiesButton OnPointerClick", "send AbilityTree1/AbilityIcon1 OnPointerClick Left"));
+		CharacterClass smuggler = Game.GetPlayerInfo().Party.GetHero().Class;
+		StartFirstMission();
+		ToTheLair();
+		CombatManager combat = CombatManager.GetInstance();
+		Character hero = WaitForPlayerTurn(combat);
+		for (int i = 0; i < 9 && ((PlayerCharacter)hero).Class != smuggler; i++)
+		{
+			Assert.Equal("", Run("send _etbutton OnPointerClick", "frames 2"));
+			hero = WaitForPlayerTurn(combat);
+		}
+		Character drone = combat.GetMobArray()[0];
+		Cast(drone, 0);
+		Assert.Equal("", Run("wait 2"));
+		Assert.NotNull(hero.GetComponent<EFFECT_BuddyShield>());
+		float health = hero.GetHealth();
+		hero.StartCoroutine(hero.TakeDamage(drone, 100, false, false, false, true, ElementType.Physical));
+		Assert.Equal("", Run("frames 2"));
+		Assert.Equal(health - 45, hero.GetHealth());
+		NoProblems();
+	}
 }
