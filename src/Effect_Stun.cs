@@ -208,14 +208,13 @@ public class EFFECT_Stun : Effect //stun
 	virtual public void IncreaseStun(int boost)
 	{
 		amount += boost;
-		// This passes the new total, not the boost, to SetIsStunned.
-		target.SetIsStunned((int)amount);
+		target.SetIsStunned(boost);
 		Start();
 	}
 	virtual public void SetStun(int amo)
 	{
+		target.SetIsStunned(amo - (int)amount);
 		amount = amo;
-		target.SetIsStunned((int)amount);
 		Start();
 	}
 	override public void TargetDied(Character t)

@@ -260,4 +260,23 @@ public class AbilityTests : FightTest
 		Assert.True(poisoned);
 		NoProblems();
 	}
+
+	[Fact]
+	public void AStunRaisedOnAStunnedMobEndsWhole()
+	{
+		// The lair's drone is stunned for 50, a larger stun of 100 lands on it (the first is raised to it), and a boost
+		// (as Cheap Shot's) adds 50 more; the fighter waits until the stun ends, and the drone is stunned no more.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		Character hero = WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 50);
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 100);
+		EFFECT_Stun stun = drone.GetComponent<EFFECT_Stun>();
+		stun.IncreaseStun(50);
+		for (int turn = 0; turn < 5 && stun != null; turn++) EndTurn(combat);
+		Assert.True(stun == null);
+		Assert.False(drone.GetIsStunned());
+		NoProblems();
+	}
 }
