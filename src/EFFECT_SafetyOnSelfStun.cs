@@ -80,10 +80,9 @@ public class EFFECT_SafetyOnSelfStun : EFFECT_Stun
 		if (stunResist > 0 && UnityEngine.Random.Range(1, 100) <= stunResist)
 		{
 			CombatManager.GetInstance().CreatePopUpMessageFloating(base.target, "RESIST!");
-			RemoveEffect();
+			UnityEngine.Object.Destroy(this);
+			return;
 		}
-		// This still runs after a resist, and RemoveEffect has already subtracted amount, so the
-		// two calls offset each other on the stun counter.
 		base.target.SetIsStunned((int)base.amount);
 	}
 

@@ -98,8 +98,8 @@ public class EFFECT_Stun : Effect //stun
 					CombatManager.GetInstance ().CreatePopUpMessageFloating (target, "RESIST");		
 					ShowCombatLog (target, "resisted Stun!");
 				}
-				RemoveEffect ();
 				wasResisted = true;		
+				RemoveEffect ();
 				return;
 			}
 		}
@@ -235,7 +235,7 @@ public class EFFECT_Stun : Effect //stun
 				Destroy(spawnedParticle);
 
 
-			if(target)
+			if(target && !wasResisted)
 				target.SetIsStunned((int)-amount);
 
 			Destroy(this);

@@ -279,4 +279,25 @@ public class AbilityTests : FightTest
 		Assert.False(drone.GetIsStunned());
 		NoProblems();
 	}
+
+	[Fact]
+	public void AStunTheMobResistedLeavesTheNextStunWhole()
+	{
+		// The lair's drone, immune to stuns for now, resists one; once its immunity is gone the next stun lands, and the
+		// drone's battle AI, which skips its turns while stunned, counts it.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		Character hero = WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		EFFECT_StunResistPerm immunity = drone.gameObject.AddComponent<EFFECT_StunResistPerm>();
+		immunity.resist = 100;
+		EFFECT_Stun resisted = drone.gameObject.AddComponent<EFFECT_Stun>();
+		resisted.Init(drone, hero, 50);
+		Assert.True(resisted.wasResisted);
+		Assert.Equal("", Run("frames 1"));
+		immunity.resist = 0;
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 50);
+		Assert.True(drone.GetComponent<Enemy_AI_Battle>().isStunned);
+		NoProblems();
+	}
 }
