@@ -32,12 +32,12 @@ public class EFFECT_Malfunction : Effect
 	private PASSIVE_Prototype proto;
 
 	/// <summary>
-	/// Base stun plus the ChaosModel modifier; CM() may return null if the caster has no
-	/// PASSIVE_ChaosModel, which this call does not guard.
+	/// Base stun plus the ChaosModel modifier; a caster with no PASSIVE_ChaosModel has no
+	/// modifier.
 	/// </summary>
 	public virtual int GetStunAmount()
 	{
-		return stunAmount + CM().GetStunMod();
+		return stunAmount + (CM() ? CM().GetStunMod() : 0);
 	}
 
 	public virtual int GetMalfunctionCount()
@@ -77,7 +77,7 @@ public class EFFECT_Malfunction : Effect
 	private IEnumerator ChaosModelCheck (){
 		bool alive = true;
 		yield return null;
-		if (caster && caster.GetIsAlive () == alive)
+		if (caster && caster.GetIsAlive () == alive && CM ())
 			CM ().ApplyBuff (errorCount);
 	}
 
@@ -157,7 +157,8 @@ public class EFFECT_Malfunction : Effect
 		m.Description = d;
 		malfunctions.Add (m);
 		RL ().ApplyBuff (errorCount);
-		CM ().ApplyBuff (errorCount);
+		if (CM ())
+			CM ().ApplyBuff (errorCount);
 		Refresh ();
 	}
 
