@@ -80,6 +80,7 @@ public class EFFECT_ModDamageTaken : Effect
 			this.amount = previousAmount + this.fade;
 			if (!(previousAmount < 0))
 			{
+				this.amount = 0;
 				this.RemoveEffect();
 				return;
 			}
