@@ -50,10 +50,10 @@ public class EFFECT_ModHealth : Effect {
 		}
 		else
 		{
-			// hP_max is already raised when the next line reads it, so current health gains more
-			// than max: max 100 at 0.5 gives max +50 but current +75.
-			Target.hP_max += (int)Mathf.Round ( Target.hP_max * healthBoost);
+			// Both gain the boost of the max before it is raised: max 100 at 0.5 gives max and
+			// current +50.
 			Target.hP_current += (int)Mathf.Round ( Target.hP_max * healthBoost);
+			Target.hP_max += (int)Mathf.Round ( Target.hP_max * healthBoost);
 		}
 
 		// Keeps both values at least 1 so a large debuff never leaves the target at zero health.
