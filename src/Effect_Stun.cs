@@ -98,8 +98,8 @@ public class EFFECT_Stun : Effect //stun
 					CombatManager.GetInstance ().CreatePopUpMessageFloating (target, "RESIST");		
 					ShowCombatLog (target, "resisted Stun!");
 				}
-				RemoveEffect ();
 				wasResisted = true;		
+				RemoveEffect ();
 				return;
 			}
 		}
@@ -208,14 +208,13 @@ public class EFFECT_Stun : Effect //stun
 	virtual public void IncreaseStun(int boost)
 	{
 		amount += boost;
-		// This passes the new total, not the boost, to SetIsStunned.
-		target.SetIsStunned((int)amount);
+		target.SetIsStunned(boost);
 		Start();
 	}
 	virtual public void SetStun(int amo)
 	{
+		target.SetIsStunned(amo - (int)amount);
 		amount = amo;
-		target.SetIsStunned((int)amount);
 		Start();
 	}
 	override public void TargetDied(Character t)
@@ -236,7 +235,7 @@ public class EFFECT_Stun : Effect //stun
 				Destroy(spawnedParticle);
 
 
-			if(target)
+			if(target && !wasResisted)
 				target.SetIsStunned((int)-amount);
 
 			Destroy(this);

@@ -379,20 +379,19 @@ public class MissionTextFormatter : MonoBehaviour
         string details = Extract(s, "<", ">");
 
         // Because of Contains, "aFaction" also matches inside "aFactionShort" and
-        // "aFaction_randomTerritory". The plain display name is substituted first, so those longer
-        // forms never reach their own checks in this method.
-        if (details.Contains("aFaction"))
-            details = details.Replace("aFaction", mission.AssigningFaction.GetDisplayName());
+        // "aFaction_randomTerritory", so the longer forms are substituted before the plain name.
+        if (details.Contains("aFaction_randomTerritory"))
+            details = details.Replace("aFaction_randomTerritory", mission.AssigningFaction.GetRandomTerritory());
+        if (details.Contains("tFaction_randomTerritory"))
+            details = details.Replace("tFaction_randomTerritory", mission.TargetFaction.GetRandomTerritory());
         if (details.Contains("aFactionShort"))
             details = details.Replace("aFactionShort", mission.AssigningFaction.GetDisplayNameShort());
-        if (details.Contains("tFaction"))
-            details = details.Replace("tFaction", mission.TargetFaction.GetDisplayName());
+        if (details.Contains("aFaction"))
+            details = details.Replace("aFaction", mission.AssigningFaction.GetDisplayName());
         if (details.Contains("tFactionShort"))
             details = details.Replace("tFactionShort", mission.TargetFaction.GetDisplayNameShort());
-        if (details.Contains("aFaction_randomTerritory"))
-            details = details.Replace("aFaction", mission.AssigningFaction.GetRandomTerritory());
-        if (details.Contains("tFaction_randomTerritory"))
-            details = details.Replace("tFaction", mission.TargetFaction.GetRandomTerritory());
+        if (details.Contains("tFaction"))
+            details = details.Replace("tFaction", mission.TargetFaction.GetDisplayName());
         if (details.Contains("mLocation"))
             details = details.Replace("mLocation", TextFormatter.CapitalizeFirst(mission.MIS_MapLocation));
 
@@ -444,9 +443,9 @@ public class MissionTextFormatter : MonoBehaviour
                 mission.MIS_MapLocation = mapLocation;
                 break;
             default:
-                // A value other than "randomFacility" is written to the map name, and the map
-                // location stays unchanged.
-                mission.MIS_MapName = details;
+                // A value other than "randomFacility" is used literally as the map location.
+                mapLocation = details;
+                mission.MIS_MapLocation = mapLocation;
                 break;
         }
     }//end Set_MapLocation()

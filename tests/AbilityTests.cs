@@ -260,4 +260,44 @@ public class AbilityTests : FightTest
 		Assert.True(poisoned);
 		NoProblems();
 	}
+
+	[Fact]
+	public void AStunRaisedOnAStunnedMobEndsWhole()
+	{
+		// The lair's drone is stunned for 50, a larger stun of 100 lands on it (the first is raised to it), and a boost
+		// (as Cheap Shot's) adds 50 more; the fighter waits until the stun ends, and the drone is stunned no more.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		Character hero = WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 50);
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 100);
+		EFFECT_Stun stun = drone.GetComponent<EFFECT_Stun>();
+		stun.IncreaseStun(50);
+		for (int turn = 0; turn < 5 && stun != null; turn++) EndTurn(combat);
+		Assert.True(stun == null);
+		Assert.False(drone.GetIsStunned());
+		NoProblems();
+	}
+
+	[Fact]
+	public void AStunTheMobResistedLeavesTheNextStunWhole()
+	{
+		// The lair's drone, immune to stuns for now, resists one; once its immunity is gone the next stun lands, and the
+		// drone's battle AI, which skips its turns while stunned, counts it.
+		StartFight();
+		CombatManager combat = CombatManager.GetInstance();
+		Character hero = WaitForPlayerTurn(combat);
+		Character drone = combat.GetMobArray()[0];
+		EFFECT_StunResistPerm immunity = drone.gameObject.AddComponent<EFFECT_StunResistPerm>();
+		immunity.resist = 100;
+		EFFECT_Stun resisted = drone.gameObject.AddComponent<EFFECT_Stun>();
+		resisted.Init(drone, hero, 50);
+		Assert.True(resisted.wasResisted);
+		Assert.Equal("", Run("frames 1"));
+		immunity.resist = 0;
+		drone.gameObject.AddComponent<EFFECT_Stun>().Init(drone, hero, 50);
+		Assert.True(drone.GetComponent<Enemy_AI_Battle>().isStunned);
+		NoProblems();
+	}
 }
