@@ -80,6 +80,20 @@ public class DeckTests : GameTest
 		NoProblems();
 	}
 
+	// In the mission, the terminal's data jack used and the hack entered, the security node's sentry fought until the
+	// party's program has the turn. Returns the program and the fight's CombatManager.
+	static Character ToTheSentrysFight(out CombatManager combat)
+	{
+		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
+			"send Choice1 OnPointerClick", "wait 1"));
+		HackSteps.Enter(HackingControl.GetInstance(), null);
+		combat = CombatManager.GetInstance();
+		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
+		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
+			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
+		return combat.GetActiveCharacter();
+	}
+
 	[Fact]
 	public void AHackFightHotswapsAnInstalledProgramIn()
 	{
@@ -88,15 +102,8 @@ public class DeckTests : GameTest
 		Ability installed = BuyAndInstallAProgram(out family);
 		Assert.Equal("", Run("send deckCloseButton OnPointerClick"));
 		StartFirstMission();
-		HackingControl hc = HackingControl.GetInstance();
-		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send Choice1 OnPointerClick", "wait 1"));
-		HackSteps.Enter(hc, null);
-		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
-		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
-			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
-		Character program = combat.GetActiveCharacter();
+		CombatManager combat;
+		Character program = ToTheSentrysFight(out combat);
 		Assert.True(program.isHackProgram);
 		Character sentry = combat.GetMobArray()[0];
 		NoProblems();
@@ -237,14 +244,8 @@ public class DeckTests : GameTest
 		// to the empty second one, and the cancel button puts it back: the second slot empty again, in the deck too.
 		NewGameToMission();
 		HackingControl hc = HackingControl.GetInstance();
-		Assert.Equal("", Run("send " + HackContent.TerminalName + " OnMouseDown", "send " + HackContent.TerminalName + " OnMouseUpAsButton", "wait 1",
-			"send Choice1 OnPointerClick", "wait 1"));
-		HackSteps.Enter(hc, null);
-		CombatManager combat = CombatManager.GetInstance();
-		Assert.Equal("", Run("wait 1", "send Choice1 OnPointerClick", "wait 1", "send " + HackContent.SecurityNode + " OnPointerClick"));
-		for (int i = 0; i < 20 / GameHost.Step && !(combat.GetActiveCharacter() != null && !combat.GetActiveCharacter().isMob
-			&& combat.GetCombatTargeting().GetState() == "targeting"); i++) GameHost.Frames(1);
-		Character program = combat.GetActiveCharacter();
+		CombatManager combat;
+		Character program = ToTheSentrysFight(out combat);
 		Ability jolt = program.Abilities.EquippedAbilities[0];
 		Assert.Null(program.Abilities.EquippedAbilities[1]);
 		Assert.Equal("", Run("send " + combat.GetMobArray()[0].name + " OnMouseDown", "point hotswapButton", "key Mouse0", "frames 2"));
