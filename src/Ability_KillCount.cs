@@ -78,6 +78,9 @@ public class Ability_KillCount : Ability
 		else
 			return;
 		killCount++;
+		// Every killing blow heals at rank 3, from the first kill on; combat start does not.
+		if (PointsInvested() >= 3)
+			_caster.RestoreHealth((int)(_caster.hP_max * heal), _name);
 		ApplyBoost();
 		
 	}
@@ -116,11 +119,6 @@ public class Ability_KillCount : Ability
 				effectDmg.isPersistent = true;
 				
 				effectDmg.Init(_caster, _caster, dmg, 9999);
-				
-				// This heal runs on every call past the threshold, including the one made at each
-				// combat start, not only when a kill is scored.
-				if (PointsInvested() >= 3)
-					_caster.RestoreHealth((int)(_caster.hP_max * heal), _name);
 			}
 			
 		}
