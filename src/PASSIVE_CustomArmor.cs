@@ -187,8 +187,8 @@ public class PASSIVE_CustomArmor : Effect {
 					
 					//Reputation Restores Hp
 					if(abilityLevel >= 3 && caster){
-						// Regen per level runs 1%, 2%, 3% and then 5%. Level 5 (Allied) is not
-						// listed, so it keeps 0 and no regen is applied.
+						// Regen per level runs 1%, 2%, 3% and then 5%; level 5 (Allied) gets the
+						// 5% of level 4.
 						float regain = 0; 
 						switch(repli){
 							case 1:
@@ -201,6 +201,7 @@ public class PASSIVE_CustomArmor : Effect {
 								regain = 0.03f;
 								break;
 							case 4:
+							case 5:
 								regain = 0.05f;
 								break;
 						}
