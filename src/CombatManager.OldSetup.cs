@@ -510,8 +510,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 			ability = currentWeapon.GetAction(0);
 			
 			if(!ability) {
-				// Use weapon default.
+				// No weapon action: the turn passes as a stunned one.
 				Debug.LogError("No weapon ability set - failed to pick a default action!", this);
+				StartCoroutine(DoStunnedCharacterTurn(activeCharacter, activeCharacter.GetTuSpeed()));
 			}else {
 				// Pick action
 				CombatTargetingScript.UpdateTargeting (activeCharacter, ability, "TargetAllEnemies");
@@ -529,6 +530,9 @@ public partial class CombatManager : MonoBehaviour, CameraListener {
 					StartCoroutine(ResolveAbility(target));
 				}
 			}
+		}else {
+			// No weapon: the turn passes as a stunned one.
+			StartCoroutine(DoStunnedCharacterTurn(activeCharacter, activeCharacter.GetTuSpeed()));
 		}
 	}
 }
