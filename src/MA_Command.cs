@@ -60,8 +60,8 @@ public class MA_Command : MobAbility_Combat {
 	}
 	
 	public override IEnumerator Execute(){
-		// Complete at the end reads delay as ExecuteCommand left it at its first yield. That is
-		// executeDelay only when an ally was commanded before any wait, and 0.1 otherwise.
+		// Complete at the end waits for ExecuteCommand to finish and reads delay as it left it:
+		// executeDelay when an ally was commanded, and 0.1 otherwise.
 		delay = completeDelay;
 		
 		if(isChanneled){
@@ -134,7 +134,7 @@ public class MA_Command : MobAbility_Combat {
 				DoAbilityAnimation();	
 				yield return new WaitForSeconds(2);
 				
-				StartCoroutine(ExecuteCommand());
+				yield return StartCoroutine(ExecuteCommand());
 			}
 			
 		}else{ // not channeled
@@ -159,7 +159,7 @@ public class MA_Command : MobAbility_Combat {
 			}
 			
 			yield return new WaitForSeconds(2);
-			StartCoroutine(ExecuteCommand());
+			yield return StartCoroutine(ExecuteCommand());
 		}
 		
 		StartCoroutine(Complete(delay));
