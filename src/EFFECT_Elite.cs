@@ -27,11 +27,11 @@ public class EFFECT_Elite : Effect {
 
 	public override int IncomingStun(EFFECT_Stun e)
 	{
-		// Zero or negative removes the stun modifier; a fraction like the default 0.5 truncates to
-		// 0.
+		// Zero or negative removes the stun modifier; a fraction like the default 0.5 gives 50
+		// percent stun resistance.
 		if (_stunMod <= 0) {return 0;}
 		
-		return (int)(_stunMod);
+		return (int)(_stunMod * 100);
 	}
 
 	public override bool TargetedForTaunt(EFFECT_Taunt e)
