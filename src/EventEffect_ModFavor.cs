@@ -54,9 +54,9 @@ public class EventEffect_ModFavor : EventEffect
                 // favor to 0. For example, favor 3 with amount -5 ends at 0, not -2.
                 if (!canBreakNeutral) {
                     if (amount < 0) {
-                        if ((faction.GetFavor() + amount < 0)) {
-                            // If favor is already at 0 or below, a crossing reduction does nothing
-                            // at all. The popup is not shown either.
+                        if ((faction.GetFavor() >= 0 && faction.GetFavor() + amount < 0)) {
+                            // At 0 favor a reduction does nothing at all, nor is the popup shown;
+                            // below 0 it takes the branch below, as it crosses nothing.
                             if (faction.GetFavor() > 0) {
                                 Debug.Log($"Favor with {faction} is being reduced from {faction.GetFavor()} by {amount} but it cannot break neutral - setting to 0");
                                 if (showMessage) { PopupMessage.GetInstance().ShowMessage_Favor(faction, amount); }
@@ -68,8 +68,8 @@ public class EventEffect_ModFavor : EventEffect
                         }
                     } else {
                         // Zero and positive amounts take this branch. Favor -4 with +6 clamps to
-                        // 0.
-                        if ((faction.GetFavor() + amount > 0)) {
+                        // 0; at 0 favor a rise does nothing, above 0 it adds on.
+                        if ((faction.GetFavor() <= 0 && faction.GetFavor() + amount > 0)) {
                             if (faction.GetFavor() < 0) {
                                 Debug.Log($"Favor with {faction} is being increased from {faction.GetFavor()} by +{amount} but it cannot break neutral - setting to 0");
                                 if (showMessage) { PopupMessage.GetInstance().ShowMessage_Favor(faction, amount); }
@@ -98,7 +98,7 @@ public class EventEffect_ModFavor : EventEffect
 
                         if (!canBreakNeutral) {
                             if (amount < 0) {
-                                if ((faction.GetFavor() + amount < 0)) {
+                                if ((faction.GetFavor() >= 0 && faction.GetFavor() + amount < 0)) {
                                     if (faction.GetFavor() > 0) {
                                         Debug.Log($"Favor with {faction} is being reduced from {faction.GetFavor()} by {amount} but it cannot break neutral - setting to 0");
                                         if (showMessage) { PopupMessage.GetInstance().ShowMessage_Favor(faction, amount); }
@@ -109,7 +109,7 @@ public class EventEffect_ModFavor : EventEffect
                                     faction.ModFavor(amount);
                                 }
                             } else {
-                                if ((faction.GetFavor() + amount > 0)) {
+                                if ((faction.GetFavor() <= 0 && faction.GetFavor() + amount > 0)) {
                                     if (faction.GetFavor() < 0) {
                                         Debug.Log($"Favor with {faction} is being increased from {faction.GetFavor()} by +{amount} but it cannot break neutral - setting to 0");
                                         if (showMessage) { PopupMessage.GetInstance().ShowMessage_Favor(faction, amount); }

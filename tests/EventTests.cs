@@ -92,4 +92,21 @@ public class EventTests : GameTest
 			Assert.True(party[i].GetHealth() < health[i], party[i].GetName() + " " + party[i].GetHealth() + " of " + health[i]);
 		NoProblems();
 	}
+
+	// The cache's event also takes favor with the Syndicate, a faction already below neutral, without letting it cross
+	// zero: the step onto it lowers the favor further, as that crosses nothing.
+	[Fact]
+	public void AFavorLossThatMayNotCrossNeutralLowersFavorAlreadyBelowIt()
+	{
+		StartMission();
+		Faction faction = HubContent.Faction;
+		faction.SetFavor(-3);
+		EventEffect_ModFavor loss = GameObject.Find("Event_CreditCache").AddComponent<EventEffect_ModFavor>();
+		loss.faction = faction;
+		loss.amountMin = loss.amountMax = -2;
+		loss.canBreakNeutral = false;
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Equal(-5, faction.GetFavor());
+		NoProblems();
+	}
 }
