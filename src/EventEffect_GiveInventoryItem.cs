@@ -241,8 +241,8 @@ public class EventEffect_GiveInventoryItem : EventEffect
             if ((bool)item || this.chooseFrom.Count > 0)
             {
                 // cloneItem hands out copies, so the configured prefab or item is never given away
-                // itself.
-                if (this.cloneItem)
+                // itself. A pick list with no item set is always handed out as copies.
+                if (this.cloneItem || !(bool)item)
                 {
                     if ((bool)item)
                     {

@@ -109,4 +109,21 @@ public class EventTests : GameTest
 		Assert.Equal(-5, faction.GetFavor());
 		NoProblems();
 	}
+
+	// The cache's event also gives one item from a pick list, with no item set and no loot screen: the step onto it puts
+	// the pick in the backpack.
+	[Fact]
+	public void AnEventsPickListWithNoItemSetGivesItsPick()
+	{
+		StartMission();
+		InventoryItem chip = new GameObject("DataChip").AddComponent<InventoryItem>();
+		chip.DisplayName = "Data Chip";
+		chip.Type = InventoryItem.ItemType.Quest;
+		EventEffect_GiveInventoryItem give = GameObject.Find("Event_CreditCache").AddComponent<EventEffect_GiveInventoryItem>();
+		give.openLootScreen = false;
+		give.chooseFrom.Add(chip);
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i != chip && i.DisplayName == "Data Chip");
+		NoProblems();
+	}
 }
