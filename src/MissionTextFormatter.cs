@@ -857,9 +857,12 @@ public class MissionTextFormatter : MonoBehaviour
                     break;
 
                 case "targetItem":
-                    // This reads obj_retrieve without checking its type, so a "targetItem" article
-                    // on any other objective type throws.
-                    insertItem = obj_retrieve._targetItemPrefab.DisplayName;
+                    // The item that {targetItem} gives; on an objective with no target item the
+                    // article is for the word "targetItem" itself.
+                    if (obj_collect)
+                        insertItem = obj_collect._targetItemPrefab ? obj_collect._targetItemPrefab.DisplayName : obj_collect._targetItemPrefabs[0].DisplayName;
+                    else if (obj_retrieve)
+                        insertItem = obj_retrieve._targetItemPrefab.DisplayName;
                     break;
             }
 

@@ -195,4 +195,15 @@ public class JobTests : StoryGame
 		Assert.Equal(m.AssigningFaction.GetDisplayNameShort() + " Depot", m.MIS_MapName);
 		NoProblems();
 	}
+
+	// A job's brief puts the article for its target item before the word: on a job with no item to retrieve (a terminal
+	// to hack) the text is still written.
+	[Fact]
+	public void AJobsTextWithAnArticleForItsTargetItemIsWrittenOnAJobOfAnotherType()
+	{
+		Mission m = OpenBoard(list => list.Exists(j => j.PrimaryObjective is Objective_Interact)).Find(j => j.PrimaryObjective is Objective_Interact);
+		MissionTextFormatter.GetInstance().Apply(new TextAsset("{BRIEF}Take {articleInsert<targetItem>} look.{/BRIEF}"), m, 1f);
+		Assert.Equal("Take a look.", m._description);
+		NoProblems();
+	}
 }
