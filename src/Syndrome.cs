@@ -219,10 +219,9 @@ public class Syndrome : MonoBehaviour
         this.Mod_TU = data.Mod_TU;
 		this.Mod_Threat =  data.Mod_Threat;
         this.Mod_Exp = data.Mod_Exp;
-		// ModResist_Cryo is neither loaded here nor saved in Serialize, so it keeps whatever value
-		// the component already had.
 		this.ModResist_Energy =  data.ModResist_Energy;
 		this.ModResist_Fire =  data.ModResist_Fire;
+		this.ModResist_Cryo =  data.ModResist_Cryo;
 		this.ModResist_Chemical =  data.ModResist_Chemical;
 		this.ModResist_Nanite =  data.ModResist_Nanite;
 		this.ModResist_Void =  data.ModResist_Void;
@@ -387,6 +386,9 @@ public class Syndrome : MonoBehaviour
 		if ( ModResist_Fire != 0 )
 			c.ModResist_Fire = c.ModResist_Fire + ModResist_Fire;
 
+		if ( ModResist_Cryo != 0 )
+			c.ModResist_Cryo = c.ModResist_Cryo + ModResist_Cryo;
+
 		if ( ModResist_Chemical != 0 )
 			c.ModResist_Chemical = c.ModResist_Chemical + ModResist_Chemical;
 
@@ -437,6 +439,7 @@ public class Syndrome : MonoBehaviour
         data.Mod_Exp = this.Mod_Exp;
 		data.ModResist_Energy = this.ModResist_Energy;
 		data.ModResist_Fire = this.ModResist_Fire;
+		data.ModResist_Cryo = this.ModResist_Cryo;
 		data.ModResist_Chemical = this.ModResist_Chemical;
 		data.ModResist_Nanite = this.ModResist_Nanite;
 		data.ModResist_Void = this.ModResist_Void;

@@ -57,6 +57,8 @@ public class SyndromeData
 
 	public float ModResist_Fire;
 
+	public float ModResist_Cryo;
+
 	public float ModResist_Chemical;
 
 	public float ModResist_Nanite;

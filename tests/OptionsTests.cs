@@ -184,4 +184,17 @@ public class OptionsTests : GameTest
 		Assert.Equal(0.12f, Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo);
 		Assert.Empty(problems);
 	}
+
+	// A status effect's cryo resistance is kept through the autosave that quitting to the title makes and Continue.
+	[Fact]
+	public void ASyndromesCryoResistanceIsKeptThroughASave()
+	{
+		StartTitle();
+		NewGameInHub();
+		SyndromeManager.GetInstance().ApplySyndrome("STIM_JITTERS", Game.GetPlayerInfo().Party.GetHero(), false, 0).ModResist_Cryo = 0.12f;
+		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Equal(0.12f, Assert.Single(Game.GetPlayerInfo().Party.GetHero().GetComponents<Syndrome>()).ModResist_Cryo);
+		Assert.Empty(problems);
+	}
 }
