@@ -311,22 +311,21 @@ public class UIBlackMarket : UIVendor
                 {
                     int tempRand = icon.GetCrate().crateRarity;
 
-                    // Price is 10 per level of the last genLevel plus a tier base: 25, 90 or 190,
-                    // and 55 for anything else. Example: genLevel 6 gives 85, 150 or 250. genLevel
-                    // holds the level of the last crate rolled, not each crate's own level.
+                    // Price is 10 per level of the crate's own generation level plus a tier base:
+                    // 25, 90 or 190, and 55 for anything else. Example: level 6 gives 85, 150 or 250.
                     switch (tempRand)
                     {
                         case 0:
-                            icon.GetCrate().crateCost = 10 * genLevel + 25;
+                            icon.GetCrate().crateCost = 10 * item.GenLevel + 25;
                             break;
                         case 1:
-                            icon.GetCrate().crateCost = 10 * genLevel + 90;
+                            icon.GetCrate().crateCost = 10 * item.GenLevel + 90;
                             break;
                         case 2:
-                            icon.GetCrate().crateCost = 10 * genLevel + 190;
+                            icon.GetCrate().crateCost = 10 * item.GenLevel + 190;
                             break;
                         default:
-                            icon.GetCrate().crateCost = 10 * genLevel + 55;
+                            icon.GetCrate().crateCost = 10 * item.GenLevel + 55;
                             break;
                     }
                 }

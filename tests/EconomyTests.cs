@@ -1,4 +1,5 @@
 // The hub's economy: generated stock at the store and the black market, selling, upgrades, the medbay's heal, cure, revive and refund, the classes' skills and passcodes.
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -282,6 +283,19 @@ public class EconomyTests : GameTest
 		// A code nobody issued (nor a backer's, whose list is empty) is refused.
 		Assert.Contains("doesn't seem to be a passcode I recognize", EnterCode("NOT-A-CODE"));
 		Assert.Single(info.Inventory.GetItems());
+		NoProblems();
+	}
+
+	// Each of the black market's crates is priced by its own level, 10 a level on its tier's base (mystery 25, uncommon 90,
+	// rare 190): the party's level 1 rolls crates of levels 1 and 2, and the icon's shown cost is that price.
+	[Fact]
+	public void EachCrateIsPricedByItsOwnLevel()
+	{
+		NewGame();
+		Assert.Equal("", Run("send marketButton OnPointerClick"));
+		var crates = GameObject.Find("Menu_BlackMarket/vendorPanel").GetComponent<UIVendor>().GetVendorLootPackage().Items;
+		Assert.Equal(new[] { 1, 2 }, crates.Select(c => c.GenLevel).Distinct().OrderBy(l => l));
+		Assert.All(crates, c => Assert.Equal(10 * c.GenLevel + new[] { 25, 90, 190 }[c.crateColor], c.uiItem.GetCrate().crateCost));
 		NoProblems();
 	}
 }
