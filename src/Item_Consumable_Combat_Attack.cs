@@ -112,6 +112,8 @@ public class Item_Consumable_Combat_Attack : Item_Consumable
 		
 		data.DmgMod = DmgMod;
 		data.effectCount = effectCount;
+		data.FLAG_SingleTarget = FLAG_SingleTarget;
+		data.FLAG_TargetMustHaveName = FLAG_TargetMustHaveName;
 		data.FLAG_Grenade = FLAG_Grenade;
 		data.FLAG_Nanite = FLAG_Nanite;
 		data.Grenade_AdjacentDmgMod = Grenade_AdjacentDmgMod;
@@ -146,6 +148,8 @@ public class Item_Consumable_Combat_Attack : Item_Consumable
 		
 		DmgMod = data.DmgMod;
 		effectCount = data.effectCount;
+		FLAG_SingleTarget = data.FLAG_SingleTarget;
+		FLAG_TargetMustHaveName = data.FLAG_TargetMustHaveName;
 		FLAG_Grenade = data.FLAG_Grenade;
 		FLAG_Nanite = data.FLAG_Nanite;
 		FLAG_PurgeTargetBuffs = data.FLAG_PurgeTargetBuffs;

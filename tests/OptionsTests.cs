@@ -197,4 +197,25 @@ public class OptionsTests : GameTest
 		Assert.Equal(0.12f, Assert.Single(Game.GetPlayerInfo().Party.GetHero().GetComponents<Syndrome>()).ModResist_Cryo);
 		Assert.Empty(problems);
 	}
+
+	// A combat attack item that hits several targets and only one of a given name keeps that targeting through the autosave
+	// that quitting to the title makes and Continue.
+	[Fact]
+	public void ACombatItemsTargetingIsKeptThroughASave()
+	{
+		StartTitle();
+		NewGameInHub();
+		Item_Consumable_Combat_Attack bomb = new GameObject("Bomb").AddComponent<Item_Consumable_Combat_Attack>();
+		bomb.Type = InventoryItem.ItemType.Consumable;
+		bomb.ItemScript = "Item_Consumable_Combat_Attack";
+		bomb.FLAG_SingleTarget = false;
+		bomb.FLAG_TargetMustHaveName = "DRONE";
+		Game.GetPlayerInfo().Inventory.AddItem(bomb);
+		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
+		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Item_Consumable_Combat_Attack loaded = Assert.IsType<Item_Consumable_Combat_Attack>(Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()));
+		Assert.False(loaded.FLAG_SingleTarget);
+		Assert.Equal("DRONE", loaded.FLAG_TargetMustHaveName);
+		Assert.Empty(problems);
+	}
 }
