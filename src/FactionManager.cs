@@ -123,9 +123,9 @@ public class FactionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Without canBreakNeutral a change only moves the standing toward zero, as for favor in
-	/// EventEffect_ModFavor: one that would cross zero stops there, one that leads away from zero
-	/// does nothing. The result stays within the reputation range.
+	/// Without canBreakNeutral a change may not cross zero, as for favor in EventEffect_ModFavor:
+	/// one that would cross it stops there, one that leads away from zero at zero does nothing.
+	/// The result stays within the reputation range.
 	/// </summary>
 	public virtual void AdjustReputation(Faction f, int amount, bool canBreakNeutral)
 	{
@@ -136,9 +136,9 @@ public class FactionManager : MonoBehaviour
 		if (!canBreakNeutral)
 		{
 			if (amount < 0)
-				result = current > 0 ? Mathf.Max(result, 0) : current;
+				result = current >= 0 ? Mathf.Max(result, 0) : result;
 			else if (amount > 0)
-				result = current < 0 ? Mathf.Min(result, 0) : current;
+				result = current <= 0 ? Mathf.Min(result, 0) : result;
 		}
 
 		SetReputation(f, result);
