@@ -92,4 +92,38 @@ public class EventTests : GameTest
 			Assert.True(party[i].GetHealth() < health[i], party[i].GetName() + " " + party[i].GetHealth() + " of " + health[i]);
 		NoProblems();
 	}
+
+	// The cache's event also takes favor with the Syndicate, a faction already below neutral, without letting it cross
+	// zero: the step onto it lowers the favor further, as that crosses nothing.
+	[Fact]
+	public void AFavorLossThatMayNotCrossNeutralLowersFavorAlreadyBelowIt()
+	{
+		StartMission();
+		Faction faction = HubContent.Faction;
+		faction.SetFavor(-3);
+		EventEffect_ModFavor loss = GameObject.Find("Event_CreditCache").AddComponent<EventEffect_ModFavor>();
+		loss.faction = faction;
+		loss.amountMin = loss.amountMax = -2;
+		loss.canBreakNeutral = false;
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Equal(-5, faction.GetFavor());
+		NoProblems();
+	}
+
+	// The cache's event also gives one item from a pick list, with no item set and no loot screen: the step onto it puts
+	// the pick in the backpack.
+	[Fact]
+	public void AnEventsPickListWithNoItemSetGivesItsPick()
+	{
+		StartMission();
+		InventoryItem chip = new GameObject("DataChip").AddComponent<InventoryItem>();
+		chip.DisplayName = "Data Chip";
+		chip.Type = InventoryItem.ItemType.Quest;
+		EventEffect_GiveInventoryItem give = GameObject.Find("Event_CreditCache").AddComponent<EventEffect_GiveInventoryItem>();
+		give.openLootScreen = false;
+		give.chooseFrom.Add(chip);
+		Assert.Equal("", Run("key D", "wait 3"));
+		Assert.Contains(Game.GetPlayerInfo().Inventory.GetItems(), i => i != chip && i.DisplayName == "Data Chip");
+		NoProblems();
+	}
 }
