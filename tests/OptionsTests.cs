@@ -172,39 +172,16 @@ public class OptionsTests : GameTest
 		Assert.Empty(problems);
 	}
 
-	// An armor's generated cryo resistance is kept through the autosave that quitting to the title makes and Continue.
+	// An armor's generated cryo resistance, a status effect's cryo resistance, and the targeting of a combat attack item
+	// that hits several targets and only one of a given name are kept through the autosave that quitting to the title
+	// makes and Continue.
 	[Fact]
-	public void AnItemsCryoResistanceIsKeptThroughASave()
+	public void AnItemsAndAStatusEffectsStatsAreKeptThroughASave()
 	{
 		StartTitle();
 		NewGameInHub();
 		Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo = 0.12f;
-		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
-		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
-		Assert.Equal(0.12f, Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo);
-		Assert.Empty(problems);
-	}
-
-	// A status effect's cryo resistance is kept through the autosave that quitting to the title makes and Continue.
-	[Fact]
-	public void ASyndromesCryoResistanceIsKeptThroughASave()
-	{
-		StartTitle();
-		NewGameInHub();
 		SyndromeManager.GetInstance().ApplySyndrome("STIM_JITTERS", Game.GetPlayerInfo().Party.GetHero(), false, 0).ModResist_Cryo = 0.12f;
-		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
-		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
-		Assert.Equal(0.12f, Assert.Single(Game.GetPlayerInfo().Party.GetHero().GetComponents<Syndrome>()).ModResist_Cryo);
-		Assert.Empty(problems);
-	}
-
-	// A combat attack item that hits several targets and only one of a given name keeps that targeting through the autosave
-	// that quitting to the title makes and Continue.
-	[Fact]
-	public void ACombatItemsTargetingIsKeptThroughASave()
-	{
-		StartTitle();
-		NewGameInHub();
 		Item_Consumable_Combat_Attack bomb = new GameObject("Bomb").AddComponent<Item_Consumable_Combat_Attack>();
 		bomb.Type = InventoryItem.ItemType.Consumable;
 		bomb.ItemScript = "Item_Consumable_Combat_Attack";
@@ -213,6 +190,8 @@ public class OptionsTests : GameTest
 		Game.GetPlayerInfo().Inventory.AddItem(bomb);
 		Assert.Equal("", Run("key Escape", "wait 6", "send quitToTitleButton OnPointerClick", "wait 8", "send continueButton OnPointerClick", "wait 5"));
 		Assert.Equal(Scenes.Hub, SceneManager.GetActiveScene().name);
+		Assert.Equal(0.12f, Game.GetPlayerInfo().Party.GetHero().Inventory.GetArmor().Resist_Cryo);
+		Assert.Equal(0.12f, Assert.Single(Game.GetPlayerInfo().Party.GetHero().GetComponents<Syndrome>()).ModResist_Cryo);
 		Item_Consumable_Combat_Attack loaded = Assert.IsType<Item_Consumable_Combat_Attack>(Assert.Single(Game.GetPlayerInfo().Inventory.GetItems()));
 		Assert.False(loaded.FLAG_SingleTarget);
 		Assert.Equal("DRONE", loaded.FLAG_TargetMustHaveName);
